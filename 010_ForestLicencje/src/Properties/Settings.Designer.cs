@@ -1,0 +1,29 @@
+namespace Forest.Licencje.Properties {
+    
+    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "15.9.0.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://ws.insert.com.pl/insmail/1.0")]
+        public string LicencjeForest_pl_com_insert_ws_RegistrationVerifierService {
+            get {
+                return ((string)(this["LicencjeForest_pl_com_insert_ws_RegistrationVerifierService"]));
+            }
+            set {
+                this["LicencjeForest_pl_com_insert_ws_RegistrationVerifierService"] = value;
+            }
+        }
+    }
+}

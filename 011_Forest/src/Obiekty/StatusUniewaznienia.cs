@@ -1,0 +1,32 @@
+using System.ComponentModel;
+using Forest.Obiekty.Narzedzia;
+
+namespace Forest.Obiekty
+{
+    /// <summary>
+    /// EnumName texts are the labels shown through the converter; changing them changes the UI, not
+    /// stored values.
+    /// </summary>
+    [TypeConverter(typeof(EnumConverter<StatusUniewaznienia>))]
+    public enum StatusUniewaznienia
+    {
+        [EnumName("Ważny")]
+        Wazny = 0,
+        [EnumName("Unieważniony w sklepie")]
+        UniewaznionySOS = 1,
+        [EnumName("Unieważniony w Systemie handlowym")]
+        UniewaznionySysHandl = 2,
+    }
+
+    /// <summary>
+    /// Filter mirror of StatusUniewaznienia; Uniewazniony = 3 has no status counterpart and stands
+    /// for either kind of invalidation.
+    /// </summary>
+    public enum StatusUniewaznieniaFiltr
+    {
+        Wazny = 0,
+        UniewaznionySOS = 1,
+        UniewaznionySysHandl = 2,
+        Uniewazniony = 3,
+    }
+}

@@ -1,0 +1,25 @@
+namespace Forest.Obiekty
+{
+    /// <summary>
+    /// Obsługuje ilość możliwych typów obsługi numeru nabywcy. Wykorzystywane przy wystawianiu faktur.
+    /// </summary>
+    public enum TypNumeruIdNabywcy
+    {
+        /// <summary>
+        /// Brak informacji
+        /// </summary>
+        Brak,
+        /// <summary>
+        /// NIP - numer identyfikacji podatkowej
+        /// </summary>
+        NIP,
+        /// <summary>
+        /// REGON - numer identyfikacji przedsiębiorstwa
+        /// </summary>
+        REGON,
+        /// <summary>
+        /// PESEL - numer identyfikacji osobistej
+        /// </summary>
+        PESEL
+    }
+}

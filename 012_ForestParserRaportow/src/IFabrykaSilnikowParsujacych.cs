@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Forest.ParserRaportow {
+	public interface IFabrykaSilnikowParsujacych {
+
+		ISilnikParsujacy ZwrocSilnikParsujacy(IDictionary<string, object> slownikDanych);
+	}
+}

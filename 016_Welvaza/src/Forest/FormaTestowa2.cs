@@ -1,0 +1,60 @@
+using System;
+using System.Windows.Forms;
+using Forest.Presenter.Base;
+using Forest.Common;
+using Forest.BazaDanych;
+using Forest.Presenter.Dialogi;
+using MiviNor;
+using Forest.Presenter.Kontrolki;
+using BidirectionalShare;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Remoting;
+using Forest.Presenter.Dialogi.Dokumenty;
+using Forest.AnalitykaUslug.Zapytania;
+using Forest.Fiskalizacja;
+using Forest.Presenter.Dialogi.Wydruk;
+using Forest.Przychod;
+using System.Net.NetworkInformation;
+using Forest.Presenter.Dialogi.SoDialogi;
+using Forest.AnalitykaUslug;
+using System.Net.Mail;
+using System.CodeDom.Compiler;
+using Forest.Licencje;
+using Forest;
+using JalnoVan.Common.Xml;
+using System.Xml.Serialization;
+using System.Xml.Schema;
+using Forest.Presenter.Utilities;
+using Forest.AplikacjaKlienta.Zapytania;
+using Forest.Presenter.Dialogi.Formatki;
+using Forest.Common.DB;
+using System.Collections.Concurrent;
+using Forest.AplikacjaKlienta;
+using Urzadzenia;
+using Urzadzenia.Licencje;
+
+namespace Forest
+{
+    public partial class FormaTestowa2 : ForestDialog
+    {
+        public FormaTestowa2()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Closes the dialog through ForestDialog rather than Form.Close.
+        /// </summary>
+        private void button1_Click(object sender, EventArgs e)
+        {
+            F_zamknijDialog();
+        }
+
+        private void c_zwaz_Click(object sender, EventArgs e)
+        {
+            
+        }
+
+    }
+}
