@@ -20,8 +20,6 @@ namespace SOSDataProvider
 {
     public partial class DbAPI
     {
-        private DBUstawienia m_baza;
-        private static ZapytaniaHandler m_zapytaniaHandler;
         public DBUstawienia BazaDanych
         {
             get { return m_baza; }

@@ -93,61 +93,6 @@ namespace Forest
         }
     }
 
-    public class Wynik
-    {
-        /// <summary>
-        /// A new result starts as BezBledu, so a caller that sets nothing reports success.
-        /// </summary>
-        public Wynik()
-        {
-            m_rodzajBledu = TypBledu.BezBledu;
-        }
-
-        public enum TypBledu
-        {
-            BezBledu,
-            BrakPolaczenia,
-            BladSQL,
-            BrakZapytania,
-            BladSocketa
-        }
-
-        private TypBledu m_rodzajBledu;
-
-        private String m_komunikat;
-
-        private String m_zapytanieSQL;
-        public String ZapytanieSQL
-        {
-            get { return m_zapytanieSQL; }
-            set { m_zapytanieSQL = value; }
-        }
-
-        /// <summary>
-        /// Komunikat błędu
-        /// </summary>
-        public String Komunikat
-        {
-            get { return m_komunikat; }
-            set { m_komunikat = value; }
-        }
-
-        /// <summary>
-        /// Typ błędu
-        /// </summary>
-        public TypBledu RodzajBledu
-        {
-            get { return m_rodzajBledu; }
-            set { m_rodzajBledu = value; }
-        }
-
-        public override string ToString()
-        {
-            // Only the error kind is printed; Komunikat and ZapytanieSQL are left out.
-            return "Typ bledu: " + m_rodzajBledu.ToString();
-        }
-    }
-
     public class Temp
     {
         /// <summary>

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Dynamic;
-using Welvaza.Wspolne;
+using Forest.Wspolne;
 
-namespace Welvaza.Obiekty {
+namespace Forest.Obiekty {
     /// <summary>
     /// Sorts VAT rate labels ordinally, with the total label always last.
     /// </summary>

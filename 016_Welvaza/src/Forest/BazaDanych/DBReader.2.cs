@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Drawing;
+using Forest.Common.DB;
 
 namespace Forest.BazaDanych
 {

@@ -21,6 +21,7 @@ using Forest.Obiekty.Ustawienia.Sklep;
 using Forest.Obiekty.Paragony;
 using Forest.Urzadzenia.ObiektyUstawien;
 using static Forest.Synchronizacja.Dane.DaneSync;
+using Forest.Common.DB;
 
 namespace Forest.BazaDanych
 {

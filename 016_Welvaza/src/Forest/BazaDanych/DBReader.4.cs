@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using Forest.Obiekty;
+using Forest.Common.DB;
 
 namespace Forest.BazaDanych
 {

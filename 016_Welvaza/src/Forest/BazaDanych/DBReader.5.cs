@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Data;
 using System.Data.SqlClient;
 using Forest.Obiekty;
+using Forest.Common.DB;
 
 namespace Forest.BazaDanych
 {

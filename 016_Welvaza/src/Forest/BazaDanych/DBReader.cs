@@ -9,6 +9,7 @@ using Forest.Ustawienia;
 using System.Xml;
 using System.Text;
 using Obiekty;
+using Forest.Common.DB;
 
 namespace Forest.BazaDanych
 {

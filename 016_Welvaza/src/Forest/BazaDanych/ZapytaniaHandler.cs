@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Forest.BazaDanych
+namespace Forest.Common.DB
 {
     public class ZapytanieSQL
     {
@@ -44,6 +44,7 @@ namespace Forest.BazaDanych
         {
             // A duplicate name keeps the first query and only logs the clash, so re-adding cannot
             // replace an entry.
+            nazwa = nazwa.ToLower();
             if (!m_zapytaniaSql.ContainsKey(nazwa))
                 m_zapytaniaSql.Add(nazwa, zapytanie);
             else
@@ -56,8 +57,6 @@ namespace Forest.BazaDanych
         /// </summary>
         public ZapytanieSQL F_zwrocZapytanie(String nazwa)
         {
-            // Lookup lowercases the name but F_dodajZapytanie stores it as given, so a query added
-            // as "Abc" is never found by either "Abc" or "abc".
             nazwa = nazwa.ToLower();
 
             if (m_zapytaniaSql.ContainsKey(nazwa))

@@ -1,14 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Welvaza.Obiekty;
-using Welvaza.Presenter.Base;
-using Welvaza.Urzadzenia.ObiektyDanych;
-using Welvaza.Urzadzenia.ObiektyUstawien;
+using Forest.Obiekty;
+using Forest.Presenter.Base;
+using Forest.Urzadzenia.ObiektyDanych;
+using Forest.Urzadzenia.ObiektyUstawien;
 using System.Windows.Forms;
 using System.ServiceProcess;
+using Forest.Common.DB;
 
-namespace Welvaza.BazaDanych
+namespace Forest.BazaDanych
 {
     public partial class DBReader
     {
@@ -307,7 +308,7 @@ namespace Welvaza.BazaDanych
                                                   ( Int32? ) dr["Stanowisko"];
                 if ( stanowiskoId.HasValue )
                 {
-                    sesja.Stanowisko = new Welvaza.Urzadzenia.ObiektyUstawien.StanowiskoUstawienia();
+                    sesja.Stanowisko = new Forest.Urzadzenia.ObiektyUstawien.StanowiskoUstawienia();
                     sesja.Stanowisko.Id = stanowiskoId.Value;
                     sesja.Stanowisko.Nazwa = dr["StanowiskoNazwa"].ToString();
                     sesja.Stanowisko.NazwaSieciowa = dr["StanowiskoNazwaSieciowa"].ToString();
@@ -618,7 +619,7 @@ namespace Welvaza.BazaDanych
                                                   ( Int32? ) dr["Stanowisko"];
                 if ( stanowiskoId.HasValue )
                 {
-                    sesja.Stanowisko = new Welvaza.Urzadzenia.ObiektyUstawien.StanowiskoUstawienia();
+                    sesja.Stanowisko = new Forest.Urzadzenia.ObiektyUstawien.StanowiskoUstawienia();
                     sesja.Stanowisko.Id = stanowiskoId.Value;
                     sesja.Stanowisko.Nazwa = dr["StanowiskoNazwa"].ToString();
                     sesja.Stanowisko.NazwaSieciowa = dr["StanowiskoNazwaSieciowa"].ToString();

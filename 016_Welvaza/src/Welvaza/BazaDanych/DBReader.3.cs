@@ -2,22 +2,23 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
-using Welvaza.Common;
-using Welvaza.Obiekty;
+using Forest.Common;
+using Forest.Obiekty;
 using System.IO;
-using Welvaza.Obiekty.Kontekst;
+using Forest.Obiekty.Kontekst;
 using System.Drawing;
 
-using Welvaza.Obiekty.Kategoria;
-using Welvaza.Ustawienia;
-using Welvaza.Obiekty.Dzial;
-using Welvaza.Obiekty.Kontekst.Menu;
-using Welvaza.Common.HelpersAndExtensions;
-using Welvaza.Licencje.DostawcaManageraLicencji;
-using Welvaza.Licencje;
+using Forest.Obiekty.Kategoria;
+using Forest.Ustawienia;
+using Forest.Obiekty.Dzial;
+using Forest.Obiekty.Kontekst.Menu;
+using Forest.Common.HelpersAndExtensions;
+using Forest.Licencje.DostawcaManageraLicencji;
+using Forest.Licencje;
+using Forest.Common.DB;
 
 
-namespace Welvaza.BazaDanych
+namespace Forest.BazaDanych
 {
     public partial class DBReader
     {

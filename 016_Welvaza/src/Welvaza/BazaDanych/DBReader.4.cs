@@ -3,13 +3,14 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Text;
 using System.Data;
-using Welvaza.Obiekty;
-using Welvaza.Ustawienia;
-using Welvaza.Kolekcje;
+using Forest.Obiekty;
+using Forest.Ustawienia;
+using Forest.Kolekcje;
 using System.Linq;
-using Welvaza.Urzadzenia;
+using Forest.Urzadzenia;
+using Forest.Common.DB;
 
-namespace Welvaza.BazaDanych
+namespace Forest.BazaDanych
 {
     public partial class DBReader
     {

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Data.SqlClient;
-using Welvaza.Obiekty;
-using Welvaza.Ustawienia;
+using Forest.Obiekty;
+using Forest.Ustawienia;
 using System.Data.SqlTypes;
 using System.Windows.Forms;
 using System.Drawing;
+using Forest.Common.DB;
 
-namespace Welvaza.BazaDanych
+namespace Forest.BazaDanych
 {
     public partial class DBReader
     {
@@ -489,7 +490,7 @@ namespace Welvaza.BazaDanych
             {
                 case TypSqlConnectionEnum.Wspolny:
                     if (m_sqlConnectionWspolny == null)
-                        m_sqlConnectionWspolny = new SqlConnection(Welvaza.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString);
+                        m_sqlConnectionWspolny = new SqlConnection(Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString);
 
                     if (m_sqlConnectionWspolny.State != ConnectionState.Open)
                     {
@@ -503,7 +504,7 @@ namespace Welvaza.BazaDanych
                     return m_sqlConnectionWspolny;
                 case TypSqlConnectionEnum.Dokument:
                     if (m_sqlConnectionDokument == null)
-                        m_sqlConnectionDokument = new SqlConnection(Welvaza.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString);
+                        m_sqlConnectionDokument = new SqlConnection(Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString);
 
                     // The Dokument connection is opened without any SPID refresh, unlike the
                     // shared one.
@@ -511,7 +512,7 @@ namespace Welvaza.BazaDanych
                         m_sqlConnectionDokument.Open();
                     return m_sqlConnectionDokument;
                 case TypSqlConnectionEnum.Nowy:
-                    SqlConnection connection = new SqlConnection(Welvaza.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString);
+                    SqlConnection connection = new SqlConnection(Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString);
                     connection.Open();
                     return connection;
                 default:

@@ -1,11 +1,12 @@
-using Welvaza.BazaDanych;
-using Welvaza.Obiekty;
-using Welvaza.Ustawienia;
+using Forest.BazaDanych;
+using Forest.Obiekty;
+using Forest.Ustawienia;
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Forest.Common.DB;
 
-namespace Welvaza.LogikaBiznesowa
+namespace Forest.LogikaBiznesowa
 {
     /// <summary>
     /// Obsługuje wysyłanie dokumentów i pozycji do bazy danych.
@@ -238,20 +239,20 @@ namespace Welvaza.LogikaBiznesowa
                             if (m_dokument.StanZapisu == Dokument.StanZapisuDokumentuEnum.NaglowekNieZapisany)
                             {
                                 if (Kontekst.TrybDebug)
-                                    Welvaza.Presenter.Base.Logger.F_loguj("Zaczynam zapis dokumentu " + m_dokument.ToString());
+                                    Forest.Presenter.Base.Logger.F_loguj("Zaczynam zapis dokumentu " + m_dokument.ToString());
 
                                 F_zapiszDokument(m_dokument, out wynik);
 
                                 if (F_czyWynikPoprawny(wynik))
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Zapisano zapis nagłówka");
+                                        Forest.Presenter.Base.Logger.F_loguj("Zapisano zapis nagłówka");
                                     m_dokument.StanZapisu = Dokument.StanZapisuDokumentuEnum.PozycjeNieZapisane;
                                 }
                                 else
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Błąd zapisu nagłówka dokumentu");
+                                        Forest.Presenter.Base.Logger.F_loguj("Błąd zapisu nagłówka dokumentu");
                                     // continue skips the Sleep and break below, so the retry
                                     // starts at once after the lock is released in finally.
                                     continue;
@@ -275,7 +276,7 @@ namespace Welvaza.LogikaBiznesowa
                                 if (m_iloscPozycjiZafiskalizowanych != iloscPozycji)
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj(string.Format("Ilosc zafiskalizowanych różna od ilości. Zafiskalizowanych {0}, ilosc {1}", m_iloscPozycjiZafiskalizowanych, iloscPozycji));
+                                        Forest.Presenter.Base.Logger.F_loguj(string.Format("Ilosc zafiskalizowanych różna od ilości. Zafiskalizowanych {0}, ilosc {1}", m_iloscPozycjiZafiskalizowanych, iloscPozycji));
 
                                     bool bladZapisuPozycji = false;
                                     // Lines are saved oldest first and stop at the first failure,
@@ -284,26 +285,26 @@ namespace Welvaza.LogikaBiznesowa
                                     {
                                         Pozycja pozycja = m_pozycje[i];
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Sprawdzanie stanu pozycji");
+                                            Forest.Presenter.Base.Logger.F_loguj("Sprawdzanie stanu pozycji");
                                         // Null entries and lines already saved or marked for
                                         // deletion are passed over without changing the counter.
                                         if (pozycja != null && pozycja.StanZapisu == Pozycja.StanZapisuPozycjiEnum.NiezapisanaPozycja)
                                         {
                                             wszystkiePozycjeZafiskalizowane = false;
                                             if (Kontekst.TrybDebug)
-                                                Welvaza.Presenter.Base.Logger.F_loguj("Zaczynam zapis pozycji " + pozycja.Lp);
+                                                Forest.Presenter.Base.Logger.F_loguj("Zaczynam zapis pozycji " + pozycja.Lp);
                                             F_zapiszPozycje(pozycja, m_dokument, out wynik);
                                             if (F_czyWynikPoprawny(wynik))
                                             {
                                                 if (Kontekst.TrybDebug)
-                                                    Welvaza.Presenter.Base.Logger.F_loguj("Zapisano pozycje " + pozycja.Lp);
+                                                    Forest.Presenter.Base.Logger.F_loguj("Zapisano pozycje " + pozycja.Lp);
                                                 pozycja.StanZapisu = Obiekty.Pozycja.StanZapisuPozycjiEnum.Zapisana;
                                                 m_iloscPozycjiZafiskalizowanych++;
                                             }
                                             else
                                             {
                                                 if (Kontekst.TrybDebug)
-                                                    Welvaza.Presenter.Base.Logger.F_loguj("Bład zapisu pozycji " + pozycja.Lp);
+                                                    Forest.Presenter.Base.Logger.F_loguj("Bład zapisu pozycji " + pozycja.Lp);
                                                 bladZapisuPozycji = true;
                                                 // Leaving the loop with the error set makes the next
                                                 // pass try this same line again.
@@ -313,7 +314,7 @@ namespace Welvaza.LogikaBiznesowa
                                         else
                                         {
                                             if (Kontekst.TrybDebug)
-                                                Welvaza.Presenter.Base.Logger.F_loguj("Pozycja nr " + i + " jest juz zapisana");
+                                                Forest.Presenter.Base.Logger.F_loguj("Pozycja nr " + i + " jest juz zapisana");
                                         }
                                     }
                                     if (bladZapisuPozycji)
@@ -345,36 +346,36 @@ namespace Welvaza.LogikaBiznesowa
                                 if (!m_zapisanoWartosciVat)
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Zaczynam zapis stawek VAT");
+                                        Forest.Presenter.Base.Logger.F_loguj("Zaczynam zapis stawek VAT");
                                     m_DBReader.F_zapiszWartosciStawekVat(m_dokument, out wynik);
                                     if (F_czyWynikPoprawny(wynik))
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Zapisano stawki VAT");
+                                            Forest.Presenter.Base.Logger.F_loguj("Zapisano stawki VAT");
                                         m_zapisanoWartosciVat = true;
                                     }
                                     else
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Błąd zapisu stawek VAT");
+                                            Forest.Presenter.Base.Logger.F_loguj("Błąd zapisu stawek VAT");
                                         continue;
                                     }
                                 }
                                 if (!m_zapisanoPodsumowanie)
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Zaczynam zapis podsumowania dokumentu");
+                                        Forest.Presenter.Base.Logger.F_loguj("Zaczynam zapis podsumowania dokumentu");
                                     m_DBReader.F_zapiszPodsumowanieDokumentu(m_dokument, out wynik);
                                     if (F_czyWynikPoprawny(wynik))
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Zapisano podsumowanie dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Zapisano podsumowanie dokumentu");
                                         m_zapisanoPodsumowanie = true;
                                     }
                                     else
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Bład zapisu podsumowania dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Bład zapisu podsumowania dokumentu");
                                         continue;
                                     }
                                 }
@@ -382,7 +383,7 @@ namespace Welvaza.LogikaBiznesowa
                                 {
 
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Zaczynam zapis typu i odbiorcy dokumentu");
+                                        Forest.Presenter.Base.Logger.F_loguj("Zaczynam zapis typu i odbiorcy dokumentu");
 
                                     string pelnyNumerZBazy;
                                     int? kategoria = null;
@@ -408,7 +409,7 @@ namespace Welvaza.LogikaBiznesowa
                                     if (F_czyWynikPoprawny(wynik))
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Zapisano typ i odbiorce dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Zapisano typ i odbiorce dokumentu");
                                         m_zapisanoTypIOdbiorceIOpis = true;
                                         // The full document number is set by the database, so it
                                         // is only known after this call succeeds.
@@ -417,25 +418,25 @@ namespace Welvaza.LogikaBiznesowa
                                     else
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Błąd zapisu typu i odbiorcy dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Błąd zapisu typu i odbiorcy dokumentu");
                                         continue;
                                     }
                                 }
                                 if (!m_zapisanoFormyPlatnosci)
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Zaczynam zapis płatnosci dokumentu");
+                                        Forest.Presenter.Base.Logger.F_loguj("Zaczynam zapis płatnosci dokumentu");
                                     m_DBReader.F_zapiszPlatnosci(m_dokument.Id, m_dokument.FormyPlatnosci, out wynik);
                                     if (F_czyWynikPoprawny(wynik))
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Zapisano płatnosci dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Zapisano płatnosci dokumentu");
                                         m_zapisanoFormyPlatnosci = true;
                                     }
                                     else
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Błąd zapisu płatnosci dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Błąd zapisu płatnosci dokumentu");
                                         continue;
                                     }
 
@@ -443,20 +444,20 @@ namespace Welvaza.LogikaBiznesowa
                                 if (!m_zapisanoStanDokumentu)
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Zaczynam zapis stanu dokumentu");
+                                        Forest.Presenter.Base.Logger.F_loguj("Zaczynam zapis stanu dokumentu");
                                     // No database call happens here; this checks the result left
                                     // by the payments step, which has already succeeded by the
                                     // time this runs.
                                     if (F_czyWynikPoprawny(wynik))
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Zapisano stan dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Zapisano stan dokumentu");
                                         m_zapisanoStanDokumentu = true;
                                     }
                                     else
                                     {
                                         if (Kontekst.TrybDebug)
-                                            Welvaza.Presenter.Base.Logger.F_loguj("Błąd zapisu stanu dokumentu");
+                                            Forest.Presenter.Base.Logger.F_loguj("Błąd zapisu stanu dokumentu");
                                         continue;
                                     }
                                 }
@@ -467,7 +468,7 @@ namespace Welvaza.LogikaBiznesowa
                                 if (m_zapisanoFormyPlatnosci && m_zapisanoPodsumowanie && m_zapisanoStanDokumentu && m_zapisanoTypIOdbiorceIOpis && m_zapisanoWartosciVat)
                                 {
                                     if (Kontekst.TrybDebug)
-                                        Welvaza.Presenter.Base.Logger.F_loguj("Zakończono zapis dokumentu " + m_dokument.Id);
+                                        Forest.Presenter.Base.Logger.F_loguj("Zakończono zapis dokumentu " + m_dokument.Id);
                                     m_dokument.StanZapisu = Dokument.StanZapisuDokumentuEnum.Zapisany;
                                 }
                             }
@@ -547,9 +548,9 @@ namespace Welvaza.LogikaBiznesowa
         {
             // In on-line mode the writer is stopped before lines are marked, so it cannot run a
             // pass with the list half changed.
-            if (Welvaza.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy)
+            if (Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy)
                 F_wylaczZapisywaniePozycji();
-            if (Welvaza.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy)
+            if (Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy)
             {
                 foreach (Pozycja pozycja in m_pozycje)
                 {
@@ -562,7 +563,7 @@ namespace Welvaza.LogikaBiznesowa
                 // and the wait loop below ends on its first pass.
                 m_pozycje.Clear();
             }
-            if (Welvaza.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy)
+            if (Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy)
                 F_zapisujPozycjeDoBazy();
 
             bool wszystkiePozycjeWyczyszczone = true;

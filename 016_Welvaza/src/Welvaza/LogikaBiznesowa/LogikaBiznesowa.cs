@@ -2,19 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using Welvaza.Obiekty;
+using Forest.Obiekty;
 using System.Windows.Forms;
 using System.ServiceProcess;
-using Welvaza.BazaDanych;
-using Welvaza.Presenter.Base;
-using Welvaza.Fiskalizacja.Wspolne;
-using Welvaza.Urzadzenia.ObiektyUstawien;
-using Welvaza.Common.XML;
+using Forest.BazaDanych;
+using Forest.Presenter.Base;
+using Forest.Fiskalizacja.Wspolne;
+using Forest.Urzadzenia.ObiektyUstawien;
+using Forest.Common.XML;
 using System.Net;
-using Welvaza.Fiskalizacja.Wspolne.StawkiVAT;
+using Forest.Fiskalizacja.Wspolne.StawkiVAT;
 using System.Security.Principal;
-using static Welvaza.Obiekty.Kontekst;
-namespace Welvaza.LogikaBiznesowa
+using static Forest.Obiekty.Kontekst;
+using Forest.Common.DB;
+namespace Forest.LogikaBiznesowa
 {
     public class LogikaBiznesowa
     {
@@ -495,7 +496,7 @@ namespace Welvaza.LogikaBiznesowa
                                                                 == ParametrySystemu.ObslugaOplatDodatkowych.FiskalniePoTowarze 
                                                                 ? Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.StawkaOplatyRecyklingowej : string.Empty);
 
-                    dokumentFiskalny.DodatkoweLinie = Welvaza.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
+                    dokumentFiskalny.DodatkoweLinie = Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
                     if (m_idRezerwacji >= 0) IdZadania = m_serwerFiskalizacji.RozpocznijFiskalizacje(m_idRezerwacji,
                         Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.DrukujNumerSystemowy ? Kontekst.KontekstInstance.BiezacyDokument.Id : -1, 
                         dokumentFiskalny);
@@ -557,7 +558,7 @@ namespace Welvaza.LogikaBiznesowa
                     m_serwerFiskalizacji.ZwolnijUrzadzenie(m_idRezerwacji);
                     m_idRezerwacji = -1;
                 }
-                catch (Welvaza.Fiskalizacja.Wspolne.Wyjatki.FiskalizacjaException)
+                catch (Forest.Fiskalizacja.Wspolne.Wyjatki.FiskalizacjaException)
                 {
                     return;
                 }
@@ -573,7 +574,7 @@ namespace Welvaza.LogikaBiznesowa
                 || Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.Protokol == "Novitus" || Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.Protokol == "Upos"
                 || Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.Protokol == "Posnet"))
             {
-                List<Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego> pozycje;
+                List<Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego> pozycje;
                 StanFiskalizacjiClass stan;
                 StanFiskalizacjiKlasa stanFiskKlasa;
                 Dokument paragon = dok;
@@ -587,7 +588,7 @@ namespace Welvaza.LogikaBiznesowa
 
                 dokumentFiskalny = new DokumentFiskalny(true, paragon.NumerPelny, paragon.Kontrahent.NIP, paragon.Kontrahent.PESEL, daneKontrahenta, doUproszczonej, nrIdNabywcy, Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.OplatyDodatkowe == ParametrySystemu.ObslugaOplatDodatkowych.FiskalniePoTowarze ? Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.StawkaOplatyRecyklingowej : string.Empty);
                 czyKorekta = true;
-                pozycje = new List<Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego>();
+                pozycje = new List<Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego>();
 
                 foreach (Pozycja pozycja in dok.Pozycje)
                 {
@@ -598,12 +599,12 @@ namespace Welvaza.LogikaBiznesowa
                     {
                         AbstrakcyjnaStawkaVAT stawkaVAT = F_StawkaVATPozycji(pozycja);
 
-                        Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocPozycjeWPostaciFiskalnejOffline(pozycja, stawkaVAT, !rabatyFiskalizowac);
+                        Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocPozycjeWPostaciFiskalnejOffline(pozycja, stawkaVAT, !rabatyFiskalizowac);
                         pozycje.Add(pozycjaFiskalna);
                     }
                     else if (pozycja.Towar.Typ == Towar.TypTowaru.Opakowanie)
                     {
-                        Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocOpakowanieWPostaciFiskalnejOffline(pozycja);
+                        Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocOpakowanieWPostaciFiskalnejOffline(pozycja);
                         pozycje.Add(pozycjaFiskalna);
                     }
                 }
@@ -703,7 +704,7 @@ namespace Welvaza.LogikaBiznesowa
                                                                 == ParametrySystemu.ObslugaOplatDodatkowych.FiskalniePoTowarze 
                                                                 ? Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.StawkaOplatyRecyklingowej : string.Empty);
 
-                            dokumentFiskalny.DodatkoweLinie = Welvaza.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
+                            dokumentFiskalny.DodatkoweLinie = Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
 
                             IdZadania = m_serwerFiskalizacji.RozpocznijFiskalizacje(m_idRezerwacji,
                                 Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.DrukujNumerSystemowy ? Kontekst.KontekstInstance.BiezacyDokument.Id : -1, 
@@ -756,7 +757,7 @@ namespace Welvaza.LogikaBiznesowa
 
                 bool doUproszczonej = dokument.CzyUproszczona && dokument.Kontrahent != null && dokument.Kontrahent.CzyUproszczony;
                 dokumentFiskalny = new DokumentFiskalny(true, dokument.NumerPelny, dokument.Kontrahent.NIP, dokument.Kontrahent.PESEL, daneKontrahenta, doUproszczonej, nrIdNabywcy, Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.OplatyDodatkowe == ParametrySystemu.ObslugaOplatDodatkowych.FiskalniePoTowarze ? Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.StawkaOplatyRecyklingowej : string.Empty);
-                dokumentFiskalny.DodatkoweLinie = Welvaza.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
+                dokumentFiskalny.DodatkoweLinie = Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
                 dokumentFiskalny.RozbicieFormPlatnosci = dokument.PobierzTekstFormPlatnosciDokumentu();
                 czyKorekta = true;
                 czyDrukowacWierszeZFakturyFiskalnie = true;
@@ -766,10 +767,10 @@ namespace Welvaza.LogikaBiznesowa
                 czyKorekta = !Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.WydrukStornoFiskalizacjaOffline;
                 dokumentFiskalny = new DokumentFiskalny(false, String.Empty, String.Empty, String.Empty,
                     new List<string>(), false, nrIdNabywcy, Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.OplatyDodatkowe == ParametrySystemu.ObslugaOplatDodatkowych.FiskalniePoTowarze ? Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.StawkaOplatyRecyklingowej : string.Empty);
-                dokumentFiskalny.DodatkoweLinie = Welvaza.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
+                dokumentFiskalny.DodatkoweLinie = Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.FormatowaneLinieDodatkowe;
             }
 
-            var pozycje = new List<Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego>();
+            var pozycje = new List<Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego>();
             decimal sumaWplat = dokument.SumaWplat;
             foreach (Pozycja pozycja in dokument.Pozycje)
             {
@@ -791,12 +792,12 @@ namespace Welvaza.LogikaBiznesowa
                 {
                     AbstrakcyjnaStawkaVAT stawkaVAT = F_StawkaVATPozycji(pozycja);
 
-                    Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocPozycjeWPostaciFiskalnejOffline(pozycja, stawkaVAT, !rabatyFiskalizowac);
+                    Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocPozycjeWPostaciFiskalnejOffline(pozycja, stawkaVAT, !rabatyFiskalizowac);
                     pozycje.Add(pozycjaFiskalna);
                 }
                 else if (pozycja.Towar.Typ == Towar.TypTowaru.Opakowanie)
                 {
-                    Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocOpakowanieWPostaciFiskalnejOffline(pozycja);
+                    Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego pozycjaFiskalna = F_zwrocOpakowanieWPostaciFiskalnejOffline(pozycja);
                     if (czyDrukowacWierszeZFakturyFiskalnie)
                     {
                         switch (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.FiskalizujFakturyZOpakowaniami)
@@ -820,11 +821,11 @@ namespace Welvaza.LogikaBiznesowa
                 KontekstInstance.Stanowisko.StanowiskoId.ToString(), Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.DrukujNumerSystemowy ? dokument.Id : -1, sumaWplat, dokumentFiskalny);
         }
         
-        private Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego F_zwrocPozycjeWPostaciFiskalnejOffline(Pozycja pozycja, AbstrakcyjnaStawkaVAT stawkaVAT)
+        private Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego F_zwrocPozycjeWPostaciFiskalnejOffline(Pozycja pozycja, AbstrakcyjnaStawkaVAT stawkaVAT)
         {
             return F_zwrocPozycjeWPostaciFiskalnejOffline(pozycja, stawkaVAT, false);
         }
-        private Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego F_zwrocPozycjeWPostaciFiskalnejOffline(Pozycja pozycja, AbstrakcyjnaStawkaVAT stawkaVAT, bool poRabacie)
+        private Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego F_zwrocPozycjeWPostaciFiskalnejOffline(Pozycja pozycja, AbstrakcyjnaStawkaVAT stawkaVAT, bool poRabacie)
         {
             decimal cena = pozycja.CenaBruttoPR;
             decimal cenabrutto = pozycja.CenaBrutto;
@@ -838,8 +839,8 @@ namespace Welvaza.LogikaBiznesowa
                 TowarDokumentFiskalny towar = new TowarDokumentFiskalny(nazwaFiskalna,
                     pozycja.Ilosc, stawkaVAT, cena, pozycja.Towar.JednostkaMiary.Jednostka, cenabrutto);
 
-                var pozycjaFiskalna = new Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(poRabacie ? towar.PrzeliczCenePoRabacie() : towar,
-                                Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Towar);
+                var pozycjaFiskalna = new Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(poRabacie ? towar.PrzeliczCenePoRabacie() : towar,
+                                Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Towar);
 
                 return pozycjaFiskalna;
             }
@@ -852,8 +853,8 @@ namespace Welvaza.LogikaBiznesowa
                     -pozycja.Ilosc, stawkaVAT, cena, pozycja.Towar.JednostkaMiary.Jednostka, cenabrutto);
                 if (poRabacie) towar = towar.PrzeliczCenePoRabacie();
 
-                var pozycjaFiskalna = new Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(poRabacie ? towar.PrzeliczCenePoRabacie() : towar,
-                                Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
+                var pozycjaFiskalna = new Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(poRabacie ? towar.PrzeliczCenePoRabacie() : towar,
+                                Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
 
                 return pozycjaFiskalna;
                 
@@ -863,7 +864,7 @@ namespace Welvaza.LogikaBiznesowa
                 return null;
             }
         }
-        private Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego F_zwrocOpakowanieWPostaciFiskalnejOffline(Pozycja pozycja)
+        private Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego F_zwrocOpakowanieWPostaciFiskalnejOffline(Pozycja pozycja)
         {
             if (pozycja.TypPozycji == Pozycja.TypPozycjiEnum.Towar)
             {
@@ -871,16 +872,16 @@ namespace Welvaza.LogikaBiznesowa
                 {
                     var fiskalnyOpakowanie = new OpakowanieDokumentFiskalny(pozycja.Towar.Id.ToString(), pozycja.CenaBrutto, (int)pozycja.Ilosc);
 
-                    var pozycjaFiskalna = new Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(fiskalnyOpakowanie,
-                                    Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Towar);
+                    var pozycjaFiskalna = new Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(fiskalnyOpakowanie,
+                                    Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Towar);
                     return pozycjaFiskalna;
                 }
                 else
                 {
                     var fiskalnyOpakowanie = new OpakowanieDokumentFiskalny(pozycja.Towar.Id.ToString(), pozycja.CenaBrutto, (int)-pozycja.Ilosc);
 
-                    var pozycjaFiskalna = new Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(fiskalnyOpakowanie,
-                                    Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
+                    var pozycjaFiskalna = new Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(fiskalnyOpakowanie,
+                                    Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
                     return pozycjaFiskalna;
                 }
             }
@@ -888,8 +889,8 @@ namespace Welvaza.LogikaBiznesowa
             {
                 var fiskalnyOpakowanie = new OpakowanieDokumentFiskalny(pozycja.Towar.Id.ToString(), pozycja.CenaBrutto, (int)-pozycja.Ilosc);
 
-                var pozycjaFiskalna = new Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(fiskalnyOpakowanie,
-                                Welvaza.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
+                var pozycjaFiskalna = new Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego(fiskalnyOpakowanie,
+                                Forest.Fiskalizacja.Wspolne.PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
                 return pozycjaFiskalna;
             }
             else
@@ -920,7 +921,7 @@ namespace Welvaza.LogikaBiznesowa
             WynikPrzywracaniaPoBledzie wynik = WynikPrzywracaniaPoBledzie.PONOWNA_FISKALIZACJA;
             try
             {
-                wynik = m_serwerFiskalizacji.PrzywrocPoBledzieEnum(Welvaza.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.NazwaUrzadzenia,
+                wynik = m_serwerFiskalizacji.PrzywrocPoBledzieEnum(Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna.Ustawienia.NazwaUrzadzenia,
                 KontekstInstance.Stanowisko.StanowiskoId.ToString());
             }
             catch (Exception) { }

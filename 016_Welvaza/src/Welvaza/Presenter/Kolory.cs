@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace Welvaza.Presenter
+namespace Forest.Presenter
 {
     /// <summary>
     /// Shared colours and fonts for the sale screen. These are mutable static fields, so changing

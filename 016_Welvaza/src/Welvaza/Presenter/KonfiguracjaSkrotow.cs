@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-namespace Welvaza.Presenter
+namespace Forest.Presenter
 {
     /// <summary>
     /// Klasa odpowiedzialna za rejestracje klawiszy wyswietlanych nad gridem

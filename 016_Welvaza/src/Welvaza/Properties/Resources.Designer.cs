@@ -1,4 +1,4 @@
-namespace Welvaza.Properties {
+namespace Forest.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

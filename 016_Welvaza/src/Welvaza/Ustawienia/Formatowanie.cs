@@ -1,4 +1,4 @@
-namespace Welvaza.Ustawienia
+namespace Forest.Ustawienia
 {
     /// <summary>
     /// Holds no members, so nothing in it affects formatting.

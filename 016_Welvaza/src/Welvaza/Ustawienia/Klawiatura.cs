@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace Welvaza.Ustawienia
+namespace Forest.Ustawienia
 {
     public class Klawiatura
     {

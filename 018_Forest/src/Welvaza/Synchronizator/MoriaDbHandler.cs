@@ -1,14 +1,14 @@
-using Welvaza.Obiekty;
+using Forest.Obiekty;
 using ZenleZa.Mox.DataAccess;
 using InsERT.Moria.ModelDanych;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Magazyn = Welvaza.Obiekty.Magazyn;
-using NumeracjaDokumentu = Welvaza.Obiekty.NumeracjaDokumentu;
+using Magazyn = Forest.Obiekty.Magazyn;
+using NumeracjaDokumentu = Forest.Obiekty.NumeracjaDokumentu;
 
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
     // ReSharper disable once ClassNeverInstantiated.Global
     public partial class MoriaDbHandler : SystemZewnetrznyDbHandlerBase

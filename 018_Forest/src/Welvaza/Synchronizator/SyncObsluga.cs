@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using log4net;
-using Welvaza.Common.DB;
+using Forest.Common.DB;
 using System.Threading;
 using System.Data.SqlClient;
-using Welvaza.Licencje;
-using Welvaza.Synchronizacja.Wspolne;
-using Welvaza.Obiekty;
+using Forest.Licencje;
+using Forest.Synchronizacja.Wspolne;
+using Forest.Obiekty;
 using System.Reflection;
 using ZenleZa.Mox.ExternalLauncher;
 using ZenleZa.Mox.ExternalLauncher.Options;
-using Welvaza.Synchronizator.Sfera;
+using Forest.Synchronizator.Sfera;
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
     /// <summary>
     /// This class coordinates one store database with one external system. It keeps one monitor per
@@ -33,8 +33,8 @@ namespace Welvaza.Synchronizator
 
         private Synchronizacja m_Synchronizator;
         private Synchronizacja m_synchronizatorDoPojedynczego;    
-        private WelvazaDB m_welvaza;
-        private Welvaza.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler m_systemZewn;
+        private ForestDB m_welvaza;
+        private Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler m_systemZewn;
         private Dictionary<int, MonitorZadania> m_monitory;       
         private bool m_działa = false;
         private SyncDefinicja m_definicjaSynchronizacji = null; 
@@ -88,13 +88,13 @@ namespace Welvaza.Synchronizator
                 Log.Dopisz("Inicjalizacja połączeń");
                 Wynik wynik = new Wynik();
                 wynik.RodzajBledu = Wynik.TypBledu.Brak;
-                m_welvaza = new WelvazaDB();
+                m_welvaza = new ForestDB();
                 m_welvaza.Settings = ustawieniaBazy;
 
-                if (!m_welvaza.F_testujPolaczenie(true)) throw new Exception("Nie można połączyć się z bazą systemu " + Welvaza.Common.Global.ApplicationName + ".");
+                if (!m_welvaza.F_testujPolaczenie(true)) throw new Exception("Nie można połączyć się z bazą systemu " + Forest.Common.Global.ApplicationName + ".");
                 m_welvaza.Initialize(out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
-                    throw new Exception("Wystąpił błąd przy inicjalizacji połączenia z bazą systemu " + Welvaza.Common.Global.ApplicationName + ": " + wynik.Komunikat);
+                    throw new Exception("Wystąpił błąd przy inicjalizacji połączenia z bazą systemu " + Forest.Common.Global.ApplicationName + ": " + wynik.Komunikat);
 
                 int typArchitekturyDB = m_welvaza.ZwrocTypArchitektury();
 
@@ -136,7 +136,7 @@ namespace Welvaza.Synchronizator
                 // The service user is added before the handler tests the connection. A failure
                 // there is only logged.
                 DodajUseraDlaUslugi(ustawieniaSysZewn);
-                m_systemZewn = Welvaza.Synchronizator.DostawcaConnectorow.ZwrocDBHandler(ustawieniaSysZewn);
+                m_systemZewn = Forest.Synchronizator.DostawcaConnectorow.ZwrocDBHandler(ustawieniaSysZewn);
                 m_systemZewn.Settings = ustawieniaSysZewn;
 
                 if (!m_systemZewn.F_testujPolaczenie(true)) throw new Exception("Nie można połączyć się z systemem zewnętrznym");
@@ -369,7 +369,7 @@ namespace Welvaza.Synchronizator
                 // monitors are created.
                 m_welvaza.Raport_UstawPrzerwane(out wynik);
 
-                List<SyncHarmonogram> listaZadan = m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_ZwrocListe(out wynik);
+                List<SyncHarmonogram> listaZadan = m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_ZwrocListe(out wynik);
                 m_monitory = new Dictionary<int, MonitorZadania>();
                 foreach (SyncHarmonogram zad in listaZadan)
                 {
@@ -378,7 +378,7 @@ namespace Welvaza.Synchronizator
                     if (zad.StatusOstatnio == SyncStatusEnum.Wykonywanie)
                     {
                         zad.StatusOstatnio = SyncStatusEnum.Przerwana;
-                        m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_Modyfikuj(zad, out wynik);
+                        m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_Modyfikuj(zad, out wynik);
                     }
                     MonitorZadania m = new MonitorZadania(m_definicjaSynchronizacji, zad, m_Synchronizator, m_welvaza, true);
                     m_monitory.Add(zad.Id, m);
@@ -473,14 +473,14 @@ namespace Welvaza.Synchronizator
 
                 m_welvaza.Raport_UstawPrzerwane(out wynik);
 
-                List<SyncHarmonogram> listaZadan = m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_ZwrocListe(out wynik);
+                List<SyncHarmonogram> listaZadan = m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_ZwrocListe(out wynik);
                 m_monitory = new Dictionary<int, MonitorZadania>();
                 foreach (SyncHarmonogram zad in listaZadan)
                 {
                     if (zad.StatusOstatnio == SyncStatusEnum.Wykonywanie)
                     {
                         zad.StatusOstatnio = SyncStatusEnum.Przerwana;
-                        m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_Modyfikuj(zad, out wynik);
+                        m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_Modyfikuj(zad, out wynik);
                     }
                     MonitorZadania m = new MonitorZadania(m_definicjaSynchronizacji, zad, m_Synchronizator, m_welvaza, true);
                     m_monitory.Add(zad.Id, m);
@@ -564,7 +564,7 @@ namespace Welvaza.Synchronizator
             Wynik wynik = new Wynik();
             // The id returned by the database is assigned before the result is checked. A monitor
             // is added only on success.
-            int idZadania = m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_Dodaj(z, out wynik);
+            int idZadania = m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_Dodaj(z, out wynik);
             z.Id = idZadania;
 
             if (wynik.RodzajBledu == Wynik.TypBledu.Brak)
@@ -589,7 +589,7 @@ namespace Welvaza.Synchronizator
         public List<SyncHarmonogram> ZwrocListeZadan()
         {
             Wynik wynik = new Wynik();
-            List<SyncHarmonogram> zadania = m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_ZwrocListe(out wynik);
+            List<SyncHarmonogram> zadania = m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_ZwrocListe(out wynik);
 
             if (wynik.RodzajBledu == Wynik.TypBledu.Brak)
             {
@@ -618,7 +618,7 @@ namespace Welvaza.Synchronizator
             }
 
             Wynik wynik = new Wynik();
-            m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_Modyfikuj(z, out wynik);
+            m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_Modyfikuj(z, out wynik);
             if (wynik.RodzajBledu == Wynik.TypBledu.Brak)
             {
                 m_monitory[z.Id].OdswiezZadanie(z);
@@ -644,7 +644,7 @@ namespace Welvaza.Synchronizator
             }
 
             Wynik wynik = new Wynik();
-            m_Synchronizator.SerwerWelvaza.Synchronizacja_Zadanie_Usun(zadanieId, out wynik);
+            m_Synchronizator.SerwerForest.Synchronizacja_Zadanie_Usun(zadanieId, out wynik);
             if (wynik.RodzajBledu == Wynik.TypBledu.Brak)
             {
                 // The monitor is stopped but stays in the dictionary.
@@ -709,7 +709,7 @@ namespace Welvaza.Synchronizator
             {
                // The database is updated first. The in-memory definition and the monitors change
                // only if saving succeeds.
-               m_Synchronizator.SerwerWelvaza.Synchronizacja_Definicja_Modyfikuj(definicja);
+               m_Synchronizator.SerwerForest.Synchronizacja_Definicja_Modyfikuj(definicja);
                m_definicjaSynchronizacji = definicja;
                foreach (MonitorZadania m in m_monitory.Values)
                {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Welvaza.Synchronizacja.Wspolne;
+using Forest.Synchronizacja.Wspolne;
 using logSynchro = log4net;
-using Welvaza.Common.DB;
-using Welvaza.Obiekty;
-namespace Welvaza.Synchronizator
+using Forest.Common.DB;
+using Forest.Obiekty;
+namespace Forest.Synchronizator
 {
     public partial class Synchronizacja
     {
@@ -20,7 +20,7 @@ namespace Welvaza.Synchronizator
             {
                 raport.DanePodmiotu = SyncStatusEnum.Wykonywanie;
                 raport.DanePodmiotuInfo = "";
-                m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                m_ForestDB.Synchronizacja_Raport_Popraw(raport);
             }
 
             Wynik wynik = new Wynik();
@@ -36,7 +36,7 @@ namespace Welvaza.Synchronizator
                     {
                         raport.DanePodmiotu = SyncStatusEnum.Blad;
                         raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + "przerwano synchronizację danych podmiotu";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
@@ -49,40 +49,40 @@ namespace Welvaza.Synchronizator
                     {
                         raport.DanePodmiotu = SyncStatusEnum.Blad;
                         raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + "przerwano synchronizację danych podmiotu";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
 
-                Podmiot podmiotWelvazaDB = m_WelvazaDB.F_pobierzDanePodmiotuGlownego(out wynik);
+                Podmiot podmiotForestDB = m_ForestDB.F_pobierzDanePodmiotuGlownego(out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                 {
-                    log.Error("pobieranie danych podmiotu glownego " + Welvaza.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
+                    log.Error("pobieranie danych podmiotu glownego " + Forest.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
                     if (raport != null)
                     {
                         raport.DanePodmiotu = SyncStatusEnum.Blad;
                         raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + "przerwano synchronizację danych podmiotu";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
 
-                Adres adresWelvazaDB = m_WelvazaDB.F_pobierzDaneAdresu(0, out wynik);
+                Adres adresForestDB = m_ForestDB.F_pobierzDaneAdresu(0, out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                 {
-                    log.Error("pobieranie adresu centrali " + Welvaza.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
+                    log.Error("pobieranie adresu centrali " + Forest.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
                     if (raport != null)
                     {
                         raport.DanePodmiotu = SyncStatusEnum.Blad;
                         raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + "przerwano synchronizację danych podmiotu";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
 
                 bool wynikZapisywanie = true;
                 // porownanie starych i nowych danych podmiotu
-                if (podmiotWelvazaDB != podmiotSysZewn)
+                if (podmiotForestDB != podmiotSysZewn)
                 {
                     // The main company may be overwritten only if its NIP is unchanged, or if the
                     // licence is local, or if the licence is not yet registered to this company
@@ -92,9 +92,9 @@ namespace Welvaza.Synchronizator
                     var zarzadcaLicencji = Licencje.DostawcaManageraLicencji.ManagerLicencji;
 
                     // wykonaj walidacje numeru nip podmotu ponieważ aktualizowanie danych mogłoby spowodować usunięcie numeru licencji
-                    if (podmiotWelvazaDB.NIP != null && !podmiotWelvazaDB.NIP.Equals(podmiotSysZewn.NIP) && zarzadcaLicencji.WersjaSprinta != Licencje.WersjaSprintaEnum.Lokalna)
+                    if (podmiotForestDB.NIP != null && !podmiotForestDB.NIP.Equals(podmiotSysZewn.NIP) && zarzadcaLicencji.WersjaSprinta != Licencje.WersjaSprintaEnum.Lokalna)
                     {
-                        var wynikOdczytuLicencji = zarzadcaLicencji.OdczytajLicencjeZBazyDanych(this.m_WelvazaDB.Settings.ConnectionString);
+                        var wynikOdczytuLicencji = zarzadcaLicencji.OdczytajLicencjeZBazyDanych(this.m_ForestDB.Settings.ConnectionString);
                         var statusLicencji = wynikOdczytuLicencji.SprawdzStatusLicencji();
 
                         // podmiot welvaza db jest już zarejestrowany
@@ -106,7 +106,7 @@ namespace Welvaza.Synchronizator
 
                     if (aktualizujPodmiotGlowny)
                     {
-                        m_WelvazaDB.F_aktualizujDanePodmiotuGlownego(podmiotSysZewn, out wynik);
+                        m_ForestDB.F_aktualizujDanePodmiotuGlownego(podmiotSysZewn, out wynik);
                         if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                         {
                             log.Error("aktualizacja danych podmiotu glownego: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
@@ -131,9 +131,9 @@ namespace Welvaza.Synchronizator
                 }
 
                 // porownanie centrali
-                if (adresSysZewn != null && adresWelvazaDB != adresSysZewn)
+                if (adresSysZewn != null && adresForestDB != adresSysZewn)
                 {
-                    m_WelvazaDB.F_aktualizujAdresCentrali(adresSysZewn, out wynik);
+                    m_ForestDB.F_aktualizujAdresCentrali(adresSysZewn, out wynik);
                     if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                     {
                         log.Error("aktualizacja centrali: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
@@ -143,15 +143,15 @@ namespace Welvaza.Synchronizator
                 }
                 // A null id means no main warehouse is set up for this definition, and the whole
                 // shop-address step is skipped.
-                int? idMagazynSysZewn = m_WelvazaDB.F_zwrocIdMagazynuGlownego(definicja, out wynik);
+                int? idMagazynSysZewn = m_ForestDB.F_zwrocIdMagazynuGlownego(definicja, out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                 {
-                    log.Error("pobieranie id magazynu glownego " + Welvaza.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
+                    log.Error("pobieranie id magazynu glownego " + Forest.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
                     if (raport != null)
                     {
                         raport.DanePodmiotu = SyncStatusEnum.Blad;
                         raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - przerwano synchronizację danych sklepu.";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
@@ -161,7 +161,7 @@ namespace Welvaza.Synchronizator
                 {
                     // The shop guid must exist before any shop address is read or written; without
                     // it the run stops through the catch and the report is marked as an error.
-                    if(this.m_WelvazaDB.F_zwrocGuidSklepu() == null)
+                    if(this.m_ForestDB.F_zwrocGuidSklepu() == null)
                     {
                         throw new InvalidOperationException("Nie ustawiono identyfikatora sklepu - synchronizacja nie jest możliwa");
                     }
@@ -174,22 +174,22 @@ namespace Welvaza.Synchronizator
                         {
                             raport.DanePodmiotu = SyncStatusEnum.Blad;
                             raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - przerwano synchronizację danych sklepu.";
-                            m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                            m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                         }
                         return;
                     }
 
                     // Address 0 is the head office and 1 is the shop, in the same local address
                     // lookup.
-                    Adres adresMagazynWelvazaDB = m_WelvazaDB.F_pobierzDaneAdresu(1, out wynik);
+                    Adres adresMagazynForestDB = m_ForestDB.F_pobierzDaneAdresu(1, out wynik);
                     if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                     {
-                        log.Error("pobieranie adresu sklepu " + Welvaza.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
+                        log.Error("pobieranie adresu sklepu " + Forest.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
                         if (raport != null)
                         {
                             raport.DanePodmiotu = SyncStatusEnum.Blad;
                             raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - przerwano synchronizację danych sklepu.";
-                            m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                            m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                         }
                         return;
                     }
@@ -199,13 +199,13 @@ namespace Welvaza.Synchronizator
                     if (adresMagazynSysZewn != null)
                     {
                         /* Welvaza DB posiada dane sklepu */
-                        if (adresMagazynWelvazaDB != null)
+                        if (adresMagazynForestDB != null)
                         {
                             /* dane sklepu sys. zewn. są inne niż Welvaza DB  */
-                            if (idMagazynSysZewn != null && adresMagazynWelvazaDB != adresMagazynSysZewn)
+                            if (idMagazynSysZewn != null && adresMagazynForestDB != adresMagazynSysZewn)
                             {
                                 // aktualizacja danych sklepu glownego
-                                m_SystemZewnDB.F_aktualizujDaneMagazynuGlownego(adresMagazynWelvazaDB, (int)idMagazynSysZewn, out wynik);
+                                m_SystemZewnDB.F_aktualizujDaneMagazynuGlownego(adresMagazynForestDB, (int)idMagazynSysZewn, out wynik);
                                 if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                                 {
                                     log.Error("aktualizacja adresu magazynu sys. zewn.: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
@@ -216,10 +216,10 @@ namespace Welvaza.Synchronizator
                         }
                         else
                         {
-                            m_WelvazaDB.F_wstawAdresSklepu(adresMagazynSysZewn, out wynik);
+                            m_ForestDB.F_wstawAdresSklepu(adresMagazynSysZewn, out wynik);
                             if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                             {
-                                log.Error("aktualizacja adresu sklepu " + Welvaza.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
+                                log.Error("aktualizacja adresu sklepu " + Forest.Common.Global.ApplicationName + ": " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
                                 raport.DanePodmiotuInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - błedy podczas wstawiana adresu sklepu.";
                                 wynikZapisywanie = false;
                             }
@@ -236,7 +236,7 @@ namespace Welvaza.Synchronizator
                     else
                         raport.DanePodmiotu = SyncStatusEnum.Blad;
 
-                    m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                    m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                 }
             }
             catch (Exception ex)
@@ -247,7 +247,7 @@ namespace Welvaza.Synchronizator
                 {
                     raport.DanePodmiotu = SyncStatusEnum.Blad;
                     raport.DanePodmiotuInfo += ex.Message;
-                    m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                    m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                 }
                 else
                 {
@@ -307,24 +307,24 @@ namespace Welvaza.Synchronizator
                     {
                         raport.Kontrahenci = SyncStatusEnum.Blad;
                         raport.KontrahenciInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - przerwano synchronizację kontrahentów";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
 
                 // zbieranie danych wszystkich kontrahentów do porównania z kontrahentami systemu zewnetrznego
-                Dictionary<int, Podmiot> listaPodmiotowWelvazaDB = new Dictionary<int, Podmiot>();
+                Dictionary<int, Podmiot> listaPodmiotowForestDB = new Dictionary<int, Podmiot>();
 
                 // pobieranie danych wszystkich kontrahentów
-                listaPodmiotowWelvazaDB = m_WelvazaDB.F_pobierzDanePodmiotow("podmioty", KluczEnum.IdZewn, out wynik);
+                listaPodmiotowForestDB = m_ForestDB.F_pobierzDanePodmiotow("podmioty", KluczEnum.IdZewn, out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                 {
-                    log.Error("pobieranie kontrahentow " + Welvaza.Common.Global.ApplicationName + ":" + wynik.Komunikat + " " + wynik.ZapytanieSQL);
+                    log.Error("pobieranie kontrahentow " + Forest.Common.Global.ApplicationName + ":" + wynik.Komunikat + " " + wynik.ZapytanieSQL);
                     if (raport != null)
                     {
                         raport.Kontrahenci = SyncStatusEnum.Blad;
                         raport.KontrahenciInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - przerwano synchronizację kontrahentów";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
@@ -337,17 +337,17 @@ namespace Welvaza.Synchronizator
                 raport.KontrahenciInfo = "porównywanie ...";
 
                 // porownywanie kontrahentów z systemu zewn z kontrahentami w Welvaza DB
-                if (listaPodmiotowWelvazaDB.Count == 0)
+                if (listaPodmiotowForestDB.Count == 0)
                 {
                     listaPodmiotowSyncWstaw = new List<Podmiot>(listaPodmiotowSysZewn.Values);
                 }
                 else
                 {
-                    F_porownajPodmioty(listaPodmiotowWelvazaDB, listaPodmiotowSysZewn, out listaPodmiotowSyncWstaw, out listaPodmiotowSyncAktualizuj, out listaPodmiotowSyncZablokuj);
+                    F_porownajPodmioty(listaPodmiotowForestDB, listaPodmiotowSysZewn, out listaPodmiotowSyncWstaw, out listaPodmiotowSyncAktualizuj, out listaPodmiotowSyncZablokuj);
                 }
 
                 // czyszczenie niepotrzebnych danych w pamieci
-                listaPodmiotowWelvazaDB.Clear();
+                listaPodmiotowForestDB.Clear();
                 listaPodmiotowSysZewn.Clear();
                 GC.Collect();
 
@@ -356,7 +356,7 @@ namespace Welvaza.Synchronizator
                 // wstawianie nowych kontrahentów
                 if (listaPodmiotowSyncWstaw.Count > 0)
                 {
-                    m_WelvazaDB.F_wstawPodmioty(listaPodmiotowSyncWstaw, raport, out wynik);
+                    m_ForestDB.F_wstawPodmioty(listaPodmiotowSyncWstaw, raport, out wynik);
                     if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                     {
                         log.Error("wstawianie kontrahentow: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
@@ -368,7 +368,7 @@ namespace Welvaza.Synchronizator
 
                 if (listaPodmiotowSyncAktualizuj.Count > 0)
                 {
-                    m_WelvazaDB.F_aktualizujPodmioty(listaPodmiotowSyncAktualizuj, raport, out wynik);
+                    m_ForestDB.F_aktualizujPodmioty(listaPodmiotowSyncAktualizuj, raport, out wynik);
                     if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                     {
                         log.Error("aktualizacja kontrahentow: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
@@ -380,7 +380,7 @@ namespace Welvaza.Synchronizator
 
                 if (listaPodmiotowSyncZablokuj.Count > 0)
                 {
-                    m_WelvazaDB.F_zablokujPodmioty(listaPodmiotowSyncZablokuj, raport, out wynik);
+                    m_ForestDB.F_zablokujPodmioty(listaPodmiotowSyncZablokuj, raport, out wynik);
                     if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                     {
                         log.Error("blokowanie kontrahentow: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
@@ -402,14 +402,14 @@ namespace Welvaza.Synchronizator
                     {
                         raport.Kontrahenci = SyncStatusEnum.Blad;
                         raport.KontrahenciInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - przerwano synchronizację cech kontrahentów. ";
-                        m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                        m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                     }
                     return;
                 }
 
                 if (listaPodmiotCecha.Count > 0)
                 {
-                    m_WelvazaDB.F_przypiszCechyPodmiotom(listaPodmiotCecha, out wynik);
+                    m_ForestDB.F_przypiszCechyPodmiotom(listaPodmiotCecha, out wynik);
                     if (wynik.RodzajBledu != Wynik.TypBledu.BrakBledow)
                     {
                         log.Error("przypisywanie cech kontrahentom: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
@@ -426,7 +426,7 @@ namespace Welvaza.Synchronizator
                     else
                         raport.Kontrahenci = SyncStatusEnum.Blad;
 
-                    m_WelvazaDB.Synchronizacja_Raport_Popraw(raport);
+                    m_ForestDB.Synchronizacja_Raport_Popraw(raport);
 
                 }
             }
@@ -470,25 +470,25 @@ namespace Welvaza.Synchronizator
         /// from the external system are what get inserted or updated; blocked records are the local
         /// ones.
         /// </summary>
-        private void F_porownajPodmioty(Dictionary<int, Podmiot> listaPodmiotowWelvaza, Dictionary<int, Podmiot> listaPodmiotowSysZewn, out List<Podmiot> listaDoWstawienia, out List<Podmiot> listaDoAktualizacji, out List<Podmiot> listaDoZablokowania)
+        private void F_porownajPodmioty(Dictionary<int, Podmiot> listaPodmiotowForest, Dictionary<int, Podmiot> listaPodmiotowSysZewn, out List<Podmiot> listaDoWstawienia, out List<Podmiot> listaDoAktualizacji, out List<Podmiot> listaDoZablokowania)
         {
             listaDoAktualizacji = new List<Podmiot>();
             listaDoWstawienia = new List<Podmiot>();
             // Every local key starts here as a candidate for blocking; keys matched by an external
             // record are removed below, so what is left exists only locally.
-            List<int> idNieZablokowane = new List<int>(listaPodmiotowWelvaza.Keys);
+            List<int> idNieZablokowane = new List<int>(listaPodmiotowForest.Keys);
             foreach (var elementSysZewn in listaPodmiotowSysZewn)
             {
-                if (listaPodmiotowWelvaza.ContainsKey(elementSysZewn.Key))
+                if (listaPodmiotowForest.ContainsKey(elementSysZewn.Key))
                 {
-                    Podmiot elementWelvaza = listaPodmiotowWelvaza[elementSysZewn.Key];
+                    Podmiot elementForest = listaPodmiotowForest[elementSysZewn.Key];
 
                     // An update is queued when the records differ, when their pictures differ, or
                     // when a non-individual local record still has no external id; the last case
                     // forces an update even if every field matches.
-                    if (elementSysZewn.Value != elementWelvaza ||
-                        !Podmiot.F_porownajZdjeciaObj(elementSysZewn.Value, elementWelvaza) ||
-                        (!elementWelvaza.Indywidualny && !elementWelvaza.IdZewn.HasValue)     // zastosowane przez problemy synchronizacji id zewn dla dużej ilości klientów cykl. zewn.
+                    if (elementSysZewn.Value != elementForest ||
+                        !Podmiot.F_porownajZdjeciaObj(elementSysZewn.Value, elementForest) ||
+                        (!elementForest.Indywidualny && !elementForest.IdZewn.HasValue)     // zastosowane przez problemy synchronizacji id zewn dla dużej ilości klientów cykl. zewn.
                         )
                     {
                         // element znajduje się w systemie zewnetrznym i różni się od danych w welvaza, zbieranie do aktualizacji
@@ -511,9 +511,9 @@ namespace Welvaza.Synchronizator
             {
                 // Only active individual customers are blocked; non-individual records and already
                 // inactive ones that vanished externally are left as they are.
-                if (listaPodmiotowWelvaza[idPodmiot].Indywidualny == true && listaPodmiotowWelvaza[idPodmiot].Aktywny == true)
+                if (listaPodmiotowForest[idPodmiot].Indywidualny == true && listaPodmiotowForest[idPodmiot].Aktywny == true)
                 {
-                    listaDoZablokowania.Add(listaPodmiotowWelvaza[idPodmiot]);
+                    listaDoZablokowania.Add(listaPodmiotowForest[idPodmiot]);
                 }
             }
         }

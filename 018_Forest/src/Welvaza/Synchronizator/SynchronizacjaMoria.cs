@@ -14,9 +14,9 @@ using InsERT.Moria.ModelDanych;
 using ZenleZa.Mox.Product;
 using ZenleZa.Mox.Runtime;
 using InsERT.Moria.Logistyka;
-using Welvaza.Synchronizator.Interfejsy;
+using Forest.Synchronizator.Interfejsy;
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
     /// <summary>
     /// Acts as the host application for the nexo runtime, so it implements IApplication alongside
@@ -31,7 +31,7 @@ namespace Welvaza.Synchronizator
         /// <summary>
         /// Passes true as the third base argument.
         /// </summary>
-        public SynchronizacjaMoria(WelvazaDB welvazaBD, ISystemZewnetrznyDbHandler sysZewnBD) : base(welvazaBD, sysZewnBD, true)
+        public SynchronizacjaMoria(ForestDB welvazaBD, ISystemZewnetrznyDbHandler sysZewnBD) : base(welvazaBD, sysZewnBD, true)
         {
         }
 

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Welvaza.Common.DB;
-using Welvaza.Obiekty;
+using Forest.Common.DB;
+using Forest.Obiekty;
 using log4net;
-using Welvaza.Synchronizacja.Wspolne;
+using Forest.Synchronizacja.Wspolne;
 using System.Data.SqlClient;
-using Welvaza.Common;
-using Welvaza.Synchronizator.Interfejsy;
+using Forest.Common;
+using Forest.Synchronizator.Interfejsy;
 
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
     /// <summary>
     /// Shared base for handlers of one external system database: keeps the settings, tests the

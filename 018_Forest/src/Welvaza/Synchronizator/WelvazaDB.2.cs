@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Welvaza.Common.DB;
+using Forest.Common.DB;
 using System.Data;
 using System.Drawing;
-using Welvaza.Obiekty;
-using Welvaza.Common;
+using Forest.Obiekty;
+using Forest.Common;
 using log4net;
 using System.IO;
 using System.Drawing.Imaging;
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
-  public partial class WelvazaDB
+  public partial class ForestDB
   {
     /// <summary>
     /// Pobiera informację o głównym cenniku

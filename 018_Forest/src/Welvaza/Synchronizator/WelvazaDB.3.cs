@@ -1,13 +1,13 @@
-using Welvaza.Common.DB;
+using Forest.Common.DB;
 using log4net;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
-    public partial class WelvazaDB
+    public partial class ForestDB
     {
         #region Stany innych magazynow można wstawic lub update'owac
 
@@ -18,7 +18,7 @@ namespace Welvaza.Synchronizator
         /// <param name="listaStanowMagazynow">Lista stanów (towar, magazyn, ilość)</param>
         /// <param name="raport">Raport z synchronizacji</param>
         /// <param name="wynik">Wynik</param>
-        public void F_wstawStanyInnychMagazynow(List<Welvaza.Obiekty.Magazyn> magazyny, List<Tuple<int, int, decimal>> listaStanowMagazynow, Welvaza.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
+        public void F_wstawStanyInnychMagazynow(List<Forest.Obiekty.Magazyn> magazyny, List<Tuple<int, int, decimal>> listaStanowMagazynow, Forest.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -44,7 +44,7 @@ namespace Welvaza.Synchronizator
                     zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                     SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
                     m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                    m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                    m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                     try
                     {
                         m_cmd.Parameters.Clear();
@@ -96,7 +96,7 @@ namespace Welvaza.Synchronizator
         /// <param name="listaStanowMagazynow">Lista stanów (towar, magazyn, ilość)</param>
         /// <param name="raport">Raport z synchronizacji</param>
         /// <param name="wynik">Wynik</param>
-        public void F_aktualizujStanyInnychMagazynow(List<Welvaza.Obiekty.Magazyn> magazyny, List<Tuple<int, int, decimal>> listaStanowMagazynow, Welvaza.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
+        public void F_aktualizujStanyInnychMagazynow(List<Forest.Obiekty.Magazyn> magazyny, List<Tuple<int, int, decimal>> listaStanowMagazynow, Forest.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -118,7 +118,7 @@ namespace Welvaza.Synchronizator
                     zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                     SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
                     m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                    m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                    m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                     try
                     {
                         m_cmd.Parameters.Clear();
@@ -161,7 +161,7 @@ namespace Welvaza.Synchronizator
         }
         #endregion
 
-        private void wstawDateStanyInnychMagazynow(List<Welvaza.Obiekty.Magazyn> magazyny, out Wynik wynik)
+        private void wstawDateStanyInnychMagazynow(List<Forest.Obiekty.Magazyn> magazyny, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -177,13 +177,13 @@ namespace Welvaza.Synchronizator
                 // An empty magazyny list opens and closes a connection and writes nothing. A
                 // failure for one warehouse is only logged, and the loop goes on with the next
                 // one.
-                foreach (Welvaza.Obiekty.Magazyn magazyn in magazyny)
+                foreach (Forest.Obiekty.Magazyn magazyn in magazyny)
                 {
                     nazwaZapytania = "DodajDatyStanow";
                     zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                     SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
                     m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                    m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                    m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                     try
                     {
                         // The timestamp is taken from DateTime.Now for each warehouse in turn, so
@@ -230,7 +230,7 @@ namespace Welvaza.Synchronizator
         /// <param name="listaStanowMagazynow">Lista stanów (towar, magazyn, ilość) do usunięcia</param>
         /// <param name="raport">Raport synchronizacji</param>
         /// <param name="wynik">Wynik operacji</param>
-        public void F_usunStanyInnychMagazynow(List<Tuple<int, int, decimal>> listaStanowMagazynow, Welvaza.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
+        public void F_usunStanyInnychMagazynow(List<Tuple<int, int, decimal>> listaStanowMagazynow, Forest.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -252,7 +252,7 @@ namespace Welvaza.Synchronizator
                     zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                     SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
                     m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                    m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                    m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                     try
                     {
                         m_cmd.Parameters.Clear();
@@ -290,7 +290,7 @@ namespace Welvaza.Synchronizator
         #endregion
 
         #region Wstawianie użytkowników
-        public void F_wstawUzytkownikow(List<Welvaza.Obiekty.Uzytkownik> listaUzytkownikow, Welvaza.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
+        public void F_wstawUzytkownikow(List<Forest.Obiekty.Uzytkownik> listaUzytkownikow, Forest.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -303,22 +303,22 @@ namespace Welvaza.Synchronizator
                 m_connection = new SqlConnection((String)settings.ConnectionString);
                 m_connection.Open();
 
-                foreach (Welvaza.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
+                foreach (Forest.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
                 {
                     nazwaZapytania = "UzytkownicyWstaw";
                     zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                     SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
                     m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                    m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                    m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
 					// An empty entry is created before the try so that the catch block can always
 					// set its status. It is sent to the report only when raport is not null.
-					Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raportWpis = new Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis();
+					Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raportWpis = new Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis();
 
                     try
                     {
                         if (raport != null)
                         { 
-                            raportWpis = new Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis(raport.Id, uzytkownik.Id, uzytkownik.ImieNazwisko, Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis.UzytkownikSyncEnum.PobieranieWSTAW, Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.WTrakcie,null);
+                            raportWpis = new Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis(raport.Id, uzytkownik.Id, uzytkownik.ImieNazwisko, Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis.UzytkownikSyncEnum.PobieranieWSTAW, Forest.Synchronizacja.Wspolne.SyncStatusEnum.WTrakcie,null);
                             SyncRaport_Uzytkownik_NowyWpis(raportWpis);
                         }
 
@@ -354,7 +354,7 @@ namespace Welvaza.Synchronizator
                         zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                         m_cmd = new SqlCommand(zapytanie, m_connection);
                         m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                        m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                        m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                         m_cmd.Parameters.AddWithValue("@uzytkownikId", uzytkownik.Id);
                         m_cmd.ExecuteNonQuery();
                         //Wstawienie uprawnień
@@ -362,13 +362,13 @@ namespace Welvaza.Synchronizator
                         zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                         m_cmd = new SqlCommand(zapytanie, m_connection);
                         m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                        m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                        m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                         m_cmd.Parameters.AddWithValue("@uzytkownikId", uzytkownik.Id);
                         // The command is built once with a typed @uprawnienieId. Only its value
                         // changes on each pass, so one user with many permissions reuses a single
                         // command. An empty permission list leaves the user with no permissions.
                         m_cmd.Parameters.Add("@uprawnienieId", System.Data.SqlDbType.Int);
-                        foreach (Welvaza.Obiekty.UprawnienieSystemHandlowy u in uzytkownik.Uprawnienia.UprawnieniaSystemHandlowy)
+                        foreach (Forest.Obiekty.UprawnienieSystemHandlowy u in uzytkownik.Uprawnienia.UprawnieniaSystemHandlowy)
                         {
                             m_cmd.Parameters["@uprawnienieId"].Value = u.Id;
                             m_cmd.ExecuteNonQuery();
@@ -376,7 +376,7 @@ namespace Welvaza.Synchronizator
 
                         if (raport != null)
                         {
-                            raportWpis.Status = Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.Ok;
+                            raportWpis.Status = Forest.Synchronizacja.Wspolne.SyncStatusEnum.Ok;
                             SyncRaport_Uzytkownik_PoprawWpis(raportWpis);
                         }
                     }
@@ -385,7 +385,7 @@ namespace Welvaza.Synchronizator
                         log.Error("wstawianie uzytkownikow - uzytkownik " + uzytkownik.ImieNazwisko, e);
                         if (raport != null)
                         {
-                            raportWpis.Status = Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.Blad;
+                            raportWpis.Status = Forest.Synchronizacja.Wspolne.SyncStatusEnum.Blad;
                             raportWpis.Blad = e.Message;
                             SyncRaport_Uzytkownik_PoprawWpis(raportWpis);
                         }
@@ -414,7 +414,7 @@ namespace Welvaza.Synchronizator
             }
         }
 
-        public void F_aktualizujUzytkownikow(List<Welvaza.Obiekty.Uzytkownik> listaUzytkownikow, Welvaza.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
+        public void F_aktualizujUzytkownikow(List<Forest.Obiekty.Uzytkownik> listaUzytkownikow, Forest.Synchronizacja.Wspolne.SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -427,7 +427,7 @@ namespace Welvaza.Synchronizator
                 m_connection = new SqlConnection((String)settings.ConnectionString);
                 m_connection.Open();
 
-                foreach (Welvaza.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
+                foreach (Forest.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
                 {
                     // Unlike the insert, the update sends the user's own Status and has no @idZewn
                     // parameter.
@@ -435,14 +435,14 @@ namespace Welvaza.Synchronizator
                     zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                     SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
                     m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                    m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
-					Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raportWpis = new Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis();
+                    m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+					Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raportWpis = new Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis();
 
                     try
                     {
                         if (raport != null)
                         {
-                            raportWpis = new Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis(raport.Id, uzytkownik.Id, uzytkownik.ImieNazwisko, Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis.UzytkownikSyncEnum.PobieranieAKTUALIZACJA, Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.WTrakcie, null);
+                            raportWpis = new Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis(raport.Id, uzytkownik.Id, uzytkownik.ImieNazwisko, Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis.UzytkownikSyncEnum.PobieranieAKTUALIZACJA, Forest.Synchronizacja.Wspolne.SyncStatusEnum.WTrakcie, null);
                             SyncRaport_Uzytkownik_NowyWpis(raportWpis);
                         }
 
@@ -471,7 +471,7 @@ namespace Welvaza.Synchronizator
                         zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                         m_cmd = new SqlCommand(zapytanie, m_connection);
                         m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                        m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                        m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                         m_cmd.Parameters.AddWithValue("@uzytkownikId", uzytkownik.Id);
                         m_cmd.ExecuteNonQuery();
                         //Wstawienie uprawnień
@@ -479,10 +479,10 @@ namespace Welvaza.Synchronizator
                         zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                         m_cmd = new SqlCommand(zapytanie, m_connection);
                         m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                        m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                        m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                         m_cmd.Parameters.AddWithValue("@uzytkownikId", uzytkownik.Id);
                         m_cmd.Parameters.Add("@uprawnienieId", System.Data.SqlDbType.Int);
-                        foreach (Welvaza.Obiekty.UprawnienieSystemHandlowy u in uzytkownik.Uprawnienia.UprawnieniaSystemHandlowy)
+                        foreach (Forest.Obiekty.UprawnienieSystemHandlowy u in uzytkownik.Uprawnienia.UprawnieniaSystemHandlowy)
                         {
                             m_cmd.Parameters["@uprawnienieId"].Value = u.Id;
                             m_cmd.ExecuteNonQuery();
@@ -490,7 +490,7 @@ namespace Welvaza.Synchronizator
 
                         if (raport != null)
                         {
-                            raportWpis.Status = Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.Ok;
+                            raportWpis.Status = Forest.Synchronizacja.Wspolne.SyncStatusEnum.Ok;
                             SyncRaport_Uzytkownik_PoprawWpis(raportWpis);
                         }
                     }
@@ -499,7 +499,7 @@ namespace Welvaza.Synchronizator
                         log.Error("aktualizacja uzytkownikow - uzytkownik " + uzytkownik.ImieNazwisko, e);
                         if (raport != null)
                         {
-                            raportWpis.Status = Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.Blad;
+                            raportWpis.Status = Forest.Synchronizacja.Wspolne.SyncStatusEnum.Blad;
                             raportWpis.Blad = e.Message;
                             SyncRaport_Uzytkownik_PoprawWpis(raportWpis);
                         }
@@ -534,7 +534,7 @@ namespace Welvaza.Synchronizator
         /// Blokuje użytkowników o podanych ID
         /// </summary>
         /// <param name="listaUzytkownikow">Lista użytkowników do zablokowania</param>
-        public void F_zablokujUzytkownikow(List<Welvaza.Obiekty.Uzytkownik> listaUzytkownikow, Welvaza.Synchronizacja.Wspolne.SyncRaport raport, Welvaza.Common.SystemZewnetrzny system, out Wynik wynik)
+        public void F_zablokujUzytkownikow(List<Forest.Obiekty.Uzytkownik> listaUzytkownikow, Forest.Synchronizacja.Wspolne.SyncRaport raport, Forest.Common.SystemZewnetrzny system, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -552,24 +552,24 @@ namespace Welvaza.Synchronizator
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
                 SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
                 m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
 
-                foreach (Welvaza.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
+                foreach (Forest.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
                 {
                     // For this external system a block means deletion, so Usuniety is forced to
                     // true on the passed object, and the caller sees that change. For other
                     // systems the flag is sent as it already stands.
-                    if (system == Welvaza.Common.SystemZewnetrzny.Traders)
+                    if (system == Forest.Common.SystemZewnetrzny.Traders)
                     {    //Traders usuwa użytkownika
                         uzytkownik.Usuniety = true;
                     }
 
-					Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raportWpis = new Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis();
+					Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raportWpis = new Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis();
                     try
                     {
                         if (raport != null)
                         {
-                            raportWpis = new Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis(raport.Id, uzytkownik.Id, uzytkownik.ImieNazwisko, Welvaza.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis.UzytkownikSyncEnum.PobieranieZABLOKUJ, Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.WTrakcie, null);
+                            raportWpis = new Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis(raport.Id, uzytkownik.Id, uzytkownik.ImieNazwisko, Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis.UzytkownikSyncEnum.PobieranieZABLOKUJ, Forest.Synchronizacja.Wspolne.SyncStatusEnum.WTrakcie, null);
                             SyncRaport_Uzytkownik_NowyWpis(raportWpis);
                         }
 
@@ -581,7 +581,7 @@ namespace Welvaza.Synchronizator
 
                         if (raport != null)
                         {
-                             raportWpis.Status = Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.Ok;
+                             raportWpis.Status = Forest.Synchronizacja.Wspolne.SyncStatusEnum.Ok;
                             SyncRaport_Uzytkownik_PoprawWpis(raportWpis);
                         }
                     }
@@ -590,7 +590,7 @@ namespace Welvaza.Synchronizator
                         log.Error("blokowanie uzytkownikow - uzytkownik " + uzytkownik.ImieNazwisko, e);
                         if (raport != null)
                         {
-                             raportWpis.Status = Welvaza.Synchronizacja.Wspolne.SyncStatusEnum.Blad;
+                             raportWpis.Status = Forest.Synchronizacja.Wspolne.SyncStatusEnum.Blad;
                              raportWpis.Blad = e.Message;
                             SyncRaport_Uzytkownik_PoprawWpis(raportWpis);
                         }
@@ -622,7 +622,7 @@ namespace Welvaza.Synchronizator
 
         #region Dane firmy
 
-        public void F_aktualizujDanePodmiotuGlownego(Welvaza.Obiekty.Podmiot podmiotGlowny, out Wynik wynik)
+        public void F_aktualizujDanePodmiotuGlownego(Forest.Obiekty.Podmiot podmiotGlowny, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -639,7 +639,7 @@ namespace Welvaza.Synchronizator
                 SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
 
                 m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
 
                 m_cmd.Parameters.Clear();
                 m_cmd.Parameters.AddWithValue("@nazwa", podmiotGlowny.Nazwa);
@@ -681,7 +681,7 @@ namespace Welvaza.Synchronizator
 
         #region Adres
 
-        public void F_aktualizujAdresCentrali(Welvaza.Obiekty.Adres adres, out Wynik wynik)
+        public void F_aktualizujAdresCentrali(Forest.Obiekty.Adres adres, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -698,7 +698,7 @@ namespace Welvaza.Synchronizator
                 SqlCommand m_cmd = new SqlCommand(zapytanie, m_connection);
 
                 m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
 
                 m_cmd.Parameters.Clear();
                 m_cmd.Parameters.AddWithValue("@telefon", adres.Telefon);
@@ -744,7 +744,7 @@ namespace Welvaza.Synchronizator
         /// connection with no transaction, so a failure in the second command leaves an inserted
         /// address that nothing refers to.
         /// </summary>
-        public void F_wstawAdresSklepu(Welvaza.Obiekty.Adres adres, out Wynik wynik)
+        public void F_wstawAdresSklepu(Forest.Obiekty.Adres adres, out Wynik wynik)
         {
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BrakBledu;
@@ -767,10 +767,10 @@ namespace Welvaza.Synchronizator
                 SqlCommand m_cmd2 = new SqlCommand(zapytanie2, m_connection);
 
                 m_cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
-                m_cmd.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                m_cmd.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
 
                 m_cmd2.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania2).TypZapytania;
-                m_cmd2.CommandTimeout = Welvaza.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
+                m_cmd2.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
 
                 m_cmd.Parameters.Clear();
                 m_cmd.Parameters.AddWithValue("@telefon", adres.Telefon);

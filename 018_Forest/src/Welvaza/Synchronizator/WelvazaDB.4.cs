@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Data;
-using Welvaza.Obiekty;
-using Welvaza.Common;
-using Welvaza.Common.DB;
+using Forest.Obiekty;
+using Forest.Common;
+using Forest.Common.DB;
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
-    public partial class WelvazaDB
+    public partial class ForestDB
     {
         /// <summary>
         /// Builds every goods receipt waiting for synchronisation, each with its line items already

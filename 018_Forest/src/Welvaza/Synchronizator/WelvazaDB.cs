@@ -1,17 +1,17 @@
-using Welvaza.Common;
-using Welvaza.Common.DB;
-using Welvaza.Obiekty;
-using Welvaza.Synchronizacja.Wspolne;
+using Forest.Common;
+using Forest.Common.DB;
+using Forest.Obiekty;
+using Forest.Synchronizacja.Wspolne;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 
-namespace Welvaza.Synchronizator
+namespace Forest.Synchronizator
 {
     /// <summary>
     /// Klasa służąca do operacji związanych  bazą danych sklepu (Gestor).
     /// </summary>
-    public partial class WelvazaDB
+    public partial class ForestDB
     {
         // ------------------------------------------------------------------
         #region Pobieranie danych z bazy

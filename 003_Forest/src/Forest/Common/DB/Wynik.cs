@@ -12,6 +12,7 @@ namespace Forest.Common.DB
             BrakPolaczenia = 1,
             BladSQL = 2,
             BrakZapytania = 3,
+            BladSocketa = 4,
         }
 
         private TypBledu m_rodzajBledu;

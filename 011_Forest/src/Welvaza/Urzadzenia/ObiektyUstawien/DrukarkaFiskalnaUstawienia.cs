@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using MiviNor;
-using Welvaza.Obiekty.Narzedzia;
+using Forest.Obiekty.Narzedzia;
 using System.Windows.Forms;
 using System.Reflection;
-using Welvaza.Fiskalizacja.Wspolne;
+using Forest.Fiskalizacja.Wspolne;
 
-using Welvaza.Urzadzenia.ObiektyUstawien;
+using Forest.Urzadzenia.ObiektyUstawien;
 
-namespace Welvaza.Urzadzenia.ObiektyUstawien
+namespace Forest.Urzadzenia.ObiektyUstawien
 {
     [TypeConverter(typeof(ExpandableObjectConverter))]
 	public class DrukarkaFiskalnaUstawienia : IMemento, IComparable<DrukarkaFiskalnaUstawienia>, IIdentyfikowalny, IComparable

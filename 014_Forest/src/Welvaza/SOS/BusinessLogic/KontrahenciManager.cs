@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Welvaza.Obiekty;
+using Forest.Obiekty;
 using SOSDataProvider;
-using Welvaza.Synchronizacja.Wspolne;
+using Forest.Synchronizacja.Wspolne;
 
-namespace Welvaza.SOS.BusinessLogic
+namespace Forest.SOS.BusinessLogic
 {
     /// <summary>
     /// Keeps the last filter and search in fields so repeated calls with the same arguments return

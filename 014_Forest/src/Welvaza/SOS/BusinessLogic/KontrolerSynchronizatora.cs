@@ -9,18 +9,18 @@ using System.Threading;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Collections;
-using Welvaza.Common.DB;
+using Forest.Common.DB;
 using log4net;
 using SOSDataProvider;
-using Welvaza.Common;
-using Welvaza.Synchronizacja.Wspolne;
-using Welvaza.Obiekty;
+using Forest.Common;
+using Forest.Synchronizacja.Wspolne;
+using Forest.Obiekty;
 using Common;
 using ZenleZa.Mox.ExternalLauncher;
-using Welvaza.Licencje;
+using Forest.Licencje;
 using System.Windows.Forms;
 
-namespace Welvaza.SOS.BusinessLogic
+namespace Forest.SOS.BusinessLogic
 { // KontrolerSynchronizatora
   // ******************************************************************************************************************
     public class KontrolerSynchronizatora
@@ -257,7 +257,7 @@ namespace Welvaza.SOS.BusinessLogic
                             
                             // sprawdź czy usługa działa w modelu centralnym - jeżeli tak a silnik w trybie samodzielnym to wtedy ma przerwać działanie.
                             if (m_syncObject.DzialaWModeluCentralnym())
-                            { if (m_zarzadzanie.ParametrySystemu.KontrolerSynchronizacji == ParametrySystemu.KontrolerSynchronizacjiEnum.WelvazaSynchronizacja)
+                            { if (m_zarzadzanie.ParametrySystemu.KontrolerSynchronizacji == ParametrySystemu.KontrolerSynchronizacjiEnum.ForestSynchronizacja)
                               { // czyli - na usłudce działa syncho joba zewnętrznym - a tu próbujemy załączyć silnik
                                 ProcesZatrzymujacy();
                                 m_status = StatusEnum.zatrzymany;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Welvaza.Obiekty;
-using Welvaza.Urzadzenia.ObiektyUstawien;
-using Welvaza.Obiekty.BilansOpakowan;
+using Forest.Obiekty;
+using Forest.Urzadzenia.ObiektyUstawien;
+using Forest.Obiekty.BilansOpakowan;
 using SOSDataProvider;
 
-namespace Welvaza.SOS.BusinessLogic
+namespace Forest.SOS.BusinessLogic
 {
     /// <summary>
     /// Thin layer over DbAPI; operations that record who acted take the logged-in user's Id from

@@ -27,12 +27,8 @@ using Forest.Obiekty.Raporty.ObrotZakupow;
 
 namespace Forest.Presenter.Base
 {
-    [Serializable]
     public partial class Presenter : ForestDialog, IPresenterInterface, IMessageFilter
     {
-        private LogikaBiznesowa.LogikaBiznesowa m_logikaBiznesowa;
-        private WzorzecHandler m_wzorzecHandler;
-        private DrukarkaTekstowa m_drukarkaTekstowa;
 
         #region Fiskalizacja
         /// <summary>

@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.Drawing;
 
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     /// <summary>
     /// Layout keeps the picture at the left edge and gives the rest of the width to the HTML
     /// template browser.
     /// </summary>
-    public class DrugiEkran : MiviNor.WelvazaDialog
+    public class DrugiEkran : MiviNor.ForestDialog
     {
         #region Konstruktory
 
@@ -109,7 +109,7 @@ namespace Welvaza.Presenter.Base
         private void InitializeComponent()
         {
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.welvazaPanel1 = new MiviNor.WelvazaPanel();
+            this.welvazaPanel1 = new MiviNor.ForestPanel();
             this.c_przegladarkaSzablonu = new System.Windows.Forms.WebBrowser();
             ((ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.welvazaPanel1.SuspendLayout();
@@ -185,7 +185,7 @@ namespace Welvaza.Presenter.Base
         private Size m_rozmiarOknaKasjera;
         private Image m_zdjecie;
         private System.Windows.Forms.PictureBox pictureBox1;
-        private MiviNor.WelvazaPanel welvazaPanel1;
+        private MiviNor.ForestPanel welvazaPanel1;
         private System.Windows.Forms.WebBrowser c_przegladarkaSzablonu;
         private IContainer components = null;
         #endregion Zmienne

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     /// <summary>
     /// Static log, opened lazily on the first message and shared by every caller through one

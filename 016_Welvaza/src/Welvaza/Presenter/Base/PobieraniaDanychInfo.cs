@@ -1,8 +1,9 @@
 using Common;
 using System;
 using System.Collections.Generic;
+using Forest.Common.DB;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     /// <summary>
     /// State of one data download: flags, result list, timing and retry count. The class enforces

@@ -1,39 +1,39 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using Welvaza.Kontrolki.Final.Logowanie;
+using Forest.Kontrolki.Final.Logowanie;
 using Kontrolki;
-using Welvaza.Kontrolki.Final.Inne;
-using Welvaza.Kontrolki.Final.Bilans;
+using Forest.Kontrolki.Final.Inne;
+using Forest.Kontrolki.Final.Bilans;
 using MiviNor;
-using Welvaza.Czytnik;
-using Welvaza.Wydruki;
-using Welvaza.Wydruki.Final;
-using Welvaza.Obiekty;
-using Welvaza.Obiekty.Final.Sprzedaz;
-using Welvaza.SqlGenerator;
-using Welvaza.Common.Logowanie;
-using Welvaza.Urzadzenia.WyjatkiUrzadzen;
-using Welvaza.Urzadzenia;
-using Welvaza.DataBaseManager;
-using Welvaza.Common;
-using Welvaza.Common.Drukowanie2;
-using Welvaza.Common.Zapisywanie;
+using Forest.Czytnik;
+using Forest.Wydruki;
+using Forest.Wydruki.Final;
+using Forest.Obiekty;
+using Forest.Obiekty.Final.Sprzedaz;
+using Forest.SqlGenerator;
+using Forest.Common.Logowanie;
+using Forest.Urzadzenia.WyjatkiUrzadzen;
+using Forest.Urzadzenia;
+using Forest.DataBaseManager;
+using Forest.Common;
+using Forest.Common.Drukowanie2;
+using Forest.Common.Zapisywanie;
 using System.Data.SqlClient;
 using Kontrolki.DataNaPodstawieSzablonu;
-using Welvaza.LogikaBiznesowa;
-using Welvaza.DataBaseManager.ZapytaniaSQL;
-using Welvaza.ParserRaportow;
-using Welvaza.Common.Zaglada;
-using Welvaza.Kontrolki.Final.Sprzedaz;
-using Welvaza.Zasoby;
-using Welvaza.Common.Parsowanie;
-using Welvaza.CentrumPowiadomien;
-using Welvaza.Common.Fonty;
+using Forest.LogikaBiznesowa;
+using Forest.DataBaseManager.ZapytaniaSQL;
+using Forest.ParserRaportow;
+using Forest.Common.Zaglada;
+using Forest.Kontrolki.Final.Sprzedaz;
+using Forest.Zasoby;
+using Forest.Common.Parsowanie;
+using Forest.CentrumPowiadomien;
+using Forest.Common.Fonty;
 using System.Diagnostics.Contracts;
-using Welvaza.Common.Hackius;
+using Forest.Common.Hackius;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     /// <summary>
     /// Czesc kod odpowiedzialny za przechwytywanie klawiszy itp.
@@ -149,7 +149,7 @@ namespace Welvaza.Presenter.Base
         /// <summary>
         /// Records the working state on the dialog and in the context before the dialog is shown.
         /// </summary>
-        private void F_wyswietlDialog(WelvazaDialog dialog, StanDzialaniaEnum stanDzialania, bool pelnyEkran, Nullable<Point> lokalizacja, bool modalny)
+        private void F_wyswietlDialog(ForestDialog dialog, StanDzialaniaEnum stanDzialania, bool pelnyEkran, Nullable<Point> lokalizacja, bool modalny)
         {
             dialog.ZmienilStanDzialnia = true;
             Kontekst.KontekstInstance.StanDzialania = stanDzialania;
@@ -164,8 +164,8 @@ namespace Welvaza.Presenter.Base
         {
             // Controls that are not a WelvazaDialog are ignored without any message. Dialogs
             // shown through here are always modal.
-            if (!(dialog is WelvazaDialog)) return;
-            WelvazaDialog welvazaDialog = (WelvazaDialog)dialog;
+            if (!(dialog is ForestDialog)) return;
+            ForestDialog welvazaDialog = (ForestDialog)dialog;
             F_wyswietlDialog(welvazaDialog, pelnyEkran, lokalizacja, true);
         }
 
@@ -173,7 +173,7 @@ namespace Welvaza.Presenter.Base
         /// Pushes the dialog onto the stack of shown dialogs and displays it. Returns false without
         /// showing when a modal request targets the top dialog or one that is already displayed.
         /// </summary>
-        private bool F_wyswietlDialog(WelvazaDialog dialog,bool pelnyEkran,Nullable<Point> lokalizacja,bool modalny)
+        private bool F_wyswietlDialog(ForestDialog dialog,bool pelnyEkran,Nullable<Point> lokalizacja,bool modalny)
         {
             bool zamienka = false;
             // zamienka means the dialog is already on top of the stack, so it is made visible
@@ -247,7 +247,7 @@ namespace Welvaza.Presenter.Base
                 dialog.KeyDown += new KeyEventHandler(DialogKeyDown);
                 dialog.KeyPress += new KeyPressEventHandler(DialogKeyPress);
                 dialog.KeyUp += new KeyEventHandler(DialogKeyUp);
-                dialog.Closing += new WelvazaDialog.ClosingDelegat(dialog_Closing);
+                dialog.Closing += new ForestDialog.ClosingDelegat(dialog_Closing);
                 dialog.SubskrybujeZdarzenia = true;
                 dialog.Activated += new EventHandler(dialog_Activated);
                 dialog.Deactivate += new EventHandler(dialog_Deactivate);

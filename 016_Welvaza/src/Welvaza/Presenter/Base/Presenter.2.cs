@@ -1,4 +1,4 @@
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     #region References
 
@@ -10,19 +10,19 @@ namespace Welvaza.Presenter.Base
     using System.Windows.Forms;
     using Common;
     using MiviNor;
-    using Welvaza.Drukowanie;
-    using Welvaza.Formularze.Ankietowe;
-    using Welvaza.Formularze.Sprzedaz;
-    using Welvaza.Kontrolki.Final.Baza;
-    using Welvaza.Kontrolki.Final.Inne;
-    using Welvaza.Kontrolki.Final.Sprzedaz;
-    using Welvaza.Ustawienia;
+    using Forest.Drukowanie;
+    using Forest.Formularze.Ankietowe;
+    using Forest.Formularze.Sprzedaz;
+    using Forest.Kontrolki.Final.Baza;
+    using Forest.Kontrolki.Final.Inne;
+    using Forest.Kontrolki.Final.Sprzedaz;
+    using Forest.Ustawienia;
     using LogikaBiznesowa;
     using Obiekty;
 
     #endregion
     
-    public partial class Presenter : WelvazaDialog , IPresenterInterface, IMessageFilter
+    public partial class Presenter : ForestDialog , IPresenterInterface, IMessageFilter
     {
         /// <summary>
         /// Funkcja dodająca towar do paragonu
@@ -171,15 +171,15 @@ namespace Welvaza.Presenter.Base
                     decimal iloscZaokraglona = Przeliczenia.F_zwrocZaokraglonaIlosc(ilosc, maksymalnyPoziomKwantyfikacji);
                     decimal iloscObcieta = Przeliczenia.F_zwrocObcietaIlosc(ilosc, maksymalnyPoziomKwantyfikacji);
 
-                    List<WelvazaTaskDialogElement> elementy = new List<WelvazaTaskDialogElement>();
+                    List<ForestTaskDialogElement> elementy = new List<ForestTaskDialogElement>();
 
-                    WelvazaTaskDialogElement elementRownowagi3 = new WelvazaTaskDialogElement(iloscZaokraglona, "Wpisz ilość zaokrągloną:", String.Empty, Properties.Resources.ilosc_zaookraglona);
+                    ForestTaskDialogElement elementRownowagi3 = new ForestTaskDialogElement(iloscZaokraglona, "Wpisz ilość zaokrągloną:", String.Empty, Properties.Resources.ilosc_zaookraglona);
                     elementy.Add(elementRownowagi3);
 
-                    WelvazaTaskDialogElement elementRownowagi2 = new WelvazaTaskDialogElement(iloscObcieta, "Wpisz ilość obciętą:", String.Empty, Properties.Resources.ilosc_przycieta);
+                    ForestTaskDialogElement elementRownowagi2 = new ForestTaskDialogElement(iloscObcieta, "Wpisz ilość obciętą:", String.Empty, Properties.Resources.ilosc_przycieta);
                     elementy.Add(elementRownowagi2);
 
-                    WelvazaTaskDialogElement elementRownowagi1 = new WelvazaTaskDialogElement(ilosc, "Wpisz ilość wprowadzoną (pomimo ustawień):", String.Empty, Properties.Resources.ilosc_oryginalna);
+                    ForestTaskDialogElement elementRownowagi1 = new ForestTaskDialogElement(ilosc, "Wpisz ilość wprowadzoną (pomimo ustawień):", String.Empty, Properties.Resources.ilosc_oryginalna);
                     elementy.Add(elementRownowagi1);
 
                     Image zrzutKontrolki = F_zwrocZdjecieKontrolki(c_aktywnyDialog, true);

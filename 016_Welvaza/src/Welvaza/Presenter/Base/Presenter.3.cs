@@ -7,21 +7,21 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Drawing;
 using System.Drawing.Imaging;
-using Welvaza.Common;
-using Welvaza.Obiekty;
-using Welvaza.Kontrolki.Final.Inne;
-using Welvaza.Kontrolki.Final.Logowanie;
-using Welvaza.Kontrolki.Final.Sprzedaz;
-using Welvaza.Wydruki2;
-using Welvaza.Kontrolki.Final.Inne.Pulpit;
-using Welvaza.FormaterTekstowy;
-using Welvaza.ParserRaportow;
+using Forest.Common;
+using Forest.Obiekty;
+using Forest.Kontrolki.Final.Inne;
+using Forest.Kontrolki.Final.Logowanie;
+using Forest.Kontrolki.Final.Sprzedaz;
+using Forest.Wydruki2;
+using Forest.Kontrolki.Final.Inne.Pulpit;
+using Forest.FormaterTekstowy;
+using Forest.ParserRaportow;
 using System.Globalization;
 using System.Security.Principal;
 using System.Text;
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
-    public partial class Presenter : MiviNor.WelvazaDialog, IPresenterInterface, System.Windows.Forms.IMessageFilter
+    public partial class Presenter : MiviNor.ForestDialog, IPresenterInterface, System.Windows.Forms.IMessageFilter
     {
         /// <summary>
         /// Sprawdza czy użytkownik o danym loginie i haśle ma uprawnienia do dostępu do opcji

@@ -1,25 +1,25 @@
-using Welvaza.Kontrolki.Final.Inne;
-using Welvaza.LogikaBiznesowa;
-using Welvaza.Obiekty;
-using Welvaza.Ustawienia;
-using Welvaza.Urzadzenia;
-using Welvaza.Urzadzenia.ObiektyUstawien;
+using Forest.Kontrolki.Final.Inne;
+using Forest.LogikaBiznesowa;
+using Forest.Obiekty;
+using Forest.Ustawienia;
+using Forest.Urzadzenia;
+using Forest.Urzadzenia.ObiektyUstawien;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
-    public partial class Presenter : MiviNor.WelvazaDialog, IPresenterInterface, IMessageFilter
+    public partial class Presenter : MiviNor.ForestDialog, IPresenterInterface, IMessageFilter
     {
         /// <summary>
         /// Maps the configured tax-number control mode to NieSprawdzaj, Kontroluj (warn and ask) or
         /// Blokuj (refuse). It gives Kontroluj or Blokuj only when a matching customer exists in
         /// the list. sprawdzajId is passed on to the match test unchanged.
         /// </summary>
-        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Welvaza.Obiekty.Podmiot podmiot, bool sprawdzajId)
+        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Forest.Obiekty.Podmiot podmiot, bool sprawdzajId)
         {
             ParametrySystemu.TypKontroliNIP typKontroliNIP = Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.KontrolaNIP;
             Presenter.SprawdzanieNIP flaga = Presenter.SprawdzanieNIP.NieSprawdzaj;
@@ -29,7 +29,7 @@ namespace Welvaza.Presenter.Base
             {
                 // The full client list is loaded on every check while control is enabled. The
                 // result depends only on CzyIstniejePodmiotZNIPem against this list.
-                List<Welvaza.Obiekty.Podmiot> podmioty = Welvaza.Obiekty.Kontekst.IPresenter.F_DBzwrocKlientow(true);
+                List<Forest.Obiekty.Podmiot> podmioty = Forest.Obiekty.Kontekst.IPresenter.F_DBzwrocKlientow(true);
                 switch (typKontroliNIP)
                 {
                     case ParametrySystemu.TypKontroliNIP.KontrolujNIP:
@@ -91,7 +91,7 @@ namespace Welvaza.Presenter.Base
         /// Overload for editing. It gives the same mode-to-result mapping as the single-customer
         /// version, but it checks against the client list without the record being replaced.
         /// </summary>
-        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Welvaza.Obiekty.Podmiot podmiot, Welvaza.Obiekty.Podmiot podmiotStary, bool sprawdzajId)
+        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Forest.Obiekty.Podmiot podmiot, Forest.Obiekty.Podmiot podmiotStary, bool sprawdzajId)
         {
             ParametrySystemu.TypKontroliNIP typKontroliNIP = Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.KontrolaNIP;
             Presenter.SprawdzanieNIP flaga = Presenter.SprawdzanieNIP.NieSprawdzaj;
@@ -101,7 +101,7 @@ namespace Welvaza.Presenter.Base
                 // the old version, so the new data is never compared against the record it
                 // replaces. Unlike the other overload, this exclusion does not depend on
                 // sprawdzajId.
-                List<Welvaza.Obiekty.Podmiot> list = Welvaza.Obiekty.Kontekst.IPresenter.F_DBzwrocKlientow(true).Where<Welvaza.Obiekty.Podmiot>((Func<Welvaza.Obiekty.Podmiot, bool>)(p => p.Id != podmiotStary.Id)).ToList<Welvaza.Obiekty.Podmiot>();
+                List<Forest.Obiekty.Podmiot> list = Forest.Obiekty.Kontekst.IPresenter.F_DBzwrocKlientow(true).Where<Forest.Obiekty.Podmiot>((Func<Forest.Obiekty.Podmiot, bool>)(p => p.Id != podmiotStary.Id)).ToList<Forest.Obiekty.Podmiot>();
                 switch (typKontroliNIP)
                 {
                     case ParametrySystemu.TypKontroliNIP.KontrolujNIP:
@@ -154,7 +154,7 @@ namespace Welvaza.Presenter.Base
         /// <summary>
         /// For adding a customer, sprawdzajId is false.
         /// </summary>
-        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Welvaza.Obiekty.Podmiot podmiot)
+        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Forest.Obiekty.Podmiot podmiot)
         {
             return this.F_DBKontrolaNIP(podmiot, false);
         }
@@ -163,7 +163,7 @@ namespace Welvaza.Presenter.Base
         /// For edits where the old and new records are separate objects, sprawdzajId is false,
         /// because the old record is already removed from the list by Id.
         /// </summary>
-        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Welvaza.Obiekty.Podmiot podmiot, Welvaza.Obiekty.Podmiot podmiotStary)
+        private Presenter.SprawdzanieNIP F_DBKontrolaNIP(Forest.Obiekty.Podmiot podmiot, Forest.Obiekty.Podmiot podmiotStary)
         {
             return this.F_DBKontrolaNIP(podmiot, podmiotStary, false);
         }
@@ -175,7 +175,7 @@ namespace Welvaza.Presenter.Base
         /// false when blocked or when the user declines the warning, and nothing is written. On
         /// success it always returns true.
         /// </summary>
-        public bool F_DBpoprawKontrahenta(Welvaza.Obiekty.Podmiot podmiotStary, Welvaza.Obiekty.Podmiot podmiotNowy)
+        public bool F_DBpoprawKontrahenta(Forest.Obiekty.Podmiot podmiotStary, Forest.Obiekty.Podmiot podmiotNowy)
         {
             Presenter.SprawdzanieNIP sprawdzanieNip = this.F_DBKontrolaNIP(podmiotNowy, podmiotStary);
             bool flag = false;
@@ -206,16 +206,16 @@ namespace Welvaza.Presenter.Base
             // The old instance is removed from the cached list before the Id scan. Without this,
             // the scan would find the stale object under the same Id and return early, and the
             // cache would keep the old data.
-            if (Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Contains(podmiotStary))
-                Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Remove(podmiotStary);
+            if (Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Contains(podmiotStary))
+                Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Remove(podmiotStary);
             // If the cache already holds an object with the new Id, it is left in place and
             // podmiotNowy is not added. This keeps Ids unique in the cache.
-            foreach (Welvaza.Obiekty.Podmiot podmiot in Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow)
+            foreach (Forest.Obiekty.Podmiot podmiot in Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow)
             {
                 if (podmiot.Id == podmiotNowy.Id)
                     return true;
             }
-            Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Add(podmiotNowy);
+            Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Add(podmiotNowy);
             return true;
         }
 
@@ -223,7 +223,7 @@ namespace Welvaza.Presenter.Base
         /// Adds a new customer after the tax-number check. It returns false without saving when
         /// blocked or declined.
         /// </summary>
-        public bool F_DBdodajKontrahenta(Welvaza.Obiekty.Podmiot podmiot)
+        public bool F_DBdodajKontrahenta(Forest.Obiekty.Podmiot podmiot)
         {
             Presenter.SprawdzanieNIP sprawdzanieNip = this.F_DBKontrolaNIP(podmiot);
             bool flag = false;
@@ -252,12 +252,12 @@ namespace Welvaza.Presenter.Base
             }, this.m_domyslnyCzasBezwladnosciDialoguPobierania);
             // The object is added to the cache only when no entry shares its Id, so saving twice
             // does not create duplicates.
-            foreach (Welvaza.Obiekty.Podmiot podmiot1 in Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow)
+            foreach (Forest.Obiekty.Podmiot podmiot1 in Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow)
             {
                 if (podmiot1.Id == podmiot.Id)
                     return true;
             }
-            Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Add(podmiot);
+            Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Add(podmiot);
             return true;
         }
 
@@ -265,7 +265,7 @@ namespace Welvaza.Presenter.Base
         /// Changes a customer in place. The check uses sprawdzajId = true so that the match test
         /// can tell the edited record's own Id apart from other customers.
         /// </summary>
-        public bool F_DBZmienKontrahenta(Welvaza.Obiekty.Podmiot podmiot)
+        public bool F_DBZmienKontrahenta(Forest.Obiekty.Podmiot podmiot)
         {
             Presenter.SprawdzanieNIP sprawdzanieNip = this.F_DBKontrolaNIP(podmiot, true);
             bool flag = false;
@@ -293,12 +293,12 @@ namespace Welvaza.Presenter.Base
         (object) podmiot
             }, this.m_domyslnyCzasBezwladnosciDialoguPobierania);
             // If the Id is already cached, the existing object stays in the cache.
-            foreach (Welvaza.Obiekty.Podmiot podmiot1 in Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow)
+            foreach (Forest.Obiekty.Podmiot podmiot1 in Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow)
             {
                 if (podmiot1.Id == podmiot.Id)
                     return true;
             }
-            Welvaza.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Add(podmiot);
+            Forest.Obiekty.Kontekst.KontekstInstance.ListaPodmiotow.Add(podmiot);
             return true;
         }
 
@@ -315,17 +315,17 @@ namespace Welvaza.Presenter.Base
 
         public List<TrybWyszukiwania> F_DBzwrocTrybyWyszukiwaniaTowarow()
         {
-            return (List<Welvaza.Obiekty.TrybWyszukiwania>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocTrybyWyszukiwaniaTowarow, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
+            return (List<Forest.Obiekty.TrybWyszukiwania>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocTrybyWyszukiwaniaTowarow, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
         }
 
         public List<TrybWyszukiwania> F_DBzwrocFiltryTowarow()
         {
-            return (List<Welvaza.Obiekty.TrybWyszukiwania>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocFiltryTowarowe, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
+            return (List<Forest.Obiekty.TrybWyszukiwania>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocFiltryTowarowe, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
         }
 
         public List<TrybWyszukiwania> F_DBzwrocTrybyWyszukiwaniaKlientow()
         {
-            return (List<Welvaza.Obiekty.TrybWyszukiwania>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocTrybyWyszukiwaniaKlientow, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
+            return (List<Forest.Obiekty.TrybWyszukiwania>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocTrybyWyszukiwaniaKlientow, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
         }
 
         public void F_DBpobierzWszystkieUprawnienia()
@@ -348,17 +348,17 @@ namespace Welvaza.Presenter.Base
             List<object> metodyLogikiEnum = this.F_zwrocDane(Presenter.MetodyLogikiEnum.pobierzFormyPlatnosci, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania);
         }
 
-        public List<Welvaza.Obiekty.Towar> F_pobierzTowaryZCenamiZProgramu(bool wymuszajPobieranieZBazy, int programId)
+        public List<Forest.Obiekty.Towar> F_pobierzTowaryZCenamiZProgramu(bool wymuszajPobieranieZBazy, int programId)
         {
             // Uses a fixed wait of 1000 instead of the default dialog delay used elsewhere.
-            return (List<Welvaza.Obiekty.Towar>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.pobierzTowaryZCenamiZProgramu, new List<object>()
+            return (List<Forest.Obiekty.Towar>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.pobierzTowaryZCenamiZProgramu, new List<object>()
       {
         (object) wymuszajPobieranieZBazy,
         (object) programId
           }, 1000)[0];
         }
 
-        public void F_DBwprowadzBilansOtwarcia(List<Welvaza.Obiekty.Nominal> listaNominalow)
+        public void F_DBwprowadzBilansOtwarcia(List<Forest.Obiekty.Nominal> listaNominalow)
         {
             List<object> metodyLogikiEnum = this.F_zwrocDane(Presenter.MetodyLogikiEnum.bilansOtwarciaNominaly, new List<object>()
       {
@@ -366,7 +366,7 @@ namespace Welvaza.Presenter.Base
       }, this.m_domyslnyCzasBezwladnosciDialoguPobierania);
         }
 
-        public void F_DBwprowadzRozliczenieKasowe(List<Welvaza.Obiekty.Nominal> listaNominalow, Welvaza.Obiekty.Uzytkownik zatwierdzajacy, string uwagi, int? idKasy)
+        public void F_DBwprowadzRozliczenieKasowe(List<Forest.Obiekty.Nominal> listaNominalow, Forest.Obiekty.Uzytkownik zatwierdzajacy, string uwagi, int? idKasy)
         {
             List<object> metodyLogikiEnum = this.F_zwrocDane(Presenter.MetodyLogikiEnum.pobranieKasowe, new List<object>()
       {
@@ -377,7 +377,7 @@ namespace Welvaza.Presenter.Base
       }, this.m_domyslnyCzasBezwladnosciDialoguPobierania);
         }
 
-        public void F_DBwprowadzBilansZamkniecia(List<Welvaza.Obiekty.Nominal> listaNominalow)
+        public void F_DBwprowadzBilansZamkniecia(List<Forest.Obiekty.Nominal> listaNominalow)
         {
             List<object> metodyLogikiEnum = this.F_zwrocDane(Presenter.MetodyLogikiEnum.bilansZamknieciaNominaly, new List<object>()
       {
@@ -390,7 +390,7 @@ namespace Welvaza.Presenter.Base
             List<object> metodyLogikiEnum = this.F_zwrocDane(Presenter.MetodyLogikiEnum.dzialyIKategorie, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania);
         }
 
-        public List<int> F_DBzwrocTowaryZKategorii(Welvaza.Obiekty.Kategoria kategoria)
+        public List<int> F_DBzwrocTowaryZKategorii(Forest.Obiekty.Kategoria kategoria)
         {
             return (List<int>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocTowaryZKategorii, new List<object>()
       {
@@ -410,7 +410,7 @@ namespace Welvaza.Presenter.Base
 
         public List<WzorzecTekstowy> F_DBzwrocWzorceWydrukow()
         {
-            return (List<Welvaza.Obiekty.WzorzecTekstowy>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocWzorceWydrukow, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
+            return (List<Forest.Obiekty.WzorzecTekstowy>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocWzorceWydrukow, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
         }
 
         public List<GrupaTowaru> F_DBpobierzGrupyTowarow()
@@ -453,7 +453,7 @@ namespace Welvaza.Presenter.Base
 
         public List<PredefiniowanaIlosc> F_DBzwrocPredefiniowaneIlosci()
         {
-            return (List<Welvaza.Obiekty.PredefiniowanaIlosc>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.ilosci, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
+            return (List<Forest.Obiekty.PredefiniowanaIlosc>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.ilosci, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
         }
 
         public void F_DBpobierzDaneWojewodztw()
@@ -472,15 +472,15 @@ namespace Welvaza.Presenter.Base
         /// </summary>
         public void F_DBustawDokumentNaZafiskalizowany(bool czyPoprzedni = false)
         {
-            Dokument.TypDokumentuEnum typDokumentuEnum = czyPoprzedni ? Welvaza.Obiekty.Kontekst.KontekstInstance.OstatnioZapisanyDokument.Typ : Welvaza.Obiekty.Kontekst.KontekstInstance.BiezacyDokument.Typ;
+            Dokument.TypDokumentuEnum typDokumentuEnum = czyPoprzedni ? Forest.Obiekty.Kontekst.KontekstInstance.OstatnioZapisanyDokument.Typ : Forest.Obiekty.Kontekst.KontekstInstance.BiezacyDokument.Typ;
             if (typDokumentuEnum != Dokument.TypDokumentuEnum.VatDetaliczny && typDokumentuEnum != Dokument.TypDokumentuEnum.Detaliczny)
                 return;
             // The local document is marked before the logic call, so the in-memory state shows as
             // fiscalised even while the save is still in progress.
             if (czyPoprzedni)
-                Welvaza.Obiekty.Kontekst.KontekstInstance.OstatnioZapisanyDokument.StanFiskalizacji = Dokument.StanFiskalizacjiDokumentuEnum.Zafiskalizowany;
+                Forest.Obiekty.Kontekst.KontekstInstance.OstatnioZapisanyDokument.StanFiskalizacji = Dokument.StanFiskalizacjiDokumentuEnum.Zafiskalizowany;
             else
-                Welvaza.Obiekty.Kontekst.KontekstInstance.BiezacyDokument.StanFiskalizacji = Dokument.StanFiskalizacjiDokumentuEnum.Zafiskalizowany;
+                Forest.Obiekty.Kontekst.KontekstInstance.BiezacyDokument.StanFiskalizacji = Dokument.StanFiskalizacjiDokumentuEnum.Zafiskalizowany;
             List<object> metodyLogikiEnum = this.F_zwrocDane(Presenter.MetodyLogikiEnum.ustawDokumentNaZafiskalizowany, new List<object>()
       {
         (object) czyPoprzedni
@@ -497,7 +497,7 @@ namespace Welvaza.Presenter.Base
       {
         (object) dokument
       }, this.m_domyslnyCzasBezwladnosciDialoguPobierania);
-            Welvaza.Obiekty.Kontekst.KontekstInstance.OstatnioZapisanyDokument = dokument;
+            Forest.Obiekty.Kontekst.KontekstInstance.OstatnioZapisanyDokument = dokument;
         }
 
         public void F_DBanulujBiezacyDokument()
@@ -530,9 +530,9 @@ namespace Welvaza.Presenter.Base
             return (DrukarkaTekstowaUstawienia)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocUstawieniaDrukarkiTekstowej, new List<object>(), this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
         }
 
-        public List<Welvaza.Obiekty.Towar> F_DBpobierzTowaryZBiezacymiCenami(bool wymuszajPobieranieZBazy)
+        public List<Forest.Obiekty.Towar> F_DBpobierzTowaryZBiezacymiCenami(bool wymuszajPobieranieZBazy)
         {
-            return (List<Welvaza.Obiekty.Towar>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.pobierzTowaryZBiezacymiCenami, new List<object>()
+            return (List<Forest.Obiekty.Towar>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.pobierzTowaryZBiezacymiCenami, new List<object>()
       {
         (object) wymuszajPobieranieZBazy
       }, this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];
@@ -553,7 +553,7 @@ namespace Welvaza.Presenter.Base
 
         public List<Pozycja> F_DBzwrocPozycjeDokumentu(Dokument dokument)
         {
-            return (List<Welvaza.Obiekty.Pozycja>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocPozycjeDokumentu, new List<object>()
+            return (List<Forest.Obiekty.Pozycja>)this.F_zwrocDane(Presenter.MetodyLogikiEnum.zwrocPozycjeDokumentu, new List<object>()
       {
         (object) dokument
       }, this.m_domyslnyCzasBezwladnosciDialoguPobierania)[0];

@@ -1,32 +1,32 @@
 using System;
 using System.Collections.Generic;
 using MiviNor;
-using Welvaza.Kontrolki.Final.Logowanie;
+using Forest.Kontrolki.Final.Logowanie;
 using System.Windows.Forms;
 using System.Drawing;
-using Welvaza.Common.XML;
-using Welvaza.Common.DB;
-using Welvaza.Common;
+using Forest.Common.XML;
+using Forest.Common.DB;
+using Forest.Common;
 using System.IO;
-using Welvaza.Common.Zapisywanie;
-using Welvaza.Licencje;
-using Welvaza.Obiekty;
-using Welvaza.Common.Parsowanie;
-using Welvaza.Common.Fonty;
-using Welvaza.Kontrolki.Final.Inne;
+using Forest.Common.Zapisywanie;
+using Forest.Licencje;
+using Forest.Obiekty;
+using Forest.Common.Parsowanie;
+using Forest.Common.Fonty;
+using Forest.Kontrolki.Final.Inne;
 using System.Diagnostics;
 using log4net;
-using Welvaza.Parametry;
-using Welvaza.Wydruki;
-using Welvaza.Wydruki.Final;
-using Welvaza.Kontrolki.Final.Sprzedaz;
-using Welvaza.Common.Lokalizacja;
-using Welvaza.Common.Logowanie;
-using Welvaza.ParserRaportow;
-using Welvaza.LogikaBiznesowa;
+using Forest.Parametry;
+using Forest.Wydruki;
+using Forest.Wydruki.Final;
+using Forest.Kontrolki.Final.Sprzedaz;
+using Forest.Common.Lokalizacja;
+using Forest.Common.Logowanie;
+using Forest.ParserRaportow;
+using Forest.LogikaBiznesowa;
 using Kontrolki;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     public partial class Presenter
     {
@@ -55,7 +55,7 @@ namespace Welvaza.Presenter.Base
                         {
                             // A file that cannot be read or parsed throws here and is caught
                             // below, which sends start-up to the default settings.
-                            DBUstawienia ustawienia = WelvazaXML.ReadFromXML(pliki[0].FullName).startup;
+                            DBUstawienia ustawienia = ForestXML.ReadFromXML(pliki[0].FullName).startup;
                             DanePolaczenia danePolaczenia = new DanePolaczenia();
                             danePolaczenia.NazwaBazy = ustawienia.database;
                             danePolaczenia.NazwaSerwera = ustawienia.sql_server;
@@ -90,7 +90,7 @@ namespace Welvaza.Presenter.Base
                         {
                             try
                             {
-                                DBUstawienia ustawienia = WelvazaXML.ReadFromXML(pliki[index].FullName).startup;
+                                DBUstawienia ustawienia = ForestXML.ReadFromXML(pliki[index].FullName).startup;
                                 DanePolaczenia danePolaczenia = new DanePolaczenia();
                                 danePolaczenia.NazwaBazy = ustawienia.database;
                                 danePolaczenia.NazwaSerwera = ustawienia.sql_server;
@@ -119,7 +119,7 @@ namespace Welvaza.Presenter.Base
                         if (wybrany == null) F_zamknijAplikacje(Komunikaty.k1);
                         // The chosen file is parsed again to get its full settings, because the
                         // dialog holds only display data.
-                        DBUstawienia wybraneUstawienia = WelvazaXML.ReadFromXML(pliki[wybrany.Id].FullName).startup;
+                        DBUstawienia wybraneUstawienia = ForestXML.ReadFromXML(pliki[wybrany.Id].FullName).startup;
                         
                         Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = wybraneUstawienia.ConnectionString;
                         Ustawienia.Ustawienia.UstawieniaInstance.DanePolaczenia = wybrany;
@@ -198,8 +198,8 @@ namespace Welvaza.Presenter.Base
                 // The folder is created on first use so that SaveToXML has a place to write.
                 if (!sciezka.Exists) sciezka.Create();
                 sciezkaUstawienia = sciezkaUstawienia + "Subiekt SprintPOS.XML";
-                WelvazaXML ustawienia = new WelvazaXML(noweUstawienia);
-                WelvazaXML.SaveToXML(ustawienia, sciezkaUstawienia);
+                ForestXML ustawienia = new ForestXML(noweUstawienia);
+                ForestXML.SaveToXML(ustawienia, sciezkaUstawienia);
                 // DanePolaczenia is not updated here, so it keeps any value set earlier, for
                 // example the defaults from the fallback.
                 Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = noweUstawienia.ConnectionString;
@@ -487,7 +487,7 @@ namespace Welvaza.Presenter.Base
         private void F_inicjujUrzadzenia()
         {
             Urzadzenia.Urzadzenia.Szuflada = new Urzadzenia.Szuflada();
-            Welvaza.Urzadzenia.ObiektyUstawien.CzytnikRSUstawienia czytnikUstawienia = F_DBzwrocUstawieniaCzytnikaRS();
+            Forest.Urzadzenia.ObiektyUstawien.CzytnikRSUstawienia czytnikUstawienia = F_DBzwrocUstawieniaCzytnikaRS();
 
             if (czytnikUstawienia != null)
             {
@@ -501,7 +501,7 @@ namespace Welvaza.Presenter.Base
                 else Urzadzenia.Urzadzenia.CzytnikRS.OdczytanoTowar += new Urzadzenia.CztynikRS.DelegatOdczytanoTowar(CzytnikRS_OdczytanoTowar);
             }
 
-            Welvaza.Urzadzenia.ObiektyUstawien.WagaUstawienia wagaUstawienia = F_DBzwrocUstawieniaWagi();
+            Forest.Urzadzenia.ObiektyUstawien.WagaUstawienia wagaUstawienia = F_DBzwrocUstawieniaWagi();
             if (wagaUstawienia != null)
             {
                 Urzadzenia.Urzadzenia.Waga = new Urzadzenia.Waga(wagaUstawienia);
@@ -514,7 +514,7 @@ namespace Welvaza.Presenter.Base
                 else Urzadzenia.Urzadzenia.Waga.ZwazonoTowar += new Urzadzenia.Waga.DelegatZwazonoTowar(Waga_ZwazonoTowar);
             }
 
-            Welvaza.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia drukarkaFiskalnaUstawienia = F_DBzwrocUstawieniaDrukarkiFiskalnej();
+            Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia drukarkaFiskalnaUstawienia = F_DBzwrocUstawieniaDrukarkiFiskalnej();
             if (drukarkaFiskalnaUstawienia != null)
             {
                 Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Urzadzenia.DrukarkaFiskalna(drukarkaFiskalnaUstawienia);
@@ -528,7 +528,7 @@ namespace Welvaza.Presenter.Base
                     F_wyswietlDialogBledu(TypBleduEnum.Blad, Komunikaty.k80);
             }
 
-            Welvaza.Urzadzenia.ObiektyUstawien.WyswietlaczUstawienia wyswietlaczUstawienia = F_DBzwrocUstawieniaWyswietlacza();
+            Forest.Urzadzenia.ObiektyUstawien.WyswietlaczUstawienia wyswietlaczUstawienia = F_DBzwrocUstawieniaWyswietlacza();
             if (wyswietlaczUstawienia != null)
             {
                 Urzadzenia.Urzadzenia.Wyswietlacz = new Urzadzenia.Wyswietlacz(wyswietlaczUstawienia);
@@ -548,7 +548,7 @@ namespace Welvaza.Presenter.Base
             }
 
 
-            Welvaza.Urzadzenia.ObiektyUstawien.DrukarkaTekstowaUstawienia drukarkaTekstowaUstawienia = F_DBzwrocUstawieniaDrukarkiTekstowej();
+            Forest.Urzadzenia.ObiektyUstawien.DrukarkaTekstowaUstawienia drukarkaTekstowaUstawienia = F_DBzwrocUstawieniaDrukarkiTekstowej();
             if (drukarkaTekstowaUstawienia != null)
             {
                 Urzadzenia.Urzadzenia.DrukarkaTekstowa = new Urzadzenia.DrukarkaTekstowa(drukarkaTekstowaUstawienia);

@@ -4,21 +4,21 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 
 using Common;
-using Welvaza;
-using Welvaza.Drukarka;
-using Welvaza.Kontrolki;
-using Welvaza.Obiekty;
-using Welvaza.Obiekty.ParametrySystemu;
-using Welvaza.Sql;
-using Welvaza.SQLFunctions;
-using Welvaza.Ustawienia;
-using Welvaza.Validation;
+using Forest;
+using Forest.Drukarka;
+using Forest.Kontrolki;
+using Forest.Obiekty;
+using Forest.Obiekty.ParametrySystemu;
+using Forest.Sql;
+using Forest.SQLFunctions;
+using Forest.Ustawienia;
+using Forest.Validation;
 using MiviNor;
 using System.Resources;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
-    public partial class Presenter : WelvazaDialog , IPresenterInterface, IMessageFilter 
+    public partial class Presenter : ForestDialog , IPresenterInterface, IMessageFilter 
     {
         /// <summary>
         /// Reads the cashier's shift session and routes by the configured shift mode. The

@@ -4,21 +4,21 @@ using System.Collections;
 using System.Linq;
 using System.Windows.Forms;
 
-using Welvaza.Obiekty;
-using Welvaza.Kontrolki.Final.Inne;
-using Welvaza.Common.XML;
-using Welvaza.Common;
+using Forest.Obiekty;
+using Forest.Kontrolki.Final.Inne;
+using Forest.Common.XML;
+using Forest.Common;
 using MiviNor;
 using System.Drawing;
-using Welvaza.Wydruki;
-using WELVAZA.WelvazaWydruki;
+using Forest.Wydruki;
+using FOREST.ForestWydruki;
 
-using Welvaza.Wspolne.Wydruki;
+using Forest.Wspolne.Wydruki;
 using Wydruki2.Interfejs;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
-    public partial class Presenter : WelvazaDialog, IPresenterInterface, IMessageFilter
+    public partial class Presenter : ForestDialog, IPresenterInterface, IMessageFilter
     {
         private const string RestoreKatalog = "restore";
 

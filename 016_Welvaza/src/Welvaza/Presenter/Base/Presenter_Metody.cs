@@ -1,6 +1,6 @@
-using Welvaza.Fiskalizator.Sprzedaz;
-using Welvaza.Kontrolki.Final.Logowanie___nowe.Ogolne;
-using Welvaza.Obiekty;
+using Forest.Fiskalizator.Sprzedaz;
+using Forest.Kontrolki.Final.Logowanie___nowe.Ogolne;
+using Forest.Obiekty;
 using MiviNor;
 using System;
 using System.Collections.Generic;
@@ -10,9 +10,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using static Welvaza.Obiekty.ParametrySystemu;
+using static Forest.Obiekty.ParametrySystemu;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     public partial class Presenter
     {
@@ -37,7 +37,7 @@ namespace Welvaza.Presenter.Base
 
             // Every dialog other than this form is shrunk to zero size before the window is
             // minimized.
-            foreach (WelvazaDialog i in m_dialogi)
+            foreach (ForestDialog i in m_dialogi)
             {
                 if (i != this)
                     i.Size = new Size(0, 0);
@@ -700,7 +700,7 @@ namespace Welvaza.Presenter.Base
             F_wyswietlDialog(c_aboutDialog, true, null, true);
         }
 
-        public Bitmap F_zwrocZdjecieKontrolki(WelvazaDialog dialog, bool wymusMimoBrakuEfektowGraficznych)
+        public Bitmap F_zwrocZdjecieKontrolki(ForestDialog dialog, bool wymusMimoBrakuEfektowGraficznych)
         {
             if (!MiviNor.KontrolkiUstawienia.EfektyGraficzne && !wymusMimoBrakuEfektowGraficznych)
                 return null;

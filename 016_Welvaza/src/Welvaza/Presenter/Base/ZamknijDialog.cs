@@ -1,12 +1,12 @@
 using MiviNor;
 using System.Drawing;
 
-namespace Welvaza.Presenter.Base
+namespace Forest.Presenter.Base
 {
     /// <summary>
     /// Formatka dialogu onformujacego o rezygnacji zamkniecia okna
     /// </summary>
-    public class ZamknijDialog : WelvazaDialog
+    public class ZamknijDialog : ForestDialog
     {
         #region Konstruktory
 
@@ -73,7 +73,7 @@ namespace Welvaza.Presenter.Base
 
         private void InitializeComponent()
         {
-            this.c_zdjecie = new WelvazaPictureFadeOut();
+            this.c_zdjecie = new ForestPictureFadeOut();
             this.SuspendLayout();
             // 
             // c_zdjecie
@@ -87,7 +87,7 @@ namespace Welvaza.Presenter.Base
             this.c_zdjecie.Skaluj = true;
             this.c_zdjecie.TabIndex = 0;
             this.c_zdjecie.Zdjecie = null;
-            this.c_zdjecie.ZdjecieWygaszono += new WelvazaPictureFadeOut.ZdjecieWygaszonoDelegat(this.c_zdjecie_ZdjecieWygaszono_1);
+            this.c_zdjecie.ZdjecieWygaszono += new ForestPictureFadeOut.ZdjecieWygaszonoDelegat(this.c_zdjecie_ZdjecieWygaszono_1);
             // 
             // ZamknijDialog
             // 
@@ -106,7 +106,7 @@ namespace Welvaza.Presenter.Base
 
         #region Zmienne
 
-        private WelvazaPictureFadeOut c_zdjecie;
+        private ForestPictureFadeOut c_zdjecie;
         private System.ComponentModel.IContainer components = null;
 
         #endregion Zmienne

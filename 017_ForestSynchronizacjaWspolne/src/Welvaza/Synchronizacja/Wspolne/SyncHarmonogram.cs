@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Welvaza.Obiekty;
+using Forest.Obiekty;
 using MiviNor;
-using Welvaza.Urzadzenia.ObiektyUstawien;
-using Welvaza.Urzadzenia.Checkboxy;
+using Forest.Urzadzenia.ObiektyUstawien;
+using Forest.Urzadzenia.Checkboxy;
 using System.Linq;
 using System.Reflection;
-using BoolConverter = Welvaza.Urzadzenia.ObiektyUstawien.BoolConverter;
+using BoolConverter = Forest.Urzadzenia.ObiektyUstawien.BoolConverter;
 
-namespace Welvaza.Synchronizacja.Wspolne
+namespace Forest.Synchronizacja.Wspolne
 {
     /// <summary>
     /// Settings for one synchronisation task, edited in a property grid. The grid shows or hides
@@ -143,7 +143,7 @@ namespace Welvaza.Synchronizacja.Wspolne
         /// the Description attribute reuse the text.
         /// </summary>
         public const string Description_Zlecajacy = @"Użytkownik, który będzie logowany do sfery podczas wykonywania zadania.";
-        Welvaza.Obiekty.Uzytkownik m_zlecajacy;
+        Forest.Obiekty.Uzytkownik m_zlecajacy;
 
         /// <summary>
         /// Hasło użytkownika zlecającego zadanie, przy pomocy, którego odbywać będzie się logowanie do sfery. 
@@ -165,7 +165,7 @@ namespace Welvaza.Synchronizacja.Wspolne
         [Description(Description_Zlecajacy)]
         [TypeConverter]
         [RefreshProperties(RefreshProperties.All)]
-        public Welvaza.Obiekty.Uzytkownik Zlecajacy
+        public Forest.Obiekty.Uzytkownik Zlecajacy
         {
             // The user under which the task logs in. Setting it also changes whether the password
             // can be edited.

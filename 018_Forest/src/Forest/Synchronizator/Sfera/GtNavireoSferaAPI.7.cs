@@ -13,7 +13,6 @@ namespace Forest.Synchronizator.Sfera
 {
     public partial class GtNavireoSferaApi : ISferaAPI
     {
-        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private ZenleZa.RodzajZwrotuDetalEnum KonwertujRodzajZwrotu(Forest.Obiekty.RodzajZwrotuEnum rZwrotu)
         {

@@ -1,14 +1,14 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     using System;
     using System.Drawing.Design;
     using System.Windows.Forms.Design;
     using System.Windows.Forms;
-    using Welvaza.Obiekty.Konfiguracja;
-    using Welvaza.Common;
-    using Welvaza.Common.Komponenty;
+    using Forest.Obiekty.Konfiguracja;
+    using Forest.Common;
+    using Forest.Common.Komponenty;
     using MiviNor;
-    using Welvaza.Common.DB;
+    using Forest.Common.DB;
 
 
     /// <summary>

@@ -1,10 +1,10 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     using System;
     using System.Collections.Generic;
     using System.Text;    
     using System.ComponentModel;
-    using Welvaza.Obiekty;
+    using Forest.Obiekty;
 
     /// <summary>
     /// Shows a customer feature list in a property grid as one line, with each item's ToString

@@ -1,15 +1,15 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     using System;
     using System.Collections.Generic;
     using System.Drawing.Design;
     using System.Windows.Forms.Design;
     using System.Windows.Forms;
-    using Welvaza.Obiekty.Konfiguracja;
-    using Welvaza.Common;
-    using Welvaza.Common.Komponenty;
+    using Forest.Obiekty.Konfiguracja;
+    using Forest.Common;
+    using Forest.Common.Komponenty;
     using MiviNor;
-    using Welvaza.Obiekty;
+    using Forest.Obiekty;
 
     /// <summary>
     /// Modal editor that picks customer features from a checkbox list of every defined feature.

@@ -1,4 +1,4 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     partial class CechyKhEditorControl
     {

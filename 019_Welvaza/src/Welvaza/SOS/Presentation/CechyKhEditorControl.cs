@@ -1,9 +1,9 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
-    using Welvaza.Obiekty;
+    using Forest.Obiekty;
     using System.Linq;
     using Synchronizator.Kontroler;
     public partial class CechyKhEditorControl : Form

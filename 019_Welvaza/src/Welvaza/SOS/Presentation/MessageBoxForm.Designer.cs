@@ -1,4 +1,4 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     partial class MessageBoxForm
     {
@@ -17,9 +17,9 @@ namespace Welvaza.SOS.Presentation
         {
             this.button1 = new System.Windows.Forms.Button();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.buba = new MiviNor.WelvazaProgressBarArrow();
+            this.buba = new MiviNor.ForestProgressBarArrow();
             this.label1 = new System.Windows.Forms.RichTextBox();
-            this.welvazaPanel1 = new MiviNor.WelvazaPanel();
+            this.welvazaPanel1 = new MiviNor.ForestPanel();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.welvazaPanel1.SuspendLayout();
             this.SuspendLayout();
@@ -84,7 +84,7 @@ namespace Welvaza.SOS.Presentation
             this.welvazaPanel1.Controls.Add(this.buba);
             this.welvazaPanel1.Controls.Add(this.pictureBox1);
             this.welvazaPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.welvazaPanel1.DotykObrazKlawiatury = default(MiviNor.WelvazaPanel.ObrazKlawiaturyEnum);
+            this.welvazaPanel1.DotykObrazKlawiatury = default(MiviNor.ForestPanel.ObrazKlawiaturyEnum);
             this.welvazaPanel1.DotykPogrubienieRamkiPoKliknieciu = -1;
             this.welvazaPanel1.KatRysowania = 90;
             this.welvazaPanel1.Kolor1 = System.Drawing.Color.FromArgb(241, 240, 228);
@@ -98,7 +98,7 @@ namespace Welvaza.SOS.Presentation
             this.welvazaPanel1.Location = new System.Drawing.Point(0, 0);
             this.welvazaPanel1.Margin = new System.Windows.Forms.Padding(0);
             this.welvazaPanel1.Name = "welvazaPanel1";
-            this.welvazaPanel1.OrientacjaGradientu = default(MiviNor.WelvazaPanel.OrientacjaGradientuEnum);
+            this.welvazaPanel1.OrientacjaGradientu = default(MiviNor.ForestPanel.OrientacjaGradientuEnum);
             this.welvazaPanel1.Podswietlony = false;
             this.welvazaPanel1.PodswietlonyKolor1 = System.Drawing.Color.Orange;
             this.welvazaPanel1.PodswietlonyKolor2 = System.Drawing.Color.Orange;
@@ -134,8 +134,8 @@ namespace Welvaza.SOS.Presentation
 
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.PictureBox pictureBox1;
-        private MiviNor.WelvazaProgressBarArrow buba;
+        private MiviNor.ForestProgressBarArrow buba;
         private System.Windows.Forms.RichTextBox label1;
-        private MiviNor.WelvazaPanel welvazaPanel1;
+        private MiviNor.ForestPanel welvazaPanel1;
     }
 }

@@ -1,4 +1,4 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     partial class ParametrEdycjaPanel
     {
@@ -21,12 +21,12 @@ namespace Welvaza.SOS.Presentation
             this.panelSrodek = new System.Windows.Forms.Panel();
             this.odznaczLink = new System.Windows.Forms.LinkLabel();
             this.zaznaczLink = new System.Windows.Forms.LinkLabel();
-            this.welvazaPanel2 = new WelvazaPanelSOS();
-            this.btZapisz = new MiviNor.WelvazaButton();
-            this.lbTytul = new MiviNor.WelvazaLabel();
-            this.btAnuluj = new MiviNor.WelvazaButton();
+            this.welvazaPanel2 = new ForestPanelSOS();
+            this.btZapisz = new MiviNor.ForestButton();
+            this.lbTytul = new MiviNor.ForestLabel();
+            this.btAnuluj = new MiviNor.ForestButton();
             this.lbOpis = new System.Windows.Forms.Label();
-            this.propertyGrid = new Welvaza.Common.SOSPropertyGrid();
+            this.propertyGrid = new Forest.Common.SOSPropertyGrid();
             this.tableLayoutPanel1.SuspendLayout();
             this.panelSrodek.SuspendLayout();
             this.welvazaPanel2.SuspendLayout();
@@ -103,7 +103,7 @@ namespace Welvaza.SOS.Presentation
             this.welvazaPanel2.Controls.Add(this.lbTytul);
             this.welvazaPanel2.Controls.Add(this.btAnuluj);
             this.welvazaPanel2.Dock = System.Windows.Forms.DockStyle.Top;
-            this.welvazaPanel2.DotykObrazKlawiatury = MiviNor.WelvazaPanel.ObrazKlawiaturyEnum.Brak;
+            this.welvazaPanel2.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.Brak;
             this.welvazaPanel2.DotykPogrubienieRamkiPoKliknieciu = -1;
             this.welvazaPanel2.KatRysowania = 90;
             this.welvazaPanel2.Kolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(241)))), ((int)(((byte)(240)))), ((int)(((byte)(228)))));
@@ -117,7 +117,7 @@ namespace Welvaza.SOS.Presentation
             this.welvazaPanel2.Location = new System.Drawing.Point(0, 0);
             this.welvazaPanel2.Margin = new System.Windows.Forms.Padding(0);
             this.welvazaPanel2.Name = "welvazaPanel2";
-            this.welvazaPanel2.OrientacjaGradientu = MiviNor.WelvazaPanel.OrientacjaGradientuEnum.Pionowa;
+            this.welvazaPanel2.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowa;
             this.welvazaPanel2.PodswietlajDotykowo = true;
             this.welvazaPanel2.Podswietlony = false;
             this.welvazaPanel2.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -160,7 +160,7 @@ namespace Welvaza.SOS.Presentation
             this.btZapisz.Name = "btZapisz";
             this.btZapisz.NowaLokalizacjaSkrotu = null;
             this.btZapisz.OffsetZdjecia = new System.Drawing.Point(0, 0);
-            this.btZapisz.OrientacjaGradientu = MiviNor.WelvazaPanel.OrientacjaGradientuEnum.Pionowa;
+            this.btZapisz.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowa;
             this.btZapisz.PodswietlonyKolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btZapisz.PodswietlonyKolor2 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btZapisz.PokazujPrzyciskZwiekszony = false;
@@ -172,12 +172,12 @@ namespace Welvaza.SOS.Presentation
             this.btZapisz.Size = new System.Drawing.Size(70, 55);
             this.btZapisz.SkalujZdjecie = true;
             this.btZapisz.Skrot = "Ctrl-S";
-            this.btZapisz.StanPrzycisku = MiviNor.WelvazaButton.StanPrzyciskuEnum.Normalny;
+            this.btZapisz.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Normalny;
             this.btZapisz.TabIndex = 78;
             this.btZapisz.TabStop = false;
             this.btZapisz.Text = "Zapisz";
             this.btZapisz.WymuszajOdswiezanie = true;
-            this.btZapisz.WyrownanieTekstu = MiviNor.WelvazaLabel.WyrownanieTekstuEnum.Srodek;
+            this.btZapisz.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Srodek;
             this.btZapisz.WyswietlajTylkoZdjecieZamiastTekstu = false;
             this.btZapisz.Zainicjowana = false;
             this.btZapisz.ZaznaczonyKolorFont = System.Drawing.Color.White;
@@ -210,7 +210,7 @@ namespace Welvaza.SOS.Presentation
             this.lbTytul.TekstKolor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(106)))), ((int)(((byte)(179)))));
             this.lbTytul.TekstZaznaczonyKolor = System.Drawing.Color.White;
             this.lbTytul.Text = "Zachęta po pozycji";
-            this.lbTytul.WyrownanieTekstu = MiviNor.WelvazaLabel.WyrownanieTekstuEnum.Lewo;
+            this.lbTytul.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Lewo;
             this.lbTytul.Zaznaczona = false;
             this.lbTytul.ZnakMaski = '•';
             // 
@@ -244,7 +244,7 @@ namespace Welvaza.SOS.Presentation
             this.btAnuluj.Name = "btAnuluj";
             this.btAnuluj.NowaLokalizacjaSkrotu = null;
             this.btAnuluj.OffsetZdjecia = new System.Drawing.Point(0, 0);
-            this.btAnuluj.OrientacjaGradientu = MiviNor.WelvazaPanel.OrientacjaGradientuEnum.Pionowa;
+            this.btAnuluj.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowa;
             this.btAnuluj.PodswietlonyKolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btAnuluj.PodswietlonyKolor2 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btAnuluj.PokazujPrzyciskZwiekszony = false;
@@ -256,12 +256,12 @@ namespace Welvaza.SOS.Presentation
             this.btAnuluj.Size = new System.Drawing.Size(70, 55);
             this.btAnuluj.SkalujZdjecie = true;
             this.btAnuluj.Skrot = "Ctrl-Z";
-            this.btAnuluj.StanPrzycisku = MiviNor.WelvazaButton.StanPrzyciskuEnum.Normalny;
+            this.btAnuluj.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Normalny;
             this.btAnuluj.TabIndex = 66;
             this.btAnuluj.TabStop = false;
             this.btAnuluj.Text = "Anuluj";
             this.btAnuluj.WymuszajOdswiezanie = true;
-            this.btAnuluj.WyrownanieTekstu = MiviNor.WelvazaLabel.WyrownanieTekstuEnum.Srodek;
+            this.btAnuluj.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Srodek;
             this.btAnuluj.WyswietlajTylkoZdjecieZamiastTekstu = false;
             this.btAnuluj.Zainicjowana = false;
             this.btAnuluj.ZaznaczonyKolorFont = System.Drawing.Color.White;
@@ -322,11 +322,11 @@ namespace Welvaza.SOS.Presentation
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
         private System.Windows.Forms.Panel panelSrodek;
         private System.Windows.Forms.Label lbOpis;
-        private Welvaza.Common.SOSPropertyGrid propertyGrid;
-        protected WelvazaPanelSOS welvazaPanel2;
-        private MiviNor.WelvazaLabel lbTytul;
-        private MiviNor.WelvazaButton btAnuluj;
-        private MiviNor.WelvazaButton btZapisz;
+        private Forest.Common.SOSPropertyGrid propertyGrid;
+        protected ForestPanelSOS welvazaPanel2;
+        private MiviNor.ForestLabel lbTytul;
+        private MiviNor.ForestButton btAnuluj;
+        private MiviNor.ForestButton btZapisz;
         private System.Windows.Forms.LinkLabel odznaczLink;
         private System.Windows.Forms.LinkLabel zaznaczLink;
     }

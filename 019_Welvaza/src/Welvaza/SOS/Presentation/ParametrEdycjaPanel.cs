@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Welvaza.Synchronizacja.Wspolne;
-using Welvaza.Urzadzenia.ObiektyUstawien;
+using Forest.Synchronizacja.Wspolne;
+using Forest.Urzadzenia.ObiektyUstawien;
 using System.Linq;
 
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
 
     public partial class ParametrEdycjaPanel : UserControl

@@ -1,4 +1,4 @@
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 { 
     using System.Collections.Generic;
     using System.Windows.Forms;
@@ -23,7 +23,7 @@ namespace Welvaza.SOS.Presentation
                 if (m_instancja == null)
                     try
                     {
-                        m_instancja = (ParametryInterfejsu)new Welvaza.Common.XML.XMLReader(false).F_zwrocDaneZXML(typeof(ParametryInterfejsu), ParametryInterfejsu.Sciezka, "ustawienia", null);
+                        m_instancja = (ParametryInterfejsu)new Forest.Common.XML.XMLReader(false).F_zwrocDaneZXML(typeof(ParametryInterfejsu), ParametryInterfejsu.Sciezka, "ustawienia", null);
                     }
                     catch
                     {
@@ -277,7 +277,7 @@ namespace Welvaza.SOS.Presentation
         /// ApplicationDataDirectory is concatenated without a separator, so it must end with one
         /// for the file to land inside that directory.
         /// </summary>
-        public static string m_sciezka = Welvaza.Common.Global.ApplicationDataDirectory + "konfiguracja-zarzadzanie-interfejs.xml";
+        public static string m_sciezka = Forest.Common.Global.ApplicationDataDirectory + "konfiguracja-zarzadzanie-interfejs.xml";
 
         private UstawieniaGrida gridTowary;
         private UstawieniaGrida gridTowaryLookup;

@@ -1,11 +1,11 @@
 using System;
 using System.Windows.Forms.Design;
-using Welvaza.Obiekty;
+using Forest.Obiekty;
 using System.Windows.Forms;
 using System.Drawing.Design;
 using System.ComponentModel;
     
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     public class PodmiotConverter : TypeConverter
     {

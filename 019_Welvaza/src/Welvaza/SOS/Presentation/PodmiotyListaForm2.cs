@@ -3,9 +3,9 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Welvaza.Obiekty;
+using Forest.Obiekty;
 
-namespace Welvaza.SOS.Presentation
+namespace Forest.SOS.Presentation
 {
     public class PodmiotyListaForm2 : Form
     {
@@ -81,7 +81,7 @@ namespace Welvaza.SOS.Presentation
             this.podmiotyPanel1.Name = "podmiotyPanel1";
             this.podmiotyPanel1.Size = new System.Drawing.Size(792, 566);
             this.podmiotyPanel1.TabIndex = 3;
-            this.podmiotyPanel1.WybranoPodmiot += new System.EventHandler<Welvaza.SOS.Presentation.PodmiotyPanel.PodmiotyPanelEventArgs>(this.podmiotyPanel1_WybranoPodmiot);
+            this.podmiotyPanel1.WybranoPodmiot += new System.EventHandler<Forest.SOS.Presentation.PodmiotyPanel.PodmiotyPanelEventArgs>(this.podmiotyPanel1_WybranoPodmiot);
             this.podmiotyPanel1.Zamknieto += new System.EventHandler(this.podmiotyPanel1_Zamknieto);
             // 
             // PodmiotyListaForm2

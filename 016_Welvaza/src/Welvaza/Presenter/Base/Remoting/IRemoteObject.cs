@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-namespace Welvaza.Presenter.Base.Remoting
+namespace Forest.Presenter.Base.Remoting
 {
     /// <summary>
     /// Interface for remoting object.

@@ -4,7 +4,7 @@ using System.Runtime.Remoting.Lifetime;
 using System.Runtime.Remoting;
 
 
-namespace Welvaza.Presenter.Base.Remoting
+namespace Forest.Presenter.Base.Remoting
 {
     /// <summary>
     /// Remoting object.
