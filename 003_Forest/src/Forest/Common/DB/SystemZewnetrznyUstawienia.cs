@@ -1,0 +1,9 @@
+using System;
+using System.ComponentModel;
+
+namespace Forest.Common.DB
+{
+    public class SystemZewnetrznyUstawienia
+    {
+    }
+}

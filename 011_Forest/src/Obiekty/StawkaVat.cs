@@ -1,0 +1,8 @@
+using System;
+
+namespace Forest.Obiekty
+{
+    public class StawkaVat
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.ComponentModel;
+
+namespace Forest.Urzadzenia.ObiektyUstawien
+{
+    public class WagaUstawienia
+    {
+    }
+}
