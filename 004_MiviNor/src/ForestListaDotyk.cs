@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Forest;
-using Forest.ForestPrzyciski;
 using MiviNor.Properties;
-using Rozne;
 using System.ComponentModel;
 
 namespace MiviNor

@@ -127,7 +127,7 @@ namespace MiviNor
 
     private Color m_podswietlonyKolor2 = Color.Orange;
 
-    private int m_katRysowania = 90;
+    private float m_katRysowania = 90;
 
     private int m_zaokraglenie;
 
@@ -809,7 +809,7 @@ namespace MiviNor
       this.Invalidate(false);
     }
 
-    public int KatRysowania
+    public float KatRysowania
     {
       get
       {
