@@ -25,5 +25,21 @@ namespace Forest.Licencje.Properties {
                 this["LicencjeForest_pl_com_insert_ws_RegistrationVerifierService"] = value;
             }
         }
+        
+        /// <summary>
+        /// Adres serwera licencji (aktywacja online, usługa rejestracji rozszerzeń, raporty
+        /// programów). Domyślnie zastępczy serwer licencji na tym komputerze.
+        /// </summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8731/licencje/")]
+        public string AdresSerweraLicencji {
+            get {
+                return ((string)(this["AdresSerweraLicencji"]));
+            }
+            set {
+                this["AdresSerweraLicencji"] = value;
+            }
+        }
     }
 }
