@@ -81,12 +81,18 @@ namespace Forest.Licencje
 		/// </summary>
 		public override bool ZarejestrujKodRozszerzen(string nrLicencji, string kodRozszerzen)
 		{
-			var wiazanie = new BasicHttpBinding(BasicHttpSecurityMode.TransportCredentialOnly);
-			wiazanie.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
+			// Uwierzytelnienie HTTP Basic tylko wtedy, gdy zasoby podają użytkownika usługi.
+			string uzytkownik = Resources.RegistrationExtensionUser;
+			var wiazanie = new BasicHttpBinding();
+			if (!string.IsNullOrEmpty(uzytkownik))
+			{
+				wiazanie.Security.Mode = BasicHttpSecurityMode.TransportCredentialOnly;
+				wiazanie.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
+			}
 			var klient = new RegistrationServiceClient(wiazanie,
 				new EndpointAddress(Properties.Settings.Default.AdresSerweraLicencji + "RegistrationService"));
-			klient.ClientCredentials.UserName.UserName = Resources.RegistrationExtensionUser ?? string.Empty;
-			klient.ClientCredentials.UserName.Password = Resources.RegistrationExtensionPassword ?? string.Empty;
+			klient.ClientCredentials.UserName.UserName = uzytkownik;
+			klient.ClientCredentials.UserName.Password = Resources.RegistrationExtensionPassword;
 			try
 			{
 				response odpowiedz = klient.registerExtension(nrLicencji, kodRozszerzen);
