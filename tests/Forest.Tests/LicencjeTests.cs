@@ -71,6 +71,11 @@ namespace Forest.Tests
             Assert.Throws<LicencjaException>(() => dane.NumerLicencji = "ABCD-EFGH-IJKL");
             Assert.Throws<ArgumentException>(() => dane.NumeryKodowRozszerzenLiczbyStanowisk = new[] { "X" });
             Assert.Equal(StatusLicencji.Demo, dane.SprawdzStatusLicencji());
+
+            // A registration date without a licence number is inconsistent: no stations at all.
+            dane.DataRejestracji = DateTime.Today;
+            Assert.Equal(StatusLicencji.BledneDane, dane.SprawdzStatusLicencji());
+            Assert.Equal(-1, dane.ZwrocLiczbeStanowisk());
         }
 
         [Fact]
