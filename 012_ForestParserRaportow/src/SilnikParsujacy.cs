@@ -38,7 +38,7 @@ namespace Forest.ParserRaportow {
 
 		private readonly Regex propertyPattern = new Regex(@"\$\{(?<name>[\w\(\),]+)\}");
 
-		public static SilnikParsujacy F_ZwrocDomyslnySilnikParsujacy(IDictionary<string, object> slownikObiektow, string connectionString) {
+		public static SilnikParsujacy F_ZwrocDomyslnySilnikParsujacy(IDictionary<string, object> slownikObiektow, string connectionString = null) {
 			SilnikParsujacy result = new SilnikParsujacy();
 
 			result.DomyslnyParserTagow = new ParserTagowDomyslny(result);
