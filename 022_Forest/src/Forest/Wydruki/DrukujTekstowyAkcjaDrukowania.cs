@@ -2,7 +2,6 @@ using System;
 using Forest.Obiekty;
 using System.Data;
 using System.IO.Ports;
-using Forest.Urzadzenia.Printery;
 
 namespace Forest.Wydruki
 {

@@ -1,5 +1,4 @@
 using Forest.Obiekty;
-using Forest.Urzadzenia.Adapter;
 using Forest.Urzadzenia.ObiektyUstawien;
 
 namespace Forest.Wydruki.BazaDanych

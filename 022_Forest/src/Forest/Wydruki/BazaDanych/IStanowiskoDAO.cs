@@ -1,5 +1,4 @@
 using Forest.Urzadzenia.ObiektyUstawien;
-using Forest.Urzadzenia.Adapter;
 
 namespace Forest.Wydruki.BazaDanych
 {
