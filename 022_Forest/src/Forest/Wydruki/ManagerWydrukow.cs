@@ -81,14 +81,14 @@ namespace Forest.Wydruki
       
       // Set just before the action runs because subreports look up templates through this static
       // factory during printing.
-      SOS.Forms.EdytorWydrukow.ManagerRaportow.FabrykaDaoWydrukow = fabrykaDao;
+      global::SOS.Forms.EdytorWydrukow.ManagerRaportow.FabrykaDaoWydrukow = fabrykaDao;
 
       ad.Wykonaj(ds);
     }
 
     public void InicjalizujWydrukiDlaStanowiska(int idStanowiska) {
       // Set before loading layouts, because loading can create subreports that look up templates.
-      SOS.Forms.EdytorWydrukow.ManagerRaportow.FabrykaDaoWydrukow = fabrykaDao;
+      global::SOS.Forms.EdytorWydrukow.ManagerRaportow.FabrykaDaoWydrukow = fabrykaDao;
       var wydruki = fabrykaDao.WydrukDAO.ZwrocListeWydrukowStanowiska(idStanowiska);
 
       // The explicit cast requires every item to be a WydrukInformacje, not only an
