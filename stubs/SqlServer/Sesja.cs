@@ -87,7 +87,8 @@ sealed class Sesja : IDisposable
         {
             m_pg = new NpgsqlConnection(new NpgsqlConnectionStringBuilder
             {
-                Host = m_pgHost, Port = m_pgPort, Username = login, Password = Encoding.Unicode.GetString(haslo), Database = baza
+                Host = m_pgHost, Port = m_pgPort, Username = login, Password = Encoding.Unicode.GetString(haslo), Database = baza,
+                Pooling = false
             }.ConnectionString);
             m_pg.Open();
         }
