@@ -282,26 +282,36 @@ sealed class Sesja : IDisposable
     /// give the output parameters, and an int result is the return status.</summary>
     long Procedura(TdsOdpowiedz o, string nazwa, List<Parametr> par)
     {
-        string[] argumenty, tryby;
-        bool zbior;
-        string zwraca;
+        // Of the functions of that name, the one whose parameter names hold all the given ones.
+        string[] argumenty = null, tryby = null;
+        bool zbior = false;
+        string zwraca = null;
         using (var cmd = new NpgsqlCommand(
             "SELECT p.proargnames, p.proargmodes::text[], p.proretset, t.typname FROM pg_proc p JOIN pg_type t ON t.oid = p.prorettype " +
-            "WHERE p.proname = lower(@n) AND p.pronamespace = ANY(current_schemas(false)::regnamespace[])", m_pg, m_transakcja))
+            "WHERE p.proname = lower(@n) AND p.pronamespace = ANY(current_schemas(false)::regnamespace[]) ORDER BY p.pronargs", m_pg, m_transakcja))
         {
             cmd.Parameters.AddWithValue("n", nazwa);
             using var r = cmd.ExecuteReader();
-            if (!r.Read()) throw new ProceduraException(2812, $"Could not find stored procedure '{nazwa}'.");
-            argumenty = r.IsDBNull(0) ? new string[0] : r.GetFieldValue<string[]>(0);
-            tryby = r.IsDBNull(1) ? argumenty.Select(_ => "i").ToArray() : r.GetFieldValue<string[]>(1);
-            zbior = r.GetBoolean(2);
-            zwraca = r.GetString(3);
+            bool jest = false;
+            while (r.Read())
+            {
+                jest = true;
+                var a = r.IsDBNull(0) ? new string[0] : r.GetFieldValue<string[]>(0);
+                if (argumenty != null && !par.All(p => p.Domyslny || a.Any(x => x.ToLowerInvariant() == p.Klucz))) continue;
+                argumenty = a;
+                tryby = r.IsDBNull(1) ? argumenty.Select(_ => "i").ToArray() : r.GetFieldValue<string[]>(1);
+                zbior = r.GetBoolean(2);
+                zwraca = r.GetString(3);
+                if (par.All(p => p.Domyslny || a.Any(x => x.ToLowerInvariant() == p.Klucz))) break;
+            }
+            if (!jest) throw new ProceduraException(2812, $"Could not find stored procedure '{nazwa}'.");
         }
         var wejscie = new List<Parametr>();
         var lista = new List<string>();
         foreach (var p in par)
         {
             int i = Array.FindIndex(argumenty, a => a.ToLowerInvariant() == p.Klucz);
+            if (i < 0 && p.Domyslny) continue;
             if (i < 0) throw new ProceduraException(8145, $"{p.Nazwa} is not a parameter for procedure {nazwa}.");
             if (p.Domyslny || tryby[i] == "o" || tryby[i] == "t") continue;
             wejscie.Add(p);
