@@ -45,13 +45,41 @@ CREATE TABLE uzytkownicy (
     rola_id int REFERENCES role
 );
 
--- Till sessions: open from otwarcie until zamkniecie.
+-- Till sessions: open from otwarcie until zamkniecie; its breaks (a cashier logged out); spid:
+-- the database connection that works for it.
 CREATE TABLE sesje (
     id serial PRIMARY KEY,
     uzytkownik_id int NOT NULL REFERENCES uzytkownicy,
     stanowisko text,
     otwarcie timestamp NOT NULL,
-    zamkniecie timestamp
+    zamkniecie timestamp,
+    otwierajacy_id int REFERENCES uzytkownicy,
+    zamykajacy_id int REFERENCES uzytkownicy,
+    spid int
+);
+CREATE TABLE sesje_przerwy (
+    id serial PRIMARY KEY,
+    sesja_id int NOT NULL REFERENCES sesje ON DELETE CASCADE,
+    wyjscie timestamp NOT NULL,
+    powrot timestamp
+);
+-- Cash counts of a session: typ 1 opening balance, 2 closing balance, 3 cash taken out; their
+-- amounts by payment form (and face value).
+CREATE TABLE rozliczenia_kasowe (
+    id serial PRIMARY KEY,
+    sesja_id int NOT NULL REFERENCES sesje ON DELETE CASCADE,
+    typ int NOT NULL CHECK (typ IN (1, 2, 3)),
+    zlecajacy_id int REFERENCES uzytkownicy,
+    uwagi text,
+    kasa_id int,
+    czas timestamp NOT NULL DEFAULT LOCALTIMESTAMP
+);
+CREATE TABLE rozliczenia_kasowe_pozycje (
+    rozliczenie_id int NOT NULL REFERENCES rozliczenia_kasowe ON DELETE CASCADE,
+    forma_id int NOT NULL,
+    nominal numeric(18, 2),
+    kwota numeric(18, 2) NOT NULL,
+    kurs numeric(18, 4) NOT NULL DEFAULT 1
 );
 
 -- VAT rates, goods groups, goods, their extra barcodes, price lists and prices.
@@ -384,6 +412,145 @@ LANGUAGE sql AS $$
     ORDER BY d.data_wystawienia, d.id
 $$;
 
+-- Sessions.
+-- logujdosesji(@stanowisko, @login, @czas, @sesja OUTPUT): the user's open session, its open break
+-- ended; a new session when there is none.
+CREATE FUNCTION logujdosesji(stanowisko int, login text, czas timestamp, OUT sesja int) LANGUAGE plpgsql AS $$
+BEGIN
+    SELECT s.id INTO sesja FROM sesje s JOIN uzytkownicy u ON u.id = s.uzytkownik_id
+    WHERE u.login = logujdosesji.login AND s.zamkniecie IS NULL ORDER BY s.otwarcie DESC LIMIT 1;
+    IF sesja IS NULL THEN
+        sesja := otworzsesje(login, stanowisko::text, czas);
+    ELSE
+        UPDATE sesje_przerwy SET powrot = coalesce(czas, LOCALTIMESTAMP) WHERE sesja_id = sesja AND powrot IS NULL;
+    END IF;
+END $$;
+
+-- wylogujzsesji(@czas, @sesja): the cashier leaves; the session stays open with a break.
+CREATE FUNCTION wylogujzsesji(czas timestamp, sesja int) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO sesje_przerwy (sesja_id, wyjscie) SELECT sesja, coalesce(czas, LOCALTIMESTAMP)
+    WHERE NOT EXISTS (SELECT 1 FROM sesje_przerwy WHERE sesja_id = sesja AND powrot IS NULL);
+$$;
+
+-- przerwysesji(@sesja): the session's breaks.
+CREATE FUNCTION przerwysesji(sesja int) RETURNS TABLE (wyjscie timestamp, powrot timestamp) LANGUAGE sql AS $$
+    SELECT p.wyjscie, p.powrot FROM sesje_przerwy p WHERE p.sesja_id = sesja ORDER BY p.wyjscie
+$$;
+
+-- zakonczsesje(@czas, @sesja) and zakonczsesjeuzytkownika(@uzytkownik, @czas, @zamykajacy).
+CREATE FUNCTION zakonczsesje(czas timestamp, sesja int) RETURNS void LANGUAGE sql AS $$
+    UPDATE sesje_przerwy SET powrot = coalesce(czas, LOCALTIMESTAMP) WHERE sesja_id = sesja AND powrot IS NULL;
+    UPDATE sesje SET zamkniecie = coalesce(czas, LOCALTIMESTAMP) WHERE id = sesja AND zamkniecie IS NULL;
+$$;
+CREATE FUNCTION zakonczsesjeuzytkownika(uzytkownik int, czas timestamp, zamykajacy int) RETURNS void LANGUAGE sql AS $$
+    UPDATE sesje_przerwy p SET powrot = coalesce(czas, LOCALTIMESTAMP) FROM sesje s
+    WHERE s.id = p.sesja_id AND s.uzytkownik_id = uzytkownik AND s.zamkniecie IS NULL AND p.powrot IS NULL;
+    UPDATE sesje SET zamkniecie = coalesce(czas, LOCALTIMESTAMP), zamykajacy_id = zamykajacy
+    WHERE uzytkownik_id = uzytkownik AND zamkniecie IS NULL;
+$$;
+
+-- naprawsesje(@pracownik, @czas): a break the employee's open sessions were left in is ended.
+CREATE FUNCTION naprawsesje(pracownik int, czas timestamp) RETURNS void LANGUAGE sql AS $$
+    UPDATE sesje_przerwy p SET powrot = coalesce(czas, LOCALTIMESTAMP) FROM sesje s
+    WHERE s.id = p.sesja_id AND s.uzytkownik_id = pracownik AND s.zamkniecie IS NULL AND p.powrot IS NULL;
+$$;
+
+-- anulujotwarciesesji(@login, @sesja): a session opened by mistake is removed while it has no documents.
+CREATE FUNCTION anulujotwarciesesji(login text, sesja int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM sesje s USING uzytkownicy u
+    WHERE s.id = sesja AND u.id = s.uzytkownik_id AND u.login = anulujotwarciesesji.login
+      AND NOT EXISTS (SELECT 1 FROM dokumenty d WHERE d.sesja_id = s.id);
+$$;
+
+CREATE FUNCTION otwierajacysesji(sesja int, otwierajacy int) RETURNS void LANGUAGE sql AS $$
+    UPDATE sesje SET otwierajacy_id = otwierajacy WHERE id = sesja;
+$$;
+CREATE FUNCTION zamykajacysesji(sesja int, zamykajacy int) RETURNS void LANGUAGE sql AS $$
+    UPDATE sesje SET zamykajacy_id = zamykajacy WHERE id = sesja;
+$$;
+
+-- aktualizujspidpos(@sesja): the connection that now works for the session.
+CREATE FUNCTION aktualizujspidpos(sesja int) RETURNS void LANGUAGE sql AS $$
+    UPDATE sesje SET spid = pg_backend_pid() WHERE id = sesja;
+$$;
+
+-- zwrocoperatorowsesji(@sesja): the session's owner, opener and closer (rodzaj).
+CREATE FUNCTION zwrocoperatorowsesji(sesja int) RETURNS TABLE (id int, nazwa text, imie text, nazwisko text, rodzaj text) LANGUAGE sql AS $$
+    SELECT u.id, u.login, u.imie, u.nazwisko, o.rodzaj
+    FROM sesje s
+    CROSS JOIN LATERAL (VALUES ('wlasciciel', s.uzytkownik_id), ('otwierajacy', s.otwierajacy_id), ('zamykajacy', s.zamykajacy_id)) o (rodzaj, uzytkownik_id)
+    JOIN uzytkownicy u ON u.id = o.uzytkownik_id
+    WHERE s.id = sesja
+$$;
+
+-- Cash counts, given as <Rozliczenie|Pobranie><elem forma="" [nominal=""] kwota="" kurs=""/>...</...>.
+CREATE FUNCTION rozliczenie_z_xml(sesja int, typ int, xml_tekst text, zlecajacy int DEFAULT NULL, uwagi text DEFAULT NULL, kasa int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    WITH r AS (INSERT INTO rozliczenia_kasowe (sesja_id, typ, zlecajacy_id, uwagi, kasa_id) VALUES (sesja, typ, zlecajacy, uwagi, kasa) RETURNING id)
+    INSERT INTO rozliczenia_kasowe_pozycje (rozliczenie_id, forma_id, nominal, kwota, kurs)
+    SELECT r.id, (xpath('/elem/@forma', e))[1]::text::int,
+           replace((xpath('/elem/@nominal', e))[1]::text, ',', '.')::numeric,
+           replace((xpath('/elem/@kwota', e))[1]::text, ',', '.')::numeric,
+           coalesce(replace((xpath('/elem/@kurs', e))[1]::text, ',', '.')::numeric, 1)
+    FROM r, unnest(xpath('/*/elem', regexp_replace(xml_tekst, '^<\?xml[^>]*\?>', '')::xml)) e;
+$$;
+-- bilansotwarcianominaly / bilanszamkniecianominaly(@sesja, @rozliczeniaXML, @typ): the count replaces an earlier one of that type.
+CREATE FUNCTION bilansnominaly(sesja int, rozliczeniaxml text, typ int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM rozliczenia_kasowe r WHERE r.sesja_id = sesja AND r.typ = bilansnominaly.typ;
+    SELECT rozliczenie_z_xml(sesja, typ, rozliczeniaxml);
+$$;
+-- pobraniekasowenominaly(@sesja, @zlecajacy, @uwagi, @idKasy, @pobraniaXML): cash taken out.
+CREATE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, idkasy int, pobraniaxml text) RETURNS void LANGUAGE sql AS $$
+    SELECT rozliczenie_z_xml(sesja, 3, pobraniaxml, zlecajacy, uwagi, idkasy);
+$$;
+
+-- Balances of a session by payment form, also in the main currency.
+CREATE FUNCTION bilans_kwoty(sesja int)
+RETURNS TABLE (rodzaj text, forma_id int, kwota numeric, kurs numeric) LANGUAGE sql AS $$
+    SELECT CASE r.typ WHEN 1 THEN 'poczatkowy' WHEN 2 THEN 'koncowy' ELSE 'pobrania' END, p.forma_id, p.kwota, p.kurs
+    FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id WHERE r.sesja_id = sesja
+    UNION ALL
+    SELECT 'platnosci', p.forma_id, p.kwota, p.kurs
+    FROM dokumenty d JOIN platnosci p ON p.dokument_id = d.id WHERE d.sesja_id = sesja AND d.stan <> 0
+$$;
+CREATE FUNCTION bilans(sesja int, rodzaje text[], znaki int[])
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT f.id, f.nazwa, sum(b.kwota * z.znak), f.waluta, round(sum(b.kwota * b.kurs * z.znak), 2), (SELECT walutaglowna FROM parametry_sprzedazy WHERE id = 1)
+    FROM bilans_kwoty(sesja) b
+    JOIN unnest(rodzaje, znaki) z (rodzaj, znak) ON z.rodzaj = b.rodzaj
+    JOIN formy_platnosci f ON f.id = b.forma_id
+    GROUP BY f.id ORDER BY f.priorytet, f.id
+$$;
+CREATE FUNCTION bilanspoczatkowy(sesja int)
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT * FROM bilans(sesja, '{poczatkowy}', '{1}') $$;
+CREATE FUNCTION bilanskoncowy(sesja int)
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT * FROM bilans(sesja, '{koncowy}', '{1}') $$;
+CREATE FUNCTION bilansplatnosci(sesja int)
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT * FROM bilans(sesja, '{platnosci}', '{1}') $$;
+CREATE FUNCTION bilanspobran(sesja int)
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT * FROM bilans(sesja, '{pobrania}', '{1}') $$;
+-- The difference: counted at closing less what should be there (opening + payments - taken out).
+CREATE FUNCTION bilansroznicowy(sesja int)
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT * FROM bilans(sesja, '{koncowy,poczatkowy,platnosci,pobrania}', '{1,-1,-1,1}') $$;
+-- przewidywanystankasy(@idSesji): what should be in the till by payment form.
+CREATE FUNCTION przewidywanystankasy(idsesji int) RETURNS TABLE ("NazwaFormy" text, "KwotaPlatnosci" numeric, "Waluta" text) LANGUAGE sql AS $$
+    SELECT b."FormaPl", b."Kwota", b."Waluta" FROM bilans(idsesji, '{poczatkowy,platnosci,pobrania}', '{1,1,-1}') b
+$$;
+-- bilanssprzedazy(@sesja): the session's closed documents by type.
+CREATE FUNCTION bilanssprzedazy(sesja int)
+RETURNS TABLE (typ int, nazwa text, liczbadok int, wartosc numeric, waluta text, wartoscgl numeric, walutagl text) LANGUAGE sql AS $$
+    SELECT d.typ, CASE d.typ WHEN 1 THEN 'Paragon' WHEN 2 THEN 'Zwrot' WHEN 3 THEN 'Faktura' WHEN 4 THEN 'Korekta'
+                             WHEN 5 THEN 'Faktura VAT detaliczna' WHEN 6 THEN 'Faktura uproszczona' END,
+           count(*)::int, sum(d.wartosc_brutto), d.waluta, sum(d.wartosc_brutto), (SELECT walutaglowna FROM parametry_sprzedazy WHERE id = 1)
+    FROM dokumenty d WHERE d.sesja_id = sesja AND d.stan <> 0
+    GROUP BY d.typ, d.waluta ORDER BY d.typ
+$$;
+
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'uprawnienia', 'SELECT nazwa, opis, tytul FROM uprawnienia ORDER BY id', 1),
 ('Forest', 'zwrocuprawnienia',
@@ -404,4 +571,25 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'dokumentyfiltrowane', 'dokumentyfiltrowane', 2),
 ('Forest', 'zwroctowary',
  'SELECT t.id, t.nazwa, t.plu, t.pkwiu, t.dowazenia, t.cenaotwarta, t.nazwafiskalna, t.poziomkwant, t.opakowanie, t.kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka AS vat, t.jednostka, g.nazwa AS grupa, t.grupa_id AS grupaid, t.opis, t.symbol, t.stan, t.zdjecie FROM towary t JOIN stawki_vat v ON v.id = t.vat_id LEFT JOIN grupy_towarow g ON g.id = t.grupa_id LEFT JOIN ceny c ON c.towar_id = t.id AND c.cennik_id = (SELECT cennikglowny FROM parametry_sprzedazy WHERE id = 1) ORDER BY t.id', 1),
+('Forest', 'logujdosesji', 'logujdosesji', 2),
+('Forest', 'wylogujzsesji', 'wylogujzsesji', 2),
+('Forest', 'przerwysesji', 'przerwysesji', 2),
+('Forest', 'zakonczsesje', 'zakonczsesje', 2),
+('Forest', 'zakonczsesjeuzytkownika', 'zakonczsesjeuzytkownika', 2),
+('Forest', 'naprawsesje', 'naprawsesje', 2),
+('Forest', 'anulujotwarciesesji', 'anulujotwarciesesji', 2),
+('Forest', 'otwierajacysesji', 'otwierajacysesji', 2),
+('Forest', 'zamykajacysesji', 'zamykajacysesji', 2),
+('Forest', 'aktualizujspidpos', 'aktualizujspidpos', 2),
+('Forest', 'zwrocoperatorowsesji', 'zwrocoperatorowsesji', 2),
+('Forest', 'bilansotwarcianominaly', 'bilansnominaly', 2),
+('Forest', 'bilanszamkniecianominaly', 'bilansnominaly', 2),
+('Forest', 'pobraniekasowenominaly', 'pobraniekasowenominaly', 2),
+('Forest', 'bilanspoczatkowy', 'bilanspoczatkowy', 2),
+('Forest', 'bilanskoncowy', 'bilanskoncowy', 2),
+('Forest', 'bilansplatnosci', 'bilansplatnosci', 2),
+('Forest', 'bilanspobran', 'bilanspobran', 2),
+('Forest', 'bilansroznicowy', 'bilansroznicowy', 2),
+('Forest', 'przewidywanystankasy', 'przewidywanystankasy', 2),
+('Forest', 'bilanssprzedazy', 'bilanssprzedazy', 2),
 ('Forest', 'dodatkowekodykreskowe', 'SELECT towar_id AS towarid, kod FROM kody_kreskowe ORDER BY towar_id, kod', 1);
