@@ -5,6 +5,7 @@ namespace WspolneLib
     using System.Reflection;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
     
     
     /// <summary>
