@@ -1,12 +1,8 @@
 using Forest.Common;
 using Forest.Common.DB;
-using Forest.Logi;
 using Forest.Obiekty;
 using Forest.Synchronizacja;
 using Forest.Synchronizator;
-using Forest.Synchronizator.Rejestracja;
-using Forest.Synchronizator.Rejestracja.Encje;
-using Forest.Synchronizator.Rejestracja.Obiekty;
 using ZenleZa.Mox.Core;
 using ZenleZa.Mox.Host;
 using InsERT.Moria.API;

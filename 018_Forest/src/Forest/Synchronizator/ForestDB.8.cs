@@ -11,7 +11,6 @@ using Forest.Common.DB;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Obiekty;
 using Forest.Licencje;
-using Forest.Moria.Obiekty.CRM;
 
 namespace Forest.Synchronizator
 {

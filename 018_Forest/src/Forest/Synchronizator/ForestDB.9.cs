@@ -10,14 +10,10 @@ using System.Drawing.Printing;
 using Forest.Common.DB;
 
 using Forest.Common.Exceptions;
-using Forest.WatekPrzyjec;
 using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Net.Mail;
-using Forest.WatekInwentaryzacja;
-using Forest.Synchronizator.Forest.WatekStanyMagazynoweWZ;
-using Forest.WatekStanyMagazynoweWZ;
 
 namespace Forest.Synchronizator
 {

@@ -2,7 +2,6 @@ using Forest;
 using Forest.Common.DB;
 using Forest.Licencje;
 using Forest.Synchronizacja.Wspolne;
-using Forest.Synchronizator.Wydruki;
 using System;
 using System.Reflection;
 using System.Threading;

@@ -150,7 +150,7 @@ namespace Forest.Synchronizator
                 var dostepnePoziomyCen =
                     uBase.GetObject<IPoziomyCen>().Dane.Wszystkie().Where(pc => pc.Cenniki.FirstOrDefault(c => c.Bazowy).Status == 1);
 
-                List<ZenleZa.Moria.ModelDanych.PoziomCen> wybranePoziomyCen = dostepnePoziomyCen.Where(pc => pc.PrzeznaczonyDlaSubiektaSprint).ToList();
+                List<InsERT.Moria.ModelDanych.PoziomCen> wybranePoziomyCen = dostepnePoziomyCen.Where(pc => pc.PrzeznaczonyDlaSubiektaSprint).ToList();
                 // When no level is marked for the sale application, the first ten available levels
                 // are used.
                 if (!wybranePoziomyCen.Any())

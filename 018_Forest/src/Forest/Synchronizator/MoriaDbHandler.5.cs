@@ -37,8 +37,8 @@ namespace Forest.Synchronizator
                 UnityAdapter aw = MoriaKonektor.Instance.PolaczZeSfera(_settings, null, null);
                 if (def.PZ || def.PZa || def.PZv)
                 {
-                    var kdzes = from d in aw.GetObject<IPrzyjeciaZewnetrzne>().Dane.Wszystkie() select d as ZenleZa.Moria.ModelDanych.DokumentMagazynowy;
-                    var dkorekty = from d in aw.GetObject<IKorektyPrzyjecZewnetrznych>().Dane.Wszystkie() select d as ZenleZa.Moria.ModelDanych.DokumentMagazynowy;
+                    var kdzes = from d in aw.GetObject<IPrzyjeciaZewnetrzne>().Dane.Wszystkie() select d as InsERT.Moria.ModelDanych.DokumentMagazynowy;
+                    var dkorekty = from d in aw.GetObject<IKorektyPrzyjecZewnetrznych>().Dane.Wszystkie() select d as InsERT.Moria.ModelDanych.DokumentMagazynowy;
                     // Only documents of this warehouse pass. "PZ" and "PV" documents not created
                     // from a trade document are gated by the PZ and PZv flags. Documents created
                     // from a trade document are taken only when their linked document is a DZ or
@@ -77,7 +77,7 @@ namespace Forest.Synchronizator
                 {
                     var pw = aw.GetObject<IPrzychodyWewnetrzne>().Dane.Wszystkie();
                     var zroDoKsiegowania = from d in pw
-                                           select d as ZenleZa.Moria.ModelDanych.DokumentMagazynowy into dok
+                                           select d as InsERT.Moria.ModelDanych.DokumentMagazynowy into dok
                                            where dok.MagazynId == magazyn && dok.DataWprowadzenia >= def.PWRWWZaWystawionePo
                                            select dok;
                     foreach (var dok in zroDoKsiegowania.Where(d => !d.StatusDokumentu.Uniewazniony))
@@ -94,7 +94,7 @@ namespace Forest.Synchronizator
                 {
                     var rw = aw.GetObject<IRozchodyWewnetrzne>().Dane.Wszystkie();
                     var zroDoKsiegowania = from d in rw
-                                           select d as ZenleZa.Moria.ModelDanych.DokumentMagazynowy into dok
+                                           select d as InsERT.Moria.ModelDanych.DokumentMagazynowy into dok
                                            where dok.MagazynId == magazyn && dok.DataWprowadzenia >= def.PWRWWZaWystawionePo
                                            select dok;
                     foreach (var dok in zroDoKsiegowania.Where(d => !d.StatusDokumentu.Uniewazniony))
@@ -112,11 +112,11 @@ namespace Forest.Synchronizator
                     var mmp = aw.GetObject<IPrzyjeciaMiedzymagazynowe>().Dane.Wszystkie();
 
                     var zroDoKsiegowaniaWydania = from d in mmw
-                                                  select d as ZenleZa.Moria.ModelDanych.DokumentMagazynowy into dok
+                                                  select d as InsERT.Moria.ModelDanych.DokumentMagazynowy into dok
                                                   where dok.MagazynId == magazyn
                                                   select dok;
                     var zroDoKsiegowaniaPrzyjecia = from d in mmp
-                                                    select d as ZenleZa.Moria.ModelDanych.DokumentMagazynowy into dok
+                                                    select d as InsERT.Moria.ModelDanych.DokumentMagazynowy into dok
                                                     where dok.MagazynId == magazyn
                                                     select dok;
                     // Issue transfers are added before receipt transfers; both go into the same
@@ -139,7 +139,7 @@ namespace Forest.Synchronizator
                 {
                     var wz = aw.GetObject<IWydaniaZewnetrzne>().Dane.Wszystkie();
                     var zroDoKsiegowania = from d in wz
-                                           select d as ZenleZa.Moria.ModelDanych.DokumentMagazynowy into dok
+                                           select d as InsERT.Moria.ModelDanych.DokumentMagazynowy into dok
                                            where dok.MagazynId == magazyn &&
                                            dok.PowstalZHandlowego &&
                                            dok.DokumentPowiazany is DokumentKDZ &&

@@ -1,10 +1,7 @@
 using Common;
 using Forest.Common;
-using Forest.Common.Constants;
 using Forest.Common.DB;
-using Forest.Common.Enums;
 using Forest.Obiekty;
-using Forest.Obiekty.ParametrySystemu;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Synchronizator.Sfera;
 using ZenleZa.Mox.BibliotekaDokumentow.ObiektyBiznesowe;
@@ -312,7 +309,7 @@ namespace Forest.Synchronizator
 
       try
       {
-        var asortyment = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<ZenleZa.Moria.Asortymenty.IAsortymenty>();
+        var asortyment = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<InsERT.Moria.Asortymenty.IAsortymenty>();
         Dictionary<int, Asortyment> test = asortyment.Dane.Wszystkie().ToDictionary(aso => aso.Id, aso => aso);
 
         // Only products that have a stock entry for this warehouse are taken here. The available

@@ -124,7 +124,7 @@ namespace Forest.Synchronizator
             return towaryInfo;
         }
 
-        private string ImieNazwisko(ZenleZa.Moria.ModelDanych.Osoba osoba)
+        private string ImieNazwisko(InsERT.Moria.ModelDanych.Osoba osoba)
         {
             // The space is added only when a first name exists, so a surname alone comes out with
             // no leading space.
@@ -136,7 +136,7 @@ namespace Forest.Synchronizator
             return string.Format(szablon, imie, spacja, nazwisko);
         }
 
-        private Obiekty.Podmiot KonwertujPodmiot(ZenleZa.Moria.ModelDanych.Podmiot podmiotMoria)
+        private Obiekty.Podmiot KonwertujPodmiot(InsERT.Moria.ModelDanych.Podmiot podmiotMoria)
         {
             var podmiot = new Obiekty.Podmiot();
 
@@ -301,7 +301,7 @@ namespace Forest.Synchronizator
             return adres;
         }
 
-        private void PrzepiszKontakty(Obiekty.Podmiot podmiotForest, ZenleZa.Moria.ModelDanych.Podmiot podmiotMoria)
+        private void PrzepiszKontakty(Obiekty.Podmiot podmiotForest, InsERT.Moria.ModelDanych.Podmiot podmiotMoria)
         {
             if (podmiotForest.Adres == null)
             {
@@ -344,7 +344,7 @@ namespace Forest.Synchronizator
             }
         }
 
-        private void PrzepiszRachunkiBankowe(Obiekty.Podmiot podmiotForest, ZenleZa.Moria.ModelDanych.Podmiot podmiotMoria)
+        private void PrzepiszRachunkiBankowe(Obiekty.Podmiot podmiotForest, InsERT.Moria.ModelDanych.Podmiot podmiotMoria)
         {
             // The primary account is preferred, and the first account is used otherwise; with no
             // account, the empty values set in KonwertujPodmiot are kept.
@@ -359,7 +359,7 @@ namespace Forest.Synchronizator
         }
 
         private Obiekty.FormaPlatnosci.FormaPlatnosciTypEnum PobierzTypPlatnosciZewn(
-          ZenleZa.Moria.ModelDanych.TypPlatnosci typMoria)
+          InsERT.Moria.ModelDanych.TypPlatnosci typMoria)
         {
             // A deferred type wins over every other flag. Card means cash-desk and assignment
             // without cash; instalment means assignment without cash-desk or cash. Anything else
@@ -387,7 +387,7 @@ namespace Forest.Synchronizator
         /// </summary>
         /// <param name="userMoria"></param>
         /// <returns></returns>
-        private Obiekty.Uzytkownik KonwertujUzytkownika(ZenleZa.Moria.ModelDanych.Uzytkownik userMoria)
+        private Obiekty.Uzytkownik KonwertujUzytkownika(InsERT.Moria.ModelDanych.Uzytkownik userMoria)
         {
             // Logged at error level, like the start and end messages in PobierzTowaryInfo, so it
             // is written even when the logger filters out lower levels.

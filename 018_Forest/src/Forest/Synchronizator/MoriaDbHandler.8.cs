@@ -41,10 +41,10 @@ namespace Forest.Synchronizator
         /// Maps a back-office warehouse document to a transfer record. A PZ whose configuration
         /// symbol is neither "PZ" nor "PV", or any type not listed below, keeps the default Typ.
         /// </summary>
-        private DokumentMagazynowy KonwertujDokumentMagazynowy(ZenleZa.Moria.ModelDanych.DokumentMagazynowy dokumentMoria)
+        private DokumentMagazynowy KonwertujDokumentMagazynowy(InsERT.Moria.ModelDanych.DokumentMagazynowy dokumentMoria)
         {
             DokumentMagazynowy dokument = new DokumentMagazynowy();
-            if (dokumentMoria is ZenleZa.Moria.ModelDanych.DokumentPZ)
+            if (dokumentMoria is InsERT.Moria.ModelDanych.DokumentPZ)
             {
                 switch (dokumentMoria.Konfiguracja.Symbol)
                 {
@@ -58,23 +58,23 @@ namespace Forest.Synchronizator
                         break;
                 }
             }
-            else if (dokumentMoria is ZenleZa.Moria.ModelDanych.DokumentKPZ)
+            else if (dokumentMoria is InsERT.Moria.ModelDanych.DokumentKPZ)
             {
                 dokument.Typ = DokumentMagazynowyEnum.ZwiekszenieKPZ;
             }
-            else if (dokumentMoria is ZenleZa.Moria.ModelDanych.DokumentPW)
+            else if (dokumentMoria is InsERT.Moria.ModelDanych.DokumentPW)
             {
                 dokument.Typ = DokumentMagazynowyEnum.ZwiekszenieDostawyPW;
             }
-            else if (dokumentMoria is ZenleZa.Moria.ModelDanych.DokumentRW)
+            else if (dokumentMoria is InsERT.Moria.ModelDanych.DokumentRW)
             {
                 dokument.Typ = DokumentMagazynowyEnum.ZmniejszenieDostawyRW;
             }
-            else if (dokumentMoria is ZenleZa.Moria.ModelDanych.DokumentMMP)
+            else if (dokumentMoria is InsERT.Moria.ModelDanych.DokumentMMP)
             {
                 dokument.Typ = DokumentMagazynowyEnum.MiedzymagazynowePrzychod;
             }
-            else if (dokumentMoria is ZenleZa.Moria.ModelDanych.DokumentMMW)
+            else if (dokumentMoria is InsERT.Moria.ModelDanych.DokumentMMW)
             {
                 dokument.Typ = DokumentMagazynowyEnum.MiedzymagazynowyRozchod;
             }
@@ -83,7 +83,7 @@ namespace Forest.Synchronizator
             {
                 // For an inter-warehouse receipt, the other side is the warehouse of the paired
                 // MMW; a missing id becomes -1.
-                ZenleZa.Moria.ModelDanych.DokumentMMP dokumentMMP = dokumentMoria as ZenleZa.Moria.ModelDanych.DokumentMMP;
+                InsERT.Moria.ModelDanych.DokumentMMP dokumentMMP = dokumentMoria as InsERT.Moria.ModelDanych.DokumentMMP;
                 dokument.MagazynZrodlowyDocelowy = new Magazyn();
                 if (dokumentMMP.DokumentMMW.MagazynId.HasValue)
                     dokument.MagazynZrodlowyDocelowy.Id = dokumentMMP.DokumentMMW.MagazynId.Value;
@@ -92,7 +92,7 @@ namespace Forest.Synchronizator
             }
             else if (dokument.Typ == DokumentMagazynowyEnum.MiedzymagazynowyRozchod)
             {
-                ZenleZa.Moria.ModelDanych.DokumentMMW dokumentMMW = dokumentMoria as ZenleZa.Moria.ModelDanych.DokumentMMW;
+                InsERT.Moria.ModelDanych.DokumentMMW dokumentMMW = dokumentMoria as InsERT.Moria.ModelDanych.DokumentMMW;
                 dokument.MagazynZrodlowyDocelowy = new Magazyn();
                 // For an inter-warehouse issue, the other side is the target warehouse.
                 dokument.MagazynZrodlowyDocelowy.Id = dokumentMMW.MagazynDocelowyId;
@@ -134,7 +134,7 @@ namespace Forest.Synchronizator
             dokument.Utworzyl = new Uzytkownik();
             dokument.Utworzyl.Imie = dokumentMoria.Wystawil;
 
-            ZenleZa.Moria.ModelDanych.DokumentKPZ dokKPZ = dokumentMoria as ZenleZa.Moria.ModelDanych.DokumentKPZ;
+            InsERT.Moria.ModelDanych.DokumentKPZ dokKPZ = dokumentMoria as InsERT.Moria.ModelDanych.DokumentKPZ;
             // Aktualnie przesyłana tab dokumentMPPKorygowany w tabeli Dokumenty_MPP2 ma nieprawidłową referencję IdDok2. Wskazuje na nieistniejący KDZ. SynchronizatorProgram wywalałby się.
             if (dokKPZ != null)
             {
@@ -144,7 +144,7 @@ namespace Forest.Synchronizator
                 }
                 else if (dokKPZ.DokumentPowiazany != null)
                 {
-                    ZenleZa.Moria.ModelDanych.DokumentKDZ dokKDZ = dokKPZ.DokumentPowiazany as ZenleZa.Moria.ModelDanych.DokumentKDZ;
+                    InsERT.Moria.ModelDanych.DokumentKDZ dokKDZ = dokKPZ.DokumentPowiazany as InsERT.Moria.ModelDanych.DokumentKDZ;
                     // A KDZ flagged as correcting a non-existent document is skipped, because its
                     // DokumentKorygowany cannot be followed.
                     if (dokKDZ != null && !dokKDZ.DoNieistniejacego)
@@ -188,7 +188,7 @@ namespace Forest.Synchronizator
         /// </summary>
         public override bool CzyMoznaZablokowacMagazyn(int idMagazynu, Guid idSklepu)
         {
-            var magazyn = Sfera.MoriaKonektor.Instance.PolaczZeSfera(base._settings).GetObject<ZenleZa.Moria.ModelOrganizacyjny.IMagazyny>().Dane.Wszystkie().FirstOrDefault(m => m.Id == idMagazynu);
+            var magazyn = Sfera.MoriaKonektor.Instance.PolaczZeSfera(base._settings).GetObject<InsERT.Moria.ModelOrganizacyjny.IMagazyny>().Dane.Wszystkie().FirstOrDefault(m => m.Id == idMagazynu);
             if (magazyn == null)
                 return false;
             if (magazyn.POS)
@@ -205,7 +205,7 @@ namespace Forest.Synchronizator
         /// </summary>
         public override Tuple<int?, String, String> PobierzIdPrzejetegoMagazynu(Guid idSklepu)
         {
-            var magazyn = Sfera.MoriaKonektor.Instance.PolaczZeSfera(base._settings).GetObject<ZenleZa.Moria.ModelOrganizacyjny.IMagazyny>().Dane.Wszystkie().FirstOrDefault(m => m.IdentyfikatorPOS == idSklepu && (m.POS == true));
+            var magazyn = Sfera.MoriaKonektor.Instance.PolaczZeSfera(base._settings).GetObject<InsERT.Moria.ModelOrganizacyjny.IMagazyny>().Dane.Wszystkie().FirstOrDefault(m => m.IdentyfikatorPOS == idSklepu && (m.POS == true));
             if (magazyn == null)
                 return new Tuple<int?, String, String>(null, "", "");
             else
@@ -221,10 +221,10 @@ namespace Forest.Synchronizator
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.Brak;
             UnityAdapter connection = Sfera.MoriaKonektor.Instance.PolaczZeSfera(base._settings);
-            ZenleZa.Moria.Promocje.IPromocje promocje = connection.GetObject<ZenleZa.Moria.Promocje.IPromocje>();
+            InsERT.Moria.Promocje.IPromocje promocje = connection.GetObject<InsERT.Moria.Promocje.IPromocje>();
             IDzialSprzedazyRepository dzialSprzedazyRepository = connection.GetNamedObject<IDzialSprzedazyRepository>("NoTracking");
             ICechaAsortymentuRepository cechaAsortymentuRepository = connection.GetNamedObject<ICechaAsortymentuRepository>("NoTracking");
-            List<ZenleZa.Moria.ModelDanych.Promocja> promocjeMoria = promocje.Dane.Wszystkie().ToList<ZenleZa.Moria.ModelDanych.Promocja>();
+            List<InsERT.Moria.ModelDanych.Promocja> promocjeMoria = promocje.Dane.Wszystkie().ToList<InsERT.Moria.ModelDanych.Promocja>();
             List<Promocja> promocjeMox = new List<Promocja>();
             foreach (var promocjaMoria in promocjeMoria)
             {
@@ -242,7 +242,7 @@ namespace Forest.Synchronizator
                 // Assumes every quick-sale promotion has a validity-period criterion; without one,
                 // FirstOrDefault returns null and the dereference throws, aborting the whole read,
                 // not just this promotion.
-                ZenleZa.Moria.ModelDanych.Harmonogram harmonogram = promocjaMoria.KryteriaWyboru.FirstOrDefault(kr => kr.PluginKryteriumWyboru != null && kr.PluginKryteriumWyboru == FunkcjeKryteriumWyboru.FunkcjaKryteriumWyboruOkresObowiazywania).ParametrOkresuObowiazywania.HarmonogramWaznosci;
+                InsERT.Moria.ModelDanych.Harmonogram harmonogram = promocjaMoria.KryteriaWyboru.FirstOrDefault(kr => kr.PluginKryteriumWyboru != null && kr.PluginKryteriumWyboru == FunkcjeKryteriumWyboru.FunkcjaKryteriumWyboruOkresObowiazywania).ParametrOkresuObowiazywania.HarmonogramWaznosci;
                 promocjaMox.DataOd = harmonogram.DataPoczatkowa;
                 promocjaMox.DataDo = harmonogram.DataKoncowa;
                 promocjaMox.OgraniczonaCzasowo = promocjaMox.DataOd != null || promocjaMox.DataDo != null;
@@ -305,7 +305,7 @@ namespace Forest.Synchronizator
                 var kryteriumPoziomCen = promocjaMoria.KryteriaWyboru.FirstOrDefault(kr => kr.PluginKryteriumWyboru != null && kr.PluginKryteriumWyboru == FunkcjeKryteriumWyboru.FunkcjaKryteriumWyboruPoziomCen);
                 // No null-conditional here: when a price-level criterion exists its levels are
                 // read directly, and a missing criterion throws instead of being silently skipped.
-                ICollection<ZenleZa.Moria.ModelDanych.PoziomCen> poziomyCenDlaTowaru = kryteriumPoziomCen.ParametrPoziomuCen.PoziomyCen; // celowo nie zastosowano operatora ?.; jeżeli tego typu kryterium jest zastosowane. Nie wyciągajmy tej wartości.
+                ICollection<InsERT.Moria.ModelDanych.PoziomCen> poziomyCenDlaTowaru = kryteriumPoziomCen.ParametrPoziomuCen.PoziomyCen; // celowo nie zastosowano operatora ?.; jeżeli tego typu kryterium jest zastosowane. Nie wyciągajmy tej wartości.
                 if (poziomyCenDlaTowaru != null)
                 {
                     promocjaMox.ListaIdCennikow = poziomyCenDlaTowaru.Select(pc => pc.Id).ToList();

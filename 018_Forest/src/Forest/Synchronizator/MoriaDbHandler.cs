@@ -4,7 +4,6 @@ using System.Linq;
 using Forest.Common.DB;
 using Forest.Obiekty;
 using Forest.Synchronizator.Sfera;
-using Forest.Synchronizator.Tabele;
 using InsERT.Moria;
 using InsERT.Moria.Asortymenty;
 using InsERT.Moria.CennikiICeny;
@@ -39,8 +38,8 @@ namespace Forest.Synchronizator
             {
                 var unity = MoriaKonektor.Instance.PolaczZeSfera(_settings);
                 var magazyny = unity.GetObject<IMagazyny>();
-                var wojewodztwa = unity.GetObject<ZenleZa.Moria.Klienci.IWojewodztwa>();
-                var gminy = unity.GetObject<ZenleZa.Moria.Klienci.IGminy>();
+                var wojewodztwa = unity.GetObject<InsERT.Moria.Klienci.IWojewodztwa>();
+                var gminy = unity.GetObject<InsERT.Moria.Klienci.IGminy>();
 
                 // If no warehouse has this id, nothing is written and wynik still reports no
                 // error.
@@ -50,7 +49,7 @@ namespace Forest.Synchronizator
                     // The row from the data list is only used to get the symbol. Edits and the
                     // save go through the business object that Znajdz returns.
                     var magazynRozszerzony = magazyny.Znajdz(glownyMagazyn.Symbol);
-                    var szczegoly = ((ZenleZa.Moria.ModelDanych.Adres) magazynRozszerzony.Dane.Adres).Szczegoly;
+                    var szczegoly = ((InsERT.Moria.ModelDanych.Adres) magazynRozszerzony.Dane.Adres).Szczegoly;
 
                     if (!String.IsNullOrEmpty(adresMagazynu.Gmina))
                     {
@@ -103,7 +102,7 @@ namespace Forest.Synchronizator
             {
                 // The first entity with an equal tax number is taken. Any exception during the
                 // search is logged and gives -1.
-                ZenleZa.Moria.ModelDanych.Podmiot podmiot = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<IPodmioty>().Dane.Wszystkie().FirstOrDefault(pdm => pdm.NIP.Equals(NIP));
+                InsERT.Moria.ModelDanych.Podmiot podmiot = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<IPodmioty>().Dane.Wszystkie().FirstOrDefault(pdm => pdm.NIP.Equals(NIP));
                 if (podmiot != null)
                 {
                     idPodmiotu = podmiot.Id;
@@ -156,7 +155,7 @@ namespace Forest.Synchronizator
                 // Only the first entity of type PodmiotMojaFirma is read as the head office.
                 var firmaMoja = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<IPodmioty>().Dane.WszystkieFirmy().OfType<PodmiotMojaFirma>().FirstOrDefault();
             
-                var adresPrzypisanyDoFirmy = (ZenleZa.Moria.ModelDanych.Adres)firmaMoja.AdresPodstawowy;
+                var adresPrzypisanyDoFirmy = (InsERT.Moria.ModelDanych.Adres)firmaMoja.AdresPodstawowy;
                 podmiotWynik.Adres = KonwertujAdres(adresPrzypisanyDoFirmy.Szczegoly);
                 // Contacts are copied onto the temporary entity, but only its address is returned.
                 PrzepiszKontakty(podmiotWynik, firmaMoja);
@@ -185,9 +184,9 @@ namespace Forest.Synchronizator
 
                 // A missing warehouse, a missing address or missing details all return null with
                 // no error; only a log entry records it.
-                if (magazynSfery != null && magazynSfery.Adres != null && ((ZenleZa.Moria.ModelDanych.Adres)magazynSfery.Adres).Szczegoly != null)
+                if (magazynSfery != null && magazynSfery.Adres != null && ((InsERT.Moria.ModelDanych.Adres)magazynSfery.Adres).Szczegoly != null)
                 {
-                    var szczegolyAdresu = ((ZenleZa.Moria.ModelDanych.Adres)magazynSfery.Adres).Szczegoly;
+                    var szczegolyAdresu = ((InsERT.Moria.ModelDanych.Adres)magazynSfery.Adres).Szczegoly;
 
                     adresSklepu = KonwertujAdres(szczegolyAdresu);
                 }

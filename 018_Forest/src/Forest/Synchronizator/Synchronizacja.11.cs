@@ -4,13 +4,10 @@ using System.Linq;
 using Forest.Common;
 using Forest.Common.DB;
 using Forest.Obiekty;
-using Forest.Security;
 using Forest.Synchronizacja.Wspolne;
-using Forest.Synchronizacja.Wspolne.Generator;
 using Forest.Synchronizator.Interfejsy;
 using System.Threading;
 using Forest.Synchronizator;
-using Forest.Casting;
 using log4net;
 
 namespace Forest.Synchronizator

@@ -21,7 +21,6 @@ using Forest.Common.DB;
 
 using log4net;
 using System.Runtime.CompilerServices;
-using Forest.NarzedziaSystemuHandlowego;
 using Forest.Licencje;
 
 namespace Forest.Synchronizator

@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Forest.Common.XML;
-using Forest.Common.UI;
 using Forest.Common.DB;
-using Forest.Synchronizacja.Narzedzia;
-using Forest.Common.Encje;
 using Forest.Common;
 using System.Xml.Serialization;
 using Forest.Obiekty;
 using Forest.Synchronizacja.Wspolne;
-using Forest.Common.Licencja;
-using Forest.Synchronizator.AldaRa;
-using Forest.Common.ForestAPI;
 
 namespace Forest.Synchronizator
 {

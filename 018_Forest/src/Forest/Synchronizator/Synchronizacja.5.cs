@@ -9,8 +9,6 @@ using System.Runtime.InteropServices;
 using Forest.Common;
 using Forest.Common.DB;
 using Forest.Synchronizator;
-using Forest.Synchronizator.DB;
-using Forest.Synchronizator.Logic;
 using Forest.Synchronizator.Interfejsy;
 using Forest.Synchronizator.Sfera;
 using Forest.Synchronizacja.Wspolne;

@@ -7,16 +7,12 @@ using System.Runtime.InteropServices;
 using Forest.Common.DB;
 using Forest.Obiekty;
 using Forest.Common;
-using Forest.Syncronizator;
-using Forest.DBMAN;
-using Forest.Syncronizator.Interfejsy;
 using Forest.Licencje;
 using Forest.Synchronizacja.Wspolne;
 
 using ZenleZa.Mox.Core;
 using ZenleZa.Mox.DataExtensions;
 using InsERT.Moria.Narzedzia;
-using Forest.Synchronizacja.Converters;
 using log4net;
 
 namespace Forest.Synchronizator

@@ -9,7 +9,6 @@ using InsERT.Moria.Klienci.Wyszukiwanie;
 using InsERT.Moria.Sfera;
 using System.Collections.Generic;
 
-using Forest.Synchronizator.Forms.Setup;
 
 using Forest.Obiekty;
 using Forest.Synchronizacja.Wspolne;

@@ -1,11 +1,7 @@
 using System;
 using Forest.Common;
 using Forest.Common.DB;
-using Forest.Common.DlaAPI;
 using Forest.Obiekty;
-using Forest.Obiekty.ModelDanych;
-using Forest.Synchronizacja.Filtry;
-using Forest.Synchronizacja.Interfejsy;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Synchronizator.Interfejsy;
 using Forest.Synchronizator.Sfera;

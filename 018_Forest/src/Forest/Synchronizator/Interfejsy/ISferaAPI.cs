@@ -1,5 +1,4 @@
 using Forest.Obiekty;
-using Forest.Obiekty.ParametrySystemu;
 using Forest.Synchronizacja.Wspolne;
 
 namespace Forest.Synchronizator.Interfejsy

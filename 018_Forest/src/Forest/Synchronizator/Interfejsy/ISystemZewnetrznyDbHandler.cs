@@ -1,8 +1,6 @@
 using Forest.Common;
 using Forest.Common.DB;
 using Forest.Obiekty;
-using Forest.Obiekty.ParametrySystemu;
-using SystemHandlowy;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

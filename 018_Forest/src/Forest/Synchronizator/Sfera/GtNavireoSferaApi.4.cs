@@ -1,20 +1,12 @@
 using Forest.Licencje.DostawcaManageraLicencji;
 using Forest.Obiekty;
 using Forest.Synchronizator.Interfejsy;
-using Forest.Synchronizator.Sfera.Audytor;
-using Forest.Synchronizator.Sfera.wydania;
-using Forest.Synchronizator.SferaModel;
-using Forest.Synchronizator.SferaModel.KontekstAudytSfera;
 using ZenleZa;
 using Microsoft.CSharp.RuntimeBinder;
-using Synchronizacja.Module.EnovaSubiektSynchronizator;
 using System;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
-using Forest.Synchronizator.Sfera.KontekstyAudytSfera;
 using System.Runtime.CompilerServices;
-using Forest.Synchronizator.WspolneModel;
-using Synchronizacja.Module.Wspolne;
 using static Forest.Obiekty.DzialaniaPodmiotu;
 
 namespace Forest.Synchronizator.Sfera

@@ -1,10 +1,8 @@
 using Forest.Common;
-using Forest.Konfiguracja;
 using Forest.Licencje;
 using Forest.Obiekty;
 using Forest.Synchronizacja;
 using Forest.Synchronizator.Interfejsy;
-using Forest.Synchronizator.Model;
 using ZenleZa;
 using log4net;
 using System;

@@ -109,7 +109,7 @@ namespace Forest.Synchronizator.Sfera
             var podmiotyManager = m_sfera.GetObject<IPodmioty>();
             // The customer is found by its external id. When none is found, an error is logged and
             // nothing is saved.
-            ZenleZa.Moria.ModelDanych.Podmiot podmiotMoria = podmiotyManager.Dane.Wszystkie().FirstOrDefault(pdm => pdm.Id == kontrahentForest.IdZewn);
+            InsERT.Moria.ModelDanych.Podmiot podmiotMoria = podmiotyManager.Dane.Wszystkie().FirstOrDefault(pdm => pdm.Id == kontrahentForest.IdZewn);
 
             if (podmiotMoria != null)
             {
@@ -697,8 +697,8 @@ namespace Forest.Synchronizator.Sfera
 
                         if (platnosciHandlowe != null)
                         {
-                            var formyPlatnosciManager = m_sfera.GetObject<ZenleZa.Moria.Kasa.IFormyPlatnosci>();
-                            var typyPlatnosciManager = m_sfera.GetObject<ZenleZa.Moria.Kasa.ITypyPlatnosci>();
+                            var formyPlatnosciManager = m_sfera.GetObject<InsERT.Moria.Kasa.IFormyPlatnosci>();
+                            var typyPlatnosciManager = m_sfera.GetObject<InsERT.Moria.Kasa.ITypyPlatnosci>();
 
                             // Payments are added in a fixed order: card, instalments, credit,
                             // cash, transfer. The rounding fix below adjusts whichever payment is
@@ -1044,7 +1044,7 @@ namespace Forest.Synchronizator.Sfera
             IDokumentRepository namedObject = m_sfera.GetNamedObject<IDokumentRepository>("NoTracking");
             //Encje
             IObiektBiznesowy obiektBiznesowy = null;
-            ZenleZa.Moria.ModelDanych.DokumentMagazynowy encjaDokument = null;
+            InsERT.Moria.ModelDanych.DokumentMagazynowy encjaDokument = null;
             try
             {
                 var magazynyManager = m_sfera.GetObject<IMagazyny>();
@@ -1728,7 +1728,7 @@ namespace Forest.Synchronizator.Sfera
             return konfiguracjaDokumentu;
         }
 
-        private void DodajPlatnosc(ZenleZa.Moria.Kasa.IFormyPlatnosci formyPlatnosci, IPlatnosciNaDokumencieHandlowym platnosciDokumentu, decimal kwota, int idFormy, string nazwaFormy)
+        private void DodajPlatnosc(InsERT.Moria.Kasa.IFormyPlatnosci formyPlatnosci, IPlatnosciNaDokumencieHandlowym platnosciDokumentu, decimal kwota, int idFormy, string nazwaFormy)
         {
             var formaPlatnosci = formyPlatnosci.Dane.Wszystkie().FirstOrDefault(fp => fp.Id == idFormy);
 
@@ -1742,7 +1742,7 @@ namespace Forest.Synchronizator.Sfera
             }
         }
 
-        private void DodajPlatnosc(ZenleZa.Moria.Kasa.IFormyPlatnosci formyPlatnosci, IPlatnosciNaDokumencieHandlowym platnosciDokumentu, ZenleZa.Moria.ModelDanych.Podmiot podmiotCesyjny, decimal kwota, bool odroczony, bool gotowkowy, bool cesyjny, bool kasowy, string nazwaFormy)
+        private void DodajPlatnosc(InsERT.Moria.Kasa.IFormyPlatnosci formyPlatnosci, IPlatnosciNaDokumencieHandlowym platnosciDokumentu, InsERT.Moria.ModelDanych.Podmiot podmiotCesyjny, decimal kwota, bool odroczony, bool gotowkowy, bool cesyjny, bool kasowy, string nazwaFormy)
         {
             var formyPlatnosciData = formyPlatnosci.Dane;
             var wszysktieFormyPlatnosci = formyPlatnosciData.Wszystkie().Where(fp => fp.TypPlatnosci.Odroczony == odroczony
@@ -1904,7 +1904,7 @@ namespace Forest.Synchronizator.Sfera
             //JEŻELI KORYGUJEMY TO PODMIOT USTAWIAMY NA INNANYM POZIOMIE NIŻ WYSTAWIENIE ŚWIEŻEGO DOKUMENTU
             if (!(encjaDokumentu.DokumentKorygowanyId.HasValue) && dokument.Kontrahent != null && dokument.Kontrahent.Indywidualny == true)
             {
-                ZenleZa.Moria.ModelDanych.Podmiot podmioty1 = null;
+                InsERT.Moria.ModelDanych.Podmiot podmioty1 = null;
 
                 if (dokument.Kontrahent.IdZewn.HasValue)
                 {
@@ -1925,7 +1925,7 @@ namespace Forest.Synchronizator.Sfera
             }
         }
 
-        private ZenleZa.Moria.ModelDanych.PrzyczynaKorekty KonwertujPrzyczyneKorekty(IPrzyczynyKorekt przyczyny, RodzajZwrotuEnum rodzajZwrotu)
+        private InsERT.Moria.ModelDanych.PrzyczynaKorekty KonwertujPrzyczyneKorekty(IPrzyczynyKorekt przyczyny, RodzajZwrotuEnum rodzajZwrotu)
         {
             // Return types that are not listed map to the default Brak reason. Brak from the shop
             // maps to an obvious mistake.
@@ -1975,7 +1975,7 @@ namespace Forest.Synchronizator.Sfera
         /// Saves the document with the voided status, then marks the shop document as voided so it
         /// is not sent for voiding again.
         /// </summary>
-        private void UniewaznijDokument(IObiektBiznesowy obiektBiznesowy, ZenleZa.Moria.ModelDanych.Dokument dokumentMoria, Dokument dokumentForest, IStatusyDokumentow statusy)
+        private void UniewaznijDokument(IObiektBiznesowy obiektBiznesowy, InsERT.Moria.ModelDanych.Dokument dokumentMoria, Dokument dokumentForest, IStatusyDokumentow statusy)
         {
             dokumentMoria.StatusDokumentu = statusy.DaneDomyslne.Sprzedaz_Uniewazniona;
             if (!obiektBiznesowy.Zapisz())
@@ -2006,12 +2006,12 @@ namespace Forest.Synchronizator.Sfera
             return null;
         }
 
-        private ZenleZa.Moria.CennikiICeny.IFunkcjaWyliczaniaCenyBazowej ZnajdzFunkcjeWyliczaniaCenyBazowej(ZenleZa.Moria.CennikiICeny.IFabrykaFunkcjiWyliczaniaCenyBazowej fabrykaFunkcji, CenaZakupu funkcjaForest)
+        private InsERT.Moria.CennikiICeny.IFunkcjaWyliczaniaCenyBazowej ZnajdzFunkcjeWyliczaniaCenyBazowej(InsERT.Moria.CennikiICeny.IFabrykaFunkcjiWyliczaniaCenyBazowej fabrykaFunkcji, CenaZakupu funkcjaForest)
         {
-            ZenleZa.Moria.CennikiICeny.IFunkcjaWyliczaniaCenyBazowej funkcja = null;
+            InsERT.Moria.CennikiICeny.IFunkcjaWyliczaniaCenyBazowej funkcja = null;
             // Picks the first candidate whose GetHashCode equals the numeric id. The result is
             // null when no candidate matches.
-            foreach (ZenleZa.Moria.CennikiICeny.IFunkcjaWyliczaniaCenyBazowej kandydat in fabrykaFunkcji.Wszystkie())
+            foreach (InsERT.Moria.CennikiICeny.IFunkcjaWyliczaniaCenyBazowej kandydat in fabrykaFunkcji.Wszystkie())
             {
                 if (kandydat.GetHashCode() == funkcjaForest.Id)
                 {
@@ -2256,7 +2256,7 @@ namespace Forest.Synchronizator.Sfera
                         throw new Exception("Kasa nie zawiera żadnego stanowiska kasowego - nie można wystawić na nią operacji kasowej.");
                     }
 
-                    var formyPlatnosciManager = m_sfera.GetObject<ZenleZa.Moria.Kasa.IFormyPlatnosci>();
+                    var formyPlatnosciManager = m_sfera.GetObject<InsERT.Moria.Kasa.IFormyPlatnosci>();
 
                     // The cash form is found by the currency symbol from FormaPlatnosci.
                     var formaPlatnosci = formyPlatnosciManager.Dane.Wszystkie().FirstOrDefault(fp => fp.Waluta.Symbol == pobranieKasowe.FormaPlatnosci && fp.TypPlatnosci.Gotowkowy == true);
