@@ -1,0 +1,107 @@
+namespace Forest
+{
+    /// <summary>
+    /// Komunikaty stanowiska sprzedaży pokazywane kasjerowi (klucze k.. i s.. używane przez prezentera).
+    /// </summary>
+    internal static class Komunikaty
+    {
+        public const string k1 = "Nie wybrano pliku połączenia. Program zostanie zamknięty.";
+        public const string k3 = "Paragon imienny wymaga wybrania klienta indywidualnego.";
+        public const string k4 = "Nie udało się odczytać masy z wagi.";
+        public const string k5 = "Brak uprawnień do dodania nowego klienta.";
+        public const string k6 = "Nie znaleziono klienta o kodzie: ";
+        public const string k7 = "Nie wybrano towaru.";
+        public const string k8 = "Ilość towaru nie może być równa zero.";
+        public const string k9 = "Nie można sprzedać ujemnej ilości towaru.";
+        public const string k10 = "Wartość pozycji nie może być mniejsza lub równa zero.";
+        public const string k12 = "Wartość pozycji nie może być mniejsza lub równa zero.";
+        public const string k13 = "Nie znaleziono towaru o kodzie: ";
+        public const string k15 = "W tym stanie nie można otworzyć szuflady.";
+        public const string k17 = "W tym stanie nie można wykonać tej operacji.";
+        public const string k18 = "Nie można zablokować stanowiska w tym stanie.";
+        public const string k19 = "Wpłatę do kasy można wprowadzić tylko podczas sprzedaży.";
+        public const string k21 = "Nie można zakończyć sesji w tym stanie.";
+        public const string k22 = "Przed zakończeniem sesji zakończ wszystkie otwarte dokumenty.";
+        public const string k23 = "Sesja pozostaje otwarta; szuflada została otwarta.";
+        public const string k24 = "Przed wylogowaniem zakończ wszystkie otwarte dokumenty.";
+        public const string k25 = "Nikt nie jest zalogowany.";
+        public const string k26 = "Storno pozycji jest możliwe tylko podczas sprzedaży.";
+        public const string k27 = "Raport dobowy można wykonać tylko podczas sprzedaży.";
+        public const string k28 = "Użytkownik nie ma uprawnień do sprzedaży.";
+        public const string k31 = "Nie udało się otworzyć portu czytnika kodów.";
+        public const string k33 = "Sesja nie jest otwarta. Otwórz sesję w programie zarządzającym.";
+        public const string k35 = "Zakończ rozliczanie kasy przed wykonaniem tej operacji.";
+        public const string k36 = "Brak użytkownika dla konta Windows: ";
+        public const string k37 = "Drukarka fiskalna nie odpowiada.";
+        public const string k38 = "Nie udało się otworzyć portu wyświetlacza klienta.";
+        public const string k39 = "Paragon imienny można wystawić tylko dla klienta indywidualnego.";
+        public const string k40 = "Menu nie jest dostępne w tym stanie.";
+        public const string k41 = "Stanowisko jest zablokowane.";
+        public const string k42 = "Nie można połączyć się z bazą danych. Zdefiniuj połączenie ponownie.";
+        public const string k43 = "Brak licencji na uruchomienie programu. Program zostanie zamknięty.";
+        public const string k44 = "Nie zdefiniowano cennika dla stanowiska. Program zostanie zamknięty.";
+        public const string k45 = "Nie udało się zalogować do sesji. Program zostanie zamknięty.";
+        public const string k47 = "Błąd drukarki fiskalnej: brak wgranego oprogramowania.";
+        public const string k48 = "Nie udało się połączyć z drukarką fiskalną. Fiskalizacja została wyłączona.";
+        public const string k49 = "Brak konfiguracji drukarki fiskalnej. Czy wyłączyć fiskalizację dokumentu?";
+        public const string k51 = "Błąd drukarki fiskalnej.";
+        public const string k56 = "Data otwarcia sesji jest późniejsza niż bieżąca. Sprawdź zegar komputera.";
+        public const string k57 = "Czy anulować wystawianie dokumentu?";
+        public const string k58 = "Błąd wydruku: ";
+        public const string k60 = "Waga nie jest podłączona.";
+        public const string k61 = "Nie udało się ponowić wydruku fiskalnego: ";
+        public const string k62 = "Licencja jest nieważna. Program zostanie zamknięty.";
+        public const string k63 = "Licencja wygasła. Program zostanie zamknięty.";
+        public const string k64 = "Licencja wkrótce wygaśnie.";
+        public const string k65 = "Okres pracy bez aktywacji minął. Aktywuj program.";
+        public const string k66 = "W tym trybie pracy nie można zamknąć samej zmiany; zakończ sesję.";
+        public const string k67 = "Drukarka fiskalna wymaga interwencji serwisu.";
+        public const string k68 = "Użytkownik pracuje na innej sesji: ";
+        public const string k69 = "Brak wzorców wyświetlacza klienta.";
+        public const string k70 = "Przywrócono standardową powłokę systemu. Komputer zostanie wyłączony.";
+        public const string k71 = "Program został ustawiony jako powłoka systemu. Komputer zostanie wyłączony.";
+        public const string k72 = "Raport dobowy został wykonany.";
+        public const string k73 = "Nie udało się włączyć interfejsu dotykowego.";
+        public const string k74 = "Czy zamknąć program?";
+        public const string k75 = "Stanowisko jest w trybie eksploatacji.";
+        public const string k76 = "Nie udało się wykonać raportu dobowego.";
+        public const string k77 = "Nie można przełączyć na innego użytkownika.";
+        public const string k78 = "Brak uprawnień do wykonania operacji.";
+        public const string k79 = "Nie można dodać pozycji do dokumentu.";
+        public const string k80 = "Fiskalizacja jest wyłączona.";
+        public const string k81 = "Praca na wielu dokumentach wyklucza zapis i fiskalizację on-line sprzedaży.";
+        public const string k82 = "Wersja bazy danych jest niezgodna z wersją programu.";
+        public const string k83 = "Drukarka tekstowa nie jest skonfigurowana.";
+        public const string k84 = "Brak wzorca wydruku tekstowego.";
+        public const string k86 = "Nie udało się otworzyć szuflady.";
+        public const string k87 = "Osiągnięto maksymalną liczbę otwartych dokumentów.";
+        public const string k88 = "Zakończ wszystkie otwarte dokumenty.";
+        public const string k91 = "Nie wybrano pozycji.";
+        public const string k92 = "Pozycja została już zwrócona.";
+        public const string k93 = "Podaj ilość do zwrotu.";
+        public const string k94 = "Nie można zwrócić ujemnej ilości towaru.";
+        public const string k95 = "Nie udało się otworzyć portu wagi.";
+        public const string k96 = "Odświeżenie danych jest możliwe tylko podczas sprzedaży.";
+        public const string k98 = "Operacja niedostępna dla faktury.";
+        public const string k99 = "Utracono połączenie z bazą danych. Sprawdź bazę i uruchom program ponownie.";
+        public const string k100 = "Niedozwolone formy płatności dla tego dokumentu.";
+        public const string k109 = "Drukarka fiskalna nie wykonała polecenia.";
+        public const string k110 = "Pozycja została już zakupiona.";
+        public const string k111 = "Podaj ilość do zakupu.";
+        public const string k112 = "Stan fiskalizacji jest niepoprawny. Nie można zakończyć dokumentu.";
+        public const string k113 = "Nie udało się otworzyć szuflady.";
+        public const string k114 = "Stan fiskalizacji jest niepoprawny.";
+        public const string k120 = "Klient uproszczony: dokument zmieniono na paragon.";
+        public const string k123 = "Faktura uproszczona nie jest dopuszczalna; wystawiono fakturę.";
+        public const string k126 = "Czy ponownie uruchomić usługę fiskalizacji?";
+        public const string k127 = "Nie można ponownie uruchomić usługi fiskalizacji w tym stanie.";
+        public const string k140 = "Przy fiskalizacji on-line nie można usunąć wszystkich rabatów.";
+        public const string k143 = "Rabat obniżyłby cenę pozycji do zera lub poniżej.";
+        public const string k153 = "Brak numeru docelowego dla faktury.";
+        public const string k154 = "Brak numeru dla faktury.";
+        public const string k155 = "Sesja wielu użytkowników blokuje logowanie: {0}";
+        public const string s45 = "Numer NIP klienta jest niepoprawny.";
+        public const string s46 = "Numer NIP klienta jest niepoprawny. Czy kontynuować?";
+        public const string s51 = "Dokument nie może być fakturą uproszczoną; zmieniono go na fakturę.";
+    }
+}
