@@ -1,5 +1,4 @@
 using System;
-using JalnoVan.Common.Xml;
 using System.Xml.Serialization;
 
 namespace Forest

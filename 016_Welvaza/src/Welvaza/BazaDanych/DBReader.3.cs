@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Forest.Common;
 using Forest.Obiekty;
 using System.IO;
-using Forest.Obiekty.Kontekst;
+using static Forest.Obiekty.Kontekst;
 using System.Drawing;
 
 using Forest.Obiekty.Kategoria;

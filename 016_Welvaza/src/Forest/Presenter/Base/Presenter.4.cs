@@ -10,7 +10,7 @@ using Forest.Kontrolki.Final.Inne;
 using Forest.Ustawienia;
 using Forest.Obiekty.AdnotacjeDomenowe;
 using Forest.Obiekty.AdnotacjeSprzedazy;
-using Forest.Obiekty.Kontekst;
+using static Forest.Obiekty.Kontekst;
 using System.Collections;
 using Forest.Fiskalizacja.Drukarki.Comarch;
 using MiviNor.SyntaxHighlighter;
@@ -29,13 +29,9 @@ using SerialPort = System.IO.Ports.SerialPort;
 using System.Security.Cryptography;
 using System.IO.Compression;
 using Forest.ParserRaportow;
-using Kontrolki.Consts;
 using Forest.FormaterTekstowy;
 using Forest.Licencje;
-using Forest.Kontrolki.Ekrany.Domenowe;
-using Forest.Kontrolki.Ekrany.MVP.Menus;
 using Forest.Kontrolki.Final;
-using LoadStatus = Forest.Kontrolki.LoadStatus;
 
 
 

@@ -8,7 +8,7 @@ using Forest.Fiskalizacja.Wspolne;
 using Forest.Kontrolki.Final.Inne;
 using Forest.LogikaBiznesowa;
 using Forest.Obiekty;
-using Forest.Obiekty.Kontekst;
+using static Forest.Obiekty.Kontekst;
 using Urzadzenia.Urzadzenia.WyswietlaczeKlienta;
 using Common.Telemetria;
 

@@ -479,7 +479,7 @@ namespace Forest.Presenter.Base
             // w przypadku logowania systemowego wyłączany jest komputer
             if (Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu != null
                 && Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania
-                == Forest.Obiekty.ParametrySystemu.LogowanieTypEnum.LogowanieSystemowe)
+                == Forest.Obiekty.ParametrySystemu.LogowanieTypEnum.Windows)
             {
                 // With system login, resources are released before the computer is shut down,
                 // because the process exits inside F_zwolnijZasobyAplikacji.
@@ -548,7 +548,7 @@ namespace Forest.Presenter.Base
             switch (Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania)
             {
                 // Logowanie do systemu
-                case ParametrySystemu.LogowanieTypEnum.LogowanieSystemowe:
+                case ParametrySystemu.LogowanieTypEnum.Windows:
                     // zmiana powłoki explorer na powłokę forest
                     try
                     {
@@ -581,7 +581,7 @@ namespace Forest.Presenter.Base
                     break;
 
                 // logowanie hasłem
-                case ParametrySystemu.LogowanieTypEnum.LogowanieHaslem:
+                case ParametrySystemu.LogowanieTypEnum.Kod:
                     // zmianę powłoki forest na powłokę explorer
                     try
                     {
@@ -611,7 +611,7 @@ namespace Forest.Presenter.Base
                     break;
 
                 // logowanie pinem
-                case ParametrySystemu.LogowanieTypEnum.LogowanieKodPin:
+                case ParametrySystemu.LogowanieTypEnum.KodPin:
                     // zmianę powłoki forest na powłokę explorer
                     try
                     {
@@ -639,7 +639,7 @@ namespace Forest.Presenter.Base
                     break;
 
                 // logowanie użytkownikiem
-                case ParametrySystemu.LogowanieTypEnum.LogowanieUzytkownikiemIHaslem:
+                case ParametrySystemu.LogowanieTypEnum.Uzytkownik:
                     // zmianę powłoki forest na powłokę explorer
                     try
                     {
@@ -676,7 +676,7 @@ namespace Forest.Presenter.Base
             switch (Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypDologowania)
             {
                 // logowanie hasłem
-                case ParametrySystemu.LogowanieTypEnum.LogowanieHaslem:
+                case ParametrySystemu.LogowanieTypEnum.Kod:
                     dologowanieLogGlownego = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKod();
                     // The extra login panels follow TypDologowania, which is separate from the
                     // main login type. For LogowanieSystemowe or an unknown value they stay null.
@@ -690,7 +690,7 @@ namespace Forest.Presenter.Base
                     break;
 
                 // logowanie pinem
-                case ParametrySystemu.LogowanieTypEnum.LogowanieKodPin:
+                case ParametrySystemu.LogowanieTypEnum.KodPin:
                     dologowanieLogGlownego = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKodPin();
                     c_dologowanieDialog.F_ustawRodzajLogowania(dologowanieLogGlownego);
 
@@ -702,7 +702,7 @@ namespace Forest.Presenter.Base
                     break;
 
                 // logowanie użytkownikiem
-                case ParametrySystemu.LogowanieTypEnum.LogowanieUzytkownikiemIHaslem:
+                case ParametrySystemu.LogowanieTypEnum.Uzytkownik:
                     dologowanieLogGlownego = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieUzytkownik();
                     c_dologowanieDialog.F_ustawRodzajLogowania(dologowanieLogGlownego);
 

@@ -10,8 +10,6 @@ using WydrukiTekstowe;
 using Forest.Kontrolki.Final.Sprzedaz;
 using Wydruki2;
 using Common.Funkcje;
-using Forest.Kontrolki.Final.Menu.Zarzadzanie;
-using Forest.Kontrolki.Final.Menu.Raporty;
 using Forest.Kontrolki.Final.Bilans;
 using Forest.Kontrolki.Final.Logowanie;
 using Forest.Ustawienia;

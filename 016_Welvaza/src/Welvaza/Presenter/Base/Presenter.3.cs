@@ -13,7 +13,6 @@ using Forest.Kontrolki.Final.Inne;
 using Forest.Kontrolki.Final.Logowanie;
 using Forest.Kontrolki.Final.Sprzedaz;
 using Forest.Wydruki2;
-using Forest.Kontrolki.Final.Inne.Pulpit;
 using Forest.FormaterTekstowy;
 using Forest.ParserRaportow;
 using System.Globalization;

@@ -24,7 +24,6 @@ using Forest.Common.Lokalizacja;
 using Forest.Common.Logowanie;
 using Forest.ParserRaportow;
 using Forest.LogikaBiznesowa;
-using Kontrolki;
 
 namespace Forest.Presenter.Base
 {
@@ -219,7 +218,7 @@ namespace Forest.Presenter.Base
         private void F_przejdzDoLogowania()
         {
             Kontekst.KontekstInstance.BiezacyPracownik = null;
-            if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania == Obiekty.ParametrySystemu.LogowanieTypEnum.LogowanieDoSystemuWindows)
+            if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania == Obiekty.ParametrySystemu.LogowanieTypEnum.Windows)
             {
                 if (m_ponowneLogowanieDoAplikacji == false)
                     F_logujDoSystemu();

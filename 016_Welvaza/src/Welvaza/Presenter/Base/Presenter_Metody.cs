@@ -1,5 +1,4 @@
 using Forest.Fiskalizator.Sprzedaz;
-using Forest.Kontrolki.Final.Logowanie___nowe.Ogolne;
 using Forest.Obiekty;
 using MiviNor;
 using System;
@@ -261,7 +260,7 @@ namespace Forest.Presenter.Base
             F_wyswietlNaWyswietlaczu(WzorzecWyswietlaczaEnum.Powitanie, null);
             // With simple Windows login, the Windows workstation is locked instead of showing the
             // till's own lock dialog.
-            if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania == LogowanieTypEnum.WindowsProsty)
+            if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania == LogowanieTypEnum.Windows)
                 Shell.LockWorkStation();
             else
                 F_wyswietlDialog(c_blokadaDialog, StanDzialaniaEnum.Blokada, true, null, true);
