@@ -1,5 +1,8 @@
 -- The shop database in PostgreSQL's dialect, as the SQL Server stand-in (stubs/SqlServer) runs it.
 -- Load into an empty database as its owner: psql -v ON_ERROR_STOP=1 -h 127.0.0.1 -U forest -d forest -f db/forest.sql
+-- Tables that the programs' inline SQL names keep those names and column prefixes (pdm_Stanowiska
+-- pos_, pdm_Uzytkownicy uzt_, fst_Parametry prm_, dok__Dokumenty dok_, ...); PostgreSQL folds them
+-- to lower case, and the stand-in gives column names back as the SQL spelled them.
 -- Named queries: table zapytania_sql, read through the views v_ZapytaniaSql (the till, the management
 -- logic), v_ZapytaniaSqlSynchroForest and v_ZapytaniaSqlSynchroSysZewn (the synchroniser):
 -- nazwa, tresc, typ (1 text, 2 stored procedure: a function of that name, its parameters by name).
@@ -23,6 +26,47 @@ CREATE VIEW v_zapytaniasql AS SELECT nazwa, tresc, typ FROM zapytania_sql WHERE 
 CREATE VIEW v_zapytaniasqlsynchroforest AS SELECT nazwa, tresc, typ FROM zapytania_sql WHERE zestaw = 'SynchroForest';
 CREATE VIEW v_zapytaniasqlsynchrosyszewn AS SELECT nazwa, tresc, typ FROM zapytania_sql WHERE zestaw = 'SynchroSysZewn';
 
+-- Provinces, addresses, customers, warehouses, the shop, tills.
+CREATE TABLE sl_wojewodztwa (woj_id serial PRIMARY KEY, woj_nazwa text NOT NULL);
+CREATE TABLE adr__adresy (
+    adr_id serial PRIMARY KEY,
+    adr_ulica text, adr_nrdomu text, adr_nrlokalu text, adr_kod text, adr_miejscowosc text, adr_poczta text,
+    adr_skrytka text, adr_gmina text, adr_powiat text, adr_telefon text, adr_faks text, adr_adres text,
+    adr_wojewodztwoid int REFERENCES sl_wojewodztwa
+);
+CREATE TABLE pdm__podmioty (
+    pdm_id serial PRIMARY KEY,
+    pdm_idzewn int,
+    pdm_symbol text,
+    pdm_akronim text NOT NULL,
+    pdm_nazwa text NOT NULL,
+    pdm_nip text, pdm_regon text, pdm_pesel text, pdm_bank text, pdm_rachunekbankowy text,
+    pdm_email text, pdm_www text, pdm_opis text, pdm_kodkarty text,
+    pdm_adresid int REFERENCES adr__adresy,
+    pdm_detaliczny boolean NOT NULL DEFAULT false,
+    pdm_uproszczony boolean NOT NULL DEFAULT false,
+    pdm_kredytkupiecki boolean NOT NULL DEFAULT false,
+    pdm_program int
+);
+CREATE TABLE mag__magazyny (
+    mag_id serial PRIMARY KEY,
+    mag_symbol text NOT NULL,
+    mag_nazwa text NOT NULL,
+    mag_opis text,
+    mag_adr_id int REFERENCES adr__adresy,
+    mag_glowny boolean NOT NULL DEFAULT false,
+    mag_sync_data timestamp NOT NULL DEFAULT LOCALTIMESTAMP
+);
+CREATE TABLE pdm_sklepy (
+    skl_id serial PRIMARY KEY,
+    skl_nazwa text NOT NULL,
+    skl_opis text,
+    skl_adresid int REFERENCES adr__adresy,
+    skl_podmiotid int NOT NULL REFERENCES pdm__podmioty,
+    skl_magazynid int REFERENCES mag__magazyny
+);
+CREATE TABLE pdm_kasy (ks_id serial PRIMARY KEY, ks_symbol text NOT NULL, ks_nazwa text NOT NULL, ks_opis text);
+
 -- Permissions, roles and users.
 CREATE TABLE uprawnienia (
     id serial PRIMARY KEY,
@@ -36,25 +80,86 @@ CREATE TABLE role_uprawnienia (
     uprawnienie_id int NOT NULL REFERENCES uprawnienia,
     PRIMARY KEY (rola_id, uprawnienie_id)
 );
-CREATE TABLE uzytkownicy (
-    id serial PRIMARY KEY,
-    login text NOT NULL UNIQUE,
-    imie text NOT NULL DEFAULT '',
-    nazwisko text NOT NULL DEFAULT '',
-    haslo text NOT NULL DEFAULT '',
-    rola_id int REFERENCES role
+CREATE TABLE pdm_uzytkownicy (
+    uzt_id serial PRIMARY KEY,
+    uzt_identyfikator text,
+    uzt_login text NOT NULL UNIQUE,
+    uzt_imie text NOT NULL DEFAULT '',
+    uzt_nazwisko text NOT NULL DEFAULT '',
+    uzt_haslo text NOT NULL DEFAULT '',
+    uzt_pin text,
+    uzt_kod text,
+    uzt_zdjecie bytea,
+    uzt_nazwasieciowa text,
+    uzt_rolaid int REFERENCES role,
+    uzt_rabatmax numeric(5, 2) NOT NULL DEFAULT 0,
+    uzt_cenamax numeric(5, 2) NOT NULL DEFAULT 0,
+    uzt_dokumentymaks int NOT NULL DEFAULT 1,
+    uzt_sesjalogbilans boolean NOT NULL DEFAULT false,
+    uzt_sesjawylogbilans boolean NOT NULL DEFAULT false,
+    uzt_dokdomyslny int NOT NULL DEFAULT 0,
+    uzt_domyslnydokuproszczony boolean NOT NULL DEFAULT false,
+    uzt_kasaid int REFERENCES pdm_kasy
 );
+
+-- Workstations (pos_StanowiskoPOS: a till; pos_Wzorzec: the pattern new tills copy).
+CREATE TABLE pdm_stanowiska (
+    pos_id serial PRIMARY KEY,
+    pos_nazwa text NOT NULL,
+    pos_nazwasieciowa text NOT NULL,
+    pos_opis text,
+    pos_stanowiskopos boolean NOT NULL DEFAULT true,
+    pos_wzorzec boolean NOT NULL DEFAULT false,
+    pos_dokdomyslny int,
+    pos_kasaid int REFERENCES pdm_kasy,
+    pos_kursorukryty boolean NOT NULL DEFAULT false,
+    pos_zakladkailoscwidoczna boolean NOT NULL DEFAULT true,
+    pos_zakladkakodwidoczna boolean NOT NULL DEFAULT true,
+    pos_zakladkarabatwidoczna boolean NOT NULL DEFAULT true,
+    pos_ekranpodstawowy int NOT NULL DEFAULT 0,
+    pos_ekrandotykowy boolean NOT NULL DEFAULT false,
+    pos_odwroconeprzewijanie boolean NOT NULL DEFAULT false,
+    pos_wracajdolistydotykowej int NOT NULL DEFAULT 0,
+    pos_widokdomyslny int NOT NULL DEFAULT 0,
+    pos_drukarkatekstowaid int,
+    pos_wzorzecparagon int, pos_wzorzecfaktura int, pos_wzorzecparagonimienny int, pos_wzorzeczwrot int,
+    pos_wzorzecfsd int, pos_wzorzecfsu int,
+    pos_pelenekran boolean NOT NULL DEFAULT false,
+    pos_szerokosc int NOT NULL DEFAULT 1024,
+    pos_wysokosc int NOT NULL DEFAULT 768,
+    pos_ekrankliencki boolean NOT NULL DEFAULT false,
+    pos_kategoriafs int, pos_kategoriapa int, pos_kategoriazw int, pos_kategoriafsd int, pos_kategoriafsu int,
+    pos_zwalnianiepowylogowaniu boolean NOT NULL DEFAULT false,
+    pos_zwalnianieposesji boolean NOT NULL DEFAULT false
+);
+CREATE VIEW v_stanowiskasklep AS
+SELECT s.pos_id AS id, s.pos_nazwa AS nazwapos, s.pos_nazwasieciowa AS sieciowapos, s.pos_opis AS opis,
+       s.pos_stanowiskopos AS stanowiskopos, s.pos_wzorzec AS wzorzec, s.pos_dokdomyslny AS dokumentdomyslny,
+       s.pos_kursorukryty AS kursorukryty, s.pos_zakladkailoscwidoczna AS zakladkailoscwidoczna,
+       s.pos_zakladkakodwidoczna AS zakladkakodwidoczna, s.pos_zakladkarabatwidoczna AS zakladkarabatwidoczna,
+       s.pos_ekranpodstawowy AS ekranpodstawowy, s.pos_ekrandotykowy AS ekrandotykowy,
+       s.pos_odwroconeprzewijanie AS odwroconeprzewijanie, s.pos_wracajdolistydotykowej AS wracajdolistydotykowej,
+       s.pos_widokdomyslny AS widokdomyslny, s.pos_drukarkatekstowaid AS drukarkatekstowaid,
+       s.pos_wzorzecparagon AS wzorzecparagon, s.pos_wzorzecfaktura AS wzorzecfaktura,
+       s.pos_wzorzecparagonimienny AS wzorzecparagonimienny, s.pos_wzorzeczwrot AS wzorzeczwrot,
+       s.pos_wzorzecfsd AS wzorzecfsd, s.pos_wzorzecfsu AS wzorzecfsu, s.pos_pelenekran AS pelenekran,
+       s.pos_szerokosc AS szerokosc, s.pos_wysokosc AS wysokosc, s.pos_ekrankliencki AS ekrankliencki,
+       s.pos_kategoriafs AS domyslnakategoriafs, s.pos_kategoriapa AS domyslnakategoriapa, s.pos_kategoriazw AS domyslnakategoriazw,
+       s.pos_kategoriafsd AS domyslnakategoriafsd, s.pos_kategoriafsu AS domyslnakategoriafsu,
+       s.pos_zwalnianiepowylogowaniu AS zwalnianiestanowiskapowylogowaniu, s.pos_zwalnianieposesji AS zwalnianiestanowiskaposesji,
+       s.pos_kasaid AS idkasy
+FROM pdm_stanowiska s;
 
 -- Till sessions: open from otwarcie until zamkniecie; its breaks (a cashier logged out); spid:
 -- the database connection that works for it.
 CREATE TABLE sesje (
     id serial PRIMARY KEY,
-    uzytkownik_id int NOT NULL REFERENCES uzytkownicy,
+    uzytkownik_id int NOT NULL REFERENCES pdm_uzytkownicy,
     stanowisko text,
     otwarcie timestamp NOT NULL,
     zamkniecie timestamp,
-    otwierajacy_id int REFERENCES uzytkownicy,
-    zamykajacy_id int REFERENCES uzytkownicy,
+    otwierajacy_id int REFERENCES pdm_uzytkownicy,
+    zamykajacy_id int REFERENCES pdm_uzytkownicy,
     spid int
 );
 CREATE TABLE sesje_przerwy (
@@ -69,7 +174,7 @@ CREATE TABLE rozliczenia_kasowe (
     id serial PRIMARY KEY,
     sesja_id int NOT NULL REFERENCES sesje ON DELETE CASCADE,
     typ int NOT NULL CHECK (typ IN (1, 2, 3)),
-    zlecajacy_id int REFERENCES uzytkownicy,
+    zlecajacy_id int REFERENCES pdm_uzytkownicy,
     uwagi text,
     kasa_id int,
     czas timestamp NOT NULL DEFAULT LOCALTIMESTAMP
@@ -89,113 +194,38 @@ CREATE TABLE stawki_vat (
     nazwa text NOT NULL,
     stawka numeric(5, 2)
 );
-CREATE TABLE grupy_towarow (id serial PRIMARY KEY, nazwa text NOT NULL);
-CREATE TABLE towary (
-    id serial PRIMARY KEY,
-    symbol text NOT NULL UNIQUE,
-    nazwa text NOT NULL,
-    nazwafiskalna text,
-    plu text,
-    pkwiu text,
-    typ int NOT NULL DEFAULT 1,          -- 1 goods, 2 packaging, 3 service, 4 set
-    jednostka text NOT NULL DEFAULT 'szt.',
-    poziomkwant int NOT NULL DEFAULT 0,  -- decimal places of the quantity
-    dowazenia boolean NOT NULL DEFAULT false,
-    cenaotwarta boolean NOT NULL DEFAULT false,
-    opakowanie int REFERENCES towary,
-    grupa_id int REFERENCES grupy_towarow,
-    vat_id int NOT NULL REFERENCES stawki_vat,
-    kod text,
-    opis text,
-    stan numeric(18, 4) NOT NULL DEFAULT 0,
-    zdjecie bytea
+CREATE TABLE grupy_towarow (id serial PRIMARY KEY, nazwa text NOT NULL, priorytet int NOT NULL DEFAULT 0, zdjecie bytea);
+CREATE TABLE twr__towary (
+    twr_id serial PRIMARY KEY,
+    twr_symbol text NOT NULL UNIQUE,
+    twr_nazwa text NOT NULL,
+    twr_nazwafiskalna text,
+    twr_plu text,
+    twr_pkwiu text,
+    twr_typ int NOT NULL DEFAULT 1,          -- 1 goods, 2 packaging, 3 service, 4 set
+    twr_jednostka text NOT NULL DEFAULT 'szt.',
+    twr_poziomkwant int NOT NULL DEFAULT 0,  -- decimal places of the quantity
+    twr_dowazenia boolean NOT NULL DEFAULT false,
+    twr_cenaotwarta boolean NOT NULL DEFAULT false,
+    twr_opakowanieid int REFERENCES twr__towary,
+    twr_grupaid int REFERENCES grupy_towarow,
+    twr_vatid int NOT NULL REFERENCES stawki_vat,
+    twr_kod text,
+    twr_opis text,
+    twr_stan numeric(18, 4) NOT NULL DEFAULT 0,
+    twr_zdjecie bytea
 );
-CREATE TABLE kody_kreskowe (towar_id int NOT NULL REFERENCES towary, kod text NOT NULL, PRIMARY KEY (towar_id, kod));
+CREATE TABLE kody_kreskowe (towar_id int NOT NULL REFERENCES twr__towary, kod text NOT NULL, PRIMARY KEY (towar_id, kod));
 CREATE TABLE cenniki (id serial PRIMARY KEY, nazwa text NOT NULL);
 CREATE TABLE ceny (
     cennik_id int NOT NULL REFERENCES cenniki,
-    towar_id int NOT NULL REFERENCES towary,
+    towar_id int NOT NULL REFERENCES twr__towary,
     netto numeric(18, 2) NOT NULL,
     brutto numeric(18, 2) NOT NULL,
     PRIMARY KEY (cennik_id, towar_id)
 );
 
--- Customers.
-CREATE TABLE podmioty (
-    id serial PRIMARY KEY,
-    idzewn int,
-    akronim text NOT NULL,
-    nazwa text NOT NULL,
-    nip text
-);
-
--- Documents (typ: 1 receipt, 2 return, 3 invoice, 4 correction, 5 retail invoice, 6 simplified
--- invoice; stan 0: being written at a till, 1: closed), their lines and payments.
-CREATE TABLE dokumenty (
-    id int PRIMARY KEY,
-    typ int NOT NULL DEFAULT 1,
-    stan int NOT NULL DEFAULT 0,
-    nr int,
-    numerpelny text,
-    numerroz text,
-    sesja_id int REFERENCES sesje,
-    pracownik_id int REFERENCES uzytkownicy,
-    sklep_id int,
-    kasa_id int,
-    program_id int,
-    podmiot_id int REFERENCES podmioty,
-    data_wystawienia timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
-    wartosc_netto numeric(18, 2) NOT NULL DEFAULT 0,
-    wartosc_brutto numeric(18, 2) NOT NULL DEFAULT 0,
-    zsynchronizowany int NOT NULL DEFAULT 0,
-    syncinfo text,
-    waluta text NOT NULL DEFAULT 'PLN',
-    fiskalizacja int NOT NULL DEFAULT 0,
-    statusuniewaznienia int NOT NULL DEFAULT 0,
-    poziomcenypolegt text,
-    opis text,
-    nridentnabywcy text,
-    typnridentnabywcy int NOT NULL DEFAULT 0,
-    paragon_dla_faktury_detalicznej int REFERENCES dokumenty
-);
-CREATE TABLE pozycje (
-    id int PRIMARY KEY,
-    dokument_id int NOT NULL REFERENCES dokumenty ON DELETE CASCADE,
-    lp int NOT NULL,
-    towar_id int NOT NULL REFERENCES towary,
-    typ_towaru int,
-    symbol_vat text,
-    stawka_vat numeric(5, 2),
-    cena_netto_pr numeric(18, 2) NOT NULL,
-    cena_brutto_pr numeric(18, 2) NOT NULL,
-    cena_netto numeric(18, 2) NOT NULL,
-    cena_brutto numeric(18, 2) NOT NULL,
-    ilosc numeric(18, 4) NOT NULL,
-    wartosc_rabat numeric(18, 2) NOT NULL,
-    wartosc_netto numeric(18, 2) NOT NULL,
-    wartosc_brutto numeric(18, 2) NOT NULL,
-    wartosc_netto_pr numeric(18, 2) NOT NULL,
-    wartosc_brutto_pr numeric(18, 2) NOT NULL,
-    wartosc_vat numeric(18, 2) NOT NULL,
-    wartosc numeric(18, 2) NOT NULL,
-    procent_rabatu numeric(18, 4) NOT NULL DEFAULT 0,
-    opis text,
-    koryguje_lp int,
-    koryguje_id int REFERENCES pozycje,
-    faktura_detaliczna boolean NOT NULL DEFAULT false
-);
-CREATE TABLE platnosci (
-    id serial PRIMARY KEY,
-    dokument_id int NOT NULL REFERENCES dokumenty ON DELETE CASCADE,
-    forma_id int NOT NULL,
-    kwota numeric(18, 2) NOT NULL,
-    kurs numeric(18, 4) NOT NULL DEFAULT 1
-);
-
--- Ids handed out by name of table (zwrocnoweid).
-CREATE TABLE identyfikatory (nazwa_tabeli text PRIMARY KEY, ostatnie_id int NOT NULL);
-
--- Payment methods and their coin/note values.
+-- Payment methods and their coin/note values (typ: 0 cash, 1 card, 2 voucher, 3 trade credit, 4 instalments, 5 transfer).
 CREATE TABLE formy_platnosci (
     id serial PRIMARY KEY,
     priorytet int NOT NULL,
@@ -217,89 +247,236 @@ CREATE TABLE nominaly (
     PRIMARY KEY (forma_id, mnoznik)
 );
 
--- The sales parameters: one row, one column per setting the till reads (parametrysprzedazy).
-CREATE TABLE parametry_sprzedazy (
-    id int PRIMARY KEY CHECK (id = 1),
-    cennikglowny int,
-    interwaldialogu int NOT NULL DEFAULT 30,
-    typwydruku boolean NOT NULL DEFAULT true,
-    typzapisudobazy boolean NOT NULL DEFAULT true,
-    zacheta int NOT NULL DEFAULT 0,
-    zachetapopozycji int NOT NULL DEFAULT 0,
-    kontrolastanow int NOT NULL DEFAULT 0,
-    ilosczaokraglanie int NOT NULL DEFAULT 3,
-    identyfikacjakodukresk int NOT NULL DEFAULT 0,
-    dokumentdomyslny int NOT NULL DEFAULT 0,
-    domyslnyuproszczony boolean NOT NULL DEFAULT false,
-    naglowekdok text NOT NULL DEFAULT '',
-    stanwyswietlany boolean NOT NULL DEFAULT true,
-    typlogowania int NOT NULL DEFAULT 0,
-    typdologowania int NOT NULL DEFAULT 0,
-    ucinaniezer boolean NOT NULL DEFAULT true,
-    kodkreskowyucinajwiodace boolean NOT NULL DEFAULT false,
-    prefiksklienta text NOT NULL DEFAULT '',
-    sufiksklienta text NOT NULL DEFAULT '',
-    prefiksuzytkownika text NOT NULL DEFAULT '',
-    sufiksuzytkownika text NOT NULL DEFAULT '',
-    prefikstowaru text NOT NULL DEFAULT '',
-    sufikstowaru text NOT NULL DEFAULT '',
-    beeper boolean NOT NULL DEFAULT true,
-    cennikowwbuforze int NOT NULL DEFAULT 1,
-    walutaglowna text NOT NULL DEFAULT 'PLN',
-    nazwawaluty text NOT NULL DEFAULT 'złoty polski',
-    timeout int NOT NULL DEFAULT 30,
-    cenaotwarta int NOT NULL DEFAULT 0,
-    dowazenia boolean NOT NULL DEFAULT false,
-    pracazmianowa int NOT NULL DEFAULT 0,
-    zwolnieniestanowiskapowylogowaniu boolean NOT NULL DEFAULT false,
-    zwolnieniestanowiskaposesji boolean NOT NULL DEFAULT false,
-    momentszuflada int NOT NULL DEFAULT 0,
-    momentfiskalizacja int NOT NULL DEFAULT 0,
-    towarypowiazane int NOT NULL DEFAULT 0,
-    mozliwoscwydrukufaktury boolean NOT NULL DEFAULT true,
-    mozliwoscwydrukuparagonu boolean NOT NULL DEFAULT true,
-    mozliwosctekstowegowydrukuparagonu boolean NOT NULL DEFAULT true,
-    mozliwosctekstowegowydrukufaktury boolean NOT NULL DEFAULT true,
-    multidokumenty boolean NOT NULL DEFAULT false,
-    okreszwroty int NOT NULL DEFAULT 14,
-    drukujfakturyfiskalnie boolean NOT NULL DEFAULT false,
-    fiskalizujfaktury int NOT NULL DEFAULT 0,
-    fakturazopakowaniami int NOT NULL DEFAULT 0,
-    fiskalizujparagony boolean NOT NULL DEFAULT true,
-    domyslnyrabatkwotowy boolean NOT NULL DEFAULT false,
-    dodajwszystkofakturadet boolean NOT NULL DEFAULT true,
-    zezwalajnazwdlafsdet boolean NOT NULL DEFAULT false,
-    kontrolanip int NOT NULL DEFAULT 0,
-    fakturydetaliczneokres int NOT NULL DEFAULT 0,
-    kontrahencifsu int NOT NULL DEFAULT 0,
-    wydrukstornooffline boolean NOT NULL DEFAULT false,
-    zwdopaniefiskalnego int NOT NULL DEFAULT 0,
-    fsddopaniefiskalnego int NOT NULL DEFAULT 0,
-    ewidzwwymagana boolean NOT NULL DEFAULT false,
-    idnabywcyfiskalizacjapa boolean NOT NULL DEFAULT false,
-    idnabywcyfiskalizacjapai boolean NOT NULL DEFAULT false,
-    idnabywcyfiskalizacjafs boolean NOT NULL DEFAULT false,
-    idnabywcyfiskalizacjafsu boolean NOT NULL DEFAULT false,
-    obslugapromocji int NOT NULL DEFAULT 0,
-    strategiarabatowania int NOT NULL DEFAULT 0,
-    stosowaniepromocji int NOT NULL DEFAULT 0,
-    dodatkowekodykreskowe int NOT NULL DEFAULT 0,
-    obslugaoplatdodatkowych int NOT NULL DEFAULT 0,
-    zgodanawysylanieinformacji boolean
+-- Documents (dok_Typ: 1 receipt, 2 return, 3 invoice, 4 correction, 5 retail invoice, 6 simplified
+-- invoice; dok_Stan 0: being written at a till, 1: closed), their lines, VAT summary and payments.
+CREATE TABLE dok__dokumenty (
+    dok_id int PRIMARY KEY,
+    dok_typ int NOT NULL DEFAULT 1,
+    dok_stan int NOT NULL DEFAULT 0,
+    dok_nr int,
+    dok_nrpelny text,
+    dok_nrroz text,
+    dok_sesjaid int REFERENCES sesje,
+    dok_pracownikid int REFERENCES pdm_uzytkownicy,
+    dok_sklepid int,
+    dok_kasaid int,
+    dok_programid int,
+    dok_podmiotid int REFERENCES pdm__podmioty,
+    dok_kategoriaid int,
+    dok_uproszczony boolean NOT NULL DEFAULT false,
+    dok_dokumentpowiazanyid int REFERENCES dok__dokumenty,
+    dok_datawyst timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    dok_wartoscnetto numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_wartoscbrutto numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_wartoscvat numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_wartosccalk numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_opakowaniawydane numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_opakowaniaprzyjete numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_zsynchronizowany int NOT NULL DEFAULT 0,
+    dok_syncinfo text,
+    dok_waluta text NOT NULL DEFAULT 'PLN',
+    dok_fiskalizacja int NOT NULL DEFAULT 0,
+    dok_statusuniewaznienia int NOT NULL DEFAULT 0,
+    dok_poziomcenypolegt text,
+    dok_opis text,
+    dok_nridentnabywcy text,
+    dok_typnridentnabywcy int NOT NULL DEFAULT 0,
+    dok_imienazwiskoklienta text,
+    dok_rodzajzwrotu int,
+    dok_datasprzedazyzwrot timestamp,
+    dok_paragondlafakturydetalicznej int REFERENCES dok__dokumenty
 );
-INSERT INTO parametry_sprzedazy (id) VALUES (1);
+CREATE TABLE dok_pozycje (
+    poz_id int PRIMARY KEY,
+    poz_dokumentid int NOT NULL REFERENCES dok__dokumenty ON DELETE CASCADE,
+    poz_lp int NOT NULL,
+    poz_towarid int NOT NULL REFERENCES twr__towary,
+    poz_typtowaru int,
+    poz_symbolvat text,
+    poz_stawkavat numeric(5, 2),
+    poz_cenanettopr numeric(18, 2) NOT NULL,
+    poz_cenabruttopr numeric(18, 2) NOT NULL,
+    poz_cenanetto numeric(18, 2) NOT NULL,
+    poz_cenabrutto numeric(18, 2) NOT NULL,
+    poz_ilosc numeric(18, 4) NOT NULL,
+    poz_wartoscrabat numeric(18, 2) NOT NULL,
+    poz_wartoscnetto numeric(18, 2) NOT NULL,
+    poz_wartoscbrutto numeric(18, 2) NOT NULL,
+    poz_wartoscnettopr numeric(18, 2) NOT NULL,
+    poz_wartoscbruttopr numeric(18, 2) NOT NULL,
+    poz_wartoscvat numeric(18, 2) NOT NULL,
+    poz_wartosc numeric(18, 2) NOT NULL,
+    poz_procentrabatu numeric(18, 4) NOT NULL DEFAULT 0,
+    poz_opis text,
+    poz_korygujelp int,
+    poz_korygujeid int REFERENCES dok_pozycje,
+    poz_fakturadetaliczna boolean NOT NULL DEFAULT false
+);
+CREATE TABLE dokumenty_vat (
+    dokument_id int NOT NULL REFERENCES dok__dokumenty ON DELETE CASCADE,
+    symbol text NOT NULL,
+    netto numeric(18, 2) NOT NULL,
+    brutto numeric(18, 2) NOT NULL,
+    vat numeric(18, 2) NOT NULL,
+    PRIMARY KEY (dokument_id, symbol)
+);
+CREATE TABLE platnosci (
+    id serial PRIMARY KEY,
+    dokument_id int NOT NULL REFERENCES dok__dokumenty ON DELETE CASCADE,
+    forma_id int NOT NULL REFERENCES formy_platnosci,
+    kwota numeric(18, 2) NOT NULL,
+    kurs numeric(18, 4) NOT NULL DEFAULT 1
+);
+CREATE VIEW v_dokumenty AS
+SELECT d.dok_id AS id, d.dok_typ AS typ, d.dok_stan AS stan, d.dok_nr AS nr, d.dok_nrpelny AS numerpelny, d.dok_nrroz AS numerroz,
+       d.dok_zsynchronizowany AS zsynchronizowany, d.dok_paragondlafakturydetalicznej AS paragondlafakturydetalicznej,
+       d.dok_datawyst AS datawystawienia, d.dok_sesjaid AS sesjaid
+FROM dok__dokumenty d;
+
+-- Ids handed out by name of table (zwrocnoweid).
+CREATE TABLE identyfikatory (nazwa_tabeli text PRIMARY KEY, ostatnie_id int NOT NULL);
+
+-- The parameters: one row; v_ParametrySprzedazy gives the till's sales settings under its names.
+CREATE TABLE fst_parametry (
+    prm_id int PRIMARY KEY CHECK (prm_id = 1),
+    prm_demo int NOT NULL DEFAULT 0,
+    prm_portserwisufiskalizacji int,
+    prm_protokolserwisufiskalizacji text,
+    prm_cennikglowny int REFERENCES cenniki,
+    prm_interwaldialogu int NOT NULL DEFAULT 30,
+    prm_typwydruku boolean NOT NULL DEFAULT true,
+    prm_typzapisudobazy boolean NOT NULL DEFAULT true,
+    prm_zacheta int NOT NULL DEFAULT 0,
+    prm_zachetapopozycji int NOT NULL DEFAULT 0,
+    prm_kontrolastanow int NOT NULL DEFAULT 0,
+    prm_ilosczaokraglanie int NOT NULL DEFAULT 3,
+    prm_identyfikacjakodukresk int NOT NULL DEFAULT 0,
+    prm_dokdomyslny int NOT NULL DEFAULT 1,
+    prm_domyslnydokuproszczony boolean NOT NULL DEFAULT false,
+    prm_naglowekdok text NOT NULL DEFAULT '',
+    prm_stanwyswietlany boolean NOT NULL DEFAULT true,
+    prm_typlogowania int NOT NULL DEFAULT 0,
+    prm_typdologowania int NOT NULL DEFAULT 0,
+    prm_ucinaniezer boolean NOT NULL DEFAULT true,
+    prm_kodkreskowyucinajwiodace boolean NOT NULL DEFAULT false,
+    prm_prefiksklienta text NOT NULL DEFAULT '',
+    prm_sufiksklienta text NOT NULL DEFAULT '',
+    prm_prefiksuzytkownika text NOT NULL DEFAULT '',
+    prm_sufiksuzytkownika text NOT NULL DEFAULT '',
+    prm_prefikstowaru text NOT NULL DEFAULT '',
+    prm_sufikstowaru text NOT NULL DEFAULT '',
+    prm_beeper boolean NOT NULL DEFAULT true,
+    prm_cennikowwbuforze int NOT NULL DEFAULT 1,
+    prm_walutaglowna text NOT NULL DEFAULT 'PLN',
+    prm_nazwawaluty text NOT NULL DEFAULT 'złoty polski',
+    prm_timeout int NOT NULL DEFAULT 30,
+    prm_cenaotwarta int NOT NULL DEFAULT 0,
+    prm_dowazenia boolean NOT NULL DEFAULT false,
+    prm_pracazmianowa int NOT NULL DEFAULT 0,
+    prm_zwolnieniestanowiskapowylogowaniu boolean NOT NULL DEFAULT false,
+    prm_zwolnieniestanowiskaposesji boolean NOT NULL DEFAULT false,
+    prm_momentszuflada int NOT NULL DEFAULT 0,
+    prm_momentfiskalizacja int NOT NULL DEFAULT 0,
+    prm_towarypowiazane int NOT NULL DEFAULT 0,
+    prm_mozliwoscwydrukufaktury boolean NOT NULL DEFAULT true,
+    prm_mozliwoscwydrukuparagonu boolean NOT NULL DEFAULT true,
+    prm_mozliwosctekstowegowydrukuparagonu boolean NOT NULL DEFAULT true,
+    prm_mozliwosctekstowegowydrukufaktury boolean NOT NULL DEFAULT true,
+    prm_multidokumenty boolean NOT NULL DEFAULT false,
+    prm_okreszwroty int NOT NULL DEFAULT 14,
+    prm_drukujfakturyfiskalnie boolean NOT NULL DEFAULT false,
+    prm_fiskalizujfaktury int NOT NULL DEFAULT 0,
+    prm_fakturazopakowaniami int NOT NULL DEFAULT 0,
+    prm_fiskalizujparagony boolean NOT NULL DEFAULT true,
+    prm_domyslnyrabatkwotowy boolean NOT NULL DEFAULT false,
+    prm_dodajwszystkofakturadet boolean NOT NULL DEFAULT true,
+    prm_zezwalajnazwdlafsdet boolean NOT NULL DEFAULT false,
+    prm_kontrolanip int NOT NULL DEFAULT 0,
+    prm_fakturydetaliczneokres int NOT NULL DEFAULT 0,
+    prm_kontrahencifsu int NOT NULL DEFAULT 0,
+    prm_wydrukstornooffline boolean NOT NULL DEFAULT false,
+    prm_zwdopaniefiskalnego int NOT NULL DEFAULT 0,
+    prm_fsddopaniefiskalnego int NOT NULL DEFAULT 0,
+    prm_ewidzwwymagana boolean NOT NULL DEFAULT false,
+    prm_idnabywcyfiskalizacjapa boolean NOT NULL DEFAULT false,
+    prm_idnabywcyfiskalizacjapai boolean NOT NULL DEFAULT false,
+    prm_idnabywcyfiskalizacjafs boolean NOT NULL DEFAULT false,
+    prm_idnabywcyfiskalizacjafsu boolean NOT NULL DEFAULT false,
+    prm_obslugapromocji int NOT NULL DEFAULT 0,
+    prm_strategiarabatowania int NOT NULL DEFAULT 0,
+    prm_stosowaniepromocji int NOT NULL DEFAULT 0,
+    prm_dodatkowekodykreskowe int NOT NULL DEFAULT 0,
+    prm_obslugaoplatdodatkowych int NOT NULL DEFAULT 0,
+    prm_zgodanawysylanieinformacji boolean
+);
+INSERT INTO fst_parametry (prm_id) VALUES (1);
+CREATE VIEW v_parametrysprzedazy AS
+SELECT prm_cennikglowny AS cennikglowny, prm_interwaldialogu AS interwaldialogu, prm_typwydruku AS typwydruku,
+       prm_typzapisudobazy AS typzapisudobazy, prm_zacheta AS zacheta, prm_zachetapopozycji AS zachetapopozycji,
+       prm_kontrolastanow AS kontrolastanow, prm_ilosczaokraglanie AS ilosczaokraglanie,
+       prm_identyfikacjakodukresk AS identyfikacjakodukresk, prm_dokdomyslny AS dokumentdomyslny,
+       prm_domyslnydokuproszczony AS domyslnyuproszczony, prm_naglowekdok AS naglowekdok, prm_stanwyswietlany AS stanwyswietlany,
+       prm_typlogowania AS typlogowania, prm_typdologowania AS typdologowania, prm_ucinaniezer AS ucinaniezer,
+       prm_kodkreskowyucinajwiodace AS kodkreskowyucinajwiodace, prm_prefiksklienta AS prefiksklienta,
+       prm_sufiksklienta AS sufiksklienta, prm_prefiksuzytkownika AS prefiksuzytkownika, prm_sufiksuzytkownika AS sufiksuzytkownika,
+       prm_prefikstowaru AS prefikstowaru, prm_sufikstowaru AS sufikstowaru, prm_beeper AS beeper,
+       prm_cennikowwbuforze AS cennikowwbuforze, prm_walutaglowna AS walutaglowna, prm_nazwawaluty AS nazwawaluty,
+       prm_timeout AS timeout, prm_cenaotwarta AS cenaotwarta, prm_dowazenia AS dowazenia, prm_pracazmianowa AS pracazmianowa,
+       prm_zwolnieniestanowiskapowylogowaniu AS zwolnieniestanowiskapowylogowaniu,
+       prm_zwolnieniestanowiskaposesji AS zwolnieniestanowiskaposesji, prm_momentszuflada AS momentszuflada,
+       prm_momentfiskalizacja AS momentfiskalizacja, prm_towarypowiazane AS towarypowiazane,
+       prm_mozliwoscwydrukufaktury AS mozliwoscwydrukufaktury, prm_mozliwoscwydrukuparagonu AS mozliwoscwydrukuparagonu,
+       prm_mozliwosctekstowegowydrukuparagonu AS mozliwosctekstowegowydrukuparagonu,
+       prm_mozliwosctekstowegowydrukufaktury AS mozliwosctekstowegowydrukufaktury, prm_multidokumenty AS multidokumenty,
+       prm_okreszwroty AS okreszwroty, prm_drukujfakturyfiskalnie AS drukujfakturyfiskalnie,
+       prm_fiskalizujfaktury AS fiskalizujfaktury, prm_fakturazopakowaniami AS fakturazopakowaniami,
+       prm_fiskalizujparagony AS fiskalizujparagony, prm_domyslnyrabatkwotowy AS domyslnyrabatkwotowy,
+       prm_dodajwszystkofakturadet AS dodajwszystkofakturadet, prm_zezwalajnazwdlafsdet AS zezwalajnazwdlafsdet,
+       prm_kontrolanip AS kontrolanip, prm_fakturydetaliczneokres AS fakturydetaliczneokres, prm_kontrahencifsu AS kontrahencifsu,
+       prm_wydrukstornooffline AS wydrukstornooffline, prm_zwdopaniefiskalnego AS zwdopaniefiskalnego,
+       prm_fsddopaniefiskalnego AS fsddopaniefiskalnego, prm_ewidzwwymagana AS ewidzwwymagana,
+       prm_idnabywcyfiskalizacjapa AS idnabywcyfiskalizacjapa, prm_idnabywcyfiskalizacjapai AS idnabywcyfiskalizacjapai,
+       prm_idnabywcyfiskalizacjafs AS idnabywcyfiskalizacjafs, prm_idnabywcyfiskalizacjafsu AS idnabywcyfiskalizacjafsu,
+       prm_obslugapromocji AS obslugapromocji, prm_strategiarabatowania AS strategiarabatowania,
+       prm_stosowaniepromocji AS stosowaniepromocji, prm_dodatkowekodykreskowe AS dodatkowekodykreskowe,
+       prm_obslugaoplatdodatkowych AS obslugaoplatdodatkowych, prm_zgodanawysylanieinformacji AS zgodanawysylanieinformacji
+FROM fst_parametry WHERE prm_id = 1;
+
+-- The shop as the till reads it (zwrocdanesklepu): its company, address, warehouse.
+CREATE VIEW v_danesklepu AS
+SELECT p.pdm_id AS "PodmiotId", p.pdm_nazwa AS "NazwaPodmiotu", p.pdm_opis AS "OpisPodmiotu", p.pdm_nip AS "NIPPodmiotu",
+       p.pdm_rachunekbankowy AS "RachunekPodmiotu", p.pdm_bank AS "BankPodmiotu", p.pdm_email AS "EmailPodmiotu",
+       p.pdm_regon AS "RegonPodmiotu", ap.adr_telefon AS "TelefonPodmiotu", ap.adr_faks AS "FaksPodmiotu",
+       ap.adr_id AS "AdresIdPodmiotu", ap.adr_gmina AS "GminaPodmiotu", ap.adr_ulica AS "UlicaPodmiotu",
+       ap.adr_nrdomu AS "DomPodmiotu", ap.adr_nrlokalu AS "LokalPodmiotu", ap.adr_kod AS "KodPoczPodmiotu",
+       ap.adr_miejscowosc AS "MiejscePodmiotu", ap.adr_poczta AS "PocztaPodmiotu", ap.adr_skrytka AS "SkrytkaPodmiotu",
+       ap.adr_powiat AS "PowiatPodmiotu", wp.woj_id AS "WojewodztwoIdPodmiotu", wp.woj_nazwa AS "WojewodztwoNazwaPodmiotu",
+       s.skl_id AS "SklepId", s.skl_nazwa AS "NazwaSklepu", s.skl_opis AS "OpisSklepu",
+       m.mag_id AS "MagazynId", m.mag_nazwa AS "MagazynNazwa", m.mag_symbol AS "MagazynSymbol",
+       a.adr_id AS "AdresIdSklepu", a.adr_telefon AS "TelefonSklepu", a.adr_faks AS "FaksSklepu", a.adr_gmina AS "GminaSklepu",
+       a.adr_ulica AS "UlicaSklepu", a.adr_nrdomu AS "DomSklepu", a.adr_nrlokalu AS "LokalSklepu", a.adr_kod AS "KodPoczSklepu",
+       a.adr_miejscowosc AS "MiejsceSklepu", a.adr_poczta AS "PocztaSklepu", a.adr_skrytka AS "SkrytkaSklepu",
+       a.adr_powiat AS "PowiatSklepu", w.woj_id AS "WojewodztwoIdSklepu", w.woj_nazwa AS "WojewodztwoNazwaSklepu"
+FROM pdm_sklepy s
+JOIN pdm__podmioty p ON p.pdm_id = s.skl_podmiotid
+LEFT JOIN adr__adresy ap ON ap.adr_id = p.pdm_adresid
+LEFT JOIN sl_wojewodztwa wp ON wp.woj_id = ap.adr_wojewodztwoid
+LEFT JOIN adr__adresy a ON a.adr_id = s.skl_adresid
+LEFT JOIN sl_wojewodztwa w ON w.woj_id = a.adr_wojewodztwoid
+LEFT JOIN mag__magazyny m ON m.mag_id = s.skl_magazynid;
 
 -- zwrocnoweid(@nazwaTabeli, @id OUTPUT): the next id for that table.
 CREATE FUNCTION zwrocnoweid(nazwatabeli text, OUT id int) LANGUAGE sql AS $$
-    INSERT INTO identyfikatory VALUES (nazwatabeli, 1)
+    INSERT INTO identyfikatory VALUES (lower(nazwatabeli), 1)
     ON CONFLICT (nazwa_tabeli) DO UPDATE SET ostatnie_id = identyfikatory.ostatnie_id + 1
     RETURNING ostatnie_id
 $$;
 
+-- Sessions.
 -- otworzsesje(@login, @stanowisko, @czas, @sesja OUTPUT): opens a session for the user.
 CREATE FUNCTION otworzsesje(login text, stanowisko text, czas timestamp, OUT sesja int) LANGUAGE sql AS $$
     INSERT INTO sesje (uzytkownik_id, stanowisko, otwarcie)
-    SELECT u.id, otworzsesje.stanowisko, coalesce(czas, LOCALTIMESTAMP) FROM uzytkownicy u WHERE u.login = otworzsesje.login
+    SELECT u.uzt_id, otworzsesje.stanowisko, coalesce(czas, LOCALTIMESTAMP) FROM pdm_uzytkownicy u WHERE u.uzt_login = otworzsesje.login
     RETURNING id
 $$;
 
@@ -309,116 +486,16 @@ CREATE FUNCTION stansesji(login text, stanowisko int, OUT stan int, OUT dataotwa
 LANGUAGE sql AS $$
     SELECT CASE WHEN s.id IS NULL THEN 0 WHEN s.otwarcie::date = current_date THEN 1 ELSE -1 END, s.otwarcie, ''::text, s.id
     FROM (SELECT 1) x
-    LEFT JOIN LATERAL (SELECT s.* FROM sesje s JOIN uzytkownicy u ON u.id = s.uzytkownik_id
-                       WHERE u.login = stansesji.login AND s.zamkniecie IS NULL ORDER BY s.otwarcie DESC LIMIT 1) s ON true
+    LEFT JOIN LATERAL (SELECT s.* FROM sesje s JOIN pdm_uzytkownicy u ON u.uzt_id = s.uzytkownik_id
+                       WHERE u.uzt_login = stansesji.login AND s.zamkniecie IS NULL ORDER BY s.otwarcie DESC LIMIT 1) s ON true
 $$;
 
--- v_Dokumenty: documents as the inline SQL of the till reads them.
-CREATE VIEW v_dokumenty AS
-SELECT d.id, d.typ, d.stan, d.nr, d.numerpelny, d.numerroz, d.zsynchronizowany, d.syncinfo,
-       d.paragon_dla_faktury_detalicznej AS paragondlafakturydetalicznej, d.data_wystawienia AS datawystawienia
-FROM dokumenty d;
-
--- stworznowydokumentsprzedazy(@dokumentId, @pracownikId, @sesjaId, @sklepId, [@idKasy], @programId):
--- the document under the id that zwrocnoweid gave, being written (stan 0), a receipt until its type is set.
-CREATE FUNCTION stworznowydokumentsprzedazy(dokumentid int, pracownikid int, sesjaid int, sklepid int, programid int, idkasy int DEFAULT NULL)
-RETURNS void LANGUAGE sql AS $$
-    INSERT INTO dokumenty (id, pracownik_id, sesja_id, sklep_id, kasa_id, program_id) VALUES (dokumentid, pracownikid, sesjaid, sklepid, idkasy, programid)
-$$;
-
--- dodajpozycje(@pozycjaId, @towarId, @dokumentId, ...): one line of the document; the document's totals follow its lines.
-CREATE FUNCTION dodajpozycje(pozycjaid int, towarid int, dokumentid int, symbolvat text, stawkavat numeric, lp int, typtwr int,
-    cenanpr numeric, cenabpr numeric, cenan numeric, cenab numeric, ilosc numeric, wartoscrabat numeric, wartoscn numeric,
-    wartoscb numeric, wartoscnpr numeric, wartoscbpr numeric, wartoscvat numeric, wartosc numeric, rabat numeric,
-    opis text DEFAULT NULL, korygujelp int DEFAULT NULL, korygujeid int DEFAULT NULL, fakturadetaliczna int DEFAULT 0)
-RETURNS void LANGUAGE sql AS $$
-    INSERT INTO pozycje (id, dokument_id, lp, towar_id, typ_towaru, symbol_vat, stawka_vat, cena_netto_pr, cena_brutto_pr, cena_netto,
-        cena_brutto, ilosc, wartosc_rabat, wartosc_netto, wartosc_brutto, wartosc_netto_pr, wartosc_brutto_pr, wartosc_vat, wartosc,
-        procent_rabatu, opis, koryguje_lp, koryguje_id, faktura_detaliczna)
-    VALUES (pozycjaid, dokumentid, lp, towarid, typtwr, symbolvat, stawkavat, cenanpr, cenabpr, cenan, cenab, ilosc, wartoscrabat,
-        wartoscn, wartoscb, wartoscnpr, wartoscbpr, wartoscvat, wartosc, coalesce(rabat, 0) * 100, opis, korygujelp, korygujeid, fakturadetaliczna <> 0);
-    UPDATE dokumenty d SET wartosc_netto = s.netto, wartosc_brutto = s.brutto
-    FROM (SELECT coalesce(sum(wartosc_netto), 0) netto, coalesce(sum(wartosc_brutto), 0) brutto FROM pozycje WHERE dokument_id = dokumentid) s
-    WHERE d.id = dokumentid;
-$$;
-
--- usunpozycjezbazy(@id): removes a line; the document's totals follow.
-CREATE FUNCTION usunpozycjezbazy(id int) RETURNS void LANGUAGE sql AS $$
-    WITH u AS (DELETE FROM pozycje p WHERE p.id = usunpozycjezbazy.id RETURNING p.dokument_id)
-    UPDATE dokumenty d SET wartosc_netto = coalesce((SELECT sum(wartosc_netto) FROM pozycje p WHERE p.dokument_id = d.id AND p.id <> usunpozycjezbazy.id), 0),
-                           wartosc_brutto = coalesce((SELECT sum(wartosc_brutto) FROM pozycje p WHERE p.dokument_id = d.id AND p.id <> usunpozycjezbazy.id), 0)
-    FROM u WHERE d.id = u.dokument_id;
-$$;
-
--- pozycjedokumentu(@dokumentId, @doZwrotu): the document's lines; for a return, each with the
--- quantity not yet returned (returns are lines with koryguje_id, their quantities negative), and
--- only those with some left.
-CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false)
-RETURNS TABLE ("Lp" int, "Id" int, "TowarTyp" int, "TowarId" int, "TowarNazwa" text, "TowarNazwaFiskalna" text, "JednostkaMiary" text,
-    "PoziomKwantyzacji" int, "SymbolVAT" text, "StawkaVAT" numeric, "VATNazwa" text, "kodKreskowy" text, "Ilosc" numeric,
-    "WartoscRabat" numeric, "CenaNettoPR" numeric, "CenaBruttoPR" numeric, "CenaNetto" numeric, "CenaBrutto" numeric,
-    "WartoscNettoPR" numeric, "WartoscBruttoPR" numeric, "WartoscBrutto" numeric, "WartoscNetto" numeric, "WartoscVAT" numeric,
-    "ProcentRabatu" numeric, "Opis" text, "Koryguje" int, "Koszt" numeric)
-LANGUAGE sql AS $$
-    SELECT * FROM (
-        SELECT p.lp AS lp, p.id, t.typ, t.id, t.nazwa, t.nazwafiskalna, t.jednostka, t.poziomkwant, p.symbol_vat, p.stawka_vat, v.nazwa, t.kod,
-               p.ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.ilosc) FROM pozycje k WHERE k.koryguje_id = p.id), 0) ELSE 0 END AS ilosc,
-               p.wartosc_rabat, p.cena_netto_pr, p.cena_brutto_pr, p.cena_netto, p.cena_brutto, p.wartosc_netto_pr, p.wartosc_brutto_pr,
-               p.wartosc_brutto, p.wartosc_netto, p.wartosc_vat, p.procent_rabatu, p.opis, p.koryguje_lp, NULL::numeric
-        FROM pozycje p JOIN towary t ON t.id = p.towar_id LEFT JOIN stawki_vat v ON v.symbol = p.symbol_vat
-        WHERE p.dokument_id = dokumentid) x
-    WHERE NOT dozwrotu OR x.ilosc > 0
-    ORDER BY x.lp
-$$;
-
--- przyjmijplatnosc(@dokument, @rozliczeniaXML): the document's payments, given whole as
--- <Platnosci><elem forma="" kurs="" kwota=""/>...</Platnosci>.
-CREATE FUNCTION przyjmijplatnosc(dokument int, rozliczeniaxml text) RETURNS void LANGUAGE sql AS $$
-    DELETE FROM platnosci WHERE dokument_id = dokument;
-    INSERT INTO platnosci (dokument_id, forma_id, kurs, kwota)
-    SELECT dokument, (xpath('/elem/@forma', e))[1]::text::int, (xpath('/elem/@kurs', e))[1]::text::numeric, (xpath('/elem/@kwota', e))[1]::text::numeric
-    FROM unnest(xpath('/Platnosci/elem', regexp_replace(rozliczeniaxml, '^<\?xml[^>]*\?>', '')::xml)) e;
-$$;
-
--- przyjmijplatnosc(@dokument, @formaId, @kwota, [@kurs]): one payment of the document.
-CREATE FUNCTION przyjmijplatnosc(dokument int, formaid int, kwota numeric, kurs numeric DEFAULT 1) RETURNS void LANGUAGE sql AS $$
-    INSERT INTO platnosci (dokument_id, forma_id, kwota, kurs) VALUES (dokument, formaid, kwota, coalesce(kurs, 1));
-$$;
-
--- dokumentyfiltrowane(@typ, @dataOd, @dataDo, @sync): closed documents of a type issued in the
--- period, of that synchronisation state (any when NULL), with the amounts paid by kind of payment.
-CREATE FUNCTION dokumentyfiltrowane(typ int, dataod timestamp, datado timestamp, sync int DEFAULT NULL)
-RETURNS TABLE ("Typ" int, "Id" int, "NumerPelny" text, "NumerRoz" text, "Nr" int, "PracownikId" int, "PracownikImie" text,
-    "PracownikNazwisko" text, "PodmiotId" int, "PodmiotIdZewn" int, "PodmiotNazwa" text, "PodmiotAkronim" text,
-    "DataWystawienia" timestamp, "WartoscNetto" numeric, "WartoscBrutto" numeric, "WartoscCalk" numeric, "Zsynchronizowany" int,
-    "SyncInfo" text, "Waluta" text, "Fiskalizacja" int, "StatusUniewaznienia" int, "PoziomCenyPoleGT" text, "Opis" text,
-    "KwotaGotowka" numeric, "KwotaKarta" numeric, "KwotaBon" numeric, "KwotaKredyt" numeric, "KwotaRaty" numeric,
-    "KwotaPrzelew" numeric, "NrIdentNabywcy" text, "TypNrIdentNabywcy" int)
-LANGUAGE sql AS $$
-    SELECT d.typ, d.id, d.numerpelny, d.numerroz, d.nr, u.id, u.imie, u.nazwisko, k.id, k.idzewn, k.nazwa, k.akronim,
-           d.data_wystawienia, d.wartosc_netto, d.wartosc_brutto, d.wartosc_brutto, d.zsynchronizowany, d.syncinfo, d.waluta,
-           d.fiskalizacja, d.statusuniewaznienia, d.poziomcenypolegt, d.opis,
-           sum(p.kwota) FILTER (WHERE f.typ = 0), sum(p.kwota) FILTER (WHERE f.typ = 1), sum(p.kwota) FILTER (WHERE f.typ = 2),
-           sum(p.kwota) FILTER (WHERE f.typ = 3), sum(p.kwota) FILTER (WHERE f.typ = 4), sum(p.kwota) FILTER (WHERE f.typ = 5),
-           d.nridentnabywcy, d.typnridentnabywcy
-    FROM dokumenty d
-    JOIN uzytkownicy u ON u.id = d.pracownik_id
-    LEFT JOIN podmioty k ON k.id = d.podmiot_id
-    LEFT JOIN platnosci p ON p.dokument_id = d.id
-    LEFT JOIN formy_platnosci f ON f.id = p.forma_id
-    WHERE d.typ = dokumentyfiltrowane.typ AND d.stan <> 0 AND d.data_wystawienia BETWEEN dataod AND datado
-      AND (dokumentyfiltrowane.sync IS NULL OR d.zsynchronizowany = dokumentyfiltrowane.sync)
-    GROUP BY d.id, u.id, k.id
-    ORDER BY d.data_wystawienia, d.id
-$$;
-
--- Sessions.
 -- logujdosesji(@stanowisko, @login, @czas, @sesja OUTPUT): the user's open session, its open break
 -- ended; a new session when there is none.
 CREATE FUNCTION logujdosesji(stanowisko int, login text, czas timestamp, OUT sesja int) LANGUAGE plpgsql AS $$
 BEGIN
-    SELECT s.id INTO sesja FROM sesje s JOIN uzytkownicy u ON u.id = s.uzytkownik_id
-    WHERE u.login = logujdosesji.login AND s.zamkniecie IS NULL ORDER BY s.otwarcie DESC LIMIT 1;
+    SELECT s.id INTO sesja FROM sesje s JOIN pdm_uzytkownicy u ON u.uzt_id = s.uzytkownik_id
+    WHERE u.uzt_login = logujdosesji.login AND s.zamkniecie IS NULL ORDER BY s.otwarcie DESC LIMIT 1;
     IF sesja IS NULL THEN
         sesja := otworzsesje(login, stanowisko::text, czas);
     ELSE
@@ -457,9 +534,9 @@ $$;
 
 -- anulujotwarciesesji(@login, @sesja): a session opened by mistake is removed while it has no documents.
 CREATE FUNCTION anulujotwarciesesji(login text, sesja int) RETURNS void LANGUAGE sql AS $$
-    DELETE FROM sesje s USING uzytkownicy u
-    WHERE s.id = sesja AND u.id = s.uzytkownik_id AND u.login = anulujotwarciesesji.login
-      AND NOT EXISTS (SELECT 1 FROM dokumenty d WHERE d.sesja_id = s.id);
+    DELETE FROM sesje s USING pdm_uzytkownicy u
+    WHERE s.id = sesja AND u.uzt_id = s.uzytkownik_id AND u.uzt_login = anulujotwarciesesji.login
+      AND NOT EXISTS (SELECT 1 FROM dok__dokumenty d WHERE d.dok_sesjaid = s.id);
 $$;
 
 CREATE FUNCTION otwierajacysesji(sesja int, otwierajacy int) RETURNS void LANGUAGE sql AS $$
@@ -476,10 +553,10 @@ $$;
 
 -- zwrocoperatorowsesji(@sesja): the session's owner, opener and closer (rodzaj).
 CREATE FUNCTION zwrocoperatorowsesji(sesja int) RETURNS TABLE (id int, nazwa text, imie text, nazwisko text, rodzaj text) LANGUAGE sql AS $$
-    SELECT u.id, u.login, u.imie, u.nazwisko, o.rodzaj
+    SELECT u.uzt_id, u.uzt_login, u.uzt_imie, u.uzt_nazwisko, o.rodzaj
     FROM sesje s
     CROSS JOIN LATERAL (VALUES ('wlasciciel', s.uzytkownik_id), ('otwierajacy', s.otwierajacy_id), ('zamykajacy', s.zamykajacy_id)) o (rodzaj, uzytkownik_id)
-    JOIN uzytkownicy u ON u.id = o.uzytkownik_id
+    JOIN pdm_uzytkownicy u ON u.uzt_id = o.uzytkownik_id
     WHERE s.id = sesja
 $$;
 
@@ -511,11 +588,12 @@ RETURNS TABLE (rodzaj text, forma_id int, kwota numeric, kurs numeric) LANGUAGE 
     FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id WHERE r.sesja_id = sesja
     UNION ALL
     SELECT 'platnosci', p.forma_id, p.kwota, p.kurs
-    FROM dokumenty d JOIN platnosci p ON p.dokument_id = d.id WHERE d.sesja_id = sesja AND d.stan <> 0
+    FROM dok__dokumenty d JOIN platnosci p ON p.dokument_id = d.dok_id WHERE d.dok_sesjaid = sesja AND d.dok_stan <> 0
 $$;
 CREATE FUNCTION bilans(sesja int, rodzaje text[], znaki int[])
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
-    SELECT f.id, f.nazwa, sum(b.kwota * z.znak), f.waluta, round(sum(b.kwota * b.kurs * z.znak), 2), (SELECT walutaglowna FROM parametry_sprzedazy WHERE id = 1)
+    SELECT f.id, f.nazwa, sum(b.kwota * z.znak), f.waluta, round(sum(b.kwota * b.kurs * z.znak), 2),
+           (SELECT prm_walutaglowna FROM fst_parametry WHERE prm_id = 1)
     FROM bilans_kwoty(sesja) b
     JOIN unnest(rodzaje, znaki) z (rodzaj, znak) ON z.rodzaj = b.rodzaj
     JOIN formy_platnosci f ON f.id = b.forma_id
@@ -544,33 +622,225 @@ $$;
 -- bilanssprzedazy(@sesja): the session's closed documents by type.
 CREATE FUNCTION bilanssprzedazy(sesja int)
 RETURNS TABLE (typ int, nazwa text, liczbadok int, wartosc numeric, waluta text, wartoscgl numeric, walutagl text) LANGUAGE sql AS $$
-    SELECT d.typ, CASE d.typ WHEN 1 THEN 'Paragon' WHEN 2 THEN 'Zwrot' WHEN 3 THEN 'Faktura' WHEN 4 THEN 'Korekta'
-                             WHEN 5 THEN 'Faktura VAT detaliczna' WHEN 6 THEN 'Faktura uproszczona' END,
-           count(*)::int, sum(d.wartosc_brutto), d.waluta, sum(d.wartosc_brutto), (SELECT walutaglowna FROM parametry_sprzedazy WHERE id = 1)
-    FROM dokumenty d WHERE d.sesja_id = sesja AND d.stan <> 0
-    GROUP BY d.typ, d.waluta ORDER BY d.typ
+    SELECT d.dok_typ, CASE d.dok_typ WHEN 1 THEN 'Paragon' WHEN 2 THEN 'Zwrot' WHEN 3 THEN 'Faktura' WHEN 4 THEN 'Korekta'
+                                     WHEN 5 THEN 'Faktura VAT detaliczna' WHEN 6 THEN 'Faktura uproszczona' END,
+           count(*)::int, sum(d.dok_wartoscbrutto), d.dok_waluta, sum(d.dok_wartoscbrutto),
+           (SELECT prm_walutaglowna FROM fst_parametry WHERE prm_id = 1)
+    FROM dok__dokumenty d WHERE d.dok_sesjaid = sesja AND d.dok_stan <> 0
+    GROUP BY d.dok_typ, d.dok_waluta ORDER BY d.dok_typ
 $$;
 
+-- Documents.
+-- stworznowydokumentsprzedazy(@dokumentId, @pracownikId, @sesjaId, @sklepId, [@idKasy], @programId):
+-- the document under the id that zwrocnoweid gave, being written (stan 0), a receipt until its type is set.
+CREATE FUNCTION stworznowydokumentsprzedazy(dokumentid int, pracownikid int, sesjaid int, sklepid int, programid int, idkasy int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    INSERT INTO dok__dokumenty (dok_id, dok_pracownikid, dok_sesjaid, dok_sklepid, dok_kasaid, dok_programid)
+    VALUES (dokumentid, pracownikid, sesjaid, sklepid, idkasy, programid)
+$$;
+
+-- The document's totals follow its lines.
+CREATE FUNCTION przelicz_dokument(dokument int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty d SET dok_wartoscnetto = s.netto, dok_wartoscbrutto = s.brutto, dok_wartoscvat = s.vat, dok_wartosccalk = s.brutto
+    FROM (SELECT coalesce(sum(poz_wartoscnetto), 0) netto, coalesce(sum(poz_wartoscbrutto), 0) brutto, coalesce(sum(poz_wartoscvat), 0) vat
+          FROM dok_pozycje WHERE poz_dokumentid = dokument) s
+    WHERE d.dok_id = dokument;
+$$;
+
+-- dodajpozycje(@pozycjaId, @towarId, @dokumentId, ...): one line of the document.
+CREATE FUNCTION dodajpozycje(pozycjaid int, towarid int, dokumentid int, symbolvat text, stawkavat numeric, lp int, typtwr int,
+    cenanpr numeric, cenabpr numeric, cenan numeric, cenab numeric, ilosc numeric, wartoscrabat numeric, wartoscn numeric,
+    wartoscb numeric, wartoscnpr numeric, wartoscbpr numeric, wartoscvat numeric, wartosc numeric, rabat numeric,
+    opis text DEFAULT NULL, korygujelp int DEFAULT NULL, korygujeid int DEFAULT NULL, fakturadetaliczna int DEFAULT 0)
+RETURNS void LANGUAGE sql AS $$
+    INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_typtowaru, poz_symbolvat, poz_stawkavat, poz_cenanettopr,
+        poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto,
+        poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_procentrabatu, poz_opis, poz_korygujelp,
+        poz_korygujeid, poz_fakturadetaliczna)
+    VALUES (pozycjaid, dokumentid, lp, towarid, typtwr, symbolvat, stawkavat, cenanpr, cenabpr, cenan, cenab, ilosc, wartoscrabat,
+        wartoscn, wartoscb, wartoscnpr, wartoscbpr, wartoscvat, wartosc, coalesce(rabat, 0) * 100, opis, korygujelp, korygujeid,
+        fakturadetaliczna <> 0);
+    SELECT przelicz_dokument(dokumentid);
+$$;
+
+-- usunpozycjezbazy(@id): removes a line; usunpozycjezwrotu(@dokumentId, @lp): removes the return's
+-- lines that correct line lp.
+CREATE FUNCTION usunpozycjezbazy(id int) RETURNS void LANGUAGE sql AS $$
+    WITH u AS (DELETE FROM dok_pozycje p WHERE p.poz_id = usunpozycjezbazy.id RETURNING p.poz_dokumentid)
+    SELECT przelicz_dokument(poz_dokumentid) FROM u;
+$$;
+CREATE FUNCTION usunpozycjezwrotu(dokumentid int, lp int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM dok_pozycje WHERE poz_dokumentid = dokumentid AND poz_korygujelp = lp;
+    SELECT przelicz_dokument(dokumentid);
+$$;
+
+-- pozycjedokumentu(@dokumentId, @doZwrotu): the document's lines; for a return, each with the
+-- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative), and
+-- only those with some left.
+CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false)
+RETURNS TABLE ("Lp" int, "Id" int, "TowarTyp" int, "TowarId" int, "TowarNazwa" text, "TowarNazwaFiskalna" text, "JednostkaMiary" text,
+    "PoziomKwantyzacji" int, "SymbolVAT" text, "StawkaVAT" numeric, "VATNazwa" text, "kodKreskowy" text, "Ilosc" numeric,
+    "WartoscRabat" numeric, "CenaNettoPR" numeric, "CenaBruttoPR" numeric, "CenaNetto" numeric, "CenaBrutto" numeric,
+    "WartoscNettoPR" numeric, "WartoscBruttoPR" numeric, "WartoscBrutto" numeric, "WartoscNetto" numeric, "WartoscVAT" numeric,
+    "ProcentRabatu" numeric, "Opis" text, "Koryguje" int, "Koszt" numeric)
+LANGUAGE sql AS $$
+    SELECT * FROM (
+        SELECT p.poz_lp AS lp, p.poz_id, t.twr_typ, t.twr_id, t.twr_nazwa, t.twr_nazwafiskalna, t.twr_jednostka, t.twr_poziomkwant,
+               p.poz_symbolvat, p.poz_stawkavat, v.nazwa, t.twr_kod,
+               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id), 0) ELSE 0 END AS ilosc,
+               p.poz_wartoscrabat, p.poz_cenanettopr, p.poz_cenabruttopr, p.poz_cenanetto, p.poz_cenabrutto, p.poz_wartoscnettopr,
+               p.poz_wartoscbruttopr, p.poz_wartoscbrutto, p.poz_wartoscnetto, p.poz_wartoscvat, p.poz_procentrabatu, p.poz_opis,
+               p.poz_korygujelp, NULL::numeric
+        FROM dok_pozycje p JOIN twr__towary t ON t.twr_id = p.poz_towarid LEFT JOIN stawki_vat v ON v.symbol = p.poz_symbolvat
+        WHERE p.poz_dokumentid = dokumentid) x
+    WHERE NOT dozwrotu OR x.ilosc > 0
+    ORDER BY x.lp
+$$;
+
+-- przyjmijplatnosc(@dokument, @rozliczeniaXML): the document's payments, given whole as
+-- <Platnosci><elem forma="" kurs="" kwota=""/>...</Platnosci>.
+CREATE FUNCTION przyjmijplatnosc(dokument int, rozliczeniaxml text) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM platnosci WHERE dokument_id = dokument;
+    INSERT INTO platnosci (dokument_id, forma_id, kurs, kwota)
+    SELECT dokument, (xpath('/elem/@forma', e))[1]::text::int, replace((xpath('/elem/@kurs', e))[1]::text, ',', '.')::numeric,
+           replace((xpath('/elem/@kwota', e))[1]::text, ',', '.')::numeric
+    FROM unnest(xpath('/Platnosci/elem', regexp_replace(rozliczeniaxml, '^<\?xml[^>]*\?>', '')::xml)) e;
+$$;
+
+-- przyjmijplatnosc(@dokument, @formaId, @kwota, [@kurs]): one payment of the document.
+CREATE FUNCTION przyjmijplatnosc(dokument int, formaid int, kwota numeric, kurs numeric DEFAULT 1) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO platnosci (dokument_id, forma_id, kwota, kurs) VALUES (dokument, formaid, kwota, coalesce(kurs, 1));
+$$;
+
+-- platnoscidokumentu / platnoscidokumentu2(@dokumentId): the document's payments by form.
+CREATE FUNCTION platnoscidokumentu(dokumentid int)
+RETURNS TABLE (id int, priorytet int, nazwa text, zdjecie bytea, typ int, waluta text, kurs numeric, kwota numeric) LANGUAGE sql AS $$
+    SELECT f.id, f.priorytet, f.nazwa, f.zdjecie, f.typ, f.waluta, max(p.kurs), sum(p.kwota)
+    FROM platnosci p JOIN formy_platnosci f ON f.id = p.forma_id WHERE p.dokument_id = dokumentid
+    GROUP BY f.id ORDER BY f.priorytet, f.id
+$$;
+
+-- zmientypiodbiorcedokumentu(@dokumentId, @typ, [@kategoriaId], @czyUproszczona, @nrPelny OUTPUT,
+-- [@dokumentPowiazanyId], [@opis], [@kontrahentId]): type, buyer and description; the document gets
+-- the next number of its type in the year, shown as SYMBOL nr/year.
+CREATE FUNCTION zmientypiodbiorcedokumentu(dokumentid int, typ int, czyuproszczona int, kategoriaid int DEFAULT NULL,
+    dokumentpowiazanyid int DEFAULT NULL, opis text DEFAULT NULL, kontrahentid int DEFAULT NULL, OUT nrpelny text)
+LANGUAGE plpgsql AS $$
+DECLARE
+    nr int;
+BEGIN
+    SELECT coalesce(max(d.dok_nr), 0) + 1 INTO nr FROM dok__dokumenty d
+    WHERE d.dok_typ = zmientypiodbiorcedokumentu.typ AND d.dok_id <> dokumentid AND d.dok_nr IS NOT NULL
+      AND year(d.dok_datawyst) = year(LOCALTIMESTAMP);
+    nrpelny := CASE typ WHEN 1 THEN 'PA' WHEN 2 THEN 'ZW' WHEN 3 THEN 'FS' WHEN 4 THEN 'KFS' WHEN 5 THEN 'FSD' WHEN 6 THEN 'FSU' END
+               || ' ' || nr || '/' || year(LOCALTIMESTAMP);
+    UPDATE dok__dokumenty SET dok_typ = typ, dok_kategoriaid = kategoriaid, dok_uproszczony = czyuproszczona <> 0,
+           dok_dokumentpowiazanyid = dokumentpowiazanyid, dok_opis = opis, dok_podmiotid = kontrahentid,
+           dok_paragondlafakturydetalicznej = CASE WHEN typ = 5 THEN dokumentpowiazanyid END,
+           dok_nr = nr, dok_nrpelny = nrpelny
+    WHERE dok_id = dokumentid;
+END $$;
+
+-- aktualizujkontrahentadokumentu(@dokId, @khId).
+CREATE FUNCTION aktualizujkontrahentadokumentu(dokid int, khid int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_podmiotid = khid WHERE dok_id = dokid;
+$$;
+
+-- zmienstandokumentu(@dokumentId, @stan); zmienstanfiskalnydokumentu(@dokumentId, @stanFiskalny).
+CREATE FUNCTION zmienstandokumentu(dokumentid int, stan int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_stan = stan WHERE dok_id = dokumentid;
+$$;
+CREATE FUNCTION zmienstanfiskalnydokumentu(dokumentid int, stanfiskalny int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_fiskalizacja = stanfiskalny WHERE dok_id = dokumentid;
+$$;
+
+-- podsumowaniedokumentu(@dokument, @netto, @brutto, @vat, @opWyd, @opPrzyj, @calkowita): the totals
+-- the till worked out; podsumowanievat(@dokument, @symbolVAT, @netto, @brutto, @vat): by VAT rate.
+CREATE FUNCTION podsumowaniedokumentu(dokument int, netto numeric, brutto numeric, vat numeric, opwyd numeric, opprzyj numeric, calkowita numeric)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_wartoscnetto = netto, dok_wartoscbrutto = brutto, dok_wartoscvat = vat, dok_opakowaniawydane = opwyd,
+           dok_opakowaniaprzyjete = opprzyj, dok_wartosccalk = calkowita
+    WHERE dok_id = dokument;
+$$;
+CREATE FUNCTION podsumowanievat(dokument int, symbolvat text, netto numeric, brutto numeric, vat numeric) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO dokumenty_vat VALUES (dokument, symbolvat, netto, brutto, vat)
+    ON CONFLICT (dokument_id, symbol) DO UPDATE SET netto = excluded.netto, brutto = excluded.brutto, vat = excluded.vat;
+$$;
+
+-- zapisdanychzwrotu(@dokument, [@rodzajZwrotu, @imieNazwiskoZwrot,] @datSprzedazyZwrot);
+-- zapisidnabywcyparagonu(@dokument, @typNrIdent, @idNabywcy).
+CREATE FUNCTION zapisdanychzwrotu(dokument int, datsprzedazyzwrot timestamp, rodzajzwrotu int DEFAULT NULL, imienazwiskozwrot text DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_datasprzedazyzwrot = datsprzedazyzwrot, dok_rodzajzwrotu = coalesce(rodzajzwrotu, dok_rodzajzwrotu),
+           dok_imienazwiskoklienta = coalesce(imienazwiskozwrot, dok_imienazwiskoklienta)
+    WHERE dok_id = dokument;
+$$;
+CREATE FUNCTION zapisidnabywcyparagonu(dokument int, typnrident int, idnabywcy text) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_typnridentnabywcy = typnrident, dok_nridentnabywcy = idnabywcy WHERE dok_id = dokument;
+$$;
+
+-- anulujdokumentsprzedazy(@dokumentId), anulujodzyskiwaniedokumentu(@dokId): a document still being
+-- written is dropped with its lines and payments.
+CREATE FUNCTION anulujdokumentsprzedazy(dokumentid int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM dok__dokumenty WHERE dok_id = dokumentid AND dok_stan = 0;
+$$;
+CREATE FUNCTION anulujodzyskiwaniedokumentu(dokid int) RETURNS void LANGUAGE sql AS $$
+    SELECT anulujdokumentsprzedazy(dokid);
+$$;
+
+-- dokumentyfiltrowane(@typ, @dataOd, @dataDo, @sync): closed documents of a type issued in the
+-- period, of that synchronisation state (any when NULL), with the amounts paid by kind of payment.
+CREATE FUNCTION dokumentyfiltrowane(typ int, dataod timestamp, datado timestamp, sync int DEFAULT NULL)
+RETURNS TABLE ("Typ" int, "Id" int, "NumerPelny" text, "NumerRoz" text, "Nr" int, "PracownikId" int, "PracownikImie" text,
+    "PracownikNazwisko" text, "PodmiotId" int, "PodmiotIdZewn" int, "PodmiotNazwa" text, "PodmiotAkronim" text,
+    "DataWystawienia" timestamp, "WartoscNetto" numeric, "WartoscBrutto" numeric, "WartoscCalk" numeric, "Zsynchronizowany" int,
+    "SyncInfo" text, "Waluta" text, "Fiskalizacja" int, "StatusUniewaznienia" int, "PoziomCenyPoleGT" text, "Opis" text,
+    "KwotaGotowka" numeric, "KwotaKarta" numeric, "KwotaBon" numeric, "KwotaKredyt" numeric, "KwotaRaty" numeric,
+    "KwotaPrzelew" numeric, "NrIdentNabywcy" text, "TypNrIdentNabywcy" int)
+LANGUAGE sql AS $$
+    SELECT d.dok_typ, d.dok_id, d.dok_nrpelny, d.dok_nrroz, d.dok_nr, u.uzt_id, u.uzt_imie, u.uzt_nazwisko, k.pdm_id, k.pdm_idzewn,
+           k.pdm_nazwa, k.pdm_akronim, d.dok_datawyst, d.dok_wartoscnetto, d.dok_wartoscbrutto, d.dok_wartosccalk,
+           d.dok_zsynchronizowany, d.dok_syncinfo, d.dok_waluta, d.dok_fiskalizacja, d.dok_statusuniewaznienia,
+           d.dok_poziomcenypolegt, d.dok_opis,
+           sum(p.kwota) FILTER (WHERE f.typ = 0), sum(p.kwota) FILTER (WHERE f.typ = 1), sum(p.kwota) FILTER (WHERE f.typ = 2),
+           sum(p.kwota) FILTER (WHERE f.typ = 3), sum(p.kwota) FILTER (WHERE f.typ = 4), sum(p.kwota) FILTER (WHERE f.typ = 5),
+           d.dok_nridentnabywcy, d.dok_typnridentnabywcy
+    FROM dok__dokumenty d
+    JOIN pdm_uzytkownicy u ON u.uzt_id = d.dok_pracownikid
+    LEFT JOIN pdm__podmioty k ON k.pdm_id = d.dok_podmiotid
+    LEFT JOIN platnosci p ON p.dokument_id = d.dok_id
+    LEFT JOIN formy_platnosci f ON f.id = p.forma_id
+    WHERE d.dok_typ = dokumentyfiltrowane.typ AND d.dok_stan <> 0 AND d.dok_datawyst BETWEEN dataod AND datado
+      AND (dokumentyfiltrowane.sync IS NULL OR d.dok_zsynchronizowany = dokumentyfiltrowane.sync)
+    GROUP BY d.dok_id, u.uzt_id, k.pdm_id
+    ORDER BY d.dok_datawyst, d.dok_id
+$$;
+
+-- The till's named queries.
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'uprawnienia', 'SELECT nazwa, opis, tytul FROM uprawnienia ORDER BY id', 1),
 ('Forest', 'zwrocuprawnienia',
- 'SELECT p.nazwa AS uprawnienie, p.opis, p.tytul FROM uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.rola_id JOIN uprawnienia p ON p.id = r.uprawnienie_id WHERE u.login = @nazwaUzytkownika ORDER BY p.id', 1),
+ 'SELECT p.nazwa AS uprawnienie, p.opis, p.tytul FROM pdm_Uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_RolaId JOIN uprawnienia p ON p.id = r.uprawnienie_id WHERE u.uzt_Login = @nazwaUzytkownika ORDER BY p.id', 1),
+('Forest', 'listauzytkownikow',
+ 'SELECT u.uzt_Id AS id, u.uzt_Login AS login, u.uzt_Imie AS imie, u.uzt_Nazwisko AS nazwisko, u.uzt_Haslo AS haslo, u.uzt_Pin AS pin, u.uzt_Kod AS kod, u.uzt_Zdjecie AS zdjecie, u.uzt_NazwaSieciowa AS nazwasieciowa, u.uzt_SesjaLogBilans AS sesjalogbilans, u.uzt_SesjaWylogBilans AS sesjawylogbilans, u.uzt_DokumentyMaks AS dokumentymaks, r.id AS rolaid, r.nazwa AS rolanazwa, u.uzt_RabatMax AS rabatmax, u.uzt_CenaMax AS cenamax, u.uzt_DokDomyslny AS dokumentdomyslny, u.uzt_DomyslnyDokUproszczony AS DomyslnyUproszczony, k.ks_Id AS IdKasy, k.ks_Nazwa AS NazwaKasy, k.ks_Symbol AS SymbolKasy FROM pdm_Uzytkownicy u JOIN role r ON r.id = u.uzt_RolaId LEFT JOIN pdm_Kasy k ON k.ks_Id = u.uzt_KasaId ORDER BY u.uzt_Id', 1),
 ('Forest', 'naprawdokumenty',
- 'DELETE FROM dokumenty d WHERE d.stan = 0 AND NOT EXISTS (SELECT 1 FROM pozycje p WHERE p.dokument_id = d.id)', 1),
-('Forest', 'parametrysprzedazy', 'SELECT * FROM parametry_sprzedazy WHERE id = 1', 1),
+ 'DELETE FROM dok__Dokumenty d WHERE d.dok_Stan = 0 AND NOT EXISTS (SELECT 1 FROM dok_Pozycje p WHERE p.poz_DokumentId = d.dok_Id)', 1),
+('Forest', 'parametrysprzedazy', 'SELECT * FROM v_ParametrySprzedazy', 1),
+('Forest', 'zwrocdanesklepu', 'SELECT * FROM v_DaneSklepu ORDER BY "SklepId" LIMIT 1', 1),
+('Forest', 'zwrocdanestanowiska', 'SELECT * FROM v_StanowiskaSklep WHERE SieciowaPOS = @nazwaSieciowa AND StanowiskoPOS', 1),
+('Forest', 'danewojewodztw', 'SELECT woj_Id AS Id, woj_Nazwa AS Nazwa FROM sl_Wojewodztwa ORDER BY woj_Id', 1),
+('Forest', 'magazynglowny', 'SELECT mag_Id AS Id, mag_Symbol AS Symbol, mag_Nazwa AS Nazwa, mag_Opis AS Opis, mag_Glowny AS Glowny FROM mag__Magazyny WHERE mag_Glowny', 1),
+('Forest', 'danemagazynow',
+ 'SELECT m.mag_Id AS Id, m.mag_Symbol AS Symbol, m.mag_Nazwa AS Nazwa, m.mag_Opis AS Opis, m.mag_Glowny AS Glowny, m.mag_sync_Data AS Data, a.adr_Ulica AS Ulica, a.adr_NrDomu AS NrDomu, a.adr_NrLokalu AS NrLokalu, a.adr_Miejscowosc AS Miejscowosc, a.adr_Kod AS Kod FROM mag__Magazyny m LEFT JOIN adr__Adresy a ON a.adr_Id = m.mag_adr_Id ORDER BY m.mag_Id', 1),
+('Forest', 'zwrocgrupytowarow', 'SELECT id, nazwa, priorytet, zdjecie FROM grupy_towarow ORDER BY priorytet, id', 1),
 ('Forest', 'zwrocformyplatnosci', 'SELECT * FROM formy_platnosci ORDER BY priorytet', 1),
 ('Forest', 'zwrocnominaly', 'SELECT forma_id AS formaid, mnoznik FROM nominaly ORDER BY forma_id, mnoznik', 1),
+('Forest', 'zwroctowary',
+ 'SELECT t.twr_Id AS id, t.twr_Nazwa AS nazwa, t.twr_PLU AS plu, t.twr_PKWiU AS pkwiu, t.twr_DoWazenia AS dowazenia, t.twr_CenaOtwarta AS cenaotwarta, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_PoziomKwant AS poziomkwant, t.twr_OpakowanieId AS opakowanie, t.twr_Kod AS kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.twr_Typ AS typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka AS vat, t.twr_Jednostka AS jednostka, g.nazwa AS grupa, t.twr_GrupaId AS grupaid, t.twr_Opis AS opis, t.twr_Symbol AS symbol, t.twr_Stan AS stan, t.twr_Zdjecie AS zdjecie FROM twr__Towary t JOIN stawki_vat v ON v.id = t.twr_VatId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId LEFT JOIN ceny c ON c.towar_id = t.twr_Id AND c.cennik_id = (SELECT prm_CennikGlowny FROM fst_Parametry WHERE prm_Id = 1) ORDER BY t.twr_Id', 1),
+('Forest', 'dodatkowekodykreskowe', 'SELECT towar_id AS towarid, kod FROM kody_kreskowe ORDER BY towar_id, kod', 1),
 ('Forest', 'zwrocnoweid', 'zwrocnoweid', 2),
 ('Forest', 'otworzsesje', 'otworzsesje', 2),
 ('Forest', 'stansesji', 'stansesji', 2),
-('Forest', 'stworznowydokumentsprzedazy', 'stworznowydokumentsprzedazy', 2),
-('Forest', 'dodajpozycje', 'dodajpozycje', 2),
-('Forest', 'usunpozycjezbazy', 'usunpozycjezbazy', 2),
-('Forest', 'pozycjedokumentu', 'pozycjedokumentu', 2),
-('Forest', 'przyjmijplatnosc', 'przyjmijplatnosc', 2),
-('Forest', 'dokumentyfiltrowane', 'dokumentyfiltrowane', 2),
-('Forest', 'zwroctowary',
- 'SELECT t.id, t.nazwa, t.plu, t.pkwiu, t.dowazenia, t.cenaotwarta, t.nazwafiskalna, t.poziomkwant, t.opakowanie, t.kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka AS vat, t.jednostka, g.nazwa AS grupa, t.grupa_id AS grupaid, t.opis, t.symbol, t.stan, t.zdjecie FROM towary t JOIN stawki_vat v ON v.id = t.vat_id LEFT JOIN grupy_towarow g ON g.id = t.grupa_id LEFT JOIN ceny c ON c.towar_id = t.id AND c.cennik_id = (SELECT cennikglowny FROM parametry_sprzedazy WHERE id = 1) ORDER BY t.id', 1),
 ('Forest', 'logujdosesji', 'logujdosesji', 2),
 ('Forest', 'wylogujzsesji', 'wylogujzsesji', 2),
 ('Forest', 'przerwysesji', 'przerwysesji', 2),
@@ -592,4 +862,22 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'bilansroznicowy', 'bilansroznicowy', 2),
 ('Forest', 'przewidywanystankasy', 'przewidywanystankasy', 2),
 ('Forest', 'bilanssprzedazy', 'bilanssprzedazy', 2),
-('Forest', 'dodatkowekodykreskowe', 'SELECT towar_id AS towarid, kod FROM kody_kreskowe ORDER BY towar_id, kod', 1);
+('Forest', 'stworznowydokumentsprzedazy', 'stworznowydokumentsprzedazy', 2),
+('Forest', 'dodajpozycje', 'dodajpozycje', 2),
+('Forest', 'usunpozycjezbazy', 'usunpozycjezbazy', 2),
+('Forest', 'usunpozycjezwrotu', 'usunpozycjezwrotu', 2),
+('Forest', 'pozycjedokumentu', 'pozycjedokumentu', 2),
+('Forest', 'przyjmijplatnosc', 'przyjmijplatnosc', 2),
+('Forest', 'platnoscidokumentu', 'platnoscidokumentu', 2),
+('Forest', 'platnoscidokumentu2', 'platnoscidokumentu', 2),
+('Forest', 'zmientypiodbiorcedokumentu', 'zmientypiodbiorcedokumentu', 2),
+('Forest', 'aktualizujkontrahentadokumentu', 'aktualizujkontrahentadokumentu', 2),
+('Forest', 'zmienstandokumentu', 'zmienstandokumentu', 2),
+('Forest', 'zmienstanfiskalnydokumentu', 'zmienstanfiskalnydokumentu', 2),
+('Forest', 'podsumowaniedokumentu', 'podsumowaniedokumentu', 2),
+('Forest', 'podsumowanievat', 'podsumowanievat', 2),
+('Forest', 'zapisdanychzwrotu', 'zapisdanychzwrotu', 2),
+('Forest', 'zapisidnabywcyparagonu', 'zapisidnabywcyparagonu', 2),
+('Forest', 'anulujdokumentsprzedazy', 'anulujdokumentsprzedazy', 2),
+('Forest', 'anulujodzyskiwaniedokumentu', 'anulujodzyskiwaniedokumentu', 2),
+('Forest', 'dokumentyfiltrowane', 'dokumentyfiltrowane', 2);

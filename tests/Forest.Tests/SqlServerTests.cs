@@ -68,7 +68,7 @@ namespace Forest.Tests
                 };
                 using (var t = c.BeginTransaction())
                 {
-                    var dodaj = new SqlCommand("INSERT INTO uzytkownicy (login) VALUES (@login)", c, t);
+                    var dodaj = new SqlCommand("INSERT INTO pdm_Uzytkownicy (uzt_Login) VALUES (@login)", c, t);
                     dodaj.Parameters.AddWithValue("@login", login);
                     Assert.Equal(1, dodaj.ExecuteNonQuery());
                     var otworz = Procedura(c, "otworzsesje", t);
