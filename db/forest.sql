@@ -10,6 +10,9 @@
 -- What T-SQL has and PostgreSQL lacks, as the inline SQL uses it.
 CREATE SCHEMA sys;
 CREATE TABLE sys.extended_properties (name text PRIMARY KEY, value text);
+-- The server's databases (master..sysdatabases, sys.sysdatabases).
+CREATE VIEW sysdatabases AS SELECT datname::text AS name FROM pg_database WHERE NOT datistemplate;
+CREATE VIEW sys.sysdatabases AS SELECT name FROM sysdatabases;
 CREATE FUNCTION year(d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT extract(year FROM d)::int $$;
 
 -- The version marker that the till compares with its own (010 NumerWersji.Aktualna.WersjaBazy).

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using Xunit;
 
 namespace Forest.Tests
@@ -86,6 +87,82 @@ namespace Forest.Tests
                 var poWycofaniu = stan(null);
                 Assert.Equal(0, (int)poWycofaniu.Parameters["@stan"].Value);
                 Assert.Equal(DBNull.Value, poWycofaniu.Parameters["@sesja"].Value);
+            }
+        }
+
+        static SqlCommand Wywolaj(SqlConnection c, SqlTransaction t, string nazwa, params object[] nazwyIWartosci)
+        {
+            var k = Procedura(c, nazwa, t);
+            for (int i = 0; i < nazwyIWartosci.Length; i += 2)
+                k.Parameters.AddWithValue((string)nazwyIWartosci[i], nazwyIWartosci[i + 1]);
+            return k;
+        }
+
+        [Fact]
+        public void SprzedazZapisanaProceduramiKasyWracaZNumeremPlatnosciaIIlosciaDoZwrotu()
+        {
+            using (var c = Polacz())
+            using (var t = c.BeginTransaction())
+            {
+                var dane = new SqlCommand("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('t23', '23%', 23); " +
+                    "INSERT INTO twr__Towary (twr_Symbol, twr_Nazwa, twr_VatId) SELECT 'T-' || @s, 'Chleb', id FROM stawki_vat WHERE symbol = 't23'; " +
+                    "INSERT INTO pdm_Uzytkownicy (uzt_Login, uzt_Nazwisko) VALUES (@s, 'Kowalska'); " +
+                    "INSERT INTO formy_platnosci (priorytet, nazwa, skrot, typ) VALUES (1, 'Gotówka', 'G', 0); " +
+                    "SELECT (SELECT twr_Id FROM twr__Towary WHERE twr_Symbol = 'T-' || @s), (SELECT uzt_Id FROM pdm_Uzytkownicy WHERE uzt_Login = @s), max(id) FROM formy_platnosci", c, t);
+                dane.Parameters.AddWithValue("@s", Guid.NewGuid().ToString("N"));
+                int towar, pracownik, forma;
+                using (var r = dane.ExecuteReader()) { r.Read(); towar = r.GetInt32(0); pracownik = r.GetInt32(1); forma = r.GetInt32(2); }
+                Func<string, int> noweId = tabela =>
+                {
+                    var k = Wywolaj(c, t, "zwrocnoweid", "@nazwaTabeli", tabela);
+                    k.Parameters.Add("@id", SqlDbType.Int).Direction = ParameterDirection.Output;
+                    k.ExecuteNonQuery();
+                    return (int)k.Parameters["@id"].Value;
+                };
+                int dok = noweId("dok__Dokumenty"), poz = noweId("dok_Pozycje");
+                Wywolaj(c, t, "stworznowydokumentsprzedazy", "@dokumentId", dok, "@pracownikId", pracownik, "@sesjaId", DBNull.Value, "@sklepId", 1, "@programId", DBNull.Value).ExecuteNonQuery();
+                var ceny = new object[] { "@cenaNpr", 3.25m, "@cenaBpr", 4m, "@cenaN", 3.25m, "@cenaB", 4m, "@ilosc", 2.5m, "@wartoscRabat", 0m, "@wartoscN", 8.13m,
+                    "@wartoscB", 10m, "@wartoscNpr", 8.13m, "@wartoscBpr", 10m, "@wartoscVAT", 1.87m, "@wartosc", 10m, "@rabat", 0m };
+                Wywolaj(c, t, "dodajpozycje", new object[] { "pozycjaId", poz, "@towarId", towar, "@dokumentId", dok, "@symbolVAT", "t23", "@stawkaVAT", 23m,
+                    "@lp", 1, "@typTwr", 1, "@korygujeLp", DBNull.Value, "@korygujeId", DBNull.Value }.Concat(ceny).ToArray()).ExecuteNonQuery();
+                Wywolaj(c, t, "przyjmijplatnosc", "@dokument", dok, "@rozliczeniaXML",
+                    "<?xml version=\"1.0\" encoding=\"utf-16\"?><Platnosci><elem forma=\"" + forma + "\" kurs=\"1\" kwota=\"10.00\" /></Platnosci>").ExecuteNonQuery();
+                var typ = Wywolaj(c, t, "zmientypiodbiorcedokumentu", "@dokumentId", dok, "@typ", 1, "@kategoriaId", null, "@czyUproszczona", 0, "@kontrahentId", DBNull.Value);
+                typ.Parameters.Add("@nrPelny", SqlDbType.NVarChar, 64).Direction = ParameterDirection.Output;
+                typ.ExecuteNonQuery();
+                Assert.Matches(@"^PA \d+/" + DateTime.Today.Year + "$", (string)typ.Parameters["@nrPelny"].Value);
+                Wywolaj(c, t, "zmienstandokumentu", "@dokumentId", dok, "@stan", 1).ExecuteNonQuery();
+
+                // A return of 1 of the 2.5 leaves 1.5 to return.
+                int zwrot = noweId("dok__Dokumenty");
+                Wywolaj(c, t, "stworznowydokumentsprzedazy", "@dokumentId", zwrot, "@pracownikId", pracownik, "@sesjaId", DBNull.Value, "@sklepId", 1, "@programId", DBNull.Value).ExecuteNonQuery();
+                ceny[9] = -1m;
+                Wywolaj(c, t, "dodajpozycje", new object[] { "pozycjaId", noweId("dok_Pozycje"), "@towarId", towar, "@dokumentId", zwrot, "@symbolVAT", "t23", "@stawkaVAT", 23m,
+                    "@lp", 1, "@typTwr", 1, "@korygujeLp", 1, "@korygujeId", poz }.Concat(ceny).ToArray()).ExecuteNonQuery();
+                var pozycje = Wywolaj(c, t, "pozycjedokumentu", "@dokumentId", dok, "@doZwrotu", true);
+                using (var r = pozycje.ExecuteReader())
+                {
+                    Assert.True(r.Read());
+                    Assert.Equal(1.5m, (decimal)r["Ilosc"]);
+                    Assert.Equal(10m, (decimal)r["WartoscBrutto"]);
+                    Assert.Equal("Chleb", r["TowarNazwa"]);
+                    Assert.False(r.Read());
+                }
+                var lista = Wywolaj(c, t, "dokumentyfiltrowane", "@typ", 1, "@dataOd", DateTime.Today, "@dataDo", DateTime.Today.AddDays(1), "@sync", DBNull.Value);
+                using (var r = lista.ExecuteReader())
+                {
+                    bool jest = false;
+                    while (r.Read())
+                        if ((int)r["Id"] == dok)
+                        {
+                            jest = true;
+                            Assert.Equal(10m, (decimal)r["KwotaGotowka"]);
+                            Assert.Equal(DBNull.Value, r["KwotaKarta"]);
+                            Assert.Equal("Kowalska", r["PracownikNazwisko"]);
+                        }
+                    Assert.True(jest);
+                }
+                t.Rollback();
             }
         }
 
