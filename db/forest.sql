@@ -250,6 +250,75 @@ CREATE TABLE nominaly (
     PRIMARY KEY (forma_id, mnoznik)
 );
 
+-- Departments and categories of goods on the till's screen, goods filters and search modes.
+CREATE TABLE dzialy (id serial PRIMARY KEY, nazwa text NOT NULL, priorytet int NOT NULL DEFAULT 0, zdjecie bytea, kolor int NOT NULL DEFAULT -1);
+CREATE TABLE kategorie (
+    id serial PRIMARY KEY,
+    dzial_id int NOT NULL REFERENCES dzialy,
+    nazwa text NOT NULL,
+    priorytet int NOT NULL DEFAULT 0,
+    zdjecie bytea,
+    widocznanapasku boolean NOT NULL DEFAULT true,
+    domyslne int NOT NULL DEFAULT 0
+);
+CREATE TABLE kategorie_towary (kategoria_id int NOT NULL REFERENCES kategorie, towar_id int NOT NULL REFERENCES twr__towary, PRIMARY KEY (kategoria_id, towar_id));
+-- A filter holds the goods whose name is like its pattern.
+CREATE TABLE filtry_towarow (filtrid serial PRIMARY KEY, nazwa text NOT NULL, wzorzec text NOT NULL, zdjecie bytea);
+-- Search modes (rodzaj 'towary' or 'podmioty'): tresc names the procedure that takes @search and gives ids
+-- (szukajtowarow, szukajpodmiotow below); klasawiersza names the row control of the till that shows them.
+CREATE TABLE tryby_wyszukiwania (
+    id serial PRIMARY KEY,
+    rodzaj text NOT NULL CHECK (rodzaj IN ('towary', 'podmioty')),
+    nazwa text NOT NULL,
+    tresc text NOT NULL,
+    nazwaplikuwiersza text,
+    klasawiersza text,
+    zdjecie bytea
+);
+-- Quantities offered as buttons, for all tills or one.
+CREATE TABLE ilosci_predefiniowane (id serial PRIMARY KEY, stanowisko_id int REFERENCES pdm_stanowiska, wartosc numeric(18, 4) NOT NULL);
+-- Payment sets shown at the till: the form that gives change, the one that tops up, the one that fills.
+CREATE TABLE zestawy_platnosci (
+    id serial PRIMARY KEY,
+    nazwa text NOT NULL,
+    skrot text NOT NULL,
+    reszta int REFERENCES formy_platnosci,
+    dopelniana int REFERENCES formy_platnosci,
+    wypelniana int REFERENCES formy_platnosci,
+    walutareszty int NOT NULL DEFAULT 0,
+    widoczny boolean NOT NULL DEFAULT true,
+    aktywny boolean NOT NULL DEFAULT true
+);
+CREATE TABLE zestawy_platnosci_formy (zestaw int NOT NULL REFERENCES zestawy_platnosci, formaplatnosci int NOT NULL REFERENCES formy_platnosci, PRIMARY KEY (zestaw, formaplatnosci));
+-- Text printout templates, fiscal printers and scales of a workstation, drawer openings.
+CREATE TABLE wzorce_tekstowe (
+    id serial PRIMARY KEY, nazwa text NOT NULL, typ int NOT NULL, tresc text NOT NULL,
+    systemowy boolean NOT NULL DEFAULT false, domyslny boolean NOT NULL DEFAULT false, liczbakopii int NOT NULL DEFAULT 1
+);
+CREATE TABLE drukarki_fiskalne (
+    iddrukarki serial PRIMARY KEY,
+    stanowisko_id int NOT NULL REFERENCES pdm_stanowiska,
+    adresserwisu text NOT NULL,
+    nazwakonfiguracjifiskalnej text,
+    protokol text,
+    nazwaurzadzenia text NOT NULL,
+    numersystemowy boolean NOT NULL DEFAULT false,
+    typlinii1 int NOT NULL DEFAULT 0, linia1 text,
+    typlinii2 int NOT NULL DEFAULT 0, linia2 text,
+    drukujrabaty boolean NOT NULL DEFAULT true,
+    stawkaoplatyrecyklingowej text NOT NULL DEFAULT ''
+);
+CREATE TABLE wagi (
+    idwagi serial PRIMARY KEY,
+    stanowisko_id int NOT NULL REFERENCES pdm_stanowiska,
+    port text NOT NULL,
+    predkosctransmisji int NOT NULL DEFAULT 9600,
+    iloscbitowdanych int NOT NULL DEFAULT 8,
+    iloscbitowstopu int NOT NULL DEFAULT 1,
+    parzystosc int NOT NULL DEFAULT 0
+);
+CREATE TABLE otwarcia_szuflady (id serial PRIMARY KEY, sesja_id int NOT NULL REFERENCES sesje ON DELETE CASCADE, czas timestamp NOT NULL DEFAULT LOCALTIMESTAMP);
+
 -- Documents (dok_Typ: 1 receipt, 2 return, 3 invoice, 4 correction, 5 retail invoice, 6 simplified
 -- invoice; dok_Stan 0: being written at a till, 1: closed), their lines, VAT summary and payments.
 CREATE TABLE dok__dokumenty (
@@ -819,6 +888,59 @@ LANGUAGE sql AS $$
     ORDER BY d.dok_datawyst, d.dok_id
 $$;
 
+-- Goods of a category, of a filter; searches.
+CREATE FUNCTION pobierztowaryzkategorii(kategoriaid int) RETURNS TABLE (id int) LANGUAGE sql AS $$
+    SELECT towar_id FROM kategorie_towary WHERE kategoria_id = kategoriaid ORDER BY towar_id
+$$;
+CREATE FUNCTION pobierztowaryzfiltra(filtrid int) RETURNS TABLE (id int) LANGUAGE sql AS $$
+    SELECT t.twr_id FROM twr__towary t JOIN filtry_towarow f ON t.twr_nazwa ILIKE f.wzorzec WHERE f.filtrid = pobierztowaryzfiltra.filtrid ORDER BY t.twr_id
+$$;
+CREATE FUNCTION szukajtowarow(search text) RETURNS TABLE (id int) LANGUAGE sql AS $$
+    SELECT t.twr_id FROM twr__towary t
+    WHERE t.twr_nazwa ILIKE '%' || search || '%' OR t.twr_symbol ILIKE '%' || search || '%' OR t.twr_kod = search
+       OR EXISTS (SELECT 1 FROM kody_kreskowe k WHERE k.towar_id = t.twr_id AND k.kod = search)
+    ORDER BY t.twr_nazwa
+$$;
+CREATE FUNCTION szukajpodmiotow(search text) RETURNS TABLE (id int) LANGUAGE sql AS $$
+    SELECT p.pdm_id FROM pdm__podmioty p
+    WHERE p.pdm_nazwa ILIKE '%' || search || '%' OR p.pdm_akronim ILIKE '%' || search || '%' OR p.pdm_nip = search OR p.pdm_kodkarty = search
+    ORDER BY p.pdm_nazwa
+$$;
+
+-- zdjecietowaru(@idtowaru): the picture of the goods.
+CREATE FUNCTION zdjecietowaru(idtowaru int) RETURNS TABLE (zdjecie bytea) LANGUAGE sql AS $$
+    SELECT twr_zdjecie FROM twr__towary WHERE twr_id = idtowaru
+$$;
+
+-- Workstations: wstawstanowisko(@nazwa, @nazwaSieciowa, @stanowiskoPOS, @id OUTPUT), copying the
+-- settings of the pattern workstation if there is one; nazwazalogowanegostanowiska(@sesjaId).
+CREATE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, stanowiskopos boolean, OUT id int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO pdm_stanowiska SELECT (jsonb_populate_record(null::pdm_stanowiska,
+        coalesce((SELECT to_jsonb(w) FROM pdm_stanowiska w WHERE w.pos_wzorzec LIMIT 1), '{}'::jsonb)
+        || jsonb_build_object('pos_id', nextval('pdm_stanowiska_pos_id_seq'), 'pos_nazwa', nazwa, 'pos_nazwasieciowa', nazwasieciowa,
+                              'pos_stanowiskopos', stanowiskopos, 'pos_wzorzec', false))).*
+    RETURNING pos_id INTO id;
+END $$;
+CREATE FUNCTION nazwazalogowanegostanowiska(sesjaid int) RETURNS TABLE (nazwa text) LANGUAGE sql AS $$
+    SELECT coalesce(p.pos_nazwa, s.stanowisko) FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko WHERE s.id = sesjaid
+$$;
+
+-- otwarcieszuflady(@sesja): the drawer was opened.
+CREATE FUNCTION otwarcieszuflady(sesja int) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO otwarcia_szuflady (sesja_id) VALUES (sesja);
+$$;
+
+-- drukarkafiskalnastanowiska(@posid), czytnikirslista(@posid): the workstation's devices.
+CREATE FUNCTION drukarkafiskalnastanowiska(posid int)
+RETURNS TABLE (iddrukarki int, adresserwisu text, nazwakonfiguracjifiskalnej text, "Protokol" text, nazwaurzadzenia text,
+    "NumerSystemowy" boolean, "TypLinii1" int, "Linia1" text, "TypLinii2" int, "Linia2" text, "DrukujRabaty" boolean,
+    "StawkaOplatyRecyklingowej" text) LANGUAGE sql AS $$
+    SELECT d.iddrukarki, d.adresserwisu, d.nazwakonfiguracjifiskalnej, d.protokol, d.nazwaurzadzenia, d.numersystemowy, d.typlinii1,
+           d.linia1, d.typlinii2, d.linia2, d.drukujrabaty, d.stawkaoplatyrecyklingowej
+    FROM drukarki_fiskalne d WHERE d.stanowisko_id = posid
+$$;
+
 -- The till's named queries.
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'uprawnienia', 'SELECT nazwa, opis, tytul FROM uprawnienia ORDER BY id', 1),
@@ -842,6 +964,28 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
  'SELECT t.twr_Id AS id, t.twr_Nazwa AS nazwa, t.twr_PLU AS plu, t.twr_PKWiU AS pkwiu, t.twr_DoWazenia AS dowazenia, t.twr_CenaOtwarta AS cenaotwarta, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_PoziomKwant AS poziomkwant, t.twr_OpakowanieId AS opakowanie, t.twr_Kod AS kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.twr_Typ AS typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka AS vat, t.twr_Jednostka AS jednostka, g.nazwa AS grupa, t.twr_GrupaId AS grupaid, t.twr_Opis AS opis, t.twr_Symbol AS symbol, t.twr_Stan AS stan, t.twr_Zdjecie AS zdjecie FROM twr__Towary t JOIN stawki_vat v ON v.id = t.twr_VatId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId LEFT JOIN ceny c ON c.towar_id = t.twr_Id AND c.cennik_id = (SELECT prm_CennikGlowny FROM fst_Parametry WHERE prm_Id = 1) ORDER BY t.twr_Id', 1),
 ('Forest', 'dodatkowekodykreskowe', 'SELECT towar_id AS towarid, kod FROM kody_kreskowe ORDER BY towar_id, kod', 1),
 ('Forest', 'zwrocnoweid', 'zwrocnoweid', 2),
+('Forest', 'dzialytowarowniepuste',
+ 'SELECT d.id, d.nazwa AS nazwaDzialu, d.priorytet, d.zdjecie, d.kolor FROM dzialy d WHERE EXISTS (SELECT 1 FROM kategorie k JOIN kategorie_towary t ON t.kategoria_id = k.id WHERE k.dzial_id = d.id) ORDER BY d.priorytet, d.id', 1),
+('Forest', 'kategoriedzialow',
+ 'SELECT k.id AS kategoriaid, k.nazwa, k.zdjecie, k.priorytet AS PriorytetKategoria, k.domyslne AS Domyslne, k.widocznanapasku, k.dzial_id AS DzialId FROM kategorie k ORDER BY k.dzial_id, k.priorytet, k.id', 1),
+('Forest', 'pobierztowaryzkategorii', 'pobierztowaryzkategorii', 2),
+('Forest', 'filtrytowarow', 'SELECT filtrid, nazwa, zdjecie FROM filtry_towarow ORDER BY filtrid', 1),
+('Forest', 'pobierztowaryzfiltra', 'pobierztowaryzfiltra', 2),
+('Forest', 'zwroctrybywyszukiwaniatowary', 'SELECT nazwa, tresc, nazwaplikuwiersza, klasawiersza, zdjecie FROM tryby_wyszukiwania WHERE rodzaj = ''towary'' ORDER BY id', 1),
+('Forest', 'zwroctrybywyszukiwaniapodmioty', 'SELECT nazwa, tresc, nazwaplikuwiersza, klasawiersza, zdjecie FROM tryby_wyszukiwania WHERE rodzaj = ''podmioty'' ORDER BY id', 1),
+('Forest', 'definiowaneiloscipos',
+ 'SELECT id, wartosc FROM ilosci_predefiniowane WHERE stanowisko_id IS NULL OR stanowisko_id = @idStanowiska ORDER BY wartosc', 1),
+('Forest', 'zestawyplatnosciaktywne',
+ 'SELECT id, nazwa, skrot, reszta, dopelniana, wypelniana, walutareszty, widoczny FROM zestawy_platnosci WHERE aktywny ORDER BY id', 1),
+('Forest', 'formyplatnoscizestawow', 'SELECT zestaw, formaplatnosci FROM zestawy_platnosci_formy ORDER BY zestaw, formaplatnosci', 1),
+('Forest', 'wzorcetekstowe', 'SELECT id AS Id, nazwa AS Nazwa, typ AS Typ, tresc, systemowy AS Systemowy, domyslny AS Domyslny, liczbakopii AS LiczbaKopii FROM wzorce_tekstowe ORDER BY id', 1),
+('Forest', 'drukarkafiskalnastanowiska', 'SELECT * FROM drukarkafiskalnastanowiska(@posid)', 1),
+('Forest', 'czytnikirslista',
+ 'SELECT idwagi, port, predkosctransmisji, iloscbitowdanych, iloscbitowstopu, parzystosc FROM wagi WHERE stanowisko_id = @posid ORDER BY idwagi', 1),
+('Forest', 'zdjecietowaru', 'zdjecietowaru', 2),
+('Forest', 'wstawstanowisko', 'wstawstanowisko', 2),
+('Forest', 'nazwazalogowanegostanowiska', 'nazwazalogowanegostanowiska', 2),
+('Forest', 'otwarcieszuflady', 'otwarcieszuflady', 2),
 ('Forest', 'otworzsesje', 'otworzsesje', 2),
 ('Forest', 'stansesji', 'stansesji', 2),
 ('Forest', 'logujdosesji', 'logujdosesji', 2),
