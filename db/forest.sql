@@ -29,6 +29,22 @@ CREATE VIEW v_zapytaniasql AS SELECT nazwa, tresc, typ FROM zapytania_sql WHERE 
 CREATE VIEW v_zapytaniasqlsynchroforest AS SELECT nazwa, tresc, typ FROM zapytania_sql WHERE zestaw = 'SynchroForest';
 CREATE VIEW v_zapytaniasqlsynchrosyszewn AS SELECT nazwa, tresc, typ FROM zapytania_sql WHERE zestaw = 'SynchroSysZewn';
 
+-- The external trade system's connection (parametrygt) and what is synchronised with it.
+CREATE TABLE parametry_gt (
+    id int PRIMARY KEY CHECK (id = 1),
+    nazwasyszewn text NOT NULL DEFAULT '',
+    serwer text NOT NULL DEFAULT '',
+    podmiot text NOT NULL DEFAULT '',
+    uzytkownik text NOT NULL DEFAULT '',
+    haslo text NOT NULL DEFAULT '',
+    autentykacjasql boolean NOT NULL DEFAULT false
+);
+INSERT INTO parametry_gt (id) VALUES (1);
+-- typzestawupodmiotu: which customers the till gets; podmiotparam: the ids of their groups, comma-separated.
+CREATE TABLE ustawienia_synchronizacji (id int PRIMARY KEY CHECK (id = 1), typzestawupodmiotu int NOT NULL DEFAULT 0, podmiotparam text NOT NULL DEFAULT '');
+INSERT INTO ustawienia_synchronizacji (id) VALUES (1);
+CREATE TABLE grupy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
+
 -- Provinces, addresses, customers, warehouses, the shop, tills.
 CREATE TABLE sl_wojewodztwa (woj_id serial PRIMARY KEY, woj_nazwa text NOT NULL);
 CREATE TABLE adr__adresy (
@@ -49,7 +65,8 @@ CREATE TABLE pdm__podmioty (
     pdm_detaliczny boolean NOT NULL DEFAULT false,
     pdm_uproszczony boolean NOT NULL DEFAULT false,
     pdm_kredytkupiecki boolean NOT NULL DEFAULT false,
-    pdm_program int
+    pdm_program int,
+    pdm_grupaid int REFERENCES grupy_podmiotow
 );
 CREATE TABLE mag__magazyny (
     mag_id serial PRIMARY KEY,
@@ -218,15 +235,25 @@ CREATE TABLE twr__towary (
     twr_stan numeric(18, 4) NOT NULL DEFAULT 0,
     twr_zdjecie bytea
 );
-CREATE TABLE kody_kreskowe (towar_id int NOT NULL REFERENCES twr__towary, kod text NOT NULL, PRIMARY KEY (towar_id, kod));
+CREATE TABLE kody_kreskowe (towar_id int NOT NULL REFERENCES twr__towary, kod text NOT NULL, ilosc numeric(18, 4) NOT NULL DEFAULT 1, PRIMARY KEY (towar_id, kod));
 CREATE TABLE cenniki (id serial PRIMARY KEY, nazwa text NOT NULL);
+-- zmieniony: when the row last changed (set by ustaw_zmieniony), for the till's "is my copy current" checks.
+CREATE FUNCTION ustaw_zmieniony() RETURNS trigger LANGUAGE plpgsql AS $$ BEGIN NEW.zmieniony := LOCALTIMESTAMP; RETURN NEW; END $$;
 CREATE TABLE ceny (
     cennik_id int NOT NULL REFERENCES cenniki,
     towar_id int NOT NULL REFERENCES twr__towary,
     netto numeric(18, 2) NOT NULL,
     brutto numeric(18, 2) NOT NULL,
+    zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
     PRIMARY KEY (cennik_id, towar_id)
 );
+CREATE TRIGGER ceny_zmienione BEFORE INSERT OR UPDATE ON ceny FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
+-- Prices of a loyalty programme.
+CREATE TABLE ceny_programow (program_id int NOT NULL, towar_id int NOT NULL REFERENCES twr__towary, cenabruttopr numeric(18, 2) NOT NULL,
+    rabat numeric(18, 4) NOT NULL DEFAULT 0, PRIMARY KEY (program_id, towar_id));
+-- Stock of the goods in the other warehouses.
+CREATE TABLE stany_magazynowe (mag_id int NOT NULL REFERENCES mag__magazyny, towar_id int NOT NULL REFERENCES twr__towary,
+    stan numeric(18, 4) NOT NULL, PRIMARY KEY (mag_id, towar_id));
 
 -- Payment methods and their coin/note values (typ: 0 cash, 1 card, 2 voucher, 3 trade credit, 4 instalments, 5 transfer).
 CREATE TABLE formy_platnosci (
@@ -242,8 +269,10 @@ CREATE TABLE formy_platnosci (
     zdjecie bytea,
     waluta text NOT NULL DEFAULT 'PLN',
     nazwawaluty text NOT NULL DEFAULT 'złoty polski',
-    kurs numeric(18, 4) NOT NULL DEFAULT 1
+    kurs numeric(18, 4) NOT NULL DEFAULT 1,
+    zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP
 );
+CREATE TRIGGER formy_platnosci_zmienione BEFORE INSERT OR UPDATE ON formy_platnosci FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
 CREATE TABLE nominaly (
     forma_id int NOT NULL REFERENCES formy_platnosci,
     mnoznik numeric(18, 2) NOT NULL,
@@ -941,6 +970,59 @@ RETURNS TABLE (iddrukarki int, adresserwisu text, nazwakonfiguracjifiskalnej tex
     FROM drukarki_fiskalne d WHERE d.stanowisko_id = posid
 $$;
 
+-- Is the till's copy current: czyaktualnycennik(@glowny, @dataPobrania, @odp OUTPUT),
+-- czyaktualnekursy(@data, @odp OUTPUT), 1 when nothing changed since; czyparagonpowiazanyzfdetaliczna(@paragonId,
+-- @odp OUTPUT), 1 when a retail invoice was made for the receipt.
+CREATE FUNCTION czyaktualnycennik(glowny int, datapobrania timestamp, OUT odp int) LANGUAGE sql AS $$
+    SELECT CASE WHEN (SELECT prm_cennikglowny FROM fst_parametry WHERE prm_id = 1) IS DISTINCT FROM glowny THEN 0
+                WHEN EXISTS (SELECT 1 FROM ceny c WHERE c.cennik_id = glowny AND c.zmieniony > datapobrania) THEN 0 ELSE 1 END
+$$;
+CREATE FUNCTION czyaktualnekursy(data timestamp, OUT odp int) LANGUAGE sql AS $$
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM formy_platnosci f WHERE f.zmieniony > data) THEN 0 ELSE 1 END
+$$;
+CREATE FUNCTION czyparagonpowiazanyzfdetaliczna(paragonid int, OUT odp int) LANGUAGE sql AS $$
+    SELECT CASE WHEN EXISTS (SELECT 1 FROM dok__dokumenty d WHERE d.dok_paragondlafakturydetalicznej = paragonid) THEN 1 ELSE 0 END
+$$;
+
+-- ustawpolaczenie(@sesja): the connection that works for the session, as aktualizujspidpos.
+CREATE FUNCTION ustawpolaczenie(sesja int) RETURNS void LANGUAGE sql AS $$
+    SELECT aktualizujspidpos(sesja);
+$$;
+
+-- zwrocnazwyzid(@typobiektu, @typZestawu, @idy): the names of the customer groups whose ids are listed.
+CREATE FUNCTION zwrocnazwyzid(typobiektu int, typzestawu int, idy text) RETURNS TABLE ("Id" int, "Nazwa" text) LANGUAGE sql AS $$
+    SELECT g.id, g.nazwa FROM grupy_podmiotow g WHERE g.id::text = ANY (string_to_array(replace(idy, ' ', ''), ',')) ORDER BY g.id
+$$;
+
+-- zwroccenyprogramu(@programId): the programme's prices.
+CREATE FUNCTION zwroccenyprogramu(programid int) RETURNS TABLE (towarid int, cenabruttopr numeric, rabat numeric) LANGUAGE sql AS $$
+    SELECT towar_id, cenabruttopr, rabat FROM ceny_programow WHERE program_id = programid ORDER BY towar_id
+$$;
+
+-- Customers: wstawpodmiot(..., @id OUTPUT) adds one with its address; zmienpodmiot and poprawpodmiot(@idPdm, ...) change one.
+CREATE FUNCTION wstawpodmiot(nazwa text, akronim text, nip text, ulica text, nrdomu text, nrlokalu text, kod text, miejscowosc text,
+    wojewodztwo int, kodkarty text, program int, detaliczny boolean, pesel text, telefon text, www text, email text,
+    kredytkupiecki boolean, czyuproszczony boolean, symbol text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+    WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_nrdomu, adr_nrlokalu, adr_kod, adr_miejscowosc, adr_wojewodztwoid, adr_telefon)
+               VALUES (ulica, nrdomu, nrlokalu, kod, miejscowosc, wojewodztwo, telefon) RETURNING adr_id)
+    INSERT INTO pdm__podmioty (pdm_nazwa, pdm_akronim, pdm_symbol, pdm_nip, pdm_kodkarty, pdm_program, pdm_detaliczny, pdm_pesel, pdm_www,
+        pdm_email, pdm_kredytkupiecki, pdm_uproszczony, pdm_adresid)
+    SELECT nazwa, akronim, symbol, nip, kodkarty, program, coalesce(detaliczny, false), pesel, www, email, coalesce(kredytkupiecki, false),
+        coalesce(czyuproszczony, false), a.adr_id FROM a
+    RETURNING pdm_id
+$$;
+CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text, nip text, ulica text, nrdomu text, nrlokalu text, kod text,
+    miejscowosc text, wojewodztwo int, program int, detaliczny boolean, pesel text, telefon text, kodkarty text, czyuproszczony boolean,
+    www text, email text, symbol text DEFAULT NULL, kredytkupiecki boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm__podmioty SET pdm_nazwa = nazwa, pdm_akronim = akronim, pdm_symbol = coalesce(symbol, pdm_symbol), pdm_nip = nip,
+           pdm_kodkarty = kodkarty, pdm_program = program, pdm_detaliczny = coalesce(detaliczny, false), pdm_pesel = pesel, pdm_www = www,
+           pdm_email = email, pdm_uproszczony = coalesce(czyuproszczony, false), pdm_kredytkupiecki = coalesce(kredytkupiecki, pdm_kredytkupiecki)
+    WHERE pdm_id = idpdm;
+    UPDATE adr__adresy SET adr_ulica = ulica, adr_nrdomu = nrdomu, adr_nrlokalu = nrlokalu, adr_kod = kod, adr_miejscowosc = miejscowosc,
+           adr_wojewodztwoid = wojewodztwo, adr_telefon = telefon
+    WHERE adr_id = (SELECT pdm_adresid FROM pdm__podmioty WHERE pdm_id = idpdm);
+$$;
+
 -- The till's named queries.
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'uprawnienia', 'SELECT nazwa, opis, tytul FROM uprawnienia ORDER BY id', 1),
@@ -964,6 +1046,22 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
  'SELECT t.twr_Id AS id, t.twr_Nazwa AS nazwa, t.twr_PLU AS plu, t.twr_PKWiU AS pkwiu, t.twr_DoWazenia AS dowazenia, t.twr_CenaOtwarta AS cenaotwarta, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_PoziomKwant AS poziomkwant, t.twr_OpakowanieId AS opakowanie, t.twr_Kod AS kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.twr_Typ AS typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka AS vat, t.twr_Jednostka AS jednostka, g.nazwa AS grupa, t.twr_GrupaId AS grupaid, t.twr_Opis AS opis, t.twr_Symbol AS symbol, t.twr_Stan AS stan, t.twr_Zdjecie AS zdjecie FROM twr__Towary t JOIN stawki_vat v ON v.id = t.twr_VatId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId LEFT JOIN ceny c ON c.towar_id = t.twr_Id AND c.cennik_id = (SELECT prm_CennikGlowny FROM fst_Parametry WHERE prm_Id = 1) ORDER BY t.twr_Id', 1),
 ('Forest', 'dodatkowekodykreskowe', 'SELECT towar_id AS towarid, kod FROM kody_kreskowe ORDER BY towar_id, kod', 1),
 ('Forest', 'zwrocnoweid', 'zwrocnoweid', 2),
+('Forest', 'czyaktualnycennik', 'czyaktualnycennik', 2),
+('Forest', 'czyaktualnekursy', 'czyaktualnekursy', 2),
+('Forest', 'czyparagonpowiazanyzfdetaliczna', 'czyparagonpowiazanyzfdetaliczna', 2),
+('Forest', 'ustawpolaczenie', 'ustawpolaczenie', 2),
+('Forest', 'parametrygt',
+ 'SELECT autentykacjasql AS autentykacjaSQL, podmiot AS Podmiot, haslo AS Haslo, serwer AS Serwer, uzytkownik AS Uzytkownik, nazwasyszewn AS NazwaSysZewn FROM parametry_gt WHERE id = 1', 1),
+('Forest', 'ustawieniasynchronizacji', 'SELECT podmiotparam AS PodmiotParam, typzestawupodmiotu AS TypZestawuPodmiotu FROM ustawienia_synchronizacji WHERE id = 1', 1),
+('Forest', 'grupypodmiot', 'SELECT id AS Id, nazwa AS Nazwa FROM grupy_podmiotow ORDER BY id', 1),
+('Forest', 'zwrocnazwyzid', 'zwrocnazwyzid', 2),
+('Forest', 'zwroccenyprogramu', 'zwroccenyprogramu', 2),
+('Forest', 'pobierzstanytowaru',
+ 'SELECT a.adr_Ulica, a.adr_NrDomu, a.adr_NrLokalu, a.adr_Miejscowosc, a.adr_Kod, m.mag_Nazwa, m.mag_Symbol, s.stan AS twr_StanMagazynowyZewn, m.mag_sync_Data FROM stany_magazynowe s JOIN mag__Magazyny m ON m.mag_Id = s.mag_id LEFT JOIN adr__Adresy a ON a.adr_Id = m.mag_adr_Id WHERE s.towar_id = @idTowaru AND NOT m.mag_Glowny ORDER BY m.mag_Symbol', 1),
+('Forest', 'pobierzdodkkzilosciami', 'SELECT kod AS kod_Kod, ilosc AS kod_Ilosc FROM kody_kreskowe WHERE towar_id = @idTowar ORDER BY kod', 1),
+('Forest', 'wstawpodmiot', 'wstawpodmiot', 2),
+('Forest', 'zmienpodmiot', 'zmienpodmiot', 2),
+('Forest', 'poprawpodmiot', 'zmienpodmiot', 2),
 ('Forest', 'dzialytowarowniepuste',
  'SELECT d.id, d.nazwa AS nazwaDzialu, d.priorytet, d.zdjecie, d.kolor FROM dzialy d WHERE EXISTS (SELECT 1 FROM kategorie k JOIN kategorie_towary t ON t.kategoria_id = k.id WHERE k.dzial_id = d.id) ORDER BY d.priorytet, d.id', 1),
 ('Forest', 'kategoriedzialow',
