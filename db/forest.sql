@@ -13,6 +13,13 @@ CREATE TABLE sys.extended_properties (name text PRIMARY KEY, value text);
 -- The server's databases (master..sysdatabases, sys.sysdatabases).
 CREATE VIEW sysdatabases AS SELECT datname::text AS name FROM pg_database WHERE NOT datistemplate;
 CREATE VIEW sys.sysdatabases AS SELECT name FROM sysdatabases;
+-- sys.objects and OBJECT_ID(N'[dbo].[name]'): the tables (U) and views (V) of the database.
+CREATE VIEW sys.objects AS
+SELECT c.oid::int AS object_id, c.relname::text AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
+FROM pg_class c WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v');
+CREATE FUNCTION object_id(nazwa text) RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT o.object_id FROM sys.objects o WHERE o.name = lower(regexp_replace(regexp_replace(nazwa, '^(\[?dbo\]?\.)', ''), '[\[\]]', '', 'g'))
+$$;
 CREATE FUNCTION year(d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT extract(year FROM d)::int $$;
 
 -- The version marker that the till compares with its own (010 NumerWersji.Aktualna.WersjaBazy).

@@ -1,7 +1,8 @@
 // Rewrites the T-SQL idioms that the programs' own inline SQL uses into PostgreSQL's dialect.
-// Only these: [brackets], dbo., TOP n, ISNULL, GETDATE(), COUNT (an int in T-SQL), master..,
+// Only these: [brackets], ISNULL, GETDATE(), COUNT (an int in T-SQL), master..sysdatabases,
 // ::fn_listextendedproperty(...) (read from the table sys.extended_properties),
-// and IF <condition> SELECT a ELSE SELECT b.
+// and IF <condition> SELECT a ELSE SELECT b. The rest (YEAR, sys.objects, OBJECT_ID, ...) are
+// objects of the database (db/).
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -47,13 +48,12 @@ static class Tsql
 
     static string Przepisz(string s)
     {
-        s = Regex.Replace(s, @"\[dbo\]\.|\bdbo\.|\bmaster\.\.", "", Opcje);
+        s = Regex.Replace(s, @"\bmaster\.\.", "", Opcje);
         s = Regex.Replace(s, @"\[([^\]]+)\]", m => Regex.IsMatch(m.Groups[1].Value, @"^[A-Za-z_][A-Za-z0-9_]*$") ? m.Groups[1].Value : "\"" + m.Groups[1].Value.ToLowerInvariant() + "\"");
         s = Regex.Replace(s, @"::\s*fn_listextendedproperty\s*\([^)]*\)", "sys.extended_properties", Opcje);
         s = Regex.Replace(s, @"\bISNULL\s*\(", "COALESCE(", Opcje);
         s = Regex.Replace(s, @"\bGETDATE\s*\(\s*\)", "LOCALTIMESTAMP", Opcje);
         s = Liczenie(s);
-        s = Regex.Replace(s, @"^(\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s*\(?\s*(\d+)\s*\)?(.*?)(;?\s*)$", "$1$3 LIMIT $2$4", Opcje);
         var jesli = Regex.Match(s, @"^\s*IF\s+", Opcje);
         if (jesli.Success)
         {

@@ -27,6 +27,7 @@ namespace Forest.Tests
             using (var c = Polacz())
             {
                 // The till's own commands (016 DBReader, 003 SQLServerBrowser).
+                Assert.Equal(1, (int)new SqlCommand("SELECT COUNT(*) FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[v_ZapytaniaSQL]') AND type = 'V';", c).ExecuteScalar());
                 Assert.Equal("2.04.11", (string)new SqlCommand("SELECT value FROM sys.extended_properties WHERE name = 'wersja insert_SubiektSprint'", c).ExecuteScalar());
                 using (var r = new SqlCommand("IF EXISTS (SELECT * FROM sys.extended_properties WHERE name = 'wersja insert_SubiektSprint') select 1 AS [jest] else select 0 AS [jest]", c).ExecuteReader())
                 {
