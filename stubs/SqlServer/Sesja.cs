@@ -94,7 +94,10 @@ sealed class Sesja : IDisposable
         }
         catch (Exception ex)
         {
-            o.Blad(18456, 14, $"Login failed for user '{login}'. ({ex.Message})");
+            if (ex is PostgresException { SqlState: "3D000" })
+                o.Blad(4060, 11, $"Cannot open database \"{baza}\" requested by the login. The login failed.");
+            else
+                o.Blad(18456, 14, $"Login failed for user '{login}'. ({ex.Message})");
             o.Done(0xFD, TdsOdpowiedz.DoneError, 0, 0);
             Wyslij(o);
             return false;
