@@ -69,7 +69,6 @@ sealed class Sesja : IDisposable
 
     bool Login(byte[] b)
     {
-        var c = new TdsCzytnik(b);
         string Pole(int przesuniecie) =>
             Encoding.Unicode.GetString(b, BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(przesuniecie)), BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(przesuniecie + 2)) * 2);
         int rozmiar = BinaryPrimitives.ReadInt32LittleEndian(b.AsSpan(8));
