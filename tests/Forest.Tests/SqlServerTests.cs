@@ -2,13 +2,56 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
 namespace Forest.Tests
 {
-    /// <summary>The program's SqlClient against the SQL Server stand-in and db/ (both started by .ci/run).</summary>
-    public class SqlServerTests
+    /// <summary>Starts the SQL Server stand-in (and PostgreSQL with db/) when .ci/run has not, and stops what it started.</summary>
+    public sealed class SerwerSql : IDisposable
+    {
+        Process m_serwer;
+
+        static bool Slucha()
+        {
+            try { using (var t = new TcpClient()) { t.Connect("127.0.0.1", 14330); return true; } }
+            catch (SocketException) { return false; }
+        }
+
+        static string Uruchom(string katalog, string program, string argumenty)
+        {
+            var p = Process.Start(new ProcessStartInfo(program, argumenty) { WorkingDirectory = katalog, UseShellExecute = false, RedirectStandardOutput = true });
+            string wyjscie = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            if (p.ExitCode != 0) throw new InvalidOperationException(program + " " + argumenty + ": " + p.ExitCode);
+            return wyjscie;
+        }
+
+        public SerwerSql()
+        {
+            if (Slucha()) return;
+            var katalog = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(katalog.FullName, "Forest.sln"))) katalog = katalog.Parent;
+            string port = Uruchom(katalog.FullName, "bash", "stubs/SqlServer/przygotuj-baze.sh").Trim().Split('\n').Last();
+            Uruchom(katalog.FullName, "dotnet", "build stubs/SqlServer/SqlServer.csproj -c Release -v q");
+            var start = new ProcessStartInfo("dotnet", "stubs/SqlServer/bin/Release/net10.0/SqlServer.dll 14330") { WorkingDirectory = katalog.FullName, UseShellExecute = false };
+            start.EnvironmentVariables["PGPORT"] = port;
+            m_serwer = Process.Start(start);
+            for (int i = 0; i < 60 && !Slucha(); i++) Thread.Sleep(500);
+        }
+
+        public void Dispose()
+        {
+            if (m_serwer != null && !m_serwer.HasExited) m_serwer.Kill();
+        }
+    }
+
+    /// <summary>The program's SqlClient against the SQL Server stand-in and db/.</summary>
+    public class SqlServerTests : IClassFixture<SerwerSql>
     {
         static SqlConnection Polacz()
         {
