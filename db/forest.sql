@@ -110,6 +110,7 @@ CREATE TABLE role_uprawnienia (
 CREATE TABLE pdm_uzytkownicy (
     uzt_id serial PRIMARY KEY,
     uzt_identyfikator text,
+    uzt_idzewn int,
     uzt_login text NOT NULL UNIQUE,
     uzt_imie text NOT NULL DEFAULT '',
     uzt_nazwisko text NOT NULL DEFAULT '',
@@ -176,6 +177,34 @@ SELECT s.pos_id AS id, s.pos_nazwa AS nazwapos, s.pos_nazwasieciowa AS sieciowap
        s.pos_zwalnianiepowylogowaniu AS zwalnianiestanowiskapowylogowaniu, s.pos_zwalnianieposesji AS zwalnianiestanowiskaposesji,
        s.pos_kasaid AS idkasy
 FROM pdm_stanowiska s;
+
+-- Synchronisation schedules: when the service runs and what each run moves.
+CREATE TABLE harmonogramy (
+    id serial PRIMARY KEY,
+    nazwa text NOT NULL,
+    aktywne boolean NOT NULL DEFAULT true,
+    cykliczny boolean NOT NULL DEFAULT false,
+    statusostatnio int,
+    ostatnio timestamp,
+    razdziennie boolean NOT NULL DEFAULT false,
+    godzina timestamp NOT NULL,
+    godzinado timestamp NOT NULL,
+    interwal timestamp NOT NULL,
+    dnitygodnia int NOT NULL DEFAULT 127,
+    datapoczatek timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    ostatniocykl timestamp,
+    paragony boolean NOT NULL DEFAULT false, faktury boolean NOT NULL DEFAULT false,
+    fakturydetaliczne boolean NOT NULL DEFAULT false, fakturyuproszczone boolean NOT NULL DEFAULT false,
+    eksportzwrotow boolean NOT NULL DEFAULT false, stanymagazynowe boolean NOT NULL DEFAULT false,
+    kontrahenci boolean NOT NULL DEFAULT false, towary boolean NOT NULL DEFAULT false, slowniki boolean NOT NULL DEFAULT false,
+    cenniki boolean NOT NULL DEFAULT false, uzytkownicy boolean NOT NULL DEFAULT false, przyjecia boolean NOT NULL DEFAULT false,
+    waluty boolean NOT NULL DEFAULT false, zwroty boolean NOT NULL DEFAULT false,
+    stanymagazynowezewnetrzne boolean NOT NULL DEFAULT false, inwentaryzacja boolean NOT NULL DEFAULT false,
+    przesort boolean NOT NULL DEFAULT false, danepodmiotu boolean NOT NULL DEFAULT false,
+    dokumentykasowe boolean NOT NULL DEFAULT false, stantowarow boolean NOT NULL DEFAULT false,
+    zlecajacy_id int REFERENCES pdm_uzytkownicy,
+    zlecajacyhaslo text
+);
 
 -- Till sessions: open from otwarcie until zamkniecie; its breaks (a cashier logged out); spid:
 -- the database connection that works for it.
@@ -1030,7 +1059,67 @@ CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text, nip text, ulic
     WHERE adr_id = (SELECT pdm_adresid FROM pdm__podmioty WHERE pdm_id = idpdm);
 $$;
 
--- The till's named queries.
+-- Schedules: dodajharmonogram(..., @id OUTPUT), poprawharmonogram(@id, ...), usunharmonogram(@id).
+CREATE FUNCTION dodajharmonogram(nazwa text, aktywne boolean DEFAULT true, cykliczny boolean DEFAULT false, razdziennie boolean DEFAULT false,
+    godzina timestamp DEFAULT NULL, godzinado timestamp DEFAULT NULL, interwal timestamp DEFAULT NULL, dnitygodnia int DEFAULT 127,
+    datapoczatek timestamp DEFAULT NULL, ostatniocykldata timestamp DEFAULT NULL, ostatniodata timestamp DEFAULT NULL,
+    paragony boolean DEFAULT false, faktury boolean DEFAULT false, fakturydetaliczne boolean DEFAULT false,
+    fakturyuproszczone boolean DEFAULT false, eksportzwrotow boolean DEFAULT false, stanymagazynowe boolean DEFAULT false,
+    kontrahenci boolean DEFAULT false, towary boolean DEFAULT false, slowniki boolean DEFAULT false, cenniki boolean DEFAULT false,
+    uzytkownicy boolean DEFAULT false, przyjecia boolean DEFAULT false, waluty boolean DEFAULT false, zwroty boolean DEFAULT false,
+    stanymagazynowezewn boolean DEFAULT false, inwentaryzacja boolean DEFAULT false, przesort boolean DEFAULT false,
+    danepodmiotu boolean DEFAULT false, dokumentykasowe boolean DEFAULT false, zlecajacy int DEFAULT NULL,
+    zlecajacyhaslo text DEFAULT NULL, stanytowarow boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO harmonogramy (nazwa, aktywne, cykliczny, razdziennie, godzina, godzinado, interwal, dnitygodnia, datapoczatek, ostatniocykl,
+        ostatnio, paragony, faktury, fakturydetaliczne, fakturyuproszczone, eksportzwrotow, stanymagazynowe, kontrahenci, towary, slowniki,
+        cenniki, uzytkownicy, przyjecia, waluty, zwroty, stanymagazynowezewnetrzne, inwentaryzacja, przesort, danepodmiotu,
+        dokumentykasowe, zlecajacy_id, zlecajacyhaslo, stantowarow)
+    VALUES (nazwa, coalesce(aktywne, true), coalesce(cykliczny, false), coalesce(razdziennie, false),
+        coalesce(godzina, LOCALTIMESTAMP), coalesce(godzinado, LOCALTIMESTAMP), coalesce(interwal, LOCALTIMESTAMP), coalesce(dnitygodnia, 127),
+        coalesce(datapoczatek, LOCALTIMESTAMP), ostatniocykldata, ostatniodata, coalesce(paragony, false), coalesce(faktury, false),
+        coalesce(fakturydetaliczne, false), coalesce(fakturyuproszczone, false), coalesce(eksportzwrotow, false),
+        coalesce(stanymagazynowe, false), coalesce(kontrahenci, false), coalesce(towary, false), coalesce(slowniki, false),
+        coalesce(cenniki, false), coalesce(uzytkownicy, false), coalesce(przyjecia, false), coalesce(waluty, false),
+        coalesce(zwroty, false), coalesce(stanymagazynowezewn, false), coalesce(inwentaryzacja, false), coalesce(przesort, false),
+        coalesce(danepodmiotu, false), coalesce(dokumentykasowe, false), zlecajacy, zlecajacyhaslo, coalesce(stanytowarow, false))
+    RETURNING id
+$$;
+CREATE FUNCTION poprawharmonogram(id int, nazwa text, aktywne boolean DEFAULT true, cykliczny boolean DEFAULT false,
+    statusostatnio int DEFAULT NULL, razdziennie boolean DEFAULT false,
+    godzina timestamp DEFAULT NULL, godzinado timestamp DEFAULT NULL, interwal timestamp DEFAULT NULL, dnitygodnia int DEFAULT 127,
+    datapoczatek timestamp DEFAULT NULL, ostatniocykldata timestamp DEFAULT NULL, ostatniodata timestamp DEFAULT NULL,
+    paragony boolean DEFAULT false, faktury boolean DEFAULT false, fakturydetaliczne boolean DEFAULT false,
+    fakturyuproszczone boolean DEFAULT false, eksportzwrotow boolean DEFAULT false, stanymagazynowe boolean DEFAULT false,
+    kontrahenci boolean DEFAULT false, towary boolean DEFAULT false, slowniki boolean DEFAULT false, cenniki boolean DEFAULT false,
+    uzytkownicy boolean DEFAULT false, przyjecia boolean DEFAULT false, waluty boolean DEFAULT false, zwroty boolean DEFAULT false,
+    stanymagazynowezewn boolean DEFAULT false, inwentaryzacja boolean DEFAULT false, przesort boolean DEFAULT false,
+    danepodmiotu boolean DEFAULT false, dokumentykasowe boolean DEFAULT false, zlecajacy int DEFAULT NULL,
+    zlecajacyhaslo text DEFAULT NULL, stanytowarow boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+    UPDATE harmonogramy h SET nazwa = poprawharmonogram.nazwa, aktywne = coalesce(poprawharmonogram.aktywne, true),
+        cykliczny = coalesce(poprawharmonogram.cykliczny, false), statusostatnio = poprawharmonogram.statusostatnio,
+        razdziennie = coalesce(poprawharmonogram.razdziennie, false), godzina = coalesce(poprawharmonogram.godzina, h.godzina),
+        godzinado = coalesce(poprawharmonogram.godzinado, h.godzinado), interwal = coalesce(poprawharmonogram.interwal, h.interwal),
+        dnitygodnia = coalesce(poprawharmonogram.dnitygodnia, 127), datapoczatek = coalesce(poprawharmonogram.datapoczatek, h.datapoczatek),
+        ostatniocykl = ostatniocykldata, ostatnio = coalesce(ostatniodata, h.ostatnio),
+        paragony = coalesce(poprawharmonogram.paragony, false), faktury = coalesce(poprawharmonogram.faktury, false),
+        fakturydetaliczne = coalesce(poprawharmonogram.fakturydetaliczne, false),
+        fakturyuproszczone = coalesce(poprawharmonogram.fakturyuproszczone, false),
+        eksportzwrotow = coalesce(poprawharmonogram.eksportzwrotow, false), stanymagazynowe = coalesce(poprawharmonogram.stanymagazynowe, false),
+        kontrahenci = coalesce(poprawharmonogram.kontrahenci, false), towary = coalesce(poprawharmonogram.towary, false),
+        slowniki = coalesce(poprawharmonogram.slowniki, false), cenniki = coalesce(poprawharmonogram.cenniki, false),
+        uzytkownicy = coalesce(poprawharmonogram.uzytkownicy, false), przyjecia = coalesce(poprawharmonogram.przyjecia, false),
+        waluty = coalesce(poprawharmonogram.waluty, false), zwroty = coalesce(poprawharmonogram.zwroty, false),
+        stanymagazynowezewnetrzne = coalesce(stanymagazynowezewn, false), inwentaryzacja = coalesce(poprawharmonogram.inwentaryzacja, false),
+        przesort = coalesce(poprawharmonogram.przesort, false), danepodmiotu = coalesce(poprawharmonogram.danepodmiotu, false),
+        dokumentykasowe = coalesce(poprawharmonogram.dokumentykasowe, false), zlecajacy_id = zlecajacy,
+        zlecajacyhaslo = poprawharmonogram.zlecajacyhaslo, stantowarow = coalesce(stanytowarow, false)
+    WHERE h.id = poprawharmonogram.id;
+$$;
+CREATE FUNCTION usunharmonogram(id int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM harmonogramy h WHERE h.id = usunharmonogram.id;
+$$;
+
+-- The named queries of the till (and the management logic), and of the synchroniser.
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'uprawnienia', 'SELECT nazwa, opis, tytul FROM uprawnienia ORDER BY id', 1),
 ('Forest', 'zwrocuprawnienia',
@@ -1052,6 +1141,14 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'zwroctowary',
  'SELECT t.twr_Id AS id, t.twr_Nazwa AS nazwa, t.twr_PLU AS plu, t.twr_PKWiU AS pkwiu, t.twr_DoWazenia AS dowazenia, t.twr_CenaOtwarta AS cenaotwarta, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_PoziomKwant AS poziomkwant, t.twr_OpakowanieId AS opakowanie, t.twr_Kod AS kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.twr_Typ AS typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka AS vat, t.twr_Jednostka AS jednostka, g.nazwa AS grupa, t.twr_GrupaId AS grupaid, t.twr_Opis AS opis, t.twr_Symbol AS symbol, t.twr_Stan AS stan, t.twr_Zdjecie AS zdjecie FROM twr__Towary t JOIN stawki_vat v ON v.id = t.twr_VatId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId LEFT JOIN ceny c ON c.towar_id = t.twr_Id AND c.cennik_id = (SELECT prm_CennikGlowny FROM fst_Parametry WHERE prm_Id = 1) ORDER BY t.twr_Id', 1),
 ('Forest', 'dodatkowekodykreskowe', 'SELECT towar_id AS towarid, kod FROM kody_kreskowe ORDER BY towar_id, kod', 1),
+('Forest', 'harmonogramy', 'SELECT h.id AS Id, h.nazwa AS Nazwa, h.aktywne AS Aktywne, h.cykliczny AS Cykliczny, h.statusostatnio AS StatusOstatnio, h.ostatnio AS Ostatnio, h.razdziennie AS RazDziennie, h.godzina AS Godzina, h.godzinado AS GodzinaDo, h.interwal AS Interwal, h.dnitygodnia AS DniTygodnia, h.datapoczatek AS DataPoczatek, h.ostatniocykl AS OstatnioCykl, h.paragony AS Paragony, h.faktury AS Faktury, h.fakturydetaliczne AS FakturyDetaliczne, h.fakturyuproszczone AS FakturyUproszczone, h.eksportzwrotow AS EksportZwrotow, h.stanymagazynowe AS StanyMagazynowe, h.kontrahenci AS Kontrahenci, h.towary AS Towary, h.slowniki AS Slowniki, h.cenniki AS Cenniki, h.uzytkownicy AS Uzytkownicy, h.przyjecia AS Przyjecia, h.zwroty AS Zwroty, h.stanymagazynowezewnetrzne AS StanyMagazynoweZewnetrzne, h.inwentaryzacja AS Inwentaryzacja, h.przesort AS Przesort, h.danepodmiotu AS DanePodmiotu, h.dokumentykasowe AS DokumentyKasowe, h.stantowarow AS StanTowarow, h.zlecajacyhaslo AS ZlecajacyHaslo, u.uzt_Id AS ZlecajacyId, u.uzt_IdZewn AS ZlecajacyIdZewn, u.uzt_Imie AS ZlecajacyImie, u.uzt_Nazwisko AS ZlecajacyNazwisko, u.uzt_Login AS ZlecajacyLogin FROM harmonogramy h LEFT JOIN pdm_Uzytkownicy u ON u.uzt_Id = h.zlecajacy_id ORDER BY h.id', 1),
+('Forest', 'dodajharmonogram', 'dodajharmonogram', 2),
+('Forest', 'poprawharmonogram', 'poprawharmonogram', 2),
+('Forest', 'usunharmonogram', 'usunharmonogram', 2),
+('SynchroForest', 'harmonogramy', 'SELECT h.id AS Id, h.nazwa AS Nazwa, h.aktywne AS Aktywne, h.cykliczny AS Cykliczny, h.statusostatnio AS StatusOstatnio, h.ostatnio AS Ostatnio, h.razdziennie AS RazDziennie, h.godzina AS Godzina, h.godzinado AS GodzinaDo, h.interwal AS Interwal, h.dnitygodnia AS DniTygodnia, h.datapoczatek AS DataPoczatek, h.ostatniocykl AS OstatnioCykl, h.paragony AS Paragony, h.faktury AS Faktury, h.fakturydetaliczne AS FakturyDetaliczne, h.fakturyuproszczone AS FakturyUproszczone, h.eksportzwrotow AS EksportZwrotow, h.stanymagazynowe AS StanyMagazynowe, h.kontrahenci AS Kontrahenci, h.towary AS Towary, h.slowniki AS Slowniki, h.cenniki AS Cenniki, h.uzytkownicy AS Uzytkownicy, h.przyjecia AS Przyjecia, h.zwroty AS Zwroty, h.stanymagazynowezewnetrzne AS StanyMagazynoweZewnetrzne, h.inwentaryzacja AS Inwentaryzacja, h.przesort AS Przesort, h.danepodmiotu AS DanePodmiotu, h.dokumentykasowe AS DokumentyKasowe, h.stantowarow AS StanTowarow, h.zlecajacyhaslo AS ZlecajacyHaslo, u.uzt_Id AS ZlecajacyId, u.uzt_IdZewn AS ZlecajacyIdZewn, u.uzt_Imie AS ZlecajacyImie, u.uzt_Nazwisko AS ZlecajacyNazwisko, u.uzt_Login AS ZlecajacyLogin FROM harmonogramy h LEFT JOIN pdm_Uzytkownicy u ON u.uzt_Id = h.zlecajacy_id ORDER BY h.id', 1),
+('SynchroForest', 'dodajharmonogram', 'dodajharmonogram', 2),
+('SynchroForest', 'poprawharmonogram', 'poprawharmonogram', 2),
+('SynchroForest', 'usunharmonogram', 'usunharmonogram', 2),
 ('Forest', 'zwrocnoweid', 'zwrocnoweid', 2),
 ('Forest', 'czyaktualnycennik', 'czyaktualnycennik', 2),
 ('Forest', 'czyaktualnekursy', 'czyaktualnekursy', 2),
