@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Prepares the PostgreSQL that the SQL Server stand-in runs on (run as root): starts the newest
 # installed cluster if it is down, creates the role forest (password forest) and, when it is missing
-# or --nowa is given, the database forest loaded from db/forest.sql. Prints the cluster's port.
+# or --nowa is given, the database forest loaded from db/*.sql (in name order, forest.sql first). Prints the cluster's port.
 set -euo pipefail
 cd "$(dirname "$0")/../.."
 wersja=$(ls /etc/postgresql | sort -V | tail -n 1)
@@ -13,6 +13,8 @@ jako_postgres psql -p "$port" -v ON_ERROR_STOP=1 -qc \
 if [ "${1:-}" = "--nowa" ] || ! jako_postgres psql -p "$port" -Atc "SELECT 1 FROM pg_database WHERE datname = 'forest'" | grep -q 1; then
   jako_postgres dropdb -p "$port" --force --if-exists forest
   jako_postgres createdb -p "$port" -E UTF8 -T template0 -l C -O forest forest
-  PGPASSWORD=forest psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$port" -U forest -d forest -f db/forest.sql
+  for plik in db/*.sql; do
+    PGPASSWORD=forest psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$port" -U forest -d forest -f "$plik"
+  done
 fi
 echo "$port"
