@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 
-namespace Forest.Narzedzia
+namespace Forest.Urzadzenia.ObiektyUstawien
 {
     /// <summary>
     /// Text property shown in the property grid as it is: a null value shows as an empty text and
@@ -49,7 +49,10 @@ namespace Forest.Narzedzia
             return base.ConvertTo(context, culture, value, destinationType);
         }
     }
+}
 
+namespace Forest.Narzedzia
+{
     /// <summary>
     /// Shows an object that carries its own name (a text template, a document category, a device
     /// setting) by that name, i.e. its ToString(); an unset value shows as an empty text.

@@ -1,9 +1,7 @@
 using System;
 using System.Xml.Serialization;
-using Forest.Wspolne;
 
 using Forest.Urzadzenia.ObiektyUstawien;
-using AtomK.Obiekty;
 using Forest.Obiekty;
 
 namespace Forest.Obiekty

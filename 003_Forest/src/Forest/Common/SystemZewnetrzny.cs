@@ -23,6 +23,22 @@ namespace Forest.Common
         /// nexo
         /// </summary>
         [EnumName("Subiekt nexo")]
-        Moria = 4
+        Moria = 4,
+        // The same three systems under the other names that the code uses.
+        GT = Fram,
+        Gestor = Fram,
+        SferaGT = Fram,
+        Navireo = Katrina,
+        GestorHandel = Katrina,
+        Nexo = Moria,
+        NEXO = Moria,
+        INSERT_NEXO = Moria,
+        Sfera = Moria,
+        Sys3If = Moria,
+        // Systems that the code names but that no connection is ever set to.
+        HsChico = 8,
+        Traders = 16,
+        RynkologForestOnline = 32,
+        LSEwidencje = 64
     }
 }

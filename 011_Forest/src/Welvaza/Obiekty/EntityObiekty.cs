@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Dynamic;
-using Forest.Wspolne;
 
 namespace Forest.Obiekty {
     /// <summary>

@@ -21,6 +21,8 @@ namespace Forest.Common.DB
         /// <summary>
         /// Wykorzystuje registered logins.
         /// </summary>
-        mixed = 1
+        mixed = 1,
+        Windows = windows,
+        SQLServer = mixed
     }
 }
