@@ -351,6 +351,13 @@ namespace Forest.Obiekty
             Awaria,
             Otwarta
         }
+        /// <summary>
+        /// State of a session as the session list (@stan) takes it.
+        /// </summary>
+        public enum StanSesji
+        {
+            otwarta = StatusSesjiSOS.Otwarta
+        }
         public enum TypSesjiOtwartejEnum
         {
             Niedotyczy,

@@ -16,6 +16,15 @@ namespace Forest.Obiekty
         UniewaznionySOS = 1,
         [EnumName("Unieważniony w Systemie handlowym")]
         UniewaznionySysHandl = 2,
+        /// <summary>Cancelled in part (the currency lines).</summary>
+        CzesciowoAnulowanyWalutowo = 3,
+        // The same states under the other names that the code uses.
+        NieUniewazniony = Wazny,
+        nie = Wazny,
+        Uniewaznij = UniewaznionySOS,
+        DoUniewaznieniaWForest = UniewaznionySOS,
+        Uniewazniony = UniewaznionySysHandl,
+        UniewaznioneWForest = UniewaznionySysHandl,
     }
 
     /// <summary>

@@ -13,6 +13,30 @@ namespace Forest.Common.DB
             BladSQL = 2,
             BrakZapytania = 3,
             BladSocketa = 4,
+            /// <summary>Any other failure.</summary>
+            Blad = 5,
+            // The same kinds under the other names that the code uses.
+            Brak = BezBledu,
+            BRAK = BezBledu,
+            brak = BezBledu,
+            BrakBledu = BezBledu,
+            BRAK_BLEDU = BezBledu,
+            BrakBledow = BezBledu,
+            OK = BezBledu,
+            Ok = BezBledu,
+            Poprawny = BezBledu,
+            Sukces = BezBledu,
+            WSZYSTKO_OK = BezBledu,
+            RAPORT = BezBledu,
+            komunikat = BezBledu,
+            BladPolaczenia = BrakPolaczenia,
+            BrakPolaczeniaSQL = BrakPolaczenia,
+            ZerwaneLacze = BrakPolaczenia,
+            BladZapytaniaSQL = BladSQL,
+            Bd = Blad,
+            DOWOLNY_BLAD = Blad,
+            Krytyczny = Blad,
+            BlokowanyWykonywanie = Blad,
         }
 
         private TypBledu m_rodzajBledu;

@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using Forest.Obiekty;
 using MiviNor;
 using Forest.Urzadzenia.ObiektyUstawien;
-using Forest.Urzadzenia.Checkboxy;
 using System.Linq;
 using System.Reflection;
 using BoolConverter = Forest.Urzadzenia.ObiektyUstawien.BoolConverter;
