@@ -7,7 +7,6 @@ using Forest.Urzadzenia.ObiektyUstawien;
 using System.Xml.Serialization;
 using Forest.Obiekty.Narzedzia;
 using Forest.Fiskalizacja.Wspolne;
-using Forest.Urzadzenia.ObiektySystemu;
 using MiviNor;
 
 namespace Forest.Obiekty

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Fiskalizacja.Wspolne.Enumy;
 
 namespace Forest.Obiekty
 {
@@ -40,7 +39,7 @@ namespace Forest.Obiekty
         /// Main currency that the ...Glowna amounts are expressed in; it is not checked against the
         /// values, so callers must set it consistently.
         /// </summary>
-        private Forest.Urzadzenia.ObiektyUstawien.Waluta m_WalutaGlowna;
+        private Forest.Obiekty.Waluta m_WalutaGlowna;
 
         public decimal Zamkniecie
         {
@@ -239,7 +238,7 @@ namespace Forest.Obiekty
             }
         }
 
-        public Urzadzenia.ObiektyUstawien.Waluta WalutaGlowna
+        public Waluta WalutaGlowna
         {
             set
             {

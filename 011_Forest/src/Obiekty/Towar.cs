@@ -64,7 +64,7 @@ namespace Forest.Obiekty
         private string m_pkwiu = string.Empty;
         private JednostkaMiary m_jednostkaMiary = new JednostkaMiary();
         private Cena m_ceny = new Cena();
-        private decimal m_stawkaVat;
+        private decimal? m_stawkaVat;
         private string m_symbolVat = string.Empty;
         private string m_vatNazwa = string.Empty;
         private int m_vatId = -1;
@@ -90,8 +90,8 @@ namespace Forest.Obiekty
         public List<CechaTowaru> ListaCech { get; set; }
         /// <summary>Extra barcodes with the quantity each stands for.</summary>
         public List<Tuple<string, decimal>> DodatkoweKodyKreskowe { get; set; }
-        /// <summary>VAT rate in percent.</summary>
-        public decimal StawkaVat { get { return m_stawkaVat; } set { m_stawkaVat = value; } }
+        /// <summary>VAT rate in percent; null: exempt.</summary>
+        public decimal? StawkaVat { get { return m_stawkaVat; } set { m_stawkaVat = value; } }
         public string SymbolVat { get { return m_symbolVat; } set { m_symbolVat = value; } }
         public string VatNazwa { get { return m_vatNazwa; } set { m_vatNazwa = value; } }
         /// <summary>Id of the VAT rate; -1 when unknown.</summary>
@@ -152,7 +152,7 @@ namespace Forest.Obiekty
                 case "dostepnosc": if (wartosc != null) Dostepny = bool.Parse(tekst); break;
                 case "jednostka": m_jednostkaMiary.Jednostka = tekst; break;
                 case "poziomkwant": if (wartosc != null) m_jednostkaMiary.PoziomKwantyfikacji = int.Parse(tekst); break;
-                case "vat": m_stawkaVat = wartosc == null ? 0 : decimal.Parse(tekst); break;
+                case "vat": m_stawkaVat = wartosc == null ? (decimal?)null : decimal.Parse(tekst); break;
                 case "vatid": m_vatId = wartosc == null ? -1 : int.Parse(tekst); break;
                 case "symbolvat": m_symbolVat = tekst; break;
                 case "vatnazwa": m_vatNazwa = tekst; break;
