@@ -78,6 +78,9 @@ namespace MiviNor
                 | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw, true);
             BackColor = Color.Transparent;
             Size = new Size(100, 40);
+            // Jak ForestLabel ("Forest Label"), nowy przycisk ma tekst: grupy przycisków uznają
+            // przycisk z pustym tekstem za separator, a opisy nadają dopiero po ułożeniu.
+            Text = "Forest Button";
 
             c_skrot = new ForestSkrot();
             c_skrot.Skrot = string.Empty;

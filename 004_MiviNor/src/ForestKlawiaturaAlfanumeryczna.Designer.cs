@@ -17,7 +17,7 @@ namespace MiviNor
             klawisz.Text = tekst;
             klawisz.Size = new Size(szerokosc, 58);
             klawisz.Margin = new Padding(0, 0, 2, 2);
-            klawisz.Font = new Font("Tahoma", 15.75F, FontStyle.Regular, GraphicsUnit.Point, 238);
+            klawisz.Font = new Font("Tahoma", tekst.Length > 3 ? 11.25F : 15.75F, FontStyle.Regular, GraphicsUnit.Point, 238);
             klawisz.KolorTla1 = Color.White;
             klawisz.KolorTla2 = Color.FromArgb(213, 213, 213);
             klawisz.KolorFont = Color.FromArgb(68, 68, 68);
