@@ -90,12 +90,15 @@ namespace MiviNor
         /// <summary>
         /// Any font change puts the Font property back to a fixed Tahoma 14.25. The text of the
         /// rows follows Czcionka, not Font. The inner assignment raises the event again, but the
-        /// new font then matches the old one, so the chain stops there.
+        /// new font then matches the old one, so the chain stops there (Mono's Font setter raises
+        /// the event for any new Font object, hence the comparison).
         /// </summary>
         protected override void OnFontChanged(EventArgs e)
         {
             base.OnFontChanged(e);
-            this.Font = new System.Drawing.Font("Tahoma", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
+            var czcionka = new System.Drawing.Font("Tahoma", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
+            if (!czcionka.Equals(this.Font))
+                this.Font = czcionka;
         }
 
         public System.Drawing.Font Czcionka
