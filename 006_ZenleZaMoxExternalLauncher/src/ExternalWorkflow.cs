@@ -17,7 +17,7 @@ namespace ZenleZa.Mox.ExternalLauncher
         /// <param name="productName">Product identifier.</param>
         /// <param name="connectionString">Database connection string.</param>
         /// <returns>Launch message.</returns>
-        public static LaunchMessage GetLaunchMessage(string productName, string connectionString)
+        public static ExternalLaunchMessage GetLaunchMessage(string productName, string connectionString)
             => GetLaunchMessage(productName, connectionString, null);
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace ZenleZa.Mox.ExternalLauncher
         /// <param name="connectionString">Database connection string.</param>
         /// <param name="deploymentsDirectory">Deployments directory.</param>
         /// <returns>Launch message.</returns>
-        public static LaunchMessage GetLaunchMessage(string productName, string connectionString, string deploymentsDirectory)
+        public static ExternalLaunchMessage GetLaunchMessage(string productName, string connectionString, string deploymentsDirectory)
         {
             // Both arguments are required; deploymentsDirectory alone may be null and then falls
             // back to the actual deployments directory.
@@ -105,7 +105,7 @@ namespace ZenleZa.Mox.ExternalLauncher
             // Fields left null are not known at this point; the connection settings are copied
             // from the parsed builders, so passwords from the input string are carried into the
             // message.
-            return new LaunchMessage
+            return new ExternalLaunchMessage
             {
                 BinariesDirectory = deployment.BinariesDirectory,
                 ConfigDirectory = deployment.ConfigDirectory,
