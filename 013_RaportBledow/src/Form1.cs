@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.IO;
 using MiviNor;
 using Forest.Common;
-using Forest.Komunikaty;
 using NBBClient;
 using System.Threading;
 using Forest.Licencje;
