@@ -13,7 +13,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Poprawia informacje o rozpoczetej synchronizacji.
         /// </summary>
-        public void Synchronizacja_Raport_Popraw(Synchronizacja.Wspolne.SyncRaport raport)
+        public void Synchronizacja_Raport_Popraw(Forest.Synchronizacja.Wspolne.SyncRaport raport)
         {
             // The query name is kept outside the try so any failure can be matched to the named
             // query text; here no catch exists, so every exception goes to the caller after the
@@ -204,7 +204,7 @@ namespace Forest.Synchronizator
         /// Takes a sales entry but writes nothing to the database; the caller only gets a fresh
         /// result back.
         /// </summary>
-        public void SyncRaport_SprzedazFaktury_NowyWpis(Synchronizacja.Wspolne.SyncRaport_Sprzedaz_Wpis raport, out Wynik wynik)
+        public void SyncRaport_SprzedazFaktury_NowyWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Sprzedaz_Wpis raport, out Wynik wynik)
         {
             wynik = new Wynik();
         }
@@ -212,7 +212,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Like the method above, this returns a fresh result and leaves the database unchanged.
         /// </summary>
-        public void SyncRaport_SprzedazFaktury_PoprawWpis(Synchronizacja.Wspolne.SyncRaport_Sprzedaz_Wpis raport, out Wynik wynik)
+        public void SyncRaport_SprzedazFaktury_PoprawWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Sprzedaz_Wpis raport, out Wynik wynik)
         {
             wynik = new Wynik();
 
@@ -225,7 +225,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Dodaje nowy wpis
         /// </summary>
-        public void SyncRaport_Kontrahent_NowyWpis(Synchronizacja.Wspolne.SyncRaport_Kontrahent_Wpis raport)
+        public void SyncRaport_Kontrahent_NowyWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Kontrahent_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -266,7 +266,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Aktualizuje istniejacy rekord
         /// </summary>
-        public void SyncRaport_Kontrahent_PoprawWpis(Synchronizacja.Wspolne.SyncRaport_Kontrahent_Wpis raport)
+        public void SyncRaport_Kontrahent_PoprawWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Kontrahent_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -309,7 +309,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Dodaje nowy wpis
         /// </summary>
-        public void SyncRaport_Towar_NowyWpis(Synchronizacja.Wspolne.SyncRaport_Towar_Wpis raport)
+        public void SyncRaport_Towar_NowyWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Towar_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -347,7 +347,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Aktualizuje istniejacy rekord
         /// </summary>
-        public void SyncRaport_Towar_PoprawWpis(Synchronizacja.Wspolne.SyncRaport_Towar_Wpis raport)
+        public void SyncRaport_Towar_PoprawWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Towar_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -387,7 +387,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Dodaje nowy wpis
         /// </summary>
-        public void SyncRaport_Uzytkownik_NowyWpis(Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raport)
+        public void SyncRaport_Uzytkownik_NowyWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -423,7 +423,7 @@ namespace Forest.Synchronizator
         /// <summary>
         /// Aktualizuje istniejacy rekord
         /// </summary>
-        public void SyncRaport_Uzytkownik_PoprawWpis(Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raport)
+        public void SyncRaport_Uzytkownik_PoprawWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Uzytkownik_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -513,7 +513,7 @@ namespace Forest.Synchronizator
         /// Dodaje nowy wpis 
         /// </summary>
         /// <param name="raport">Raport</param>
-        public void SyncRaport_Inwentaryzacja_NowyWpis(Synchronizacja.Wspolne.SyncRaport_Inwentaryzacja_Wpis raport, bool przesort)
+        public void SyncRaport_Inwentaryzacja_NowyWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Inwentaryzacja_Wpis raport, bool przesort)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -552,7 +552,7 @@ namespace Forest.Synchronizator
         /// Aktualizuje istniejacy rekord
         /// </summary>
         /// <param name="raport">Raport</param>
-        public void SyncRaport_Inwentaryzacja_PoprawWpis(Synchronizacja.Wspolne.SyncRaport_Inwentaryzacja_Wpis raport, bool przesort)
+        public void SyncRaport_Inwentaryzacja_PoprawWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Inwentaryzacja_Wpis raport, bool przesort)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -595,7 +595,7 @@ namespace Forest.Synchronizator
         /// Dodaje nowy wpis 
         /// </summary>
         /// <param name="raport">Raport</param>
-        public void SyncRaport_Korekty_NowyWpis(Synchronizacja.Wspolne.SyncRaport_Korekty_Wpis raport)
+        public void SyncRaport_Korekty_NowyWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Korekty_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;
@@ -635,7 +635,7 @@ namespace Forest.Synchronizator
         /// Poprawia istniejacy wpis 
         /// </summary>
         /// <param name="raport">Raport</param>
-        public void SyncRaport_Korekty_PoprawWpis(Synchronizacja.Wspolne.SyncRaport_Korekty_Wpis raport)
+        public void SyncRaport_Korekty_PoprawWpis(Forest.Synchronizacja.Wspolne.SyncRaport_Korekty_Wpis raport)
         {
             string nazwaZapytania = string.Empty;
             SqlConnection conn = null;

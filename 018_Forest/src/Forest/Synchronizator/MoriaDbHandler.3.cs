@@ -9,7 +9,6 @@ using InsERT.Moria.Asortymenty;
 using InsERT.Moria.CennikiICeny;
 using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.Slowniki;
 using InsERT.Moria.Uzytkownicy;
 using ZenleZa.Mox.ObiektyBiznesowe;
 using ZenleZa.Mox.Runtime.Unity;

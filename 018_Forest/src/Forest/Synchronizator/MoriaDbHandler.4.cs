@@ -7,24 +7,13 @@ using Forest.Common.DB;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.Waluty;
 using ZenleZa.Mox.ObiektyBiznesowe;
-using ZenleZa.Mox.Tranzakcje;
 
 using Forest.Synchronizator.Sfera;
 using InsERT.Moria.Sfera;
 using Forest.Obiekty;
-using InsERT.Moria.DaneDomyslne;
-using InsERT.Moria.Sprzedaz;
-using InsERT.Moria.NaglowkiObiektow;
-using AliasKraju = Forest.Synchronizator.Sfera.AliasKraju;
-using InsERT.Moria.Slowniki;
 using System.Xml.Serialization;
-using InsERT.Moria.Sfera.Wyjatki;
-using InsERT.Moria.Parametry;
-using InsERT.Moria.Definicje;
 using System.Collections.Concurrent;
 using System.Windows;
-using InsERT.Moria.Konfiguracja;
-using InsERT.Moria.Magazyny;
 using System.Net.NetworkInformation;
 
 namespace Forest.Synchronizator {

@@ -2,7 +2,6 @@ using Forest.Common.DB;
 using Forest.Obiekty;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Synchronizator.Sfera;
-using InsERT.Moria.Dokumenty;
 using InsERT.Moria.Dokumenty.Logistyka;
 using InsERT.Moria.ModelDanych;
 using ZenleZa.Mox.ObiektyBiznesowe;
@@ -12,8 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DokumentMagazynowy = Forest.Obiekty.DokumentMagazynowy;
 using StatusDokumentu = InsERT.Moria.ModelDanych.StatusDokumentu;
-using Towar = InsERT.Moria.ModelDanych.Towar;
-using UnitOfMeasure = InsERT.Moria.ModelDanych.UnitOfMeasure;
 
 namespace Forest.Synchronizator
 {

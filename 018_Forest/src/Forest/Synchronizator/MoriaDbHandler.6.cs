@@ -4,7 +4,7 @@ using Forest.Common.DB;
 using Forest.Obiekty;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Synchronizator.Sfera;
-using ZenleZa.Mox.BibliotekaDokumentow.ObiektyBiznesowe;
+using static Forest.Obiekty.ParametrySystemu;
 using ZenleZa.Mox.DataAccess;
 using ZenleZa.Mox.ObiektyBiznesowe;
 using ZenleZa.Mox.Runtime.Unity;
@@ -69,7 +69,7 @@ namespace Forest.Synchronizator
     public override Dictionary<int, TowarInfo> F_pobierzIdTowarowSynchro(List<int> listaId, out Wynik wynik)
     {
       // This passes a list of Ids and no sync definition, so only the given products are read.
-      return PobierzTowaryInfo(listaIdTowarow: listaId, syncDefinicja: null, obiektyWyswietlane: "identyfikatorów towarów powiązanych", wynik: out wynik);
+      return PobierzTowaryInfo(listaId: listaId, syncDefinicja: null, logInfo: "identyfikatorów towarów powiązanych", wynik: out wynik);
     }
 
     /// <summary>
@@ -83,7 +83,7 @@ namespace Forest.Synchronizator
     {
       // This passes no Id list and a sync definition, so the active products are read. The query
       // name is not used.
-      return PobierzTowaryInfo(listaIdTowarow: null, syncDefinicja: syncDefinicja, obiektyWyswietlane: "identyfikatorów towarów aktywnych", wynik: out wynik);
+      return PobierzTowaryInfo(listaId: null, syncDefinicja: syncDefinicja, logInfo: "identyfikatorów towarów aktywnych", wynik: out wynik);
     }
 
     /// <summary>
@@ -570,7 +570,7 @@ namespace Forest.Synchronizator
       try
       {
         // The first customer with the given Id is used.
-        Podmiot kh = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<IPodmioty>().Dane.Wszystkie().FirstOrDefault(pdm => pdm.Id == khId);
+        InsERT.Moria.ModelDanych.Podmiot kh = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<IPodmioty>().Dane.Wszystkie().FirstOrDefault(pdm => pdm.Id == khId);
         
         if (kh != null)
           kredytKupieckiDostepny = kh.DomyslnaFormaOdroczona() != null;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZenleZa.Mox.BibliotekaDokumentow.ObiektyBiznesowe;
 using ZenleZa.Mox.ObiektyBiznesowe;
 using InsERT.Moria.API;
 using InsERT.Moria.Asortymenty;

@@ -11,7 +11,6 @@ using InsERT.Moria.Kasa;
 using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.ModelOrganizacyjny;
-using InsERT.Moria.Narzedzia;
 using ZenleZa.Mox.ObiektyBiznesowe;
 using ZenleZa.Mox.Runtime.Unity;
 using log4net;

@@ -11,8 +11,6 @@ using Forest.Licencje;
 using Forest.Synchronizacja.Wspolne;
 
 using ZenleZa.Mox.Core;
-using ZenleZa.Mox.DataExtensions;
-using InsERT.Moria.Narzedzia;
 using log4net;
 
 namespace Forest.Synchronizator

@@ -3,9 +3,7 @@ using System;
 using System.Linq;
 
 using ZenleZa.Mox.Core;
-using InsERT.Moria.Narzedzia;
 using InsERT.Moria.Klienci;
-using InsERT.Moria.Klienci.Wyszukiwanie;
 using InsERT.Moria.Sfera;
 using System.Collections.Generic;
 

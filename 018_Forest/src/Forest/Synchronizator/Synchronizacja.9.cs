@@ -11,9 +11,6 @@ using Forest.Synchronizator.Sfera;
 using log4net;
 using ZenleZa;
 using InsERT.Moria.Klienci;
-using InsERT.Moria.Slowniki;
-using InsERT.Moria.Towary;
-using InsERT.Moria.BibliotekaMultimediow;
 using System.Security.AccessControl;
 using System.Security.Principal;
 

@@ -9,11 +9,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
 using ZenleZa.Mox.UIFramework;
 using ZenleZa.Mox.Launcher;
-using InsERT.Moria.Towary;
 using InsERT.Moria.ModelDanych;
 using ZenleZa.Mox.Product;
 using ZenleZa.Mox.Runtime;
-using InsERT.Moria.Logistyka;
 using Forest.Synchronizator.Interfejsy;
 
 namespace Forest.Synchronizator

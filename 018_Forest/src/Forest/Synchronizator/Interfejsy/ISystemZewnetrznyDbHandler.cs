@@ -1,6 +1,8 @@
 using Forest.Common;
 using Forest.Common.DB;
 using Forest.Obiekty;
+using static Forest.Obiekty.ParametrySystemu;
+using Forest.Synchronizacja.Wspolne;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

@@ -8,7 +8,6 @@ using System.Reflection;
 using ZenleZa.Mox.ObiektyBiznesowe;
 using Forest.Synchronizator.Interfejsy;
 using InsERT.Moria.Dokumenty.Logistyka;
-using InsERT.Moria.Dokumenty.Logistyka.Narzedzia;
 using Forest.Obiekty;
 using InsERT.Moria.ModelDanych;
 using ZenleZa.Mox.Core;
@@ -151,7 +150,7 @@ namespace Forest.Synchronizator.Sfera
             var podmiotyManager = m_sfera.GetObject<IPodmioty>();
             var poziomyCenManager = m_sfera.GetObject<IPoziomyCen>();
             IPodmiot nowyKontrahent = null;
-            PoziomCen poziomCenMoria = poziomyCenManager.Dane.Wszystkie().FirstOrDefault(pc => pc.Id == poziomCeny);
+            InsERT.Moria.ModelDanych.PoziomCen poziomCenMoria = poziomyCenManager.Dane.Wszystkie().FirstOrDefault(pc => pc.Id == poziomCeny);
 
             // A customer with a PESEL is created as a person, otherwise as a company.
             if (!string.IsNullOrEmpty(kontrahent.PESEL))
@@ -206,7 +205,7 @@ namespace Forest.Synchronizator.Sfera
         /// <param name="magazyn">Magazyn z dokumentu</param>
         /// <param name="kasa">Kasa z dokumentu</param>
         /// <param name="info">Ewentualna Informacja </param>
-        public void WystawDokumentSprzedazy(Synchronizacja.Wspolne.SyncDefinicja definicja, Dokument dokument, string miejsceWystawienia, 
+        public void WystawDokumentSprzedazy(Forest.Synchronizacja.Wspolne.SyncDefinicja definicja, Dokument dokument, string miejsceWystawienia, 
             int magazyn, int? kasa, out string info)
         {
             log.Error(string.Format("Rozpoczęto wysyłanie dokumentu {0} do systemu handlowego.", dokument.NumerPelny));
@@ -934,7 +933,7 @@ namespace Forest.Synchronizator.Sfera
         /// <param name="magazyn">Id magazynu</param>
         /// <param name="licencjaPLUS">Czy licencja PLUS</param>
         /// <param name="info">Ewentualna informacja</param>
-        public void WystawDokMagazynowy(Synchronizacja.Wspolne.SyncDefinicja definicja, DokumentMagazynowy dokument, string miejsceWystawienia, int magazyn, bool licencjaPLUS, out string info)
+        public void WystawDokMagazynowy(Forest.Synchronizacja.Wspolne.SyncDefinicja definicja, DokumentMagazynowy dokument, string miejsceWystawienia, int magazyn, bool licencjaPLUS, out string info)
         {
             string info1 = string.Empty;
             string info2 = string.Empty;
@@ -1028,7 +1027,7 @@ namespace Forest.Synchronizator.Sfera
         /// <param name="zwrot">Czy generowany jest dokument niezgodności</param>
         /// <param name="magazynId">Id magazynu</param>
         /// <param name="info">Ewentualna informacja</param>
-        private void WystawDokMagazynowy(Synchronizacja.Wspolne.SyncDefinicja definicja, DokumentMagazynowy dokument, string miejsceWystawienia, bool zwrot, int magazynId, out string info)
+        private void WystawDokMagazynowy(Forest.Synchronizacja.Wspolne.SyncDefinicja definicja, DokumentMagazynowy dokument, string miejsceWystawienia, bool zwrot, int magazynId, out string info)
         {
             log.Error(string.Format("Rozpoczęto wysyłanie dokumentu magazynowego {0} do systemu handlowego.", dokument.NumerDokumentu));
             info = string.Empty;
@@ -1750,7 +1749,7 @@ namespace Forest.Synchronizator.Sfera
                                                                     && fp.TypPlatnosci.Cesyjny == cesyjny
                                                                     && fp.TypPlatnosci.Kasowy == kasowy
                                                                     && fp.TypPlatnosci.Sprzedazy == true);
-            FormaPlatnosci formaPlatnosci = null;
+            InsERT.Moria.ModelDanych.FormaPlatnosci formaPlatnosci = null;
 
             // With a cessionary party given, the form must belong to that party. Otherwise the
             // first form matching the flags is used.
@@ -2037,7 +2036,7 @@ namespace Forest.Synchronizator.Sfera
         /// </summary>
         /// <param name="nrDok">Numer dokumentu</param>
         /// <returns>Pełna sygnatura dokumentu</returns>
-        public string OtworzPW(Synchronizacja.Wspolne.SyncDefinicja definicja, DateTime dataOtwarcia, ref string info, out Forest.Obiekty.NumeracjaDokumentu nrDok)
+        public string OtworzPW(Forest.Synchronizacja.Wspolne.SyncDefinicja definicja, DateTime dataOtwarcia, ref string info, out Forest.Obiekty.NumeracjaDokumentu nrDok)
         {
             // Opens and saves an empty internal receipt straight away to get its number. Lines are
             // added by DodajPozycjeDoPW and saved by ZamknijPW. Only one receipt is held at a
@@ -2182,7 +2181,7 @@ namespace Forest.Synchronizator.Sfera
         /// <summary>
         /// Zamyka utworzony wcześniej dokument PW.
         /// </summary>
-        public void ZamknijPW(Synchronizacja.Wspolne.SyncDefinicja definicja)
+        public void ZamknijPW(Forest.Synchronizacja.Wspolne.SyncDefinicja definicja)
         {
             // Saves the receipt, records its id on the shop copy and stores the copy in the shop
             // database. The fields are cleared and disposed even on failure, so the next OtworzPW
@@ -2645,7 +2644,7 @@ namespace Forest.Synchronizator.Sfera
             var magazynMoria = magazynyMgr.Dane.Wszystkie().FirstOrDefault(m => m.Id == magazynPos);
             // Locks the warehouse only when it exists and warehouse exclusivity is set in the sync
             // definition. Otherwise nothing happens.
-            if(magazynMoria != null && Synchronizacja.Wspolne.SyncDefinicja.ZwrocInstancje().WylacznoscMagazynu){
+            if(magazynMoria != null && Forest.Synchronizacja.Wspolne.SyncDefinicja.ZwrocInstancje().WylacznoscMagazynu){
                 var magazyn = magazynyMgr.Znajdz(magazynMoria);
                 magazyn.SubiektSprint_ZablokujMagazyn(idSklepu, nazwaSklepu, adresSklepu); 
                 
