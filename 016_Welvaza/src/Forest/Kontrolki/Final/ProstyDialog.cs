@@ -49,8 +49,8 @@ namespace Forest.Kontrolki.Final
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            if (ZdjecieDialogu != null)
-                e.Graphics.DrawImage(ZdjecieDialogu, ClientRectangle);
+            if (c_zdjecieDialogu != null)
+                e.Graphics.DrawImage(c_zdjecieDialogu, ClientRectangle);
         }
 
         /// <summary>
