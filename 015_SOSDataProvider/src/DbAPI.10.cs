@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Forest.Common.BezpieczenstwoApi;
 using Forest.Common.DB;
-using Forest.NarzedziaDb;
 using Forest.Obiekty;
 using Forest.Raport2;
 using Forest.Urzadzenia.ObiektyUstawien;

@@ -7,7 +7,6 @@ using Forest.Synchronizacja.Wspolne.Dokumenty.POS;
 using Forest.Synchronizacja.Wspolne.Magazyny;
 using Forest.Synchronizacja.Wspolne.POS.Adapty;
 using Forest.Synchronizacja.Wspolne.POS.Usery;
-using IF.Common.LogWpisWlasciwosci;
 using System;
 using System.Collections.Generic;
 using System.Data;

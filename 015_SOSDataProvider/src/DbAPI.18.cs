@@ -19,8 +19,6 @@ using Forest.Obiekty.Zadania;
 using Forest.Obiekty.Zadania.Synchro;
 using Forest.Synchronizacja.SOS;
 using Forest.Synchronizacja.Wspolne.Licencje;
-using SOSDataProvider.Data;
-using SOSDataProvider.Data.Dispensery;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -16,7 +16,6 @@ using System.IO;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Synchronizacja.Wspolne.ObiektyTransferowe;
 using Forest.Licencje;
-using Forest.Stemple;
 using Forest.Drukar;
 using Forest.Obiekty;
 using Forest.Obiekty.Dokument;

@@ -1,6 +1,5 @@
 using Forest.Common.DB;
 using Forest.Common.DB.Interfaces;
-using Forest.Interfaces;
 using Forest.Obiekty;
 using Forest.Obiekty.BilansOpakowan;
 using Forest.Obiekty.Transport;

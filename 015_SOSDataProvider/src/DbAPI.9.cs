@@ -15,8 +15,6 @@ using Forest.Licencjowanie;
 using Forest.Licencjowanie.Request;
 using Forest.Obiekty;
 using Forest.Papier;
-using Forest.SprzedazOffline;
-using Forest.Testing;
 using Forest.Licencjowanie.Response;
 using Forest.Common;
 using Forest.Common.Extensions.DataReader;

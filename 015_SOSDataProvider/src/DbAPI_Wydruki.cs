@@ -4,7 +4,6 @@ using System; using System.Collections.Generic; using System.Data; using System.
 using System.Text; using System.IO; using Forest.Common.DB; using System.Linq;
 using Forest.Common;
 using Forest.Obiekty; using Forest.Logger.Klasy; using Forest.Logger;
-using Forest.Sklad;
 
 #endregion
 

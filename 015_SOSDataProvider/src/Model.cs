@@ -1,10 +1,8 @@
 using Forest.Common;
 using Forest.Common.DB;
 using Forest.Common.DB.Interfaces;
-using Forest.Interfaces;
 using Forest.Obiekty.Transport;
 using Forest.Synchronizacja;
-using Forest.Validators;
 using log4net;
 using Synchronizacja.Wspolne;
 using Synchronizacja.Wspolne.Extensions;

@@ -9,7 +9,6 @@ using Forest.Synchronizacja.Wspolne;
 using Forest.Synchronizacja.Podmioty.PodstawoweDane;
 using static Forest.Synchronizacja.Wspolne.SyncDefinicja;
 using Forest.Synchronizacja.Promocje.PodstawoweDane;
-using Forest.Wspolne.Obiekty.Generatory;
 using Forest.Obiekty.Formy;
 using Forest.Obiekty.Towary;
 using Forest.Obiekty.Podmioty;

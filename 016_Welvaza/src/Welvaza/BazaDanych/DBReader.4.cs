@@ -5,7 +5,6 @@ using System.Text;
 using System.Data;
 using Forest.Obiekty;
 using Forest.Ustawienia;
-using Forest.Kolekcje;
 using System.Linq;
 using Forest.Urzadzenia;
 using Forest.Common.DB;

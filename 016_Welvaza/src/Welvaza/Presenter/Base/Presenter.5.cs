@@ -16,7 +16,6 @@ using Forest.Common.Fonty;
 using Forest.Kontrolki.Final.Inne;
 using System.Diagnostics;
 using log4net;
-using Forest.Parametry;
 using Forest.Wydruki;
 using Forest.Wydruki.Final;
 using Forest.Kontrolki.Final.Sprzedaz;

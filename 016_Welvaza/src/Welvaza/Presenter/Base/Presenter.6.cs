@@ -9,10 +9,7 @@ using Forest.Drukarka;
 using Forest.Kontrolki;
 using Forest.Obiekty;
 using Forest.Obiekty.ParametrySystemu;
-using Forest.Sql;
-using Forest.SQLFunctions;
 using Forest.Ustawienia;
-using Forest.Validation;
 using MiviNor;
 using System.Resources;
 

@@ -13,7 +13,6 @@ using System.Drawing;
 using Forest.Wydruki;
 using FOREST.ForestWydruki;
 
-using Forest.Wspolne.Wydruki;
 using Wydruki2.Interfejs;
 
 namespace Forest.Presenter.Base

@@ -7,8 +7,6 @@ using System.DirectoryServices;
 
 using Forest.Obiekty;
 using Forest.Common;
-using Forest.Logika;
-using Forest.SOS.Logika;
 using Forest.Synchronizacja.Wspolne;
 
 using Synchronizator.Kontroler;
@@ -19,7 +17,6 @@ using Synchronizator.Kontroler.Properties;
 using MiviNor;
 using Forest.SOS;
 using Forest.SOS.Presentation;
-using ValueInputF;
 using System.Threading;
 
 namespace Forest.SOS.Presentation

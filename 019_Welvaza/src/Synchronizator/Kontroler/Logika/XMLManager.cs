@@ -1,10 +1,5 @@
 using Forest.Common.DB;
 using Forest.Common;
-using Forest.Menedzer.DTO;
-using Forest.Menedzer.Kalkulatory;
-using Forest.Menedzer.Logika;
-using Forest.Menedzer.Okna;
-using Forest.Menedzer.SynchronizacjaGT.Logika;
 using System;
 using System.Collections.Generic;
 using System.IO;
