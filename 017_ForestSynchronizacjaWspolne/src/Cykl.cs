@@ -154,9 +154,9 @@ namespace Forest.Synchronizacja.Wspolne
             // returns for the type. The RefreshProperties.All mark on RazDziennie makes the grid
             // re-read it after a change.
             ba = (System.ComponentModel.BrowsableAttribute)System.ComponentModel.TypeDescriptor.GetProperties(GetType())["GodzinaDo"].Attributes[typeof(System.ComponentModel.BrowsableAttribute)];
-            ba.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ba, !m_razDziennie);
+            ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ba, !m_razDziennie);
             ba = (System.ComponentModel.BrowsableAttribute)System.ComponentModel.TypeDescriptor.GetProperties(GetType())["Interwal"].Attributes[typeof(System.ComponentModel.BrowsableAttribute)];
-            ba.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ba, !m_razDziennie);
+            ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ba, !m_razDziennie);
         }
 
         /// <summary>

@@ -386,18 +386,18 @@ namespace Forest.Obiekty
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["FormaPlatnosciZewn"].Attributes[typeof(BrowsableAttribute)];
             // The linked external payment form is shown for: a voucher exported as instalment
             // credit, a card, merchant credit linked to the trading-system term, and credit.
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, ((m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon && m_bonEnum == EksportSprzedazyBONEnum.CENTRUM_RATALNE) || m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Karta || (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.FORMA_POWIAZANA) ||m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Kredyt));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, ((m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon && m_bonEnum == EksportSprzedazyBONEnum.CENTRUM_RATALNE) || m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Karta || (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.FORMA_POWIAZANA) ||m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Kredyt));
 
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["BonEnum"].Attributes[typeof(BrowsableAttribute)];
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon));
 
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["TerminDni"].Attributes[typeof(BrowsableAttribute)];
             // The number of days is shown only for merchant credit with a user-defined number of
             // days.
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.LICZBA_DNI));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.LICZBA_DNI));
 
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["KredytForma"].Attributes[typeof(BrowsableAttribute)];
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki));
 
             DisplayName = (DisplayNameAttribute)TypeDescriptor.GetProperties(GetType())["FormaPlatnosciZewn"].Attributes[typeof(DisplayNameAttribute)];
             // For merchant credit, the same property holds the linked term, so only its label
@@ -965,7 +965,7 @@ namespace Forest.Obiekty
 		{
 			ReadOnlyAttribute Attr;
 			Attr = (ReadOnlyAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["Waluta"].Attributes[typeof(ReadOnlyAttribute)];
-			Attr.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, !tak);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, !tak);
 		}
 		/// <summary>
 		/// Type-wide, like WalutaEdytowalna: it shows or hides the amount fields for all forms at
@@ -975,11 +975,11 @@ namespace Forest.Obiekty
 		{
 			BrowsableAttribute Attr;
 			Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["Kwota"].Attributes[typeof(BrowsableAttribute)];
-			Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
 			Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["KwotaString"].Attributes[typeof(BrowsableAttribute)];
-			Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
 			Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["KwotaResztyString"].Attributes[typeof(BrowsableAttribute)];
-			Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
 		}
 
         /// <summary>

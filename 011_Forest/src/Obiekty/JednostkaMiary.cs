@@ -120,7 +120,7 @@ namespace Forest.Obiekty
             // holds for the type. The change therefore applies to Jednostka on every
             // JednostkaMiary shown in a property editor, not just this one.
             ReadOnlyAttribute ra = (ReadOnlyAttribute)TypeDescriptor.GetProperties(GetType())["Jednostka"].Attributes[typeof(ReadOnlyAttribute)];
-            ra.GetType().GetField("isReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ra, tak);
+            ra.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ra, tak);
         }
 
 

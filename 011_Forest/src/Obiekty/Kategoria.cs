@@ -187,35 +187,35 @@ namespace Forest.Obiekty
         {
             // ustawienie widzialności zależnej od parametru typ
             BrowsableAttribute br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Towary"].Attributes[typeof(BrowsableAttribute)];
-            FieldInfo f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.WYBRANE);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Dzial"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typKategorii==TypKategoriiEnum.Kategoria);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Priorytet"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typKategorii == TypKategoriiEnum.Kategoria);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Domyslna"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typKategorii == TypKategoriiEnum.Kategoria);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Cechy"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.CECHY );
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Grupy"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.GRUPY);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["ZapytanieSQL"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.SQL);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["WidocznaNaPasku"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_dzial != null && m_typKategorii == TypKategoriiEnum.Kategoria);
         }
 

@@ -259,37 +259,37 @@ namespace Forest.Obiekty
             // Each property looked up here must exist and carry a BrowsableAttribute; renaming one
             // without updating its string here makes the cast or the indexer fail.
             BrowsableAttribute attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["Nadpisywanie"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["Kompresja"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["NazwaPlikuArchiwum"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy &&
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy &&
                                                                                                                                        m_sposobNadawaniaNazwy == SposobNadawaniaNazwyEnum.wlasna);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["SposobNadawaniaNazwy"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["DodajDateGodzine"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["LokalizacjaRobocza"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["LokalizacjaPlikuKopii"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["PokazujOkno"].Attributes[typeof(BrowsableAttribute)];
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["ZabezpieczenieArchiwumHaslem"].Attributes[typeof(BrowsableAttribute)];
             // Password protection is offered only when compression is on. Turning compression off
             // hides the option but leaves its stored value unchanged.
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy &&
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy &&
                                                                                                                                        m_kompresja);
             attr = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["HasloArchiwum"].Attributes[typeof(BrowsableAttribute)];
             // The password is visible only when archiving, compression and password protection are
             // all on.
-            attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy &&
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(attr, m_WlaczAutomatyczna != UruchamianieArchiwizacjiEnum.nigdy &&
                                                                                                                                        m_kompresja &&
                                                                                                                                        m_zabezpieczenieHaslem);
             // DodajDateGodzine becomes read-only when archiving is "zawsze", to match the value
             // forced in the ArchiwizacjaAutomatyczna setter.
             ReadOnlyAttribute readOnlyAttr = (ReadOnlyAttribute)TypeDescriptor.GetProperties(this.GetType())["DodajDateGodzine"].Attributes[typeof(ReadOnlyAttribute)];
-            readOnlyAttr.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnlyAttr, m_WlaczAutomatyczna == UruchamianieArchiwizacjiEnum.zawsze);
+            readOnlyAttr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnlyAttr, m_WlaczAutomatyczna == UruchamianieArchiwizacjiEnum.zawsze);
         }
 
         /// <summary>

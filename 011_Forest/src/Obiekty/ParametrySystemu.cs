@@ -147,7 +147,7 @@ namespace Forest.Obiekty
                     {
                         // Passes the property's membership in the group as the new flag: true when
                         // listed, false otherwise.
-                        ba.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance)
+                        ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance)
                                     .SetValue(ba, widoczne.Contains(pd.Name));
                     }
                 }
@@ -169,7 +169,7 @@ namespace Forest.Obiekty
             BrowsableAttribute ba = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["WydrukStornoFiskalizacjaOffline"].Attributes[typeof(BrowsableAttribute)];
             // "Drukuj storno" applies only to offline fiscalization, so it is hidden whenever
             // online fiscalization is on.
-            ba.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance)
+            ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance)
                         .SetValue(ba, !m_fiskalizacjaOnLine && (widoczne == null || widoczne.Contains("WydrukStornoFiskalizacjaOffline")));
 
             //d Widoczność dla wydruku faktur z opakowaniami
@@ -177,7 +177,7 @@ namespace Forest.Obiekty
             // The packaging option only matters when invoices are printed on the fiscal printer.
             // It is shown only with DrukujFakturyFiskalnie on and the group listing it. WYDRUKI
             // does not list it, so it can appear only under WSZYSTKIE.
-            ba.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance)
+            ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance)
                         .SetValue(ba, DrukujFakturyFiskalnie && (widoczne == null || widoczne.Contains("FiskalizujFakturyZOpakowaniami")));
         }
         #endregion

@@ -590,10 +590,9 @@ namespace Forest.Obiekty
         {
             // Rewrites the private field of the BrowsableAttribute instance held by the type
             // descriptor. The change therefore applies to every Uzytkownik shown afterwards, not
-            // to one object. It depends on the framework field being named "browsable"; if it is
-            // not found, GetField returns null and SetValue throws.
+            // to one object. The field's name comes from PolaAtrybutow.
             BrowsableAttribute pokazId = (BrowsableAttribute)System.ComponentModel.TypeDescriptor.GetProperties(typeof(Uzytkownik))["Id"].Attributes[typeof(BrowsableAttribute)];
-            FieldInfo pokazLol = pokazId.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo pokazLol = pokazId.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             pokazLol.SetValue(pokazId, pokaz);
         }
 

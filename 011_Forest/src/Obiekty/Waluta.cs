@@ -54,9 +54,9 @@ namespace Forest.Obiekty
         {
             // Rewrites the private isReadOnly field of the ReadOnlyAttribute held by the type
             // descriptor. The change affects every Waluta shown afterwards, not only this
-            // instance, and depends on the framework field keeping that name.
+            // instance.
             System.ComponentModel.ReadOnlyAttribute symbolReadonly = (System.ComponentModel.ReadOnlyAttribute)System.ComponentModel.TypeDescriptor.GetProperties(GetType())["Symbol"].Attributes[typeof(System.ComponentModel.ReadOnlyAttribute)];
-            System.Reflection.FieldInfo istner = symbolReadonly.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Reflection.FieldInfo istner = symbolReadonly.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             istner.SetValue(symbolReadonly, tak);    
         }
 

@@ -425,15 +425,15 @@ namespace Forest.Obiekty
             ReadOnlyAttribute readOnly;
             #region Pole Tresc
             readOnly = (ReadOnlyAttribute)System.ComponentModel.TypeDescriptor.GetProperties(this.GetType())["Tresc"].Attributes[typeof(ReadOnlyAttribute)];
-            readOnly.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnly, m_systemowy);
+            readOnly.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnly, m_systemowy);
             #endregion
             #region Pole Nazwa
             readOnly = (ReadOnlyAttribute)System.ComponentModel.TypeDescriptor.GetProperties(this.GetType())["Nazwa"].Attributes[typeof(ReadOnlyAttribute)];
-            readOnly.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnly, m_systemowy);
+            readOnly.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnly, m_systemowy);
             #endregion
             #region Pole Typ
             readOnly = (ReadOnlyAttribute)System.ComponentModel.TypeDescriptor.GetProperties(this.GetType())["Typ"].Attributes[typeof(ReadOnlyAttribute)];
-            readOnly.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnly, m_systemowy);
+            readOnly.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(readOnly, m_systemowy);
             #endregion
         }
 

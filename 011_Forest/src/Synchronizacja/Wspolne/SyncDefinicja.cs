@@ -286,7 +286,7 @@ namespace Forest.Synchronizacja.Wspolne
 			// The synchronization controller is hidden while Kreator is true and shown otherwise.
 			// The new value only appears once the grid re-reads the properties, which
 			// RefreshProperties.All on Kreator triggers.
-			ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, !m_kreator);
+			ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, !m_kreator);
 		}
 
         /// <summary>
@@ -649,14 +649,14 @@ namespace Forest.Synchronizacja.Wspolne
 				// Zestaw, Cechy and Grupy is visible, the one matching m_tryb. In
 				// POBIERZ_WSZYSTKIE all three are hidden.
 				BrowsableAttribute ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Zestaw"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncKontrahentowEnum.POBIERZ_Z_ZESTAWU);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncKontrahentowEnum.POBIERZ_Z_ZESTAWU);
 
 				ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Cechy"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncKontrahentowEnum.POBIERZ_Z_WYBRANYMI_CECHAMI);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncKontrahentowEnum.POBIERZ_Z_WYBRANYMI_CECHAMI);
 
 
 				ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Grupy"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncKontrahentowEnum.POBIERZ_Z_WYBRANYCH_GRUP);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncKontrahentowEnum.POBIERZ_Z_WYBRANYCH_GRUP);
 
 
 			}
@@ -803,13 +803,13 @@ namespace Forest.Synchronizacja.Wspolne
 				// Same scheme as for customers: only the input that belongs to the current mode
 				// stays visible, and the change applies to the type as a whole.
 				BrowsableAttribute ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Zestaw"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncTowarowEnum.POBIERZ_Z_ZESTAWU);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncTowarowEnum.POBIERZ_Z_ZESTAWU);
 
 				ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Cechy"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncTowarowEnum.POBIERZ_Z_WYBRANYMI_CECHAMI);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncTowarowEnum.POBIERZ_Z_WYBRANYMI_CECHAMI);
 
 				ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Grupy"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncTowarowEnum.POBIERZ_Z_WYBRANYCH_GRUP);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_tryb == UstawieniaSyncTowarowEnum.POBIERZ_Z_WYBRANYCH_GRUP);
 
 				
 			}
@@ -1328,13 +1328,13 @@ namespace Forest.Synchronizacja.Wspolne
 				// only in LICZBA_DNI mode, so exactly one of them is shown. OpcjeGrupowania
 				// appears only while receipt grouping is on.
 				BrowsableAttribute ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["KredytKupieckiForma"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_kkEnum == KredytKupieckiEnum.FORMA_POWIAZANA);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_kkEnum == KredytKupieckiEnum.FORMA_POWIAZANA);
 
 				ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["KredytKupieckiDni"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_kkEnum == KredytKupieckiEnum.LICZBA_DNI);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_kkEnum == KredytKupieckiEnum.LICZBA_DNI);
 
 				ba = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["OpcjeGrupowania"].Attributes[typeof(BrowsableAttribute)];
-				ba.GetType().GetField("browsable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_GrupujParagony);
+				ba.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ba, m_GrupujParagony);
 			}
 		}
 	}

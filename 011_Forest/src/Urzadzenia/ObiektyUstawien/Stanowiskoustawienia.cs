@@ -471,7 +471,7 @@ namespace Forest.Urzadzenia.ObiektyUstawien
                 {
                     BrowsableAttribute a = (BrowsableAttribute)pd.Attributes[typeof(BrowsableAttribute)];
                     if (a != null)
-                        a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(a, pokazIds.Contains(pd.Name));
+                        a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(a, pokazIds.Contains(pd.Name));
                 }
             }
 
@@ -495,147 +495,147 @@ namespace Forest.Urzadzenia.ObiektyUstawien
             // switched on. For example, a POS station with InterfejsDotykowy false hides all nine
             // of them even in the EKRAN view.
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["RozpocznijPraceZPanelemDotykowym"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null ||  widoczne.Contains("RozpocznijPraceZPanelemDotykowym")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["PredefiniowaneIlosci"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("PredefiniowaneIlosci")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["UkryjKursorMyszki"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("UkryjKursorMyszki")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["WidocznaZakladkaIlosc"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("WidocznaZakladkaIlosc")));
             
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["WidocznaZakladkaKod"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("WidocznaZakladkaKod")));
             
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["WidocznaZakladkaRabat"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("WidocznaZakladkaRabat")));
             
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["OdwroconyKierunekPrzejaniaListy"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("OdwroconyKierunekPrzejaniaListy")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["WracajDoListyDotykowej"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("WracajDoListyDotykowej")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["WidokDomyslny"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_interfejsDotykowy && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("WidokDomyslny")));
 
             // The window size matters only outside full screen, so Wysokosc and Szerokosc appear
             // only when PelenEkran is false on a POS station.
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["Wysokosc"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, !m_pelenEkran  && m_typStanowiska == TypEnum.POS && (widoczne == null ||  widoczne.Contains("Wysokosc")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["Szerokosc"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, !m_pelenEkran && m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("Szerokosc")));
 
                 a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["EkranKliencki"].Attributes[typeof(BrowsableAttribute)];
-                a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                        .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("EkranKliencki")));
             
 
              a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["DokumentDomyslny"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null ||  widoczne.Contains("DokumentDomyslny")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["PelenEkran"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null ||  widoczne.Contains("PelenEkran")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["ZwalnianiePoSesji"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("ZwalnianiePoSesji")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["InterfejsDotykowy"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null ||  widoczne.Contains("InterfejsDotykowy")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["ZwalnianiePoWylogowaniu"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("ZwalnianiePoWylogowaniu")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["CzytnikRS"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("CzytnikRS")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["Wyswietlacz"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("Wyswietlacz")));
 
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaFS"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("KategoriaFS")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaPA"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS  && (widoczne == null || widoczne.Contains("KategoriaPA")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaZW"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("KategoriaZW")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaFSD"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("KategoriaFSD")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaFSU"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("KategoriaFSU")));
 
 
             // The warehouse document categories belong to the back-office (SOS) station. The sales
             // categories above are shown for POS only, so a station never shows both groups.
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaPZ"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.SOS && (widoczne == null || widoczne.Contains("KategoriaPZ")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaWZ"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.SOS && (widoczne == null || widoczne.Contains("KategoriaWZ")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaMM"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.SOS && (widoczne == null || widoczne.Contains("KategoriaMM")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaIW"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.SOS && (widoczne == null || widoczne.Contains("KategoriaIW")));
 
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaIWW"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.SOS && (widoczne == null || widoczne.Contains("KategoriaIWW")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KategoriaPR"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.SOS && (widoczne == null || widoczne.Contains("KategoriaPR")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["KasaStanowiska"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("KasaStanowiska")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["WyswietlajTowaryZerowe"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("WyswietlajTowaryZerowe")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["PrzenosTekstFiltra"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("PrzenosTekstFiltra")));
 
             a = (BrowsableAttribute)TypeDescriptor.GetProperties(this.GetType())["DomyslnyFiltrTowarowy"].Attributes[typeof(BrowsableAttribute)];
-            a.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            a.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                    .SetValue(a, m_typStanowiska == TypEnum.POS && (widoczne == null || widoczne.Contains("DomyslnyFiltrTowarowy")));
             
         }

@@ -99,11 +99,11 @@ namespace Forest.Common.DB
                 // this one.
                 BrowsableAttribute type;
                 type = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Uzytkownik"].Attributes[typeof(BrowsableAttribute)];
-                type.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(type, value);
+                type.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(type, value);
                 type = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Domena"].Attributes[typeof(BrowsableAttribute)];
-                type.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(type, value);
+                type.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(type, value);
                 type = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Haslo"].Attributes[typeof(BrowsableAttribute)];
-                type.GetType().GetField("browsable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(type, value);
+                type.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(type, value);
                 m_zaawansowane = value;
             }
         }

@@ -381,22 +381,22 @@ namespace Forest.Urzadzenia.ObiektyUstawien
             // private isReadOnly field changes every instance of this class shown in a property
             // grid, not just this one. The last instance whose protocol or type changed decides
             // the state for all of them.
-            attr.GetType().GetField("isReadOnly",
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly,
                 BindingFlags.NonPublic | BindingFlags.Instance).SetValue(attr, !m_protokol.Equals("Elzab"));
 
             attr = (ReadOnlyAttribute)TypeDescriptor.GetProperties(this.GetType())["TypLinii2"].Attributes[typeof(ReadOnlyAttribute)];
-            attr.GetType().GetField("isReadOnly",
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly,
                 BindingFlags.NonPublic | BindingFlags.Instance).SetValue(attr, !m_protokol.Equals("Elzab"));
 
             // Under Elzab a footer line is locked while its message type is BRAK; for other
             // protocols the line stays editable and only the type fields are locked.
             attr = (ReadOnlyAttribute)TypeDescriptor.GetProperties(this.GetType())["DodatkowaLinia1"].Attributes[typeof(ReadOnlyAttribute)];
-            attr.GetType().GetField("isReadOnly",
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly,
                 BindingFlags.NonPublic | BindingFlags.Instance).SetValue(attr, 
                 m_protokol.Equals("Elzab") && m_typLinii1 == TypKomunikatuMera.BRAK);
 
             attr = (ReadOnlyAttribute)TypeDescriptor.GetProperties(this.GetType())["DodatkowaLinia2"].Attributes[typeof(ReadOnlyAttribute)];
-            attr.GetType().GetField("isReadOnly",
+            attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly,
                 BindingFlags.NonPublic | BindingFlags.Instance).SetValue(attr, 
                 m_protokol.Equals("Elzab") && m_typLinii2 == TypKomunikatuMera.BRAK);
         }

@@ -656,9 +656,8 @@ namespace Forest.Synchronizacja.Wspolne
             BrowsableAttribute arrtibute = (BrowsableAttribute)property.Attributes[typeof(BrowsableAttribute)];
             // Overwrites the private "browsable" field of the BrowsableAttribute that
             // TypeDescriptor holds for Cykl. This changes the shared cached attribute, so it
-            // affects every instance, not just this one. If the framework field is not found,
-            // GetField returns null and SetValue throws NullReferenceException.
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            // affects every instance, not just this one.
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak);
         }
 
@@ -671,7 +670,7 @@ namespace Forest.Synchronizacja.Wspolne
             Type type = GetType();
             PropertyDescriptor property = TypeDescriptor.GetProperties(type)["InneMagazyny"];
             BrowsableAttribute arrtibute = (BrowsableAttribute)property.Attributes[typeof(BrowsableAttribute)];
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak);
         }
 
@@ -684,7 +683,7 @@ namespace Forest.Synchronizacja.Wspolne
             Type type = GetType();
             PropertyDescriptor property = TypeDescriptor.GetProperties(type)["ZlecajacyHaslo"];
             ReadOnlyAttribute arrtibute = (ReadOnlyAttribute)property.Attributes[typeof(ReadOnlyAttribute)];
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak == false);
         }
 
@@ -696,7 +695,7 @@ namespace Forest.Synchronizacja.Wspolne
         {
             PropertyDescriptor property = TypeDescriptor.GetProperties(typeof(SyncHarmonogram))[nazwa];
             BrowsableAttribute arrtibute = (BrowsableAttribute)property.Attributes[typeof(BrowsableAttribute)];
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak);
         }
 

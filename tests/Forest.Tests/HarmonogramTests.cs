@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using Forest.Synchronizacja.Wspolne;
+using Xunit;
+
+namespace Forest.Tests
+{
+    public class HarmonogramTests
+    {
+        static readonly DateTime Poniedzialek = new DateTime(2024, 3, 11);
+
+        [Fact]
+        public void NastepneUruchomienieZadania()
+        {
+            var z = new SyncHarmonogram { Cykliczny = true };
+            z.Cykl.PoczatekCyklu = Poniedzialek;
+            z.Cykl.DniTygodnia = new List<DayOfWeek> { DayOfWeek.Monday, DayOfWeek.Wednesday };
+            Assert.Equal(Poniedzialek.AddHours(8), z.NastepneWystapData);
+
+            // Once a day: already run on Monday, so the next listed day.
+            z.Cykl.OstatnioCyklData = Poniedzialek.AddHours(14);
+            Assert.Equal(Poniedzialek.AddDays(2).AddHours(8), z.NastepneWystapData);
+
+            // Every 90 minutes until 23:00, then the next listed day from the start hour.
+            z.Cykl.RazDziennie = false;
+            z.Cykl.Interwal = TimeSpan.FromMinutes(90);
+            z.Cykl.OstatnioCyklData = Poniedzialek.AddHours(10);
+            Assert.Equal(Poniedzialek.AddHours(11.5), z.NastepneWystapData);
+            z.Cykl.OstatnioCyklData = Poniedzialek.AddHours(22);
+            Assert.Equal(Poniedzialek.AddDays(2).AddHours(8), z.NastepneWystapData);
+
+            z.Cykliczny = false;
+            Assert.Null(z.NastepneWystapData);
+        }
+
+        [Fact]
+        public void RaportSynchronizacjiIJegoWpisy()
+        {
+            var z = new SyncHarmonogram { Nazwa = "Noc", Towary = true, Cenniki = false, Kontrahenci = true };
+            var raport = new SyncRaport(z, SyncStatusEnum.Pracuje, Poniedzialek, "start");
+            Assert.Equal("Noc", raport.ZadanieSynchronizacjiNazwa);
+            Assert.Equal(SyncStatusEnum.Wykonywane, raport.Status);
+            Assert.Equal(SyncStatusEnum.Nieuruchomiona, raport.Towary);
+            Assert.Equal(SyncStatusEnum.Nieuruchomiona, raport.Kontrahenci);
+            Assert.Equal(SyncStatusEnum.NIE_DOTYCZY, raport.Cenniki);
+
+            var wpis = new SyncRaport_Towar_Wpis(raport.Id, 7, "TW-7", "Woda", SyncRaport_Towar_Wpis.TowarSyncEnum.Poprawiony, SyncStatusEnum.ZakonczonaBledem, "brak ceny");
+            Assert.Equal(SyncStatusEnum.Błąd, wpis.Status);
+            Assert.Equal("TW-7", wpis.TowarSymbol);
+            Assert.Equal(SyncRaport_Towar_Wpis.TowarSyncEnum.Poprawiony, wpis.RodzajSynchr);
+            Assert.Equal("brak ceny", wpis.Blad);
+        }
+    }
+}
