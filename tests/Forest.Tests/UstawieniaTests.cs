@@ -24,6 +24,7 @@ namespace Forest.Tests
             Global.Inicjalizuj();
             string plik = Global.CommonApplicationDataDirectory + "Konfiguracja_startowa.xml";
             Assert.True(Directory.Exists(Global.CommonApplicationDataDirectory + "synchronizacja"));
+            string zachowany = File.Exists(plik) ? File.ReadAllText(plik) : null;
             File.WriteAllText(plik, Startowy);
             try
             {
@@ -42,13 +43,21 @@ namespace Forest.Tests
                 File.Delete(plik);
             }
 
-            DBUstawienia.Inicjalizuj();
-            DBUstawienia d = DBUstawienia.UstawieniaDomyslne;
-            Assert.Equal("", d.database);
-            Assert.Equal("sa", d.SamLogin);
-            Assert.Equal(RodzajAutentykacji.mixed, d.auth_mode);
-            Assert.False(d.AreCorrect);
-            Assert.EndsWith(Global.ApplicationName.Replace(" ", "") + ".xml", d.NazwaPliku);
+            try
+            {
+                DBUstawienia.Inicjalizuj();
+                DBUstawienia d = DBUstawienia.UstawieniaDomyslne;
+                Assert.Equal("", d.database);
+                Assert.Equal("sa", d.SamLogin);
+                Assert.Equal(RodzajAutentykacji.mixed, d.auth_mode);
+                Assert.False(d.AreCorrect);
+                Assert.EndsWith(Global.ApplicationName.Replace(" ", "") + ".xml", d.NazwaPliku);
+            }
+            finally
+            {
+                if (zachowany != null)
+                    File.WriteAllText(plik, zachowany);
+            }
         }
 
         [Fact]
