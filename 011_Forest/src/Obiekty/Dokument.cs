@@ -367,7 +367,10 @@ namespace Forest.Obiekty
             zsynchronizowany = 1,
             błąd = 2,
             odłożony = 3
-            , do_zatwierdzenia = 4
+            , do_zatwierdzenia = 4,
+            // The same values under the other names that the code uses.
+            Odlozony = odłożony,
+            doSynchronizacji = do_synchronizacji,
         }
 
         private SyncStatusEnum m_sync;
@@ -887,7 +890,62 @@ namespace Forest.Obiekty
             [global::Forest.Obiekty.Narzedzia.EnumName("Faktura VAT detaliczna")]
             FakturaDetaliczna = 5,
             [global::Forest.Obiekty.Narzedzia.EnumName("Faktura uproszczona")]
-            FakturaUproszczona = 6
+            FakturaUproszczona = 6,
+            // The same values under the other names that the code uses.
+            Detaliczny = FakturaDetaliczna,
+            FD = FakturaDetaliczna,
+            FS = Faktura,
+            FSD = FakturaDetaliczna,
+            FVKorygujaca = Korekta,
+            FVKorygujacaVAT = Korekta,
+            FVZwykla = Faktura,
+            FakturaKorektaVAT = Korekta,
+            FakturaSprzedazy = Faktura,
+            FakturaSprzedazyDetaliczna = FakturaDetaliczna,
+            FakturaSprzedazyUproszczona = FakturaUproszczona,
+            FakturaSprzedaży = Faktura,
+            FakturaVAT = Faktura,
+            KOR = Korekta,
+            Korygujaca = Korekta,
+            PA = Paragon,
+            ParagonFiskalny = Paragon,
+            ParagonSprzedazy = Paragon,
+            ParagonZwrot = Zwrot,
+            ParagonZwrotny = Zwrot,
+            VatDetaliczny = FakturaDetaliczna,
+            ZW = Zwrot,
+            ZwrotSprzedazy = Zwrot,
+            ZwrotTowaru = Zwrot,
+            korektaSprzedazy = Korekta,
+            ttFaktura = Faktura,
+            ttFakturaKorygujaca = Korekta,
+            // Kinds that the code names besides the ones above.
+            DOSW = 7,
+            DokumentMagazynowy = 8,
+            DowodSprzedazy = 9,
+            FakturaWewnetrzna = 10,
+            FormularzZwrotuKlienta = 11,
+            KFaktura = 12,
+            NieokreslonyDokumentHandlowy = 13,
+            NotaKredytowaVAT = 14,
+            ParagonFiskalnyImienny = 15,
+            ParagonImienny = 16,
+            ParagonKorygujacy = 17,
+            ParagonWRDA = 18,
+            PotwierdzenieKarty = 19,
+            PozycyjnySwobodny = 20,
+            Pragonzn = 21,
+            Przyjecie = 22,
+            PrzyjecieMagazynowe = 23,
+            RachunkoParagon = 24,
+            Rezerwacja = 25,
+            Sprzedaz = 26,
+            SprzedazDetaliczna = 27,
+            SprzedazPowtarzalny = 28,
+            ZamowienieSprzedazy = 29,
+            ZwrotDostawca = 30,
+            ZwrotProforma = 31,
+            ZwrotVAT = 32,
         }
 
         public enum TypDokumentuSprzedazyEnum

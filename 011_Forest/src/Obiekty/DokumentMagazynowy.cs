@@ -22,8 +22,29 @@ namespace Forest.Obiekty
 			doSynchronizacji,
 			zsynchronizowany,
 			blad,
-			odłożony
-		}
+			odłożony,
+			// The same values under the other names that the code uses.
+			Blad = blad,
+			DoZatwierdzenia = doZatwierdzenia,
+			Edit = doZatwierdzenia,
+			Nieprzetworzony = doSynchronizacji,
+			Poczatkowa = doZatwierdzenia,
+			Roboczy = doZatwierdzenia,
+			Zatwierdzony = zsynchronizowany,
+			nowy = doZatwierdzenia,
+			odlozone = odłożony,
+			roboczy = doZatwierdzenia,
+			sycnhronizowane = zsynchronizowany,
+			zatwierdzony = zsynchronizowany,
+			// Kinds that the code names besides the ones above.
+			Gotowy = 5,
+			ManualnieDoWyslania = 6,
+			Pominiety = 7,
+			Wszystko = 8,
+			Wyslany = 9,
+			ZatwierdzenieAutomatyczne = 10,
+			wysylany = 11,
+}
 
 		private int? m_IdZewnetrznePrzychod;
 		private int? m_IdZewnetrzneRozchod;

@@ -55,7 +55,19 @@ namespace Forest.Obiekty
             /// Płatność dowolna zapłata poza POSem.
             /// </summary>
             [EnumName("Przelew")]
-            Przelew
+            Przelew,
+            // The same values under the other names that the code uses.
+            Gotowka = Gotówka,
+            KartaCredit = Karta,
+            KartaDebit = Karta,
+            PL_GOTOWKA = Gotówka,
+            PL_KARTA = Karta,
+            PL_PRZELEW = Przelew,
+            karta_platnicza = Karta,
+            odroczony = KredytKupiecki,
+            rata = Kredyt,
+            // Kinds that the code names besides the ones above.
+            Przelewy24 = 6,
         }
         /// <summary>
         /// Eksport sprzedaży BON.

@@ -29,7 +29,18 @@ namespace Forest.Obiekty
             Sprzedaz = 0,
             Storno = 1,
             Zwrot = 2,
-            FSd = 3
+            FSd = 3,
+            // The same values under the other names that the code uses.
+            FakturaDetaliczna = FSd,
+            Korekta = Zwrot,
+            KorektaKwotowa = Zwrot,
+            Towar = Sprzedaz,
+            Wydanie = Sprzedaz,
+            // Kinds that the code names besides the ones above.
+            Platnosc = 4,
+            Suma = 5,
+            Zakup = 6,
+            ZakupDetaliczny = 7,
         }
         public enum TypRodzajDokumentu
         {

@@ -30,8 +30,8 @@ namespace Forest.Obiekty.Narzedzia
     public static class EnumToStringWrapper<T>
     {
         /// <summary>
-        /// Rebuilds the map by reflection on every call; nothing is cached. Fields that share a
-        /// numeric value overwrite each other, so the last one wins.
+        /// Rebuilds the map by reflection on every call; nothing is cached. Of the fields that share
+        /// a numeric value the first declared gives the name (the later ones are other names of it).
         /// </summary>
         private static Dictionary<T, string> ZwrocNazwy()
         {
@@ -50,7 +50,8 @@ namespace Forest.Obiekty.Narzedzia
                 else
                     nazwa = wartoscWEnum.ToString();
 
-                nazwy[wartoscWEnum] = nazwa;
+                if (!nazwy.ContainsKey(wartoscWEnum))
+                    nazwy[wartoscWEnum] = nazwa;
             }
             return nazwy;
         }
