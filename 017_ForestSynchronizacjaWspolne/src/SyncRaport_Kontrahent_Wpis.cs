@@ -9,7 +9,13 @@ namespace Forest.Synchronizacja.Wspolne
         /// Dodany_FST is the default, so an entry built with the parameterless constructor reads as
         /// added on that side until set.
         /// </summary>
-        public enum KontrahentSyncEnum { Dodany_FST, Dodany_SysZewn, Poprawiony_FST, Poprawiony_SysZewn, Zablokowany };
+        public enum KontrahentSyncEnum { Dodany_FST, Dodany_SysZewn, Poprawiony_FST, Poprawiony_SysZewn, Zablokowany,
+        // Kinds that the code names besides the ones above.
+        Aktualizacja = 5,
+        Blokada = 6,
+        Eksport = 7,
+        Wstawienie = 8,
+    };
 
         private int m_id;
 

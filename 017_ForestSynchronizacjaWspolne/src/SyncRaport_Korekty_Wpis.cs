@@ -10,7 +10,13 @@ namespace Forest.Synchronizacja.Wspolne
         /// import is the default, so an entry built with the parameterless constructor reads as an
         /// import until Kierunek is set.
         /// </summary>
-        public enum KierunekEnum { import, eksport };
+        public enum KierunekEnum { import, eksport,
+        // The same values under the other names that the code uses.
+        Eksport = eksport,
+        // Kinds that the code names besides the ones above.
+        InsERT_CyreRel = 2,
+        PrzyjmijWZ = 3,
+    };
 
         private int m_id;
         public int Id

@@ -10,7 +10,11 @@ namespace Forest.Synchronizacja.Wspolne
         /// import is the default, so an entry built with the parameterless constructor reads as an
         /// import until RodzajSynchr is set.
         /// </summary>
-        public enum PrzyjeciaSyncEnum { import, eksport };
+        public enum PrzyjeciaSyncEnum { import, eksport,
+        // Kinds that the code names besides the ones above.
+        PZ = 2,
+        Przyjecie = 3,
+    };
 
         private int m_id;
         private int m_syncId;

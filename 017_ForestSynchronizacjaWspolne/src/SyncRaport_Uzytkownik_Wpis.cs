@@ -8,7 +8,12 @@ namespace Forest.Synchronizacja.Wspolne
         /// <summary>
         /// Dodany is the default value for entries built with the parameterless constructor.
         /// </summary>
-        public enum UzytkownikSyncEnum { Dodany, Poprawiony, Zablokowany };
+        public enum UzytkownikSyncEnum { Dodany, Poprawiony, Zablokowany,
+        // Kinds that the code names besides the ones above.
+        PobieranieAKTUALIZACJA = 3,
+        PobieranieWSTAW = 4,
+        PobieranieZABLOKUJ = 5,
+    };
 
         private int m_id;
         public int Id

@@ -112,7 +112,9 @@ namespace Forest.Fiskalizacja.Wspolne
         public enum RodzajPozycjiEnum
         {
             Towar,
-            Zwrot
+            Zwrot,
+            // Kinds that the code names besides the ones above.
+            Sprzedaz = 2,
         }
 
         public PozycjaOfflineDokumentuFiskalnego(IElementDokumentFiskalny element, RodzajPozycjiEnum rodzaj)

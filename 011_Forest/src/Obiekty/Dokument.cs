@@ -260,7 +260,9 @@ namespace Forest.Obiekty
         {
             Otwarty = 0,
             Zamkniety = 1,
-            Anulowany = 2
+            Anulowany = 2,
+            // Kinds that the code names besides the ones above.
+            Fiskalny = 3,
         }
 
         StanOtwarciaDokumentuEnum m_stanOtwarciaDokumentu;
@@ -1014,7 +1016,16 @@ namespace Forest.Obiekty
             /// <summary>
             /// Dokument gotowy do wydruku do pliku na dysk
             /// </summary>
-            Zapisany
+            Zapisany,
+            // Kinds that the code names besides the ones above.
+            DaneJuzOtrzymano = 5,
+            DanePodsumowaniaNiezapisane = 6,
+            NaglowekNieZapisany = 7,
+            NieDotyczy = 8,
+            Niezapisany = 9,
+            Nowy = 10,
+            PozycjeNieZapisane = 11,
+            ZapisujeZakonczony = 12,
         }
 
         private StanZapisuDokumentuEnum m_stanZapisu = StanZapisuDokumentuEnum.Niezapisywalny;
@@ -1039,7 +1050,18 @@ namespace Forest.Obiekty
             set { m_stanFiskalizacji = value; }
         }
 
-        public enum StanFiskalizacjiDokumentuEnum { BladFiskalizacji, Zafiskalizowany, NieDotyczy }
+        public enum StanFiskalizacjiDokumentuEnum { BladFiskalizacji, Zafiskalizowany, NieDotyczy,
+        // Kinds that the code names besides the ones above.
+        Bezpowrotnie = 3,
+        Brak = 4,
+        BrakFiskalizacji = 5,
+        FiskalizacjaOczekujaca = 6,
+        FiskalizacjaPrzeprowadzona = 7,
+        Fiskalizowany = 8,
+        Fiskalny = 9,
+        NieFiskalizowany = 10,
+        Niezatwierdzony = 11,
+    }
 
         private int m_id;
         public int Id

@@ -111,7 +111,10 @@ namespace Forest.Obiekty
             /// Powiazana z ustawien forma platnosci.
             /// </summary>
             [EnumName("Powiąż z terminem ze słownika z systemu handlowego")]
-            FORMA_POWIAZANA
+            FORMA_POWIAZANA,
+            // Kinds that the code names besides the ones above.
+            TerminLiczbaDni = 3,
+            Zewnetrzny = 4,
         }
         /// <summary>
         /// Wielkość kontrolki z wyborem nominałów, odnosi się do wszystkich form płatności.
@@ -132,7 +135,10 @@ namespace Forest.Obiekty
             /// Wybór kwot zwiększającą się krokowo.
             /// </summary>
             [EnumName("Krokowo")]
-            Krokowo
+            Krokowo,
+            // Kinds that the code names besides the ones above.
+            Mnoznik = 3,
+            Nominal = 4,
         }
         /// <summary>
         /// Jeden nominał wraz z ilością.

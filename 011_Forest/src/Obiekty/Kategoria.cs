@@ -19,7 +19,10 @@ namespace Forest.Obiekty
         public enum TypKategoriiEnum
         {
             Kategoria,
-            Filtr
+            Filtr,
+            // Kinds that the code names besides the ones above.
+            StaticznaTowarow = 2,
+            TypKategoriiTowaru = 3,
         }
 
         [TypeConverter(typeof(EnumConverter<UstawieniaZbioruEnum>))]
@@ -32,14 +35,25 @@ namespace Forest.Obiekty
             [EnumName("towary z wybranymi cechami")]
             CECHY,
             [EnumName("towary zwracane przez zapytanie SQL")]
-            SQL
+            SQL,
+            // The same values under the other names that the code uses.
+            Cechy = CECHY,
+            Grupy = GRUPY,
+            // Kinds that the code names besides the ones above.
+            CechaEnum = 4,
+            GrupaEnum = 5,
+            TowarEnum = 6,
+            TylkoLista = 7,
+            ZapytanieEnum = 8,
         }
 
         [TypeConverter(typeof(EnumConverter<DomyslnaKategoria>))]
         public enum DomyslnaKategoria
         {
             nie = 0,
-            tak = 1
+            tak = 1,
+            // Kinds that the code names besides the ones above.
+            Domyslna = 2,
         }
         #endregion
 

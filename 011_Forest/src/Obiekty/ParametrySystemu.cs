@@ -203,7 +203,12 @@ namespace Forest.Obiekty
             /// Gdy cena zerowa
             /// </summary>
             [EnumName("Tylko gdy cena zerowa")]
-            TylkoGdyCenaZerowa
+            TylkoGdyCenaZerowa,
+            // Kinds that the code names besides the ones above.
+            BrutoZDokumentu = 3,
+            Domyslna = 4,
+            OryginalnaCena = 5,
+            Wezwanie = 6,
         }
 
         /// <summary>
@@ -222,6 +227,9 @@ namespace Forest.Obiekty
             /// </summary>
             [EnumName("uwzględniaj")]
             Uwzgledniaj_kody,
+            // Kinds that the code names besides the ones above.
+            Brak = Nie_uwzgledniaj_kody,
+            LeadingGTIN = Uwzgledniaj_kody,
         }
 
         /// <summary>
@@ -249,7 +257,11 @@ namespace Forest.Obiekty
             /// Najpierw zmienne a potem stałe
             /// </summary>
             [EnumName("Zmienny - stały")]
-            ZmiennyStaly
+            ZmiennyStaly,
+            // Kinds that the code names besides the ones above.
+            NajpierwZmienny = ZmiennyStaly,
+            Towar = Staly,
+            Towar_NajpierwZmienny = StalyZmienny,
         }
 
         /// <summary>
@@ -267,7 +279,13 @@ namespace Forest.Obiekty
             /// Zamień na paragon
             /// </summary>
             [EnumName("Zamień na paragon")]
-            ZamienNaParagon
+            ZamienNaParagon,
+            // Kinds that the code names besides the ones above.
+            KieszonkowyParagon = 2,
+            Rozdziel = 3,
+            UKasier = 4,
+            WDodatkowychLiniach = 5,
+            WRazemZPozycjami = 6,
         }
 
         /// <summary>
@@ -290,7 +308,17 @@ namespace Forest.Obiekty
             /// Drukować faktury na drukarce fiskalnej dla odbiorców detalicznych bez NIP-u
             /// </summary>
             [EnumName("Tylko dla odbiorców detalicznych")]
-            OdbiorcyDetaliczni
+            OdbiorcyDetaliczni,
+            // The same values under the other names that the code uses.
+            TAK = Tak,
+            // Kinds that the code names besides the ones above.
+            GdyFakturaDetaliczna = 3,
+            NaSTMiSTF = 4,
+            TYLKO_DO_DETALICZNEGO = OdbiorcyDetaliczni,
+            TylkoIndywidualne = 6,
+            TylkoSTF = 7,
+            ZAKAZ = Nie,
+            ZawszeVAT = 9,
         }
 
         /// <summary>
@@ -314,7 +342,10 @@ namespace Forest.Obiekty
             [EnumName("NIP/PESEL jako symbol i nazwa kontrahenta")]
             NIP_PESEL_jakoSymbol,
             [EnumName("Pełne dane")]
-            PelneDane
+            PelneDane,
+            // Kinds that the code names besides the ones above.
+            TylkoPrzypisani = 2,
+            Wszyscy = 3,
         }
 
         /// <summary>
@@ -337,7 +368,11 @@ namespace Forest.Obiekty
             /// Zablokuj
             /// </summary>
             [EnumName("Zablokuj sprzedaż poniżej stanu")]
-            Zablokuj
+            Zablokuj,
+            // Kinds that the code names besides the ones above.
+            Aktywna = SprawdzajUprawnienie,
+            Blokuj = Zablokuj,
+            Wylaczona = NieSprawdzaj,
         }
 
         /// <summary>
@@ -355,7 +390,9 @@ namespace Forest.Obiekty
             /// Menadżer
             /// </summary>
             [EnumName("Menedżer")]
-            Menadzer
+            Menadzer,
+            // Kinds that the code names besides the ones above.
+            ForestSynchronizacja = 2,
         }
 
         /// <summary>
@@ -405,7 +442,12 @@ namespace Forest.Obiekty
             /// Techniczne zero
             /// </summary>
             [EnumName("Techniczne zero")]
-            TechniczneZero
+            TechniczneZero,
+            // Kinds that the code names besides the ones above.
+            FiskalniePoTowarze = 3,
+            KasowanieKosztu = 4,
+            PrzekazuWraziePlatnosci = 5,
+            VAT0 = 6,
         }
 
         /// <summary>
@@ -429,6 +471,12 @@ namespace Forest.Obiekty
             /// </summary>
             [EnumName("Wyłączona")]
             Wylaczona,
+            // Kinds that the code names besides the ones above.
+            Pelna = Definiowalna,
+            PelnaIStara = 4,
+            Stara = Uproszczona,
+            WgProgramu = 6,
+            WgProgramu2 = 7,
         }
 
         /// <summary>
@@ -477,7 +525,12 @@ namespace Forest.Obiekty
             /// Stosuj korzystniejszy
             /// </summary>
             [EnumName("stosuj korzystniejszy")]
-            StosujKorzystniejszy
+            StosujKorzystniejszy,
+            // Kinds that the code names besides the ones above.
+            PriorytetKlientaZRabatemDwaLata = 4,
+            PriorytetPromocji = 5,
+            SumujKlientZRabatemDwaLata = 6,
+            SumujMaxKlientZRabatemDwaLata = 7,
         }
 
         /// <summary>
@@ -495,7 +548,9 @@ namespace Forest.Obiekty
             /// Po zakończeniu dokumentu
             /// </summary>
             [EnumName("po płatności")]
-            PoPlatnosci
+            PoPlatnosci,
+            // Kinds that the code names besides the ones above.
+            Przed = NaPlatnosc,
         }
         /// <summary>
         /// Parametr określający sposób płatności towarów powiązanych.
@@ -518,6 +573,11 @@ namespace Forest.Obiekty
             /// </summary>
             [EnumName("Sprzedawaj z towarem powiązanym")]
             Sprzedawaj_z_towarem_powiazanym,
+            // Kinds that the code names besides the ones above.
+            Dodawaj = Sprzedawaj_z_towarem_powiazanym,
+            Ignoruj = Nie_sprzedawaj_powiazanych,
+            SugerujZSkladnikiemPowiazanym = Sprzedawaj_z_opakowaniem,
+            SugerujZWszystkimiSkladnikami = Sprzedawaj_z_towarem_powiazanym,
         }
 
         /// <summary>
@@ -540,7 +600,11 @@ namespace Forest.Obiekty
             /// Sesje pełne w Sprzedaży
             /// </summary>
             [EnumName("sesje pełne w Sprzedaży")]
-            Luzny
+            Luzny,
+            // Kinds that the code names besides the ones above.
+            OsobnaSessjaDlaKazdegoPracownika = Luzny,
+            OsobnaSessjaDlaKazdegoPracownikaZLicznikamiKasowymi = SOS,
+            WszyscyPracownicyNaJednejSesji = Niewidoczny,
         }
         /// <summary>
         /// Parametr określający sposób kontrolowania poprawności NIP-u klienta wprowadzanego w czasie dopisywania go do kartoteki.
@@ -581,7 +645,15 @@ namespace Forest.Obiekty
             /// Blokuj wszystkie poza detalicznymi
             /// </summary>
             [EnumName("Blokuj wszystkie poza detalicznymi")]
-            BlokadaCzesciowaPozaDetalicznym
+            BlokadaCzesciowaPozaDetalicznym,
+            // Kinds that the code names besides the ones above.
+            BlokujNIP = BlokadaPelna,
+            BlokujNIPjesliWypełnione = BlokadaCzesciowaPozaPustym,
+            BlokujNIPprzyFirmie = BlokadaCzesciowaPozaDetalicznym,
+            KontrolujNIP = KontrolaPelna,
+            KontrolujNIPjesliWypełnione = KontrolaCzesciowaPozaPustym,
+            KontrolujNIPprzyFirmie = KontrolaCzesciowaPozaDetalicznym,
+            Wyłączona = Brak,
         }
 
 

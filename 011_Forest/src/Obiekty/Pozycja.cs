@@ -13,7 +13,10 @@ namespace Forest.Obiekty
             oczekujeDoZapisania = 1,
             niezapisywalny = 2,
             oczekujeDoUsuniecia = 3,
-            zakonczony = 4
+            zakonczony = 4,
+            // Kinds that the code names besides the ones above.
+            Nowa = 5,
+            Utworzona = 6,
         }
 
         public enum StanZapisuPozycjiEnum
@@ -21,7 +24,13 @@ namespace Forest.Obiekty
             oczekujeDoZapisania = 0,
             zapisana = 1,
             oczekujeDoUsuniecia = 2,
-            pomijaj = 3
+            pomijaj = 3,
+            // The same values under the other names that the code uses.
+            Zapisana = zapisana,
+            // Kinds that the code names besides the ones above.
+            NiezapisanaPozycja = 4,
+            Niezapisany = 5,
+            ZaznaczonaDoUsuniecia = 6,
         }
 
         public enum TypPozycjiEnum

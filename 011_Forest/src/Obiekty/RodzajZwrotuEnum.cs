@@ -12,5 +12,10 @@ namespace Forest.Obiekty
         ZwrotZeSprzedazy = 1,
         Reklamacja = 2,
         OczywistaPomylka = 3,
+        // Kinds that the code names besides the ones above.
+        Brak = 4,
+        Nieokreslono = 5,
+        Pomylka = 6,
+        ZeSprzedazy = 7,
     }
 }

@@ -349,7 +349,9 @@ namespace Forest.Obiekty
             Zakończona,
             Aktywna,
             Awaria,
-            Otwarta
+            Otwarta,
+            // Kinds that the code names besides the ones above.
+            SesjaGotowaRoznicowa = 5,
         }
         /// <summary>
         /// State of a session as the session list (@stan) takes it.
@@ -364,7 +366,16 @@ namespace Forest.Obiekty
             Poprawna,
             PoAwarii,
             Ukradziona,
-            BledneStanowisko
+            BledneStanowisko,
+            // Kinds that the code names besides the ones above.
+            OtwartaTepraz = 5,
+            OtwartaWczesniej = 6,
+            SesjaUzytkownika = 7,
+            SesjaWielouzytkownika = 8,
+            UzytkownikPracujeZnadSesja = 9,
+            ZakonczonoOstatniaZmiane = 10,
+            ZaloWZAlbo_F = 11,
+            ZaloWZAlbo_FK = 12,
         }
     }
 }

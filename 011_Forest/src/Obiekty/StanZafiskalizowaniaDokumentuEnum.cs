@@ -12,5 +12,13 @@ namespace Forest.Obiekty
         BladFiskalizacjaWlaczona = 1,
         BladFiskalizacjaWylaczona = 2,
         Niemozliwy = 3,
+        // Kinds that the code names besides the ones above.
+        Blad = 4,
+        Brak = 5,
+        NieZapisuj = 6,
+        Niefiskalizowany = 7,
+        Rozpoczety = 8,
+        Wszystko = 9,
+        Zakonczony = 10,
     }
 }

@@ -21,7 +21,7 @@ namespace Forest.Obiekty
             Towar = 1,
             TOW = Towar,
             towar = Towar,
-            TowarPowiazany = Towar,
+            TowarPowiazany = Opakowanie,
             Opakowanie = 2,
             OPK = Opakowanie,
             TowarPowtarzalny = Opakowanie,

@@ -90,7 +90,9 @@ namespace Forest.Obiekty
         public enum TypWyszukiwaniaEnum
         {
             Wyszukiwanie,
-            Filtr
+            Filtr,
+            // Kinds that the code names besides the ones above.
+            Towar = 2,
         }
     }
 }

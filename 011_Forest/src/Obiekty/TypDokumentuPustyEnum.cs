@@ -17,6 +17,9 @@ namespace Forest.Obiekty
         [EnumName("Faktura")]
         Faktura = 3,
         [EnumName("Faktura uproszczona")]
-        FakturaUproszczona = 4
+        FakturaUproszczona = 4,
+        // Kinds that the code names besides the ones above.
+        ParagonZwykly = 5,
+        RachunekVatWewnetrzny = 6,
     }
 }

@@ -20,6 +20,10 @@ namespace Forest.Obiekty
         /// <summary>
         /// PESEL - numer identyfikacji osobistej
         /// </summary>
-        PESEL
+        PESEL,
+        // Kinds that the code names besides the ones above.
+        NIE = 4,
+        Paragon = 5,
+        VAT = 6,
     }
 }

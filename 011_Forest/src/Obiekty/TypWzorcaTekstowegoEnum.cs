@@ -20,6 +20,13 @@ namespace Forest.Obiekty
         [EnumName("Faktura detaliczna")]
         FSD = 4,
         [EnumName("Faktura uproszczona")]
-        FSU = 5
+        FSU = 5,
+        // Kinds that the code names besides the ones above.
+        DokumentSprzedazyFaktura = 6,
+        DokumentSprzedazyParagon = 7,
+        FakturaUproszczona = 8,
+        NonPragonzn = 9,
+        ParagonWRDA = 10,
+        Pragonzn = 11,
     }
 }

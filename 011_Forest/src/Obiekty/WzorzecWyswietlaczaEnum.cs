@@ -15,5 +15,21 @@ namespace Forest.Obiekty
         PrzedPlatnoscia,
         PoPlatnosci,
         PoPrzelaczeniuDokumentu,
+        // Kinds that the code names besides the ones above.
+        CenaOceniana = 9,
+        DodanoPozycje = 10,
+        IdleMessage = 11,
+        NASLUCH = 12,
+        PoWyborzeKlienta = 13,
+        Powitanie = 14,
+        Pracownik = 15,
+        TrwaPrzyjmowanieDokumentuZwrotuZwrotu = 16,
+        TrwaPrzyjmowanieTowarow = 17,
+        WartoscIlosciCena = 18,
+        Wejscie = 19,
+        WybranyKlient = 20,
+        WyswietleniePozycji = 21,
+        ZakonczonoPrzyjmowanieDokumentuZwrotu = 22,
+        ZmniejszonyDoSygnalizacji = 23,
     }
 }

@@ -12,7 +12,9 @@ namespace Forest.Common
         public enum TypBleduEnum
         {
             Zwykly,
-            Krytyczny
+            Krytyczny,
+            // Kinds that the code names besides the ones above.
+            Logowanie = 2,
         }
 
         private readonly string m_zapytanie;

@@ -17,5 +17,7 @@ namespace Forest.Obiekty.BilansOpakowan
         /// Pozycje dokumentów (pobranie kasowe, sprzedaż, zwrot, przesunięcie)
         /// </summary>
         PozycjeDokumentów = 3,
+        // Kinds that the code names besides the ones above.
+        PrzezAsortyment = 4,
     }
 }

@@ -207,7 +207,14 @@ namespace Forest.Synchronizacja.Wspolne
             po30dniach = 3,
 
             [EnumName("60 dni")]
-            po60dniach = 4
+            po60dniach = 4,
+            // The same values under the other names that the code uses.
+            Nigdy = nigdy,
+            // Kinds that the code names besides the ones above.
+            DweMiesiace = 5,
+            Miesiac = 6,
+            Tydzien = 7,
+            Wczoraj = 8,
         }
 
 
@@ -532,8 +539,20 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("pobierz z wybranymi cechami")]
 				POBIERZ_Z_WYBRANYMI_CECHAMI = 3, 
 				[EnumName("pobierz z zestawu")]
-				POBIERZ_Z_ZESTAWU = 4 
-			} 
+				POBIERZ_Z_ZESTAWU = 4,
+				// Kinds that the code names besides the ones above.
+				Aktywni = 5,
+				Automatyczni = 6,
+				Cechy = 7,
+				Grupa = 8,
+				Grupy = 9,
+				Nic = 10,
+				Reczni = 11,
+				Wszystko = 12,
+				WybraneCechy = 13,
+				WybraneGrupy = 14,
+				Zestaw = 15,
+} 
 
 			UstawieniaSyncKontrahentowEnum m_tryb;
 
@@ -686,8 +705,19 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("pobierz z wybranymi cechami")]
 				POBIERZ_Z_WYBRANYMI_CECHAMI = 3, 
 				[EnumName("pobierz z zestawu")]
-				POBIERZ_Z_ZESTAWU = 4 
-			} 
+				POBIERZ_Z_ZESTAWU = 4,
+				// Kinds that the code names besides the ones above.
+				Aktywne = 5,
+				Cechy = 6,
+				Grupa = 7,
+				Grupowanie = 8,
+				Grupy = 9,
+				Zestaw = 10,
+				jeden = 11,
+				lista_atrybuty = 12,
+				lista_grupy = 13,
+				wszystkie = 14,
+} 
 
 			UstawieniaSyncTowarowEnum m_tryb;
 
@@ -843,7 +873,9 @@ namespace Forest.Synchronizacja.Wspolne
                 [EnumName("Nie importuj")]
                 NieImportuj = 0,
                 [EnumName("Pozycje przychodujące jako PW")]
-                PozycjeDodatnieJakoPW = 1
+                PozycjeDodatnieJakoPW = 1,
+                // Kinds that the code names besides the ones above.
+                ImportujPozycjeUjemne = 2,
             }
 			AutomatyczneZatwierdzanie m_automatyczneZatwierdzanieDokumentow;
 			bool m_PZa;
@@ -1167,8 +1199,11 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("Zamień na gotówkę")]
 				ZAMIEN_NA_GOTOWKE = 0,
 				[EnumName("Zamień na płatność kredytem")]
-				CENTRUM_RATALNE = 1
-			}
+				CENTRUM_RATALNE = 1,
+				// Kinds that the code names besides the ones above.
+				Brutto = 2,
+				Paragon = 3,
+}
 
 			public enum EksportSprzedazyStanyMagEnum
 			{
@@ -1183,8 +1218,13 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("Liczba dni")]
 				LICZBA_DNI = 0,
 				[EnumName("Pozycja ze słownika terminów")]
-				FORMA_POWIAZANA = 1
-			} 
+				FORMA_POWIAZANA = 1,
+				// Kinds that the code names besides the ones above.
+				Form = 2,
+				FormaPlatnosci = 3,
+				Inny = 4,
+				StaleDni = 5,
+} 
 
 			/// <summary>
 			/// BRAK does not mean "no grouping". It means grouping everything into two summary
@@ -1199,8 +1239,11 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("Grupuj wg kasy")]
 				KASA = 1,
 				[EnumName("Grupuj wg kasy i wystawiającego")]
-				USER = 2
-			}
+				USER = 2,
+				// Kinds that the code names besides the ones above.
+				GrupujPoKasie = 3,
+				GrupujPoKasieIPoSamochodzie = 4,
+}
 			#endregion
 
 

@@ -27,7 +27,12 @@ namespace Forest.Urzadzenia.ObiektyUstawien
             [EnumName("sprzedaż")]
             POS,
             [EnumName("zarządzanie")]
-            SOS
+            SOS,
+            // Kinds that the code names besides the ones above.
+            Drukarnia = 2,
+            PO = 3,
+            StanowiskoPos = 4,
+            WagaTowarowa = 5,
         }
         private int m_Id;
         private string m_Nazwa;
@@ -1117,7 +1122,12 @@ WzorzecZwrot= value.WzorzecZwrot;
             [EnumName("zamknij program")]
             ZamkniecieProgramu,
             [EnumName("(tak jak dla systemu)")]
-            TakJakDlaSystemu
+            TakJakDlaSystemu,
+            // Kinds that the code names besides the ones above.
+            BrakUstawienia = 3,
+            Nie = 4,
+            Pytaj = 5,
+            Tak = 6,
         }
 
         [DefaultValue(null)]
