@@ -363,6 +363,14 @@ namespace Forest.Obiekty
 
         #region MULTIKAS - 3.4.3.0
 
+        /// <summary>
+        /// The sync state as the duplicate and not-synchronised marks are written to the database.
+        /// </summary>
+        public enum EnumStatusSynchronizacji
+        {
+            NieSynchronizowany = SyncStatusEnum.do_synchronizacji,
+            Zdublowany = 5
+        }
         public enum SyncStatusEnum
         {
             do_synchronizacji = 0,
@@ -1053,11 +1061,11 @@ namespace Forest.Obiekty
         public enum StanFiskalizacjiDokumentuEnum { BladFiskalizacji, Zafiskalizowany, NieDotyczy,
         // Kinds that the code names besides the ones above.
         Bezpowrotnie = 3,
-        Brak = 4,
-        BrakFiskalizacji = 5,
+        Brak = NieDotyczy,
+        BrakFiskalizacji = BladFiskalizacji,
         FiskalizacjaOczekujaca = 6,
-        FiskalizacjaPrzeprowadzona = 7,
-        Fiskalizowany = 8,
+        FiskalizacjaPrzeprowadzona = Zafiskalizowany,
+        Fiskalizowany = Zafiskalizowany,
         Fiskalny = 9,
         NieFiskalizowany = 10,
         Niezatwierdzony = 11,

@@ -10,6 +10,14 @@ namespace Forest.Obiekty
 	public class DokumentMagazynowy : MiviNor.IIdentyfikowalny, IComparable, IMemento
 	{
 		/// <summary>
+		/// The sync state as the duplicate and not-synchronised marks are written to the database.
+		/// </summary>
+		public enum EnumStatusSynchronizacji
+		{
+		    NieSynchronizowany = SyncStatusEnum.doSynchronizacji,
+		    Zdublowany = 5
+		}
+		/// <summary>
 		/// Typ wyliczeniowy określający aktualny status synchronizacji dokumentu   
 		/// </summary>
 		public enum SyncStatusEnum

@@ -403,7 +403,10 @@ namespace Forest.Obiekty
     {
       Brak,
       PobieranieZeZdarzeniem,
-      PobieranieBezZdarzen
+      PobieranieBezZdarzen,
+      // The same states under the other names that the code uses.
+      NieTrwa = Brak,
+      Trwa = PobieranieZeZdarzeniem
     }
 
     /// <summary>

@@ -37,6 +37,20 @@ namespace Forest.Obiekty
     [TypeConverter(typeof(NumeracjaDokumentuConverter))]
     public class NumeracjaDokumentu : IMemento
     {
+        /// <summary>
+        /// Document kinds as numbering keeps them: sales kinds under their TypDokumentuEnum codes,
+        /// warehouse kinds (Magazynowy) under their DokumentMagazynowyEnum codes.
+        /// </summary>
+        public enum TypEnum
+        {
+            FV = Dokument.TypDokumentuEnum.Faktura,
+            KF = Dokument.TypDokumentuEnum.Korekta,
+            PZ = DokumentMagazynowyEnum.PZ,
+            PZa = DokumentMagazynowyEnum.PZa,
+            PW = DokumentMagazynowyEnum.PW,
+            RW = DokumentMagazynowyEnum.RW
+        }
+
         private int m_typDokumentu;
         private Boolean m_magazynowy;
         private String m_nazwaTypuDokumentu;
