@@ -55,7 +55,19 @@ namespace Forest.Obiekty
             /// Płatność dowolna zapłata poza POSem.
             /// </summary>
             [EnumName("Przelew")]
-            Przelew
+            Przelew,
+            // The same values under the other names that the code uses.
+            Gotowka = Gotówka,
+            KartaCredit = Karta,
+            KartaDebit = Karta,
+            PL_GOTOWKA = Gotówka,
+            PL_KARTA = Karta,
+            PL_PRZELEW = Przelew,
+            karta_platnicza = Karta,
+            odroczony = KredytKupiecki,
+            rata = Kredyt,
+            // Kinds that the code names besides the ones above.
+            Przelewy24 = 6,
         }
         /// <summary>
         /// Eksport sprzedaży BON.
@@ -99,7 +111,10 @@ namespace Forest.Obiekty
             /// Powiazana z ustawien forma platnosci.
             /// </summary>
             [EnumName("Powiąż z terminem ze słownika z systemu handlowego")]
-            FORMA_POWIAZANA
+            FORMA_POWIAZANA,
+            // Kinds that the code names besides the ones above.
+            TerminLiczbaDni = 3,
+            Zewnetrzny = 4,
         }
         /// <summary>
         /// Wielkość kontrolki z wyborem nominałów, odnosi się do wszystkich form płatności.
@@ -120,7 +135,10 @@ namespace Forest.Obiekty
             /// Wybór kwot zwiększającą się krokowo.
             /// </summary>
             [EnumName("Krokowo")]
-            Krokowo
+            Krokowo,
+            // Kinds that the code names besides the ones above.
+            Mnoznik = 3,
+            Nominal = 4,
         }
         /// <summary>
         /// Jeden nominał wraz z ilością.
@@ -386,18 +404,18 @@ namespace Forest.Obiekty
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["FormaPlatnosciZewn"].Attributes[typeof(BrowsableAttribute)];
             // The linked external payment form is shown for: a voucher exported as instalment
             // credit, a card, merchant credit linked to the trading-system term, and credit.
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, ((m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon && m_bonEnum == EksportSprzedazyBONEnum.CENTRUM_RATALNE) || m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Karta || (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.FORMA_POWIAZANA) ||m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Kredyt));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, ((m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon && m_bonEnum == EksportSprzedazyBONEnum.CENTRUM_RATALNE) || m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Karta || (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.FORMA_POWIAZANA) ||m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Kredyt));
 
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["BonEnum"].Attributes[typeof(BrowsableAttribute)];
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.Bon));
 
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["TerminDni"].Attributes[typeof(BrowsableAttribute)];
             // The number of days is shown only for merchant credit with a user-defined number of
             // days.
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.LICZBA_DNI));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki && m_kredytForma == KredytKupieckiEnum.LICZBA_DNI));
 
             Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["KredytForma"].Attributes[typeof(BrowsableAttribute)];
-            Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki));
+            Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki));
 
             DisplayName = (DisplayNameAttribute)TypeDescriptor.GetProperties(GetType())["FormaPlatnosciZewn"].Attributes[typeof(DisplayNameAttribute)];
             // For merchant credit, the same property holds the linked term, so only its label
@@ -965,7 +983,7 @@ namespace Forest.Obiekty
 		{
 			ReadOnlyAttribute Attr;
 			Attr = (ReadOnlyAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["Waluta"].Attributes[typeof(ReadOnlyAttribute)];
-			Attr.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, !tak);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, !tak);
 		}
 		/// <summary>
 		/// Type-wide, like WalutaEdytowalna: it shows or hides the amount fields for all forms at
@@ -975,11 +993,11 @@ namespace Forest.Obiekty
 		{
 			BrowsableAttribute Attr;
 			Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["Kwota"].Attributes[typeof(BrowsableAttribute)];
-			Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
 			Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["KwotaString"].Attributes[typeof(BrowsableAttribute)];
-			Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
 			Attr = (BrowsableAttribute)TypeDescriptor.GetProperties(typeof( FormaPlatnosci ))["KwotaResztyString"].Attributes[typeof(BrowsableAttribute)];
-			Attr.GetType().GetField("browsable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
+			Attr.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Attr, pokaz);
 		}
 
         /// <summary>
