@@ -130,7 +130,8 @@ namespace Forest.Licencje
 						cmd.CommandType = CommandType.StoredProcedure;
 						cmd.Parameters.AddWithValue("@nazwaBazy", nazwaBazy);
 						cmd.Parameters.AddWithValue("@nazwaAplikacji", NazwaAplikacjiStanowiska);
-						uruchomione = Convert.ToInt32(cmd.ExecuteScalar());
+						uruchomione = Convert.ToInt32(cmd.ExecuteScalar()
+							?? throw new LicencjaException(ProceduraLiczbaStanowisk + " nie podała liczby uruchomionych stanowisk."));
 					}
 
 					if (uruchomione > dozwolone)
