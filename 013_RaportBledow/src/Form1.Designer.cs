@@ -65,7 +65,7 @@ namespace RaportBledow
 			this.forestPanel1.Controls.Add(this.c_anuluj);
 			this.forestPanel1.Controls.Add(this.c_ok);
 			this.forestPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.forestPanel1.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.brak;
+			this.forestPanel1.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.Brak;
 			this.forestPanel1.DotykPogrubienieRamkiPoKliknieciu = -1;
 			this.forestPanel1.KatRysowania = 90;
 			this.forestPanel1.Kolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(228)))), ((int)(((byte)(226)))), ((int)(((byte)(202)))));
@@ -79,7 +79,7 @@ namespace RaportBledow
 			this.forestPanel1.Location = new System.Drawing.Point(0, 0);
 			this.forestPanel1.Margin = new System.Windows.Forms.Padding(0);
 			this.forestPanel1.Name = "forestPanel1";
-			this.forestPanel1.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.forestPanel1.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.forestPanel1.Podswietlony = false;
 			this.forestPanel1.PodswietlonyKolor1 = System.Drawing.Color.Orange;
 			this.forestPanel1.PodswietlonyKolor2 = System.Drawing.Color.Orange;
@@ -104,7 +104,7 @@ namespace RaportBledow
 			this.c_tlo.Controls.Add(this.c_linia);
 			this.c_tlo.Controls.Add(this.forestLabel3);
 			this.c_tlo.Controls.Add(this.c_info);
-			this.c_tlo.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.brak;
+			this.c_tlo.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.Brak;
 			this.c_tlo.DotykPogrubienieRamkiPoKliknieciu = -1;
 			this.c_tlo.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
 			this.c_tlo.KatRysowania = 90;
@@ -119,7 +119,7 @@ namespace RaportBledow
 			this.c_tlo.Location = new System.Drawing.Point(0, 0);
 			this.c_tlo.Margin = new System.Windows.Forms.Padding(0);
 			this.c_tlo.Name = "c_tlo";
-			this.c_tlo.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.c_tlo.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.c_tlo.Podswietlony = false;
 			this.c_tlo.PodswietlonyKolor1 = System.Drawing.Color.Orange;
 			this.c_tlo.PodswietlonyKolor2 = System.Drawing.Color.Orange;
@@ -141,7 +141,7 @@ namespace RaportBledow
 			this.c_linia.Cien = 0;
 			this.c_linia.CienKolor1 = System.Drawing.Color.DimGray;
 			this.c_linia.CienKolor2 = System.Drawing.Color.DarkGray;
-			this.c_linia.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.brak;
+			this.c_linia.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.Brak;
 			this.c_linia.DotykPogrubienieRamkiPoKliknieciu = -1;
 			this.c_linia.KatRysowania = 0;
 			this.c_linia.Kolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(223)))), ((int)(((byte)(227)))));
@@ -155,7 +155,7 @@ namespace RaportBledow
 			this.c_linia.Location = new System.Drawing.Point(5, 37);
 			this.c_linia.Margin = new System.Windows.Forms.Padding(0);
 			this.c_linia.Name = "c_linia";
-			this.c_linia.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.c_linia.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.c_linia.Podswietlony = false;
 			this.c_linia.PodswietlonyKolor1 = System.Drawing.Color.Orange;
 			this.c_linia.PodswietlonyKolor2 = System.Drawing.Color.Orange;
@@ -188,7 +188,7 @@ namespace RaportBledow
 			this.forestLabel3.TekstKolor = System.Drawing.Color.Black;
 			this.forestLabel3.TekstZaznaczonyKolor = System.Drawing.Color.White;
 			this.forestLabel3.Text = "Zgłoś problem";
-			this.forestLabel3.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Left;
+			this.forestLabel3.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Lewo;
 			this.forestLabel3.Zaznaczona = false;
 			this.forestLabel3.ZnakMaski = '•';
 			// 
@@ -214,7 +214,7 @@ namespace RaportBledow
 			this.c_info.TekstKolor = System.Drawing.Color.Black;
 			this.c_info.TekstZaznaczonyKolor = System.Drawing.Color.White;
 			this.c_info.Text = resources.GetString("c_info.Text");
-			this.c_info.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Left;
+			this.c_info.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Lewo;
 			this.c_info.Zaznaczona = false;
 			this.c_info.ZnakMaski = '•';
 			// 
@@ -232,7 +232,7 @@ namespace RaportBledow
 			this.forestPanel3.Controls.Add(this.forestPanel4);
 			this.forestPanel3.Controls.Add(this.forestPanel2);
 			this.forestPanel3.Controls.Add(this.forestLabel11);
-			this.forestPanel3.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.brak;
+			this.forestPanel3.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.Brak;
 			this.forestPanel3.DotykPogrubienieRamkiPoKliknieciu = -1;
 			this.forestPanel3.KatRysowania = 90;
 			this.forestPanel3.Kolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(238)))), ((int)(((byte)(237)))), ((int)(((byte)(228)))));
@@ -246,7 +246,7 @@ namespace RaportBledow
 			this.forestPanel3.Location = new System.Drawing.Point(9, 127);
 			this.forestPanel3.Margin = new System.Windows.Forms.Padding(0);
 			this.forestPanel3.Name = "forestPanel3";
-			this.forestPanel3.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.forestPanel3.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.forestPanel3.Podswietlony = false;
 			this.forestPanel3.PodswietlonyKolor1 = System.Drawing.Color.Orange;
 			this.forestPanel3.PodswietlonyKolor2 = System.Drawing.Color.Orange;
@@ -279,7 +279,7 @@ namespace RaportBledow
 			this.forestLabel2.TekstKolor = System.Drawing.Color.Black;
 			this.forestLabel2.TekstZaznaczonyKolor = System.Drawing.Color.White;
 			this.forestLabel2.Text = "Twój adres e-mail:";
-			this.forestLabel2.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Left;
+			this.forestLabel2.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Lewo;
 			this.forestLabel2.Zaznaczona = false;
 			this.forestLabel2.ZnakMaski = '•';
 			// 
@@ -293,7 +293,7 @@ namespace RaportBledow
 			this.forestPanel4.CienKolor1 = System.Drawing.Color.Black;
 			this.forestPanel4.CienKolor2 = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
 			this.forestPanel4.Controls.Add(this.c_email);
-			this.forestPanel4.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.brak;
+			this.forestPanel4.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.Brak;
 			this.forestPanel4.DotykPogrubienieRamkiPoKliknieciu = -1;
 			this.forestPanel4.KatRysowania = 90;
 			this.forestPanel4.Kolor1 = System.Drawing.Color.White;
@@ -307,7 +307,7 @@ namespace RaportBledow
 			this.forestPanel4.Location = new System.Drawing.Point(12, 244);
 			this.forestPanel4.Margin = new System.Windows.Forms.Padding(0);
 			this.forestPanel4.Name = "forestPanel4";
-			this.forestPanel4.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.forestPanel4.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.forestPanel4.Podswietlony = false;
 			this.forestPanel4.PodswietlonyKolor1 = System.Drawing.Color.Orange;
 			this.forestPanel4.PodswietlonyKolor2 = System.Drawing.Color.Orange;
@@ -344,7 +344,7 @@ namespace RaportBledow
 			this.forestPanel2.CienKolor1 = System.Drawing.Color.Black;
 			this.forestPanel2.CienKolor2 = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
 			this.forestPanel2.Controls.Add(this.c_opis);
-			this.forestPanel2.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.brak;
+			this.forestPanel2.DotykObrazKlawiatury = MiviNor.ForestPanel.ObrazKlawiaturyEnum.Brak;
 			this.forestPanel2.DotykPogrubienieRamkiPoKliknieciu = -1;
 			this.forestPanel2.KatRysowania = 90;
 			this.forestPanel2.Kolor1 = System.Drawing.Color.White;
@@ -358,7 +358,7 @@ namespace RaportBledow
 			this.forestPanel2.Location = new System.Drawing.Point(12, 25);
 			this.forestPanel2.Margin = new System.Windows.Forms.Padding(0);
 			this.forestPanel2.Name = "forestPanel2";
-			this.forestPanel2.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.forestPanel2.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.forestPanel2.Podswietlony = false;
 			this.forestPanel2.PodswietlonyKolor1 = System.Drawing.Color.Orange;
 			this.forestPanel2.PodswietlonyKolor2 = System.Drawing.Color.Orange;
@@ -406,7 +406,7 @@ namespace RaportBledow
 			this.forestLabel11.TekstKolor = System.Drawing.Color.Black;
 			this.forestLabel11.TekstZaznaczonyKolor = System.Drawing.Color.White;
 			this.forestLabel11.Text = "Opis błędu:";
-			this.forestLabel11.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Left;
+			this.forestLabel11.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Lewo;
 			this.forestLabel11.Zaznaczona = false;
 			this.forestLabel11.ZnakMaski = '•';
 			// 
@@ -438,7 +438,7 @@ namespace RaportBledow
 			this.c_anuluj.Multiline = false;
 			this.c_anuluj.Name = "c_anuluj";
 			this.c_anuluj.NowaLokalizacjaSkrotu = null;
-			this.c_anuluj.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.c_anuluj.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.c_anuluj.PokazujPrzyciskZwiekszony = false;
 			this.c_anuluj.PosiadaFocus = true;
 			this.c_anuluj.PowiekszajFontPoKliknieciu = true;
@@ -448,12 +448,12 @@ namespace RaportBledow
 			this.c_anuluj.Size = new System.Drawing.Size(76, 64);
 			this.c_anuluj.SkalujZdjecie = true;
 			this.c_anuluj.Skrot = "Esc";
-			this.c_anuluj.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.zwykly;
+			this.c_anuluj.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Zwykly;
 			this.c_anuluj.TabIndex = 45;
 			this.c_anuluj.TabStop = false;
 			this.c_anuluj.Text = "Anuluj";
 			this.c_anuluj.WymuszajOdswiezanie = false;
-			this.c_anuluj.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Center;
+			this.c_anuluj.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Srodek;
 			this.c_anuluj.WyswietlajTylkoZdjecieZamiastTekstu = false;
 			this.c_anuluj.Zainicjowana = false;
 			this.c_anuluj.ZaznaczonyKolorFont = System.Drawing.Color.White;
@@ -491,7 +491,7 @@ namespace RaportBledow
 			this.c_ok.Multiline = false;
 			this.c_ok.Name = "c_ok";
 			this.c_ok.NowaLokalizacjaSkrotu = null;
-			this.c_ok.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.pionowy;
+			this.c_ok.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
 			this.c_ok.PokazujPrzyciskZwiekszony = false;
 			this.c_ok.PosiadaFocus = true;
 			this.c_ok.PowiekszajFontPoKliknieciu = true;
@@ -501,12 +501,12 @@ namespace RaportBledow
 			this.c_ok.Size = new System.Drawing.Size(126, 64);
 			this.c_ok.SkalujZdjecie = true;
 			this.c_ok.Skrot = "";
-			this.c_ok.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.zwykly;
+			this.c_ok.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Zwykly;
 			this.c_ok.TabIndex = 43;
 			this.c_ok.TabStop = false;
 			this.c_ok.Text = "Wyślij";
 			this.c_ok.WymuszajOdswiezanie = false;
-			this.c_ok.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Center;
+			this.c_ok.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Srodek;
 			this.c_ok.WyswietlajTylkoZdjecieZamiastTekstu = false;
 			this.c_ok.Zainicjowana = false;
 			this.c_ok.ZaznaczonyKolorFont = System.Drawing.Color.White;
