@@ -6,7 +6,7 @@ using System.IO;
 using Forest.Synchronizator;
 using Forest.Common;
 using Forest.Common.DB;
-using Forest.Licencje.DostawcaManageraLicencji;
+using static Forest.Licencje.DostawcaManageraLicencji;
 
 namespace Synchronizator.Serwis
 {

@@ -16,7 +16,7 @@ using Forest.Common;
 using Forest.Common.DB;
 using Forest.Common.XML;
 using Synchronizator.Kontroler.Obiekty;
-using Forest.Licencje.DostawcaManageraLicencji;
+using static Forest.Licencje.DostawcaManageraLicencji;
 using Forest.Licencje;
 
 namespace Synchronizator.Serwis

@@ -63,5 +63,10 @@ namespace ZenleZa {
         gtaDokFinTypRozKursDodat = 45,
 
         gtaDokFinTypRozKursUjemn = 46,
+
+        // The cash documents in cash (cash in, cash out) are the KP and KW documents.
+        gtaDokKasPrzychodowyGotowka = 17,
+
+        gtaDokKasRozchodowyGotowka = 18,
     }
 }

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 
-namespace Forest.Synchronizator
+namespace Forest.Common
 {
     /// <summary>
     /// Measures how long the steps of a sync run take. Resetuj starts a new run,
@@ -50,9 +50,9 @@ namespace Forest.Synchronizator
     }
 
     /// <summary>
-    /// One running measurement of the Czasomierz.
+    /// One running measurement of the Czasomierz; disposing it ends it.
     /// </summary>
-    public class Uchwyt
+    public class Uchwyt : IDisposable
     {
         private readonly Stopwatch m_stoper = Stopwatch.StartNew();
 
@@ -71,6 +71,11 @@ namespace Forest.Synchronizator
         public void Zakoncz()
         {
             m_stoper.Stop();
+        }
+
+        public void Dispose()
+        {
+            Zakoncz();
         }
     }
 }

@@ -10,7 +10,6 @@ using Forest.Synchronizacja.Wspolne;
 using Forest.Obiekty;
 using System.Reflection;
 using ZenleZa.Mox.ExternalLauncher;
-using ZenleZa.Mox.ExternalLauncher.Options;
 using Forest.Synchronizator.Sfera;
 
 namespace Forest.Synchronizator

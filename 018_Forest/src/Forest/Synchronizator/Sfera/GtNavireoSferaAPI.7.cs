@@ -5,9 +5,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Forest.Synchronizator.Interfejsy;
 using System.Reflection;
-using Forest.Licencje.DostawcaManageraLicencji;
+using static Forest.Licencje.DostawcaManageraLicencji;
 using Forest.Licencje;
 using Forest.Synchronizacja.Wspolne;
+using ZenleZa;
 
 namespace Forest.Synchronizator.Sfera
 {

@@ -8,8 +8,6 @@ using Forest.Common.DB;
 using Forest.Synchronizator.Interfejsy;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Obiekty;
-using isCommon = Forest.Synchronizacja.Sfera.Common;
-using isWidocznosc = Forest.Synchronizacja.Sfera.Common.WidocznoscKontrolek;
 using log4net;
 using System.Linq;
 #endregion

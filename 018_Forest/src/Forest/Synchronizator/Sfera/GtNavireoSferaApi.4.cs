@@ -1,4 +1,4 @@
-using Forest.Licencje.DostawcaManageraLicencji;
+using static Forest.Licencje.DostawcaManageraLicencji;
 using Forest.Obiekty;
 using Forest.Synchronizator.Interfejsy;
 using ZenleZa;
@@ -19,7 +19,7 @@ namespace Forest.Synchronizator.Sfera
                 return;
 
             //Pobranie wersji z menedżera licencji
-            bool wersjaSprinta = DostawcaMenadzeraLicencji.ManagerLicencji.WersjaSprinta == WersjaSprintaEnum.Mox;
+            bool wersjaSprinta = Licencje.DostawcaManageraLicencji.ManagerLicencji.WersjaSprinta == Licencje.WersjaSprintaEnum.Mox;
 
             ZenleZa.Kontrahent kontrahent = null;
             try
