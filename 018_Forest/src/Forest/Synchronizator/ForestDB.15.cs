@@ -1,5 +1,6 @@
 using Forest.Common;
 using Forest.Obiekty;
+using DB = Forest.Common.DB;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

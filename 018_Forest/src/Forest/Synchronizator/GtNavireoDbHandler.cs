@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using static Forest.Common.SystemZewnetrzny;
-using static Forest.Synchronizator.PolaMetadanych;
 
 namespace Forest.Synchronizator
 {

@@ -13,7 +13,7 @@ using InsERT.Moria.Dokumenty.Logistyka;
 using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.Sfera;
-using LicencjeForest;
+using Forest.Licencje;
 using System;
 using System.Collections.Generic;
 using System.Data;

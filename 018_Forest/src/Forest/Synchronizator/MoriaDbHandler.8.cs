@@ -9,7 +9,7 @@ using InsERT.Moria.Sfera;
 using ZenleZa.Mox.ObiektyBiznesowe;
 using ZenleZa.Mox.Runtime.Unity;
 using log4net;
-using LicencjeForest;
+using Forest.Licencje;
 using Unity;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,7 @@ using Forest.Synchronizator.Interfejsy;
 using Forest.Synchronizator.Sfera;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Obiekty;
-using LicencjeForest;
+using Forest.Licencje;
 
 namespace Forest.Synchronizator
 {
