@@ -1,11 +1,7 @@
 using Forest.Common;
 using Forest.Common.DB;
-using Forest.Common.DB.Interfaces;
-using Forest.Obiekty.Transport;
 using Forest.Synchronizacja;
 using log4net;
-using Synchronizacja.Wspolne;
-using Synchronizacja.Wspolne.Extensions;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 
