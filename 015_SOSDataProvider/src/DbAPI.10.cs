@@ -3,12 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Forest.Common.BezpieczenstwoApi;
 using Forest.Common.DB;
 using Forest.Obiekty;
-using Forest.Raport2;
 using Forest.Urzadzenia.ObiektyUstawien;
-using Forest.Wydruk2;
 
 namespace SOSDataProvider
 {

@@ -6,9 +6,7 @@ using System.Text;
 using Forest.Common.DB;
 using Forest.Obiekty;
 using log4net;
-using Forest.Obiekty.SOSAPI;
 using Forest.Common;
-using Forest.Common.DTO;
 using Forest.Urzadzenia.ObiektyUstawien;
 
 namespace SOSDataProvider

@@ -7,7 +7,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Forest.Common;
 using Forest.Common.DB;
-using Forest.Obiekty.Dowody;
 
 namespace SOSDataProvider
 {

@@ -1,10 +1,7 @@
 using Forest.Common.DB;
-using Forest.Common.DB.Interfaces;
 using Forest.Obiekty;
 using Forest.Obiekty.BilansOpakowan;
-using Forest.Obiekty.Transport;
 using log4net;
-using Synchronizacja.Wspolne.Enumeratory;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

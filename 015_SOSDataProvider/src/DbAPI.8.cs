@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Data;
 using Forest.Common.DB;
 using Forest.Obiekty;
-using Forest.Common.Authorization;
 
 namespace SOSDataProvider
 {

@@ -6,21 +6,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using Forest.Common.DB;
-using Forest.EdycjaWydrukow.Podglad;
-using Forest.EDITOR.FiskalnaObiekty;
-using Forest.EDITOR.Helpers;
-using Forest.EDITOR.Obiekty.PrzenoszMM;
-using Forest.EDITOR.Podglady;
-using Forest.Licencjowanie;
-using Forest.Licencjowanie.Request;
 using Forest.Obiekty;
-using Forest.Papier;
-using Forest.Licencjowanie.Response;
 using Forest.Common;
-using Forest.Common.Extensions.DataReader;
-using Forest.Common.Extensions.SqlParameterCollection;
 using Forest.Urzadzenia.ObiektyUstawien;
-using Forest.Common.Extensions.DataRow;
 
 #endregion
 

@@ -10,9 +10,8 @@ using Forest.Wydruki.BazaDanych;
 using Forest.Wydruki.BazaDanych.SqlServer;
 using System.Text.RegularExpressions;
 using Forest.Common.XML;
-using Forest.Common.OpisPliku;
 using Forest.Obiekty;
-using Forest.Licencje.DostawcaManageraLicencji;
+using static Forest.Licencje.DostawcaManageraLicencji;
 using Forest.Licencje;
 
 

@@ -18,8 +18,6 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using Forest.Common.DB;
 using System.Collections.Concurrent;
-using Urzadzenia;
-using Urzadzenia.Licencje;
 
 namespace Forest
 {

@@ -12,8 +12,6 @@ using System.Timers;
 using System.Drawing.Drawing2D;
 using log4net;
 using log4net.Config;
-using Forest.Common.Komunikacja;
-using Urzadzenia.Wspolne;
 
 namespace Forest
 {

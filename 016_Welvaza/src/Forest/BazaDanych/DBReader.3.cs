@@ -6,20 +6,9 @@ using System.IO.Ports;
 using Forest.Obiekty;
 using Forest.Common;
 using Forest.Synchronizacja.Wspolne;
-using Forest.Synchronizacja.Podmioty.PodstawoweDane;
 using static Forest.Synchronizacja.Wspolne.SyncDefinicja;
-using Forest.Synchronizacja.Promocje.PodstawoweDane;
-using Forest.Obiekty.Formy;
-using Forest.Obiekty.Towary;
-using Forest.Obiekty.Podmioty;
-using Forest.Obiekty.Dane;
 using System.Runtime.CompilerServices;
-using Forest.Obiekty.Ceny;
-using Forest.Common.Ustawienia.UstawieniaSklepu;
-using Forest.Obiekty.Ustawienia.Sklep;
-using Forest.Obiekty.Paragony;
 using Forest.Urzadzenia.ObiektyUstawien;
-using static Forest.Synchronizacja.Dane.DaneSync;
 using Forest.Common.DB;
 
 namespace Forest.BazaDanych

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Forest.Obiekty;
 using Forest.Presenter.Base;
-using Forest.Urzadzenia.ObiektyDanych;
 using Forest.Urzadzenia.ObiektyUstawien;
 using System.Windows.Forms;
 using System.ServiceProcess;

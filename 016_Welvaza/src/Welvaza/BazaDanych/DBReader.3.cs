@@ -8,12 +8,10 @@ using System.IO;
 using static Forest.Obiekty.Kontekst;
 using System.Drawing;
 
-using Forest.Obiekty.Kategoria;
+using static Forest.Obiekty.Kategoria;
 using Forest.Ustawienia;
-using Forest.Obiekty.Dzial;
-using Forest.Obiekty.Kontekst.Menu;
-using Forest.Common.HelpersAndExtensions;
-using Forest.Licencje.DostawcaManageraLicencji;
+using static Forest.Obiekty.Dzial;
+using static Forest.Licencje.DostawcaManageraLicencji;
 using Forest.Licencje;
 using Forest.Common.DB;
 

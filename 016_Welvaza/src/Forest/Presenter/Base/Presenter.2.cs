@@ -4,21 +4,14 @@ using MiviNor;
 using Forest.Kontrolki.Final.Inne;
 using Forest.LogikaBiznesowa;
 using Forest.Obiekty;
-using Forest.Obiekty.Raporty;
 using Forest.Ustawienia;
 using Forest.Urzadzenia;
-using Forest.Urzadzenia.Exceptions;
-using WydrukiTekstowe;
 using Timer = System.Timers.Timer;
-using Forest.WydrukiTekstowe.ParserTagow;
 using Forest.Fiskalizacja.Wspolne;
-using Forest.Obiekty.Reklamacje;
 using System.Threading;
 using Forest.WydrukiTekstowe;
-using Forest.WydrukiTekstowe.Commands;
 using System.Linq;
 using System.Net.Sockets;
-using Forest.Obiekty.Raporty.ObrotZakupow;
 
 namespace Forest.Presenter.Base
 {

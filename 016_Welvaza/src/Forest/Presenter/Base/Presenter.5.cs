@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using Common.Diagnostyka;
 using Forest.Fiskalizacja.Wspolne;
 using Forest.Kontrolki.Final.Inne;
 using Forest.LogikaBiznesowa;
 using Forest.Obiekty;
 using static Forest.Obiekty.Kontekst;
-using Urzadzenia.Urzadzenia.WyswietlaczeKlienta;
 using Common.Telemetria;
 
 namespace Forest.Presenter.Base

@@ -6,15 +6,10 @@ using MiviNor;
 using System.Linq;
 using Forest.LogikaBiznesowa;
 using System.Net.Sockets;
-using WydrukiTekstowe;
 using Forest.Kontrolki.Final.Sprzedaz;
-using Wydruki2;
-using Common.Funkcje;
 using Forest.Kontrolki.Final.Bilans;
 using Forest.Kontrolki.Final.Logowanie;
 using Forest.Ustawienia;
-using Forest.Obiekty.Synchronizacja;
-using Forest.Obiekty.RaportDobowyLogika;
 
 namespace Forest.Presenter.Base
 {

@@ -6,24 +6,14 @@ using Forest.Kontrolki.Final.Inne;
 using Forest.Kontrolki.Final.Bilans;
 using MiviNor;
 using Forest.Wydruki;
-using Forest.Wydruki.Final;
 using Forest.Obiekty;
-using Forest.Obiekty.Final.Sprzedaz;
-using Forest.Common.Logowanie;
-using Forest.Urzadzenia.WyjatkiUrzadzen;
 using Forest.Urzadzenia;
 using Forest.Common;
-using Forest.Common.Drukowanie2;
-using Forest.Common.Zapisywanie;
 using System.Data.SqlClient;
 using Forest.LogikaBiznesowa;
 using Forest.ParserRaportow;
-using Forest.Common.Zaglada;
 using Forest.Kontrolki.Final.Sprzedaz;
-using Forest.Common.Parsowanie;
-using Forest.Common.Fonty;
 using System.Diagnostics.Contracts;
-using Forest.Common.Hackius;
 
 namespace Forest.Presenter.Base
 {

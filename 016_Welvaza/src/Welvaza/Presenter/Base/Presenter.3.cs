@@ -12,7 +12,6 @@ using Forest.Obiekty;
 using Forest.Kontrolki.Final.Inne;
 using Forest.Kontrolki.Final.Logowanie;
 using Forest.Kontrolki.Final.Sprzedaz;
-using Forest.Wydruki2;
 using Forest.FormaterTekstowy;
 using Forest.ParserRaportow;
 using System.Globalization;

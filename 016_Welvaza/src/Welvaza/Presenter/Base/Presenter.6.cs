@@ -5,10 +5,9 @@ using System.Windows.Forms;
 
 using Common;
 using Forest;
-using Forest.Drukarka;
 using Forest.Kontrolki;
 using Forest.Obiekty;
-using Forest.Obiekty.ParametrySystemu;
+using static Forest.Obiekty.ParametrySystemu;
 using Forest.Ustawienia;
 using MiviNor;
 using System.Resources;

@@ -11,9 +11,7 @@ using Forest.Common;
 using MiviNor;
 using System.Drawing;
 using Forest.Wydruki;
-using FOREST.ForestWydruki;
 
-using Wydruki2.Interfejs;
 
 namespace Forest.Presenter.Base
 {

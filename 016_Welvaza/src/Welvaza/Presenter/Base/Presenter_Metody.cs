@@ -1,4 +1,3 @@
-using Forest.Fiskalizator.Sprzedaz;
 using Forest.Obiekty;
 using MiviNor;
 using System;

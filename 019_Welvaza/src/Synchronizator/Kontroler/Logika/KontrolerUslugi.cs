@@ -10,7 +10,6 @@ using Forest.Common;
 using Forest.Common.DB;
 using System.ServiceProcess;
 using System.Runtime.Remoting;
-using Forest.Common.DAO.DBCommand;
 using System.Data.SqlClient;
 using Forest.Synchronizacja.Wspolne;
 using Forest.Obiekty;
