@@ -394,8 +394,8 @@ namespace Forest.BazaDanych
                         slownikBilansowe.Add( formaId, new FormaPlatnosciBilans() );
                         slownikBilansowe[formaId].Id = formaId;
                         slownikBilansowe[formaId].Nazwa = dr["FormaPl"].ToString();
-                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString() );
-                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString() );
+                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString(), null, 0 );
+                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString(), null, 0 );
                     }
                     // Plain assignment rather than addition, so if a procedure returns several
                     // rows for one FormaId, only the last row's amounts are kept. The same holds
@@ -419,8 +419,8 @@ namespace Forest.BazaDanych
                         slownikBilansowe.Add( formaId, new FormaPlatnosciBilans() );
                         slownikBilansowe[formaId].Id = formaId;
                         slownikBilansowe[formaId].Nazwa = dr["FormaPl"].ToString();
-                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString() );
-                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString() );
+                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString(), null, 0 );
+                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString(), null, 0 );
                     }
                     // Only these four document types are stored. Rows of any other type are read
                     // and dropped without effect.
@@ -468,8 +468,8 @@ namespace Forest.BazaDanych
                         slownikBilansowe.Add( formaId, new FormaPlatnosciBilans() );
                         slownikBilansowe[formaId].Id = formaId;
                         slownikBilansowe[formaId].Nazwa = dr["FormaPl"].ToString();
-                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString() );
-                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString() );
+                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString(), null, 0 );
+                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString(), null, 0 );
                     }
                     slownikBilansowe[formaId].Zamkniecie = ( Decimal ) dr["Kwota"];
                     slownikBilansowe[formaId].ZamkniecieGlowna = ( Decimal ) dr["KwotaGl"];
@@ -490,8 +490,8 @@ namespace Forest.BazaDanych
                         slownikBilansowe.Add( formaId, new FormaPlatnosciBilans() );
                         slownikBilansowe[formaId].Id = formaId;
                         slownikBilansowe[formaId].Nazwa = dr["FormaPl"].ToString();
-                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString() );
-                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString() );
+                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString(), null, 0 );
+                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString(), null, 0 );
                     }
                     slownikBilansowe[formaId].Roznica = ( Decimal ) dr["Kwota"];
                     slownikBilansowe[formaId].RoznicaGlowna = ( Decimal ) dr["KwotaGl"];
@@ -512,8 +512,8 @@ namespace Forest.BazaDanych
                         slownikBilansowe.Add( formaId, new FormaPlatnosciBilans() );
                         slownikBilansowe[formaId].Id = formaId;
                         slownikBilansowe[formaId].Nazwa = dr["FormaPl"].ToString();
-                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString() );
-                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString() );
+                        slownikBilansowe[formaId].Waluta = new Waluta( dr["Waluta"].ToString(), null, 0 );
+                        slownikBilansowe[formaId].WalutaGlowna = new Waluta( dr["WalutaGl"].ToString(), null, 0 );
                     }
                     slownikBilansowe[formaId].Pobrania = ( Decimal ) dr["Kwota"];
                     slownikBilansowe[formaId].PobraniaGlowna = ( Decimal ) dr["KwotaGl"];

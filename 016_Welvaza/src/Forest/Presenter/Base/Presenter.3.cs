@@ -279,7 +279,7 @@ public partial class Presenter : ForestDialog, IPresenterInterface, IMessageFilt
             if ((Kontekst.KontekstInstance.BiezacyDokument != null) && (Kontekst.KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.FakturaUproszczona) && Kontekst.KontekstInstance.BiezacyDokument.CzyUproszczona)
                 if (!Dokument.CzyMozeBycFakturaUproszczona())
                 {
-                    Kontekst.Dymek.F_pokazDymek(c_sprzedazDialog.PobierzPanelTypu(), Komunikaty.s51, true);
+                    Kontekst.Dymek.F_pokazDymek(c_sprzedazDialog.PobierzPanelTypu(), Komunikaty.s51, true, null);
                     c_sprzedazDialog.ZmienTypDokumentuNaFakture();
                 }
                  

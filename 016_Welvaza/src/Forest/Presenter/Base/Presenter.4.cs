@@ -1,5 +1,6 @@
 using MiviNor;
 using System;
+using Forest.Common.DB;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
@@ -593,7 +594,7 @@ namespace Forest.Presenter.Base
         /// <returns>Lista</returns>
         private List<object> F_zwrocDane(MetodyLogikiEnum funkcja, List<object> argumenty, int interwalBezwladnosci)
         {
-            if (KontekstInstance.TrybDebug) Logger.F_loguj("Zaczynam pobieranie... " + funkcja.ToString());
+            if (Kontekst.TrybDebug) Logger.F_loguj("Zaczynam pobieranie... " + funkcja.ToString());
             // The overload with the extra bool does the real work. This wrapper only closes the
             // progress dialog if it was shown, and logs in debug mode.
             var odpRetz = F_zwrocDane(funkcja, argumenty, interwalBezwladnosci, true);
@@ -604,7 +605,7 @@ namespace Forest.Presenter.Base
                 m_dialogPobieraniaWyswietlony = false;
                 c_pobieranieDialog.F_zamknijDialog();
             }
-            if (KontekstInstance.TrybDebug) Logger.F_loguj("Zakończono pobieranie " + funkcja.ToString());
+            if (Kontekst.TrybDebug) Logger.F_loguj("Zakończono pobieranie " + funkcja.ToString());
             return odpRetz;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using Forest.Common.DB;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
@@ -700,7 +701,7 @@ namespace Forest.Presenter.Base
             }
         }
 
-        private bool CzyIstniejePodmiotZNIPem(List<Podmiot> podmioty, Podmiot nowyPodmiot, bool sprawdzajId)
+        private static bool CzyIstniejePodmiotZNIPem(List<Podmiot> podmioty, Podmiot nowyPodmiot, bool sprawdzajId)
         {
 
             // Dashes are removed before comparing NIP numbers, and a null or empty NIP becomes "".

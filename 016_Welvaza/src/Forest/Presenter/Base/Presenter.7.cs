@@ -341,13 +341,13 @@ namespace Forest.Presenter.Base
                         if (czyMoglbyDrukowac == true)
                             F_wydrukujOstatnioZapisanyDokument();
                         else
-                            Forest.Obiekty.Kontekst.Dymek.F_pokazDymek(c_czas, komunikatBrakuDrukowania, true);
+                            Forest.Obiekty.Kontekst.Dymek.F_pokazDymek(c_czas, komunikatBrakuDrukowania, true, null);
                         break;
                     case Forest.Kontrolki.Final.Inne.WydrukOstatniegoDokumentuDialog.RezultatEnum.Zatwierdz:
                         if(czyMoglbyFiskalizwac == true)
                             F_fiskalizujOstatnioZapisanyDokument();
                         else
-                            Forest.Obiekty.Kontekst.Dymek.F_pokazDymek(c_czas, komunikatBraukFiskalizacji, true);
+                            Forest.Obiekty.Kontekst.Dymek.F_pokazDymek(c_czas, komunikatBraukFiskalizacji, true, null);
                         break;
                     case Forest.Kontrolki.Final.Inne.WydrukOstatniegoDokumentuDialog.RezultatEnum.FiskalizujIDrukuj:
                         // Fiscalise-and-print needs only the 2_02 licence. Registration runs
@@ -358,7 +358,7 @@ namespace Forest.Presenter.Base
                             F_wydrukujOstatnioZapisanyDokument();
                         }
                         else
-                            Forest.Obiekty.Kontekst.Dymek.F_pokazDymek(c_czas, komunikatBraukFiskalizacji, true);
+                            Forest.Obiekty.Kontekst.Dymek.F_pokazDymek(c_czas, komunikatBraukFiskalizacji, true, null);
                         break;
                     // Nic and Anuluj both leave the document untouched.
                     case Forest.Kontrolki.Final.Inne.WydrukOstatniegoDokumentuDialog.RezultatEnum.Nic:

@@ -560,13 +560,14 @@ namespace Forest.Presenter.Base
 
             // Attempt counter passed to each fiscalisation call, starting at 1 on the first pass.
             int deadLoop = 0;
+            Obiekty.StanZafiskalizowaniaDokumentuEnum wynikFiskalizacji;
 
             while(true)
             {
                deadLoop++;
 
                bool drukujIdNabywcy = Obiekty.Kontekst.KontekstInstance.BiezacyDokument.IdNabywcyDrukowany(Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.FiskalizacjaIdNabywcy);
-               Obiekty.StanZafiskalizowaniaDokumentuEnum wynikFiskalizacji = Obiekty.StanZafiskalizowaniaDokumentuEnum.Niefiskalizowany;
+               wynikFiskalizacji = Obiekty.StanZafiskalizowaniaDokumentuEnum.Niefiskalizowany;
 
                try
                {

@@ -10,10 +10,6 @@ namespace Forest.Presenter.Base
     using System.Windows.Forms;
     using Common;
     using MiviNor;
-    using Forest.Drukowanie;
-    using Forest.Formularze.Ankietowe;
-    using Forest.Formularze.Sprzedaz;
-    using Forest.Kontrolki.Final.Baza;
     using Forest.Kontrolki.Final.Inne;
     using Forest.Kontrolki.Final.Sprzedaz;
     using Forest.Ustawienia;

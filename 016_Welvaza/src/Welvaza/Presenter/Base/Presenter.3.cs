@@ -1,4 +1,5 @@
 using System;
+using Forest.Common.DB;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ServiceProcess;

@@ -5,6 +5,7 @@ using Forest.Ustawienia;
 using Forest.Urzadzenia;
 using Forest.Urzadzenia.ObiektyUstawien;
 using System;
+using Forest.Common.DB;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

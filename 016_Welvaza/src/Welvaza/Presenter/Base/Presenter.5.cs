@@ -286,7 +286,7 @@ namespace Forest.Presenter.Base
         {
             if (p == 0) //nowe
             {
-                welvazaPanel5.Visible = true;
+                forestPanel5.Visible = true;
                 c_trwa.Text = string.Empty;
                 c_trwa.Visible = true;
             }

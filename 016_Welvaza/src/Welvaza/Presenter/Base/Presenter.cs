@@ -558,7 +558,7 @@ namespace Forest.Presenter.Base
                 Bitmap zrzut = Funkcje.F_zwrocZdjecieKontrolki(c_aktywnyDialog);
                 // Only the left panel plus four pixels of width is cut from the snapshot, so the
                 // customer sees the sales panel only.
-                zrzut = Funkcje.F_wytnijObrazek(zrzut, welvazaSplitPanel1.Panel1.Width + 4, this.Height, 0, 0);
+                zrzut = Funkcje.F_wytnijObrazek(zrzut, forestSplitPanel1.Panel1.Width + 4, this.Height, 0, 0);
                 c_drugiEkran.Zdjecie = zrzut;
             }
         }

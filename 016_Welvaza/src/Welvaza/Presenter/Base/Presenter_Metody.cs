@@ -144,7 +144,7 @@ namespace Forest.Presenter.Base
                 else
                 {
                     string blad = Licencje.DostawcaManageraLicencji.ManagerLicencji.BrakUprawnienDoWersjiKomunikat(Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString, Licencje.NumerWersji.Id_Wersja_1_10, "usuwania wszystkich rabatów z dokumentu", true).Replace(Environment.NewLine, " ");
-                    Kontekst.Dymek.F_pokazDymek(c_czas, blad, true);
+                    Kontekst.Dymek.F_pokazDymek(c_czas, blad, true, null);
                 }
             }
         }

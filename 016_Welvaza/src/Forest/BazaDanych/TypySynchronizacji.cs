@@ -1,0 +1,18 @@
+namespace Forest.BazaDanych
+{
+    /// <summary>
+    /// Rodzaj obiektu, którego zestaw identyfikatorów przekazuje się procedurze "zwrocnazwyzid".
+    /// </summary>
+    public enum TypObiektuSynchronizacji
+    {
+        Podmiot = 1
+    }
+
+    /// <summary>
+    /// Zestaw identyfikatorów przekazywany procedurze "zwrocnazwyzid".
+    /// </summary>
+    public enum TypZestawuDanychSync
+    {
+        IdyGrupyKontrahentow = 1
+    }
+}
