@@ -410,7 +410,7 @@ namespace SOSDataProvider
                 ret.Bank = reader["BankPodmiotu"].ToString();
                 ret.EmailPodmiot = reader["EmailPodmiotu"].ToString();
                 ret.Regon = reader["RegonPodmiotu"].ToString();
-                ret.AdresPodmiotu = new Adres();
+                ret.AdresPodmiotu = new Forest.Obiekty.Adres();
                 ret.AdresPodmiotu.Telefon = GetString(reader["TelefonPodmiotu"]);
                 ret.AdresPodmiotu.Faks = GetString(reader["FaksPodmiotu"]);
                 // A NULL address id becomes null rather than throwing on the cast.

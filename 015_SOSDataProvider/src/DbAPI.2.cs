@@ -349,9 +349,9 @@ namespace SOSDataProvider
                     while (reader.Read())
                     {
                         if ((int)reader["Wlaczone"] == 1)
-                            u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                            u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                         else
-                            u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                            u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                     }
                     reader.Close();
                     reader.Dispose();
@@ -367,7 +367,7 @@ namespace SOSDataProvider
                     u.Uprawnienia.UprawnieniaDodane = new List<Uprawnienie>();
                     while (reader.Read())
                     {
-                        u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                        u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                     }
                     reader.Close();
                     reader.Dispose();
@@ -674,9 +674,9 @@ namespace SOSDataProvider
                 while (reader.Read())
                 {
                     if ((int)reader["Wlaczone"] == 1)
-                        u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                        u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                     else
-                        u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                        u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                 }
                 reader.Close();
                 reader.Dispose();
@@ -692,7 +692,7 @@ namespace SOSDataProvider
                 u.Uprawnienia.UprawnieniaDodane = new List<Uprawnienie>();
                 while (reader.Read())
                 {
-                    u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                    u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                 }
                 reader.Close();
                 reader.Dispose();

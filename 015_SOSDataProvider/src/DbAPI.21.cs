@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 using System.Net;
 using System.Text;
 using System.Xml;
-using TypDokumentu = Synchronizacja.Wspolne.TypDokumentu;
 
 namespace SOSDataProvider
 {

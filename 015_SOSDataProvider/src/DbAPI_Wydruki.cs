@@ -3,7 +3,7 @@
 using System; using System.Collections.Generic; using System.Data; using System.Data.SqlClient;
 using System.Text; using System.IO; using Forest.Common.DB; using System.Linq;
 using Forest.Common;
-using Forest.Obiekty; using Forest.Logger.Klasy; using Forest.Logger;
+using Forest.Obiekty;
 
 #endregion
 
@@ -639,7 +639,7 @@ namespace SOSDataProvider
                 dbConnection = new SqlConnection(this.m_baza.ConnectionString);
                 dbConnection.Open();
 
-                procName = this.m_zapytaniaHandler.F_zwrocZapytanie("pobraniekasowenominaly").Tresc;
+                procName = m_zapytaniaHandler.F_zwrocZapytanie("pobraniekasowenominaly").Tresc;
                 cmd = new SqlCommand(procName, dbConnection);
                 cmd.CommandType = CommandType.StoredProcedure;
 

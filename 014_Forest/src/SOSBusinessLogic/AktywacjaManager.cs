@@ -74,7 +74,7 @@ namespace SOSBusinessLogic
 
             daneRejestracji.Uzytkownik = new DaneUzytkownika();
 
-            Adres adres = new Adres();
+            Forest.Licencje.Adres adres = new Forest.Licencje.Adres();
             adres.Ulica = biznesoweDaneRejestracji.Ulica;
             adres.Wojewodztwo = biznesoweDaneRejestracji.Wojewodztwo;
             adres.Miasto = biznesoweDaneRejestracji.Miasto;
@@ -83,7 +83,7 @@ namespace SOSBusinessLogic
             adres.Fax = biznesoweDaneRejestracji.Fax;
             adres.Telefon = biznesoweDaneRejestracji.Telefon;
 
-            daneRejestracji.Uzytkownik.Adresy = new Adres[] { adres };
+            daneRejestracji.Uzytkownik.Adresy = new Forest.Licencje.Adres[] { adres };
 
             daneRejestracji.IdProgramu = (byte)DaneLicencyjneGT.NrForesta;
             daneRejestracji.IdWersji = (byte)NumerWersji.Aktualna.IdWersji;
@@ -128,14 +128,14 @@ namespace SOSBusinessLogic
                 , uprawnienieTelefon
                 ,uprawnienieSms};
 
-            Pracownik pracownik = new Pracownik() 
+            Forest.Licencje.Pracownik pracownik = new Forest.Licencje.Pracownik() 
             {
                 Domyslny = true,
                 Imie = biznesoweDaneRejestracji.ImiePracownika,
                 Nazwisko = biznesoweDaneRejestracji.NazwiskoPracownika,                    
                 Typ = TypPracownika.TypOsoba
             };
-            daneRejestracji.Uzytkownik.Pracownicy = new Pracownik[]{pracownik};
+            daneRejestracji.Uzytkownik.Pracownicy = new Forest.Licencje.Pracownik[]{pracownik};
 
             return daneRejestracji;
         }

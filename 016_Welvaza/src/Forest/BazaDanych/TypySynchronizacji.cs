@@ -9,10 +9,10 @@ namespace Forest.BazaDanych
     }
 
     /// <summary>
-    /// Zestaw identyfikatorów przekazywany procedurze "zwrocnazwyzid".
+    /// Zestaw identyfikatorów przekazywany procedurze "zwrocnazwyzid" (wartości rozłączne z TypZestawuProwizji zarządzania).
     /// </summary>
     public enum TypZestawuDanychSync
     {
-        IdyGrupyKontrahentow = 1
+        IdyGrupyKontrahentow = 3
     }
 }

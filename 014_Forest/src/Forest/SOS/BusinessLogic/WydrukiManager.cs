@@ -149,7 +149,7 @@ namespace Forest.SOS.BusinessLogic
             Dokument d = dokumenty[0];
             // The list entry is filled with full data before printing because the search result
             // may not carry all fields needed by the template.
-            m_zarzadzanie.DokumentyManager.UzupelnijDane(d);
+            m_zarzadzanie.DokumentyManager.UzupelnijDane(d, true);
             DrukujTekstowo(d);            
         }
 

@@ -91,7 +91,7 @@ namespace Forest.SOS.BusinessLogic
         {
             p.Cechy = m_dbapi.ZwrocCechyKontrahenta(p.Id);
             p.Adres = m_dbapi.ZwrocAdresKontrahenta(p.Id);
-            p.Zdjecie = m_dbapi.ZwrocZdjecieKontrahenta(p.Id);  
+            p.Zdjecie = (System.Drawing.Bitmap)m_dbapi.ZwrocZdjecieKontrahenta(p.Id);  
         }
 
         public void UstawKodOrazKarte(int khId, string numerKarty, string kod)

@@ -500,7 +500,7 @@ namespace Synchronizator.Kontroler.Logika
 			}
             // License locks are applied after the list is read, on both paths. This needs
             // BiezacySklep to be non-null, even though the locked part above does not.
-            NumerWersji numerWersji = NumerWersji.Id_Wersja_1_09;
+            int numerWersji = NumerWersji.Id_Wersja_1_09;
 			Forest.Licencje.AbstrakcyjnyManagerLicencji.UstawBlokadeLicencji(KontekstKontrolera.BiezacySklep.DbUstawienia.ConnectionString, typeof(SyncHarmonogram), numerWersji, "Zlecajacy");
 			SyncHarmonogram.PokazHasloZlecajacego(KontekstKontrolera.GTUstawienia.RodzajSystemuZewnetrznego == SystemZewnetrzny.Nexo);
 			return lista;
@@ -757,7 +757,7 @@ namespace Synchronizator.Kontroler.Logika
 			// a NullReferenceException.
 			def.UstawWidocznosc();
 			def.UstawStaryMagazyn(def.Magazyn);
-			NumerWersji numerWersji = NumerWersji.Id_Wersja_1_09;
+			int numerWersji = NumerWersji.Id_Wersja_1_09;
             Forest.Licencje.AbstrakcyjnyManagerLicencji.UstawBlokadeLicencji(KontekstKontrolera.BiezacySklep.DbUstawienia.ConnectionString, typeof(SyncDefinicja.UstawieniaSprzedazy), numerWersji, "OpcjeGrupowania");
 			return def;
 		}

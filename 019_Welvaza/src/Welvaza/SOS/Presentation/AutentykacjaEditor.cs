@@ -4,9 +4,7 @@ namespace Forest.SOS.Presentation
     using System.Drawing.Design;
     using System.Windows.Forms.Design;
     using System.Windows.Forms;
-    using Forest.Obiekty.Konfiguracja;
     using Forest.Common;
-    using Forest.Common.Komponenty;
     using MiviNor;
     using Forest.Common.DB;
 

@@ -5,7 +5,7 @@ namespace Forest.SOS.Presentation
     using System.Windows.Forms;
     using Forest.Obiekty;
     using System.Linq;
-    using Synchronizator.Kontroler;
+    using global::Synchronizator.Kontroler;
     public partial class CechyKhEditorControl : Form
     {
 

@@ -39,7 +39,7 @@ namespace Forest.SOS.Presentation
             // pictureBox1
             // 
             this.pictureBox1.BackColor = System.Drawing.Color.Transparent;
-            this.pictureBox1.Image = Synchronizator.Kontroler.Properties.Resources.dialog_informacja2;
+            this.pictureBox1.Image = global::Synchronizator.Kontroler.Properties.Resources.dialog_informacja2;
             this.pictureBox1.Location = new System.Drawing.Point(14, 31);
             this.pictureBox1.Name = "pictureBox1";
             this.pictureBox1.Size = new System.Drawing.Size(80, 80);

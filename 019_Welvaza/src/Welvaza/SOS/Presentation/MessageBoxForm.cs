@@ -4,7 +4,7 @@ namespace Forest.SOS.Presentation
     using System.Windows.Forms;
     using System.Drawing;
     using System.Threading;
-    using Synchronizator.Kontroler;
+    using global::Synchronizator.Kontroler;
     using System.Drawing.Drawing2D;
 
     public partial class MessageBoxForm : Form
@@ -58,7 +58,7 @@ namespace Forest.SOS.Presentation
                             buba.Animuj = false;
                             buba.Visible = false;
                             pictureBox1.Visible = true;                            
-                            pictureBox1.Image = Synchronizator.Kontroler.Properties.Resources.dialog_informacja2;
+                            pictureBox1.Image = global::Synchronizator.Kontroler.Properties.Resources.dialog_informacja2;
                             label1.Text = opisWynik;
                             button1.Visible = true;
                         });                    
@@ -80,7 +80,7 @@ namespace Forest.SOS.Presentation
                         
                         button1.Visible = true;
                         pictureBox1.Visible = true;                        
-                        pictureBox1.Image = Synchronizator.Kontroler.Properties.Resources.dialog_blad2;
+                        pictureBox1.Image = global::Synchronizator.Kontroler.Properties.Resources.dialog_blad2;
                     });
                 }
             });

@@ -35,7 +35,7 @@ namespace Forest.SOS.Presentation
 
             InitializeComponent();
             this.Dock = DockStyle.Fill;
-            Synchronizator.Kontroler.Logika.MyServiceProvider.Install(propertyGrid);
+            global::Synchronizator.Kontroler.Logika.MyServiceProvider.Install(propertyGrid);
 
             this.Visible = false;
 
@@ -52,7 +52,7 @@ namespace Forest.SOS.Presentation
 
             this.Dock = DockStyle.Fill;
 
-            Synchronizator.Kontroler.Logika.MyServiceProvider.Install(propertyGrid);
+            global::Synchronizator.Kontroler.Logika.MyServiceProvider.Install(propertyGrid);
 
             m_mode = mode;
 
@@ -179,7 +179,7 @@ namespace Forest.SOS.Presentation
                     // The returned Id is assigned before DodanoElement fires, so subscribers
                     // receive the object with its Id set.
                     if (m_mode == ParametryFormModeEnum.Harmonogram)
-                        ((SyncHarmonogram)m_obiekt).Id = Synchronizator.Kontroler.KontekstKontrolera.Logika.KontrolerUslugi.DodajZadanie((SyncHarmonogram)m_obiekt);
+                        ((SyncHarmonogram)m_obiekt).Id = global::Synchronizator.Kontroler.KontekstKontrolera.Logika.KontrolerUslugi.DodajZadanie((SyncHarmonogram)m_obiekt);
 
                     if (DodanoElement != null) DodanoElement(this, new ParametryEventAgrs(m_obiekt, m_mode));
 
@@ -200,7 +200,7 @@ namespace Forest.SOS.Presentation
             {
                 try
                 {
-                    if (m_mode == ParametryFormModeEnum.Harmonogram) Synchronizator.Kontroler.KontekstKontrolera.Logika.KontrolerUslugi.ModyfikujZadanie((SyncHarmonogram)m_obiekt);
+                    if (m_mode == ParametryFormModeEnum.Harmonogram) global::Synchronizator.Kontroler.KontekstKontrolera.Logika.KontrolerUslugi.ModyfikujZadanie((SyncHarmonogram)m_obiekt);
 
                     // The snapshot is refreshed only after ModyfikujZadanie succeeds, so a later
                     // Anuluj reverts to the last saved values rather than the opening ones.
@@ -325,7 +325,7 @@ namespace Forest.SOS.Presentation
 
         private void propertyGrid_SelectedGridItemChanged(object sender, SelectedGridItemChangedEventArgs e)
         {
-            Synchronizator.Kontroler.Presentation.PropertyGridSettings.ObsluzBlokadeFunkcjonalnosci(Synchronizator.Kontroler.KontekstKontrolera.BiezacySklep.DbUstawienia.ConnectionString, lbTytul, e);
+            global::Synchronizator.Kontroler.Presentation.PropertyGridSettings.ObsluzBlokadeFunkcjonalnosci(global::Synchronizator.Kontroler.KontekstKontrolera.BiezacySklep.DbUstawienia.ConnectionString, lbTytul, e);
         }
 
         private void zaznaczLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
