@@ -1,4 +1,5 @@
 using System;
+using Forest.Common.DB;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ServiceProcess;
@@ -12,7 +13,6 @@ using Forest.Obiekty;
 using Forest.Kontrolki.Final.Inne;
 using Forest.Kontrolki.Final.Logowanie;
 using Forest.Kontrolki.Final.Sprzedaz;
-using Forest.Wydruki2;
 using Forest.FormaterTekstowy;
 using Forest.ParserRaportow;
 using System.Globalization;

@@ -8,19 +8,13 @@ using Forest.Common.XML;
 using Forest.Common.DB;
 using Forest.Common;
 using System.IO;
-using Forest.Common.Zapisywanie;
 using Forest.Licencje;
 using Forest.Obiekty;
-using Forest.Common.Parsowanie;
-using Forest.Common.Fonty;
 using Forest.Kontrolki.Final.Inne;
 using System.Diagnostics;
 using log4net;
 using Forest.Wydruki;
-using Forest.Wydruki.Final;
 using Forest.Kontrolki.Final.Sprzedaz;
-using Forest.Common.Lokalizacja;
-using Forest.Common.Logowanie;
 using Forest.ParserRaportow;
 using Forest.LogikaBiznesowa;
 
@@ -292,7 +286,7 @@ namespace Forest.Presenter.Base
         {
             if (p == 0) //nowe
             {
-                welvazaPanel5.Visible = true;
+                forestPanel5.Visible = true;
                 c_trwa.Text = string.Empty;
                 c_trwa.Visible = true;
             }
