@@ -116,3 +116,99 @@ $$;
 
 -- sp_UstawHasloUzytkownikom(@haslo): every user gets that password (a new database).
 CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
+
+-- Users, roles and permissions (015 DbAPI.2, DbAPI_Wydruki). A user's own changes to his role's
+-- permissions (wlaczone: added or taken away), the external trade system's permissions of a user.
+ALTER TABLE role ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
+ALTER TABLE pdm_uzytkownicy ADD COLUMN IF NOT EXISTS uzt_status boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm_uzytkownicy ADD COLUMN IF NOT EXISTS uzt_usuniety boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm_uzytkownicy ADD COLUMN IF NOT EXISTS uzt_haslozewn text;
+CREATE TABLE IF NOT EXISTS uzytkownicy_uprawnienia (
+    uzytkownik_id int NOT NULL REFERENCES pdm_uzytkownicy ON DELETE CASCADE,
+    uprawnienie_id int NOT NULL REFERENCES uprawnienia,
+    wlaczone boolean NOT NULL,
+    zlecajacy_id int REFERENCES pdm_uzytkownicy,
+    PRIMARY KEY (uzytkownik_id, uprawnienie_id)
+);
+CREATE TABLE IF NOT EXISTS uzytkownicy_uprawnienia_sh (
+    uzytkownik_id int NOT NULL REFERENCES pdm_uzytkownicy ON DELETE CASCADE,
+    uprawnienie_id int NOT NULL,
+    PRIMARY KEY (uzytkownik_id, uprawnienie_id)
+);
+
+-- czypoprawnedanelogowania(@id, @haslo, @wynik OUTPUT): 1 when the active user has that password (its MD5).
+CREATE OR REPLACE FUNCTION czypoprawnedanelogowania(id int, haslo text, OUT wynik int) LANGUAGE sql AS $$
+    SELECT count(*)::int FROM pdm_uzytkownicy u
+    WHERE u.uzt_id = czypoprawnedanelogowania.id AND u.uzt_status AND NOT u.uzt_usuniety AND u.uzt_haslo = czypoprawnedanelogowania.haslo
+$$;
+CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int, status boolean, zdjecie bytea, paramlogbilans boolean, paramwylogbilans boolean,
+    nazwasieciowa text, pin text, haslo text, login text, rolaid int, kod text, dokdomyslny int, domyslnyuproszczony boolean,
+    rabatmax numeric, cenamax numeric, dokmax int) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_uzytkownicy SET uzt_status = coalesce(status, uzt_status), uzt_zdjecie = zdjecie,
+        uzt_sesjalogbilans = coalesce(paramlogbilans, false), uzt_sesjawylogbilans = coalesce(paramwylogbilans, false),
+        uzt_nazwasieciowa = nazwasieciowa, uzt_pin = pin, uzt_haslo = coalesce(haslo, uzt_haslo), uzt_login = coalesce(login, uzt_login),
+        uzt_rolaid = rolaid, uzt_kod = kod, uzt_dokdomyslny = coalesce(dokdomyslny, 0),
+        uzt_domyslnydokuproszczony = coalesce(domyslnyuproszczony, false), uzt_rabatmax = coalesce(rabatmax, 0),
+        uzt_cenamax = coalesce(cenamax, 0), uzt_dokumentymaks = coalesce(dokmax, 1)
+    WHERE uzt_id = uzytkownikid;
+    DELETE FROM uzytkownicy_uprawnienia WHERE uzytkownik_id = uzytkownikid;
+$$;
+-- @wlacz 1: the user gets the permission beyond his role, 0: it is taken away from him.
+CREATE OR REPLACE FUNCTION zmienuprawnienieuzytkownika(uzytkownikid int, uprawnienieid int, wlacz boolean, zlecajacy int) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO uzytkownicy_uprawnienia VALUES (uzytkownikid, uprawnienieid, wlacz, zlecajacy)
+    ON CONFLICT (uzytkownik_id, uprawnienie_id) DO UPDATE SET wlaczone = EXCLUDED.wlaczone, zlecajacy_id = EXCLUDED.zlecajacy_id;
+$$;
+-- The permissions of the user's role: Wlaczone 1, or 0 when taken away from him.
+CREATE OR REPLACE FUNCTION uprawzroliuzytkownika(uzytkownikid int) RETURNS TABLE (id int, nazwa text, "Wlaczone" int) LANGUAGE sql AS $$
+    SELECT p.id, p.nazwa, CASE WHEN x.wlaczone = false THEN 0 ELSE 1 END
+    FROM pdm_uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_rolaid JOIN uprawnienia p ON p.id = r.uprawnienie_id
+    LEFT JOIN uzytkownicy_uprawnienia x ON x.uzytkownik_id = u.uzt_id AND x.uprawnienie_id = p.id
+    WHERE u.uzt_id = uzytkownikid ORDER BY p.id
+$$;
+CREATE OR REPLACE FUNCTION dodatkoweuprawuzytkownika(uzytkownikid int) RETURNS TABLE (id int, nazwa text) LANGUAGE sql AS $$
+    SELECT p.id, p.nazwa FROM uzytkownicy_uprawnienia x JOIN uprawnienia p ON p.id = x.uprawnienie_id
+    WHERE x.uzytkownik_id = uzytkownikid AND x.wlaczone
+      AND NOT EXISTS (SELECT 1 FROM pdm_uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_rolaid WHERE u.uzt_id = uzytkownikid AND r.uprawnienie_id = p.id)
+    ORDER BY p.id
+$$;
+CREATE OR REPLACE FUNCTION dodajrole(nazwa text, opis text, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO role (nazwa, opis) VALUES (nazwa, coalesce(opis, '')) RETURNING role.id
+$$;
+CREATE OR REPLACE FUNCTION usunrole(id int) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_uzytkownicy SET uzt_rolaid = NULL WHERE uzt_rolaid = usunrole.id;
+    DELETE FROM role_uprawnienia WHERE rola_id = usunrole.id;
+    DELETE FROM role r WHERE r.id = usunrole.id;
+$$;
+CREATE OR REPLACE FUNCTION usunuprawnieniaroli(id int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM role_uprawnienia WHERE rola_id = usunuprawnieniaroli.id;
+$$;
+-- @wylacz 0 gives the role the permission, 1 takes it away.
+CREATE OR REPLACE FUNCTION zmienuprawnienieroli(idroli int, iduprawnienia int, wylacz boolean, opis text DEFAULT NULL, zlecajacy int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    DELETE FROM role_uprawnienia WHERE rola_id = idroli AND uprawnienie_id = iduprawnienia AND coalesce(wylacz, false);
+    INSERT INTO role_uprawnienia SELECT idroli, iduprawnienia WHERE NOT coalesce(wylacz, false)
+      AND EXISTS (SELECT 1 FROM uprawnienia WHERE id = iduprawnienia) ON CONFLICT DO NOTHING;
+$$;
+CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'czypoprawnedanelogowania', 'czypoprawnedanelogowania', 2),
+('Forest', 'iduzytkownika', 'SELECT uzt_Id FROM pdm_Uzytkownicy WHERE uzt_Login = @login', 1),
+('Forest', 'daneuzytkownika',
+ 'SELECT u.uzt_Id AS Id, u.uzt_Login AS Login, u.uzt_Kod AS Kod, u.uzt_Haslo AS Haslo, u.uzt_HasloZewn AS HasloZewn, u.uzt_Identyfikator AS Indentyfikator, u.uzt_Zdjecie AS Zdjecie, u.uzt_Imie AS Imie, u.uzt_Nazwisko AS Nazwisko, u.uzt_Status AS Status, u.uzt_Pin AS Pin, u.uzt_NazwaSieciowa AS NazwaSieciowa, u.uzt_SesjaLogBilans AS SesjaLogBilans, u.uzt_SesjaWylogBilans AS SesjaWylogBilans, u.uzt_RabatMax AS RabatMax, u.uzt_CenaMax AS CenaMax, u.uzt_DokDomyslny AS DokumentDomyslny, u.uzt_DomyslnyDokUproszczony AS DomyslnyUproszczony, r.id AS RolaId, r.nazwa AS RolaNazwa FROM pdm_Uzytkownicy u LEFT JOIN role r ON r.id = u.uzt_RolaId WHERE u.uzt_Id = @pracownikid', 1),
+('Forest', 'listawszystkichuzytkownikow',
+ 'SELECT u.uzt_Id AS Id, u.uzt_Login AS Login, u.uzt_Kod AS Kod, u.uzt_Haslo AS Haslo, u.uzt_HasloZewn AS HasloZewn, u.uzt_Identyfikator AS Indentyfikator, u.uzt_Zdjecie AS Zdjecie, u.uzt_Imie AS Imie, u.uzt_Nazwisko AS Nazwisko, u.uzt_Status AS Status, u.uzt_Pin AS Pin, u.uzt_NazwaSieciowa AS NazwaSieciowa, u.uzt_SesjaLogBilans AS SesjaLogBilans, u.uzt_SesjaWylogBilans AS SesjaWylogBilans, u.uzt_DokumentyMaks AS DokumentyMaks, u.uzt_RabatMax AS RabatMax, u.uzt_CenaMax AS CenaMax, u.uzt_DokDomyslny AS DokumentDomyslny, u.uzt_DomyslnyDokUproszczony AS DomyslnyUproszczony, r.id AS RolaId, r.nazwa AS RolaNazwa, k.ks_Id AS IdKasy, k.ks_Nazwa AS NazwaKasy, k.ks_Symbol AS SymbolKasy, u.uzt_Usuniety AS Usuniety FROM pdm_Uzytkownicy u LEFT JOIN role r ON r.id = u.uzt_RolaId LEFT JOIN pdm_Kasy k ON k.ks_Id = u.uzt_KasaId ORDER BY u.uzt_Id', 1),
+('Forest', 'listauzytkownikowbezsesji',
+ 'SELECT u.uzt_Id AS Id, u.uzt_Login AS Login, u.uzt_Kod AS Kod, u.uzt_Haslo AS Haslo, u.uzt_HasloZewn AS HasloZewn, u.uzt_Identyfikator AS Indentyfikator, u.uzt_Zdjecie AS Zdjecie, u.uzt_Imie AS Imie, u.uzt_Nazwisko AS Nazwisko, u.uzt_Status AS Status, u.uzt_Pin AS Pin, u.uzt_NazwaSieciowa AS NazwaSieciowa, u.uzt_SesjaLogBilans AS SesjaLogBilans, u.uzt_SesjaWylogBilans AS SesjaWylogBilans, u.uzt_DokumentyMaks AS DokumentyMaks, u.uzt_RabatMax AS RabatMax, u.uzt_CenaMax AS CenaMax, u.uzt_DokDomyslny AS DokumentDomyslny, u.uzt_DomyslnyDokUproszczony AS DomyslnyUproszczony, r.id AS RolaId, r.nazwa AS RolaNazwa, k.ks_Id AS IdKasy, k.ks_Nazwa AS NazwaKasy, k.ks_Symbol AS SymbolKasy, u.uzt_Usuniety AS Usuniety FROM pdm_Uzytkownicy u LEFT JOIN role r ON r.id = u.uzt_RolaId LEFT JOIN pdm_Kasy k ON k.ks_Id = u.uzt_KasaId WHERE NOT EXISTS (SELECT 1 FROM sesje s WHERE s.uzytkownik_id = u.uzt_Id AND s.zamkniecie IS NULL) ORDER BY u.uzt_Id', 1),
+('Forest', 'zmiendaneuzytkownika', 'zmiendaneuzytkownika', 2),
+('Forest', 'zmienuprawnienieuzytkownika', 'zmienuprawnienieuzytkownika', 2),
+('Forest', 'uprawzroliuzytkownika', 'uprawzroliuzytkownika', 2),
+('Forest', 'dodatkoweuprawuzytkownika', 'dodatkoweuprawuzytkownika', 2),
+('Forest', 'uzytkownicyuprawnienia', 'SELECT uzytkownik_id AS UzytkownikId, uprawnienie_id AS UprawnienieId FROM uzytkownicy_uprawnienia_sh ORDER BY uzytkownik_id, uprawnienie_id', 1),
+('Forest', 'role', 'SELECT id, nazwa, opis FROM role ORDER BY id', 1),
+('Forest', 'uprawnieniaroli', 'SELECT p.id AS UprawnienieId, p.nazwa AS UprawnienieNazwa FROM role_uprawnienia r JOIN uprawnienia p ON p.id = r.uprawnienie_id WHERE r.rola_id = @rolaId ORDER BY p.id', 1),
+('Forest', 'dodajrole', 'dodajrole', 2),
+('Forest', 'usunrole', 'usunrole', 2),
+('Forest', 'usunuprawnieniaroli', 'usunuprawnieniaroli', 2),
+('Forest', 'zmienuprawnienieroli', 'zmienuprawnienieroli', 2)
+ON CONFLICT DO NOTHING;
