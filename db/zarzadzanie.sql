@@ -141,9 +141,9 @@ CREATE OR REPLACE FUNCTION czypoprawnedanelogowania(id int, haslo text, OUT wyni
     SELECT count(*)::int FROM pdm_uzytkownicy u
     WHERE u.uzt_id = czypoprawnedanelogowania.id AND u.uzt_status AND NOT u.uzt_usuniety AND u.uzt_haslo = czypoprawnedanelogowania.haslo
 $$;
-CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int, status boolean, zdjecie bytea, paramlogbilans boolean, paramwylogbilans boolean,
-    nazwasieciowa text, pin text, haslo text, login text, rolaid int, kod text, dokdomyslny int, domyslnyuproszczony boolean,
-    rabatmax numeric, cenamax numeric, dokmax int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int, status boolean DEFAULT NULL, zdjecie bytea DEFAULT NULL, paramlogbilans boolean DEFAULT NULL, paramwylogbilans boolean DEFAULT NULL,
+    nazwasieciowa text DEFAULT NULL, pin text DEFAULT NULL, haslo text DEFAULT NULL, login text DEFAULT NULL, rolaid int DEFAULT NULL, kod text DEFAULT NULL, dokdomyslny int DEFAULT NULL, domyslnyuproszczony boolean DEFAULT NULL,
+    rabatmax numeric DEFAULT NULL, cenamax numeric DEFAULT NULL, dokmax int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm_uzytkownicy SET uzt_status = coalesce(status, uzt_status), uzt_zdjecie = zdjecie,
         uzt_sesjalogbilans = coalesce(paramlogbilans, false), uzt_sesjawylogbilans = coalesce(paramwylogbilans, false),
         uzt_nazwasieciowa = nazwasieciowa, uzt_pin = pin, uzt_haslo = coalesce(haslo, uzt_haslo), uzt_login = coalesce(login, uzt_login),
@@ -211,4 +211,135 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'usunrole', 'usunrole', 2),
 ('Forest', 'usunuprawnieniaroli', 'usunuprawnieniaroli', 2),
 ('Forest', 'zmienuprawnienieroli', 'zmienuprawnienieroli', 2)
+ON CONFLICT DO NOTHING;
+
+-- Settings: the sales parameters (fst_Parametry), the main price list, the connections of the
+-- synchroniser and of the external trade system, the shop's company, address and name.
+ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_sciezkaedytoraxml text;
+ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_pwautomatyczne boolean NOT NULL DEFAULT false;
+ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_typarchitektury int NOT NULL DEFAULT 0;
+ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS haslo_szefa text NOT NULL DEFAULT '';
+ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS rodzajsystemu int NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS parametry_synchronizatora (
+    id int PRIMARY KEY CHECK (id = 1), ip text, port int NOT NULL DEFAULT 0, uzytkownik text NOT NULL DEFAULT '',
+    domena text NOT NULL DEFAULT '', haslo text NOT NULL DEFAULT '', zaawansowane boolean NOT NULL DEFAULT false
+);
+INSERT INTO parametry_synchronizatora (id) VALUES (1) ON CONFLICT DO NOTHING;
+
+CREATE OR REPLACE FUNCTION zmienparametrysystemu(typlogowania int DEFAULT NULL, typdologowania int DEFAULT NULL, interwaldialogu int DEFAULT NULL,
+    zacheta int DEFAULT NULL, zachetapopozycji int DEFAULT NULL, kontrolastanow int DEFAULT NULL, identyfikacjakodukresk int DEFAULT NULL,
+    dokumentdomyslny int DEFAULT NULL, domyslnyuproszczony boolean DEFAULT NULL, stanwyswietlany boolean DEFAULT NULL,
+    ucinaniezer boolean DEFAULT NULL, kodkreskowyucinajwiodace boolean DEFAULT NULL, beeper boolean DEFAULT NULL,
+    cennikowwbuforze int DEFAULT NULL, pracazmianowa int DEFAULT NULL, zwolnieniestanowiskapowylogowaniu boolean DEFAULT NULL,
+    zwolnieniestanowiskaposesji boolean DEFAULT NULL, momentszuflada int DEFAULT NULL, momentfiskalizacja int DEFAULT NULL,
+    sciezkaedytoraxml text DEFAULT NULL, zapisonline boolean DEFAULT NULL, drukonline boolean DEFAULT NULL, towarypowiazane int DEFAULT NULL,
+    dowazenia boolean DEFAULT NULL, cenaotwarta int DEFAULT NULL, mozliwoscwydrukufaktury boolean DEFAULT NULL,
+    mozliwoscwydrukuparagonu boolean DEFAULT NULL, mozliwosctekstowegowydrukufaktury boolean DEFAULT NULL,
+    mozliwosctekstowegowydrukuparagonu boolean DEFAULT NULL, multidokumenty boolean DEFAULT NULL, obslugapromocji int DEFAULT NULL,
+    strategiarabatowania int DEFAULT NULL, stosowaniepromocji int DEFAULT NULL, prm_typarchitektury int DEFAULT NULL,
+    pwautomatyczne boolean DEFAULT NULL, okreszwroty int DEFAULT NULL, domyslnyrabatkwotowy boolean DEFAULT NULL,
+    drukujfakturyfiskalnie boolean DEFAULT NULL, fakturazopakowaniami int DEFAULT NULL, fiskalizujparagony boolean DEFAULT NULL,
+    fiskalizujfaktury int DEFAULT NULL, dodajwszystkofakturadet boolean DEFAULT NULL, zezwalajnazwdlafsdet boolean DEFAULT NULL,
+    kontrolanip int DEFAULT NULL, fsdokres int DEFAULT NULL, kontrahencifsu int DEFAULT NULL, wydrukstornooffline boolean DEFAULT NULL,
+    zwdopaniefiskalnego int DEFAULT NULL, fsddopaniefiskalnego int DEFAULT NULL, ewidzwwymagana boolean DEFAULT NULL,
+    idnabfiskpa boolean DEFAULT NULL, idnabfiskpai boolean DEFAULT NULL, idnabfiskfs boolean DEFAULT NULL, idnabfiskfsu boolean DEFAULT NULL,
+    dodatkowekodykreskowy int DEFAULT NULL, obslugaoplatdodatkowych int DEFAULT NULL, zgodanawysylabnieinformacji boolean DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE fst_parametry p SET prm_typlogowania = coalesce(typlogowania, p.prm_typlogowania),
+        prm_typdologowania = coalesce(typdologowania, p.prm_typdologowania), prm_interwaldialogu = coalesce(interwaldialogu, p.prm_interwaldialogu),
+        prm_zacheta = coalesce(zacheta, p.prm_zacheta), prm_zachetapopozycji = coalesce(zachetapopozycji, p.prm_zachetapopozycji),
+        prm_kontrolastanow = coalesce(kontrolastanow, p.prm_kontrolastanow),
+        prm_identyfikacjakodukresk = coalesce(identyfikacjakodukresk, p.prm_identyfikacjakodukresk),
+        prm_dokdomyslny = coalesce(dokumentdomyslny, p.prm_dokdomyslny),
+        prm_domyslnydokuproszczony = coalesce(domyslnyuproszczony, p.prm_domyslnydokuproszczony),
+        prm_stanwyswietlany = coalesce(stanwyswietlany, p.prm_stanwyswietlany), prm_ucinaniezer = coalesce(ucinaniezer, p.prm_ucinaniezer),
+        prm_kodkreskowyucinajwiodace = coalesce(kodkreskowyucinajwiodace, p.prm_kodkreskowyucinajwiodace),
+        prm_beeper = coalesce(beeper, p.prm_beeper), prm_cennikowwbuforze = coalesce(cennikowwbuforze, p.prm_cennikowwbuforze),
+        prm_pracazmianowa = coalesce(pracazmianowa, p.prm_pracazmianowa),
+        prm_zwolnieniestanowiskapowylogowaniu = coalesce(zwolnieniestanowiskapowylogowaniu, p.prm_zwolnieniestanowiskapowylogowaniu),
+        prm_zwolnieniestanowiskaposesji = coalesce(zwolnieniestanowiskaposesji, p.prm_zwolnieniestanowiskaposesji),
+        prm_momentszuflada = coalesce(momentszuflada, p.prm_momentszuflada), prm_momentfiskalizacja = coalesce(momentfiskalizacja, p.prm_momentfiskalizacja),
+        prm_sciezkaedytoraxml = sciezkaedytoraxml, prm_typzapisudobazy = coalesce(zapisonline, p.prm_typzapisudobazy),
+        prm_typwydruku = coalesce(drukonline, p.prm_typwydruku), prm_towarypowiazane = coalesce(towarypowiazane, p.prm_towarypowiazane),
+        prm_dowazenia = coalesce(dowazenia, p.prm_dowazenia), prm_cenaotwarta = coalesce(cenaotwarta, p.prm_cenaotwarta),
+        prm_mozliwoscwydrukufaktury = coalesce(mozliwoscwydrukufaktury, p.prm_mozliwoscwydrukufaktury),
+        prm_mozliwoscwydrukuparagonu = coalesce(mozliwoscwydrukuparagonu, p.prm_mozliwoscwydrukuparagonu),
+        prm_mozliwosctekstowegowydrukufaktury = coalesce(mozliwosctekstowegowydrukufaktury, p.prm_mozliwosctekstowegowydrukufaktury),
+        prm_mozliwosctekstowegowydrukuparagonu = coalesce(mozliwosctekstowegowydrukuparagonu, p.prm_mozliwosctekstowegowydrukuparagonu),
+        prm_multidokumenty = coalesce(multidokumenty, p.prm_multidokumenty), prm_obslugapromocji = coalesce(obslugapromocji, p.prm_obslugapromocji),
+        prm_strategiarabatowania = coalesce(strategiarabatowania, p.prm_strategiarabatowania),
+        prm_stosowaniepromocji = coalesce(stosowaniepromocji, p.prm_stosowaniepromocji),
+        prm_typarchitektury = coalesce(zmienparametrysystemu.prm_typarchitektury, p.prm_typarchitektury),
+        prm_pwautomatyczne = coalesce(pwautomatyczne, p.prm_pwautomatyczne), prm_okreszwroty = coalesce(okreszwroty, p.prm_okreszwroty),
+        prm_domyslnyrabatkwotowy = coalesce(domyslnyrabatkwotowy, p.prm_domyslnyrabatkwotowy),
+        prm_drukujfakturyfiskalnie = coalesce(drukujfakturyfiskalnie, p.prm_drukujfakturyfiskalnie),
+        prm_fakturazopakowaniami = coalesce(fakturazopakowaniami, p.prm_fakturazopakowaniami),
+        prm_fiskalizujparagony = coalesce(fiskalizujparagony, p.prm_fiskalizujparagony),
+        prm_fiskalizujfaktury = coalesce(fiskalizujfaktury, p.prm_fiskalizujfaktury),
+        prm_dodajwszystkofakturadet = coalesce(dodajwszystkofakturadet, p.prm_dodajwszystkofakturadet),
+        prm_zezwalajnazwdlafsdet = coalesce(zezwalajnazwdlafsdet, p.prm_zezwalajnazwdlafsdet), prm_kontrolanip = coalesce(kontrolanip, p.prm_kontrolanip),
+        prm_fakturydetaliczneokres = coalesce(fsdokres, p.prm_fakturydetaliczneokres), prm_kontrahencifsu = coalesce(kontrahencifsu, p.prm_kontrahencifsu),
+        prm_wydrukstornooffline = coalesce(wydrukstornooffline, p.prm_wydrukstornooffline),
+        prm_zwdopaniefiskalnego = coalesce(zwdopaniefiskalnego, p.prm_zwdopaniefiskalnego),
+        prm_fsddopaniefiskalnego = coalesce(fsddopaniefiskalnego, p.prm_fsddopaniefiskalnego),
+        prm_ewidzwwymagana = coalesce(ewidzwwymagana, p.prm_ewidzwwymagana),
+        prm_idnabywcyfiskalizacjapa = coalesce(idnabfiskpa, p.prm_idnabywcyfiskalizacjapa),
+        prm_idnabywcyfiskalizacjapai = coalesce(idnabfiskpai, p.prm_idnabywcyfiskalizacjapai),
+        prm_idnabywcyfiskalizacjafs = coalesce(idnabfiskfs, p.prm_idnabywcyfiskalizacjafs),
+        prm_idnabywcyfiskalizacjafsu = coalesce(idnabfiskfsu, p.prm_idnabywcyfiskalizacjafsu),
+        prm_dodatkowekodykreskowe = coalesce(dodatkowekodykreskowy, p.prm_dodatkowekodykreskowe),
+        prm_obslugaoplatdodatkowych = coalesce(obslugaoplatdodatkowych, p.prm_obslugaoplatdodatkowych),
+        prm_zgodanawysylanieinformacji = zgodanawysylabnieinformacji
+    WHERE p.prm_id = 1;
+$$;
+CREATE OR REPLACE FUNCTION zmiencennikglowny(cennik int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE fst_parametry SET prm_cennikglowny = cennik WHERE prm_id = 1;
+$$;
+CREATE OR REPLACE FUNCTION ustawparametrysynchro(ip text DEFAULT NULL, port int DEFAULT NULL, "user" text DEFAULT NULL, domena text DEFAULT NULL,
+    haslo text DEFAULT NULL, zaawansowane boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE parametry_synchronizatora SET ip = ustawparametrysynchro.ip, port = coalesce(ustawparametrysynchro.port, 0),
+        uzytkownik = coalesce("user", ''), domena = coalesce(ustawparametrysynchro.domena, ''), haslo = coalesce(ustawparametrysynchro.haslo, ''),
+        zaawansowane = coalesce(ustawparametrysynchro.zaawansowane, false)
+    WHERE id = 1;
+$$;
+CREATE OR REPLACE FUNCTION ustawparametrygt(serwer text DEFAULT NULL, podmiot text DEFAULT NULL, uzytkownik text DEFAULT NULL, haslo text DEFAULT NULL,
+    autentyksql boolean DEFAULT NULL, hasloszefa text DEFAULT NULL, rodzajsystemu int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE parametry_gt g SET serwer = coalesce(ustawparametrygt.serwer, ''), podmiot = coalesce(ustawparametrygt.podmiot, ''),
+        uzytkownik = coalesce(ustawparametrygt.uzytkownik, ''), haslo = coalesce(ustawparametrygt.haslo, ''),
+        autentykacjasql = coalesce(autentyksql, false), haslo_szefa = coalesce(hasloszefa, ''),
+        rodzajsystemu = coalesce(ustawparametrygt.rodzajsystemu, g.rodzajsystemu)
+    WHERE g.id = 1;
+$$;
+CREATE OR REPLACE FUNCTION edytujsklep(id int, nazwa text DEFAULT NULL, opis text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_sklepy SET skl_nazwa = coalesce(nazwa, skl_nazwa), skl_opis = opis WHERE skl_id = edytujsklep.id;
+$$;
+CREATE OR REPLACE FUNCTION edytujpodmiot(id int, nazwa text DEFAULT NULL, akronim text DEFAULT NULL, symbol text DEFAULT NULL, nip text DEFAULT NULL,
+    rachbank text DEFAULT NULL, bank text DEFAULT NULL, opis text DEFAULT NULL, email text DEFAULT NULL, detaliczny boolean DEFAULT NULL,
+    regon text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm__podmioty SET pdm_nazwa = coalesce(nazwa, pdm_nazwa), pdm_akronim = coalesce(akronim, pdm_akronim), pdm_symbol = symbol,
+        pdm_nip = nip, pdm_rachunekbankowy = rachbank, pdm_bank = bank, pdm_opis = opis, pdm_email = email,
+        pdm_detaliczny = coalesce(detaliczny, pdm_detaliczny), pdm_regon = regon
+    WHERE pdm_id = edytujpodmiot.id;
+$$;
+CREATE OR REPLACE FUNCTION edytujadres(id int, telefon text DEFAULT NULL, faks text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu text DEFAULT NULL,
+    nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, poczta text DEFAULT NULL, gmina text DEFAULT NULL,
+    skrytka text DEFAULT NULL, powiat text DEFAULT NULL, wojewodztwo int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE adr__adresy SET adr_telefon = telefon, adr_faks = faks, adr_ulica = ulica, adr_nrdomu = nrdomu, adr_nrlokalu = nrlokalu,
+        adr_kod = kod, adr_miejscowosc = miejscowosc, adr_poczta = poczta, adr_gmina = gmina, adr_skrytka = skrytka, adr_powiat = powiat,
+        adr_wojewodztwoid = wojewodztwo
+    WHERE adr_id = edytujadres.id;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'wersjabazy', 'SELECT value FROM sys.extended_properties WHERE name = ''wersja insert_SubiektSprint''', 1),
+-- The version that the SQL Server stand-in announces at login.
+('Forest', 'numerwersjiserwerasql', 'SELECT ''13.0.2000''', 1),
+('Forest', 'zmienparametrysystemu', 'zmienparametrysystemu', 2),
+('Forest', 'zmiencennikglowny', 'zmiencennikglowny', 2),
+('Forest', 'ustawparametrysynchro', 'ustawparametrysynchro', 2),
+('Forest', 'ustawparametrygt', 'ustawparametrygt', 2),
+('Forest', 'parametrysynchronizatora', 'SELECT ip AS IP, port AS Port, uzytkownik AS "User", domena AS Domena, haslo AS Haslo, zaawansowane AS Zaawansowane FROM parametry_synchronizatora WHERE id = 1', 1),
+('Forest', 'edytujsklep', 'edytujsklep', 2),
+('Forest', 'edytujpodmiot', 'edytujpodmiot', 2),
+('Forest', 'edytujadres', 'edytujadres', 2)
 ON CONFLICT DO NOTHING;
