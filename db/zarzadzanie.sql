@@ -343,3 +343,129 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'edytujpodmiot', 'edytujpodmiot', 2),
 ('Forest', 'edytujadres', 'edytujadres', 2)
 ON CONFLICT DO NOTHING;
+
+-- Text printout templates (wzorce_tekstowe of forest.sql): one default of each type.
+CREATE OR REPLACE FUNCTION dodajwzorzectekstowy(nazwa text, typ int, tresc text, domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1, OUT id int)
+LANGUAGE sql AS $$
+    UPDATE wzorce_tekstowe SET domyslny = false WHERE wzorce_tekstowe.typ = dodajwzorzectekstowy.typ AND coalesce(dodajwzorzectekstowy.domyslny, false);
+    INSERT INTO wzorce_tekstowe (nazwa, typ, tresc, domyslny, liczbakopii)
+    VALUES (nazwa, typ, coalesce(tresc, ''), coalesce(domyslny, false), coalesce(liczbakopii, 1)) RETURNING wzorce_tekstowe.id;
+$$;
+CREATE OR REPLACE FUNCTION poprawwzorzectekstowy(id int, nazwa text, typ int, tresc text, domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE wzorce_tekstowe SET domyslny = false
+    WHERE wzorce_tekstowe.typ = poprawwzorzectekstowy.typ AND wzorce_tekstowe.id <> poprawwzorzectekstowy.id AND coalesce(poprawwzorzectekstowy.domyslny, false);
+    UPDATE wzorce_tekstowe w SET nazwa = poprawwzorzectekstowy.nazwa, typ = poprawwzorzectekstowy.typ, tresc = coalesce(poprawwzorzectekstowy.tresc, ''),
+        domyslny = coalesce(poprawwzorzectekstowy.domyslny, false), liczbakopii = coalesce(poprawwzorzectekstowy.liczbakopii, 1)
+    WHERE w.id = poprawwzorzectekstowy.id;
+$$;
+-- A system template stays.
+CREATE OR REPLACE FUNCTION usunwzorzectekstowy(id int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM wzorce_tekstowe w WHERE w.id = usunwzorzectekstowy.id AND NOT w.systemowy;
+$$;
+
+-- Workstations (pdm_Stanowiska of forest.sql): the management logic adds them by wstawstanowisko with
+-- @pos (the workstation of this computer's management or sales), deletes them with their quantities,
+-- and sets the touch-screen settings of all tills at once.
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_efektywizualne boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wyswtowaryzerowe boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_przenostekstfiltra int NOT NULL DEFAULT 0;
+CREATE OR REPLACE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, pos boolean, stanowiskopos boolean DEFAULT false, opis text DEFAULT NULL,
+    wzorzec boolean DEFAULT false, dokumentdomyslny int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_opis, pos_wzorzec, pos_dokdomyslny)
+    VALUES (nazwa, nazwasieciowa, coalesce(stanowiskopos, false), coalesce(opis, ''), coalesce(wzorzec, false), dokumentdomyslny)
+    RETURNING pos_id
+$$;
+CREATE OR REPLACE FUNCTION usunstanowisko(id int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM ilosci_predefiniowane WHERE stanowisko_id = usunstanowisko.id;
+    DELETE FROM pdm_stanowiska WHERE pos_id = usunstanowisko.id;
+$$;
+CREATE OR REPLACE FUNCTION zmienustawieniaglobalnedotyku(efektywizualne boolean DEFAULT NULL, ekrankliencki boolean DEFAULT NULL,
+    ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL, zakladkailosc boolean DEFAULT NULL,
+    zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL, odwroconeprzewijanie boolean DEFAULT NULL,
+    wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL, pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL,
+    wysokosc int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL, przenostekstfiltra int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_stanowiska s SET pos_efektywizualne = coalesce(efektywizualne, s.pos_efektywizualne),
+        pos_ekrankliencki = coalesce(ekrankliencki, s.pos_ekrankliencki), pos_ekrandotykowy = coalesce(ekrandotykowy, s.pos_ekrandotykowy),
+        pos_ekranpodstawowy = coalesce(ekranpodstawowy, s.pos_ekranpodstawowy), pos_kursorukryty = coalesce(kursorukryty, s.pos_kursorukryty),
+        pos_zakladkailoscwidoczna = coalesce(zakladkailosc, s.pos_zakladkailoscwidoczna),
+        pos_zakladkakodwidoczna = coalesce(zakladkakod, s.pos_zakladkakodwidoczna),
+        pos_zakladkarabatwidoczna = coalesce(zakladkarabat, s.pos_zakladkarabatwidoczna),
+        pos_odwroconeprzewijanie = coalesce(odwroconeprzewijanie, s.pos_odwroconeprzewijanie),
+        pos_wracajdolistydotykowej = coalesce(wracajdolistydotykowej, s.pos_wracajdolistydotykowej),
+        pos_widokdomyslny = coalesce(widokdomyslny, s.pos_widokdomyslny), pos_pelenekran = coalesce(pelenekran, s.pos_pelenekran),
+        pos_szerokosc = coalesce(szerokosc, s.pos_szerokosc), pos_wysokosc = coalesce(wysokosc, s.pos_wysokosc),
+        pos_wyswtowaryzerowe = coalesce(wyswtowaryzerowe, s.pos_wyswtowaryzerowe),
+        pos_przenostekstfiltra = coalesce(przenostekstfiltra, s.pos_przenostekstfiltra)
+    WHERE s.pos_stanowiskopos;
+$$;
+
+-- Dictionaries: units, currencies, features of goods and customers, document categories, price
+-- lists and the external system's price levels, departments of goods on the till's screen.
+CREATE TABLE IF NOT EXISTS jednostki_miary (symbol text PRIMARY KEY, nazwa text NOT NULL, kwantyfikacja int NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS waluty (symbol text PRIMARY KEY, nazwa text NOT NULL, kurs numeric(18, 4));
+CREATE TABLE IF NOT EXISTS cechy_towarow (id serial PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS cechy_towaru (towar_id int NOT NULL REFERENCES twr__towary ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_towarow, PRIMARY KEY (towar_id, cecha_id));
+CREATE TABLE IF NOT EXISTS cechy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS cechy_podmiotu (podmiot_id int NOT NULL REFERENCES pdm__podmioty ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_podmiotow, PRIMARY KEY (podmiot_id, cecha_id));
+CREATE TABLE IF NOT EXISTS kategorie_dokumentow (id serial PRIMARY KEY, nazwa text NOT NULL);
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS waluta text NOT NULL DEFAULT 'PLN';
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS nazwagt text;
+
+CREATE OR REPLACE FUNCTION zmiendanejednostki(symbol text, nazwa text DEFAULT NULL, kwantyfikacja int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO jednostki_miary VALUES (symbol, coalesce(nazwa, symbol), coalesce(kwantyfikacja, 0))
+    ON CONFLICT (symbol) DO UPDATE SET nazwa = EXCLUDED.nazwa, kwantyfikacja = EXCLUDED.kwantyfikacja;
+$$;
+CREATE OR REPLACE FUNCTION zmiendanewaluty(symbol text, nazwa text DEFAULT NULL, kurs numeric DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO waluty VALUES (symbol, coalesce(nazwa, symbol), kurs)
+    ON CONFLICT (symbol) DO UPDATE SET nazwa = EXCLUDED.nazwa, kurs = EXCLUDED.kurs;
+$$;
+CREATE OR REPLACE FUNCTION nowydzial(nazwa text, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL, kolor int DEFAULT -1, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO dzialy (nazwa, priorytet, zdjecie, kolor) VALUES (nazwa, coalesce(priorytet, 0), zdjecie, coalesce(kolor, -1)) RETURNING dzialy.id
+$$;
+CREATE OR REPLACE FUNCTION zmiendzial(id int, nazwa text, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL, kolor int DEFAULT -1) RETURNS void LANGUAGE sql AS $$
+    UPDATE dzialy d SET nazwa = zmiendzial.nazwa, priorytet = coalesce(zmiendzial.priorytet, 0), zdjecie = zmiendzial.zdjecie,
+        kolor = coalesce(zmiendzial.kolor, -1) WHERE d.id = zmiendzial.id;
+$$;
+-- The department goes with its categories.
+CREATE OR REPLACE FUNCTION usundzial(dzialid int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM kategorie_towary WHERE kategoria_id IN (SELECT id FROM kategorie WHERE dzial_id = dzialid);
+    DELETE FROM kategorie WHERE dzial_id = dzialid;
+    DELETE FROM dzialy WHERE id = dzialid;
+$$;
+CREATE OR REPLACE FUNCTION dodajkategoriedodzialu(dzialid int, kategoriaid int, napasku boolean DEFAULT true, priorytet int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    UPDATE kategorie SET dzial_id = dzialid, widocznanapasku = coalesce(napasku, true), priorytet = coalesce(dodajkategoriedodzialu.priorytet, 0)
+    WHERE id = kategoriaid;
+$$;
+CREATE OR REPLACE FUNCTION zerujkategoriedomyslne(kategoria int) RETURNS void LANGUAGE sql AS $$
+    UPDATE kategorie SET domyslne = 0 WHERE id <> kategoria;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'dodajwzorzectekstowy', 'dodajwzorzectekstowy', 2),
+('Forest', 'poprawwzorzectekstowy', 'poprawwzorzectekstowy', 2),
+('Forest', 'usunwzorzectekstowy', 'usunwzorzectekstowy', 2),
+('Forest', 'usunstanowisko', 'usunstanowisko', 2),
+('Forest', 'usunpredefiniowaneilosci', 'DELETE FROM ilosci_predefiniowane WHERE stanowisko_id = @idStanowiska', 1),
+('Forest', 'dodajpredefiniowanailosc', 'INSERT INTO ilosci_predefiniowane (stanowisko_id, wartosc) VALUES (@idStanowiska, @wartosc)', 1),
+('Forest', 'zmienustawieniaglobalnedotyku', 'zmienustawieniaglobalnedotyku', 2),
+('Forest', 'jednostkimiary', 'SELECT symbol, nazwa, kwantyfikacja FROM jednostki_miary ORDER BY symbol', 1),
+('Forest', 'zmiendanejednostki', 'zmiendanejednostki', 2),
+('Forest', 'danewalut', 'SELECT symbol, nazwa, kurs AS Kurs FROM waluty ORDER BY symbol', 1),
+('Forest', 'zmiendanewaluty', 'zmiendanewaluty', 2),
+('Forest', 'grupytowarow', 'SELECT id AS Id, nazwa AS Nazwa FROM grupy_towarow ORDER BY id', 1),
+('Forest', 'cechytowarow', 'SELECT id AS Id, nazwa AS Nazwa FROM cechy_towarow ORDER BY id', 1),
+('Forest', 'cechytowaru', 'SELECT c.id AS CechaId, c.nazwa AS CechaNazwa FROM cechy_towaru t JOIN cechy_towarow c ON c.id = t.cecha_id WHERE t.towar_id = @id ORDER BY c.id', 1),
+('Forest', 'cechywszystkichtowarow', 'SELECT t.towar_id AS TowarId, c.id AS CechaId, c.nazwa AS CechaNazwa FROM cechy_towaru t JOIN cechy_towarow c ON c.id = t.cecha_id ORDER BY t.towar_id, c.id', 1),
+('Forest', 'cechypodmiotow', 'SELECT id AS Id, nazwa AS Nazwa FROM cechy_podmiotow ORDER BY id', 1),
+('Forest', 'cechypodmiotu', 'SELECT c.id AS CechaId, c.nazwa AS CechaNazwa FROM cechy_podmiotu p JOIN cechy_podmiotow c ON c.id = p.cecha_id WHERE p.podmiot_id = @id ORDER BY c.id', 1),
+('Forest', 'kategoriedokumentow', 'SELECT id AS Id, nazwa AS Nazwa FROM kategorie_dokumentow ORDER BY id', 1),
+('Forest', 'nazwycennikow', 'SELECT c.id AS ID, c.nazwa AS Nazwa, CASE WHEN c.id = p.prm_CennikGlowny THEN 1 ELSE 0 END AS Glowny, c.waluta AS Waluta FROM cenniki c CROSS JOIN fst_Parametry p WHERE p.prm_Id = 1 ORDER BY c.id', 1),
+('Forest', 'poziomycen', 'SELECT coalesce(nazwagt, nazwa) AS NazwaGT, nazwa AS NazwaCennika, waluta AS Waluta FROM cenniki ORDER BY id', 1),
+('Forest', 'dzialytowarow', 'SELECT id AS Id, nazwa AS NazwaDzialu, priorytet AS Priorytet, zdjecie AS Zdjecie, kolor AS Kolor FROM dzialy ORDER BY priorytet, id', 1),
+('Forest', 'nowydzial', 'nowydzial', 2),
+('Forest', 'zmiendzial', 'zmiendzial', 2),
+('Forest', 'usundzial', 'usundzial', 2),
+('Forest', 'dodajkategoriedodzialu', 'dodajkategoriedodzialu', 2),
+('Forest', 'zerujkategoriedomyslne', 'zerujkategoriedomyslne', 2)
+ON CONFLICT DO NOTHING;
