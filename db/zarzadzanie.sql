@@ -469,3 +469,72 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'dodajkategoriedodzialu', 'dodajkategoriedodzialu', 2),
 ('Forest', 'zerujkategoriedomyslne', 'zerujkategoriedomyslne', 2)
 ON CONFLICT DO NOTHING;
+
+-- Sessions as the management sees them. Status (Sesja.StatusSesjiSOS): 1 closed, 2 active (a cashier
+-- works in it), 3 failed (its connection is gone while a cashier works in it), 4 open (the cashier
+-- logged out). A shortfall top-up is cash taken out marked doplatamanko.
+ALTER TABLE rozliczenia_kasowe ADD COLUMN IF NOT EXISTS doplatamanko boolean NOT NULL DEFAULT false;
+CREATE OR REPLACE FUNCTION status_sesji(sesja int) RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT CASE WHEN s.zamkniecie IS NOT NULL THEN 1
+                WHEN EXISTS (SELECT 1 FROM sesje_przerwy p WHERE p.sesja_id = s.id AND p.powrot IS NULL) THEN 4
+                WHEN s.spid IS NOT NULL AND NOT EXISTS (SELECT 1 FROM pg_stat_activity a WHERE a.pid = s.spid) THEN 3
+                ELSE 2 END
+    FROM sesje s WHERE s.id = sesja
+$$;
+CREATE OR REPLACE FUNCTION sprawdzstansesjisos(sesja int, OUT statussos int, OUT komunikat text) LANGUAGE sql AS $$
+    SELECT st, CASE st WHEN 1 THEN 'Sesja zakończona' WHEN 2 THEN 'Sesja aktywna' WHEN 3 THEN 'Sesja przerwana awarią'
+                       WHEN 4 THEN 'Sesja otwarta, kasjer wylogowany' ELSE 'Nie ma takiej sesji' END
+    FROM (SELECT status_sesji(sesja) AS st) x
+$$;
+CREATE OR REPLACE FUNCTION doplatydomanka(sesja int) RETURNS numeric LANGUAGE sql AS $$
+    SELECT sum(p.kwota * p.kurs) FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id
+    WHERE r.sesja_id = doplatydomanka.sesja AND r.typ = 3 AND r.doplatamanko
+$$;
+-- The management's cash collection (@doplataManko: it tops up a shortfall).
+CREATE OR REPLACE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, pobraniaxml text, doplatamanko boolean, idkasy int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    SELECT rozliczenie_z_xml(sesja, 3, pobraniaxml, zlecajacy, uwagi, idkasy);
+    UPDATE rozliczenia_kasowe SET doplatamanko = coalesce(pobraniekasowenominaly.doplatamanko, false)
+    WHERE id = (SELECT max(id) FROM rozliczenia_kasowe WHERE sesja_id = pobraniekasowenominaly.sesja AND typ = 3);
+$$;
+CREATE OR REPLACE FUNCTION listasesji(uzytkownik int DEFAULT NULL, stan int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL)
+RETURNS TABLE (id int, operatorid int, imie text, nazwisko text, stanowiskoid int, stanowiskonazwa text, stanowiskosieciowa text,
+               otwarcie timestamp, zamkniecie timestamp, statussos int, komunikat text, roznica numeric, doplata numeric) LANGUAGE sql AS $$
+    SELECT s.id, u.uzt_id, u.uzt_imie, u.uzt_nazwisko, p.pos_id, p.pos_nazwa, p.pos_nazwasieciowa, s.otwarcie, s.zamkniecie,
+           x.statussos, x.komunikat, (SELECT sum(b."KwotaGl") FROM bilansroznicowy(s.id) b), doplatydomanka(s.id)
+    FROM sesje s JOIN pdm_uzytkownicy u ON u.uzt_id = s.uzytkownik_id
+    LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko
+    CROSS JOIN LATERAL sprawdzstansesjisos(s.id) x
+    WHERE (listasesji.uzytkownik IS NULL OR s.uzytkownik_id = listasesji.uzytkownik)
+      AND (listasesji.stan IS NULL OR x.statussos = listasesji.stan)
+      AND (dataod IS NULL OR s.otwarcie >= dataod) AND (datado IS NULL OR s.otwarcie <= datado)
+    ORDER BY s.otwarcie DESC
+$$;
+CREATE OR REPLACE FUNCTION zwrocdanesesji(sesja int)
+RETURNS TABLE (id int, otwarcie timestamp, zamkniecie timestamp, logowanie timestamp, wylogowanie timestamp, stanowiskoid int,
+               stanowiskonazwa text, stanowiskosieciowa text, kasaid int) LANGUAGE sql AS $$
+    SELECT s.id, s.otwarcie, s.zamkniecie,
+           coalesce((SELECT max(r.powrot) FROM sesje_przerwy r WHERE r.sesja_id = s.id), s.otwarcie),
+           (SELECT max(r.wyjscie) FROM sesje_przerwy r WHERE r.sesja_id = s.id), p.pos_id, p.pos_nazwa, p.pos_nazwasieciowa, p.pos_kasaid
+    FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko
+    WHERE s.id = zwrocdanesesji.sesja
+$$;
+CREATE OR REPLACE FUNCTION bilanszamknieciasos(sesja int)
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT * FROM bilans(sesja, '{koncowy}', '{1}') $$;
+CREATE OR REPLACE FUNCTION pobraniakasowesesji(idsesji int)
+RETURNS TABLE (forma text, kwota numeric, zlecajacy text, czas timestamp, uwagi text, kurs numeric) LANGUAGE sql AS $$
+    SELECT f.nazwa, p.kwota, trim(coalesce(u.uzt_imie, '') || ' ' || coalesce(u.uzt_nazwisko, '')), r.czas, r.uwagi, p.kurs
+    FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id
+    LEFT JOIN formy_platnosci f ON f.id = p.forma_id LEFT JOIN pdm_uzytkownicy u ON u.uzt_id = r.zlecajacy_id
+    WHERE r.sesja_id = idsesji AND r.typ = 3 ORDER BY r.czas, r.id
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'sprawdzstansesjisos', 'sprawdzstansesjisos', 2),
+('Forest', 'doplatydomanka', 'doplatydomanka', 2),
+('Forest', 'listasesji', 'listasesji', 2),
+('Forest', 'zwrocdanesesji', 'zwrocdanesesji', 2),
+('Forest', 'bilanszamknieciasos', 'bilanszamknieciasos', 2),
+('Forest', 'pobraniakasowesesji', 'pobraniakasowesesji', 2)
+ON CONFLICT DO NOTHING;
