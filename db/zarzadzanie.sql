@@ -538,3 +538,133 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'bilanszamknieciasos', 'bilanszamknieciasos', 2),
 ('Forest', 'pobraniakasowesesji', 'pobraniakasowesesji', 2)
 ON CONFLICT DO NOTHING;
+
+-- Sales documents as the management reads and marks them (dok__Dokumenty of forest.sql).
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_idzewn int;
+ALTER TABLE dok_pozycje ADD COLUMN IF NOT EXISTS poz_koszt numeric(18, 2);
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatarecyklingowa boolean NOT NULL DEFAULT false;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false;
+CREATE OR REPLACE FUNCTION ustawdokumentuniewazniony(id int, status int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_statusuniewaznienia = status WHERE dok_id = ustawdokumentuniewazniony.id;
+$$;
+-- dok_Fiskalizacja 1: fiscalised.
+CREATE OR REPLACE FUNCTION ustawzafiskalizowany(id int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_fiskalizacja = 1 WHERE dok_id = ustawzafiskalizowany.id;
+$$;
+CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowany(id int, sync int, info text DEFAULT NULL, numer text DEFAULT NULL, idzewn int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_zsynchronizowany = sync, dok_syncinfo = info, dok_nrpelny = coalesce(numer, dok_nrpelny),
+        dok_idzewn = coalesce(idzewn, dok_idzewn)
+    WHERE dok_id = ustawdokumentzsynchronizowany.id;
+$$;
+-- The returned costs of a return's lines: <Koszty><Pozycja id="" koszt=""/>...</Koszty>, -1 for none.
+CREATE OR REPLACE FUNCTION poprawzwrot(dokumentid int, kosztyxml text, status int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok_pozycje p SET poz_koszt = nullif(replace((xpath('/Pozycja/@koszt', e))[1]::text, ',', '.')::numeric, -1)
+    FROM unnest(xpath('/Koszty/Pozycja', regexp_replace(kosztyxml, '^<\?xml[^>]*\?>', '')::xml)) e
+    WHERE p.poz_dokumentid = dokumentid AND p.poz_id = (xpath('/Pozycja/@id', e))[1]::text::int;
+    UPDATE dok__dokumenty SET dok_zsynchronizowany = status WHERE dok_id = dokumentid;
+$$;
+-- The retail invoice that a receipt was made into, 0 when none.
+CREATE OR REPLACE FUNCTION paragonzworcidpowiazanego(paragonid int, OUT odp int) LANGUAGE sql AS $$
+    SELECT coalesce((SELECT min(d.dok_id) FROM dok__dokumenty d WHERE d.dok_paragondlafakturydetalicznej = paragonid), 0)
+$$;
+-- Payment forms, their coin values, the external system's forms (a credit institution, a due
+-- term) and the till's payment sets.
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS bon int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytforma int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytdni int NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS formy_platnosci_zewn (id serial PRIMARY KEY, nazwa text NOT NULL, typ int NOT NULL DEFAULT 0,
+    termin int NOT NULL DEFAULT 0, instytucja int REFERENCES pdm__podmioty);
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS powiazana int REFERENCES formy_platnosci_zewn;
+ALTER TABLE zestawy_platnosci ADD COLUMN IF NOT EXISTS priorytet int NOT NULL DEFAULT 0;
+
+CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
+    mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL, mozliwadlareszty boolean DEFAULT false,
+    bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL, bon int DEFAULT 0,
+    zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO formy_platnosci (nazwa, skrot, typ, priorytet, opis, mozliwaplatnosc, waluta, nazwawaluty, kurs, mozliwareszta,
+        bilansotwarciawidoczna, bilanszamknieciawidoczna, powiazana, bon, zdjecie, kredytforma, kredytdni)
+    SELECT nazwa, skrot, typ, coalesce(priorytet, 0), coalesce(opis, ''), coalesce(mozliwadlaplatnosci, true),
+           coalesce(walutasymbol, prm.prm_walutaglowna), coalesce(w.nazwa, prm.prm_nazwawaluty), coalesce(w.kurs, 1),
+           coalesce(mozliwadlareszty, false), coalesce(bowidoczna, true), coalesce(bzwidoczna, true), powiazana, coalesce(bon, 0), zdjecie,
+           coalesce(kredytforma, 0), coalesce(kredytdni, 0)
+    FROM fst_parametry prm LEFT JOIN waluty w ON w.symbol = walutasymbol WHERE prm.prm_id = 1
+    RETURNING formy_platnosci.id
+$$;
+-- The form's coin values are given again after the change (dodajnominalformyplatnosci).
+CREATE OR REPLACE FUNCTION zmiendaneformyplatnosci(id int, nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
+    mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL, mozliwadlareszty boolean DEFAULT false,
+    bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL, bon int DEFAULT 0,
+    zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    UPDATE formy_platnosci f SET nazwa = zmiendaneformyplatnosci.nazwa, skrot = zmiendaneformyplatnosci.skrot, typ = zmiendaneformyplatnosci.typ,
+        priorytet = coalesce(zmiendaneformyplatnosci.priorytet, 0), opis = coalesce(zmiendaneformyplatnosci.opis, ''),
+        mozliwaplatnosc = coalesce(mozliwadlaplatnosci, true), waluta = coalesce(walutasymbol, f.waluta),
+        nazwawaluty = coalesce((SELECT w.nazwa FROM waluty w WHERE w.symbol = walutasymbol), f.nazwawaluty),
+        kurs = coalesce((SELECT w.kurs FROM waluty w WHERE w.symbol = walutasymbol), f.kurs),
+        mozliwareszta = coalesce(mozliwadlareszty, false), bilansotwarciawidoczna = coalesce(bowidoczna, true),
+        bilanszamknieciawidoczna = coalesce(bzwidoczna, true), powiazana = zmiendaneformyplatnosci.powiazana,
+        bon = coalesce(zmiendaneformyplatnosci.bon, 0), zdjecie = zmiendaneformyplatnosci.zdjecie,
+        kredytforma = coalesce(zmiendaneformyplatnosci.kredytforma, 0), kredytdni = coalesce(zmiendaneformyplatnosci.kredytdni, 0)
+    WHERE f.id = zmiendaneformyplatnosci.id;
+    DELETE FROM nominaly WHERE forma_id = zmiendaneformyplatnosci.id;
+$$;
+CREATE OR REPLACE FUNCTION usunformeplatnosci(symbol int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM nominaly WHERE forma_id = symbol;
+    DELETE FROM zestawy_platnosci_formy WHERE formaplatnosci = symbol;
+    UPDATE zestawy_platnosci SET reszta = NULLIF(reszta, symbol), dopelniana = NULLIF(dopelniana, symbol), wypelniana = NULLIF(wypelniana, symbol);
+    DELETE FROM formy_platnosci WHERE id = symbol;
+$$;
+CREATE OR REPLACE FUNCTION dodajzestaw(nazwa text, skrot text, priorytet int DEFAULT 0, domyslnareszta int DEFAULT NULL,
+    domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0, widoczny boolean DEFAULT true,
+    OUT id int) LANGUAGE sql AS $$
+    INSERT INTO zestawy_platnosci (nazwa, skrot, priorytet, reszta, dopelniana, wypelniana, walutareszty, widoczny)
+    VALUES (nazwa, skrot, coalesce(priorytet, 0), domyslnareszta, domyslnadopelniana, domyslnawypelniana, coalesce(typwalutyreszty, 0),
+            coalesce(widoczny, true))
+    RETURNING zestawy_platnosci.id
+$$;
+-- The set's forms are given again after the change (dodajplatnoscdozestawu).
+CREATE OR REPLACE FUNCTION zmiendanezestawu(id int, nazwa text, skrot text, priorytet int DEFAULT 0, domyslnareszta int DEFAULT NULL,
+    domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0, widoczny boolean DEFAULT true)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE zestawy_platnosci z SET nazwa = zmiendanezestawu.nazwa, skrot = zmiendanezestawu.skrot, priorytet = coalesce(zmiendanezestawu.priorytet, 0),
+        reszta = domyslnareszta, dopelniana = domyslnadopelniana, wypelniana = domyslnawypelniana,
+        walutareszty = coalesce(typwalutyreszty, 0), widoczny = coalesce(zmiendanezestawu.widoczny, true)
+    WHERE z.id = zmiendanezestawu.id;
+    DELETE FROM zestawy_platnosci_formy WHERE zestaw = zmiendanezestawu.id;
+$$;
+CREATE OR REPLACE FUNCTION usunzestaw(symbol int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM zestawy_platnosci_formy WHERE zestaw = symbol;
+    DELETE FROM zestawy_platnosci WHERE id = symbol;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'dokument',
+ 'SELECT d.dok_Id AS Id, d.dok_IdZewn AS IdZewn, d.dok_NrPelny AS NumerPelny, d.dok_NrRoz AS NumerRoz, d.dok_Nr AS Nr, u.uzt_Id AS PracownikId, u.uzt_Imie AS PracownikImie, u.uzt_Nazwisko AS PracownikNazwisko, k.pdm_Id AS PodmiotId, k.pdm_IdZewn AS PodmiotIdZewn, k.pdm_Nazwa AS PodmiotNazwa, k.pdm_Akronim AS PodmiotAkronim, d.dok_Typ AS Typ, d.dok_DataWyst AS DataWystawienia, d.dok_WartoscNetto AS WartoscNetto, d.dok_WartoscBrutto AS WartoscBrutto, d.dok_WartoscCalk AS WartoscCalk, d.dok_Zsynchronizowany AS Zsynchronizowany, d.dok_SyncInfo AS SyncInfo, d.dok_Waluta AS Waluta, d.dok_Fiskalizacja AS Fiskalizacja, d.dok_PoziomCenyPoleGT AS PoziomCenyPoleGT, d.dok_Opis AS Opis, p.dok_Id AS KorygujeId, p.dok_IdZewn AS KorygujeIdZewn, p.dok_NrPelny AS KorygujeNumer, d.dok_KategoriaId AS Kategoria, c.nazwa AS KategoriaNazwa, d.dok_StatusUniewaznienia AS StatusUniewaznienia FROM dok__Dokumenty d LEFT JOIN pdm_Uzytkownicy u ON u.uzt_Id = d.dok_PracownikId LEFT JOIN pdm__Podmioty k ON k.pdm_Id = d.dok_PodmiotId LEFT JOIN dok__Dokumenty p ON p.dok_Id = d.dok_DokumentPowiazanyId LEFT JOIN kategorie_dokumentow c ON c.id = d.dok_KategoriaId WHERE d.dok_Id = @id', 1),
+('Forest', 'ustawdokumentuniewazniony', 'ustawdokumentuniewazniony', 2),
+('Forest', 'ustawzafiskalizowany', 'ustawzafiskalizowany', 2),
+('Forest', 'ustawdokumentzsynchronizowany', 'ustawdokumentzsynchronizowany', 2),
+('Forest', 'jestdokumentniezsynchronizowany',
+ 'SELECT CASE WHEN EXISTS (SELECT 1 FROM dok__Dokumenty WHERE dok_Typ = @typ AND dok_Stan <> 0 AND dok_Zsynchronizowany = 0) THEN 1 ELSE 0 END', 1),
+('Forest', 'czydokumentgrupowany',
+ 'SELECT COUNT(*) FROM dok__Dokumenty WHERE dok_ParagonDlaFakturyDetalicznej = @idDokumentu OR (dok_DokumentPowiazanyId = @idDokumentu AND dok_Typ IN (3, 5, 6))', 1),
+('Forest', 'czydokumentzwracany',
+ 'SELECT COUNT(*) FROM dok_Pozycje k JOIN dok_Pozycje p ON p.poz_Id = k.poz_KorygujeId WHERE p.poz_DokumentId = @dokumentId', 1),
+('Forest', 'paragonzworcidpowiazanego', 'paragonzworcidpowiazanego', 2),
+('Forest', 'poprawzwrot', 'poprawzwrot', 2),
+('Forest', 'zwrocformyplatnosci', 'SELECT * FROM formy_platnosci ORDER BY priorytet', 1),
+('Forest', 'dodajformeplatnosci', 'dodajformeplatnosci', 2),
+('Forest', 'zmiendaneformyplatnosci', 'zmiendaneformyplatnosci', 2),
+('Forest', 'usunformeplatnosci', 'usunformeplatnosci', 2),
+('Forest', 'nominalyformyplatnosci', 'SELECT mnoznik AS Mnoznik FROM nominaly WHERE forma_id = @idFormy ORDER BY mnoznik', 1),
+('Forest', 'dodajnominalformyplatnosci', 'INSERT INTO nominaly (forma_id, mnoznik) VALUES (@formaplid, @mnoznik) ON CONFLICT DO NOTHING', 1),
+('Forest', 'formyplatnoscizewn',
+ 'SELECT f.id AS Id, f.nazwa AS Nazwa, f.termin AS Termin, f.typ AS Typ, f.instytucja AS Instytucja, p.pdm_Akronim AS InstytucjaAkronim FROM formy_platnosci_zewn f LEFT JOIN pdm__Podmioty p ON p.pdm_Id = f.instytucja ORDER BY f.id', 1),
+('Forest', 'zestawyplatnosciwszystkie',
+ 'SELECT id AS Id, nazwa AS Nazwa, skrot AS Skrot, reszta AS Reszta, dopelniana AS Dopelniana, wypelniana AS Wypelniana, walutareszty AS WalutaReszty, widoczny AS Widoczny, priorytet AS Priorytet FROM zestawy_platnosci ORDER BY priorytet, id', 1),
+('Forest', 'formyplatnoscidlazestawu', 'SELECT formaplatnosci AS FormaPlatnosci FROM zestawy_platnosci_formy WHERE zestaw = @idZestawu ORDER BY formaplatnosci', 1),
+('Forest', 'dodajzestaw', 'dodajzestaw', 2),
+('Forest', 'zmiendanezestawu', 'zmiendanezestawu', 2),
+('Forest', 'usunzestaw', 'usunzestaw', 2),
+('Forest', 'dodajplatnoscdozestawu', 'INSERT INTO zestawy_platnosci_formy (zestaw, formaplatnosci) VALUES (@zestawId, @formaPlId) ON CONFLICT DO NOTHING', 1)
+ON CONFLICT DO NOTHING;
