@@ -668,3 +668,125 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'usunzestaw', 'usunzestaw', 2),
 ('Forest', 'dodajplatnoscdozestawu', 'INSERT INTO zestawy_platnosci_formy (zestaw, formaplatnosci) VALUES (@zestawId, @formaPlId) ON CONFLICT DO NOTHING', 1)
 ON CONFLICT DO NOTHING;
+
+-- Goods (twr__Towary of forest.sql) with what the management shows: active, the stock in the
+-- external system, the recycling charge that goes with them, prices that synchronisation may not change.
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_stanzewn numeric(18, 4);
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplataid int REFERENCES twr__towary;
+ALTER TABLE ceny ADD COLUMN IF NOT EXISTS zablokowana boolean NOT NULL DEFAULT false;
+
+-- The goods of a price list (-1: the main one), group and feature (-1: any, -2: none); @mode 1 goods
+-- for a re-sort (no services, packaging or sets), 2 no recycling charges; @stan (DbAPI.StanEnum) 1/3 zero/non-zero here,
+-- 2/4 zero/non-zero in the external system, 5 different.
+CREATE OR REPLACE FUNCTION towaryfiltrowane(cennikid int DEFAULT -1, grupaid int DEFAULT -1, cechaid int DEFAULT -1, mode int DEFAULT 0,
+    stan int DEFAULT 0, typ int DEFAULT NULL, aktywny boolean DEFAULT NULL)
+RETURNS TABLE ("Id" int, "Kod" text, "Nazwa" text, "NazwaFiskalna" text, "Typ" int, "Symbol" text, "SymbolVAT" text, "VAT" numeric,
+    "Jednostka" text, "PoziomKwant" int, "Grupa" text, "GrupaId" int, "Stan" numeric, "StanZewn" numeric, "Opis" text, "PKWIU" text,
+    "plu" text, "cenaotwarta" boolean, "dowazenia" boolean, "Aktywny" boolean, "CenaBrutto" numeric, "CenaNetto" numeric, "Rabat" numeric,
+    "ZablokowanaCena" boolean, "Opakowanie" int, "OplataRecyklingowa" boolean, "PowiazanaOplata" int, "OplataPodlegajacaVat" boolean)
+LANGUAGE sql AS $$
+    SELECT t.twr_id, t.twr_kod, t.twr_nazwa, t.twr_nazwafiskalna, t.twr_typ, t.twr_symbol, v.symbol, v.stawka, t.twr_jednostka,
+           t.twr_poziomkwant, g.nazwa, t.twr_grupaid, t.twr_stan, t.twr_stanzewn, t.twr_opis, t.twr_pkwiu, t.twr_plu, t.twr_cenaotwarta,
+           t.twr_dowazenia, t.twr_aktywny, c.brutto, c.netto, 0::numeric, coalesce(c.zablokowana, false), t.twr_opakowanieid,
+           t.twr_oplatarecyklingowa, t.twr_oplataid, t.twr_oplatapodlegajacavat
+    FROM twr__towary t
+    JOIN stawki_vat v ON v.id = t.twr_vatid
+    LEFT JOIN grupy_towarow g ON g.id = t.twr_grupaid
+    LEFT JOIN ceny c ON c.towar_id = t.twr_id
+         AND c.cennik_id = CASE WHEN coalesce(towaryfiltrowane.cennikid, -1) = -1 THEN (SELECT prm_cennikglowny FROM fst_parametry WHERE prm_id = 1) ELSE towaryfiltrowane.cennikid END
+    WHERE (coalesce(grupaid, -1) = -1 OR (grupaid = -2 AND t.twr_grupaid IS NULL) OR t.twr_grupaid = grupaid)
+      AND (coalesce(cechaid, -1) = -1
+           OR (cechaid = -2 AND NOT EXISTS (SELECT 1 FROM cechy_towaru x WHERE x.towar_id = t.twr_id))
+           OR EXISTS (SELECT 1 FROM cechy_towaru x WHERE x.towar_id = t.twr_id AND x.cecha_id = cechaid))
+      AND (coalesce(mode, 0) <> 1 OR t.twr_typ = 1) AND (coalesce(mode, 0) <> 2 OR NOT t.twr_oplatarecyklingowa)
+      AND CASE coalesce(towaryfiltrowane.stan, 0) WHEN 1 THEN t.twr_stan = 0 WHEN 2 THEN coalesce(t.twr_stanzewn, 0) = 0
+              WHEN 3 THEN t.twr_stan <> 0 WHEN 4 THEN coalesce(t.twr_stanzewn, 0) <> 0
+              WHEN 5 THEN t.twr_stan <> coalesce(t.twr_stanzewn, 0) ELSE true END
+      AND (towaryfiltrowane.typ IS NULL OR t.twr_typ = towaryfiltrowane.typ)
+      AND (towaryfiltrowane.aktywny IS NULL OR t.twr_aktywny = towaryfiltrowane.aktywny)
+    ORDER BY t.twr_nazwa, t.twr_id
+$$;
+CREATE OR REPLACE FUNCTION towaryfiltrowaneuproszczone(cennikid int DEFAULT -1, grupaid int DEFAULT -1, cechaid int DEFAULT -1, mode int DEFAULT 0,
+    stan int DEFAULT 0, typ int DEFAULT NULL, aktywny boolean DEFAULT NULL) RETURNS TABLE ("Id" int, "Nazwa" text, "Symbol" text) LANGUAGE sql AS $$
+    SELECT f."Id", f."Nazwa", f."Symbol" FROM towaryfiltrowane(cennikid, grupaid, cechaid, mode, stan, typ, aktywny) f
+$$;
+CREATE OR REPLACE FUNCTION zmiencenetowaru(cennikid int, towarid int, cenabrutto numeric, cenanetto numeric, zablokuj boolean DEFAULT false)
+RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ceny (cennik_id, towar_id, netto, brutto, zablokowana) VALUES (cennikid, towarid, cenanetto, cenabrutto, coalesce(zablokuj, false))
+    ON CONFLICT (cennik_id, towar_id) DO UPDATE SET netto = EXCLUDED.netto, brutto = EXCLUDED.brutto, zablokowana = EXCLUDED.zablokowana;
+$$;
+CREATE OR REPLACE FUNCTION zwrocliczbewszystkichtowarow(OUT liczbatw int) LANGUAGE sql AS $$ SELECT count(*)::int FROM twr__towary $$;
+
+-- Customers (pdm__Podmioty of forest.sql) with what the management shows.
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_indywidualny boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_cennikid int REFERENCES cenniki;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrdowodu text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_organwyd text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_datawydania timestamp;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrkarty text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumkarta int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumraty int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_pracownikpodst int REFERENCES pdm_uzytkownicy;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_rabat numeric(5, 2) NOT NULL DEFAULT 0;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_zdjecie bytea;
+CREATE OR REPLACE FUNCTION zwrocliczbewszystkichpodmiotow(OUT liczbapd int) LANGUAGE sql AS $$ SELECT count(*)::int FROM pdm__podmioty $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'towaryfiltrowane', 'towaryfiltrowane', 2),
+('Forest', 'towaryfiltrowaneuproszczone', 'towaryfiltrowaneuproszczone', 2),
+('Forest', 'danetowaru', 'SELECT * FROM towaryfiltrowane() WHERE "Id" = @id', 1),
+('Forest', 'idtowaru', 'SELECT twr_Id FROM twr__Towary WHERE twr_Kod = @kod UNION ALL SELECT towar_id FROM kody_kreskowe WHERE kod = @kod LIMIT 1', 1),
+('Forest', 'towaryprzefiltrowanekategoria', 'SELECT * FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM kategorie_towary k WHERE k.towar_id = f."Id")', 1),
+('Forest', 'towaryprzefiltrowanekategoriauproszczone', 'SELECT f."Id", f."Nazwa", f."Symbol" FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM kategorie_towary k WHERE k.towar_id = f."Id")', 1),
+('Forest', 'towaryprzefiltrowanefiltr', 'SELECT * FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM filtry_towarow x WHERE f."Nazwa" ILIKE x.wzorzec)', 1),
+('Forest', 'towaryprzefiltrowanefiltruproszczone', 'SELECT f."Id", f."Nazwa", f."Symbol" FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM filtry_towarow x WHERE f."Nazwa" ILIKE x.wzorzec)', 1),
+('Forest', 'cenytowaru', 'SELECT c.id AS CennikId, c.nazwa AS CennikNazwa, x.netto AS CenaNetto, x.brutto AS CenaBrutto, x.zablokowana AS ZablokujSynchronizacje FROM ceny x JOIN cenniki c ON c.id = x.cennik_id WHERE x.towar_id = @id ORDER BY c.id', 1),
+('Forest', 'zmiencenetowaru', 'zmiencenetowaru', 2),
+('Forest', 'odblokujceny', 'UPDATE ceny SET zablokowana = false WHERE zablokowana', 1),
+('Forest', 'stanysos', 'SELECT twr_Id AS Id, twr_Stan AS Stan, coalesce(twr_StanZewn, 0) AS StanZewnetrzny FROM twr__Towary ORDER BY twr_Id', 1),
+('Forest', 'zwrocliczbewszystkichtowarow', 'zwrocliczbewszystkichtowarow', 2),
+('Forest', 'zwroczdjecietowaru', 'SELECT twr_Zdjecie FROM twr__Towary WHERE twr_Id = @id', 1),
+('Forest', 'zwrocliczbewszystkichpodmiotow', 'zwrocliczbewszystkichpodmiotow', 2),
+('Forest', 'zdjeciepodmiotu', 'SELECT pdm_Zdjecie FROM pdm__Podmioty WHERE pdm_Id = @id', 1)
+ON CONFLICT DO NOTHING;
+
+-- Customers of a group and feature (-1 any, -2 none); the other filters when given.
+CREATE OR REPLACE FUNCTION podmiotyfiltrowane(programid int DEFAULT -1, cechaid int DEFAULT -1, indywidualni boolean DEFAULT NULL,
+    formauproszczona int DEFAULT NULL, detalicznosc boolean DEFAULT NULL)
+RETURNS TABLE ("Id" int, "IdZewn" int, "Symbol" text, "Nazwa" text, "Akronim" text, "NIP" text, "Rachunek" text, "Bank" text,
+    "KodKarty" text, "NrKarty" text, "Opis" text, "CzyDetaliczny" boolean, "Indywidualny" boolean, "Aktywny" boolean,
+    "CentrumKarta" boolean, "CentrumRaty" boolean, "Email" text, "REGON" text, "PESEL" text, "NrDowodu" text, "DataWydania" timestamp,
+    "OrganWyd" text, "GrupaId" int, "GrupaNazwa" text, "PracownikPodst" text, "KredytKupiecki" boolean, "CzyUproszczony" boolean,
+    "CennikId" int, "CennikNazwa" text, "Rabat" numeric, "Zdjecie" bytea)
+LANGUAGE sql AS $$
+    SELECT p.pdm_id, p.pdm_idzewn, p.pdm_symbol, p.pdm_nazwa, p.pdm_akronim, p.pdm_nip, p.pdm_rachunekbankowy, p.pdm_bank, p.pdm_kodkarty,
+           p.pdm_nrkarty, p.pdm_opis, p.pdm_detaliczny, p.pdm_indywidualny, p.pdm_aktywny, p.pdm_centrumkarta IS NOT NULL,
+           p.pdm_centrumraty IS NOT NULL, p.pdm_email, p.pdm_regon, p.pdm_pesel, p.pdm_nrdowodu, p.pdm_datawydania, p.pdm_organwyd,
+           coalesce(p.pdm_grupaid, 0), g.nazwa, trim(coalesce(u.uzt_imie, '') || ' ' || coalesce(u.uzt_nazwisko, '')), p.pdm_kredytkupiecki,
+           p.pdm_uproszczony, coalesce(p.pdm_cennikid, -1), c.nazwa, p.pdm_rabat, p.pdm_zdjecie
+    FROM pdm__podmioty p
+    LEFT JOIN grupy_podmiotow g ON g.id = p.pdm_grupaid
+    LEFT JOIN pdm_uzytkownicy u ON u.uzt_id = p.pdm_pracownikpodst
+    LEFT JOIN cenniki c ON c.id = p.pdm_cennikid
+    WHERE (coalesce(programid, -1) = -1 OR (programid = -2 AND p.pdm_grupaid IS NULL) OR p.pdm_grupaid = programid)
+      AND (coalesce(cechaid, -1) = -1
+           OR (cechaid = -2 AND NOT EXISTS (SELECT 1 FROM cechy_podmiotu x WHERE x.podmiot_id = p.pdm_id))
+           OR EXISTS (SELECT 1 FROM cechy_podmiotu x WHERE x.podmiot_id = p.pdm_id AND x.cecha_id = cechaid))
+      AND (indywidualni IS NULL OR p.pdm_indywidualny = indywidualni)
+      AND (formauproszczona IS NULL OR p.pdm_uproszczony = (formauproszczona <> 0))
+      AND (detalicznosc IS NULL OR p.pdm_detaliczny = detalicznosc)
+    ORDER BY p.pdm_nazwa, p.pdm_id
+$$;
+CREATE OR REPLACE FUNCTION ustawkodikarte(id int, karta text DEFAULT NULL, kod text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm__podmioty SET pdm_nrkarty = karta, pdm_kodkarty = kod WHERE pdm_id = ustawkodikarte.id;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'podmiotyfiltrowane', 'podmiotyfiltrowane', 2),
+('Forest', 'danepodmiotu', 'SELECT * FROM podmiotyfiltrowane() WHERE "Id" = @Id', 1),
+('Forest', 'ustawkodikarte', 'ustawkodikarte', 2),
+('Forest', 'adrespodmiotu',
+ 'SELECT a.adr_Id AS Id, a.adr_Telefon AS Telefon, a.adr_Faks AS Faks, a.adr_Gmina AS Gmina, a.adr_Ulica AS Ulica, a.adr_NrDomu AS NrDomu, a.adr_NrLokalu AS NrLokalu, a.adr_Kod AS Kod, a.adr_Miejscowosc AS Miejscowosc, a.adr_Poczta AS Poczta, a.adr_Skrytka AS Skrytka, a.adr_Powiat AS Powiat, coalesce(w.woj_Id, 0) AS WojewodztwoId, w.woj_Nazwa AS Wojewodztwo FROM pdm__Podmioty p JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId LEFT JOIN sl_Wojewodztwa w ON w.woj_Id = a.adr_WojewodztwoId WHERE p.pdm_Id = @id', 1)
+ON CONFLICT DO NOTHING;
