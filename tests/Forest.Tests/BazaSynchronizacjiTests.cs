@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using Xunit;
+
+namespace Forest.Tests
+{
+    /// <summary>The synchroniser's named queries (db/synchronizacja.sql), run as 018 ForestDB runs them.</summary>
+    public class BazaSynchronizacjiTests : IClassFixture<SerwerSql>, IDisposable
+    {
+        readonly SqlConnection m_polaczenie = new SqlConnection(Environment.GetEnvironmentVariable("FOREST_SQL")
+            ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest");
+        readonly Dictionary<string, (string tresc, CommandType typ)> m_zapytania = new Dictionary<string, (string, CommandType)>();
+
+        public BazaSynchronizacjiTests()
+        {
+            m_polaczenie.Open();
+            using (var r = new SqlCommand("select * from v_ZapytaniaSqlSynchroForest", m_polaczenie).ExecuteReader())
+                while (r.Read())
+                    m_zapytania[r["nazwa"].ToString().ToLower()] = (r["tresc"].ToString(), int.Parse(r["typ"].ToString()) == 2 ? CommandType.StoredProcedure : CommandType.Text);
+        }
+
+        public void Dispose() => m_polaczenie.Dispose();
+
+        SqlCommand Zapytanie(string nazwa) => new SqlCommand(m_zapytania[nazwa].tresc, m_polaczenie) { CommandType = m_zapytania[nazwa].typ };
+
+        [Fact]
+        public void WersjaBazyISemaforSynchronizacji()
+        {
+            Assert.Equal("2.04.11", Zapytanie("wersjabazy").ExecuteScalar().ToString());
+            Zapytanie("ustawsemafor").ExecuteNonQuery();
+            Assert.Equal(true, Zapytanie("czyustawionysemafor").ExecuteScalar());
+            Zapytanie("czyscsemafor").ExecuteNonQuery();
+            Assert.Equal(false, Zapytanie("czyustawionysemafor").ExecuteScalar());
+        }
+
+        [Fact]
+        public void RaportIWpisTowaruZapisaneIPoprawione()
+        {
+            var raport = Zapytanie("dodajraport");
+            raport.Parameters.Add("@Data", SqlDbType.DateTime).Value = new DateTime(2026, 12, 1, 8, 0, 0);
+            raport.Parameters.Add("@ZadanieId", SqlDbType.Int).Value = 0;
+            raport.Parameters.Add("@ZadanieNazwa", SqlDbType.NVarChar, 50).Value = "Towary";
+            raport.Parameters.Add("@Status", SqlDbType.Int).Value = 2;
+            raport.Parameters.Add("@id", SqlDbType.Int).Direction = ParameterDirection.Output;
+            raport.ExecuteNonQuery();
+            int idRaportu = (int)raport.Parameters["@id"].Value;
+
+            var wpis = Zapytanie("raportwpistwdodaj");
+            wpis.Parameters.Add("@IdWystapienia", SqlDbType.Int).Value = idRaportu;
+            wpis.Parameters.Add("@Status", SqlDbType.Int).Value = 2;
+            wpis.Parameters.Add("@Info", SqlDbType.NVarChar).Value = DBNull.Value;
+            wpis.Parameters.Add("@RodzajSync", SqlDbType.Int).Value = 0;
+            wpis.Parameters.Add("@SymbolTw", SqlDbType.NVarChar, 255).Value = "T1";
+            wpis.Parameters.Add("@NazwaTw", SqlDbType.NVarChar, 255).Value = "Towar";
+            wpis.Parameters.Add("@IdTw", SqlDbType.Int).Value = 7;
+            wpis.Parameters.Add("@id", SqlDbType.Int).Direction = ParameterDirection.Output;
+            wpis.ExecuteNonQuery();
+            int idWpisu = (int)wpis.Parameters["@id"].Value;
+
+            wpis.CommandText = m_zapytania["raportwpistwpopraw"].tresc;
+            wpis.Parameters["@id"].Direction = ParameterDirection.Input;
+            wpis.Parameters["@id"].Value = idWpisu;
+            wpis.Parameters["@Status"].Value = 4;
+            wpis.Parameters["@Info"].Value = "brak stawki VAT";
+            wpis.ExecuteNonQuery();
+            // The service stopped during the run: the run is marked broken off.
+            Zapytanie("raportustawprzerwane").ExecuteNonQuery();
+
+            var odczyt = new SqlCommand("SELECT w.status, w.info, r.status AS raport FROM raporty_wpisy w JOIN raporty_synchronizacji r ON r.id = w.raport_id WHERE w.id = @id", m_polaczenie);
+            odczyt.Parameters.AddWithValue("@id", idWpisu);
+            using (var r = odczyt.ExecuteReader())
+            {
+                Assert.True(r.Read());
+                Assert.Equal(4, (int)r["status"]);
+                Assert.Equal("brak stawki VAT", (string)r["info"]);
+                Assert.Equal(5, (int)r["raport"]);
+            }
+        }
+    }
+}
