@@ -507,3 +507,214 @@ ON CONFLICT DO NOTHING;
 CREATE OR REPLACE FUNCTION kontrahentgrupowywstaw(nazwa text, symbol text, akronim text, program int, OUT id int) LANGUAGE sql AS $$
     INSERT INTO pdm__podmioty (pdm_nazwa, pdm_symbol, pdm_akronim, pdm_program) VALUES (nazwa, symbol, akronim, program) RETURNING pdm_id
 $$;
+
+-- Goods from the external system keep its ids (twr__Towary of forest.sql, with the columns that
+-- zarzadzanie.sql adds alike); twr_nrzmiany: the external system's change number of the goods
+-- as last brought in, twr_zdjecieidzewn: of its picture, twr_kto: the user whose run changed them.
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_stanzewn numeric(18, 4);
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplataid int REFERENCES twr__towary;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatarecyklingowa boolean NOT NULL DEFAULT false;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_nrzmiany int;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_zdjecieidzewn int;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_miniatura bytea;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_kto int;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_zmieniony timestamp;
+-- The XML lists that the synchroniser sends: <Root><elem a="" .../>...</Root>, its declaration dropped.
+CREATE OR REPLACE FUNCTION xml_elementy(tekst text) RETURNS SETOF xml LANGUAGE sql IMMUTABLE AS $$
+    SELECT unnest(xpath('/*/elem', regexp_replace(tekst, '^<\?xml[^>]*\?>', '')::xml))
+$$;
+CREATE OR REPLACE FUNCTION xml_atrybut(e xml, nazwa text) RETURNS text LANGUAGE sql IMMUTABLE AS $$
+    SELECT (xpath('/elem/@' || nazwa, e))[1]::text
+$$;
+
+-- towarywstaw / towarywstaw1.20 and towaryaktualizuj / towaryaktualizuj1.20 (@id, @symbol, @typ, ...,
+-- @nrZmiany, or the picture @zdjecie and @miniatura in the 1.20 forms, which carry no change numbers).
+CREATE OR REPLACE FUNCTION towarywstaw(id int, symbol text, typ int, nazwa text, nazwafiskalna text, opis text, jednmiary text, kodkresk text,
+    plu text, dowazenia boolean, cenaotwarta boolean, stanmagsyszewn numeric, widoczny boolean, grupaid int, powiazany int, pkwiu text, kto int,
+    stawkavat int, oplata boolean, powiazanaoplata int, oplatapodlegavat boolean, nrzmiany int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO twr__towary (twr_id, twr_symbol, twr_typ, twr_nazwa, twr_nazwafiskalna, twr_opis, twr_jednostka, twr_kod, twr_plu, twr_dowazenia,
+        twr_cenaotwarta, twr_stanzewn, twr_aktywny, twr_grupaid, twr_opakowanieid, twr_pkwiu, twr_kto, twr_vatid, twr_oplatarecyklingowa,
+        twr_oplataid, twr_oplatapodlegajacavat, twr_nrzmiany, twr_zdjecie, twr_miniatura, twr_zmieniony)
+    VALUES (id, symbol, coalesce(typ, 1), nazwa, nazwafiskalna, opis, coalesce(jednmiary, 'szt.'), kodkresk, plu, coalesce(dowazenia, false),
+        coalesce(cenaotwarta, false), stanmagsyszewn, coalesce(widoczny, true), grupaid, powiazany, pkwiu, kto, stawkavat, coalesce(oplata, false),
+        powiazanaoplata, coalesce(oplatapodlegavat, false), nullif(nrzmiany, -1), zdjecie, miniatura, LOCALTIMESTAMP);
+    SELECT setval(pg_get_serial_sequence('twr__towary', 'twr_id'), (SELECT max(twr_id) FROM twr__towary));
+$$;
+CREATE OR REPLACE FUNCTION towaryaktualizuj(id int, symbol text, typ int, nazwa text, nazwafiskalna text, opis text, jednmiary text, kodkresk text,
+    stanmagsyszewn numeric, widoczny boolean, grupaid int, powiazany int, pkwiu text, plu text, dowazenia boolean, cenaotwarta boolean, kto int,
+    stawkavat int, oplata boolean, powiazanaoplata int, oplatapodlegavat boolean, nrzmiany int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE twr__towary SET twr_symbol = $2, twr_typ = coalesce($3, twr_typ), twr_nazwa = $4, twr_nazwafiskalna = $5, twr_opis = $6,
+        twr_jednostka = coalesce($7, twr_jednostka), twr_kod = $8, twr_stanzewn = $9, twr_aktywny = coalesce($10, true), twr_grupaid = $11,
+        twr_opakowanieid = $12, twr_pkwiu = $13, twr_plu = $14, twr_dowazenia = coalesce($15, false), twr_cenaotwarta = coalesce($16, false),
+        twr_kto = $17, twr_vatid = coalesce($18, twr_vatid), twr_oplatarecyklingowa = coalesce($19, false), twr_oplataid = $20,
+        twr_oplatapodlegajacavat = coalesce($21, false), twr_nrzmiany = coalesce(nullif($22, -1), twr_nrzmiany),
+        twr_zdjecie = CASE WHEN $22 IS NULL THEN $23 ELSE twr_zdjecie END, twr_miniatura = CASE WHEN $22 IS NULL THEN $24 ELSE twr_miniatura END,
+        twr_zmieniony = LOCALTIMESTAMP
+    WHERE twr_id = $1;
+$$;
+CREATE OR REPLACE FUNCTION twcechawstaw(towarid int, xml text) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM cechy_towaru WHERE towar_id = towarid;
+    INSERT INTO cechy_towaru (towar_id, cecha_id) SELECT towarid, xml_atrybut(e, 'cecha')::int FROM xml_elementy(xml) e ON CONFLICT DO NOTHING;
+$$;
+
+-- Customers from the external system (pdm__Podmioty of forest.sql, by pdm_IdZewn, with the columns
+-- that zarzadzanie.sql adds alike); pdm_pracownik: the name of its usual salesman there;
+-- pdm_synchro: when the synchroniser last wrote it, so that later changes at the till (zmieniony)
+-- go out (podmiotydoaktualizacji), as do customers that the till added (podmiotydoeksportu).
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_indywidualny boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrdowodu text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_organwyd text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_datawydania timestamp;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrkarty text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumkarta int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumraty int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_rabat numeric(5, 2) NOT NULL DEFAULT 0;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_zdjecie bytea;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_pracownik text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_synchro timestamp;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP;
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_trigger WHERE tgname = 'podmioty_zmienione') THEN
+        CREATE TRIGGER podmioty_zmienione BEFORE INSERT OR UPDATE ON pdm__podmioty FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
+    END IF;
+END $$;
+CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text, poczta text,
+    powiat text, skrytka text, telefon text, wojewodztwo int, akronim text, aktywny boolean, bank text, rabat numeric, datawyd timestamp,
+    detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text, organwyd text, pesel text,
+    www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
+    centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text DEFAULT NULL,
+    kodkarty text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+    WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_faks, adr_gmina, adr_kod, adr_miejscowosc, adr_nrdomu, adr_nrlokalu, adr_poczta,
+                   adr_powiat, adr_skrytka, adr_telefon, adr_wojewodztwoid)
+               VALUES (ulica, faks, gmina, kod, miejscowosc, nrdomu, nrlokalu, poczta, powiat, skrytka, telefon, nullif(wojewodztwo, 0))
+               RETURNING adr_id)
+    INSERT INTO pdm__podmioty (pdm_adresid, pdm_akronim, pdm_aktywny, pdm_bank, pdm_rabat, pdm_datawydania, pdm_detaliczny, pdm_email, pdm_nazwa,
+        pdm_pracownik, pdm_nip, pdm_nrdowodu, pdm_rachunekbankowy, pdm_opis, pdm_organwyd, pdm_pesel, pdm_www, pdm_program, pdm_regon,
+        pdm_symbol, pdm_idzewn, pdm_zdjecie, pdm_centrumkarta, pdm_centrumraty, pdm_kredytkupiecki, pdm_uproszczony, pdm_nrkarty,
+        pdm_kodkarty, pdm_synchro)
+    SELECT a.adr_id, coalesce(akronim, ''), coalesce(aktywny, true), bank, coalesce(rabat, 0), datawyd, coalesce(detaliczny, false), email,
+        coalesce(nazwa, ''), pracownik, nip, nrdowodu, rachbankowy, opis, organwyd, pesel, www, program, regon, symbol, idzewn, zdjecie,
+        centrumkarty, centrumraty, coalesce(kredytkupiecki, false), coalesce(czyuproszczony, false), nrkarty, kodkarty, LOCALTIMESTAMP
+    FROM a
+    RETURNING pdm_id
+$$;
+CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text,
+    poczta text, powiat text, skrytka text, telefon text, wojewodztwo int, aktywny boolean, rabat numeric, akronim text, bank text,
+    datawyd timestamp, detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text,
+    organwyd text, pesel text, www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL,
+    centrumkarty int DEFAULT NULL, centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false,
+    nrkarty text DEFAULT NULL, kodkarty text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE adr__adresy SET adr_ulica = $1, adr_faks = $2, adr_gmina = $3, adr_kod = $4, adr_miejscowosc = $5, adr_nrdomu = $6, adr_nrlokalu = $7,
+        adr_poczta = $8, adr_powiat = $9, adr_skrytka = $10, adr_telefon = $11, adr_wojewodztwoid = nullif($12, 0)
+    WHERE adr_id IN (SELECT pdm_adresid FROM pdm__podmioty WHERE pdm_idzewn = $32);
+    UPDATE pdm__podmioty SET pdm_aktywny = coalesce($13, true), pdm_rabat = coalesce($14, 0), pdm_akronim = coalesce($15, ''), pdm_bank = $16,
+        pdm_datawydania = $17, pdm_detaliczny = coalesce($18, false), pdm_email = $19, pdm_nazwa = coalesce($20, ''), pdm_pracownik = $21,
+        pdm_nip = $22, pdm_nrdowodu = $23, pdm_rachunekbankowy = $24, pdm_opis = $25, pdm_organwyd = $26, pdm_pesel = $27, pdm_www = $28,
+        pdm_program = $29, pdm_regon = $30, pdm_symbol = $31, pdm_zdjecie = $33, pdm_centrumkarta = $34, pdm_centrumraty = $35,
+        pdm_kredytkupiecki = coalesce($36, false), pdm_uproszczony = coalesce($37, false), pdm_nrkarty = $38, pdm_kodkarty = $39,
+        pdm_synchro = LOCALTIMESTAMP
+    WHERE pdm_idzewn = $32;
+$$;
+CREATE OR REPLACE FUNCTION pdcechawstaw(podmiotid int, xml text) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM cechy_podmiotu WHERE podmiot_id = podmiotid;
+    INSERT INTO cechy_podmiotu (podmiot_id, cecha_id) SELECT podmiotid, xml_atrybut(e, 'cecha')::int FROM xml_elementy(xml) e ON CONFLICT DO NOTHING;
+$$;
+
+-- Price lists: a main one (following one of the external system's price levels) and its child
+-- lists, one per customer group, at a discount of rabatprocentowy percent; the prices' discount.
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS nadrzedny int REFERENCES cenniki ON DELETE CASCADE;
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS grupapd int;
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS rabatprocentowy numeric(18, 4) NOT NULL DEFAULT 0;
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS kto int;
+ALTER TABLE ceny ADD COLUMN IF NOT EXISTS rabat numeric(18, 4) NOT NULL DEFAULT 0;
+ALTER TABLE ceny ADD COLUMN IF NOT EXISTS zablokowana boolean NOT NULL DEFAULT false;
+-- cenywstaw(@cennik, @XML <Ceny><elem towarId="" netto="" brutto="" rabat=""/>...</Ceny>).
+CREATE OR REPLACE FUNCTION cenywstaw(cennik int, xml text) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ceny (cennik_id, towar_id, netto, brutto, rabat)
+    SELECT cennik, xml_atrybut(e, 'towarId')::int, xml_atrybut(e, 'netto')::numeric, xml_atrybut(e, 'brutto')::numeric,
+        coalesce(xml_atrybut(e, 'rabat')::numeric, 0)
+    FROM xml_elementy(xml) e
+    ON CONFLICT (cennik_id, towar_id) DO UPDATE SET netto = EXCLUDED.netto, brutto = EXCLUDED.brutto, rabat = EXCLUDED.rabat
+        WHERE NOT ceny.zablokowana;
+$$;
+-- cennikaktualizacja(@cennik): the child lists of the price list follow its prices less their discount.
+CREATE OR REPLACE FUNCTION cennikaktualizacja(cennik int) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ceny (cennik_id, towar_id, netto, brutto, rabat)
+    SELECT d.id, c.towar_id, round(c.netto * (100 - d.rabatprocentowy) / 100, 2), round(c.brutto * (100 - d.rabatprocentowy) / 100, 2), d.rabatprocentowy
+    FROM cenniki d JOIN ceny c ON c.cennik_id = d.nadrzedny WHERE d.nadrzedny = cennik
+    ON CONFLICT (cennik_id, towar_id) DO UPDATE SET netto = EXCLUDED.netto, brutto = EXCLUDED.brutto, rabat = EXCLUDED.rabat
+        WHERE NOT ceny.zablokowana;
+$$;
+CREATE OR REPLACE FUNCTION cenniknadrzednywstaw(nazwa text, waluta text, kto int, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO cenniki (nazwa, waluta, kto) VALUES (nazwa, coalesce(waluta, 'PLN'), kto) RETURNING id
+$$;
+-- cennikipodrzedneusun(@cennik): a child list goes with its prices; wyczysccennikipodrzedne(@idCennikaFst): all of a list's.
+CREATE OR REPLACE FUNCTION cennikipodrzedneusun(cennik int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM ceny WHERE cennik_id IN (SELECT id FROM cenniki WHERE id = cennik AND nadrzedny IS NOT NULL);
+    DELETE FROM cenniki WHERE id = cennik AND nadrzedny IS NOT NULL;
+$$;
+CREATE OR REPLACE FUNCTION wyczysccennikipodrzedne(idcennikafst int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM ceny WHERE cennik_id IN (SELECT id FROM cenniki WHERE nadrzedny = idcennikafst);
+    DELETE FROM cenniki WHERE nadrzedny = idcennikafst;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'towarywstaw', 'towarywstaw', 2),
+('SynchroForest', 'towarywstaw1.20', 'towarywstaw', 2),
+('SynchroForest', 'towaryaktualizuj', 'towaryaktualizuj', 2),
+('SynchroForest', 'towaryaktualizuj1.20', 'towaryaktualizuj', 2),
+('SynchroForest', 'towaryzablokuj', 'UPDATE twr__Towary SET twr_Aktywny = @widoczny, twr_Kto = @kto, twr_Zmieniony = LOCALTIMESTAMP WHERE twr_Id = @id', 1),
+('SynchroForest', 'zdjecietwaktualizuj', 'UPDATE twr__Towary SET twr_Zdjecie = @zdjecie, twr_Miniatura = @miniatura, twr_ZdjecieIdZewn = @zdjecieIdZewn WHERE twr_Id = @id', 1),
+('SynchroForest', 'twcechawstaw', 'twcechawstaw', 2),
+('SynchroForest', 'towary',
+ 'SELECT t.twr_Id AS ID, t.twr_Typ AS Typ, t.twr_Symbol AS Symbol, t.twr_GrupaId AS grupaId, t.twr_OpakowanieId AS powiazany, t.twr_Nazwa AS nazwa, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_Opis AS Opis, t.twr_Kod AS Kodkresk, t.twr_Aktywny AS Dostepnosc, t.twr_VatId AS vatId, t.twr_Jednostka AS jednostka, t.twr_PKWiU AS pkwiu, t.twr_PLU AS plu, t.twr_CenaOtwarta AS cenaotwarta, t.twr_DoWazenia AS dowazenia, t.twr_OplataRecyklingowa AS OplataDodatkowa, t.twr_OplataId AS PowiazanaOplataDodatkowa FROM twr__Towary t ORDER BY t.twr_Id', 1),
+('SynchroForest', 'towary zmiany',
+ 'SELECT t.twr_Id AS TowarId, coalesce(t.twr_NrZmiany, -1) AS ZmianaNR, t.twr_ZdjecieIdZewn AS ZdjecieIdZewn, t.twr_OpakowanieId AS powiazany, t.twr_Aktywny AS Dostepnosc, t.twr_Zmieniony AS DataModyfikacji FROM twr__Towary t ORDER BY t.twr_Id', 1),
+('SynchroForest', 'idtowarow', 'SELECT twr_Id AS Id FROM twr__Towary ORDER BY twr_Id', 1),
+('SynchroForest', 'danetowarusymbol', 'SELECT twr_Id AS Id, twr_Kod AS Kod, twr_Nazwa AS Nazwa, twr_NazwaFiskalna AS NazwaFiskalna, twr_Typ AS Typ, twr_Symbol AS Symbol, twr_Jednostka AS Jednostka FROM twr__Towary WHERE twr_Symbol = @symbol', 1),
+('SynchroForest', 'kodykresk', 'SELECT kod AS Kod, towar_id AS TowarId, ilosc AS Ilosc FROM kody_kreskowe ORDER BY towar_id, kod', 1),
+('SynchroForest', 'kodykreskwstaw', 'INSERT INTO kody_kreskowe (kod, towar_id, ilosc) VALUES (@kod, @towarId, @ilosc)', 1),
+('SynchroForest', 'kodykreskaktualizuj', 'UPDATE kody_kreskowe SET towar_id = @towarId, ilosc = @ilosc WHERE kod = @kod', 1),
+('SynchroForest', 'kodykreskusun', 'DELETE FROM kody_kreskowe WHERE kod = @kod', 1),
+('SynchroForest', 'kodykresktowarusun', 'DELETE FROM kody_kreskowe WHERE towar_id = @towar', 1),
+('SynchroForest', 'sprawdzdodatkowekodykreskowe', 'SELECT prm_DodatkoweKodyKreskowe AS DodatkoweKodyKreskowe FROM fst_Parametry WHERE prm_Id = 1', 1),
+('SynchroForest', 'sprawdzautomatycznedokumenty', 'SELECT automatycznedokumenty AS AutomatyczneDokumenty FROM ustawienia_synchronizacji WHERE id = 1', 1),
+-- Stock: of the shop's goods in the external system, and of the other warehouses.
+('SynchroForest', 'stanmagzewnaktualizuj', 'UPDATE twr__Towary SET twr_StanZewn = @stan WHERE twr_Id = @towar', 1),
+('SynchroForest', 'pobierzstantowaru', 'SELECT towar_id AS twr_Id, mag_id AS mag_Id, stan AS twr_StanMagazynowyZewn FROM stany_magazynowe WHERE mag_id = @idMag ORDER BY towar_id', 1),
+('SynchroForest', 'zapiszstantowaru', 'INSERT INTO stany_magazynowe (mag_id, towar_id, stan) VALUES (@idMagazynu, @idTowaru, @ilosc)', 1),
+('SynchroForest', 'zaktualizujstantowaru', 'UPDATE stany_magazynowe SET stan = @ilosc WHERE mag_id = @idMagazynu AND towar_id = @idTowaru', 1),
+('SynchroForest', 'usunstantowaru', 'DELETE FROM stany_magazynowe WHERE mag_id = @idMagazynu AND towar_id = @idTowaru', 1),
+('SynchroForest', 'dodajdatystanow', 'UPDATE mag__Magazyny SET mag_sync_Data = @data WHERE mag_Id = @idMagazynu', 1),
+('SynchroForest', 'podmiotywstaw', 'podmiotywstaw', 2),
+('SynchroForest', 'podmiotyaktualizuj', 'podmiotyaktualizuj', 2),
+('SynchroForest', 'podmiotyzablokuj', 'UPDATE pdm__Podmioty SET pdm_Aktywny = false, pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Symbol = @symbol', 1),
+('SynchroForest', 'pdcechawstaw', 'pdcechawstaw', 2),
+('SynchroForest', 'podmioty',
+ 'SELECT p.pdm_Id AS id, p.pdm_Akronim AS akronim, p.pdm_Bank AS bank, p.pdm_Detaliczny AS detaliczny, p.pdm_Aktywny AS dostepnosc, p.pdm_Email AS email, p.pdm_Nazwa AS nazwa, p.pdm_Nip AS nip, p.pdm_RachunekBankowy AS nrRachunku, p.pdm_Opis AS opis, p.pdm_Pesel AS pesel, p.pdm_Regon AS regon, p.pdm_Symbol AS symbol, p.pdm_NrDowodu AS nrDowodu, p.pdm_OrganWyd AS organ, p.pdm_Pracownik AS pracownik, p.pdm_Rabat AS Rabat, p.pdm_DataWydania AS dataWyd, p.pdm_Program AS Grupa, p.pdm_Indywidualny AS Indywidualny, p.pdm_CentrumKarta IS NOT NULL AS CentrumKarty, p.pdm_CentrumRaty IS NOT NULL AS CentrumRaty, p.pdm_Www AS www, p.pdm_Zdjecie AS Zdjecie, p.pdm_IdZewn AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_WojewodztwoId AS wojewodztwo, p.pdm_KredytKupiecki AS KredytKupiecki, p.pdm_Uproszczony AS CzyUproszczony, p.pdm_KodKarty AS KodKarty FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_IdZewn IS NOT NULL ORDER BY p.pdm_Id', 1),
+('SynchroForest', 'podmiotydoaktualizacji',
+ 'SELECT p.pdm_Id AS id, p.pdm_Akronim AS akronim, p.pdm_Bank AS bank, p.pdm_Detaliczny AS detaliczny, p.pdm_Aktywny AS dostepnosc, p.pdm_Email AS email, p.pdm_Nazwa AS nazwa, p.pdm_Nip AS nip, p.pdm_RachunekBankowy AS nrRachunku, p.pdm_Opis AS opis, p.pdm_Pesel AS pesel, p.pdm_Regon AS regon, p.pdm_Symbol AS symbol, p.pdm_NrDowodu AS nrDowodu, p.pdm_OrganWyd AS organ, p.pdm_Pracownik AS pracownik, p.pdm_Rabat AS Rabat, p.pdm_DataWydania AS dataWyd, p.pdm_Program AS Grupa, p.pdm_Indywidualny AS Indywidualny, p.pdm_CentrumKarta IS NOT NULL AS CentrumKarty, p.pdm_CentrumRaty IS NOT NULL AS CentrumRaty, p.pdm_Www AS www, p.pdm_Zdjecie AS Zdjecie, p.pdm_IdZewn AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_WojewodztwoId AS wojewodztwo, p.pdm_KredytKupiecki AS KredytKupiecki, p.pdm_Uproszczony AS CzyUproszczony, p.pdm_KodKarty AS KodKarty FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_IdZewn IS NOT NULL AND p.zmieniony > coalesce(p.pdm_Synchro, ''-infinity'') ORDER BY p.pdm_Id', 1),
+('SynchroForest', 'podmiotydoeksportu',
+ 'SELECT p.pdm_Id AS id, p.pdm_Akronim AS akronim, p.pdm_Bank AS bank, p.pdm_Detaliczny AS detaliczny, p.pdm_Aktywny AS dostepnosc, p.pdm_Email AS email, p.pdm_Nazwa AS nazwa, p.pdm_Nip AS nip, p.pdm_RachunekBankowy AS nrRachunku, p.pdm_Opis AS opis, p.pdm_Pesel AS pesel, p.pdm_Regon AS regon, p.pdm_Symbol AS symbol, p.pdm_NrDowodu AS nrDowodu, p.pdm_OrganWyd AS organ, p.pdm_Pracownik AS pracownik, p.pdm_Rabat AS Rabat, p.pdm_DataWydania AS dataWyd, p.pdm_Program AS Grupa, p.pdm_Indywidualny AS Indywidualny, p.pdm_CentrumKarta IS NOT NULL AS CentrumKarty, p.pdm_CentrumRaty IS NOT NULL AS CentrumRaty, p.pdm_Www AS www, p.pdm_Zdjecie AS Zdjecie, p.pdm_IdZewn AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_WojewodztwoId AS wojewodztwo, p.pdm_KredytKupiecki AS KredytKupiecki, p.pdm_Uproszczony AS CzyUproszczony, p.pdm_KodKarty AS KodKarty FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_IdZewn IS NULL AND NOT EXISTS (SELECT 1 FROM pdm_Sklepy s WHERE s.skl_PodmiotId = p.pdm_Id) ORDER BY p.pdm_Id', 1),
+('SynchroForest', 'idzewnpodmiotowaktualizuj', 'UPDATE pdm__Podmioty SET pdm_IdZewn = @IdZewn, pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Id = @Id', 1),
+('SynchroForest', 'symbolepodmiotowaktualizuj', 'UPDATE pdm__Podmioty SET pdm_Symbol = @Symbol, pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Id = @Id', 1),
+('SynchroForest', 'idzewnkontrahenta', 'SELECT pdm_IdZewn FROM pdm__Podmioty WHERE pdm_Id = @id', 1),
+('SynchroForest', 'cenniknadrzedny', 'SELECT coalesce(grupapd, 0) AS GrupaPd, id AS Id, nazwa AS Nazwa, waluta AS Waluta, rabatprocentowy AS RabatProcentowy FROM cenniki WHERE id = @id', 1),
+('SynchroForest', 'cennikipodrzedne', 'SELECT coalesce(grupapd, 0) AS GrupaPd, id AS Id, nazwa AS Nazwa, waluta AS Waluta, rabatprocentowy AS RabatProcentowy FROM cenniki WHERE nadrzedny = @nadrzedny ORDER BY id', 1),
+('SynchroForest', 'cenycennika', 'SELECT c.towar_id AS towarId, t.twr_Symbol AS Symbol, c.brutto, c.netto, c.rabat FROM ceny c JOIN twr__Towary t ON t.twr_Id = c.towar_id WHERE c.cennik_id = @cennik ORDER BY c.towar_id', 1),
+('SynchroForest', 'cenywstaw', 'cenywstaw', 2),
+('SynchroForest', 'cenyaktualizuj', 'UPDATE ceny SET netto = @netto, brutto = @brutto, rabat = @rabat WHERE cennik_id = @cennikId AND towar_id = @towarId AND NOT zablokowana', 1),
+('SynchroForest', 'cennikaktualizacja', 'cennikaktualizacja', 2),
+('SynchroForest', 'cenyusun', 'DELETE FROM ceny WHERE cennik_id = @cennikId AND towar_id = @towarId', 1),
+('SynchroForest', 'cenniknadrzednywstaw', 'cenniknadrzednywstaw', 2),
+('SynchroForest', 'cennikipodrzednewstaw', 'INSERT INTO cenniki (nazwa, nadrzedny, waluta, grupapd, rabatprocentowy, kto) VALUES (@nazwa, @nadrzedny, @waluta, @grupaPd, @procent, @kto)', 1),
+('SynchroForest', 'cennikipodrzedneaktualizuj', 'UPDATE cenniki SET nazwa = @nazwa, waluta = @waluta, rabatprocentowy = @procent, kto = @kto WHERE nadrzedny IS NOT NULL AND grupapd = @grupaPd', 1),
+('SynchroForest', 'cennikipodrzedneusun', 'cennikipodrzedneusun', 2),
+('SynchroForest', 'wyczysccennikipodrzedne', 'wyczysccennikipodrzedne', 2),
+('SynchroForest', 'pobierztlumaczeniecennikow', 'SELECT id AS IdSprint, nazwagt AS CennikNrGT, nazwa AS Nazwa FROM cenniki WHERE nazwagt IS NOT NULL ORDER BY id', 1)
+ON CONFLICT DO NOTHING;
