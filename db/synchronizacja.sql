@@ -718,3 +718,101 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'wyczysccennikipodrzedne', 'wyczysccennikipodrzedne', 2),
 ('SynchroForest', 'pobierztlumaczeniecennikow', 'SELECT id AS IdSprint, nazwagt AS CennikNrGT, nazwa AS Nazwa FROM cenniki WHERE nazwagt IS NOT NULL ORDER BY id', 1)
 ON CONFLICT DO NOTHING;
+
+-- Sales documents going out to the external system (dok__Dokumenty of forest.sql): closed ones
+-- (dok_Stan 1) not yet synchronised or that failed (dok_Zsynchronizowany 0 or 2, as 018's own
+-- inline SQL asks); dok_IdZewn and dok_NumerZewn: the external document they went into (several
+-- receipts may go into one). The columns that zarzadzanie.sql adds alike.
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_idzewn int;
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_numerzewn text;
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_kto int;
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_cenniknb int;
+ALTER TABLE dok_pozycje ADD COLUMN IF NOT EXISTS poz_koszt numeric(18, 2);
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS bon int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytforma int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytdni int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS powiazana int REFERENCES formy_platnosci_zewn;
+-- ustawdokumentyzsynchronizowane(@idZewn, @sync, @info, @numer, @XML <idy><dok id=""/>...</idy>).
+CREATE OR REPLACE FUNCTION ustawdokumentyzsynchronizowane(idzewn int, sync int, info text, numer text, xml text) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_idzewn = idzewn, dok_zsynchronizowany = sync, dok_syncinfo = info, dok_numerzewn = numer
+    WHERE dok_id IN (SELECT (xpath('/dok/@id', e))[1]::text::int
+                     FROM unnest(xpath('/idy/dok', regexp_replace(xml, '^<\?xml[^>]*\?>', '')::xml)) e);
+$$;
+-- Returns and corrections brought in from the external system: wstawdokkorygujacy(..., @dokId
+-- OUTPUT) under a new id (zwrocnoweid), correcting the receipt it came from (@paragonIdZewn);
+-- dodajpozycjedokkoryg(..., @PozycjaID OUTPUT) its lines, @modyfikujStany: the stock comes back.
+CREATE OR REPLACE FUNCTION wstawdokkorygujacy(idzewn int, paragonidzewn int, pracownikid int, nr int, numerpelny text, typ int,
+    datawystawienia timestamp, waluta text, kto int, netto numeric, brutto numeric, vat numeric, opwyd numeric, opprzyj numeric,
+    calkowita numeric, cenniknb int DEFAULT NULL, OUT dokid int) LANGUAGE sql AS $$
+    INSERT INTO dok__dokumenty (dok_id, dok_idzewn, dok_dokumentpowiazanyid, dok_pracownikid, dok_nr, dok_nrpelny, dok_typ, dok_stan,
+        dok_datawyst, dok_waluta, dok_kto, dok_wartoscnetto, dok_wartoscbrutto, dok_wartoscvat, dok_opakowaniawydane, dok_opakowaniaprzyjete,
+        dok_wartosccalk, dok_cenniknb, dok_zsynchronizowany)
+    VALUES ((SELECT id FROM zwrocnoweid('dok__Dokumenty')), idzewn,
+        (SELECT min(d.dok_id) FROM dok__dokumenty d WHERE d.dok_idzewn = paragonidzewn AND d.dok_typ = 1), pracownikid, nr, numerpelny, typ, 1,
+        coalesce(datawystawienia, LOCALTIMESTAMP), coalesce(waluta, 'PLN'), kto, coalesce(netto, 0), coalesce(brutto, 0), coalesce(vat, 0),
+        coalesce(opwyd, 0), coalesce(opprzyj, 0), coalesce(calkowita, 0), cenniknb, 1)
+    RETURNING dok_id
+$$;
+CREATE OR REPLACE FUNCTION dodajpozycjedokkoryg(dokumentid int, towarid int, vatid int, lp int, typtwr int, ilosc numeric, opis text,
+    cenanpr numeric, cenabpr numeric, cenan numeric, cenab numeric, wartoscrabat numeric, wartoscn numeric, wartoscb numeric,
+    wartoscnpr numeric, wartoscbpr numeric, wartoscvat numeric, wartosc numeric, modyfikujstany boolean DEFAULT false,
+    OUT pozycjaid int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_typtowaru, poz_symbolvat, poz_stawkavat, poz_cenanettopr,
+        poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr,
+        poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_opis)
+    VALUES ((SELECT id FROM zwrocnoweid('dok_Pozycje')), dokumentid, lp, towarid, typtwr,
+        (SELECT min(v.symbol) FROM stawki_vat v WHERE v.stawka = vatid), vatid, cenanpr, cenabpr, cenan, cenab, ilosc, coalesce(wartoscrabat, 0),
+        wartoscn, wartoscb, wartoscnpr, wartoscbpr, wartoscvat, wartosc, opis)
+    RETURNING poz_id INTO pozycjaid;
+    IF modyfikujstany THEN
+        UPDATE twr__towary SET twr_stan = twr_stan + abs(ilosc) WHERE twr_id = towarid;
+    END IF;
+END $$;
+
+-- Numbering of warehouse documents (rodzaj 'mag'; typ 5: the PW that a stock-taking gives) and
+-- of sales documents (rodzaj 'sprzedaz', by dok_Typ): the extension after the number, the last
+-- number given, and whether the numbering restarts by warehouse or by month.
+CREATE TABLE IF NOT EXISTS numeracja_dokumentow (
+    rodzaj text NOT NULL CHECK (rodzaj IN ('mag', 'sprzedaz')),
+    typ int NOT NULL,
+    symbol text NOT NULL,
+    rozszerzenie text NOT NULL DEFAULT '',
+    ostatni int NOT NULL DEFAULT 0,
+    lamprzezmagazyn boolean NOT NULL DEFAULT false,
+    lamprzezmiesiac boolean NOT NULL DEFAULT false,
+    PRIMARY KEY (rodzaj, typ)
+);
+INSERT INTO numeracja_dokumentow (rodzaj, typ, symbol) VALUES ('mag', 5, 'PW'), ('sprzedaz', 1, 'PA'), ('sprzedaz', 2, 'ZW'),
+    ('sprzedaz', 3, 'FS'), ('sprzedaz', 4, 'KFS'), ('sprzedaz', 5, 'FSD'), ('sprzedaz', 6, 'FSU') ON CONFLICT DO NOTHING;
+-- nowynumerdokmag(@typDok, @nr OUTPUT, @nrPelny OUTPUT, @roz OUTPUT): the next number, as "PW 7/ROZ".
+CREATE OR REPLACE FUNCTION nowynumerdokmag(typdok int, OUT nr int, OUT nrpelny text, OUT roz text) LANGUAGE sql AS $$
+    UPDATE numeracja_dokumentow SET ostatni = ostatni + 1 WHERE rodzaj = 'mag' AND typ = typdok
+    RETURNING ostatni, symbol || ' ' || ostatni || CASE WHEN rozszerzenie = '' THEN '' ELSE '/' || rozszerzenie END, rozszerzenie
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'dokumentydoeksportu',
+ 'SELECT d.dok_Id AS Id, d.dok_IdZewn AS IdZewn, d.dok_NrPelny AS NumerPelny, d.dok_NrRoz AS NumerRoz, d.dok_Nr AS Nr, u.uzt_Id AS PracownikId, u.uzt_Imie AS PracownikImie, u.uzt_Nazwisko AS PracownikNazwisko, d.dok_KategoriaId AS Kategoria, coalesce(k.pdm_Id, 0) AS PodmiotId, k.pdm_IdZewn AS PodmiotIdZewn, k.pdm_Nazwa AS PodmiotNazwa, k.pdm_Akronim AS PodmiotAkronim, coalesce(k.pdm_Indywidualny, false) AS PodmiotIndywidualny, k.pdm_Pracownik AS PracownikPodst, coalesce(k.pdm_Detaliczny, false) AS PodmiotDetaliczny, p.dok_Id AS KorygujeId, p.dok_IdZewn AS KorygujeIdZewn, p.dok_NrPelny AS KorygujeNumer, CASE WHEN d.dok_Typ = 4 THEN p.dok_NrIdentNabywcy ELSE d.dok_NrIdentNabywcy END AS NrIdentNabywcy, CASE WHEN d.dok_Typ = 4 THEN coalesce(p.dok_TypNrIdentNabywcy, 0) ELSE d.dok_TypNrIdentNabywcy END AS TypNrIdentNabywcy, coalesce(p.dok_Fiskalizacja, 0) AS KorygujeStanFiskalizacji, d.dok_Typ AS Typ, d.dok_DataWyst AS DataWystawienia, d.dok_WartoscNetto AS WartoscNetto, d.dok_WartoscBrutto AS WartoscBrutto, d.dok_Zsynchronizowany AS Zsynchronizowany, d.dok_WartoscCalk AS WartoscCalk, d.dok_Waluta AS Waluta, d.dok_PoziomCenyPoleGT AS poziomCenyPoleGT, d.dok_Fiskalizacja AS Fiskalizacja, d.dok_StatusUniewaznienia AS StatusUniewaznienia, d.dok_Opis AS Opis, d.dok_KasaId AS IdKasy, coalesce(d.dok_RodzajZwrotu, 0) AS RodzajZwrotu, d.dok_ImieNazwiskoKlienta AS ImieNazwiskoKlienta, coalesce(d.dok_DataSprzedazyZwrot, p.dok_DataWyst) AS DataSprzedazyPowiazanego FROM dok__Dokumenty d JOIN pdm_Uzytkownicy u ON u.uzt_Id = d.dok_PracownikId LEFT JOIN pdm__Podmioty k ON k.pdm_Id = d.dok_PodmiotId LEFT JOIN dok__Dokumenty p ON p.dok_Id = d.dok_DokumentPowiazanyId WHERE d.dok_Typ = @typ AND d.dok_Uproszczony = @czyUproszczona AND d.dok_Stan = 1 AND d.dok_Zsynchronizowany IN (0, 2) ORDER BY d.dok_DataWyst, d.dok_Id', 1),
+('SynchroForest', 'pozycjedokumentu2',
+ 'SELECT p.poz_DokumentId AS DokumentId, p.poz_Id AS Id, p.poz_Lp AS Lp, p.poz_KorygujeLp AS KorygujeLp, p.poz_KorygujeId AS Koryguje, t.twr_Id AS TowarId, t.twr_Typ AS TowarTyp, t.twr_Nazwa AS TowarNazwa, t.twr_Jednostka AS JednostkaMiary, p.poz_Ilosc AS Ilosc, p.poz_WartoscRabat AS WartoscRabat, p.poz_CenaNettoPR AS CenaNettoPR, p.poz_CenaBruttoPR AS CenaBruttoPR, p.poz_CenaNetto AS CenaNetto, p.poz_CenaBrutto AS CenaBrutto, p.poz_WartoscNettoPR AS WartoscNettoPR, p.poz_WartoscBruttoPR AS WartoscBruttoPR, p.poz_WartoscBrutto AS WartoscBrutto, p.poz_WartoscNetto AS WartoscNetto, p.poz_ProcentRabatu AS ProcentRabatu, p.poz_Koszt AS Koszt, p.poz_Opis AS Opis, p.poz_StawkaVat AS StawkaVat, p.poz_SymbolVat AS SymbolVat FROM dok_Pozycje p JOIN dok__Dokumenty d ON d.dok_Id = p.poz_DokumentId JOIN twr__Towary t ON t.twr_Id = p.poz_TowarId WHERE d.dok_Typ = @typDokumentu AND d.dok_Stan = 1 AND d.dok_Zsynchronizowany IN (0, 2) ORDER BY p.poz_DokumentId, p.poz_Lp', 1),
+('SynchroForest', 'platnoscidokumentu3',
+ 'SELECT p.dokument_id AS DokumentId, f.id AS Id, f.waluta AS Waluta, p.kurs AS Kurs, f.nazwa AS Nazwa, f.typ AS Typ, sum(p.kwota) AS Kwota, f.kredytforma AS KredytForma, f.kredytdni AS KredytDni, f.powiazana AS Powiazana, z.termin AS PowiazanaTermin, f.bon AS Bon FROM platnosci p JOIN dok__Dokumenty d ON d.dok_Id = p.dokument_id JOIN formy_platnosci f ON f.id = p.forma_id LEFT JOIN formy_platnosci_zewn z ON z.id = f.powiazana WHERE d.dok_Typ = @typDokumentu AND d.dok_Stan = 1 AND d.dok_Zsynchronizowany IN (0, 2) GROUP BY p.dokument_id, f.id, p.kurs, z.termin ORDER BY p.dokument_id, f.id', 1),
+-- 1 when several documents went into that external document.
+('SynchroForest', 'sprawdzczygrupowy', 'SELECT CASE WHEN count(*) > 1 THEN 1 ELSE 0 END FROM dok__Dokumenty WHERE dok_IdZewn = @id', 1),
+('SynchroForest', 'ustawdokumentyzsynchronizowane', 'ustawdokumentyzsynchronizowane', 2),
+('SynchroForest', 'ustawdokumentuniewazniony', 'UPDATE dok__Dokumenty SET dok_StatusUniewaznienia = @status WHERE dok_Id = @id', 1),
+('SynchroForest', 'idyzewnetrznedokumentowsprzedazy', 'SELECT DISTINCT dok_IdZewn AS Id FROM dok__Dokumenty WHERE dok_IdZewn IS NOT NULL AND dok_Typ IN (1, 3, 5, 6) ORDER BY 1', 1),
+('SynchroForest', 'pobierzidsyszewn', 'SELECT dok_IdZewn FROM dok__Dokumenty WHERE dok_Id = @idDokWewn', 1),
+('SynchroForest', 'idzewnkorektzwrotow', 'SELECT dok_IdZewn AS Id FROM dok__Dokumenty WHERE dok_Typ IN (2, 4) AND dok_IdZewn IS NOT NULL ORDER BY 1', 1),
+('SynchroForest', 'wstawdokkorygujacy', 'wstawdokkorygujacy', 2),
+('SynchroForest', 'dodajpozycjedokkoryg', 'dodajpozycjedokkoryg', 2),
+('SynchroForest', 'rozdoksprzedazy', 'SELECT rozszerzenie AS napis FROM numeracja_dokumentow WHERE rodzaj = ''sprzedaz'' AND typ = @dokTyp', 1),
+('SynchroForest', 'rozpw', 'SELECT rozszerzenie FROM numeracja_dokumentow WHERE rodzaj = ''mag'' AND typ = 5', 1),
+('SynchroForest', 'nowynumerdokmag', 'nowynumerdokmag', 2),
+-- The numbering goes on from @nowyNr with extension @rozszerzenie.
+('SynchroForest', 'zmiennumeracjedokmagazynowych', 'UPDATE numeracja_dokumentow SET rozszerzenie = @rozszerzenie, ostatni = @nowyNr - 1 WHERE rodzaj = ''mag'' AND typ = @typDok', 1),
+('SynchroForest', 'ustawparametrynumeracjimagazynowych', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''mag'' AND typ = @typ', 1),
+('SynchroForest', 'ustawparametrynumeracjisprzedazy', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''sprzedaz'' AND typ = @typ', 1)
+ON CONFLICT DO NOTHING;
