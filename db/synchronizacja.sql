@@ -816,3 +816,142 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'ustawparametrynumeracjimagazynowych', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''mag'' AND typ = @typ', 1),
 ('SynchroForest', 'ustawparametrynumeracjisprzedazy', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''sprzedaz'' AND typ = @typ', 1)
 ON CONFLICT DO NOTHING;
+
+-- Warehouse documents (receipts, transfers, returns, stock-takings and re-sorts; typ as 011
+-- DokumentMagazynowyEnum; status as DokumentMagazynowy.SyncStatusEnum: 0 to approve, 1 to
+-- synchronise, 2 synchronised, 3 error, 4 put aside): brought in from the external system or made
+-- at the shop (wlasny), with the external documents of their incoming and outgoing side.
+CREATE TABLE IF NOT EXISTS dokumenty_magazynowe (
+    id serial PRIMARY KEY,
+    typ int NOT NULL,
+    status int NOT NULL DEFAULT 0,
+    idkategorii int REFERENCES kategorie_dokumentow,
+    idzewnetrzneprzychod int, numerprzychod text, nrprzychod int, nrrozprzychod text,
+    idzewnetrznerozchod int, numerrozchod text, nrrozchod int, nrrozrozchod text,
+    datautworzenia timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    datazatwierdzenia timestamp,
+    utworzyl text,
+    zatwierdzil int REFERENCES pdm_uzytkownicy,
+    pracownikid int REFERENCES pdm_uzytkownicy,
+    magazynsklep int REFERENCES mag__magazyny,
+    magazynzrodlowydocelowy int REFERENCES mag__magazyny,
+    dostawcaid int REFERENCES pdm__podmioty,
+    wlasny boolean NOT NULL DEFAULT false,
+    uwagi text,
+    syncinfo text
+);
+CREATE TABLE IF NOT EXISTS dokumenty_magazynowe_pozycje (
+    id serial PRIMARY KEY,
+    dokumentid int NOT NULL REFERENCES dokumenty_magazynowe ON DELETE CASCADE,
+    towarid int NOT NULL REFERENCES twr__towary,
+    iloscspodziewana numeric(18, 4),
+    iloscfaktyczna numeric(18, 4),
+    jednostkamiary text,
+    uwagi text
+);
+INSERT INTO numeracja_dokumentow (rodzaj, typ, symbol) VALUES ('mag', 6, 'RW') ON CONFLICT DO NOTHING;
+-- Goods come in with receipts, transfers to the shop, returns of sales and internal receipts; go out
+-- with returned transfers, internal and external issues and returned receipts.
+CREATE OR REPLACE FUNCTION kierunek_dokumentu_mag(typ int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN typ IN (0, 1, 3, 6, 7, 8, 11) THEN 1 WHEN typ IN (2, 12, 13, 35) THEN -1 ELSE 0 END
+$$;
+-- wstawdokmagazynowy(..., @idKhZGt: @dostawcaId is the external system's id, @id OUTPUT,
+-- @idDostawcaForest OUTPUT).
+CREATE OR REPLACE FUNCTION wstawdokmagazynowy(typ int, datautworzenia timestamp, status int, wlasny boolean, idzewnetrzneprzychod int DEFAULT NULL,
+    numerprzychod text DEFAULT NULL, nrprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL, numerrozchod text DEFAULT NULL,
+    nrrozchod int DEFAULT NULL, idkategorii int DEFAULT NULL, utworzyl text DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
+    magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL, uwagi text DEFAULT NULL,
+    idkhzgt boolean DEFAULT false, OUT id int, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
+BEGIN
+    iddostawcaforest := CASE WHEN idkhzgt THEN (SELECT min(p.pdm_id) FROM pdm__podmioty p WHERE p.pdm_idzewn = dostawcaid) ELSE dostawcaid END;
+    INSERT INTO dokumenty_magazynowe (typ, datautworzenia, status, wlasny, idzewnetrzneprzychod, numerprzychod, nrprzychod, idzewnetrznerozchod,
+        numerrozchod, nrrozchod, idkategorii, utworzyl, magazynzrodlowydocelowy, magazynsklep, dostawcaid, datazatwierdzenia, uwagi)
+    VALUES (typ, coalesce(datautworzenia, LOCALTIMESTAMP), coalesce(status, 0), coalesce(wlasny, false), idzewnetrzneprzychod, numerprzychod,
+        nrprzychod, idzewnetrznerozchod, numerrozchod, nrrozchod, idkategorii, utworzyl, magazynzrodlowydocelowy, magazynsklep, iddostawcaforest,
+        datazatwierdzenia, uwagi)
+    RETURNING dokumenty_magazynowe.id INTO id;
+END $$;
+-- dodajpozycjedokmag(@dokumentId, @towarId, @iloscSpodziewana, [@iloscFaktyczna], @jednostkaMiary, [@uwagi],
+-- @modyfikujStanyMagazynowe, @PozycjaID OUTPUT): with the stock changed by the quantity, in or out by the document's type.
+CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int, towarid int, iloscspodziewana numeric, jednostkamiary text DEFAULT NULL,
+    iloscfaktyczna numeric DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT false, OUT pozycjaid int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO dokumenty_magazynowe_pozycje (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi)
+    VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi) RETURNING id INTO pozycjaid;
+    IF modyfikujstanymagazynowe THEN
+        UPDATE twr__towary SET twr_stan = twr_stan + coalesce(iloscfaktyczna, iloscspodziewana, 0)
+            * kierunek_dokumentu_mag((SELECT d.typ FROM dokumenty_magazynowe d WHERE d.id = dokumentid))
+        WHERE twr_id = towarid;
+    END IF;
+END $$;
+-- poprawmag(@id, ...): the document changed at the shop; its lines are given again after it. A
+-- document made here gets the next PW number for its incoming side (@czyNrPrzychod) and RW for
+-- its outgoing side (@czyNrRozchod), given back in @numerPrzychod and @numerRozchod.
+CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, datautworzenia timestamp, status int, wlasny boolean, pracownikid int,
+    idzewnetrzneprzychod int DEFAULT NULL, idkategorii int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
+    datazatwierdzenia timestamp DEFAULT NULL, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
+    magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, czynrprzychod boolean DEFAULT false,
+    czynrrozchod boolean DEFAULT false, OUT numerrozchod text, OUT numerprzychod text) LANGUAGE plpgsql AS $$
+DECLARE n record;
+BEGIN
+    UPDATE dokumenty_magazynowe d SET typ = poprawmag.typ, datautworzenia = poprawmag.datautworzenia, status = poprawmag.status,
+        wlasny = poprawmag.wlasny, pracownikid = poprawmag.pracownikid, idzewnetrzneprzychod = poprawmag.idzewnetrzneprzychod,
+        idkategorii = poprawmag.idkategorii, idzewnetrznerozchod = poprawmag.idzewnetrznerozchod,
+        datazatwierdzenia = poprawmag.datazatwierdzenia, utworzyl = poprawmag.utworzyl, zatwierdzil = poprawmag.zatwierdzil,
+        magazynzrodlowydocelowy = poprawmag.magazynzrodlowydocelowy, magazynsklep = poprawmag.magazynsklep,
+        dostawcaid = poprawmag.dostawcaid, uwagi = poprawmag.uwagi
+    WHERE d.id = poprawmag.id;
+    DELETE FROM dokumenty_magazynowe_pozycje p WHERE p.dokumentid = poprawmag.id;
+    IF czynrprzychod THEN
+        SELECT * INTO n FROM nowynumerdokmag(5);
+        UPDATE dokumenty_magazynowe d SET numerprzychod = n.nrpelny, nrprzychod = n.nr, nrrozprzychod = n.roz WHERE d.id = poprawmag.id;
+    END IF;
+    IF czynrrozchod THEN
+        SELECT * INTO n FROM nowynumerdokmag(6);
+        UPDATE dokumenty_magazynowe d SET numerrozchod = n.nrpelny, nrrozchod = n.nr, nrrozrozchod = n.roz WHERE d.id = poprawmag.id;
+    END IF;
+    SELECT d.numerrozchod, d.numerprzychod INTO numerrozchod, numerprzychod FROM dokumenty_magazynowe d WHERE d.id = poprawmag.id;
+END $$;
+-- The warehouses whose stock a schedule brings in (harmonogramy of forest.sql).
+CREATE TABLE IF NOT EXISTS harmonogramy_magazyny (
+    syn_id int NOT NULL REFERENCES harmonogramy ON DELETE CASCADE,
+    syn_magazyn int NOT NULL REFERENCES mag__magazyny,
+    syn_czysynchro boolean NOT NULL DEFAULT true,
+    PRIMARY KEY (syn_id, syn_magazyn)
+);
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'wstawdokmagazynowy', 'wstawdokmagazynowy', 2),
+('SynchroForest', 'dodajpozycjedokmag', 'dodajpozycjedokmag', 2),
+('SynchroForest', 'poprawmag', 'poprawmag', 2),
+-- The incoming side of the document came from a return of an external receipt (@nrRozchod, @numerRozchod).
+('SynchroForest', 'uaktualnijpwpowstalezkpz', 'UPDATE dokumenty_magazynowe SET nrrozchod = @nrRozchod, numerrozchod = @numerRozchod WHERE id = @id', 1),
+('SynchroForest', 'przyjeciadosynchronizacji',
+ 'SELECT k.id AS IdKategorii, k.nazwa AS NazwaKategorii, d.id AS Id, d.idzewnetrzneprzychod AS IdZewnetrznePrzychod, d.idzewnetrznerozchod AS IdZewnetrzneRozchod, d.numerprzychod AS NumerPrzychod, d.numerrozchod AS NumerRozchod, d.nrrozprzychod AS NrRozPrzychod, d.nrrozrozchod AS NrRozRozchod, d.nrprzychod AS NrPrzychod, d.nrrozchod AS NrRozchod, d.datautworzenia AS DataUtworzenia, d.datazatwierdzenia AS DataZatwierdzenia, d.utworzyl AS Utworzyl, d.status AS Status, z.uzt_Id AS ZatwierdzilId, z.uzt_Imie AS ZatwierdzilImie, z.uzt_Nazwisko AS ZatwierdzilNazwisko, d.wlasny AS Wlasny, s.mag_Id AS MagazynSklepId, s.mag_Symbol AS MagazynSklepSymbol, s.mag_Nazwa AS MagazynSklepNazwa, p.pdm_Id AS DostawcaId, p.pdm_IdZewn AS DostawcaIdZewn, p.pdm_Nazwa AS DostawcaNazwa, p.pdm_Pracownik AS PracownikPodst, m.mag_Id AS MagazynZrodlowyDocelowyId, m.mag_Symbol AS MagazynZrodlowyDocelowySymbol, m.mag_Nazwa AS MagazynZrodlowyDocelowyNazwa, d.typ AS Typ, d.uwagi AS Uwagi FROM dokumenty_magazynowe d LEFT JOIN kategorie_dokumentow k ON k.id = d.idkategorii LEFT JOIN pdm_Uzytkownicy z ON z.uzt_Id = d.zatwierdzil LEFT JOIN mag__Magazyny s ON s.mag_Id = d.magazynsklep LEFT JOIN mag__Magazyny m ON m.mag_Id = d.magazynzrodlowydocelowy LEFT JOIN pdm__Podmioty p ON p.pdm_Id = d.dostawcaid WHERE d.status = 1 AND d.typ NOT IN (4, 5, 9) ORDER BY d.id', 1),
+('SynchroForest', 'przesortydosynchronizacji',
+ 'SELECT k.id AS IdKategorii, k.nazwa AS NazwaKategorii, d.id AS Id, d.idzewnetrzneprzychod AS IdZewnetrznePrzychod, d.idzewnetrznerozchod AS IdZewnetrzneRozchod, d.numerprzychod AS NumerPrzychod, d.numerrozchod AS NumerRozchod, d.nrrozprzychod AS NrRozPrzychod, d.nrrozrozchod AS NrRozRozchod, d.nrprzychod AS NrPrzychod, d.nrrozchod AS NrRozchod, d.datautworzenia AS DataUtworzenia, d.datazatwierdzenia AS DataZatwierdzenia, d.utworzyl AS Utworzyl, d.status AS Status, z.uzt_Id AS ZatwierdzilId, z.uzt_Imie AS ZatwierdzilImie, z.uzt_Nazwisko AS ZatwierdzilNazwisko, d.wlasny AS Wlasny, s.mag_Id AS MagazynSklepId, s.mag_Symbol AS MagazynSklepSymbol, s.mag_Nazwa AS MagazynSklepNazwa, p.pdm_Id AS DostawcaId, p.pdm_IdZewn AS DostawcaIdZewn, p.pdm_Nazwa AS DostawcaNazwa, m.mag_Id AS MagazynZrodlowyDocelowyId, m.mag_Symbol AS MagazynZrodlowyDocelowySymbol, m.mag_Nazwa AS MagazynZrodlowyDocelowyNazwa, d.typ AS Typ, d.uwagi AS Uwagi FROM dokumenty_magazynowe d LEFT JOIN kategorie_dokumentow k ON k.id = d.idkategorii LEFT JOIN pdm_Uzytkownicy z ON z.uzt_Id = d.zatwierdzil LEFT JOIN mag__Magazyny s ON s.mag_Id = d.magazynsklep LEFT JOIN mag__Magazyny m ON m.mag_Id = d.magazynzrodlowydocelowy LEFT JOIN pdm__Podmioty p ON p.pdm_Id = d.dostawcaid WHERE d.status = 1 AND d.typ = 9 ORDER BY d.id', 1),
+('SynchroForest', 'inwentaryzacjedosynchronizacji',
+ 'SELECT k.id AS IdKategorii, k.nazwa AS NazwaKategorii, d.id AS Id, d.idzewnetrzneprzychod AS IdZewnetrznePrzychod, d.idzewnetrznerozchod AS IdZewnetrzneRozchod, d.numerprzychod AS NumerPrzychod, d.numerrozchod AS NumerRozchod, d.nrrozprzychod AS NrRozPrzychod, d.nrrozrozchod AS NrRozRozchod, d.nrprzychod AS NrPrzychod, d.nrrozchod AS NrRozchod, d.datautworzenia AS DataUtworzenia, d.datazatwierdzenia AS DataZatwierdzenia, d.utworzyl AS Utworzyl, d.status AS Status, z.uzt_Id AS ZatwierdzilId, z.uzt_Imie AS ZatwierdzilImie, z.uzt_Nazwisko AS ZatwierdzilNazwisko, d.wlasny AS Wlasny, s.mag_Id AS MagazynSklepId, s.mag_Symbol AS MagazynSklepSymbol, s.mag_Nazwa AS MagazynSklepNazwa, p.pdm_Id AS DostawcaId, p.pdm_IdZewn AS DostawcaIdZewn, p.pdm_Nazwa AS DostawcaNazwa, m.mag_Id AS MagazynZrodlowyDocelowyId, m.mag_Symbol AS MagazynZrodlowyDocelowySymbol, m.mag_Nazwa AS MagazynZrodlowyDocelowyNazwa, d.typ AS Typ, d.uwagi AS Uwagi FROM dokumenty_magazynowe d LEFT JOIN kategorie_dokumentow k ON k.id = d.idkategorii LEFT JOIN pdm_Uzytkownicy z ON z.uzt_Id = d.zatwierdzil LEFT JOIN mag__Magazyny s ON s.mag_Id = d.magazynsklep LEFT JOIN mag__Magazyny m ON m.mag_Id = d.magazynzrodlowydocelowy LEFT JOIN pdm__Podmioty p ON p.pdm_Id = d.dostawcaid WHERE d.status = 1 AND d.typ IN (4, 5) ORDER BY d.id', 1),
+('SynchroForest', 'danepozycjidokmag',
+ 'SELECT p.id AS Id, p.towarid AS TowarId, t.twr_Nazwa AS nazwaTowaru, t.twr_Symbol AS SymbolTowaru, p.jednostkamiary AS JednostkaMiary, p.iloscspodziewana AS IloscSpodziewana, p.iloscfaktyczna AS IloscFaktyczna, p.uwagi AS Uwagi FROM dokumenty_magazynowe_pozycje p JOIN twr__Towary t ON t.twr_Id = p.towarid WHERE p.dokumentid = @dokId ORDER BY p.id', 1),
+('SynchroForest', 'ustawdokumentzsynchronizowanymag', 'UPDATE dokumenty_magazynowe SET idzewnetrzneprzychod = @idPrzychod, idzewnetrznerozchod = @idRozchod, status = @status, syncinfo = @info WHERE id = @id', 1),
+-- Documents brought in that wait for approval are approved as they came (automatic approval).
+('SynchroForest', 'zatwierdzdokumentymagazynowe', 'zatwierdzdokumentymagazynowe', 2),
+('SynchroForest', 'sprawdzpz', 'SELECT numerprzychod AS NumerPelny, nrprzychod AS Nr, nrrozprzychod AS NrRoz FROM dokumenty_magazynowe WHERE idzewnetrzneprzychod = @pzIdSysZewn ORDER BY id', 1),
+('SynchroForest', 'idzewndokmagazynowych', 'SELECT idzewnetrzneprzychod AS Id FROM dokumenty_magazynowe WHERE idzewnetrzneprzychod IS NOT NULL ORDER BY 1', 1),
+('SynchroForest', 'idzewndokmagazynowych2', 'SELECT idzewnetrznerozchod AS Id FROM dokumenty_magazynowe WHERE idzewnetrznerozchod IS NOT NULL ORDER BY 1', 1),
+('SynchroForest', 'wybierzsynchromagazynow', 'SELECT syn_magazyn AS syn_Magazyn, syn_czysynchro AS syn_CzySynchro FROM harmonogramy_magazyny WHERE syn_id = @idSynchro ORDER BY syn_magazyn', 1),
+('SynchroForest', 'ustawmagazyny', 'INSERT INTO harmonogramy_magazyny (syn_id, syn_magazyn, syn_czysynchro) VALUES (@idSyn, @idMag, @Synchro) ON CONFLICT (syn_id, syn_magazyn) DO UPDATE SET syn_czysynchro = EXCLUDED.syn_czysynchro', 1),
+('SynchroForest', 'usunsynchromagazynow', 'DELETE FROM harmonogramy_magazyny WHERE syn_id = @idSyn', 1),
+-- The shop's stock is levelled to the external system's.
+('SynchroForest', 'wyrownajstany', 'UPDATE twr__Towary SET twr_Stan = twr_StanZewn WHERE twr_StanZewn IS NOT NULL', 1),
+('SynchroForest', 'ustawparametrkontrolinip', 'UPDATE fst_Parametry SET prm_KontrolaNIP = @KontrNip WHERE prm_Id = 1', 1),
+('SynchroForest', 'ustawparametrkontrahencifsu', 'UPDATE fst_Parametry SET prm_KontrahenciFSu = @khFsu WHERE prm_Id = 1', 1),
+('SynchroForest', 'zakonczedycjekontrahenta', 'UPDATE pdm__Podmioty SET pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Id = @idKontrahenta', 1),
+('SynchroForest', 'podmienidkh', 'SELECT pdm_Id AS IdKontrahenta FROM pdm__Podmioty WHERE pdm_IdZewn = @Kh ORDER BY pdm_Id', 1)
+ON CONFLICT DO NOTHING;
+CREATE OR REPLACE FUNCTION zatwierdzdokumentymagazynowe() RETURNS void LANGUAGE sql AS $$
+    UPDATE dokumenty_magazynowe_pozycje p SET iloscfaktyczna = p.iloscspodziewana
+    FROM dokumenty_magazynowe d WHERE d.id = p.dokumentid AND d.status = 0 AND NOT d.wlasny AND p.iloscfaktyczna IS NULL;
+    UPDATE dokumenty_magazynowe SET status = 1, datazatwierdzenia = LOCALTIMESTAMP WHERE status = 0 AND NOT wlasny;
+$$;
