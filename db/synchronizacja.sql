@@ -955,3 +955,56 @@ CREATE OR REPLACE FUNCTION zatwierdzdokumentymagazynowe() RETURNS void LANGUAGE 
     FROM dokumenty_magazynowe d WHERE d.id = p.dokumentid AND d.status = 0 AND NOT d.wlasny AND p.iloscfaktyczna IS NULL;
     UPDATE dokumenty_magazynowe SET status = 1, datazatwierdzenia = LOCALTIMESTAMP WHERE status = 0 AND NOT wlasny;
 $$;
+
+-- Promotions of the external system (by its ids): a discount for a time, on some price list, for
+-- goods or goods groups (czygrupa) and customers or customer groups, or any (czydowgrtw, czydowgrkh);
+-- when it holds: from-to, on given days or by a repeating cycle.
+CREATE TABLE IF NOT EXISTS promocje (
+    id int PRIMARY KEY,
+    nazwa text,
+    rabat numeric(18, 4) NOT NULL DEFAULT 0,
+    od timestamp, "do" timestamp,
+    nieaktywna boolean NOT NULL DEFAULT false,
+    czydowgrtw boolean NOT NULL DEFAULT false, czydowgrkh boolean NOT NULL DEFAULT false,
+    cennikid int, cenniknazwa text,
+    ograniczonaczasowo boolean NOT NULL DEFAULT false, interwal int NOT NULL DEFAULT 0,
+    calydzien boolean NOT NULL DEFAULT true, robocze boolean NOT NULL DEFAULT false,
+    poczatekzcyklu timestamp, coile int NOT NULL DEFAULT 0, dnitygodnia int NOT NULL DEFAULT 0,
+    dzienmiesiaca int NOT NULL DEFAULT 0, definicjazlozona boolean NOT NULL DEFAULT false,
+    dzienporzadek int NOT NULL DEFAULT 0, dzienrodzaj int NOT NULL DEFAULT 0, miesiac int NOT NULL DEFAULT 0,
+    rodzajpowtorzen int NOT NULL DEFAULT 0, ilepowtorzen int NOT NULL DEFAULT 0, koniecpowtorzen timestamp
+);
+CREATE TABLE IF NOT EXISTS promocje_towary (
+    idpromocja int NOT NULL REFERENCES promocje ON DELETE CASCADE, idtowar int NOT NULL, czygrupa boolean NOT NULL,
+    PRIMARY KEY (idpromocja, idtowar, czygrupa)
+);
+CREATE TABLE IF NOT EXISTS promocje_kontrahenci (
+    idpromocja int NOT NULL REFERENCES promocje ON DELETE CASCADE, idkontrahent int NOT NULL, czygrupa boolean NOT NULL,
+    PRIMARY KEY (idpromocja, idkontrahent, czygrupa)
+);
+-- aktualizujwstawnowepromocje(@IdPromocja, @cel, @czyTow, @czyGr): the goods (@czyTow) or customer,
+-- a group of them (@czyGr), joins the promotion.
+CREATE OR REPLACE FUNCTION aktualizujwstawnowepromocje(idpromocja int, cel int, czytow boolean, czygr boolean) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    IF czytow THEN
+        INSERT INTO promocje_towary VALUES (idpromocja, cel, coalesce(czygr, false)) ON CONFLICT DO NOTHING;
+    ELSE
+        INSERT INTO promocje_kontrahenci VALUES (idpromocja, cel, coalesce(czygr, false)) ON CONFLICT DO NOTHING;
+    END IF;
+END $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'zapiszpromocje',
+ 'INSERT INTO promocje (id, nazwa, rabat, od, "do", nieaktywna, czydowgrtw, czydowgrkh, cennikid, cenniknazwa, ograniczonaczasowo, interwal, calydzien, robocze, poczatekzcyklu, coile, dnitygodnia, dzienmiesiaca, definicjazlozona, dzienporzadek, dzienrodzaj, miesiac, rodzajpowtorzen, ilepowtorzen, koniecpowtorzen) VALUES (@Id, @Nazwa, @Rabat, @Od, @Do, @Nieaktywna, @CzyDowGrTw, @CzyDowGrKh, @CennikId, @CennikNazwa, @OgraniczonaCzasowo, @Interwal, @CalyDzien, @Robocze, @PoczatekZCyklu, @CoIle, @DniTygodnia, @DzienMiesiaca, @DefinicjaZlozona, @DzienPorzadek, @DzienRodzaj, @Miesiac, @RodzajPowtorzen, @IlePowtorzen, @KoniecPowtorzen)', 1),
+('SynchroForest', 'zapisztwpromocji', 'INSERT INTO promocje_towary (idpromocja, idtowar, czygrupa) VALUES (@IdPromocja, @IdTowar, @CzyGrupa) ON CONFLICT DO NOTHING', 1),
+('SynchroForest', 'zapiszkhpromocji', 'INSERT INTO promocje_kontrahenci (idpromocja, idkontrahent, czygrupa) VALUES (@IdPromocja, @IdKontrahent, @CzyGrupa) ON CONFLICT DO NOTHING', 1),
+('SynchroForest', 'aktualizujnowepromocje',
+ 'UPDATE promocje SET nazwa = @Nazwa, rabat = @Rabat, od = @Od, "do" = @Do, czydowgrtw = @CzyDowGrTw, czydowgrkh = @CzyDowGrKh, cennikid = @CennikId, cenniknazwa = @CennikNazwa, ograniczonaczasowo = @OgraniczonaCzasowo, interwal = @Interwal, calydzien = @CalyDzien, robocze = @Robocze, poczatekzcyklu = @PoczatekZCyklu, coile = @CoIle, dnitygodnia = @DniTygodnia, dzienmiesiaca = @DzienMiesiaca, definicjazlozona = @DefinicjaZlozona, dzienporzadek = @DzienPorzadek, dzienrodzaj = @DzienRodzaj, miesiac = @Miesiac, rodzajpowtorzen = @RodzajPowtorzen, ilepowtorzen = @IlePowtorzen, koniecpowtorzen = @KoniecPowtorzen WHERE id = @IdPromocja', 1),
+('SynchroForest', 'aktualizujwstawnowepromocje', 'aktualizujwstawnowepromocje', 2),
+('SynchroForest', 'usunnowepromocje', 'DELETE FROM promocje WHERE id = @IdPromocja', 1),
+('SynchroForest', 'wyczyscnowepromocje', 'DELETE FROM promocje', 1),
+('SynchroForest', 'pobierznowepromocje',
+ 'SELECT id AS Id, nazwa AS Nazwa, rabat AS Rabat, od AS Od, "do" AS "Do", nieaktywna AS Nieaktywna, cennikid AS CennikId, cenniknazwa AS CennikNazwa, ograniczonaczasowo AS OgraniczonaCzasowo, interwal AS Interwal, calydzien AS CalyDzien, robocze AS Robocze, poczatekzcyklu AS PoczatekZCyklu, coile AS CoIle, dnitygodnia AS DniTygodnia, dzienmiesiaca AS DzienMiesiaca, definicjazlozona AS DefinicjaZlozona, dzienporzadek AS DzienPorzadek, dzienrodzaj AS DzienRodzaj, miesiac AS Miesiac, rodzajpowtorzen AS RodzajPowtorzen, ilepowtorzen AS IlePowtorzen, koniecpowtorzen AS KoniecPowtorzen, czydowgrkh AS CzyDowolnaGrKh, czydowgrtw AS CzyDowolnaGrTw FROM promocje ORDER BY id', 1),
+('SynchroForest', 'pobierztowarypromocji', 'SELECT idpromocja AS IdPromocja, idtowar AS IdTowar, czygrupa AS CzyGrupa FROM promocje_towary ORDER BY idpromocja, idtowar', 1),
+('SynchroForest', 'pobierzkontrahentowpromocji', 'SELECT idpromocja AS IdPromocja, idkontrahent AS IdKontrahent, czygrupa AS CzyGrupa FROM promocje_kontrahenci ORDER BY idpromocja, idkontrahent', 1)
+ON CONFLICT DO NOTHING;
