@@ -1008,3 +1008,16 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'pobierztowarypromocji', 'SELECT idpromocja AS IdPromocja, idtowar AS IdTowar, czygrupa AS CzyGrupa FROM promocje_towary ORDER BY idpromocja, idtowar', 1),
 ('SynchroForest', 'pobierzkontrahentowpromocji', 'SELECT idpromocja AS IdPromocja, idkontrahent AS IdKontrahent, czygrupa AS CzyGrupa FROM promocje_kontrahenci ORDER BY idpromocja, idkontrahent', 1)
 ON CONFLICT DO NOTHING;
+
+-- The shop's identity, by which the synchronisation manager (019) knows it: zwrocdanesklepu gives
+-- the shop as v_DaneSklepu does, its company's name second and the shop's GUID 49th (018 F_zwrocGuidSklepu).
+ALTER TABLE pdm_sklepy ADD COLUMN IF NOT EXISTS skl_guid uuid NOT NULL DEFAULT gen_random_uuid();
+-- slownikizainicjalizowane(@ok OUTPUT): the dictionaries that sales need were brought in.
+CREATE OR REPLACE FUNCTION slownikizainicjalizowane(OUT ok boolean) LANGUAGE sql AS $$
+    SELECT EXISTS (SELECT 1 FROM stawki_vat) AND EXISTS (SELECT 1 FROM jednostki_miary) AND EXISTS (SELECT 1 FROM mag__magazyny)
+$$;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'zwrocdanesklepu',
+ 'SELECT v.*, p.pdm_Akronim AS AkronimPodmiotu, p.pdm_Symbol AS SymbolPodmiotu, p.pdm_Www AS WwwPodmiotu, p.pdm_IdZewn AS IdZewnPodmiotu, s.skl_AdresId AS AdresSklepuId, s.skl_MagazynId AS MagazynSklepuId, s.skl_Guid AS GuidSklepu FROM v_DaneSklepu v JOIN pdm_Sklepy s ON s.skl_Id = v."SklepId" JOIN pdm__Podmioty p ON p.pdm_Id = s.skl_PodmiotId ORDER BY v."SklepId" LIMIT 1', 1),
+('SynchroForest', 'slownikizainicjalizowane', 'slownikizainicjalizowane', 2)
+ON CONFLICT DO NOTHING;
