@@ -1156,3 +1156,14 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroSysZewn', 'pobierznowepromocjesyszewn', 'SELECT pc_id AS pc_Id, pc_nazwa AS pc_Nazwa, pc_rabat AS pc_Rabat, pc_od AS pc_Od, pc_do AS pc_Do, pc_nieaktywna AS pc_Nieaktywna, pc_cenypoziom AS pc_CenyPoziom, pc_ograniczonaczasowo AS pc_OgraniczonaCzasowo, pc_interwal AS pc_Interwal, pc_calydzien AS pc_CalyDzien, pc_robocze AS pc_Robocze, pc_poczatekzcyklu AS pc_PoczatekZCyklu, pc_coile AS pc_CoIle, pc_dnitygodnia AS pc_DniTygodnia, pc_dzienmiesiaca AS pc_DzienMiesiaca, pc_definicjazlozona AS pc_DefinicjaZlozona, pc_dzienporzadek AS pc_DzienPorzadek, pc_dzienrodzaj AS pc_DzienRodzaj, pc_miesiac AS pc_Miesiac, pc_rodzajpowtorzen AS pc_RodzajPowtorzen, pc_ilepowtorzen AS pc_IlePowtorzen, pc_koniecpowtorzen AS pc_KoniecPowtorzen, pc_khgrid AS pc_KhGrId, pc_wyborkh AS pc_WyborKh, pc_twgrid AS pc_TwGrId, pc_wybortw AS pc_WyborTw FROM syszewn.promocje ORDER BY pc_id', 1),
 ('SynchroSysZewn', 'pobierztwkhpromocjisyszewn', 'SELECT promocja AS IdPromocja, towar AS IdTowar, NULL::int AS IdKontrahent FROM syszewn.promocje_towary UNION ALL SELECT promocja, NULL, kontrahent FROM syszewn.promocje_kontrahenci ORDER BY 1', 1)
 ON CONFLICT DO NOTHING;
+
+-- The external system's numbering of its documents by kind (2 FZ, 14 FZRR, 9 PZ, 10 PZa, ...):
+-- whether the numbers restart by warehouse or by month; wymusrozszerzenie: the document numbers
+-- must carry an extension (WymusRozNrDokumentow).
+CREATE TABLE IF NOT EXISTS syszewn.numeracja (typ int PRIMARY KEY, lamprzezmagazyn boolean NOT NULL DEFAULT false,
+    lamprzezmiesiac boolean NOT NULL DEFAULT false);
+ALTER TABLE syszewn.parametry ADD COLUMN IF NOT EXISTS wymusrozszerzenie boolean NOT NULL DEFAULT false;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroSysZewn', 'pobierzparametrynumeracji', 'SELECT typ, lamprzezmagazyn, lamprzezmiesiac FROM syszewn.numeracja ORDER BY typ', 1),
+('SynchroSysZewn', 'wymusroznrdokumentow', 'UPDATE syszewn.parametry SET wymusrozszerzenie = true WHERE id = 1', 1)
+ON CONFLICT DO NOTHING;
