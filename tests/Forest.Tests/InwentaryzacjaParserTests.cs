@@ -5,6 +5,9 @@ using System.Threading;
 using System.Xml;
 using Xunit;
 
+// The Windows Forms tests share one message loop's open forms: they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Forest.Tests
 {
     public class InwentaryzacjaParserTests
