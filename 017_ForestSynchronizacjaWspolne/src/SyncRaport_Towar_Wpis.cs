@@ -74,7 +74,7 @@ namespace Forest.Synchronizacja.Wspolne
         /// The symbol parameter comes before the name. Id stays 0 until assigned, and TowarId may
         /// be null.
         /// </summary>
-        public SyncRaport_Towar_Wpis(int syncId, int? twId, string twSymbol, string twNazwa, SyncRaport_Towar_Wpis.TowarSyncEnum typ, SyncStatusEnum status, string blad)
+        public SyncRaport_Towar_Wpis(int syncId, int? twId, string twSymbol, string twNazwa, SyncRaport_Towar_Wpis.TowarSyncEnum typ, SyncStatusEnum status, string blad = null)
         {
             this.m_syncId = syncId;
             this.m_towarId = twId;

@@ -747,7 +747,7 @@ namespace Forest.Obiekty
       /// <summary>
       /// The description is always passed as empty. Does nothing when there is no subscriber.
       /// </summary>
-      public static void F_pokazDymek(Control kontekst, String komunikat, Boolean beep, Point? korekta)
+      public static void F_pokazDymek(Control kontekst, String komunikat, Boolean beep, Point? korekta = null)
       {
         if (PokazDymek != null)
           PokazDymek(kontekst, komunikat, string.Empty, beep, korekta);

@@ -346,6 +346,7 @@ namespace Forest.Obiekty
             // Kinds that the code names besides the ones above.
             TylkoPrzypisani = 2,
             Wszyscy = 3,
+            NieUzytywac = 4,
         }
 
         /// <summary>
@@ -654,6 +655,8 @@ namespace Forest.Obiekty
             KontrolujNIPjesliWypełnione = KontrolaCzesciowaPozaPustym,
             KontrolujNIPprzyFirmie = KontrolaCzesciowaPozaDetalicznym,
             Wyłączona = Brak,
+            NieKontrolujNIP = Brak,
+            BlokadaDodawaniaKontrahenta = BlokadaPelna,
         }
 
 

@@ -51,7 +51,7 @@ namespace Forest.Obiekty
 
         }
 
-        public Uprawnienie(int id, string nazwa, string opis)
+        public Uprawnienie(int id, string nazwa, string opis = null)
         {
             m_Id = id;
             m_Nazwa = nazwa;

@@ -89,7 +89,7 @@ namespace Forest.Obiekty
         /// Assigns fields directly, so the symbol length, name and rate checks of the setters do
         /// not run here.
         /// </summary>
-        public Waluta(string symbol, string nazwa, decimal kurs)
+        public Waluta(string symbol, string nazwa = null, decimal kurs = 0)
         {
             m_kurs = kurs;
             m_nazwa = nazwa;

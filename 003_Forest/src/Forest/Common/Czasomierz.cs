@@ -6,9 +6,10 @@ using System.Text;
 namespace Forest.Common
 {
     /// <summary>
-    /// One running measurement of the stopwatch: ended once with Zakoncz.
+    /// One running measurement of the stopwatch: ended once with Zakoncz (or at the end of a
+    /// using block).
     /// </summary>
-    public class Uchwyt
+    public class Uchwyt : IDisposable
     {
         private readonly Stopwatch m_stoper = Stopwatch.StartNew();
 
@@ -32,6 +33,11 @@ namespace Forest.Common
             m_stoper.Stop();
             Zakonczony = true;
             Czasomierz.F_zakonczony(this);
+        }
+
+        public void Dispose()
+        {
+            Zakoncz();
         }
     }
 
