@@ -90,7 +90,7 @@ namespace Forest.Synchronizacja.Wspolne
         /// <summary>
         /// Id is left at 0 here and must be assigned separately.
         /// </summary>
-        public SyncRaport_FS_Wpis(int syncId, int dokId, string dokNumer, SyncStatusEnum status, string uwagi)
+        public SyncRaport_FS_Wpis(int syncId, int dokId, string dokNumer, SyncStatusEnum status, string uwagi = null)
         {
             m_syncId = syncId;
             m_dokumentId = dokId;
