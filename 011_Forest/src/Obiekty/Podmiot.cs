@@ -75,7 +75,7 @@ namespace Forest.Obiekty
         public bool CentrumRaty { get; set; }
         /// <summary>Picture as read from the database (bytes) or the external system.</summary>
         public object ZdjecieObj { get; set; }
-        public Bitmap Zdjecie { get; set; }
+        public Image Zdjecie { get; set; }
 
         /// <summary>
         /// Sets the field named by a customer query column (any case). Null makes a text empty and
