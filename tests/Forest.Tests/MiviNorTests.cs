@@ -310,5 +310,35 @@ namespace Forest.Tests
             Assert.Equal(Color.Red.ToArgb(), wycinek.GetPixel(1, 1).ToArgb());
             Assert.Equal(Color.White.ToArgb(), wycinek.GetPixel(3, 3).ToArgb());
         }
+
+        /// <summary>The property grid's side of a drop-down: ticks Sunday and unticks Friday.</summary>
+        class SiatkaWlasciwosci : System.Windows.Forms.Design.IWindowsFormsEditorService, IServiceProvider, System.ComponentModel.ITypeDescriptorContext
+        {
+            public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get; set; }
+            public object GetService(Type typ) => this;
+            public void DropDownControl(Control c) { var l = (CheckedListBox)c; l.SetItemChecked(0, true); l.SetItemChecked(5, false); }
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form f) => DialogResult.OK;
+            public System.ComponentModel.IContainer Container => null;
+            public object Instance => null;
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() => true;
+        }
+
+        [Fact]
+        public void DniTygodniaHarmonogramuPokazujeIZmieniaSiatkaWlasciwosci()
+        {
+            // Read off the type: Cykl's constructor reflects on a private field of
+            // BrowsableAttribute that Mono's attribute lacks.
+            var dni = System.ComponentModel.TypeDescriptor.GetProperties(typeof(Forest.Synchronizacja.Wspolne.Cykl))["DniTygodnia"];
+            var wybrane = new List<DayOfWeek> { DayOfWeek.Monday, DayOfWeek.Friday };
+            Assert.Equal("Monday, Friday", dni.Converter.ConvertToString(wybrane));
+            var edytor = (System.Drawing.Design.UITypeEditor)dni.GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+            Assert.Equal(System.Drawing.Design.UITypeEditorEditStyle.DropDown, edytor.GetEditStyle(null));
+            var siatka = new SiatkaWlasciwosci { PropertyDescriptor = dni };
+            var nowe = edytor.EditValue(siatka, siatka, wybrane);
+            Assert.Equal(new List<DayOfWeek> { DayOfWeek.Sunday, DayOfWeek.Monday }, nowe);
+            Assert.NotSame(wybrane, nowe);
+        }
     }
 }
