@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Forest.Common.DB;
-using Forest.Common.DBAPI;
-using Forest.Common.ObiektyWyliczeniowe;
-using Forest.Common.ObiektyTransferowe;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 using Forest.Common;
@@ -14,11 +11,9 @@ using Forest.Urzadzenia;
 using System.Net;
 using System.IO;
 using Forest.Synchronizacja.Wspolne;
-using Forest.Synchronizacja.Wspolne.ObiektyTransferowe;
 using Forest.Licencje;
-using Forest.Drukar;
 using Forest.Obiekty;
-using Forest.Obiekty.Dokument;
+using static Forest.Obiekty.Dokument;
 using Forest.Wydruki.BazaDanych;
 using System.Data;
 
@@ -354,9 +349,9 @@ namespace SOSDataProvider
                     while (reader.Read())
                     {
                         if ((int)reader["Wlaczone"] == 1)
-                            u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                            u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                         else
-                            u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                            u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                     }
                     reader.Close();
                     reader.Dispose();
@@ -372,7 +367,7 @@ namespace SOSDataProvider
                     u.Uprawnienia.UprawnieniaDodane = new List<Uprawnienie>();
                     while (reader.Read())
                     {
-                        u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                        u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                     }
                     reader.Close();
                     reader.Dispose();
@@ -679,9 +674,9 @@ namespace SOSDataProvider
                 while (reader.Read())
                 {
                     if ((int)reader["Wlaczone"] == 1)
-                        u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                        u.Uprawnienia.UprawnieniaRola.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                     else
-                        u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                        u.Uprawnienia.UprawnieniaOdjete.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                 }
                 reader.Close();
                 reader.Dispose();
@@ -697,7 +692,7 @@ namespace SOSDataProvider
                 u.Uprawnienia.UprawnieniaDodane = new List<Uprawnienie>();
                 while (reader.Read())
                 {
-                    u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1)));
+                    u.Uprawnienia.UprawnieniaDodane.Add(new Uprawnienie(reader.GetInt32(0), reader.GetString(1), null));
                 }
                 reader.Close();
                 reader.Dispose();

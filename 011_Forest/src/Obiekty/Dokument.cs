@@ -260,7 +260,9 @@ namespace Forest.Obiekty
         {
             Otwarty = 0,
             Zamkniety = 1,
-            Anulowany = 2
+            Anulowany = 2,
+            // Kinds that the code names besides the ones above.
+            Fiskalny = 3,
         }
 
         StanOtwarciaDokumentuEnum m_stanOtwarciaDokumentu;
@@ -361,13 +363,24 @@ namespace Forest.Obiekty
 
         #region MULTIKAS - 3.4.3.0
 
+        /// <summary>
+        /// The sync state as the duplicate and not-synchronised marks are written to the database.
+        /// </summary>
+        public enum EnumStatusSynchronizacji
+        {
+            NieSynchronizowany = SyncStatusEnum.do_synchronizacji,
+            Zdublowany = 5
+        }
         public enum SyncStatusEnum
         {
             do_synchronizacji = 0,
             zsynchronizowany = 1,
             błąd = 2,
             odłożony = 3
-            , do_zatwierdzenia = 4
+            , do_zatwierdzenia = 4,
+            // The same values under the other names that the code uses.
+            Odlozony = odłożony,
+            doSynchronizacji = do_synchronizacji,
         }
 
         private SyncStatusEnum m_sync;
@@ -887,7 +900,62 @@ namespace Forest.Obiekty
             [global::Forest.Obiekty.Narzedzia.EnumName("Faktura VAT detaliczna")]
             FakturaDetaliczna = 5,
             [global::Forest.Obiekty.Narzedzia.EnumName("Faktura uproszczona")]
-            FakturaUproszczona = 6
+            FakturaUproszczona = 6,
+            // The same values under the other names that the code uses.
+            Detaliczny = FakturaDetaliczna,
+            FD = FakturaDetaliczna,
+            FS = Faktura,
+            FSD = FakturaDetaliczna,
+            FVKorygujaca = Korekta,
+            FVKorygujacaVAT = Korekta,
+            FVZwykla = Faktura,
+            FakturaKorektaVAT = Korekta,
+            FakturaSprzedazy = Faktura,
+            FakturaSprzedazyDetaliczna = FakturaDetaliczna,
+            FakturaSprzedazyUproszczona = FakturaUproszczona,
+            FakturaSprzedaży = Faktura,
+            FakturaVAT = Faktura,
+            KOR = Korekta,
+            Korygujaca = Korekta,
+            PA = Paragon,
+            ParagonFiskalny = Paragon,
+            ParagonSprzedazy = Paragon,
+            ParagonZwrot = Zwrot,
+            ParagonZwrotny = Zwrot,
+            VatDetaliczny = FakturaDetaliczna,
+            ZW = Zwrot,
+            ZwrotSprzedazy = Zwrot,
+            ZwrotTowaru = Zwrot,
+            korektaSprzedazy = Korekta,
+            ttFaktura = Faktura,
+            ttFakturaKorygujaca = Korekta,
+            // Kinds that the code names besides the ones above.
+            DOSW = 7,
+            DokumentMagazynowy = 8,
+            DowodSprzedazy = 9,
+            FakturaWewnetrzna = 10,
+            FormularzZwrotuKlienta = 11,
+            KFaktura = 12,
+            NieokreslonyDokumentHandlowy = 13,
+            NotaKredytowaVAT = 14,
+            ParagonFiskalnyImienny = 15,
+            ParagonImienny = 16,
+            ParagonKorygujacy = 17,
+            ParagonWRDA = 18,
+            PotwierdzenieKarty = 19,
+            PozycyjnySwobodny = 20,
+            Pragonzn = 21,
+            Przyjecie = 22,
+            PrzyjecieMagazynowe = 23,
+            RachunkoParagon = 24,
+            Rezerwacja = 25,
+            Sprzedaz = 26,
+            SprzedazDetaliczna = 27,
+            SprzedazPowtarzalny = 28,
+            ZamowienieSprzedazy = 29,
+            ZwrotDostawca = 30,
+            ZwrotProforma = 31,
+            ZwrotVAT = 32,
         }
 
         public enum TypDokumentuSprzedazyEnum
@@ -956,7 +1024,16 @@ namespace Forest.Obiekty
             /// <summary>
             /// Dokument gotowy do wydruku do pliku na dysk
             /// </summary>
-            Zapisany
+            Zapisany,
+            // Kinds that the code names besides the ones above.
+            DaneJuzOtrzymano = 5,
+            DanePodsumowaniaNiezapisane = 6,
+            NaglowekNieZapisany = 7,
+            NieDotyczy = 8,
+            Niezapisany = 9,
+            Nowy = 10,
+            PozycjeNieZapisane = 11,
+            ZapisujeZakonczony = 12,
         }
 
         private StanZapisuDokumentuEnum m_stanZapisu = StanZapisuDokumentuEnum.Niezapisywalny;
@@ -981,7 +1058,18 @@ namespace Forest.Obiekty
             set { m_stanFiskalizacji = value; }
         }
 
-        public enum StanFiskalizacjiDokumentuEnum { BladFiskalizacji, Zafiskalizowany, NieDotyczy }
+        public enum StanFiskalizacjiDokumentuEnum { BladFiskalizacji, Zafiskalizowany, NieDotyczy,
+        // Kinds that the code names besides the ones above.
+        Bezpowrotnie = 3,
+        Brak = NieDotyczy,
+        BrakFiskalizacji = BladFiskalizacji,
+        FiskalizacjaOczekujaca = 6,
+        FiskalizacjaPrzeprowadzona = Zafiskalizowany,
+        Fiskalizowany = Zafiskalizowany,
+        Fiskalny = 9,
+        NieFiskalizowany = 10,
+        Niezatwierdzony = 11,
+    }
 
         private int m_id;
         public int Id

@@ -10,6 +10,14 @@ namespace Forest.Obiekty
 	public class DokumentMagazynowy : MiviNor.IIdentyfikowalny, IComparable, IMemento
 	{
 		/// <summary>
+		/// The sync state as the duplicate and not-synchronised marks are written to the database.
+		/// </summary>
+		public enum EnumStatusSynchronizacji
+		{
+		    NieSynchronizowany = SyncStatusEnum.doSynchronizacji,
+		    Zdublowany = 5
+		}
+		/// <summary>
 		/// Typ wyliczeniowy określający aktualny status synchronizacji dokumentu   
 		/// </summary>
 		public enum SyncStatusEnum
@@ -22,8 +30,29 @@ namespace Forest.Obiekty
 			doSynchronizacji,
 			zsynchronizowany,
 			blad,
-			odłożony
-		}
+			odłożony,
+			// The same values under the other names that the code uses.
+			Blad = blad,
+			DoZatwierdzenia = doZatwierdzenia,
+			Edit = doZatwierdzenia,
+			Nieprzetworzony = doSynchronizacji,
+			Poczatkowa = doZatwierdzenia,
+			Roboczy = doZatwierdzenia,
+			Zatwierdzony = zsynchronizowany,
+			nowy = doZatwierdzenia,
+			odlozone = odłożony,
+			roboczy = doZatwierdzenia,
+			sycnhronizowane = zsynchronizowany,
+			zatwierdzony = zsynchronizowany,
+			// Kinds that the code names besides the ones above.
+			Gotowy = 5,
+			ManualnieDoWyslania = 6,
+			Pominiety = 7,
+			Wszystko = 8,
+			Wyslany = 9,
+			ZatwierdzenieAutomatyczne = 10,
+			wysylany = 11,
+}
 
 		private int? m_IdZewnetrznePrzychod;
 		private int? m_IdZewnetrzneRozchod;

@@ -1,5 +1,6 @@
 using MiviNor;
 using System;
+using Forest.Common.DB;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
@@ -8,23 +9,15 @@ using Forest.Obiekty;
 using Forest.Wydruki;
 using Forest.Kontrolki.Final.Inne;
 using Forest.Ustawienia;
-using Forest.Obiekty.AdnotacjeDomenowe;
-using Forest.Obiekty.AdnotacjeSprzedazy;
 using static Forest.Obiekty.Kontekst;
 using System.Collections;
-using Forest.Fiskalizacja.Drukarki.Comarch;
-using MiviNor.SyntaxHighlighter;
 using log4net;
 using System.Linq.Expressions;
 using System.Net.Sockets;
 using System.Data.SqlClient;
 using Common;
 using System.IO.Ports;
-using MiviNor.Formatowanie;
-using Forest.Fiskalizacja.Obiekty;
-using Forest.Obiekty.AdnotacjeDanychKontekstowych;
 using Forest.Kontrolki;
-using Forest.Obiekty.ZewnetrzneServisy.GoogleAPI.Json;
 using SerialPort = System.IO.Ports.SerialPort;
 using System.Security.Cryptography;
 using System.IO.Compression;
@@ -601,7 +594,7 @@ namespace Forest.Presenter.Base
         /// <returns>Lista</returns>
         private List<object> F_zwrocDane(MetodyLogikiEnum funkcja, List<object> argumenty, int interwalBezwladnosci)
         {
-            if (KontekstInstance.TrybDebug) Logger.F_loguj("Zaczynam pobieranie... " + funkcja.ToString());
+            if (Kontekst.TrybDebug) Logger.F_loguj("Zaczynam pobieranie... " + funkcja.ToString());
             // The overload with the extra bool does the real work. This wrapper only closes the
             // progress dialog if it was shown, and logs in debug mode.
             var odpRetz = F_zwrocDane(funkcja, argumenty, interwalBezwladnosci, true);
@@ -612,7 +605,7 @@ namespace Forest.Presenter.Base
                 m_dialogPobieraniaWyswietlony = false;
                 c_pobieranieDialog.F_zamknijDialog();
             }
-            if (KontekstInstance.TrybDebug) Logger.F_loguj("Zakończono pobieranie " + funkcja.ToString());
+            if (Kontekst.TrybDebug) Logger.F_loguj("Zakończono pobieranie " + funkcja.ToString());
             return odpRetz;
         }
 
