@@ -45,38 +45,50 @@ namespace Forest.Licencje.Rejestracja
 					return;
 				}
 
-				string zadanie;
-				using (var czytnik = new StreamReader(kontekst.Request.InputStream, Encoding.UTF8))
-					zadanie = czytnik.ReadToEnd();
-
-				string sciezka = kontekst.Request.Url.AbsolutePath;
-				string odpowiedz;
-				int kod = 200;
-				if (sciezka.EndsWith("/aktywacja"))
+				try
 				{
-					odpowiedz = "<?xml version=\"1.0\" encoding=\"utf-8\"?><response><status>ERROR</status><message>"
-						+ Odmowa(ElementGlowny(zadanie) + " " + Element(zadanie, "license-number")) + "</message></response>";
+					Odpowiedz(kontekst);
 				}
-				else if (sciezka.EndsWith("/RegistrationService"))
+				catch (Exception ex) when (ex is IOException || ex is HttpListenerException || ex is ObjectDisposedException)
 				{
-					odpowiedz = Koperta("<registerExtensionResponse xmlns=\"http://insert.com.pl/webservices/RegistrationService\"><response>"
-						+ "<message xmlns=\"\">" + Odmowa("registerExtension " + Element(zadanie, "licenseCode")) + "</message>"
-						+ "<status xmlns=\"\">ERROR</status></response></registerExtensionResponse>");
+					// The client went away mid-answer; the next request is served as usual.
 				}
-				else
-				{
-					kod = 500;
-					odpowiedz = Koperta("<soap:Fault><faultcode>soap:Server</faultcode><faultstring>"
-						+ Odmowa(sciezka) + "</faultstring></soap:Fault>");
-				}
-
-				byte[] bajty = Encoding.UTF8.GetBytes(odpowiedz);
-				kontekst.Response.StatusCode = kod;
-				kontekst.Response.ContentType = "text/xml; charset=utf-8";
-				kontekst.Response.ContentLength64 = bajty.Length;
-				kontekst.Response.OutputStream.Write(bajty, 0, bajty.Length);
-				kontekst.Response.OutputStream.Close();
 			}
+		}
+
+		private static void Odpowiedz(HttpListenerContext kontekst)
+		{
+			string zadanie;
+			using (var czytnik = new StreamReader(kontekst.Request.InputStream, Encoding.UTF8))
+				zadanie = czytnik.ReadToEnd();
+
+			string sciezka = kontekst.Request.Url.AbsolutePath;
+			string odpowiedz;
+			int kod = 200;
+			if (sciezka.EndsWith("/aktywacja"))
+			{
+				odpowiedz = "<?xml version=\"1.0\" encoding=\"utf-8\"?><response><status>ERROR</status><message>"
+					+ Odmowa(ElementGlowny(zadanie) + " " + Element(zadanie, "license-number")) + "</message></response>";
+			}
+			else if (sciezka.EndsWith("/RegistrationService"))
+			{
+				odpowiedz = Koperta("<registerExtensionResponse xmlns=\"http://insert.com.pl/webservices/RegistrationService\"><response>"
+					+ "<message xmlns=\"\">" + Odmowa("registerExtension " + Element(zadanie, "licenseCode")) + "</message>"
+					+ "<status xmlns=\"\">ERROR</status></response></registerExtensionResponse>");
+			}
+			else
+			{
+				kod = 500;
+				odpowiedz = Koperta("<soap:Fault><faultcode>soap:Server</faultcode><faultstring>"
+					+ Odmowa(sciezka + " " + Element(zadanie, "NIP")) + "</faultstring></soap:Fault>");
+			}
+
+			byte[] bajty = Encoding.UTF8.GetBytes(odpowiedz);
+			kontekst.Response.StatusCode = kod;
+			kontekst.Response.ContentType = "text/xml; charset=utf-8";
+			kontekst.Response.ContentLength64 = bajty.Length;
+			kontekst.Response.OutputStream.Write(bajty, 0, bajty.Length);
+			kontekst.Response.OutputStream.Close();
 		}
 
 		private static string Odmowa(string co)
