@@ -2,10 +2,8 @@ using Forest.Common;
 using Forest.Common.DB;
 using Forest.Licencje;
 using Forest.Obiekty;
-using Forest.Obiekty.InstrukcjaMagazynowa;
 using Forest.Urzadzenia.ObiektyUstawien;
 using log4net;
-using Synchronizacja.Wspolne;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -13,7 +11,6 @@ using System.Data.SqlClient;
 using System.Net;
 using System.Text;
 using System.Xml;
-using TypDokumentu = Synchronizacja.Wspolne.TypDokumentu;
 
 namespace SOSDataProvider
 {

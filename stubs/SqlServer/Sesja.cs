@@ -69,7 +69,6 @@ sealed class Sesja : IDisposable
 
     bool Login(byte[] b)
     {
-        var c = new TdsCzytnik(b);
         string Pole(int przesuniecie) =>
             Encoding.Unicode.GetString(b, BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(przesuniecie)), BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(przesuniecie + 2)) * 2);
         int rozmiar = BinaryPrimitives.ReadInt32LittleEndian(b.AsSpan(8));
@@ -94,7 +93,10 @@ sealed class Sesja : IDisposable
         }
         catch (Exception ex)
         {
-            o.Blad(18456, 14, $"Login failed for user '{login}'. ({ex.Message})");
+            if (ex is PostgresException { SqlState: "3D000" })
+                o.Blad(4060, 11, $"Cannot open database \"{baza}\" requested by the login. The login failed.");
+            else
+                o.Blad(18456, 14, $"Login failed for user '{login}'. ({ex.Message})");
             o.Done(0xFD, TdsOdpowiedz.DoneError, 0, 0);
             Wyslij(o);
             return false;

@@ -19,7 +19,10 @@ namespace Forest.Obiekty
         public enum TypKategoriiEnum
         {
             Kategoria,
-            Filtr
+            Filtr,
+            // Kinds that the code names besides the ones above.
+            StaticznaTowarow = 2,
+            TypKategoriiTowaru = 3,
         }
 
         [TypeConverter(typeof(EnumConverter<UstawieniaZbioruEnum>))]
@@ -32,14 +35,25 @@ namespace Forest.Obiekty
             [EnumName("towary z wybranymi cechami")]
             CECHY,
             [EnumName("towary zwracane przez zapytanie SQL")]
-            SQL
+            SQL,
+            // The same values under the other names that the code uses.
+            Cechy = CECHY,
+            Grupy = GRUPY,
+            // Kinds that the code names besides the ones above.
+            CechaEnum = 4,
+            GrupaEnum = 5,
+            TowarEnum = 6,
+            TylkoLista = 7,
+            ZapytanieEnum = 8,
         }
 
         [TypeConverter(typeof(EnumConverter<DomyslnaKategoria>))]
         public enum DomyslnaKategoria
         {
             nie = 0,
-            tak = 1
+            tak = 1,
+            // Kinds that the code names besides the ones above.
+            Domyslna = 2,
         }
         #endregion
 
@@ -187,35 +201,35 @@ namespace Forest.Obiekty
         {
             // ustawienie widzialności zależnej od parametru typ
             BrowsableAttribute br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Towary"].Attributes[typeof(BrowsableAttribute)];
-            FieldInfo f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.WYBRANE);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Dzial"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typKategorii==TypKategoriiEnum.Kategoria);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Priorytet"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typKategorii == TypKategoriiEnum.Kategoria);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Domyslna"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typKategorii == TypKategoriiEnum.Kategoria);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Cechy"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.CECHY );
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["Grupy"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.GRUPY);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["ZapytanieSQL"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_typ == UstawieniaZbioruEnum.SQL);
 
             br = (BrowsableAttribute)TypeDescriptor.GetProperties(GetType())["WidocznaNaPasku"].Attributes[typeof(BrowsableAttribute)];
-            f = br.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            f = br.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             f.SetValue(br, m_dzial != null && m_typKategorii == TypKategoriiEnum.Kategoria);
         }
 

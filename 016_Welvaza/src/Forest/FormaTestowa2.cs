@@ -8,10 +8,8 @@ using BidirectionalShare;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Remoting;
-using Forest.AnalitykaUslug.Zapytania;
 using Forest.Fiskalizacja;
 using System.Net.NetworkInformation;
-using Forest.AnalitykaUslug;
 using System.Net.Mail;
 using System.CodeDom.Compiler;
 using Forest.Licencje;
@@ -20,8 +18,6 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using Forest.Common.DB;
 using System.Collections.Concurrent;
-using Urzadzenia;
-using Urzadzenia.Licencje;
 
 namespace Forest
 {

@@ -4,24 +4,14 @@ using MiviNor;
 using Forest.Kontrolki.Final.Inne;
 using Forest.LogikaBiznesowa;
 using Forest.Obiekty;
-using Forest.Obiekty.Raporty;
-using Forest.Osd;
-using Forest.Raporty;
 using Forest.Ustawienia;
 using Forest.Urzadzenia;
-using Forest.Urzadzenia.Exceptions;
-using WydrukiTekstowe;
 using Timer = System.Timers.Timer;
-using Forest.WydrukiTekstowe.ParserTagow;
 using Forest.Fiskalizacja.Wspolne;
-using Forest.Obiekty.Reklamacje;
 using System.Threading;
 using Forest.WydrukiTekstowe;
-using Forest.WydrukiTekstowe.Commands;
-using AtrybutProgramator;
 using System.Linq;
 using System.Net.Sockets;
-using Forest.Obiekty.Raporty.ObrotZakupow;
 
 namespace Forest.Presenter.Base
 {
@@ -720,7 +710,7 @@ namespace Forest.Presenter.Base
                     // always with the device settings read at that first call.
                     if (m_drukarkaTekstowa == null)
                     {
-                        m_drukarkaTekstowa = new DrukarkaTekstowa(Urzadzenia.Urzadzenia.DrukarkaTekstowa.Ustawienia.Drukarka);
+                        m_drukarkaTekstowa = new WydrukiTekstowe.DrukarkaTekstowa(Urzadzenia.Urzadzenia.DrukarkaTekstowa.Ustawienia.Drukarka);
                     }
                     // The same prepared output is sent once per copy. With LiczbaKopii of 0
                     // nothing is printed. With 2, two identical printouts are made.

@@ -1,15 +1,14 @@
 using System;
+using Forest.Common.DB;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using Common.Diagnostyka;
 using Forest.Fiskalizacja.Wspolne;
 using Forest.Kontrolki.Final.Inne;
 using Forest.LogikaBiznesowa;
 using Forest.Obiekty;
 using static Forest.Obiekty.Kontekst;
-using Urzadzenia.Urzadzenia.WyswietlaczeKlienta;
 using Common.Telemetria;
 
 namespace Forest.Presenter.Base
@@ -702,7 +701,7 @@ namespace Forest.Presenter.Base
             }
         }
 
-        private bool CzyIstniejePodmiotZNIPem(List<Podmiot> podmioty, Podmiot nowyPodmiot, bool sprawdzajId)
+        private static bool CzyIstniejePodmiotZNIPem(List<Podmiot> podmioty, Podmiot nowyPodmiot, bool sprawdzajId)
         {
 
             // Dashes are removed before comparing NIP numbers, and a null or empty NIP becomes "".

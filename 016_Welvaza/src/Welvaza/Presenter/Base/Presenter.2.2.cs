@@ -5,30 +5,15 @@ using Forest.Kontrolki.Final.Logowanie;
 using Forest.Kontrolki.Final.Inne;
 using Forest.Kontrolki.Final.Bilans;
 using MiviNor;
-using Forest.Czytnik;
 using Forest.Wydruki;
-using Forest.Wydruki.Final;
 using Forest.Obiekty;
-using Forest.Obiekty.Final.Sprzedaz;
-using Forest.SqlGenerator;
-using Forest.Common.Logowanie;
-using Forest.Urzadzenia.WyjatkiUrzadzen;
 using Forest.Urzadzenia;
-using Forest.DataBaseManager;
 using Forest.Common;
-using Forest.Common.Drukowanie2;
-using Forest.Common.Zapisywanie;
 using System.Data.SqlClient;
 using Forest.LogikaBiznesowa;
-using Forest.DataBaseManager.ZapytaniaSQL;
 using Forest.ParserRaportow;
-using Forest.Common.Zaglada;
 using Forest.Kontrolki.Final.Sprzedaz;
-using Forest.Common.Parsowanie;
-using Forest.CentrumPowiadomien;
-using Forest.Common.Fonty;
 using System.Diagnostics.Contracts;
-using Forest.Common.Hackius;
 
 namespace Forest.Presenter.Base
 {

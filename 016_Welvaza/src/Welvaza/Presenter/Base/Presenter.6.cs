@@ -5,14 +5,10 @@ using System.Windows.Forms;
 
 using Common;
 using Forest;
-using Forest.Drukarka;
 using Forest.Kontrolki;
 using Forest.Obiekty;
-using Forest.Obiekty.ParametrySystemu;
-using Forest.Sql;
-using Forest.SQLFunctions;
+using static Forest.Obiekty.ParametrySystemu;
 using Forest.Ustawienia;
-using Forest.Validation;
 using MiviNor;
 using System.Resources;
 

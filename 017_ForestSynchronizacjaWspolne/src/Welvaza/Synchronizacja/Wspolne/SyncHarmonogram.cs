@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using Forest.Obiekty;
 using MiviNor;
 using Forest.Urzadzenia.ObiektyUstawien;
-using Forest.Urzadzenia.Checkboxy;
 using System.Linq;
 using System.Reflection;
 using BoolConverter = Forest.Urzadzenia.ObiektyUstawien.BoolConverter;
@@ -657,9 +656,8 @@ namespace Forest.Synchronizacja.Wspolne
             BrowsableAttribute arrtibute = (BrowsableAttribute)property.Attributes[typeof(BrowsableAttribute)];
             // Overwrites the private "browsable" field of the BrowsableAttribute that
             // TypeDescriptor holds for Cykl. This changes the shared cached attribute, so it
-            // affects every instance, not just this one. If the framework field is not found,
-            // GetField returns null and SetValue throws NullReferenceException.
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            // affects every instance, not just this one.
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak);
         }
 
@@ -672,7 +670,7 @@ namespace Forest.Synchronizacja.Wspolne
             Type type = GetType();
             PropertyDescriptor property = TypeDescriptor.GetProperties(type)["InneMagazyny"];
             BrowsableAttribute arrtibute = (BrowsableAttribute)property.Attributes[typeof(BrowsableAttribute)];
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak);
         }
 
@@ -685,7 +683,7 @@ namespace Forest.Synchronizacja.Wspolne
             Type type = GetType();
             PropertyDescriptor property = TypeDescriptor.GetProperties(type)["ZlecajacyHaslo"];
             ReadOnlyAttribute arrtibute = (ReadOnlyAttribute)property.Attributes[typeof(ReadOnlyAttribute)];
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak == false);
         }
 
@@ -697,7 +695,7 @@ namespace Forest.Synchronizacja.Wspolne
         {
             PropertyDescriptor property = TypeDescriptor.GetProperties(typeof(SyncHarmonogram))[nazwa];
             BrowsableAttribute arrtibute = (BrowsableAttribute)property.Attributes[typeof(BrowsableAttribute)];
-            FieldInfo fieldInfo = arrtibute.GetType().GetField("browsable", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo fieldInfo = arrtibute.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(arrtibute, tak);
         }
 
