@@ -1,9 +1,11 @@
 // Stand-in for the text (receipt/matrix) printer device reached through the system print spooler:
 // the printer named in the settings is a file of that name (.prn) in the "wydruki" folder under the
 // temporary folder, and each printout's raw bytes (control codes included) are appended to it.
+// In namespace Forest: its callers (014 WydrukiManager, 016 Presenter) name it plainly while also
+// importing Forest.Urzadzenia, whose DrukarkaTekstowa only holds the settings.
 using System.IO;
 
-namespace Forest.WydrukiTekstowe
+namespace Forest
 {
     public class DrukarkaTekstowa
     {
