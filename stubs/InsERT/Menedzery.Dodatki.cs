@@ -166,6 +166,8 @@ namespace ZenleZa.Mox.ObiektyBiznesowe
     {
         new PozycjaKorekty Dodaj(Asortyment asortyment, decimal ilosc, JednostkaMiaryAsortymentu jednostka);
         PozycjaKorekty Dodaj(PozycjaDokumentu korygowana, decimal ilosc);
+        /// <summary>A new correcting position for goods not on the corrected document: from the original quantity to the new one.</summary>
+        PozycjaKorekty Dodaj(Asortyment asortyment, decimal ilosc, JednostkaMiaryAsortymentu jednostka, decimal iloscOryginalna, JednostkaMiaryAsortymentu jednostkaOryginalna);
     }
 
     public class PozycjeDokumentu : IPozycjeKorekty
@@ -199,6 +201,13 @@ namespace ZenleZa.Mox.ObiektyBiznesowe
             if (m_dokument is DokumentKS || m_dokument is DokumentKPZ)
                 return Dodaj(asortyment, ilosc, jednostka);
             return Nowa(new PozycjaDokumentu(), asortyment, ilosc, jednostka);
+        }
+
+        public PozycjaKorekty Dodaj(Asortyment asortyment, decimal ilosc, JednostkaMiaryAsortymentu jednostka, decimal iloscOryginalna, JednostkaMiaryAsortymentu jednostkaOryginalna)
+        {
+            var pozycja = Dodaj(asortyment, ilosc, jednostka);
+            pozycja.IloscOryginalna = iloscOryginalna * (jednostkaOryginalna != null ? jednostkaOryginalna.Przelicznik : 1m) / (jednostka != null && jednostka.Przelicznik != 0m ? jednostka.Przelicznik : 1m);
+            return pozycja;
         }
 
         public PozycjaKorekty Dodaj(PozycjaDokumentu korygowana, decimal ilosc)

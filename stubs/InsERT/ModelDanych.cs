@@ -313,7 +313,7 @@ namespace InsERT.Moria.ModelDanych
 
     public class SplataHarmonogramu
     {
-        public int Dni { get; set; }
+        public int LiczbaDni { get; set; }
         public decimal Procent { get; set; }
     }
 

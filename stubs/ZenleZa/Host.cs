@@ -1,6 +1,6 @@
 // Stand-in for the nexo host's application contract (ZenleZa.Mox.Runtime, .UIFramework, .Product,
-// .Launcher): what a program that hosts the nexo runtime implements (IApplication) and the launch
-// message that says where the nexo binaries are. Only the members the synchroniser uses.
+// .Launcher): what a program that hosts the nexo runtime implements (IApplication) and the message
+// it is launched with. Only the members the synchroniser uses.
 using System.ComponentModel;
 
 namespace ZenleZa.Mox.Runtime
@@ -56,30 +56,8 @@ namespace ZenleZa.Mox.Product
 
 namespace ZenleZa.Mox.Launcher
 {
-    /// <summary>Where a deployed product's binaries and configuration are, and how to reach its databases.</summary>
+    /// <summary>The message the host's launcher starts a program with (the host keeps it; the synchroniser reads nothing from it).</summary>
     public class LaunchMessage
     {
-        public string BinariesDirectory { get; set; }
-        public string ConfigDirectory { get; set; }
-        public string DeploymentName { get; set; }
-        public bool DistributionDatabaseEncryptedConnection { get; set; }
-        public string DistributionDatabaseImpersonatedUserName { get; set; }
-        public bool DistributionDatabaseIntegratedSecurity { get; set; }
-        public string DistributionDatabaseLoginName { get; set; }
-        public string DistributionDatabaseLoginPassword { get; set; }
-        public string DistributionDatabaseName { get; set; }
-        public string DistributionDatabaseServerName { get; set; }
-        public string LauncherLocation { get; set; }
-        public string LaunchScenarioName { get; set; }
-        public string Product { get; set; }
-        public bool ProductDatabaseEncryptedConnection { get; set; }
-        public string ProductDatabaseImpersonatedUserName { get; set; }
-        public bool ProductDatabaseIntegratedSecurity { get; set; }
-        public string ProductDatabaseLoginName { get; set; }
-        public string ProductDatabaseLoginPassword { get; set; }
-        public string ProductDatabaseName { get; set; }
-        public string ProductDatabaseServerName { get; set; }
-        public string StartupFile { get; set; }
-        public string WorkingDirectory { get; set; }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Forest.Common.DB;
 using InsERT.Moria.Sfera;
-using ZenleZa.Mox.Launcher;
+using ZenleZa.Mox.ExternalLauncher;
 using ZenleZa.Mox.ObiektyBiznesowe;
 using ZenleZa.Mox.Runtime.Unity;
 
@@ -28,7 +28,7 @@ namespace Forest.Synchronizator.Sfera
         }
 
         /// <summary>Where the nexo binaries are, set by SyncObsluga once it has found them.</summary>
-        public LaunchMessage ExternalLaunchMessage { get; set; }
+        public ExternalLaunchMessage ExternalLaunchMessage { get; set; }
 
         public UnityAdapter PolaczZeSfera(SystemZewnetrznyUstawienia ustawienia, string login = null, string haslo = null)
         {
