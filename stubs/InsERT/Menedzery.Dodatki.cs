@@ -449,6 +449,10 @@ namespace InsERT.Moria.ModelOrganizacyjny
 namespace InsERT.Moria.Klienci
 {
     public partial interface IRodzajeKontaktu { IRodzajKontaktu Znajdz(string nazwa); }
+    public partial interface IGrupy { IGrupa Znajdz(string nazwa); }
+    public partial class Grupy { public IGrupa Znajdz(string nazwa) { return Znajdz(Baza.Wszystkie<Grupa>().FirstOrDefault(g => g.Nazwa == nazwa)); } }
+    public partial interface ICechy { ICecha Znajdz(string nazwa); }
+    public partial class Cechy { public ICecha Znajdz(string nazwa) { return Znajdz(Baza.Wszystkie<Cecha>().FirstOrDefault(c => c.Nazwa == nazwa)); } }
     public partial class RodzajeKontaktu { public IRodzajKontaktu Znajdz(string nazwa) { return Znajdz(Baza.Wszystkie<RodzajKontaktu>().FirstOrDefault(r => r.Nazwa == nazwa)); } }
 }
 

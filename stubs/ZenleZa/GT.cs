@@ -252,6 +252,7 @@ namespace ZenleZa
                     throw new COMException("Nie znaleziono atrybutu " + nazwa + ".", -2147216916);
                 return wartosc;
             }
+            set { Atrybuty[nazwa] = value; }
         }
         public bool Zamkniety { get; private set; }
 

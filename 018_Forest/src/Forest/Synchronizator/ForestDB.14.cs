@@ -54,8 +54,8 @@ namespace Forest.Synchronizator
 
                 Towar towar = new Towar();
                 towar.Id = (int)reader["Id"];
-                towar.Kod = this.GetString(reader["Kod"]);
-                towar.Nazwa = this.GetString(reader["Nazwa"]);
+                towar.Kod = GetString(reader["Kod"]);
+                towar.Nazwa = GetString(reader["Nazwa"]);
                 towar.NazwaFiskalna = reader["NazwaFiskalna"].ToString();
                 // The Typ column must hold an int whose value matches a Towar.TypTowaru member;
                 // any other column type makes this unboxing cast throw.

@@ -59,7 +59,7 @@ namespace Forest.Synchronizator
                     string nazwa = promocja.Nazwa;
                     sqlCommand.Parameters.AddWithValue("@Nazwa", nazwa);
                     //Rabat
-                    int? rabat = promocja.Rabat;
+                    decimal? rabat = promocja.Rabat;
                     // AddWithValue with a null nullable int sends no value, and SqlClient then
                     // fails the command. Only the fields wrapped in DBNull.Value are safe when
                     // empty. The same applies to the other int? parameters here and in the update.
@@ -367,7 +367,7 @@ namespace Forest.Synchronizator
                     string nazwa = promocja.Nazwa;
                     sqlCommand.Parameters.AddWithValue("@Nazwa", nazwa);
                     //Rabat
-                    int? rabat = promocja.Rabat;
+                    decimal? rabat = promocja.Rabat;
                     sqlCommand.Parameters.AddWithValue("@Rabat", rabat);
                     //Od
                     DateTime? od = promocja.DataOd;

@@ -5,7 +5,6 @@ using Forest.Synchronizacja;
 using Forest.Synchronizator;
 using ZenleZa.Mox.Core;
 using InsERT.Moria.API;
-using InsERT.Moria.ModelDanych;
 using InsERT.Moria.Sfera;
 using log4net;
 using Microsoft.Win32;

@@ -91,7 +91,7 @@ namespace Forest.Synchronizator
                         #region raportowanie
                         if (raport != null)
                         {
-                            towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, (SyncRaport_Towar_Wpis.TowarSyncEnum)0, (SyncStatusEnum)2);
+                            towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, (SyncRaport_Towar_Wpis.TowarSyncEnum)0, (SyncStatusEnum)2, null);
                             SyncRaport_Towar_NowyWpis(towarWpis);
                             raport.TowaryInfo = ("wstawianie: " + aktualnyTowarInt.ToString() + " z " + liczbaTowarowInt.ToString());
                         }
@@ -292,7 +292,7 @@ namespace Forest.Synchronizator
                 {
                     // Photo updates have no symbol in the report. The name is built from the
                     // product id instead.
-                    towarWpis = new SyncRaport_Towar_Wpis(raport.Id, id, "", "Zdjęcie towaru o id " + id, (SyncRaport_Towar_Wpis.TowarSyncEnum)1, (SyncStatusEnum)2);
+                    towarWpis = new SyncRaport_Towar_Wpis(raport.Id, id, "", "Zdjęcie towaru o id " + id, (SyncRaport_Towar_Wpis.TowarSyncEnum)1, (SyncStatusEnum)2, null);
                     SyncRaport_Towar_NowyWpis(towarWpis);
                 }
                 #endregion
@@ -438,7 +438,7 @@ namespace Forest.Synchronizator
                         #region raportowanie
                         if (raport != null)
                         {
-                            towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, (SyncRaport_Towar_Wpis.TowarSyncEnum)1, (SyncStatusEnum)2);
+                            towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, (SyncRaport_Towar_Wpis.TowarSyncEnum)1, (SyncStatusEnum)2, null);
                             SyncRaport_Towar_NowyWpis(towarWpis);
                             raport.TowaryInfo = ("aktualizacja: " + aktualnyTowarInt.ToString() + " z " + liczbaTowarowInt.ToString());
                         }
@@ -633,7 +633,7 @@ namespace Forest.Synchronizator
                     #region Raportowanie
                     // The entry is created before the try, so the catch can mark it failed even
                     // when registering it is what threw.
-                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, (SyncRaport_Towar_Wpis.TowarSyncEnum)2, (SyncStatusEnum)2);
+                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, (SyncRaport_Towar_Wpis.TowarSyncEnum)2, (SyncStatusEnum)2, null);
                     #endregion
                     try
                     {
@@ -742,7 +742,7 @@ namespace Forest.Synchronizator
                 {
                     aktualnyTowar += 1;
                     #region Raportowanie
-                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towarId, "", "zmiana aktywności towaru o id " + towarId, (SyncRaport_Towar_Wpis.TowarSyncEnum)2, (SyncStatusEnum)2);
+                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towarId, "", "zmiana aktywności towaru o id " + towarId, (SyncRaport_Towar_Wpis.TowarSyncEnum)2, (SyncStatusEnum)2, null);
                     #endregion
                     try
                     {

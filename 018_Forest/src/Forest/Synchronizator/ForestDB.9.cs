@@ -9,7 +9,6 @@ using Forest.Synchronizacja.Wspolne;
 using System.Drawing.Printing;
 using Forest.Common.DB;
 
-using Forest.Common.Exceptions;
 using System;
 using System.Data;
 using System.Data.SqlClient;

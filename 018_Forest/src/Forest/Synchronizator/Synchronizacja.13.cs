@@ -38,7 +38,7 @@ namespace Forest.Synchronizator
 
             // Logging in happens before the try, so a failed login skips the logout; once logged
             // in, the finally block always logs out, even when the licence request throws.
-            F_LogujDoSfery();
+            F_LogujDoSfery(null, null);
             try
             {
                 return api.PobierzLicencjeZNavireo(identyfikatorBazyForesta, liczbaLicencji);

@@ -40,7 +40,7 @@ namespace Forest.Synchronizator
                 throw new InvalidOperationException ("Nie ustawiono identyfikatora sklepu - synchronizacja nie jest możliwa");
             }
             // pobierz adres sklepu
-            Adres adrSklep = m_ForestDB.F_pobierzDaneAdresu(1, out wynikFunkcji);
+            Obiekty.Adres adrSklep = m_ForestDB.F_pobierzDaneAdresu(1, out wynikFunkcji);
             if (wynikFunkcji.RodzajBledu != Common.DB.Wynik.TypBledu.Brak)
             {
                 log.Error ("pobieranie adresu sklepu " + Global.ApplicationName + ": " + wynikFunkcji.Komunikat + " " + wynikFunkcji.ZapytanieSQL);

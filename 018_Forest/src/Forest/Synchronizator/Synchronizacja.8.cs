@@ -109,7 +109,7 @@ namespace Forest.Synchronizator
 						// A one millisecond pause gives other threads, including a cancelling one,
 						// a chance to run between documents.
 						Thread.Sleep(1);
-						SyncRaport_FS_Wpis wpis = new SyncRaport_FS_Wpis(raport.Id, dok.Id, dok.NumerPelny, SyncStatusEnum.TrwaWykonywanie);
+						SyncRaport_FS_Wpis wpis = new SyncRaport_FS_Wpis(raport.Id, dok.Id, dok.NumerPelny, SyncStatusEnum.TrwaWykonywanie, null);
 						
 						Uchwyt us = Czasomierz.RozpocznijPomiar("Raport");
 						m_ForestDB.SyncRaport_FSU_NowyWpis(wpis);
@@ -426,7 +426,7 @@ namespace Forest.Synchronizator
 					{
 						Uchwyt u1_1 = Czasomierz.RozpocznijPomiar("Dokument", dok.NumerPelny);
 						Thread.Sleep(1);
-						SyncRaport_FS_Wpis wpis = new SyncRaport_FS_Wpis(raport.Id, dok.Id, dok.NumerPelny, SyncStatusEnum.TrwaWykonywanie);
+						SyncRaport_FS_Wpis wpis = new SyncRaport_FS_Wpis(raport.Id, dok.Id, dok.NumerPelny, SyncStatusEnum.TrwaWykonywanie, null);
 						
 						Uchwyt us = Czasomierz.RozpocznijPomiar("Raport");
 						m_ForestDB.SyncRaport_FS_NowyWpis(wpis);

@@ -13,7 +13,6 @@ using System.Xml.Linq;
 
 using System.Runtime.InteropServices;
 using System.Threading;
-using Forest.Common.Exceptions;
 using Forest.Synchronizator;
 
 namespace Forest.Synchronizator

@@ -1339,7 +1339,7 @@ namespace Forest.Synchronizator
 
                         // With klucz_istniejacy, customers are keyed by local Id. Otherwise they
                         // are keyed by external Id, and customers without one are left out.
-                        if (kluczWyniku == KluczEnum.klucz_istniejacy)
+                        if (kluczWyniku == KluczEnum.IdFst)
                         {
                             WynikDict.Add(kontr.Id, kontr);
                         }

@@ -7,7 +7,6 @@ using System;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
-using static Forest.Obiekty.DzialaniaPodmiotu;
 
 namespace Forest.Synchronizator.Sfera
 {
