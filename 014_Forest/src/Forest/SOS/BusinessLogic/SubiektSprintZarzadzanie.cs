@@ -726,7 +726,7 @@ namespace Forest.SOS.BusinessLogic
         public void ZapiszUstawieniaSystemuZewnetrznego(SystemZewnetrznyUstawienia gTUstawienia)
         {
 			// Connection data can change only while the synchroniser is unconfigured or stopped.
-			if (m_kontrolerSynchronizacji.Status != KontrolerSynchronizatora.StatusEnum.nieskonfigurowany &&
+			if (m_kontrolerSynchronizacji.Status != KontrolerSynchronizatora.StatusEnum.odłączony &&
 				m_kontrolerSynchronizacji.Status != KontrolerSynchronizatora.StatusEnum.zatrzymany
 				)
 			{

@@ -93,7 +93,7 @@ namespace Forest.SOS.BusinessLogic
 					// ListaMode maps to DbAPI.ListaTowarowEnum: przesort to naprzesort,
 					// bezOplatDodatkowych to bezOplatDodatkowych, anything else to wszystko.
 					// StanEnum is cast by value, so both enums must keep the same numeric values.
-					m_Wszystkie = m_dbapi.ZwrocListeTowarow(cennik, grupa, cecha, mode == ListaMode.przesort ? DbAPI.ListaTowarowEnum.naprzesort : ((mode == ListaMode.bezOplatDodatkowych) ?DbAPI.ListaTowarowEnum.bezOplatDodatkowych : DbAPI.ListaTowarowEnum.wszystko),(DbAPI.StanEnum)stanEnum, typTowaru, aktywny);
+					m_Wszystkie = m_dbapi.ZwrocListeTowarow(cennik, grupa, cecha, mode == ListaMode.przesort ? DbAPI.ListaTowarowEnum.doPrzesortu : ((mode == ListaMode.bezOplatDodatkowych) ?DbAPI.ListaTowarowEnum.bezOplatDodatkowych : DbAPI.ListaTowarowEnum.wszystkie),(DbAPI.StanEnum)stanEnum, typTowaru, aktywny);
 					czyPobieraj = true;
 				}
 
@@ -188,7 +188,7 @@ namespace Forest.SOS.BusinessLogic
 		{
 			// Unlike ZwrocListeTowarow, bezOplatDodatkowych is not mapped here and falls through
 			// to wszystko.
-			return m_dbapi.ZwrocListeTowarowUproszczone(Cennik.Dowolny, GrupaTowaru.Dowolna, CechaTowaru.Dowolna, mode == ListaMode.przesort ? DbAPI.ListaTowarowEnum.naprzesort : DbAPI.ListaTowarowEnum.wszystko, DbAPI.StanEnum.wszystkie,null,null);
+			return m_dbapi.ZwrocListeTowarowUproszczone(Cennik.Dowolny, GrupaTowaru.Dowolna, CechaTowaru.Dowolna, mode == ListaMode.przesort ? DbAPI.ListaTowarowEnum.doPrzesortu : DbAPI.ListaTowarowEnum.wszystkie, DbAPI.StanEnum.wszystkie,null,null);
 		}
 
 		/// <summary>
@@ -204,7 +204,7 @@ namespace Forest.SOS.BusinessLogic
 			Dictionary<int?,Towar> wszystko = m_dbapi.ZwrocListeTowarow(
 				Cennik.Dowolny, GrupaTowaru.Dowolna, 
 				CechaTowaru.Dowolna, 
-				mode == ListaMode.przesort ? DbAPI.ListaTowarowEnum.naprzesort : DbAPI.ListaTowarowEnum.wszystko,
+				mode == ListaMode.przesort ? DbAPI.ListaTowarowEnum.doPrzesortu : DbAPI.ListaTowarowEnum.wszystkie,
 				 DbAPI.StanEnum.wszystkie,null,null);
 
 			//Jeżeli trzeba przypisz cechy towarom, w przeciwnym razie odeślij po prostu listę towarów.
