@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Forms;
+using Forest.Kontrolki.Final.Bilans;
+using Forest.Kontrolki.Final.Inne;
+using Forest.Kontrolki.Final.Logowanie;
+using Forest.Kontrolki.Final.Sprzedaz;
+using Forest.Obiekty;
+using Xunit;
+
+namespace Forest.Tests
+{
+    public class KasaDialogiTests
+    {
+        /// <summary>Panel logowania, który "rozpoznaje" wskazanego pracownika.</summary>
+        class PanelTestowy : IPanelLogowania
+        {
+            public Uzytkownik Rozpoznany;
+            public int BledyLogowania;
+            public event EventHandler Loguj;
+            public string F_zwrocLogin() { return ""; }
+            public string F_zwrocHaslo() { return ""; }
+            public string F_zwrocKodKarty() { return ""; }
+            public string F_zwrocPin() { return ""; }
+            public void F_obsluzZnakSpecjalnyDown(Keys e) { if (e == Keys.Enter && Loguj != null) Loguj(this, EventArgs.Empty); }
+            public void F_obsluzZnakZwykly(char znak) { }
+            public void F_przyjmijPracownikow(List<Uzytkownik> pracownicy) { }
+            public void F_wyswietlBladLogowania() { BledyLogowania++; }
+            public void F_resetuj() { }
+            public ParametrySystemu.LogowanieTypEnum F_zwrocTypLogowania() { return ParametrySystemu.LogowanieTypEnum.Kod; }
+            public void F_obsluzZnakSpecjalnyUp(Keys e) { }
+            public void F_obsluzKolkoMyszy(int delta) { }
+            public Uzytkownik F_czyDaneLogowaniaPoprawne() { return Rozpoznany; }
+        }
+
+        static void Wpisz(KlawiaturaAlfanumeryczna k, string tekst)
+        {
+            foreach (char z in tekst) k.F_obsluzZnakZwykly(z);
+        }
+
+        [Fact]
+        public void IloscZKlawiaturyMaLimitMiejscPoPrzecinkuIBezMinusaAAnulowanieDajeNull()
+        {
+            string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            var ilosc = new IloscDialog();
+            ilosc.BiezacaWartosc = "";
+            ilosc.F_resetuj();
+            Wpisz(ilosc, "-1.2345\r");
+            Assert.Equal("1" + sep + "234", ilosc.Rezultat);
+            Assert.Equal(1.234m, ilosc.WprowadzonaIlosc);
+
+            var cena = new CenaDialog { MozliweUjemneWartosci = true };
+            cena.BiezacaWartosc = "";
+            cena.F_resetuj();
+            Wpisz(cena, "-5,129");
+            Assert.Equal("-5" + sep + "12", cena.BiezacaWartosc);
+            cena.F_obsluzZnakZwykly((char)27);
+            Assert.Null(cena.WprowadzonaCena);
+        }
+
+        [Fact]
+        public void DologowanieUdajeSieTylkoPracownikowiZUprawnieniem()
+        {
+            var kierownik = new Uzytkownik { Id = 7, Login = "kierownik" };
+            var kasjer = new Uzytkownik { Id = 8, Login = "kasjer" };
+            var panel = new PanelTestowy { Rozpoznany = kasjer };
+            var dialog = new DologowanieDialog();
+            dialog.F_ustawRodzajLogowania(panel);
+            dialog.F_przypiszPracownikow(new List<Uzytkownik> { kierownik });
+            dialog.F_resetuj();
+
+            dialog.F_wprowadzKodZCzytnika("8");
+            Assert.False(dialog.Dologowano);
+            Assert.Equal(1, panel.BledyLogowania);
+
+            panel.Rozpoznany = kierownik;
+            dialog.F_wprowadzKodZCzytnika("7");
+            Assert.True(dialog.Dologowano);
+        }
+
+        [Fact]
+        public void BilansNieJestZatwierdzanyPrzezNieuprawnionego()
+        {
+            var panel = new PanelTestowy { Rozpoznany = new Uzytkownik { Id = 3, Login = "obcy" } };
+            var bilans = new BilansOtwarciaDialog();
+            bilans.F_ustawRodzajLogowania(panel, new List<Uzytkownik> { new Uzytkownik { Id = 1, Login = "szef" } });
+
+            bilans.F_wprowadzKodZCzytnika("3");
+
+            Assert.Null(bilans.Zatwierdzajacy);
+            Assert.Equal(1, panel.BledyLogowania);
+        }
+    }
+}
