@@ -1,0 +1,792 @@
+-- The shop's management logic (014/015 DbAPI) and its printouts (022 Forest.Wydruki.BazaDanych.SqlServer),
+-- in PostgreSQL's dialect as the SQL Server stand-in runs it; loaded after forest.sql, whose tables it
+-- uses where the code means the same table. Conventions as in forest.sql: table and column names as
+-- the code's SQL spells them, folded to lower case; a procedure is the function of that name with
+-- its parameters by name (OUT parameters are output parameters, a set-returning function gives a result set).
+-- Named queries that forest.sql already holds for the till keep their text (ON CONFLICT DO NOTHING).
+
+-- T-SQL compares a bit column with 0 or 1 (pos_stanowiskoPOS=0 in 022 StanowiskoDAO, ...).
+CREATE OR REPLACE FUNCTION bit_rowne(a boolean, b int) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT a = (b <> 0) $$;
+CREATE OR REPLACE FUNCTION bit_rozne(a boolean, b int) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT a <> (b <> 0) $$;
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '=' AND oprleft = 'boolean'::regtype AND oprright = 'int'::regtype) THEN
+        CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = int, FUNCTION = bit_rowne);
+        CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = int, FUNCTION = bit_rozne);
+    END IF;
+END $$;
+
+-- sp_ZwrocNoweID(@nazwaTabeli, @id OUTPUT): the next id for that table, from the same counters as zwrocnoweid.
+CREATE OR REPLACE FUNCTION sp_zwrocnoweid(nazwatabeli text, OUT id int) LANGUAGE sql AS $$
+    SELECT zwrocnoweid(nazwatabeli)
+$$;
+
+-- Printouts: binary contents (ch__Cache), templates (wdr_Szablony; sz_IdRodzajuSzablonu 1 graphic),
+-- data sources (wdr_ZrodlaDanych), a workstation's printouts (wdr__Wydruki) and its default one of
+-- each printout type (wdr_WydrukiDomyslne).
+CREATE TABLE IF NOT EXISTS ch__cache (ch_id serial PRIMARY KEY, ch_dane bytea);
+CREATE TABLE IF NOT EXISTS wdr_szablony (
+    sz_id serial PRIMARY KEY,
+    sz_nazwa text NOT NULL,
+    sz_idrodzajuszablonu int NOT NULL,
+    sz_systemowy boolean NOT NULL DEFAULT false,
+    sz_cacheid int REFERENCES ch__cache
+);
+CREATE TABLE IF NOT EXISTS wdr_zrodladanych (
+    zd_id serial PRIMARY KEY,
+    zd_nazwa text NOT NULL,
+    zd_systemowe boolean NOT NULL DEFAULT false,
+    zd_cacheid int REFERENCES ch__cache
+);
+CREATE TABLE IF NOT EXISTS wdr__wydruki (
+    wdr_id int PRIMARY KEY,
+    wdr_nazwa text NOT NULL,
+    wdr_drukarka text NOT NULL DEFAULT '',
+    wdr_idstanowiska int NOT NULL REFERENCES pdm_stanowiska ON DELETE CASCADE,
+    wdr_idtypuwydruku int NOT NULL,
+    wdr_idzrodladanych int NOT NULL REFERENCES wdr_zrodladanych,
+    wdr_idszablonu int NOT NULL REFERENCES wdr_szablony,
+    wdr_liczbakopii int NOT NULL DEFAULT 1,
+    wdr_systemowy boolean NOT NULL DEFAULT false
+);
+CREATE TABLE IF NOT EXISTS wdr_wydrukidomyslne (
+    wdo_idstanowiska int NOT NULL REFERENCES pdm_stanowiska ON DELETE CASCADE,
+    wdo_idtypuwydruku int NOT NULL,
+    wdo_idwydruku int NOT NULL REFERENCES wdr__wydruki ON DELETE CASCADE,
+    PRIMARY KEY (wdo_idstanowiska, wdo_idtypuwydruku)
+);
+
+CREATE OR REPLACE FUNCTION sp_dodajszablonwydruku(nazwaszablonu text, typszablonu int, daneszablonu bytea, systemowy boolean, OUT idszablonu int)
+LANGUAGE sql AS $$
+    WITH c AS (INSERT INTO ch__cache (ch_dane) VALUES (daneszablonu) RETURNING ch_id)
+    INSERT INTO wdr_szablony (sz_nazwa, sz_idrodzajuszablonu, sz_systemowy, sz_cacheid)
+    SELECT nazwaszablonu, typszablonu, coalesce(systemowy, false), ch_id FROM c
+    RETURNING sz_id
+$$;
+CREATE OR REPLACE FUNCTION sp_zmienszablonwydruku(idszablonu int, nazwaszablonu text, typszablonu int, daneszablonu bytea, systemowy boolean)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE ch__cache SET ch_dane = daneszablonu FROM wdr_szablony s WHERE s.sz_id = idszablonu AND ch_id = s.sz_cacheid;
+    UPDATE wdr_szablony SET sz_nazwa = nazwaszablonu, sz_idrodzajuszablonu = typszablonu, sz_systemowy = coalesce(systemowy, false)
+    WHERE sz_id = idszablonu;
+$$;
+CREATE OR REPLACE FUNCTION sp_usunszablonwydruku(idszablonu int) RETURNS void LANGUAGE sql AS $$
+    WITH s AS (DELETE FROM wdr_szablony WHERE sz_id = idszablonu RETURNING sz_cacheid)
+    DELETE FROM ch__cache WHERE ch_id IN (SELECT sz_cacheid FROM s);
+$$;
+
+CREATE OR REPLACE FUNCTION sp_dodajzrodlodanychwydruku(nazwa text, dane bytea, systemowe boolean, OUT idzrodladanych int) LANGUAGE sql AS $$
+    WITH c AS (INSERT INTO ch__cache (ch_dane) VALUES (dane) RETURNING ch_id)
+    INSERT INTO wdr_zrodladanych (zd_nazwa, zd_systemowe, zd_cacheid) SELECT nazwa, coalesce(systemowe, false), ch_id FROM c
+    RETURNING zd_id
+$$;
+CREATE OR REPLACE FUNCTION sp_zmienzrodlodanychwydruku(idzrodladanych int, nazwa text, dane bytea, systemowe boolean) RETURNS void LANGUAGE sql AS $$
+    UPDATE ch__cache SET ch_dane = dane FROM wdr_zrodladanych z WHERE z.zd_id = idzrodladanych AND ch_id = z.zd_cacheid;
+    UPDATE wdr_zrodladanych SET zd_nazwa = nazwa, zd_systemowe = coalesce(systemowe, false) WHERE zd_id = idzrodladanych;
+$$;
+CREATE OR REPLACE FUNCTION sp_usunzrodlodanychwydruku(idzrodladanych int) RETURNS void LANGUAGE sql AS $$
+    WITH z AS (DELETE FROM wdr_zrodladanych WHERE zd_id = idzrodladanych RETURNING zd_cacheid)
+    DELETE FROM ch__cache WHERE ch_id IN (SELECT zd_cacheid FROM z);
+$$;
+
+-- A workstation's printouts, wdr_Domyslny 1 for the default one of its type.
+CREATE OR REPLACE FUNCTION sp_zwrocwydrukistanowiska(idstanowiska int)
+RETURNS TABLE (wdr_id int, wdr_nazwa text, wdr_drukarka text, wdr_idstanowiska int, wdr_idtypuwydruku int, wdr_idzrodladanych int,
+               wdr_idszablonu int, wdr_liczbakopii int, wdr_systemowy boolean, wdr_domyslny int) LANGUAGE sql AS $$
+    SELECT w.wdr_id, w.wdr_nazwa, w.wdr_drukarka, w.wdr_idstanowiska, w.wdr_idtypuwydruku, w.wdr_idzrodladanych, w.wdr_idszablonu,
+           w.wdr_liczbakopii, w.wdr_systemowy, CASE WHEN d.wdo_idwydruku IS NULL THEN 0 ELSE 1 END
+    FROM wdr__wydruki w
+    LEFT JOIN wdr_wydrukidomyslne d ON d.wdo_idwydruku = w.wdr_id
+    WHERE w.wdr_idstanowiska = idstanowiska ORDER BY w.wdr_id
+$$;
+-- Adds the printout under the id from sp_ZwrocNoweID, or changes it; @czyDomyslny makes it the default of its type.
+CREATE OR REPLACE FUNCTION sp_dodajlubzamienwydruk(idwydruku int, drukarka text, idstanowiska int, idtypuwydruku int, idzrodladanych int,
+    idszablonu int, nazwawydruku text, liczbakopii int, czydomyslny boolean) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO wdr__wydruki (wdr_id, wdr_nazwa, wdr_drukarka, wdr_idstanowiska, wdr_idtypuwydruku, wdr_idzrodladanych, wdr_idszablonu, wdr_liczbakopii)
+    VALUES (idwydruku, nazwawydruku, coalesce(drukarka, ''), idstanowiska, idtypuwydruku, idzrodladanych, idszablonu, coalesce(liczbakopii, 1))
+    ON CONFLICT (wdr_id) DO UPDATE SET wdr_nazwa = EXCLUDED.wdr_nazwa, wdr_drukarka = EXCLUDED.wdr_drukarka,
+        wdr_idstanowiska = EXCLUDED.wdr_idstanowiska, wdr_idtypuwydruku = EXCLUDED.wdr_idtypuwydruku,
+        wdr_idzrodladanych = EXCLUDED.wdr_idzrodladanych, wdr_idszablonu = EXCLUDED.wdr_idszablonu, wdr_liczbakopii = EXCLUDED.wdr_liczbakopii;
+    DELETE FROM wdr_wydrukidomyslne WHERE wdo_idwydruku = idwydruku AND NOT coalesce(czydomyslny, false);
+    INSERT INTO wdr_wydrukidomyslne (wdo_idstanowiska, wdo_idtypuwydruku, wdo_idwydruku)
+    SELECT idstanowiska, idtypuwydruku, idwydruku WHERE coalesce(czydomyslny, false)
+    ON CONFLICT (wdo_idstanowiska, wdo_idtypuwydruku) DO UPDATE SET wdo_idwydruku = EXCLUDED.wdo_idwydruku;
+$$;
+CREATE OR REPLACE FUNCTION sp_usunwydruk(idwydruku int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM wdr__wydruki WHERE wdr_id = idwydruku;
+$$;
+
+-- sp_UstawHasloUzytkownikom(@haslo): every user gets that password (a new database).
+CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
+
+-- Users, roles and permissions (015 DbAPI.2, DbAPI_Wydruki). A user's own changes to his role's
+-- permissions (wlaczone: added or taken away), the external trade system's permissions of a user.
+ALTER TABLE role ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
+ALTER TABLE pdm_uzytkownicy ADD COLUMN IF NOT EXISTS uzt_status boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm_uzytkownicy ADD COLUMN IF NOT EXISTS uzt_usuniety boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm_uzytkownicy ADD COLUMN IF NOT EXISTS uzt_haslozewn text;
+CREATE TABLE IF NOT EXISTS uzytkownicy_uprawnienia (
+    uzytkownik_id int NOT NULL REFERENCES pdm_uzytkownicy ON DELETE CASCADE,
+    uprawnienie_id int NOT NULL REFERENCES uprawnienia,
+    wlaczone boolean NOT NULL,
+    zlecajacy_id int REFERENCES pdm_uzytkownicy,
+    PRIMARY KEY (uzytkownik_id, uprawnienie_id)
+);
+CREATE TABLE IF NOT EXISTS uzytkownicy_uprawnienia_sh (
+    uzytkownik_id int NOT NULL REFERENCES pdm_uzytkownicy ON DELETE CASCADE,
+    uprawnienie_id int NOT NULL,
+    PRIMARY KEY (uzytkownik_id, uprawnienie_id)
+);
+
+-- czypoprawnedanelogowania(@id, @haslo, @wynik OUTPUT): 1 when the active user has that password (its MD5).
+CREATE OR REPLACE FUNCTION czypoprawnedanelogowania(id int, haslo text, OUT wynik int) LANGUAGE sql AS $$
+    SELECT count(*)::int FROM pdm_uzytkownicy u
+    WHERE u.uzt_id = czypoprawnedanelogowania.id AND u.uzt_status AND NOT u.uzt_usuniety AND u.uzt_haslo = czypoprawnedanelogowania.haslo
+$$;
+CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int, status boolean DEFAULT NULL, zdjecie bytea DEFAULT NULL, paramlogbilans boolean DEFAULT NULL, paramwylogbilans boolean DEFAULT NULL,
+    nazwasieciowa text DEFAULT NULL, pin text DEFAULT NULL, haslo text DEFAULT NULL, login text DEFAULT NULL, rolaid int DEFAULT NULL, kod text DEFAULT NULL, dokdomyslny int DEFAULT NULL, domyslnyuproszczony boolean DEFAULT NULL,
+    rabatmax numeric DEFAULT NULL, cenamax numeric DEFAULT NULL, dokmax int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_uzytkownicy SET uzt_status = coalesce(status, uzt_status), uzt_zdjecie = zdjecie,
+        uzt_sesjalogbilans = coalesce(paramlogbilans, false), uzt_sesjawylogbilans = coalesce(paramwylogbilans, false),
+        uzt_nazwasieciowa = nazwasieciowa, uzt_pin = pin, uzt_haslo = coalesce(haslo, uzt_haslo), uzt_login = coalesce(login, uzt_login),
+        uzt_rolaid = rolaid, uzt_kod = kod, uzt_dokdomyslny = coalesce(dokdomyslny, 0),
+        uzt_domyslnydokuproszczony = coalesce(domyslnyuproszczony, false), uzt_rabatmax = coalesce(rabatmax, 0),
+        uzt_cenamax = coalesce(cenamax, 0), uzt_dokumentymaks = coalesce(dokmax, 1)
+    WHERE uzt_id = uzytkownikid;
+    DELETE FROM uzytkownicy_uprawnienia WHERE uzytkownik_id = uzytkownikid;
+$$;
+-- @wlacz 1: the user gets the permission beyond his role, 0: it is taken away from him.
+CREATE OR REPLACE FUNCTION zmienuprawnienieuzytkownika(uzytkownikid int, uprawnienieid int, wlacz boolean, zlecajacy int) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO uzytkownicy_uprawnienia VALUES (uzytkownikid, uprawnienieid, wlacz, zlecajacy)
+    ON CONFLICT (uzytkownik_id, uprawnienie_id) DO UPDATE SET wlaczone = EXCLUDED.wlaczone, zlecajacy_id = EXCLUDED.zlecajacy_id;
+$$;
+-- The permissions of the user's role: Wlaczone 1, or 0 when taken away from him.
+CREATE OR REPLACE FUNCTION uprawzroliuzytkownika(uzytkownikid int) RETURNS TABLE (id int, nazwa text, "Wlaczone" int) LANGUAGE sql AS $$
+    SELECT p.id, p.nazwa, CASE WHEN x.wlaczone = false THEN 0 ELSE 1 END
+    FROM pdm_uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_rolaid JOIN uprawnienia p ON p.id = r.uprawnienie_id
+    LEFT JOIN uzytkownicy_uprawnienia x ON x.uzytkownik_id = u.uzt_id AND x.uprawnienie_id = p.id
+    WHERE u.uzt_id = uzytkownikid ORDER BY p.id
+$$;
+CREATE OR REPLACE FUNCTION dodatkoweuprawuzytkownika(uzytkownikid int) RETURNS TABLE (id int, nazwa text) LANGUAGE sql AS $$
+    SELECT p.id, p.nazwa FROM uzytkownicy_uprawnienia x JOIN uprawnienia p ON p.id = x.uprawnienie_id
+    WHERE x.uzytkownik_id = uzytkownikid AND x.wlaczone
+      AND NOT EXISTS (SELECT 1 FROM pdm_uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_rolaid WHERE u.uzt_id = uzytkownikid AND r.uprawnienie_id = p.id)
+    ORDER BY p.id
+$$;
+CREATE OR REPLACE FUNCTION dodajrole(nazwa text, opis text, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO role (nazwa, opis) VALUES (nazwa, coalesce(opis, '')) RETURNING role.id
+$$;
+CREATE OR REPLACE FUNCTION usunrole(id int) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_uzytkownicy SET uzt_rolaid = NULL WHERE uzt_rolaid = usunrole.id;
+    DELETE FROM role_uprawnienia WHERE rola_id = usunrole.id;
+    DELETE FROM role r WHERE r.id = usunrole.id;
+$$;
+CREATE OR REPLACE FUNCTION usunuprawnieniaroli(id int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM role_uprawnienia WHERE rola_id = usunuprawnieniaroli.id;
+$$;
+-- @wylacz 0 gives the role the permission, 1 takes it away.
+CREATE OR REPLACE FUNCTION zmienuprawnienieroli(idroli int, iduprawnienia int, wylacz boolean, opis text DEFAULT NULL, zlecajacy int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    DELETE FROM role_uprawnienia WHERE rola_id = idroli AND uprawnienie_id = iduprawnienia AND coalesce(wylacz, false);
+    INSERT INTO role_uprawnienia SELECT idroli, iduprawnienia WHERE NOT coalesce(wylacz, false)
+      AND EXISTS (SELECT 1 FROM uprawnienia WHERE id = iduprawnienia) ON CONFLICT DO NOTHING;
+$$;
+CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'czypoprawnedanelogowania', 'czypoprawnedanelogowania', 2),
+('Forest', 'iduzytkownika', 'SELECT uzt_Id FROM pdm_Uzytkownicy WHERE uzt_Login = @login', 1),
+('Forest', 'daneuzytkownika',
+ 'SELECT u.uzt_Id AS Id, u.uzt_Login AS Login, u.uzt_Kod AS Kod, u.uzt_Haslo AS Haslo, u.uzt_HasloZewn AS HasloZewn, u.uzt_Identyfikator AS Indentyfikator, u.uzt_Zdjecie AS Zdjecie, u.uzt_Imie AS Imie, u.uzt_Nazwisko AS Nazwisko, u.uzt_Status AS Status, u.uzt_Pin AS Pin, u.uzt_NazwaSieciowa AS NazwaSieciowa, u.uzt_SesjaLogBilans AS SesjaLogBilans, u.uzt_SesjaWylogBilans AS SesjaWylogBilans, u.uzt_RabatMax AS RabatMax, u.uzt_CenaMax AS CenaMax, u.uzt_DokDomyslny AS DokumentDomyslny, u.uzt_DomyslnyDokUproszczony AS DomyslnyUproszczony, r.id AS RolaId, r.nazwa AS RolaNazwa FROM pdm_Uzytkownicy u LEFT JOIN role r ON r.id = u.uzt_RolaId WHERE u.uzt_Id = @pracownikid', 1),
+('Forest', 'listawszystkichuzytkownikow',
+ 'SELECT u.uzt_Id AS Id, u.uzt_Login AS Login, u.uzt_Kod AS Kod, u.uzt_Haslo AS Haslo, u.uzt_HasloZewn AS HasloZewn, u.uzt_Identyfikator AS Indentyfikator, u.uzt_Zdjecie AS Zdjecie, u.uzt_Imie AS Imie, u.uzt_Nazwisko AS Nazwisko, u.uzt_Status AS Status, u.uzt_Pin AS Pin, u.uzt_NazwaSieciowa AS NazwaSieciowa, u.uzt_SesjaLogBilans AS SesjaLogBilans, u.uzt_SesjaWylogBilans AS SesjaWylogBilans, u.uzt_DokumentyMaks AS DokumentyMaks, u.uzt_RabatMax AS RabatMax, u.uzt_CenaMax AS CenaMax, u.uzt_DokDomyslny AS DokumentDomyslny, u.uzt_DomyslnyDokUproszczony AS DomyslnyUproszczony, r.id AS RolaId, r.nazwa AS RolaNazwa, k.ks_Id AS IdKasy, k.ks_Nazwa AS NazwaKasy, k.ks_Symbol AS SymbolKasy, u.uzt_Usuniety AS Usuniety FROM pdm_Uzytkownicy u LEFT JOIN role r ON r.id = u.uzt_RolaId LEFT JOIN pdm_Kasy k ON k.ks_Id = u.uzt_KasaId ORDER BY u.uzt_Id', 1),
+('Forest', 'listauzytkownikowbezsesji',
+ 'SELECT u.uzt_Id AS Id, u.uzt_Login AS Login, u.uzt_Kod AS Kod, u.uzt_Haslo AS Haslo, u.uzt_HasloZewn AS HasloZewn, u.uzt_Identyfikator AS Indentyfikator, u.uzt_Zdjecie AS Zdjecie, u.uzt_Imie AS Imie, u.uzt_Nazwisko AS Nazwisko, u.uzt_Status AS Status, u.uzt_Pin AS Pin, u.uzt_NazwaSieciowa AS NazwaSieciowa, u.uzt_SesjaLogBilans AS SesjaLogBilans, u.uzt_SesjaWylogBilans AS SesjaWylogBilans, u.uzt_DokumentyMaks AS DokumentyMaks, u.uzt_RabatMax AS RabatMax, u.uzt_CenaMax AS CenaMax, u.uzt_DokDomyslny AS DokumentDomyslny, u.uzt_DomyslnyDokUproszczony AS DomyslnyUproszczony, r.id AS RolaId, r.nazwa AS RolaNazwa, k.ks_Id AS IdKasy, k.ks_Nazwa AS NazwaKasy, k.ks_Symbol AS SymbolKasy, u.uzt_Usuniety AS Usuniety FROM pdm_Uzytkownicy u LEFT JOIN role r ON r.id = u.uzt_RolaId LEFT JOIN pdm_Kasy k ON k.ks_Id = u.uzt_KasaId WHERE NOT EXISTS (SELECT 1 FROM sesje s WHERE s.uzytkownik_id = u.uzt_Id AND s.zamkniecie IS NULL) ORDER BY u.uzt_Id', 1),
+('Forest', 'zmiendaneuzytkownika', 'zmiendaneuzytkownika', 2),
+('Forest', 'zmienuprawnienieuzytkownika', 'zmienuprawnienieuzytkownika', 2),
+('Forest', 'uprawzroliuzytkownika', 'uprawzroliuzytkownika', 2),
+('Forest', 'dodatkoweuprawuzytkownika', 'dodatkoweuprawuzytkownika', 2),
+('Forest', 'uzytkownicyuprawnienia', 'SELECT uzytkownik_id AS UzytkownikId, uprawnienie_id AS UprawnienieId FROM uzytkownicy_uprawnienia_sh ORDER BY uzytkownik_id, uprawnienie_id', 1),
+('Forest', 'role', 'SELECT id, nazwa, opis FROM role ORDER BY id', 1),
+('Forest', 'uprawnieniaroli', 'SELECT p.id AS UprawnienieId, p.nazwa AS UprawnienieNazwa FROM role_uprawnienia r JOIN uprawnienia p ON p.id = r.uprawnienie_id WHERE r.rola_id = @rolaId ORDER BY p.id', 1),
+('Forest', 'dodajrole', 'dodajrole', 2),
+('Forest', 'usunrole', 'usunrole', 2),
+('Forest', 'usunuprawnieniaroli', 'usunuprawnieniaroli', 2),
+('Forest', 'zmienuprawnienieroli', 'zmienuprawnienieroli', 2)
+ON CONFLICT DO NOTHING;
+
+-- Settings: the sales parameters (fst_Parametry), the main price list, the connections of the
+-- synchroniser and of the external trade system, the shop's company, address and name.
+ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_sciezkaedytoraxml text;
+ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_pwautomatyczne boolean NOT NULL DEFAULT false;
+ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_typarchitektury int NOT NULL DEFAULT 0;
+ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS haslo_szefa text NOT NULL DEFAULT '';
+ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS rodzajsystemu int NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS parametry_synchronizatora (
+    id int PRIMARY KEY CHECK (id = 1), ip text, port int NOT NULL DEFAULT 0, uzytkownik text NOT NULL DEFAULT '',
+    domena text NOT NULL DEFAULT '', haslo text NOT NULL DEFAULT '', zaawansowane boolean NOT NULL DEFAULT false
+);
+INSERT INTO parametry_synchronizatora (id) VALUES (1) ON CONFLICT DO NOTHING;
+
+CREATE OR REPLACE FUNCTION zmienparametrysystemu(typlogowania int DEFAULT NULL, typdologowania int DEFAULT NULL, interwaldialogu int DEFAULT NULL,
+    zacheta int DEFAULT NULL, zachetapopozycji int DEFAULT NULL, kontrolastanow int DEFAULT NULL, identyfikacjakodukresk int DEFAULT NULL,
+    dokumentdomyslny int DEFAULT NULL, domyslnyuproszczony boolean DEFAULT NULL, stanwyswietlany boolean DEFAULT NULL,
+    ucinaniezer boolean DEFAULT NULL, kodkreskowyucinajwiodace boolean DEFAULT NULL, beeper boolean DEFAULT NULL,
+    cennikowwbuforze int DEFAULT NULL, pracazmianowa int DEFAULT NULL, zwolnieniestanowiskapowylogowaniu boolean DEFAULT NULL,
+    zwolnieniestanowiskaposesji boolean DEFAULT NULL, momentszuflada int DEFAULT NULL, momentfiskalizacja int DEFAULT NULL,
+    sciezkaedytoraxml text DEFAULT NULL, zapisonline boolean DEFAULT NULL, drukonline boolean DEFAULT NULL, towarypowiazane int DEFAULT NULL,
+    dowazenia boolean DEFAULT NULL, cenaotwarta int DEFAULT NULL, mozliwoscwydrukufaktury boolean DEFAULT NULL,
+    mozliwoscwydrukuparagonu boolean DEFAULT NULL, mozliwosctekstowegowydrukufaktury boolean DEFAULT NULL,
+    mozliwosctekstowegowydrukuparagonu boolean DEFAULT NULL, multidokumenty boolean DEFAULT NULL, obslugapromocji int DEFAULT NULL,
+    strategiarabatowania int DEFAULT NULL, stosowaniepromocji int DEFAULT NULL, prm_typarchitektury int DEFAULT NULL,
+    pwautomatyczne boolean DEFAULT NULL, okreszwroty int DEFAULT NULL, domyslnyrabatkwotowy boolean DEFAULT NULL,
+    drukujfakturyfiskalnie boolean DEFAULT NULL, fakturazopakowaniami int DEFAULT NULL, fiskalizujparagony boolean DEFAULT NULL,
+    fiskalizujfaktury int DEFAULT NULL, dodajwszystkofakturadet boolean DEFAULT NULL, zezwalajnazwdlafsdet boolean DEFAULT NULL,
+    kontrolanip int DEFAULT NULL, fsdokres int DEFAULT NULL, kontrahencifsu int DEFAULT NULL, wydrukstornooffline boolean DEFAULT NULL,
+    zwdopaniefiskalnego int DEFAULT NULL, fsddopaniefiskalnego int DEFAULT NULL, ewidzwwymagana boolean DEFAULT NULL,
+    idnabfiskpa boolean DEFAULT NULL, idnabfiskpai boolean DEFAULT NULL, idnabfiskfs boolean DEFAULT NULL, idnabfiskfsu boolean DEFAULT NULL,
+    dodatkowekodykreskowy int DEFAULT NULL, obslugaoplatdodatkowych int DEFAULT NULL, zgodanawysylabnieinformacji boolean DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE fst_parametry p SET prm_typlogowania = coalesce(typlogowania, p.prm_typlogowania),
+        prm_typdologowania = coalesce(typdologowania, p.prm_typdologowania), prm_interwaldialogu = coalesce(interwaldialogu, p.prm_interwaldialogu),
+        prm_zacheta = coalesce(zacheta, p.prm_zacheta), prm_zachetapopozycji = coalesce(zachetapopozycji, p.prm_zachetapopozycji),
+        prm_kontrolastanow = coalesce(kontrolastanow, p.prm_kontrolastanow),
+        prm_identyfikacjakodukresk = coalesce(identyfikacjakodukresk, p.prm_identyfikacjakodukresk),
+        prm_dokdomyslny = coalesce(dokumentdomyslny, p.prm_dokdomyslny),
+        prm_domyslnydokuproszczony = coalesce(domyslnyuproszczony, p.prm_domyslnydokuproszczony),
+        prm_stanwyswietlany = coalesce(stanwyswietlany, p.prm_stanwyswietlany), prm_ucinaniezer = coalesce(ucinaniezer, p.prm_ucinaniezer),
+        prm_kodkreskowyucinajwiodace = coalesce(kodkreskowyucinajwiodace, p.prm_kodkreskowyucinajwiodace),
+        prm_beeper = coalesce(beeper, p.prm_beeper), prm_cennikowwbuforze = coalesce(cennikowwbuforze, p.prm_cennikowwbuforze),
+        prm_pracazmianowa = coalesce(pracazmianowa, p.prm_pracazmianowa),
+        prm_zwolnieniestanowiskapowylogowaniu = coalesce(zwolnieniestanowiskapowylogowaniu, p.prm_zwolnieniestanowiskapowylogowaniu),
+        prm_zwolnieniestanowiskaposesji = coalesce(zwolnieniestanowiskaposesji, p.prm_zwolnieniestanowiskaposesji),
+        prm_momentszuflada = coalesce(momentszuflada, p.prm_momentszuflada), prm_momentfiskalizacja = coalesce(momentfiskalizacja, p.prm_momentfiskalizacja),
+        prm_sciezkaedytoraxml = sciezkaedytoraxml, prm_typzapisudobazy = coalesce(zapisonline, p.prm_typzapisudobazy),
+        prm_typwydruku = coalesce(drukonline, p.prm_typwydruku), prm_towarypowiazane = coalesce(towarypowiazane, p.prm_towarypowiazane),
+        prm_dowazenia = coalesce(dowazenia, p.prm_dowazenia), prm_cenaotwarta = coalesce(cenaotwarta, p.prm_cenaotwarta),
+        prm_mozliwoscwydrukufaktury = coalesce(mozliwoscwydrukufaktury, p.prm_mozliwoscwydrukufaktury),
+        prm_mozliwoscwydrukuparagonu = coalesce(mozliwoscwydrukuparagonu, p.prm_mozliwoscwydrukuparagonu),
+        prm_mozliwosctekstowegowydrukufaktury = coalesce(mozliwosctekstowegowydrukufaktury, p.prm_mozliwosctekstowegowydrukufaktury),
+        prm_mozliwosctekstowegowydrukuparagonu = coalesce(mozliwosctekstowegowydrukuparagonu, p.prm_mozliwosctekstowegowydrukuparagonu),
+        prm_multidokumenty = coalesce(multidokumenty, p.prm_multidokumenty), prm_obslugapromocji = coalesce(obslugapromocji, p.prm_obslugapromocji),
+        prm_strategiarabatowania = coalesce(strategiarabatowania, p.prm_strategiarabatowania),
+        prm_stosowaniepromocji = coalesce(stosowaniepromocji, p.prm_stosowaniepromocji),
+        prm_typarchitektury = coalesce(zmienparametrysystemu.prm_typarchitektury, p.prm_typarchitektury),
+        prm_pwautomatyczne = coalesce(pwautomatyczne, p.prm_pwautomatyczne), prm_okreszwroty = coalesce(okreszwroty, p.prm_okreszwroty),
+        prm_domyslnyrabatkwotowy = coalesce(domyslnyrabatkwotowy, p.prm_domyslnyrabatkwotowy),
+        prm_drukujfakturyfiskalnie = coalesce(drukujfakturyfiskalnie, p.prm_drukujfakturyfiskalnie),
+        prm_fakturazopakowaniami = coalesce(fakturazopakowaniami, p.prm_fakturazopakowaniami),
+        prm_fiskalizujparagony = coalesce(fiskalizujparagony, p.prm_fiskalizujparagony),
+        prm_fiskalizujfaktury = coalesce(fiskalizujfaktury, p.prm_fiskalizujfaktury),
+        prm_dodajwszystkofakturadet = coalesce(dodajwszystkofakturadet, p.prm_dodajwszystkofakturadet),
+        prm_zezwalajnazwdlafsdet = coalesce(zezwalajnazwdlafsdet, p.prm_zezwalajnazwdlafsdet), prm_kontrolanip = coalesce(kontrolanip, p.prm_kontrolanip),
+        prm_fakturydetaliczneokres = coalesce(fsdokres, p.prm_fakturydetaliczneokres), prm_kontrahencifsu = coalesce(kontrahencifsu, p.prm_kontrahencifsu),
+        prm_wydrukstornooffline = coalesce(wydrukstornooffline, p.prm_wydrukstornooffline),
+        prm_zwdopaniefiskalnego = coalesce(zwdopaniefiskalnego, p.prm_zwdopaniefiskalnego),
+        prm_fsddopaniefiskalnego = coalesce(fsddopaniefiskalnego, p.prm_fsddopaniefiskalnego),
+        prm_ewidzwwymagana = coalesce(ewidzwwymagana, p.prm_ewidzwwymagana),
+        prm_idnabywcyfiskalizacjapa = coalesce(idnabfiskpa, p.prm_idnabywcyfiskalizacjapa),
+        prm_idnabywcyfiskalizacjapai = coalesce(idnabfiskpai, p.prm_idnabywcyfiskalizacjapai),
+        prm_idnabywcyfiskalizacjafs = coalesce(idnabfiskfs, p.prm_idnabywcyfiskalizacjafs),
+        prm_idnabywcyfiskalizacjafsu = coalesce(idnabfiskfsu, p.prm_idnabywcyfiskalizacjafsu),
+        prm_dodatkowekodykreskowe = coalesce(dodatkowekodykreskowy, p.prm_dodatkowekodykreskowe),
+        prm_obslugaoplatdodatkowych = coalesce(obslugaoplatdodatkowych, p.prm_obslugaoplatdodatkowych),
+        prm_zgodanawysylanieinformacji = zgodanawysylabnieinformacji
+    WHERE p.prm_id = 1;
+$$;
+CREATE OR REPLACE FUNCTION zmiencennikglowny(cennik int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE fst_parametry SET prm_cennikglowny = cennik WHERE prm_id = 1;
+$$;
+CREATE OR REPLACE FUNCTION ustawparametrysynchro(ip text DEFAULT NULL, port int DEFAULT NULL, "user" text DEFAULT NULL, domena text DEFAULT NULL,
+    haslo text DEFAULT NULL, zaawansowane boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE parametry_synchronizatora SET ip = ustawparametrysynchro.ip, port = coalesce(ustawparametrysynchro.port, 0),
+        uzytkownik = coalesce("user", ''), domena = coalesce(ustawparametrysynchro.domena, ''), haslo = coalesce(ustawparametrysynchro.haslo, ''),
+        zaawansowane = coalesce(ustawparametrysynchro.zaawansowane, false)
+    WHERE id = 1;
+$$;
+CREATE OR REPLACE FUNCTION ustawparametrygt(serwer text DEFAULT NULL, podmiot text DEFAULT NULL, uzytkownik text DEFAULT NULL, haslo text DEFAULT NULL,
+    autentyksql boolean DEFAULT NULL, hasloszefa text DEFAULT NULL, rodzajsystemu int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE parametry_gt g SET serwer = coalesce(ustawparametrygt.serwer, ''), podmiot = coalesce(ustawparametrygt.podmiot, ''),
+        uzytkownik = coalesce(ustawparametrygt.uzytkownik, ''), haslo = coalesce(ustawparametrygt.haslo, ''),
+        autentykacjasql = coalesce(autentyksql, false), haslo_szefa = coalesce(hasloszefa, ''),
+        rodzajsystemu = coalesce(ustawparametrygt.rodzajsystemu, g.rodzajsystemu)
+    WHERE g.id = 1;
+$$;
+CREATE OR REPLACE FUNCTION edytujsklep(id int, nazwa text DEFAULT NULL, opis text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_sklepy SET skl_nazwa = coalesce(nazwa, skl_nazwa), skl_opis = opis WHERE skl_id = edytujsklep.id;
+$$;
+CREATE OR REPLACE FUNCTION edytujpodmiot(id int, nazwa text DEFAULT NULL, akronim text DEFAULT NULL, symbol text DEFAULT NULL, nip text DEFAULT NULL,
+    rachbank text DEFAULT NULL, bank text DEFAULT NULL, opis text DEFAULT NULL, email text DEFAULT NULL, detaliczny boolean DEFAULT NULL,
+    regon text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm__podmioty SET pdm_nazwa = coalesce(nazwa, pdm_nazwa), pdm_akronim = coalesce(akronim, pdm_akronim), pdm_symbol = symbol,
+        pdm_nip = nip, pdm_rachunekbankowy = rachbank, pdm_bank = bank, pdm_opis = opis, pdm_email = email,
+        pdm_detaliczny = coalesce(detaliczny, pdm_detaliczny), pdm_regon = regon
+    WHERE pdm_id = edytujpodmiot.id;
+$$;
+CREATE OR REPLACE FUNCTION edytujadres(id int, telefon text DEFAULT NULL, faks text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu text DEFAULT NULL,
+    nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, poczta text DEFAULT NULL, gmina text DEFAULT NULL,
+    skrytka text DEFAULT NULL, powiat text DEFAULT NULL, wojewodztwo int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE adr__adresy SET adr_telefon = telefon, adr_faks = faks, adr_ulica = ulica, adr_nrdomu = nrdomu, adr_nrlokalu = nrlokalu,
+        adr_kod = kod, adr_miejscowosc = miejscowosc, adr_poczta = poczta, adr_gmina = gmina, adr_skrytka = skrytka, adr_powiat = powiat,
+        adr_wojewodztwoid = wojewodztwo
+    WHERE adr_id = edytujadres.id;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'wersjabazy', 'SELECT value FROM sys.extended_properties WHERE name = ''wersja insert_SubiektSprint''', 1),
+-- The version that the SQL Server stand-in announces at login.
+('Forest', 'numerwersjiserwerasql', 'SELECT ''13.0.2000''', 1),
+('Forest', 'zmienparametrysystemu', 'zmienparametrysystemu', 2),
+('Forest', 'zmiencennikglowny', 'zmiencennikglowny', 2),
+('Forest', 'ustawparametrysynchro', 'ustawparametrysynchro', 2),
+('Forest', 'ustawparametrygt', 'ustawparametrygt', 2),
+('Forest', 'parametrysynchronizatora', 'SELECT ip AS IP, port AS Port, uzytkownik AS "User", domena AS Domena, haslo AS Haslo, zaawansowane AS Zaawansowane FROM parametry_synchronizatora WHERE id = 1', 1),
+('Forest', 'edytujsklep', 'edytujsklep', 2),
+('Forest', 'edytujpodmiot', 'edytujpodmiot', 2),
+('Forest', 'edytujadres', 'edytujadres', 2)
+ON CONFLICT DO NOTHING;
+
+-- Text printout templates (wzorce_tekstowe of forest.sql): one default of each type.
+CREATE OR REPLACE FUNCTION dodajwzorzectekstowy(nazwa text, typ int, tresc text, domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1, OUT id int)
+LANGUAGE sql AS $$
+    UPDATE wzorce_tekstowe SET domyslny = false WHERE wzorce_tekstowe.typ = dodajwzorzectekstowy.typ AND coalesce(dodajwzorzectekstowy.domyslny, false);
+    INSERT INTO wzorce_tekstowe (nazwa, typ, tresc, domyslny, liczbakopii)
+    VALUES (nazwa, typ, coalesce(tresc, ''), coalesce(domyslny, false), coalesce(liczbakopii, 1)) RETURNING wzorce_tekstowe.id;
+$$;
+CREATE OR REPLACE FUNCTION poprawwzorzectekstowy(id int, nazwa text, typ int, tresc text, domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE wzorce_tekstowe SET domyslny = false
+    WHERE wzorce_tekstowe.typ = poprawwzorzectekstowy.typ AND wzorce_tekstowe.id <> poprawwzorzectekstowy.id AND coalesce(poprawwzorzectekstowy.domyslny, false);
+    UPDATE wzorce_tekstowe w SET nazwa = poprawwzorzectekstowy.nazwa, typ = poprawwzorzectekstowy.typ, tresc = coalesce(poprawwzorzectekstowy.tresc, ''),
+        domyslny = coalesce(poprawwzorzectekstowy.domyslny, false), liczbakopii = coalesce(poprawwzorzectekstowy.liczbakopii, 1)
+    WHERE w.id = poprawwzorzectekstowy.id;
+$$;
+-- A system template stays.
+CREATE OR REPLACE FUNCTION usunwzorzectekstowy(id int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM wzorce_tekstowe w WHERE w.id = usunwzorzectekstowy.id AND NOT w.systemowy;
+$$;
+
+-- Workstations (pdm_Stanowiska of forest.sql): the management logic adds them by wstawstanowisko with
+-- @pos (the workstation of this computer's management or sales), deletes them with their quantities,
+-- and sets the touch-screen settings of all tills at once.
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_efektywizualne boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wyswtowaryzerowe boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_przenostekstfiltra int NOT NULL DEFAULT 0;
+CREATE OR REPLACE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, pos boolean, stanowiskopos boolean DEFAULT false, opis text DEFAULT NULL,
+    wzorzec boolean DEFAULT false, dokumentdomyslny int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_opis, pos_wzorzec, pos_dokdomyslny)
+    VALUES (nazwa, nazwasieciowa, coalesce(stanowiskopos, false), coalesce(opis, ''), coalesce(wzorzec, false), dokumentdomyslny)
+    RETURNING pos_id
+$$;
+CREATE OR REPLACE FUNCTION usunstanowisko(id int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM ilosci_predefiniowane WHERE stanowisko_id = usunstanowisko.id;
+    DELETE FROM pdm_stanowiska WHERE pos_id = usunstanowisko.id;
+$$;
+CREATE OR REPLACE FUNCTION zmienustawieniaglobalnedotyku(efektywizualne boolean DEFAULT NULL, ekrankliencki boolean DEFAULT NULL,
+    ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL, zakladkailosc boolean DEFAULT NULL,
+    zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL, odwroconeprzewijanie boolean DEFAULT NULL,
+    wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL, pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL,
+    wysokosc int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL, przenostekstfiltra int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_stanowiska s SET pos_efektywizualne = coalesce(efektywizualne, s.pos_efektywizualne),
+        pos_ekrankliencki = coalesce(ekrankliencki, s.pos_ekrankliencki), pos_ekrandotykowy = coalesce(ekrandotykowy, s.pos_ekrandotykowy),
+        pos_ekranpodstawowy = coalesce(ekranpodstawowy, s.pos_ekranpodstawowy), pos_kursorukryty = coalesce(kursorukryty, s.pos_kursorukryty),
+        pos_zakladkailoscwidoczna = coalesce(zakladkailosc, s.pos_zakladkailoscwidoczna),
+        pos_zakladkakodwidoczna = coalesce(zakladkakod, s.pos_zakladkakodwidoczna),
+        pos_zakladkarabatwidoczna = coalesce(zakladkarabat, s.pos_zakladkarabatwidoczna),
+        pos_odwroconeprzewijanie = coalesce(odwroconeprzewijanie, s.pos_odwroconeprzewijanie),
+        pos_wracajdolistydotykowej = coalesce(wracajdolistydotykowej, s.pos_wracajdolistydotykowej),
+        pos_widokdomyslny = coalesce(widokdomyslny, s.pos_widokdomyslny), pos_pelenekran = coalesce(pelenekran, s.pos_pelenekran),
+        pos_szerokosc = coalesce(szerokosc, s.pos_szerokosc), pos_wysokosc = coalesce(wysokosc, s.pos_wysokosc),
+        pos_wyswtowaryzerowe = coalesce(wyswtowaryzerowe, s.pos_wyswtowaryzerowe),
+        pos_przenostekstfiltra = coalesce(przenostekstfiltra, s.pos_przenostekstfiltra)
+    WHERE s.pos_stanowiskopos;
+$$;
+
+-- Dictionaries: units, currencies, features of goods and customers, document categories, price
+-- lists and the external system's price levels, departments of goods on the till's screen.
+CREATE TABLE IF NOT EXISTS jednostki_miary (symbol text PRIMARY KEY, nazwa text NOT NULL, kwantyfikacja int NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS waluty (symbol text PRIMARY KEY, nazwa text NOT NULL, kurs numeric(18, 4));
+CREATE TABLE IF NOT EXISTS cechy_towarow (id serial PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS cechy_towaru (towar_id int NOT NULL REFERENCES twr__towary ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_towarow, PRIMARY KEY (towar_id, cecha_id));
+CREATE TABLE IF NOT EXISTS cechy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS cechy_podmiotu (podmiot_id int NOT NULL REFERENCES pdm__podmioty ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_podmiotow, PRIMARY KEY (podmiot_id, cecha_id));
+CREATE TABLE IF NOT EXISTS kategorie_dokumentow (id serial PRIMARY KEY, nazwa text NOT NULL);
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS waluta text NOT NULL DEFAULT 'PLN';
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS nazwagt text;
+
+CREATE OR REPLACE FUNCTION zmiendanejednostki(symbol text, nazwa text DEFAULT NULL, kwantyfikacja int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO jednostki_miary VALUES (symbol, coalesce(nazwa, symbol), coalesce(kwantyfikacja, 0))
+    ON CONFLICT (symbol) DO UPDATE SET nazwa = EXCLUDED.nazwa, kwantyfikacja = EXCLUDED.kwantyfikacja;
+$$;
+CREATE OR REPLACE FUNCTION zmiendanewaluty(symbol text, nazwa text DEFAULT NULL, kurs numeric DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO waluty VALUES (symbol, coalesce(nazwa, symbol), kurs)
+    ON CONFLICT (symbol) DO UPDATE SET nazwa = EXCLUDED.nazwa, kurs = EXCLUDED.kurs;
+$$;
+CREATE OR REPLACE FUNCTION nowydzial(nazwa text, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL, kolor int DEFAULT -1, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO dzialy (nazwa, priorytet, zdjecie, kolor) VALUES (nazwa, coalesce(priorytet, 0), zdjecie, coalesce(kolor, -1)) RETURNING dzialy.id
+$$;
+CREATE OR REPLACE FUNCTION zmiendzial(id int, nazwa text, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL, kolor int DEFAULT -1) RETURNS void LANGUAGE sql AS $$
+    UPDATE dzialy d SET nazwa = zmiendzial.nazwa, priorytet = coalesce(zmiendzial.priorytet, 0), zdjecie = zmiendzial.zdjecie,
+        kolor = coalesce(zmiendzial.kolor, -1) WHERE d.id = zmiendzial.id;
+$$;
+-- The department goes with its categories.
+CREATE OR REPLACE FUNCTION usundzial(dzialid int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM kategorie_towary WHERE kategoria_id IN (SELECT id FROM kategorie WHERE dzial_id = dzialid);
+    DELETE FROM kategorie WHERE dzial_id = dzialid;
+    DELETE FROM dzialy WHERE id = dzialid;
+$$;
+CREATE OR REPLACE FUNCTION dodajkategoriedodzialu(dzialid int, kategoriaid int, napasku boolean DEFAULT true, priorytet int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    UPDATE kategorie SET dzial_id = dzialid, widocznanapasku = coalesce(napasku, true), priorytet = coalesce(dodajkategoriedodzialu.priorytet, 0)
+    WHERE id = kategoriaid;
+$$;
+CREATE OR REPLACE FUNCTION zerujkategoriedomyslne(kategoria int) RETURNS void LANGUAGE sql AS $$
+    UPDATE kategorie SET domyslne = 0 WHERE id <> kategoria;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'dodajwzorzectekstowy', 'dodajwzorzectekstowy', 2),
+('Forest', 'poprawwzorzectekstowy', 'poprawwzorzectekstowy', 2),
+('Forest', 'usunwzorzectekstowy', 'usunwzorzectekstowy', 2),
+('Forest', 'usunstanowisko', 'usunstanowisko', 2),
+('Forest', 'usunpredefiniowaneilosci', 'DELETE FROM ilosci_predefiniowane WHERE stanowisko_id = @idStanowiska', 1),
+('Forest', 'dodajpredefiniowanailosc', 'INSERT INTO ilosci_predefiniowane (stanowisko_id, wartosc) VALUES (@idStanowiska, @wartosc)', 1),
+('Forest', 'zmienustawieniaglobalnedotyku', 'zmienustawieniaglobalnedotyku', 2),
+('Forest', 'jednostkimiary', 'SELECT symbol, nazwa, kwantyfikacja FROM jednostki_miary ORDER BY symbol', 1),
+('Forest', 'zmiendanejednostki', 'zmiendanejednostki', 2),
+('Forest', 'danewalut', 'SELECT symbol, nazwa, kurs AS Kurs FROM waluty ORDER BY symbol', 1),
+('Forest', 'zmiendanewaluty', 'zmiendanewaluty', 2),
+('Forest', 'grupytowarow', 'SELECT id AS Id, nazwa AS Nazwa FROM grupy_towarow ORDER BY id', 1),
+('Forest', 'cechytowarow', 'SELECT id AS Id, nazwa AS Nazwa FROM cechy_towarow ORDER BY id', 1),
+('Forest', 'cechytowaru', 'SELECT c.id AS CechaId, c.nazwa AS CechaNazwa FROM cechy_towaru t JOIN cechy_towarow c ON c.id = t.cecha_id WHERE t.towar_id = @id ORDER BY c.id', 1),
+('Forest', 'cechywszystkichtowarow', 'SELECT t.towar_id AS TowarId, c.id AS CechaId, c.nazwa AS CechaNazwa FROM cechy_towaru t JOIN cechy_towarow c ON c.id = t.cecha_id ORDER BY t.towar_id, c.id', 1),
+('Forest', 'cechypodmiotow', 'SELECT id AS Id, nazwa AS Nazwa FROM cechy_podmiotow ORDER BY id', 1),
+('Forest', 'cechypodmiotu', 'SELECT c.id AS CechaId, c.nazwa AS CechaNazwa FROM cechy_podmiotu p JOIN cechy_podmiotow c ON c.id = p.cecha_id WHERE p.podmiot_id = @id ORDER BY c.id', 1),
+('Forest', 'kategoriedokumentow', 'SELECT id AS Id, nazwa AS Nazwa FROM kategorie_dokumentow ORDER BY id', 1),
+('Forest', 'nazwycennikow', 'SELECT c.id AS ID, c.nazwa AS Nazwa, CASE WHEN c.id = p.prm_CennikGlowny THEN 1 ELSE 0 END AS Glowny, c.waluta AS Waluta FROM cenniki c CROSS JOIN fst_Parametry p WHERE p.prm_Id = 1 ORDER BY c.id', 1),
+('Forest', 'poziomycen', 'SELECT coalesce(nazwagt, nazwa) AS NazwaGT, nazwa AS NazwaCennika, waluta AS Waluta FROM cenniki ORDER BY id', 1),
+('Forest', 'dzialytowarow', 'SELECT id AS Id, nazwa AS NazwaDzialu, priorytet AS Priorytet, zdjecie AS Zdjecie, kolor AS Kolor FROM dzialy ORDER BY priorytet, id', 1),
+('Forest', 'nowydzial', 'nowydzial', 2),
+('Forest', 'zmiendzial', 'zmiendzial', 2),
+('Forest', 'usundzial', 'usundzial', 2),
+('Forest', 'dodajkategoriedodzialu', 'dodajkategoriedodzialu', 2),
+('Forest', 'zerujkategoriedomyslne', 'zerujkategoriedomyslne', 2)
+ON CONFLICT DO NOTHING;
+
+-- Sessions as the management sees them. Status (Sesja.StatusSesjiSOS): 1 closed, 2 active (a cashier
+-- works in it), 3 failed (its connection is gone while a cashier works in it), 4 open (the cashier
+-- logged out). A shortfall top-up is cash taken out marked doplatamanko.
+ALTER TABLE rozliczenia_kasowe ADD COLUMN IF NOT EXISTS doplatamanko boolean NOT NULL DEFAULT false;
+CREATE OR REPLACE FUNCTION status_sesji(sesja int) RETURNS int LANGUAGE sql STABLE AS $$
+    SELECT CASE WHEN s.zamkniecie IS NOT NULL THEN 1
+                WHEN EXISTS (SELECT 1 FROM sesje_przerwy p WHERE p.sesja_id = s.id AND p.powrot IS NULL) THEN 4
+                WHEN s.spid IS NOT NULL AND NOT EXISTS (SELECT 1 FROM pg_stat_activity a WHERE a.pid = s.spid) THEN 3
+                ELSE 2 END
+    FROM sesje s WHERE s.id = sesja
+$$;
+CREATE OR REPLACE FUNCTION sprawdzstansesjisos(sesja int, OUT statussos int, OUT komunikat text) LANGUAGE sql AS $$
+    SELECT st, CASE st WHEN 1 THEN 'Sesja zakończona' WHEN 2 THEN 'Sesja aktywna' WHEN 3 THEN 'Sesja przerwana awarią'
+                       WHEN 4 THEN 'Sesja otwarta, kasjer wylogowany' ELSE 'Nie ma takiej sesji' END
+    FROM (SELECT status_sesji(sesja) AS st) x
+$$;
+CREATE OR REPLACE FUNCTION doplatydomanka(sesja int) RETURNS numeric LANGUAGE sql AS $$
+    SELECT sum(p.kwota * p.kurs) FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id
+    WHERE r.sesja_id = doplatydomanka.sesja AND r.typ = 3 AND r.doplatamanko
+$$;
+-- The management's cash collection (@doplataManko: it tops up a shortfall).
+CREATE OR REPLACE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, pobraniaxml text, doplatamanko boolean, idkasy int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    SELECT rozliczenie_z_xml(sesja, 3, pobraniaxml, zlecajacy, uwagi, idkasy);
+    UPDATE rozliczenia_kasowe SET doplatamanko = coalesce(pobraniekasowenominaly.doplatamanko, false)
+    WHERE id = (SELECT max(id) FROM rozliczenia_kasowe WHERE sesja_id = pobraniekasowenominaly.sesja AND typ = 3);
+$$;
+CREATE OR REPLACE FUNCTION listasesji(uzytkownik int DEFAULT NULL, stan int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL)
+RETURNS TABLE (id int, operatorid int, imie text, nazwisko text, stanowiskoid int, stanowiskonazwa text, stanowiskosieciowa text,
+               otwarcie timestamp, zamkniecie timestamp, statussos int, komunikat text, roznica numeric, doplata numeric) LANGUAGE sql AS $$
+    SELECT s.id, u.uzt_id, u.uzt_imie, u.uzt_nazwisko, p.pos_id, p.pos_nazwa, p.pos_nazwasieciowa, s.otwarcie, s.zamkniecie,
+           x.statussos, x.komunikat, (SELECT sum(b."KwotaGl") FROM bilansroznicowy(s.id) b), doplatydomanka(s.id)
+    FROM sesje s JOIN pdm_uzytkownicy u ON u.uzt_id = s.uzytkownik_id
+    LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko
+    CROSS JOIN LATERAL sprawdzstansesjisos(s.id) x
+    WHERE (listasesji.uzytkownik IS NULL OR s.uzytkownik_id = listasesji.uzytkownik)
+      AND (listasesji.stan IS NULL OR x.statussos = listasesji.stan)
+      AND (dataod IS NULL OR s.otwarcie >= dataod) AND (datado IS NULL OR s.otwarcie <= datado)
+    ORDER BY s.otwarcie DESC
+$$;
+CREATE OR REPLACE FUNCTION zwrocdanesesji(sesja int)
+RETURNS TABLE (id int, otwarcie timestamp, zamkniecie timestamp, logowanie timestamp, wylogowanie timestamp, stanowiskoid int,
+               stanowiskonazwa text, stanowiskosieciowa text, kasaid int) LANGUAGE sql AS $$
+    SELECT s.id, s.otwarcie, s.zamkniecie,
+           coalesce((SELECT max(r.powrot) FROM sesje_przerwy r WHERE r.sesja_id = s.id), s.otwarcie),
+           (SELECT max(r.wyjscie) FROM sesje_przerwy r WHERE r.sesja_id = s.id), p.pos_id, p.pos_nazwa, p.pos_nazwasieciowa, p.pos_kasaid
+    FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko
+    WHERE s.id = zwrocdanesesji.sesja
+$$;
+CREATE OR REPLACE FUNCTION bilanszamknieciasos(sesja int)
+RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT * FROM bilans(sesja, '{koncowy}', '{1}') $$;
+CREATE OR REPLACE FUNCTION pobraniakasowesesji(idsesji int)
+RETURNS TABLE (forma text, kwota numeric, zlecajacy text, czas timestamp, uwagi text, kurs numeric) LANGUAGE sql AS $$
+    SELECT f.nazwa, p.kwota, trim(coalesce(u.uzt_imie, '') || ' ' || coalesce(u.uzt_nazwisko, '')), r.czas, r.uwagi, p.kurs
+    FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id
+    LEFT JOIN formy_platnosci f ON f.id = p.forma_id LEFT JOIN pdm_uzytkownicy u ON u.uzt_id = r.zlecajacy_id
+    WHERE r.sesja_id = idsesji AND r.typ = 3 ORDER BY r.czas, r.id
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'sprawdzstansesjisos', 'sprawdzstansesjisos', 2),
+('Forest', 'doplatydomanka', 'doplatydomanka', 2),
+('Forest', 'listasesji', 'listasesji', 2),
+('Forest', 'zwrocdanesesji', 'zwrocdanesesji', 2),
+('Forest', 'bilanszamknieciasos', 'bilanszamknieciasos', 2),
+('Forest', 'pobraniakasowesesji', 'pobraniakasowesesji', 2)
+ON CONFLICT DO NOTHING;
+
+-- Sales documents as the management reads and marks them (dok__Dokumenty of forest.sql).
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_idzewn int;
+ALTER TABLE dok_pozycje ADD COLUMN IF NOT EXISTS poz_koszt numeric(18, 2);
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatarecyklingowa boolean NOT NULL DEFAULT false;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false;
+CREATE OR REPLACE FUNCTION ustawdokumentuniewazniony(id int, status int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_statusuniewaznienia = status WHERE dok_id = ustawdokumentuniewazniony.id;
+$$;
+-- dok_Fiskalizacja 1: fiscalised.
+CREATE OR REPLACE FUNCTION ustawzafiskalizowany(id int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_fiskalizacja = 1 WHERE dok_id = ustawzafiskalizowany.id;
+$$;
+CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowany(id int, sync int, info text DEFAULT NULL, numer text DEFAULT NULL, idzewn int DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_zsynchronizowany = sync, dok_syncinfo = info, dok_nrpelny = coalesce(numer, dok_nrpelny),
+        dok_idzewn = coalesce(idzewn, dok_idzewn)
+    WHERE dok_id = ustawdokumentzsynchronizowany.id;
+$$;
+-- The returned costs of a return's lines: <Koszty><Pozycja id="" koszt=""/>...</Koszty>, -1 for none.
+CREATE OR REPLACE FUNCTION poprawzwrot(dokumentid int, kosztyxml text, status int) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok_pozycje p SET poz_koszt = nullif(replace((xpath('/Pozycja/@koszt', e))[1]::text, ',', '.')::numeric, -1)
+    FROM unnest(xpath('/Koszty/Pozycja', regexp_replace(kosztyxml, '^<\?xml[^>]*\?>', '')::xml)) e
+    WHERE p.poz_dokumentid = dokumentid AND p.poz_id = (xpath('/Pozycja/@id', e))[1]::text::int;
+    UPDATE dok__dokumenty SET dok_zsynchronizowany = status WHERE dok_id = dokumentid;
+$$;
+-- The retail invoice that a receipt was made into, 0 when none.
+CREATE OR REPLACE FUNCTION paragonzworcidpowiazanego(paragonid int, OUT odp int) LANGUAGE sql AS $$
+    SELECT coalesce((SELECT min(d.dok_id) FROM dok__dokumenty d WHERE d.dok_paragondlafakturydetalicznej = paragonid), 0)
+$$;
+-- Payment forms, their coin values, the external system's forms (a credit institution, a due
+-- term) and the till's payment sets.
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS bon int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytforma int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytdni int NOT NULL DEFAULT 0;
+CREATE TABLE IF NOT EXISTS formy_platnosci_zewn (id serial PRIMARY KEY, nazwa text NOT NULL, typ int NOT NULL DEFAULT 0,
+    termin int NOT NULL DEFAULT 0, instytucja int REFERENCES pdm__podmioty);
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS powiazana int REFERENCES formy_platnosci_zewn;
+ALTER TABLE zestawy_platnosci ADD COLUMN IF NOT EXISTS priorytet int NOT NULL DEFAULT 0;
+
+CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
+    mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL, mozliwadlareszty boolean DEFAULT false,
+    bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL, bon int DEFAULT 0,
+    zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO formy_platnosci (nazwa, skrot, typ, priorytet, opis, mozliwaplatnosc, waluta, nazwawaluty, kurs, mozliwareszta,
+        bilansotwarciawidoczna, bilanszamknieciawidoczna, powiazana, bon, zdjecie, kredytforma, kredytdni)
+    SELECT nazwa, skrot, typ, coalesce(priorytet, 0), coalesce(opis, ''), coalesce(mozliwadlaplatnosci, true),
+           coalesce(walutasymbol, prm.prm_walutaglowna), coalesce(w.nazwa, prm.prm_nazwawaluty), coalesce(w.kurs, 1),
+           coalesce(mozliwadlareszty, false), coalesce(bowidoczna, true), coalesce(bzwidoczna, true), powiazana, coalesce(bon, 0), zdjecie,
+           coalesce(kredytforma, 0), coalesce(kredytdni, 0)
+    FROM fst_parametry prm LEFT JOIN waluty w ON w.symbol = walutasymbol WHERE prm.prm_id = 1
+    RETURNING formy_platnosci.id
+$$;
+-- The form's coin values are given again after the change (dodajnominalformyplatnosci).
+CREATE OR REPLACE FUNCTION zmiendaneformyplatnosci(id int, nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
+    mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL, mozliwadlareszty boolean DEFAULT false,
+    bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL, bon int DEFAULT 0,
+    zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    UPDATE formy_platnosci f SET nazwa = zmiendaneformyplatnosci.nazwa, skrot = zmiendaneformyplatnosci.skrot, typ = zmiendaneformyplatnosci.typ,
+        priorytet = coalesce(zmiendaneformyplatnosci.priorytet, 0), opis = coalesce(zmiendaneformyplatnosci.opis, ''),
+        mozliwaplatnosc = coalesce(mozliwadlaplatnosci, true), waluta = coalesce(walutasymbol, f.waluta),
+        nazwawaluty = coalesce((SELECT w.nazwa FROM waluty w WHERE w.symbol = walutasymbol), f.nazwawaluty),
+        kurs = coalesce((SELECT w.kurs FROM waluty w WHERE w.symbol = walutasymbol), f.kurs),
+        mozliwareszta = coalesce(mozliwadlareszty, false), bilansotwarciawidoczna = coalesce(bowidoczna, true),
+        bilanszamknieciawidoczna = coalesce(bzwidoczna, true), powiazana = zmiendaneformyplatnosci.powiazana,
+        bon = coalesce(zmiendaneformyplatnosci.bon, 0), zdjecie = zmiendaneformyplatnosci.zdjecie,
+        kredytforma = coalesce(zmiendaneformyplatnosci.kredytforma, 0), kredytdni = coalesce(zmiendaneformyplatnosci.kredytdni, 0)
+    WHERE f.id = zmiendaneformyplatnosci.id;
+    DELETE FROM nominaly WHERE forma_id = zmiendaneformyplatnosci.id;
+$$;
+CREATE OR REPLACE FUNCTION usunformeplatnosci(symbol int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM nominaly WHERE forma_id = symbol;
+    DELETE FROM zestawy_platnosci_formy WHERE formaplatnosci = symbol;
+    UPDATE zestawy_platnosci SET reszta = NULLIF(reszta, symbol), dopelniana = NULLIF(dopelniana, symbol), wypelniana = NULLIF(wypelniana, symbol);
+    DELETE FROM formy_platnosci WHERE id = symbol;
+$$;
+CREATE OR REPLACE FUNCTION dodajzestaw(nazwa text, skrot text, priorytet int DEFAULT 0, domyslnareszta int DEFAULT NULL,
+    domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0, widoczny boolean DEFAULT true,
+    OUT id int) LANGUAGE sql AS $$
+    INSERT INTO zestawy_platnosci (nazwa, skrot, priorytet, reszta, dopelniana, wypelniana, walutareszty, widoczny)
+    VALUES (nazwa, skrot, coalesce(priorytet, 0), domyslnareszta, domyslnadopelniana, domyslnawypelniana, coalesce(typwalutyreszty, 0),
+            coalesce(widoczny, true))
+    RETURNING zestawy_platnosci.id
+$$;
+-- The set's forms are given again after the change (dodajplatnoscdozestawu).
+CREATE OR REPLACE FUNCTION zmiendanezestawu(id int, nazwa text, skrot text, priorytet int DEFAULT 0, domyslnareszta int DEFAULT NULL,
+    domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0, widoczny boolean DEFAULT true)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE zestawy_platnosci z SET nazwa = zmiendanezestawu.nazwa, skrot = zmiendanezestawu.skrot, priorytet = coalesce(zmiendanezestawu.priorytet, 0),
+        reszta = domyslnareszta, dopelniana = domyslnadopelniana, wypelniana = domyslnawypelniana,
+        walutareszty = coalesce(typwalutyreszty, 0), widoczny = coalesce(zmiendanezestawu.widoczny, true)
+    WHERE z.id = zmiendanezestawu.id;
+    DELETE FROM zestawy_platnosci_formy WHERE zestaw = zmiendanezestawu.id;
+$$;
+CREATE OR REPLACE FUNCTION usunzestaw(symbol int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM zestawy_platnosci_formy WHERE zestaw = symbol;
+    DELETE FROM zestawy_platnosci WHERE id = symbol;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'dokument',
+ 'SELECT d.dok_Id AS Id, d.dok_IdZewn AS IdZewn, d.dok_NrPelny AS NumerPelny, d.dok_NrRoz AS NumerRoz, d.dok_Nr AS Nr, u.uzt_Id AS PracownikId, u.uzt_Imie AS PracownikImie, u.uzt_Nazwisko AS PracownikNazwisko, k.pdm_Id AS PodmiotId, k.pdm_IdZewn AS PodmiotIdZewn, k.pdm_Nazwa AS PodmiotNazwa, k.pdm_Akronim AS PodmiotAkronim, d.dok_Typ AS Typ, d.dok_DataWyst AS DataWystawienia, d.dok_WartoscNetto AS WartoscNetto, d.dok_WartoscBrutto AS WartoscBrutto, d.dok_WartoscCalk AS WartoscCalk, d.dok_Zsynchronizowany AS Zsynchronizowany, d.dok_SyncInfo AS SyncInfo, d.dok_Waluta AS Waluta, d.dok_Fiskalizacja AS Fiskalizacja, d.dok_PoziomCenyPoleGT AS PoziomCenyPoleGT, d.dok_Opis AS Opis, p.dok_Id AS KorygujeId, p.dok_IdZewn AS KorygujeIdZewn, p.dok_NrPelny AS KorygujeNumer, d.dok_KategoriaId AS Kategoria, c.nazwa AS KategoriaNazwa, d.dok_StatusUniewaznienia AS StatusUniewaznienia FROM dok__Dokumenty d LEFT JOIN pdm_Uzytkownicy u ON u.uzt_Id = d.dok_PracownikId LEFT JOIN pdm__Podmioty k ON k.pdm_Id = d.dok_PodmiotId LEFT JOIN dok__Dokumenty p ON p.dok_Id = d.dok_DokumentPowiazanyId LEFT JOIN kategorie_dokumentow c ON c.id = d.dok_KategoriaId WHERE d.dok_Id = @id', 1),
+('Forest', 'ustawdokumentuniewazniony', 'ustawdokumentuniewazniony', 2),
+('Forest', 'ustawzafiskalizowany', 'ustawzafiskalizowany', 2),
+('Forest', 'ustawdokumentzsynchronizowany', 'ustawdokumentzsynchronizowany', 2),
+('Forest', 'jestdokumentniezsynchronizowany',
+ 'SELECT CASE WHEN EXISTS (SELECT 1 FROM dok__Dokumenty WHERE dok_Typ = @typ AND dok_Stan <> 0 AND dok_Zsynchronizowany = 0) THEN 1 ELSE 0 END', 1),
+('Forest', 'czydokumentgrupowany',
+ 'SELECT COUNT(*) FROM dok__Dokumenty WHERE dok_ParagonDlaFakturyDetalicznej = @idDokumentu OR (dok_DokumentPowiazanyId = @idDokumentu AND dok_Typ IN (3, 5, 6))', 1),
+('Forest', 'czydokumentzwracany',
+ 'SELECT COUNT(*) FROM dok_Pozycje k JOIN dok_Pozycje p ON p.poz_Id = k.poz_KorygujeId WHERE p.poz_DokumentId = @dokumentId', 1),
+('Forest', 'paragonzworcidpowiazanego', 'paragonzworcidpowiazanego', 2),
+('Forest', 'poprawzwrot', 'poprawzwrot', 2),
+('Forest', 'zwrocformyplatnosci', 'SELECT * FROM formy_platnosci ORDER BY priorytet', 1),
+('Forest', 'dodajformeplatnosci', 'dodajformeplatnosci', 2),
+('Forest', 'zmiendaneformyplatnosci', 'zmiendaneformyplatnosci', 2),
+('Forest', 'usunformeplatnosci', 'usunformeplatnosci', 2),
+('Forest', 'nominalyformyplatnosci', 'SELECT mnoznik AS Mnoznik FROM nominaly WHERE forma_id = @idFormy ORDER BY mnoznik', 1),
+('Forest', 'dodajnominalformyplatnosci', 'INSERT INTO nominaly (forma_id, mnoznik) VALUES (@formaplid, @mnoznik) ON CONFLICT DO NOTHING', 1),
+('Forest', 'formyplatnoscizewn',
+ 'SELECT f.id AS Id, f.nazwa AS Nazwa, f.termin AS Termin, f.typ AS Typ, f.instytucja AS Instytucja, p.pdm_Akronim AS InstytucjaAkronim FROM formy_platnosci_zewn f LEFT JOIN pdm__Podmioty p ON p.pdm_Id = f.instytucja ORDER BY f.id', 1),
+('Forest', 'zestawyplatnosciwszystkie',
+ 'SELECT id AS Id, nazwa AS Nazwa, skrot AS Skrot, reszta AS Reszta, dopelniana AS Dopelniana, wypelniana AS Wypelniana, walutareszty AS WalutaReszty, widoczny AS Widoczny, priorytet AS Priorytet FROM zestawy_platnosci ORDER BY priorytet, id', 1),
+('Forest', 'formyplatnoscidlazestawu', 'SELECT formaplatnosci AS FormaPlatnosci FROM zestawy_platnosci_formy WHERE zestaw = @idZestawu ORDER BY formaplatnosci', 1),
+('Forest', 'dodajzestaw', 'dodajzestaw', 2),
+('Forest', 'zmiendanezestawu', 'zmiendanezestawu', 2),
+('Forest', 'usunzestaw', 'usunzestaw', 2),
+('Forest', 'dodajplatnoscdozestawu', 'INSERT INTO zestawy_platnosci_formy (zestaw, formaplatnosci) VALUES (@zestawId, @formaPlId) ON CONFLICT DO NOTHING', 1)
+ON CONFLICT DO NOTHING;
+
+-- Goods (twr__Towary of forest.sql) with what the management shows: active, the stock in the
+-- external system, the recycling charge that goes with them, prices that synchronisation may not change.
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_stanzewn numeric(18, 4);
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplataid int REFERENCES twr__towary;
+ALTER TABLE ceny ADD COLUMN IF NOT EXISTS zablokowana boolean NOT NULL DEFAULT false;
+
+-- The goods of a price list (-1: the main one), group and feature (-1: any, -2: none); @mode 1 goods
+-- for a re-sort (no services, packaging or sets), 2 no recycling charges; @stan (DbAPI.StanEnum) 1/3 zero/non-zero here,
+-- 2/4 zero/non-zero in the external system, 5 different.
+CREATE OR REPLACE FUNCTION towaryfiltrowane(cennikid int DEFAULT -1, grupaid int DEFAULT -1, cechaid int DEFAULT -1, mode int DEFAULT 0,
+    stan int DEFAULT 0, typ int DEFAULT NULL, aktywny boolean DEFAULT NULL)
+RETURNS TABLE ("Id" int, "Kod" text, "Nazwa" text, "NazwaFiskalna" text, "Typ" int, "Symbol" text, "SymbolVAT" text, "VAT" numeric,
+    "Jednostka" text, "PoziomKwant" int, "Grupa" text, "GrupaId" int, "Stan" numeric, "StanZewn" numeric, "Opis" text, "PKWIU" text,
+    "plu" text, "cenaotwarta" boolean, "dowazenia" boolean, "Aktywny" boolean, "CenaBrutto" numeric, "CenaNetto" numeric, "Rabat" numeric,
+    "ZablokowanaCena" boolean, "Opakowanie" int, "OplataRecyklingowa" boolean, "PowiazanaOplata" int, "OplataPodlegajacaVat" boolean)
+LANGUAGE sql AS $$
+    SELECT t.twr_id, t.twr_kod, t.twr_nazwa, t.twr_nazwafiskalna, t.twr_typ, t.twr_symbol, v.symbol, v.stawka, t.twr_jednostka,
+           t.twr_poziomkwant, g.nazwa, t.twr_grupaid, t.twr_stan, t.twr_stanzewn, t.twr_opis, t.twr_pkwiu, t.twr_plu, t.twr_cenaotwarta,
+           t.twr_dowazenia, t.twr_aktywny, c.brutto, c.netto, 0::numeric, coalesce(c.zablokowana, false), t.twr_opakowanieid,
+           t.twr_oplatarecyklingowa, t.twr_oplataid, t.twr_oplatapodlegajacavat
+    FROM twr__towary t
+    JOIN stawki_vat v ON v.id = t.twr_vatid
+    LEFT JOIN grupy_towarow g ON g.id = t.twr_grupaid
+    LEFT JOIN ceny c ON c.towar_id = t.twr_id
+         AND c.cennik_id = CASE WHEN coalesce(towaryfiltrowane.cennikid, -1) = -1 THEN (SELECT prm_cennikglowny FROM fst_parametry WHERE prm_id = 1) ELSE towaryfiltrowane.cennikid END
+    WHERE (coalesce(grupaid, -1) = -1 OR (grupaid = -2 AND t.twr_grupaid IS NULL) OR t.twr_grupaid = grupaid)
+      AND (coalesce(cechaid, -1) = -1
+           OR (cechaid = -2 AND NOT EXISTS (SELECT 1 FROM cechy_towaru x WHERE x.towar_id = t.twr_id))
+           OR EXISTS (SELECT 1 FROM cechy_towaru x WHERE x.towar_id = t.twr_id AND x.cecha_id = cechaid))
+      AND (coalesce(mode, 0) <> 1 OR t.twr_typ = 1) AND (coalesce(mode, 0) <> 2 OR NOT t.twr_oplatarecyklingowa)
+      AND CASE coalesce(towaryfiltrowane.stan, 0) WHEN 1 THEN t.twr_stan = 0 WHEN 2 THEN coalesce(t.twr_stanzewn, 0) = 0
+              WHEN 3 THEN t.twr_stan <> 0 WHEN 4 THEN coalesce(t.twr_stanzewn, 0) <> 0
+              WHEN 5 THEN t.twr_stan <> coalesce(t.twr_stanzewn, 0) ELSE true END
+      AND (towaryfiltrowane.typ IS NULL OR t.twr_typ = towaryfiltrowane.typ)
+      AND (towaryfiltrowane.aktywny IS NULL OR t.twr_aktywny = towaryfiltrowane.aktywny)
+    ORDER BY t.twr_nazwa, t.twr_id
+$$;
+CREATE OR REPLACE FUNCTION towaryfiltrowaneuproszczone(cennikid int DEFAULT -1, grupaid int DEFAULT -1, cechaid int DEFAULT -1, mode int DEFAULT 0,
+    stan int DEFAULT 0, typ int DEFAULT NULL, aktywny boolean DEFAULT NULL) RETURNS TABLE ("Id" int, "Nazwa" text, "Symbol" text) LANGUAGE sql AS $$
+    SELECT f."Id", f."Nazwa", f."Symbol" FROM towaryfiltrowane(cennikid, grupaid, cechaid, mode, stan, typ, aktywny) f
+$$;
+CREATE OR REPLACE FUNCTION zmiencenetowaru(cennikid int, towarid int, cenabrutto numeric, cenanetto numeric, zablokuj boolean DEFAULT false)
+RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ceny (cennik_id, towar_id, netto, brutto, zablokowana) VALUES (cennikid, towarid, cenanetto, cenabrutto, coalesce(zablokuj, false))
+    ON CONFLICT (cennik_id, towar_id) DO UPDATE SET netto = EXCLUDED.netto, brutto = EXCLUDED.brutto, zablokowana = EXCLUDED.zablokowana;
+$$;
+CREATE OR REPLACE FUNCTION zwrocliczbewszystkichtowarow(OUT liczbatw int) LANGUAGE sql AS $$ SELECT count(*)::int FROM twr__towary $$;
+
+-- Customers (pdm__Podmioty of forest.sql) with what the management shows.
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_indywidualny boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_cennikid int REFERENCES cenniki;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrdowodu text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_organwyd text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_datawydania timestamp;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrkarty text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumkarta int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumraty int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_pracownikpodst int REFERENCES pdm_uzytkownicy;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_rabat numeric(5, 2) NOT NULL DEFAULT 0;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_zdjecie bytea;
+CREATE OR REPLACE FUNCTION zwrocliczbewszystkichpodmiotow(OUT liczbapd int) LANGUAGE sql AS $$ SELECT count(*)::int FROM pdm__podmioty $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'towaryfiltrowane', 'towaryfiltrowane', 2),
+('Forest', 'towaryfiltrowaneuproszczone', 'towaryfiltrowaneuproszczone', 2),
+('Forest', 'danetowaru', 'SELECT * FROM towaryfiltrowane() WHERE "Id" = @id', 1),
+('Forest', 'idtowaru', 'SELECT twr_Id FROM twr__Towary WHERE twr_Kod = @kod UNION ALL SELECT towar_id FROM kody_kreskowe WHERE kod = @kod LIMIT 1', 1),
+('Forest', 'towaryprzefiltrowanekategoria', 'SELECT * FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM kategorie_towary k WHERE k.towar_id = f."Id")', 1),
+('Forest', 'towaryprzefiltrowanekategoriauproszczone', 'SELECT f."Id", f."Nazwa", f."Symbol" FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM kategorie_towary k WHERE k.towar_id = f."Id")', 1),
+('Forest', 'towaryprzefiltrowanefiltr', 'SELECT * FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM filtry_towarow x WHERE f."Nazwa" ILIKE x.wzorzec)', 1),
+('Forest', 'towaryprzefiltrowanefiltruproszczone', 'SELECT f."Id", f."Nazwa", f."Symbol" FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM filtry_towarow x WHERE f."Nazwa" ILIKE x.wzorzec)', 1),
+('Forest', 'cenytowaru', 'SELECT c.id AS CennikId, c.nazwa AS CennikNazwa, x.netto AS CenaNetto, x.brutto AS CenaBrutto, x.zablokowana AS ZablokujSynchronizacje FROM ceny x JOIN cenniki c ON c.id = x.cennik_id WHERE x.towar_id = @id ORDER BY c.id', 1),
+('Forest', 'zmiencenetowaru', 'zmiencenetowaru', 2),
+('Forest', 'odblokujceny', 'UPDATE ceny SET zablokowana = false WHERE zablokowana', 1),
+('Forest', 'stanysos', 'SELECT twr_Id AS Id, twr_Stan AS Stan, coalesce(twr_StanZewn, 0) AS StanZewnetrzny FROM twr__Towary ORDER BY twr_Id', 1),
+('Forest', 'zwrocliczbewszystkichtowarow', 'zwrocliczbewszystkichtowarow', 2),
+('Forest', 'zwroczdjecietowaru', 'SELECT twr_Zdjecie FROM twr__Towary WHERE twr_Id = @id', 1),
+('Forest', 'zwrocliczbewszystkichpodmiotow', 'zwrocliczbewszystkichpodmiotow', 2),
+('Forest', 'zdjeciepodmiotu', 'SELECT pdm_Zdjecie FROM pdm__Podmioty WHERE pdm_Id = @id', 1)
+ON CONFLICT DO NOTHING;
+
+-- Customers of a group and feature (-1 any, -2 none); the other filters when given.
+CREATE OR REPLACE FUNCTION podmiotyfiltrowane(programid int DEFAULT -1, cechaid int DEFAULT -1, indywidualni boolean DEFAULT NULL,
+    formauproszczona int DEFAULT NULL, detalicznosc boolean DEFAULT NULL)
+RETURNS TABLE ("Id" int, "IdZewn" int, "Symbol" text, "Nazwa" text, "Akronim" text, "NIP" text, "Rachunek" text, "Bank" text,
+    "KodKarty" text, "NrKarty" text, "Opis" text, "CzyDetaliczny" boolean, "Indywidualny" boolean, "Aktywny" boolean,
+    "CentrumKarta" boolean, "CentrumRaty" boolean, "Email" text, "REGON" text, "PESEL" text, "NrDowodu" text, "DataWydania" timestamp,
+    "OrganWyd" text, "GrupaId" int, "GrupaNazwa" text, "PracownikPodst" text, "KredytKupiecki" boolean, "CzyUproszczony" boolean,
+    "CennikId" int, "CennikNazwa" text, "Rabat" numeric, "Zdjecie" bytea)
+LANGUAGE sql AS $$
+    SELECT p.pdm_id, p.pdm_idzewn, p.pdm_symbol, p.pdm_nazwa, p.pdm_akronim, p.pdm_nip, p.pdm_rachunekbankowy, p.pdm_bank, p.pdm_kodkarty,
+           p.pdm_nrkarty, p.pdm_opis, p.pdm_detaliczny, p.pdm_indywidualny, p.pdm_aktywny, p.pdm_centrumkarta IS NOT NULL,
+           p.pdm_centrumraty IS NOT NULL, p.pdm_email, p.pdm_regon, p.pdm_pesel, p.pdm_nrdowodu, p.pdm_datawydania, p.pdm_organwyd,
+           coalesce(p.pdm_grupaid, 0), g.nazwa, trim(coalesce(u.uzt_imie, '') || ' ' || coalesce(u.uzt_nazwisko, '')), p.pdm_kredytkupiecki,
+           p.pdm_uproszczony, coalesce(p.pdm_cennikid, -1), c.nazwa, p.pdm_rabat, p.pdm_zdjecie
+    FROM pdm__podmioty p
+    LEFT JOIN grupy_podmiotow g ON g.id = p.pdm_grupaid
+    LEFT JOIN pdm_uzytkownicy u ON u.uzt_id = p.pdm_pracownikpodst
+    LEFT JOIN cenniki c ON c.id = p.pdm_cennikid
+    WHERE (coalesce(programid, -1) = -1 OR (programid = -2 AND p.pdm_grupaid IS NULL) OR p.pdm_grupaid = programid)
+      AND (coalesce(cechaid, -1) = -1
+           OR (cechaid = -2 AND NOT EXISTS (SELECT 1 FROM cechy_podmiotu x WHERE x.podmiot_id = p.pdm_id))
+           OR EXISTS (SELECT 1 FROM cechy_podmiotu x WHERE x.podmiot_id = p.pdm_id AND x.cecha_id = cechaid))
+      AND (indywidualni IS NULL OR p.pdm_indywidualny = indywidualni)
+      AND (formauproszczona IS NULL OR p.pdm_uproszczony = (formauproszczona <> 0))
+      AND (detalicznosc IS NULL OR p.pdm_detaliczny = detalicznosc)
+    ORDER BY p.pdm_nazwa, p.pdm_id
+$$;
+CREATE OR REPLACE FUNCTION ustawkodikarte(id int, karta text DEFAULT NULL, kod text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm__podmioty SET pdm_nrkarty = karta, pdm_kodkarty = kod WHERE pdm_id = ustawkodikarte.id;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'podmiotyfiltrowane', 'podmiotyfiltrowane', 2),
+('Forest', 'danepodmiotu', 'SELECT * FROM podmiotyfiltrowane() WHERE "Id" = @Id', 1),
+('Forest', 'ustawkodikarte', 'ustawkodikarte', 2),
+('Forest', 'adrespodmiotu',
+ 'SELECT a.adr_Id AS Id, a.adr_Telefon AS Telefon, a.adr_Faks AS Faks, a.adr_Gmina AS Gmina, a.adr_Ulica AS Ulica, a.adr_NrDomu AS NrDomu, a.adr_NrLokalu AS NrLokalu, a.adr_Kod AS Kod, a.adr_Miejscowosc AS Miejscowosc, a.adr_Poczta AS Poczta, a.adr_Skrytka AS Skrytka, a.adr_Powiat AS Powiat, coalesce(w.woj_Id, 0) AS WojewodztwoId, w.woj_Nazwa AS Wojewodztwo FROM pdm__Podmioty p JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId LEFT JOIN sl_Wojewodztwa w ON w.woj_Id = a.adr_WojewodztwoId WHERE p.pdm_Id = @id', 1)
+ON CONFLICT DO NOTHING;
