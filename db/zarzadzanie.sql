@@ -790,3 +790,57 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'adrespodmiotu',
  'SELECT a.adr_Id AS Id, a.adr_Telefon AS Telefon, a.adr_Faks AS Faks, a.adr_Gmina AS Gmina, a.adr_Ulica AS Ulica, a.adr_NrDomu AS NrDomu, a.adr_NrLokalu AS NrLokalu, a.adr_Kod AS Kod, a.adr_Miejscowosc AS Miejscowosc, a.adr_Poczta AS Poczta, a.adr_Skrytka AS Skrytka, a.adr_Powiat AS Powiat, coalesce(w.woj_Id, 0) AS WojewodztwoId, w.woj_Nazwa AS Wojewodztwo FROM pdm__Podmioty p JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId LEFT JOIN sl_Wojewodztwa w ON w.woj_Id = a.adr_WojewodztwoId WHERE p.pdm_Id = @id', 1)
 ON CONFLICT DO NOTHING;
+
+-- Returnable packaging (goods of twr_Typ 2) on closed sales documents: issued (a positive quantity)
+-- or taken back (a negative one, as on a return); @typOperacji 1 issued only, 2 taken back only.
+CREATE OR REPLACE FUNCTION opakowania_pozycje(sesjaid int, typdokumentu int, datapocz timestamp, datakon timestamp, typoperacji int)
+RETURNS TABLE (iddokumentu int, typdokumentu int, numerdokumentu text, datawystawienia timestamp, idtowaru int, nazwa text,
+               ilosc numeric, cenabrutto numeric, wartoscbrutto numeric, wydanie boolean) LANGUAGE sql STABLE AS $$
+    SELECT d.dok_id, d.dok_typ, d.dok_nrpelny, d.dok_datawyst, t.twr_id, t.twr_nazwa, abs(p.poz_ilosc), p.poz_cenabrutto,
+           abs(p.poz_wartoscbrutto), p.poz_ilosc > 0
+    FROM dok_pozycje p JOIN dok__dokumenty d ON d.dok_id = p.poz_dokumentid JOIN twr__towary t ON t.twr_id = p.poz_towarid
+    WHERE t.twr_typ = 2 AND d.dok_stan <> 0
+      AND (sesjaid IS NULL OR d.dok_sesjaid = sesjaid) AND (opakowania_pozycje.typdokumentu IS NULL OR d.dok_typ = opakowania_pozycje.typdokumentu)
+      AND (datapocz IS NULL OR d.dok_datawyst >= datapocz) AND (datakon IS NULL OR d.dok_datawyst <= datakon)
+      AND (typoperacji IS NULL OR (typoperacji = 1) = (p.poz_ilosc > 0))
+$$;
+CREATE OR REPLACE FUNCTION opakowaniazwrotnepozycje(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
+RETURNS TABLE ("IdDokumentu" int, "TypDokumentu" int, "NumerDokumentu" text, "DataWystawienia" timestamp, "IdTowaru" int, "Nazwa" text,
+               "Ilosc" numeric, "CenaBrutto" numeric, "WartoscBrutto" numeric, "WydaniePrzyjecie" text) LANGUAGE sql AS $$
+    SELECT o.iddokumentu, o.typdokumentu, o.numerdokumentu, o.datawystawienia, o.idtowaru, o.nazwa, o.ilosc, o.cenabrutto, o.wartoscbrutto,
+           CASE WHEN o.wydanie THEN 'Wydanie' ELSE 'Przyjęcie' END
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o ORDER BY o.datawystawienia, o.iddokumentu
+$$;
+-- By document type, and a summary row with no type.
+CREATE OR REPLACE FUNCTION opakowaniazwrotnenadokumentach(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
+RETURNS TABLE ("TypDokumentu" int, "IloscPrzyjetych" numeric, "IloscWydanych" numeric, "WartoscBruttoPrzyjetych" numeric, "WartoscBruttoWydanych" numeric)
+LANGUAGE sql AS $$
+    SELECT o.typdokumentu, coalesce(sum(o.ilosc) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.ilosc) FILTER (WHERE o.wydanie), 0),
+           coalesce(sum(o.wartoscbrutto) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.wartoscbrutto) FILTER (WHERE o.wydanie), 0)
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o
+    GROUP BY ROLLUP (o.typdokumentu) ORDER BY o.typdokumentu NULLS LAST
+$$;
+CREATE OR REPLACE FUNCTION opakowaniazwrotnetowary(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
+RETURNS TABLE ("IdTowaru" int, "NazwaTowaru" text, "IloscPrzyjetych" numeric, "IloscWydanych" numeric, "WartoscBruttoPrzyjetych" numeric,
+               "WartoscBruttoWydanych" numeric) LANGUAGE sql AS $$
+    SELECT o.idtowaru, o.nazwa, coalesce(sum(o.ilosc) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.ilosc) FILTER (WHERE o.wydanie), 0),
+           coalesce(sum(o.wartoscbrutto) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.wartoscbrutto) FILTER (WHERE o.wydanie), 0)
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o
+    GROUP BY o.idtowaru, o.nazwa ORDER BY o.nazwa
+$$;
+CREATE OR REPLACE FUNCTION opakowaniazwrotnepodsumowanie(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL)
+RETURNS TABLE ("IloscPrzyjetych" numeric, "IloscWydanych" numeric, "WartoscPrzyjetych" numeric, "WartoscWydanych" numeric) LANGUAGE sql AS $$
+    SELECT sum(o.ilosc) FILTER (WHERE NOT o.wydanie), sum(o.ilosc) FILTER (WHERE o.wydanie),
+           sum(o.wartoscbrutto) FILTER (WHERE NOT o.wydanie), sum(o.wartoscbrutto) FILTER (WHERE o.wydanie)
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, NULL) o
+$$;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'opakowaniazwrotnepozycje', 'opakowaniazwrotnepozycje', 2),
+('Forest', 'opakowaniazwrotnenadokumentach', 'opakowaniazwrotnenadokumentach', 2),
+('Forest', 'opakowaniazwrotnetowary', 'opakowaniazwrotnetowary', 2),
+('Forest', 'opakowaniazwrotnepodsumowanie', 'opakowaniazwrotnepodsumowanie', 2)
+ON CONFLICT DO NOTHING;
