@@ -844,3 +844,158 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'opakowaniazwrotnetowary', 'opakowaniazwrotnetowary', 2),
 ('Forest', 'opakowaniazwrotnepodsumowanie', 'opakowaniazwrotnepodsumowanie', 2)
 ON CONFLICT DO NOTHING;
+
+-- Devices: fiscal printers and scales of forest.sql (a device is defined first and then given to a
+-- workstation, see poprawstanowisko), RS readers kept with the scales (rodzaj 2), displays, text
+-- printers and their control codes, cash desks.
+ALTER TABLE drukarki_fiskalne ALTER COLUMN stanowisko_id DROP NOT NULL;
+ALTER TABLE drukarki_fiskalne ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
+ALTER TABLE wagi ALTER COLUMN stanowisko_id DROP NOT NULL;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS rodzaj int NOT NULL DEFAULT 1;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS nazwa text NOT NULL DEFAULT '';
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS opis text;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS poczatekdanych int NOT NULL DEFAULT 0;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS koniecdanych int NOT NULL DEFAULT 0;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS komendawazenia text;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS wysylaniesekwencyjne boolean NOT NULL DEFAULT false;
+CREATE TABLE IF NOT EXISTS wyswietlacze (id serial PRIMARY KEY, nazwa text NOT NULL, opis text, port text, domyslny boolean NOT NULL DEFAULT false);
+CREATE TABLE IF NOT EXISTS kody_sterujace (id serial PRIMARY KEY, nazwa text NOT NULL, reseton text, nlq text, cpi17 text, cpi20 text);
+CREATE TABLE IF NOT EXISTS drukarki_tekstowe (
+    id serial PRIMARY KEY, nazwa text NOT NULL, drukarka text, stronakodowa text, znakisterujace int REFERENCES kody_sterujace,
+    liczbawierszynastronie int NOT NULL DEFAULT 0, drukujnapisoryginalkopia boolean NOT NULL DEFAULT false, cpi int NOT NULL DEFAULT 0,
+    nlq boolean NOT NULL DEFAULT false, domyslna boolean NOT NULL DEFAULT false
+);
+
+CREATE OR REPLACE FUNCTION nowadrukarkafiskalna(nazwaurzadzenia text, adresserwisu text, nazwakonfiguracjifiskalnej text DEFAULT NULL,
+    domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false, dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL,
+    typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0, protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true,
+    stawkaoplatyrec text DEFAULT '', OUT id int) LANGUAGE sql AS $$
+    UPDATE drukarki_fiskalne SET domyslna = false WHERE coalesce(nowadrukarkafiskalna.domyslna, false);
+    INSERT INTO drukarki_fiskalne (nazwaurzadzenia, adresserwisu, nazwakonfiguracjifiskalnej, domyslna, numersystemowy, linia1, linia2,
+        typlinii1, typlinii2, protokol, drukujrabaty, stawkaoplatyrecyklingowej)
+    VALUES (nazwaurzadzenia, adresserwisu, nazwakonfiguracjifiskalnej, coalesce(domyslna, false), coalesce(drukujnrsys, false),
+            dodatkowalinia1, dodatkowalinia2, coalesce(typlinii1, 0), coalesce(typlinii2, 0), protokol, coalesce(drukujrabaty, true),
+            coalesce(stawkaoplatyrec, ''))
+    RETURNING iddrukarki
+$$;
+CREATE OR REPLACE FUNCTION poprawdrukarkefiskalna(id int, nazwaurzadzenia text, adresserwisu text, nazwakonfiguracjifiskalnej text DEFAULT NULL,
+    domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false, dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL,
+    typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0, protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true,
+    stawkaoplatyrec text DEFAULT '') RETURNS void LANGUAGE sql AS $$
+    UPDATE drukarki_fiskalne SET domyslna = false WHERE coalesce(poprawdrukarkefiskalna.domyslna, false) AND iddrukarki <> poprawdrukarkefiskalna.id;
+    UPDATE drukarki_fiskalne d SET nazwaurzadzenia = poprawdrukarkefiskalna.nazwaurzadzenia, adresserwisu = poprawdrukarkefiskalna.adresserwisu,
+        nazwakonfiguracjifiskalnej = poprawdrukarkefiskalna.nazwakonfiguracjifiskalnej, domyslna = coalesce(poprawdrukarkefiskalna.domyslna, false),
+        numersystemowy = coalesce(drukujnrsys, false), linia1 = dodatkowalinia1, linia2 = dodatkowalinia2,
+        typlinii1 = coalesce(poprawdrukarkefiskalna.typlinii1, 0), typlinii2 = coalesce(poprawdrukarkefiskalna.typlinii2, 0),
+        protokol = poprawdrukarkefiskalna.protokol, drukujrabaty = coalesce(poprawdrukarkefiskalna.drukujrabaty, true),
+        stawkaoplatyrecyklingowej = coalesce(stawkaoplatyrec, '')
+    WHERE d.iddrukarki = poprawdrukarkefiskalna.id;
+$$;
+-- Scales (rodzaj 1) and RS readers (rodzaj 2).
+CREATE OR REPLACE FUNCTION nowe_urzadzenie_rs(rodzaj int, nazwa text, port text, opis text, domyslna boolean, bitydanych int, bitystopu int,
+    parzystosc int, predkosctransmisji int, poczatekdanych int, koniecdanych int, komendawazenia text, wysylaniesekwencyjne boolean)
+RETURNS int LANGUAGE sql AS $$
+    UPDATE wagi SET domyslna = false WHERE wagi.rodzaj = nowe_urzadzenie_rs.rodzaj AND coalesce(nowe_urzadzenie_rs.domyslna, false);
+    INSERT INTO wagi (rodzaj, nazwa, port, opis, domyslna, iloscbitowdanych, iloscbitowstopu, parzystosc, predkosctransmisji, poczatekdanych,
+        koniecdanych, komendawazenia, wysylaniesekwencyjne)
+    VALUES (rodzaj, coalesce(nazwa, ''), coalesce(port, ''), opis, coalesce(domyslna, false), coalesce(bitydanych, 8), coalesce(bitystopu, 1),
+            coalesce(parzystosc, 0), coalesce(predkosctransmisji, 9600), coalesce(poczatekdanych, 0), coalesce(koniecdanych, 0), komendawazenia,
+            coalesce(wysylaniesekwencyjne, false))
+    RETURNING idwagi
+$$;
+CREATE OR REPLACE FUNCTION popraw_urzadzenie_rs(id int, nazwa text, port text, opis text, domyslna boolean, bitydanych int, bitystopu int,
+    parzystosc int, predkosctransmisji int, poczatekdanych int, koniecdanych int, komendawazenia text, wysylaniesekwencyjne boolean)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE wagi w SET domyslna = false
+    WHERE w.rodzaj = (SELECT x.rodzaj FROM wagi x WHERE x.idwagi = popraw_urzadzenie_rs.id) AND w.idwagi <> popraw_urzadzenie_rs.id
+      AND coalesce(popraw_urzadzenie_rs.domyslna, false);
+    UPDATE wagi w SET nazwa = coalesce(popraw_urzadzenie_rs.nazwa, ''), port = coalesce(popraw_urzadzenie_rs.port, ''), opis = popraw_urzadzenie_rs.opis,
+        domyslna = coalesce(popraw_urzadzenie_rs.domyslna, false), iloscbitowdanych = coalesce(bitydanych, 8), iloscbitowstopu = coalesce(bitystopu, 1),
+        parzystosc = coalesce(popraw_urzadzenie_rs.parzystosc, 0), predkosctransmisji = coalesce(popraw_urzadzenie_rs.predkosctransmisji, 9600),
+        poczatekdanych = coalesce(popraw_urzadzenie_rs.poczatekdanych, 0), koniecdanych = coalesce(popraw_urzadzenie_rs.koniecdanych, 0),
+        komendawazenia = popraw_urzadzenie_rs.komendawazenia, wysylaniesekwencyjne = coalesce(popraw_urzadzenie_rs.wysylaniesekwencyjne, false)
+    WHERE w.idwagi = popraw_urzadzenie_rs.id;
+$$;
+CREATE OR REPLACE FUNCTION nowawaga(nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0, komendawazenia text DEFAULT NULL, wysylaniesekwencyjne boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
+    SELECT nowe_urzadzenie_rs(1, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych, koniecdanych,
+                              komendawazenia, wysylaniesekwencyjne)
+$$;
+CREATE OR REPLACE FUNCTION nowyczytnikrs(nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+    SELECT nowe_urzadzenie_rs(2, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych, koniecdanych,
+                              NULL, false)
+$$;
+CREATE OR REPLACE FUNCTION wagapopraw(id int, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0, komendawazenia text DEFAULT NULL, wysylaniesekwencyjne boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+    SELECT popraw_urzadzenie_rs(id, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych,
+                                koniecdanych, komendawazenia, wysylaniesekwencyjne)
+$$;
+CREATE OR REPLACE FUNCTION czytnikrspopraw(id int, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    SELECT popraw_urzadzenie_rs(id, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych,
+                                koniecdanych, NULL, false)
+$$;
+CREATE OR REPLACE FUNCTION nowywyswietlacz(nazwa text, port text DEFAULT NULL, opis text DEFAULT NULL, domyslny boolean DEFAULT false, OUT id int)
+LANGUAGE sql AS $$
+    UPDATE wyswietlacze SET domyslny = false WHERE coalesce(nowywyswietlacz.domyslny, false);
+    INSERT INTO wyswietlacze (nazwa, port, opis, domyslny) VALUES (nazwa, port, opis, coalesce(domyslny, false)) RETURNING wyswietlacze.id
+$$;
+CREATE OR REPLACE FUNCTION wyswietlaczpopraw(id int, nazwa text, port text DEFAULT NULL, opis text DEFAULT NULL, domyslny boolean DEFAULT false)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE wyswietlacze w SET domyslny = false WHERE coalesce(wyswietlaczpopraw.domyslny, false) AND w.id <> wyswietlaczpopraw.id;
+    UPDATE wyswietlacze w SET nazwa = wyswietlaczpopraw.nazwa, port = wyswietlaczpopraw.port, opis = wyswietlaczpopraw.opis,
+        domyslny = coalesce(wyswietlaczpopraw.domyslny, false) WHERE w.id = wyswietlaczpopraw.id;
+$$;
+CREATE OR REPLACE FUNCTION nowadrukarkatekstowa(nazwa text, drukarka text DEFAULT NULL, stronakodowa text DEFAULT NULL, znakisterujace int DEFAULT NULL,
+    liczbawierszynastronie int DEFAULT 0, drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0, nlq int DEFAULT 0,
+    domyslna boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
+    UPDATE drukarki_tekstowe SET domyslna = false WHERE coalesce(nowadrukarkatekstowa.domyslna, false);
+    INSERT INTO drukarki_tekstowe (nazwa, drukarka, stronakodowa, znakisterujace, liczbawierszynastronie, drukujnapisoryginalkopia, cpi, nlq, domyslna)
+    VALUES (nazwa, drukarka, stronakodowa, znakisterujace, coalesce(liczbawierszynastronie, 0), coalesce(drukujnapisoryginalkopia, false),
+            coalesce(cpi, 0), coalesce(nlq, 0) <> 0, coalesce(domyslna, false))
+    RETURNING drukarki_tekstowe.id
+$$;
+CREATE OR REPLACE FUNCTION drukarkatekstowapopraw(id int, nazwa text, drukarka text DEFAULT NULL, stronakodowa text DEFAULT NULL,
+    znakisterujace int DEFAULT NULL, liczbawierszynastronie int DEFAULT 0, drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0,
+    nlq int DEFAULT 0, domyslna boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+    UPDATE drukarki_tekstowe d SET domyslna = false WHERE coalesce(drukarkatekstowapopraw.domyslna, false) AND d.id <> drukarkatekstowapopraw.id;
+    UPDATE drukarki_tekstowe d SET nazwa = drukarkatekstowapopraw.nazwa, drukarka = drukarkatekstowapopraw.drukarka,
+        stronakodowa = drukarkatekstowapopraw.stronakodowa, znakisterujace = drukarkatekstowapopraw.znakisterujace,
+        liczbawierszynastronie = coalesce(drukarkatekstowapopraw.liczbawierszynastronie, 0),
+        drukujnapisoryginalkopia = coalesce(drukarkatekstowapopraw.drukujnapisoryginalkopia, false), cpi = coalesce(drukarkatekstowapopraw.cpi, 0),
+        nlq = coalesce(drukarkatekstowapopraw.nlq, 0) <> 0, domyslna = coalesce(drukarkatekstowapopraw.domyslna, false)
+    WHERE d.id = drukarkatekstowapopraw.id;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'drukarkifiskalnelista',
+ 'SELECT iddrukarki AS IdDrukarkiFisk, nazwaurzadzenia AS NazwaUrzadzenia, coalesce(nazwakonfiguracjifiskalnej, '''') AS NazwaKonfiguracjiFiskalnej, adresserwisu AS AdresSerwisu, domyslna AS Domyslna, numersystemowy AS NumerSystemowy, linia1 AS Linia1, typlinii1 AS TypLinii1, linia2 AS Linia2, typlinii2 AS TypLinii2, protokol AS Protokol, drukujrabaty AS DrukujRabaty, stawkaoplatyrecyklingowej AS StawkaOplatyRecyklingowej FROM drukarki_fiskalne ORDER BY iddrukarki', 1),
+('Forest', 'nowadrukarkafiskalna', 'nowadrukarkafiskalna', 2),
+('Forest', 'poprawdrukarkefiskalna', 'poprawdrukarkefiskalna', 2),
+('Forest', 'usundrukarkefiskalna', 'DELETE FROM drukarki_fiskalne WHERE iddrukarki = @id', 1),
+('Forest', 'wagilista',
+ 'SELECT idwagi AS IdWagi, nazwa AS Nazwa, iloscbitowdanych AS IloscBitowDanych, iloscbitowstopu AS IloscBitowStopu, koniecdanych AS KoniecDanych, poczatekdanych AS PoczatekDanych, parzystosc AS Parzystosc, predkosctransmisji AS PredkoscTransmisji, port AS Port, domyslna AS Domyslna, opis AS Opis, komendawazenia AS KomendaWazenia, wysylaniesekwencyjne AS WysylanieSekwencyjne FROM wagi WHERE rodzaj = 1 ORDER BY idwagi', 1),
+('Forest', 'nowawaga', 'nowawaga', 2),
+('Forest', 'wagapopraw', 'wagapopraw', 2),
+('Forest', 'usunwage', 'DELETE FROM wagi WHERE idwagi = @id AND rodzaj = 1', 1),
+('Forest', 'nowyczytnikrs', 'nowyczytnikrs', 2),
+('Forest', 'czytnikrspopraw', 'czytnikrspopraw', 2),
+('Forest', 'usunczytnikrs', 'DELETE FROM wagi WHERE idwagi = @id AND rodzaj = 2', 1),
+('Forest', 'wyswietlaczelista', 'SELECT id, nazwa, opis, port, domyslny FROM wyswietlacze ORDER BY id', 1),
+('Forest', 'nowywyswietlacz', 'nowywyswietlacz', 2),
+('Forest', 'wyswietlaczpopraw', 'wyswietlaczpopraw', 2),
+('Forest', 'usunwyswietlacz', 'DELETE FROM wyswietlacze WHERE id = @id', 1),
+('Forest', 'drukarkatekstowalista',
+ 'SELECT id AS Id, nazwa AS Nazwa, cpi AS CPI, drukarka AS Drukarka, znakisterujace AS ZnakiSterujace, liczbawierszynastronie AS LiczbaWierszyNaStronie, drukujnapisoryginalkopia AS DrukujNapisOryginalKopia, nlq AS NLQ, stronakodowa AS StronaKodowa, domyslna AS Domyslna FROM drukarki_tekstowe ORDER BY id', 1),
+('Forest', 'nowadrukarkatekstowa', 'nowadrukarkatekstowa', 2),
+('Forest', 'drukarkatekstowapopraw', 'drukarkatekstowapopraw', 2),
+('Forest', 'drukarkatekstowausun', 'DELETE FROM drukarki_tekstowe WHERE id = @id', 1),
+('Forest', 'kodysterujace', 'SELECT id AS Id, nazwa AS Nazwa, reseton AS ResetOn, nlq AS NLQ, cpi17 AS CPI17, cpi20 AS CPI20 FROM kody_sterujace ORDER BY id', 1),
+('Forest', 'listakas', 'SELECT ks_Id AS Id, ks_Nazwa AS Nazwa, ks_Symbol AS Symbol, ks_Opis AS Opis FROM pdm_Kasy ORDER BY ks_Id', 1)
+ON CONFLICT DO NOTHING;
