@@ -364,18 +364,11 @@ CREATE OR REPLACE FUNCTION usunwzorzectekstowy(id int) RETURNS void LANGUAGE sql
     DELETE FROM wzorce_tekstowe w WHERE w.id = usunwzorzectekstowy.id AND NOT w.systemowy;
 $$;
 
--- Workstations (pdm_Stanowiska of forest.sql): the management logic adds them by wstawstanowisko with
--- @pos (the workstation of this computer's management or sales), deletes them with their quantities,
--- and sets the touch-screen settings of all tills at once.
+-- Workstations (pdm_Stanowiska of forest.sql): the management logic deletes them with their quantities
+-- and sets the touch-screen settings of all tills at once (adding and changing them: below, with the devices).
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_efektywizualne boolean NOT NULL DEFAULT false;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wyswtowaryzerowe boolean NOT NULL DEFAULT true;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_przenostekstfiltra int NOT NULL DEFAULT 0;
-CREATE OR REPLACE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, pos boolean, stanowiskopos boolean DEFAULT false, opis text DEFAULT NULL,
-    wzorzec boolean DEFAULT false, dokumentdomyslny int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
-    INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_opis, pos_wzorzec, pos_dokdomyslny)
-    VALUES (nazwa, nazwasieciowa, coalesce(stanowiskopos, false), coalesce(opis, ''), coalesce(wzorzec, false), dokumentdomyslny)
-    RETURNING pos_id
-$$;
 CREATE OR REPLACE FUNCTION usunstanowisko(id int) RETURNS void LANGUAGE sql AS $$
     DELETE FROM ilosci_predefiniowane WHERE stanowisko_id = usunstanowisko.id;
     DELETE FROM pdm_stanowiska WHERE pos_id = usunstanowisko.id;
@@ -998,4 +991,141 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'drukarkatekstowausun', 'DELETE FROM drukarki_tekstowe WHERE id = @id', 1),
 ('Forest', 'kodysterujace', 'SELECT id AS Id, nazwa AS Nazwa, reseton AS ResetOn, nlq AS NLQ, cpi17 AS CPI17, cpi20 AS CPI20 FROM kody_sterujace ORDER BY id', 1),
 ('Forest', 'listakas', 'SELECT ks_Id AS Id, ks_Nazwa AS Nazwa, ks_Symbol AS Symbol, ks_Opis AS Opis FROM pdm_Kasy ORDER BY ks_Id', 1)
+ON CONFLICT DO NOTHING;
+
+-- A workstation's devices, printout templates, default document categories, cash desk and goods
+-- filter. Its scale, RS reader and fiscal printer are also marked as the workstation's own in their
+-- tables, where the till looks for them. pos_Zwalnianie...: NULL ask, else yes/no.
+ALTER TABLE pdm_stanowiska ALTER COLUMN pos_zwalnianiepowylogowaniu DROP NOT NULL;
+ALTER TABLE pdm_stanowiska ALTER COLUMN pos_zwalnianieposesji DROP NOT NULL;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wagaid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_czytnikrsid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wyswietlaczid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_drukarkafiskid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_filtrid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriapz int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriawz int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriamm int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriaiw int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriaiww int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriapr int;
+
+CREATE OR REPLACE FUNCTION poprawstanowisko(posid int, nazwa text DEFAULT NULL, nazwasieciowa text DEFAULT NULL, dokdomyslny int DEFAULT NULL,
+    zwalnianieposesji boolean DEFAULT NULL, zwalnianiepowylog boolean DEFAULT NULL, waga int DEFAULT NULL, czytnikrs int DEFAULT NULL,
+    wyswietlacz int DEFAULT NULL, drukarkafisk int DEFAULT NULL, drukarkatekstowa int DEFAULT NULL, opis text DEFAULT NULL,
+    wzorzec boolean DEFAULT NULL, stanowiskopos boolean DEFAULT NULL, efektywizualne boolean DEFAULT NULL, ekrankliencki boolean DEFAULT NULL,
+    ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL, zakladkailosc boolean DEFAULT NULL,
+    zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL, odwroconeprzewijanie boolean DEFAULT NULL,
+    wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL, wzorzecfaktura int DEFAULT NULL, wzorzecparagon int DEFAULT NULL,
+    wzorzecpai int DEFAULT NULL, wzorzeczwrot int DEFAULT NULL, wzorzecfsd int DEFAULT NULL, wzorzecfsu int DEFAULT NULL,
+    pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL, wysokosc int DEFAULT NULL, domyslnakategoriafs int DEFAULT NULL,
+    domyslnakategoriapa int DEFAULT NULL, domyslnakategoriazw int DEFAULT NULL, domyslnakategoriafsd int DEFAULT NULL,
+    domyslnakategoriafsu int DEFAULT NULL, domyslnakategoriapz int DEFAULT NULL, domyslnakategoriawz int DEFAULT NULL,
+    domyslnakategoriamm int DEFAULT NULL, domyslnakategoriaiw int DEFAULT NULL, domyslnakategoriaiww int DEFAULT NULL,
+    domyslnakategoriapr int DEFAULT NULL, domyslnakasa int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL,
+    przenostekstfiltra int DEFAULT NULL, domyslnyfiltrtowarowy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_stanowiska s SET pos_nazwa = coalesce(nazwa, s.pos_nazwa), pos_nazwasieciowa = coalesce(nazwasieciowa, s.pos_nazwasieciowa),
+        pos_dokdomyslny = dokdomyslny, pos_zwalnianieposesji = zwalnianieposesji, pos_zwalnianiepowylogowaniu = zwalnianiepowylog,
+        pos_wagaid = waga, pos_czytnikrsid = czytnikrs, pos_wyswietlaczid = wyswietlacz, pos_drukarkafiskid = drukarkafisk,
+        pos_drukarkatekstowaid = drukarkatekstowa, pos_opis = opis, pos_wzorzec = coalesce(wzorzec, s.pos_wzorzec),
+        pos_stanowiskopos = coalesce(stanowiskopos, s.pos_stanowiskopos), pos_efektywizualne = coalesce(efektywizualne, s.pos_efektywizualne),
+        pos_ekrankliencki = coalesce(ekrankliencki, s.pos_ekrankliencki), pos_ekrandotykowy = coalesce(ekrandotykowy, s.pos_ekrandotykowy),
+        pos_ekranpodstawowy = coalesce(ekranpodstawowy, s.pos_ekranpodstawowy), pos_kursorukryty = coalesce(kursorukryty, s.pos_kursorukryty),
+        pos_zakladkailoscwidoczna = coalesce(zakladkailosc, s.pos_zakladkailoscwidoczna),
+        pos_zakladkakodwidoczna = coalesce(zakladkakod, s.pos_zakladkakodwidoczna),
+        pos_zakladkarabatwidoczna = coalesce(zakladkarabat, s.pos_zakladkarabatwidoczna),
+        pos_odwroconeprzewijanie = coalesce(odwroconeprzewijanie, s.pos_odwroconeprzewijanie),
+        pos_wracajdolistydotykowej = coalesce(wracajdolistydotykowej, s.pos_wracajdolistydotykowej),
+        pos_widokdomyslny = coalesce(widokdomyslny, s.pos_widokdomyslny),
+        pos_wzorzecfaktura = wzorzecfaktura, pos_wzorzecparagon = wzorzecparagon, pos_wzorzecparagonimienny = wzorzecpai,
+        pos_wzorzeczwrot = wzorzeczwrot, pos_wzorzecfsd = wzorzecfsd, pos_wzorzecfsu = wzorzecfsu,
+        pos_pelenekran = coalesce(pelenekran, s.pos_pelenekran), pos_szerokosc = coalesce(szerokosc, s.pos_szerokosc),
+        pos_wysokosc = coalesce(wysokosc, s.pos_wysokosc), pos_kategoriafs = domyslnakategoriafs, pos_kategoriapa = domyslnakategoriapa,
+        pos_kategoriazw = domyslnakategoriazw, pos_kategoriafsd = domyslnakategoriafsd, pos_kategoriafsu = domyslnakategoriafsu,
+        pos_kategoriapz = domyslnakategoriapz, pos_kategoriawz = domyslnakategoriawz, pos_kategoriamm = domyslnakategoriamm,
+        pos_kategoriaiw = domyslnakategoriaiw, pos_kategoriaiww = domyslnakategoriaiww, pos_kategoriapr = domyslnakategoriapr,
+        pos_kasaid = domyslnakasa, pos_wyswtowaryzerowe = coalesce(wyswtowaryzerowe, s.pos_wyswtowaryzerowe),
+        pos_przenostekstfiltra = coalesce(przenostekstfiltra, s.pos_przenostekstfiltra), pos_filtrid = domyslnyfiltrtowarowy
+    WHERE s.pos_id = posid;
+    UPDATE wagi SET stanowisko_id = CASE WHEN idwagi IN (waga, czytnikrs) THEN posid END
+    WHERE stanowisko_id = posid OR idwagi IN (waga, czytnikrs);
+    UPDATE drukarki_fiskalne SET stanowisko_id = CASE WHEN iddrukarki = drukarkafisk THEN posid END
+    WHERE stanowisko_id = posid OR iddrukarki = drukarkafisk;
+$$;
+-- wstawstanowisko with @pos: the management's call (the till's has none); @id gives the new workstation.
+CREATE OR REPLACE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, pos boolean, stanowiskopos boolean DEFAULT false,
+    dokumentdomyslny int DEFAULT NULL, zwalnianieposesji boolean DEFAULT NULL, zwalnianiepowylog boolean DEFAULT NULL, waga int DEFAULT NULL,
+    czytnikrs int DEFAULT NULL, wyswietlacz int DEFAULT NULL, drukarkafisk int DEFAULT NULL, drukarkatekstowa int DEFAULT NULL,
+    opis text DEFAULT NULL, wzorzec boolean DEFAULT false, efektywizualne boolean DEFAULT NULL, ekrankliencki boolean DEFAULT NULL,
+    ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL, zakladkailosc boolean DEFAULT NULL,
+    zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL, odwroconeprzewijanie boolean DEFAULT NULL,
+    wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL, wzorzecfaktura int DEFAULT NULL, wzorzecparagon int DEFAULT NULL,
+    wzorzecpai int DEFAULT NULL, wzorzeczwrot int DEFAULT NULL, wzorzecfsd int DEFAULT NULL, wzorzecfsu int DEFAULT NULL,
+    pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL, wysokosc int DEFAULT NULL, domyslnakategoriafs int DEFAULT NULL,
+    domyslnakategoriapa int DEFAULT NULL, domyslnakategoriazw int DEFAULT NULL, domyslnakategoriafsd int DEFAULT NULL,
+    domyslnakategoriapz int DEFAULT NULL, domyslnakategoriawz int DEFAULT NULL, domyslnakategoriamm int DEFAULT NULL,
+    domyslnakategoriaiw int DEFAULT NULL, domyslnakategoriaiww int DEFAULT NULL, domyslnakategoriapr int DEFAULT NULL,
+    domyslnakasa int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL, przenostekstfiltra int DEFAULT NULL,
+    domyslnyfiltrtowarowy int DEFAULT NULL, OUT id int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_wzorzec)
+    VALUES (nazwa, nazwasieciowa, coalesce(stanowiskopos, false), coalesce(wzorzec, false)) RETURNING pos_id INTO id;
+    PERFORM poprawstanowisko(id, nazwa, nazwasieciowa, dokumentdomyslny, zwalnianieposesji, zwalnianiepowylog, waga, czytnikrs, wyswietlacz,
+        drukarkafisk, drukarkatekstowa, coalesce(opis, ''), wzorzec, stanowiskopos, efektywizualne, ekrankliencki, ekrandotykowy, ekranpodstawowy,
+        kursorukryty, zakladkailosc, zakladkakod, zakladkarabat, odwroconeprzewijanie, wracajdolistydotykowej, widokdomyslny, wzorzecfaktura,
+        wzorzecparagon, wzorzecpai, wzorzeczwrot, wzorzecfsd, wzorzecfsu, pelenekran, szerokosc, wysokosc, domyslnakategoriafs,
+        domyslnakategoriapa, domyslnakategoriazw, domyslnakategoriafsd, NULL, domyslnakategoriapz, domyslnakategoriawz, domyslnakategoriamm,
+        domyslnakategoriaiw, domyslnakategoriaiww, domyslnakategoriapr, domyslnakasa, wyswtowaryzerowe, przenostekstfiltra, domyslnyfiltrtowarowy);
+END $$;
+-- Workstations with what they point at; @tylkoWolne: only those with no open session.
+CREATE OR REPLACE FUNCTION stanowiska_lista(wzorzec boolean, tylkowolne boolean)
+RETURNS TABLE ("Id" int, "NazwaPOS" text, "SieciowaPOS" text, "DokumentDomyslny" int, "ZwalnianieStanowiskaPoSesji" boolean,
+    "ZwalnianieStanowiskaPoWylogowaniu" boolean, "WyswietlaczId" int, "WyswietlaczNazwa" text, "WagaId" int, "WagaNazwa" text,
+    "CzytnikRSId" int, "CzytnikRSNazwa" text, "DrukarkaFiskId" int, "SerwisDrukarkiFIsk" text, "DrukarkaFiskNazwaUrzadzenia" text,
+    "DrukarkaFiskNazwa" text, "WydrukNumeruSystemowego" boolean, "DodatkowaLinia1" text, "DodatkowaLinia2" text, "TypLinii1" int,
+    "TypLinii2" int, "DrukujRabaty" boolean, "StawkaOplatyRecyklingowej" text, "DrukarkaTekstowaId" int, "DrukarkaTekstowaNazwa" text,
+    "WzorzecFaktura" int, "WzorzecFakturaNazwa" text, "WzorzecParagon" int, "WzorzecParagonNazwa" text, "WzorzecParagonImienny" int,
+    "WzorzecParagonImiennyNazwa" text, "WzorzecZwrot" int, "WzorzecZwrotNazwa" text, "WzorzecFSD" int, "WzorzecFSDNazwa" text,
+    "WzorzecFSU" int, "WzorzecFSUNazwa" text, "EfektyWizualne" boolean, "PelenEkran" boolean, "szerokosc" int, "wysokosc" int,
+    "stanowiskopos" boolean, "EkranKliencki" boolean, "Wzorzec" boolean, "Opis" text, "EkranDotykowy" boolean, "EkranPodstawowy" int,
+    "KursorUkryty" boolean, "ZakladkaIloscWidoczna" boolean, "ZakladkaKodWidoczna" boolean, "ZakladkaRabatWidoczna" boolean,
+    "OdwroconePrzewijanie" boolean, "WracajDoListyDotykowej" int, "WidokDomyslny" int, "DomyslnaKategoriaFS" int, "DomyslnaKategoriaPA" int,
+    "DomyslnaKategoriaZW" int, "DomyslnaKategoriaFSD" int, "DomyslnaKategoriaFSU" int, "DomyslnaKategoriaPZ" int, "DomyslnaKategoriaWZ" int,
+    "DomyslnaKategoriaMM" int, "DomyslnaKategoriaIW" int, "DomyslnaKategoriaIWW" int, "DomyslnaKategoriaPR" int, "IdKasy" int,
+    "NazwaKasy" text, "SymbolKasy" text, "OpisKasy" text, "WyswTowaryZerowe" boolean, "PrzenosTekstFiltra" int, "FiltrId" int,
+    "FiltrNazwa" text) LANGUAGE sql AS $$
+    SELECT s.pos_id, s.pos_nazwa, s.pos_nazwasieciowa, s.pos_dokdomyslny, s.pos_zwalnianieposesji, s.pos_zwalnianiepowylogowaniu,
+           w.id, w.nazwa, g.idwagi, g.nazwa, r.idwagi, r.nazwa, f.iddrukarki, f.adresserwisu, f.nazwaurzadzenia,
+           coalesce(f.nazwakonfiguracjifiskalnej, ''), f.numersystemowy, f.linia1, f.linia2, f.typlinii1, f.typlinii2, f.drukujrabaty,
+           f.stawkaoplatyrecyklingowej, t.id, t.nazwa, s.pos_wzorzecfaktura, w1.nazwa, s.pos_wzorzecparagon, w2.nazwa,
+           s.pos_wzorzecparagonimienny, w3.nazwa, s.pos_wzorzeczwrot, w4.nazwa, s.pos_wzorzecfsd, w5.nazwa, s.pos_wzorzecfsu, w6.nazwa,
+           s.pos_efektywizualne, s.pos_pelenekran, s.pos_szerokosc, s.pos_wysokosc, s.pos_stanowiskopos, s.pos_ekrankliencki, s.pos_wzorzec,
+           s.pos_opis, s.pos_ekrandotykowy, s.pos_ekranpodstawowy, s.pos_kursorukryty, s.pos_zakladkailoscwidoczna, s.pos_zakladkakodwidoczna,
+           s.pos_zakladkarabatwidoczna, s.pos_odwroconeprzewijanie, s.pos_wracajdolistydotykowej, s.pos_widokdomyslny, s.pos_kategoriafs,
+           s.pos_kategoriapa, s.pos_kategoriazw, s.pos_kategoriafsd, s.pos_kategoriafsu, s.pos_kategoriapz, s.pos_kategoriawz,
+           s.pos_kategoriamm, s.pos_kategoriaiw, s.pos_kategoriaiww, s.pos_kategoriapr, k.ks_id, k.ks_nazwa, k.ks_symbol, k.ks_opis,
+           s.pos_wyswtowaryzerowe, s.pos_przenostekstfiltra, x.filtrid, x.nazwa
+    FROM pdm_stanowiska s
+    LEFT JOIN wyswietlacze w ON w.id = s.pos_wyswietlaczid
+    LEFT JOIN wagi g ON g.idwagi = s.pos_wagaid
+    LEFT JOIN wagi r ON r.idwagi = s.pos_czytnikrsid
+    LEFT JOIN drukarki_fiskalne f ON f.iddrukarki = s.pos_drukarkafiskid
+    LEFT JOIN drukarki_tekstowe t ON t.id = s.pos_drukarkatekstowaid
+    LEFT JOIN wzorce_tekstowe w1 ON w1.id = s.pos_wzorzecfaktura
+    LEFT JOIN wzorce_tekstowe w2 ON w2.id = s.pos_wzorzecparagon
+    LEFT JOIN wzorce_tekstowe w3 ON w3.id = s.pos_wzorzecparagonimienny
+    LEFT JOIN wzorce_tekstowe w4 ON w4.id = s.pos_wzorzeczwrot
+    LEFT JOIN wzorce_tekstowe w5 ON w5.id = s.pos_wzorzecfsd
+    LEFT JOIN wzorce_tekstowe w6 ON w6.id = s.pos_wzorzecfsu
+    LEFT JOIN pdm_kasy k ON k.ks_id = s.pos_kasaid
+    LEFT JOIN filtry_towarow x ON x.filtrid = s.pos_filtrid
+    WHERE (stanowiska_lista.wzorzec IS NULL OR s.pos_wzorzec = stanowiska_lista.wzorzec)
+      AND (NOT tylkowolne OR NOT EXISTS (SELECT 1 FROM sesje z WHERE z.stanowisko = s.pos_id::text AND z.zamkniecie IS NULL))
+    ORDER BY s.pos_id
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'stanowiskalista', 'SELECT * FROM stanowiska_lista(@wzorzec, false)', 1),
+('Forest', 'stanowiskalistabezsesji', 'SELECT * FROM stanowiska_lista(NULL, true)', 1),
+('Forest', 'poprawstanowisko', 'poprawstanowisko', 2)
 ON CONFLICT DO NOTHING;
