@@ -1129,3 +1129,142 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'stanowiskalistabezsesji', 'SELECT * FROM stanowiska_lista(NULL, true)', 1),
 ('Forest', 'poprawstanowisko', 'poprawstanowisko', 2)
 ON CONFLICT DO NOTHING;
+
+-- Warehouse documents (DokumentMagazynowyEnum: 0 MM, 1 PZ, 2 MM return, 3 WZ return, 4/5 stock-taking,
+-- 6/7 PZ, 8 PW auto, 9 internal re-sort, 11 PW, 12 RW, 13 WZ, 35 PZ return) with their receipt and
+-- issue numbers, and their lines. dm_Status (DokumentMagazynowy.SyncStatusEnum) 0: to approve.
+-- Numbering of the sales (magazynowy false, dok_Typ) and warehouse documents: the next number, an extension.
+CREATE TABLE IF NOT EXISTS numeracje (
+    magazynowy boolean NOT NULL, typ int NOT NULL, nazwa text NOT NULL, symbol text NOT NULL, nowynumer int,
+    rozszerzenie text NOT NULL DEFAULT '', lamaneprzezmagazyn boolean NOT NULL DEFAULT false, lamaneprzezmiesiac boolean NOT NULL DEFAULT false,
+    PRIMARY KEY (magazynowy, typ)
+);
+INSERT INTO numeracje (magazynowy, typ, nazwa, symbol) VALUES
+(false, 1, 'Paragon', 'PA'), (false, 2, 'Zwrot', 'ZW'), (false, 3, 'Faktura', 'FS'), (false, 4, 'Korekta', 'KFS'),
+(false, 5, 'Faktura VAT detaliczna', 'FSD'), (false, 6, 'Faktura uproszczona', 'FSU'),
+(true, 0, 'Przesunięcie międzymagazynowe', 'MM'), (true, 1, 'Przyjęcie zewnętrzne', 'PZ'), (true, 2, 'Zwrot przesunięcia', 'ZMM'),
+(true, 3, 'Zwrot wydania', 'ZWZ'), (true, 4, 'Inwentaryzacja częściowa', 'IW'), (true, 5, 'Inwentaryzacja', 'IW'),
+(true, 6, 'Przyjęcie zewnętrzne', 'PZ'), (true, 7, 'Przyjęcie zewnętrzne', 'PZ'), (true, 8, 'Przychód wewnętrzny', 'PW'),
+(true, 9, 'Przesort', 'PR'), (true, 11, 'Przychód wewnętrzny', 'PW'), (true, 12, 'Rozchód wewnętrzny', 'RW'),
+(true, 13, 'Wydanie zewnętrzne', 'WZ'), (true, 35, 'Zwrot przyjęcia', 'ZPZ')
+ON CONFLICT DO NOTHING;
+CREATE TABLE IF NOT EXISTS dok_magazynowe (
+    dm_id serial PRIMARY KEY, dm_typ int NOT NULL, dm_kategoriaid int, dm_idzewnprzychod int, dm_idzewnrozchod int,
+    dm_nrprzychod int, dm_numerprzychod text, dm_nrrozchod int, dm_numerrozchod text, dm_datautworzenia timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    dm_datazatwierdzenia timestamp, dm_status int NOT NULL DEFAULT 0, dm_syncinfo text, dm_utworzyl text, dm_zatwierdzilid int REFERENCES pdm_uzytkownicy,
+    dm_magazynsklep int REFERENCES mag__magazyny, dm_magazynzrodlowydocelowy int REFERENCES mag__magazyny, dm_wlasny boolean NOT NULL DEFAULT true,
+    dm_dostawcaid int REFERENCES pdm__podmioty, dm_uwagi text, dm_pracownikid int REFERENCES pdm_uzytkownicy
+);
+CREATE TABLE IF NOT EXISTS dok_magazynowe_pozycje (
+    dmp_id serial PRIMARY KEY, dmp_dokumentid int NOT NULL REFERENCES dok_magazynowe ON DELETE CASCADE, dmp_towarid int NOT NULL REFERENCES twr__towary,
+    dmp_iloscspodziewana numeric(18, 4) NOT NULL, dmp_iloscfaktyczna numeric(18, 4), dmp_jednostka text, dmp_uwagi text,
+    dmp_modyfikujestany boolean NOT NULL DEFAULT true
+);
+-- The next number of a warehouse document type in the year, on its receipt (przychod) or issue side.
+CREATE OR REPLACE FUNCTION nastepny_numer_mag(typ int, przychod boolean, OUT nr int, OUT numer text) LANGUAGE sql AS $$
+    SELECT greatest(coalesce(max(CASE WHEN przychod THEN d.dm_nrprzychod ELSE d.dm_nrrozchod END), 0) + 1, coalesce(n.nowynumer, 1)),
+           NULL::text
+    FROM numeracje n LEFT JOIN dok_magazynowe d ON d.dm_typ = n.typ AND year(d.dm_datautworzenia) = year(LOCALTIMESTAMP)
+    WHERE n.magazynowy AND n.typ = nastepny_numer_mag.typ GROUP BY n.nowynumer
+$$;
+CREATE OR REPLACE FUNCTION numeruj_dok_mag(id int, czynrprzychod boolean, czynrrozchod boolean) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok_magazynowe d SET
+        dm_nrprzychod = CASE WHEN czynrprzychod THEN coalesce(d.dm_nrprzychod, (SELECT nr FROM nastepny_numer_mag(d.dm_typ, true))) END,
+        dm_nrrozchod = CASE WHEN czynrrozchod THEN coalesce(d.dm_nrrozchod, (SELECT nr FROM nastepny_numer_mag(d.dm_typ, false))) END
+    WHERE d.dm_id = numeruj_dok_mag.id;
+    UPDATE dok_magazynowe d SET
+        dm_numerprzychod = CASE WHEN d.dm_nrprzychod IS NOT NULL THEN n.symbol || ' ' || d.dm_nrprzychod || '/' || year(d.dm_datautworzenia) || n.rozszerzenie END,
+        dm_numerrozchod = CASE WHEN d.dm_nrrozchod IS NOT NULL THEN n.symbol || '-R ' || d.dm_nrrozchod || '/' || year(d.dm_datautworzenia) || n.rozszerzenie END
+    FROM numeracje n WHERE n.magazynowy AND n.typ = d.dm_typ AND d.dm_id = numeruj_dok_mag.id;
+$$;
+CREATE OR REPLACE FUNCTION nowydokmag(typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
+    nrprzychod int DEFAULT NULL, nrrozprzychod text DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL,
+    status int DEFAULT 0, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
+    magazynsklep int DEFAULT NULL, wlasny boolean DEFAULT true, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, pracownikid int DEFAULT NULL,
+    czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false, idkhzgt boolean DEFAULT false,
+    OUT id int, OUT numerprzychod text, OUT numerrozchod text, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO dok_magazynowe (dm_typ, dm_kategoriaid, dm_idzewnprzychod, dm_idzewnrozchod, dm_nrprzychod, dm_datautworzenia, dm_datazatwierdzenia,
+        dm_status, dm_utworzyl, dm_zatwierdzilid, dm_magazynzrodlowydocelowy, dm_magazynsklep, dm_wlasny, dm_dostawcaid, dm_uwagi, dm_pracownikid)
+    VALUES (typ, idkategorii, idzewnetrzneprzychod, idzewnetrznerozchod, nrprzychod, coalesce(datautworzenia, LOCALTIMESTAMP), datazatwierdzenia,
+        coalesce(status, 0), utworzyl, zatwierdzil, magazynzrodlowydocelowy, magazynsklep, coalesce(wlasny, true), dostawcaid, uwagi, pracownikid)
+    RETURNING dm_id INTO id;
+    PERFORM numeruj_dok_mag(id, coalesce(czynrprzychod, true), coalesce(czynrrozchod, false));
+    SELECT d.dm_numerprzychod, d.dm_numerrozchod, d.dm_dostawcaid INTO numerprzychod, numerrozchod, iddostawcaforest FROM dok_magazynowe d WHERE d.dm_id = id;
+END $$;
+CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL,
+    idzewnetrznerozchod int DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL, status int DEFAULT 0,
+    utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL, magazynsklep int DEFAULT NULL,
+    wlasny boolean DEFAULT true, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, pracownikid int DEFAULT NULL,
+    czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false, OUT numerprzychod text, OUT numerrozchod text) LANGUAGE plpgsql AS $$
+BEGIN
+    UPDATE dok_magazynowe d SET dm_typ = poprawmag.typ, dm_kategoriaid = idkategorii, dm_idzewnprzychod = idzewnetrzneprzychod,
+        dm_idzewnrozchod = idzewnetrznerozchod, dm_datautworzenia = coalesce(datautworzenia, d.dm_datautworzenia), dm_datazatwierdzenia = datazatwierdzenia,
+        dm_status = coalesce(poprawmag.status, 0), dm_utworzyl = utworzyl, dm_zatwierdzilid = zatwierdzil,
+        dm_magazynzrodlowydocelowy = magazynzrodlowydocelowy, dm_magazynsklep = magazynsklep, dm_wlasny = coalesce(wlasny, true),
+        dm_dostawcaid = dostawcaid, dm_uwagi = uwagi, dm_pracownikid = coalesce(pracownikid, d.dm_pracownikid)
+    WHERE d.dm_id = poprawmag.id;
+    DELETE FROM dok_magazynowe_pozycje WHERE dmp_dokumentid = poprawmag.id;
+    PERFORM numeruj_dok_mag(id, coalesce(czynrprzychod, true), coalesce(czynrrozchod, false));
+    SELECT d.dm_numerprzychod, d.dm_numerrozchod INTO numerprzychod, numerrozchod FROM dok_magazynowe d WHERE d.dm_id = poprawmag.id;
+END $$;
+-- A line; @modyfikujStanyMagazynowe (whether it moves the stock when synchronised) is kept with it.
+CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int, towarid int, iloscspodziewana numeric, iloscfaktyczna numeric DEFAULT NULL,
+    jednostkamiary text DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT true, OUT pozycjaid int) LANGUAGE sql AS $$
+    INSERT INTO dok_magazynowe_pozycje (dmp_dokumentid, dmp_towarid, dmp_iloscspodziewana, dmp_iloscfaktyczna, dmp_jednostka, dmp_uwagi, dmp_modyfikujestany)
+    VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi, coalesce(modyfikujstanymagazynowe, true))
+    RETURNING dmp_id
+$$;
+-- Rows @wierszPoczatkowy..@wierszKoncowy (from 1) when given; @tylkoNowe: only those to approve.
+CREATE OR REPLACE FUNCTION dokumentyfiltrowanemag(typ int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL,
+    status int DEFAULT NULL, kategoria int DEFAULT NULL, wierszpoczatkowy int DEFAULT NULL, wierszkoncowy int DEFAULT NULL, tylkonowe boolean DEFAULT false)
+RETURNS TABLE ("Id" int, "KategoriaId" int, "KategoriaNazwa" text, "IdZewnetrznePrzychod" int, "IdZewnetrzneRozchod" int, "NumerPrzychod" text,
+    "NumerRozchod" text, "NrPrzychod" int, "NrRozchod" int, "PracownikId" int, "Rozszerzenie" text, "Typ" int, "DataUtworzenia" timestamp,
+    "DataZatwierdzenia" timestamp, "Status" int, "SyncInfo" text, "Utworzyl" text, "ZatwierdzilId" int, "ZatwierdzilImie" text,
+    "ZatwierdzilNazwisko" text, "MagazynZrodlowyDocelowyId" int, "MagazynZrodlowyDocelowySymbol" text, "MagazynZrodlowyDocelowyNazwa" text,
+    "MagazynSklepId" int, "MagazynSklepSymbol" text, "MagazynSklepNazwa" text, "Wlasny" boolean, "DostawcaId" int, "DostawcaNazwa" text,
+    "DostawcaAkronim" text, "DostawcaNIP" text, "Uwagi" text) LANGUAGE sql AS $$
+    SELECT d.dm_id, d.dm_kategoriaid, k.nazwa, d.dm_idzewnprzychod, d.dm_idzewnrozchod, d.dm_numerprzychod, d.dm_numerrozchod, d.dm_nrprzychod,
+           d.dm_nrrozchod, d.dm_pracownikid, n.rozszerzenie, d.dm_typ, d.dm_datautworzenia, d.dm_datazatwierdzenia, d.dm_status, d.dm_syncinfo,
+           d.dm_utworzyl, z.uzt_id, z.uzt_imie, z.uzt_nazwisko, mz.mag_id, mz.mag_symbol, mz.mag_nazwa, ms.mag_id, ms.mag_symbol, ms.mag_nazwa,
+           d.dm_wlasny, p.pdm_id, p.pdm_nazwa, p.pdm_akronim, p.pdm_nip, d.dm_uwagi
+    FROM dok_magazynowe d
+    LEFT JOIN kategorie_dokumentow k ON k.id = d.dm_kategoriaid
+    LEFT JOIN numeracje n ON n.magazynowy AND n.typ = d.dm_typ
+    LEFT JOIN pdm_uzytkownicy z ON z.uzt_id = d.dm_zatwierdzilid
+    LEFT JOIN mag__magazyny mz ON mz.mag_id = d.dm_magazynzrodlowydocelowy
+    LEFT JOIN mag__magazyny ms ON ms.mag_id = d.dm_magazynsklep
+    LEFT JOIN pdm__podmioty p ON p.pdm_id = d.dm_dostawcaid
+    WHERE (NOT coalesce(tylkonowe, false) OR d.dm_status = 0) AND (dokumentyfiltrowanemag.typ IS NULL OR d.dm_typ = dokumentyfiltrowanemag.typ)
+      AND (dataod IS NULL OR d.dm_datautworzenia >= dataod) AND (datado IS NULL OR d.dm_datautworzenia <= datado)
+      AND (dokumentyfiltrowanemag.status IS NULL OR d.dm_status = dokumentyfiltrowanemag.status)
+      AND (kategoria IS NULL OR d.dm_kategoriaid = kategoria)
+    ORDER BY d.dm_datautworzenia, d.dm_id
+    OFFSET greatest(coalesce(wierszpoczatkowy, 1) - 1, 0) LIMIT CASE WHEN wierszkoncowy IS NULL THEN NULL ELSE wierszkoncowy - greatest(coalesce(wierszpoczatkowy, 1), 1) + 1 END
+$$;
+CREATE OR REPLACE FUNCTION zmiennumeracje(magazynowy boolean, typdok int, rozszerzenie text, nowynr int) RETURNS void LANGUAGE sql AS $$
+    UPDATE numeracje n SET rozszerzenie = coalesce(zmiennumeracje.rozszerzenie, ''), nowynumer = coalesce(nowynr, n.nowynumer)
+    WHERE n.magazynowy = zmiennumeracje.magazynowy AND n.typ = typdok;
+$$;
+CREATE OR REPLACE FUNCTION zmiennumeracjedoksprzedazy(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    SELECT zmiennumeracje(false, typdok, rozszerzenie, nowynr) $$;
+CREATE OR REPLACE FUNCTION zmiennumeracjedokmagazynowych(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    SELECT zmiennumeracje(true, typdok, rozszerzenie, nowynr) $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'nowydokmag', 'nowydokmag', 2),
+('Forest', 'poprawmag', 'poprawmag', 2),
+('Forest', 'dodajpozycjedokmag', 'dodajpozycjedokmag', 2),
+('Forest', 'usundokumentmag', 'DELETE FROM dok_magazynowe WHERE dm_id = @id', 1),
+('Forest', 'dokumentyfiltrowanemag', 'dokumentyfiltrowanemag', 2),
+('Forest', 'danedokmag', 'SELECT * FROM dokumentyfiltrowanemag()', 1),
+('Forest', 'danedokmag_nowe', 'SELECT * FROM dokumentyfiltrowanemag(tylkonowe => true)', 1),
+('Forest', 'danepozycjidokmag',
+ 'SELECT p.dmp_Id AS Id, t.twr_Id AS TowarId, t.twr_Nazwa AS NazwaTowaru, t.twr_Symbol AS symbolTowaru, t.twr_GrupaId AS GrupaId, g.nazwa AS Grupa, coalesce(p.dmp_Jednostka, t.twr_Jednostka) AS JednostkaMiary, t.twr_Kod AS Kod, t.twr_Typ AS Typ, p.dmp_IloscSpodziewana AS IloscSpodziewana, p.dmp_IloscFaktyczna AS IloscFaktyczna, p.dmp_Uwagi AS Uwagi FROM dok_magazynowe_pozycje p JOIN twr__Towary t ON t.twr_Id = p.dmp_TowarId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId WHERE p.dmp_DokumentId = @dokId ORDER BY p.dmp_Id', 1),
+('Forest', 'numeracjedoksprzedazy',
+ 'SELECT n.typ AS Typ, n.nazwa AS Nazwa, greatest(coalesce(n.nowynumer, 1), coalesce((SELECT max(d.dok_Nr) + 1 FROM dok__Dokumenty d WHERE d.dok_Typ = n.typ AND YEAR(d.dok_DataWyst) = YEAR(LOCALTIMESTAMP)), 1)) AS NowyNumer, n.rozszerzenie AS Rozszerzenie, n.lamaneprzezmagazyn AS LamanePrzezMagazyn, n.lamaneprzezmiesiac AS LamanePrzezMiesiac FROM numeracje n WHERE NOT n.magazynowy ORDER BY n.typ', 1),
+('Forest', 'numeracjedokmagazynowych',
+ 'SELECT n.typ AS Typ, n.nazwa AS Nazwa, (SELECT x.nr FROM nastepny_numer_mag(n.typ, true) x) AS NowyNumer, n.rozszerzenie AS Rozszerzenie, n.lamaneprzezmagazyn AS LamanePrzezMagazyn, n.lamaneprzezmiesiac AS LamanePrzezMiesiac FROM numeracje n WHERE n.magazynowy ORDER BY n.typ', 1),
+('Forest', 'zmiennumeracjedoksprzedazy', 'zmiennumeracjedoksprzedazy', 2),
+('Forest', 'zmiennumeracjedokmagazynowych', 'zmiennumeracjedokmagazynowych', 2)
+ON CONFLICT DO NOTHING;
