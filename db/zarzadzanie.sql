@@ -1268,3 +1268,132 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'zmiennumeracjedoksprzedazy', 'zmiennumeracjedoksprzedazy', 2),
 ('Forest', 'zmiennumeracjedokmagazynowych', 'zmiennumeracjedokmagazynowych', 2)
 ON CONFLICT DO NOTHING;
+
+-- The till's categories and goods filters defined by a query (its type and parameter; a filter's
+-- parameter is its name pattern); search modes also of documents.
+ALTER TABLE kategorie ALTER COLUMN dzial_id DROP NOT NULL;
+ALTER TABLE kategorie ADD COLUMN IF NOT EXISTS typzapytania int NOT NULL DEFAULT 0;
+ALTER TABLE kategorie ADD COLUMN IF NOT EXISTS paramzapytania text;
+ALTER TABLE filtry_towarow ADD COLUMN IF NOT EXISTS typzapytania int NOT NULL DEFAULT 0;
+ALTER TABLE tryby_wyszukiwania DROP CONSTRAINT IF EXISTS tryby_wyszukiwania_rodzaj_check;
+ALTER TABLE tryby_wyszukiwania ADD CONSTRAINT tryby_wyszukiwania_rodzaj_check CHECK (rodzaj IN ('towary', 'podmioty', 'dokumenty', 'dokumentymag'));
+CREATE OR REPLACE FUNCTION nowakategoria(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
+    VALUES (nazwa, coalesce(typzapytania, 0), paramzapytania, zdjecie, dzialid, coalesce(napasku, true), coalesce(priorytetkategorii, 0), coalesce(domyslna, 0))
+    RETURNING kategorie.id
+$$;
+CREATE OR REPLACE FUNCTION zmienkategorie(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    UPDATE kategorie k SET nazwa = zmienkategorie.nazwa, typzapytania = coalesce(zmienkategorie.typzapytania, 0),
+        paramzapytania = zmienkategorie.paramzapytania, zdjecie = zmienkategorie.zdjecie, dzial_id = coalesce(dzialid, k.dzial_id),
+        widocznanapasku = coalesce(napasku, true), priorytet = coalesce(priorytetkategorii, 0), domyslne = coalesce(domyslna, 0)
+    WHERE k.id = zmienkategorie.id;
+$$;
+CREATE OR REPLACE FUNCTION usunkategorie(kategoriaid int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM kategorie_towary WHERE kategoria_id = kategoriaid;
+    DELETE FROM kategorie WHERE id = kategoriaid;
+$$;
+CREATE OR REPLACE FUNCTION nowyfiltr(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL, OUT id int)
+LANGUAGE sql AS $$
+    INSERT INTO filtry_towarow (nazwa, typzapytania, wzorzec, zdjecie) VALUES (nazwa, coalesce(typzapytania, 0), coalesce(paramzapytania, ''), zdjecie)
+    RETURNING filtrid
+$$;
+CREATE OR REPLACE FUNCTION zmienfiltr(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE filtry_towarow SET nazwa = zmienfiltr.nazwa, typzapytania = coalesce(zmienfiltr.typzapytania, 0), wzorzec = coalesce(paramzapytania, ''),
+        zdjecie = zmienfiltr.zdjecie WHERE filtrid = zmienfiltr.id;
+$$;
+
+-- Management settings: the start wizard, the warning date, archiving, the stock-taking device's programs.
+CREATE TABLE IF NOT EXISTS ustawienia_zarzadzania (
+    id int PRIMARY KEY, wizardpokazany boolean NOT NULL DEFAULT false, kreatorwykonany int NOT NULL DEFAULT 0, terminostrzezenia timestamp
+);
+INSERT INTO ustawienia_zarzadzania (id) VALUES (1) ON CONFLICT DO NOTHING;
+CREATE TABLE IF NOT EXISTS parametry_archiwizacji (
+    id int PRIMARY KEY CHECK (id = 1), automatyczna int NOT NULL DEFAULT 0, lokalizacjaplikukopii text NOT NULL DEFAULT '',
+    lokalizacjarobocza text NOT NULL DEFAULT '', nazwaarchiwum text NOT NULL DEFAULT '', kompresja boolean NOT NULL DEFAULT true,
+    nadpisywanie boolean NOT NULL DEFAULT false, pokazujokno boolean NOT NULL DEFAULT true, sposobnazwa int NOT NULL DEFAULT 0,
+    datagodzina boolean NOT NULL DEFAULT true, zabezpieczhaslem boolean NOT NULL DEFAULT false, hasloarchiwum text NOT NULL DEFAULT ''
+);
+INSERT INTO parametry_archiwizacji (id) VALUES (1) ON CONFLICT DO NOTHING;
+CREATE TABLE IF NOT EXISTS ustawienia_inwentaryzatora (
+    id int PRIMARY KEY CHECK (id = 1), eksportaplikacja text NOT NULL DEFAULT '', eksportparametr text NOT NULL DEFAULT '',
+    importaplikacja text NOT NULL DEFAULT '', importparametr text NOT NULL DEFAULT ''
+);
+INSERT INTO ustawienia_inwentaryzatora (id) VALUES (1) ON CONFLICT DO NOTHING;
+CREATE OR REPLACE FUNCTION zmienterminostrzezenia(id int, data timestamp, kreatorwykonany int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ustawienia_zarzadzania (id, terminostrzezenia, kreatorwykonany) VALUES (id, data, coalesce(kreatorwykonany, 0))
+    ON CONFLICT (id) DO UPDATE SET terminostrzezenia = EXCLUDED.terminostrzezenia, kreatorwykonany = EXCLUDED.kreatorwykonany;
+$$;
+CREATE OR REPLACE FUNCTION aktualizujparametryarchiwizacji(automatyczna int DEFAULT 0, lokalizacjaplikukopii text DEFAULT '',
+    lokalizacjarobocza text DEFAULT '', nazwaarchiwum text DEFAULT '', kompresja boolean DEFAULT true, nadpisywanie boolean DEFAULT false,
+    pokazujokno boolean DEFAULT true, sposobnazwa int DEFAULT 0, datagodzina boolean DEFAULT true, zabezpieczhaslem boolean DEFAULT false,
+    hasloarchiwum text DEFAULT '') RETURNS void LANGUAGE sql AS $$
+    UPDATE parametry_archiwizacji p SET automatyczna = coalesce(aktualizujparametryarchiwizacji.automatyczna, 0),
+        lokalizacjaplikukopii = coalesce(aktualizujparametryarchiwizacji.lokalizacjaplikukopii, ''),
+        lokalizacjarobocza = coalesce(aktualizujparametryarchiwizacji.lokalizacjarobocza, ''),
+        nazwaarchiwum = coalesce(aktualizujparametryarchiwizacji.nazwaarchiwum, ''), kompresja = coalesce(aktualizujparametryarchiwizacji.kompresja, true),
+        nadpisywanie = coalesce(aktualizujparametryarchiwizacji.nadpisywanie, false), pokazujokno = coalesce(aktualizujparametryarchiwizacji.pokazujokno, true),
+        sposobnazwa = coalesce(aktualizujparametryarchiwizacji.sposobnazwa, 0), datagodzina = coalesce(aktualizujparametryarchiwizacji.datagodzina, true),
+        zabezpieczhaslem = coalesce(aktualizujparametryarchiwizacji.zabezpieczhaslem, false),
+        hasloarchiwum = coalesce(aktualizujparametryarchiwizacji.hasloarchiwum, '')
+    WHERE p.id = 1;
+$$;
+CREATE OR REPLACE FUNCTION poprawustawieniainwentaryzatora(eksportaplikacja text DEFAULT '', eksportparametr text DEFAULT '',
+    importaplikacja text DEFAULT '', importparametr text DEFAULT '') RETURNS void LANGUAGE sql AS $$
+    UPDATE ustawienia_inwentaryzatora u SET eksportaplikacja = coalesce(poprawustawieniainwentaryzatora.eksportaplikacja, ''),
+        eksportparametr = coalesce(poprawustawieniainwentaryzatora.eksportparametr, ''),
+        importaplikacja = coalesce(poprawustawieniainwentaryzatora.importaplikacja, ''),
+        importparametr = coalesce(poprawustawieniainwentaryzatora.importparametr, '')
+    WHERE u.id = 1;
+$$;
+CREATE OR REPLACE FUNCTION zmienustawieniakodowkreskowych(prefiksklienta text DEFAULT NULL, sufiksklienta text DEFAULT NULL,
+    prefiksuzytkownika text DEFAULT NULL, sufiksuzytkownika text DEFAULT NULL, prefikstowaru text DEFAULT NULL, sufikstowaru text DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE fst_parametry SET prm_prefiksklienta = coalesce(prefiksklienta, ''), prm_sufiksklienta = coalesce(sufiksklienta, ''),
+        prm_prefiksuzytkownika = coalesce(prefiksuzytkownika, ''), prm_sufiksuzytkownika = coalesce(sufiksuzytkownika, ''),
+        prm_prefikstowaru = coalesce(prefikstowaru, ''), prm_sufikstowaru = coalesce(sufikstowaru, '')
+    WHERE prm_id = 1;
+$$;
+-- The boss (the first user) gets a login and password.
+CREATE OR REPLACE FUNCTION zmienuzytkownikadomyslnego(login text, haslo text) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    UPDATE pdm_uzytkownicy SET uzt_login = login, uzt_haslo = coalesce(haslo, '') WHERE uzt_id = (SELECT min(uzt_id) FROM pdm_uzytkownicy);
+    IF NOT FOUND THEN
+        INSERT INTO pdm_uzytkownicy (uzt_login, uzt_haslo) VALUES (login, coalesce(haslo, ''));
+    END IF;
+END $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'nowakategoria', 'nowakategoria', 2),
+('Forest', 'zmienkategorie', 'zmienkategorie', 2),
+('Forest', 'usunkategorie', 'usunkategorie', 2),
+('Forest', 'nowyfiltr', 'nowyfiltr', 2),
+('Forest', 'zmienfiltr', 'zmienfiltr', 2),
+('Forest', 'usunfiltr', 'DELETE FROM filtry_towarow WHERE filtrid = @filtrId', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwtowary', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''towary'' ORDER BY id', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwpodmioty', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''podmioty'' ORDER BY id', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwdokumenty', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''dokumenty'' ORDER BY id', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwdokumentymag', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''dokumentymag'' ORDER BY id', 1),
+('Forest', 'wizard', 'SELECT NOT wizardpokazany FROM ustawienia_zarzadzania WHERE id = 1', 1),
+('Forest', 'wizardpokazany', 'UPDATE ustawienia_zarzadzania SET wizardpokazany = true WHERE id = 1', 1),
+('Forest', 'czykreatorwykonany', 'SELECT kreatorwykonany FROM ustawienia_zarzadzania WHERE id = @id', 1),
+('Forest', 'kiedypokazacostrzezenie', 'SELECT terminostrzezenia FROM ustawienia_zarzadzania WHERE id = @id AND terminostrzezenia IS NOT NULL', 1),
+('Forest', 'zmienterminostrzezenia', 'zmienterminostrzezenia', 2),
+('Forest', 'demo', 'SELECT prm_Demo <> 0 FROM fst_Parametry WHERE prm_Id = 1', 1),
+-- The smallest screen height of the tills.
+('Forest', 'podajrozdzielczosc', 'SELECT min(pos_Wysokosc) AS minimum FROM pdm_Stanowiska WHERE pos_StanowiskoPOS', 1),
+-- A till's screen under 768 pixels high has no room for several documents at once.
+('Forest', 'przywrocmultidokumenty', 'UPDATE fst_Parametry SET prm_MultiDokumenty = false WHERE prm_Id = 1', 1),
+('Forest', 'zmienuzytkownikadomyslnego', 'zmienuzytkownikadomyslnego', 2),
+('Forest', 'parametryarchiwizacji',
+ 'SELECT automatyczna AS Automatyczna, lokalizacjaplikukopii AS LokalizacjaPlikuKopii, lokalizacjarobocza AS LokalizacjaRobocza, nazwaarchiwum AS NazwaArchiwum, kompresja AS Kompresja, nadpisywanie AS Nadpisywanie, pokazujokno AS PokazujOkno, sposobnazwa AS SposobNazwa, datagodzina AS DataGodzina, zabezpieczhaslem AS ZabezpieczenieHaslem, hasloarchiwum AS HasloArchiwum FROM parametry_archiwizacji WHERE id = 1', 1),
+('Forest', 'aktualizujparametryarchiwizacji', 'aktualizujparametryarchiwizacji', 2),
+('Forest', 'ustawieniainwentaryzatora',
+ 'SELECT eksportaplikacja AS EksportAplikacja, eksportparametr AS EksportParametr, importaplikacja AS ImportAplikacja, importparametr AS ImportParametr FROM ustawienia_inwentaryzatora WHERE id = 1', 1),
+('Forest', 'poprawustawieniainwentaryzatora', 'poprawustawieniainwentaryzatora', 2),
+('Forest', 'ustawieniakodowkreskowych',
+ 'SELECT nullif(prm_PrefiksKlienta, ''''), nullif(prm_SufiksKlienta, ''''), nullif(prm_PrefiksUzytkownika, ''''), nullif(prm_SufiksUzytkownika, ''''), nullif(prm_PrefiksTowaru, ''''), nullif(prm_SufiksTowaru, '''') FROM fst_Parametry WHERE prm_Id = 1', 1),
+('Forest', 'zmienustawieniakodowkreskowych', 'zmienustawieniakodowkreskowych', 2)
+ON CONFLICT DO NOTHING;
