@@ -1397,3 +1397,35 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
  'SELECT nullif(prm_PrefiksKlienta, ''''), nullif(prm_SufiksKlienta, ''''), nullif(prm_PrefiksUzytkownika, ''''), nullif(prm_SufiksUzytkownika, ''''), nullif(prm_PrefiksTowaru, ''''), nullif(prm_SufiksTowaru, '''') FROM fst_Parametry WHERE prm_Id = 1', 1),
 ('Forest', 'zmienustawieniakodowkreskowych', 'zmienustawieniakodowkreskowych', 2)
 ON CONFLICT DO NOTHING;
+
+-- Promotions taken over from the external system, their goods (or groups) and customers (or
+-- groups), "dowolna": any; they are switched off and on here.
+CREATE TABLE IF NOT EXISTS promocje (
+    id serial PRIMARY KEY, nazwa text NOT NULL, od timestamp, "do" timestamp, rabat numeric(18, 4) NOT NULL DEFAULT 0,
+    nieaktywna boolean NOT NULL DEFAULT false, cennik_id int REFERENCES cenniki, ograniczonaczasowo boolean NOT NULL DEFAULT false,
+    interwal int NOT NULL DEFAULT 0, calydzien boolean NOT NULL DEFAULT true, robocze boolean NOT NULL DEFAULT false, poczatekzcyklu timestamp,
+    coile int NOT NULL DEFAULT 0, dnitygodnia int NOT NULL DEFAULT 0, dzienmiesiaca int NOT NULL DEFAULT 0, definicjazlozona boolean NOT NULL DEFAULT false,
+    dzienporzadek int NOT NULL DEFAULT 0, dzienrodzaj int NOT NULL DEFAULT 0, miesiac int NOT NULL DEFAULT 0, rodzajpowtorzen int NOT NULL DEFAULT 0,
+    ilepowtorzen int NOT NULL DEFAULT 0, koniecpowtorzen timestamp
+);
+CREATE TABLE IF NOT EXISTS promocje_towary (promocja_id int NOT NULL REFERENCES promocje ON DELETE CASCADE, grupa boolean NOT NULL DEFAULT false,
+    dowolna boolean NOT NULL DEFAULT false, nazwa text);
+CREATE TABLE IF NOT EXISTS promocje_kontrahenci (promocja_id int NOT NULL REFERENCES promocje ON DELETE CASCADE, grupa boolean NOT NULL DEFAULT false,
+    dowolna boolean NOT NULL DEFAULT false, nazwa text);
+-- Warehouses whose stock a synchronisation task brings (syn_Synchro: the task).
+CREATE TABLE IF NOT EXISTS synchro_magazyny (
+    syn_synchro int NOT NULL REFERENCES harmonogramy ON DELETE CASCADE, syn_magazyn int NOT NULL REFERENCES mag__magazyny,
+    syn_czysynchro boolean NOT NULL DEFAULT true, PRIMARY KEY (syn_synchro, syn_magazyn)
+);
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'promocje',
+ 'SELECT p.id AS Id, p."do" AS "Do", p.od AS Od, p.nazwa AS Nazwa, p.rabat AS Rabat, p.nieaktywna AS Nieaktywna, c.nazwa AS CennikNazwa, p.ograniczonaczasowo AS OgraniczonaCzasowo, p.interwal AS Interwal, p.calydzien AS CalyDzien, p.robocze AS Robocze, p.poczatekzcyklu AS PoczatekZCyklu, p.coile AS CoIle, p.dnitygodnia AS DniTygodnia, p.dzienmiesiaca AS DzienMiesiaca, p.definicjazlozona AS DefinicjaZlozona, p.dzienporzadek AS DzienPorzadek, p.dzienrodzaj AS DzienRodzaj, p.miesiac AS Miesiac, p.rodzajpowtorzen AS RodzajPowtorzen, p.ilepowtorzen AS IlePowtorzen, p.koniecpowtorzen AS KoniecPowtorzen FROM promocje p LEFT JOIN cenniki c ON c.id = p.cennik_id ORDER BY p.id', 1),
+('Forest', 'pobierzpromocjetowary', 'SELECT dowolna, nazwa FROM promocje_towary WHERE promocja_id = @id AND grupa = @czyGrupa ORDER BY nazwa', 1),
+('Forest', 'pobierzpromocjekontrahenci', 'SELECT dowolna, nazwa FROM promocje_kontrahenci WHERE promocja_id = @id AND grupa = @czyGrupa ORDER BY nazwa', 1),
+('Forest', 'zaktualizujwszystkiepromocje', 'UPDATE promocje SET nieaktywna = @nieaktywna', 1),
+('Forest', 'zmienpriorytet', 'UPDATE promocje SET nieaktywna = @nieaktywnosc WHERE id = @id', 1),
+('Forest', 'wybierzsynchromagazynow', 'SELECT syn_Magazyn, syn_CzySynchro FROM synchro_magazyny WHERE syn_Synchro = @idSynchro ORDER BY syn_Magazyn', 1),
+('Forest', 'ustawmagazyny', 'INSERT INTO synchro_magazyny (syn_Synchro, syn_Magazyn, syn_CzySynchro) VALUES (@idSyn, @idMag, @Synchro) ON CONFLICT (syn_synchro, syn_magazyn) DO UPDATE SET syn_CzySynchro = EXCLUDED.syn_czysynchro', 1),
+('Forest', 'usunsynchromagazynow', 'DELETE FROM synchro_magazyny WHERE syn_Synchro = @idSyn', 1)
+ON CONFLICT DO NOTHING;
