@@ -1429,3 +1429,17 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'ustawmagazyny', 'INSERT INTO synchro_magazyny (syn_Synchro, syn_Magazyn, syn_CzySynchro) VALUES (@idSyn, @idMag, @Synchro) ON CONFLICT (syn_synchro, syn_magazyn) DO UPDATE SET syn_CzySynchro = EXCLUDED.syn_czysynchro', 1),
 ('Forest', 'usunsynchromagazynow', 'DELETE FROM synchro_magazyny WHERE syn_Synchro = @idSyn', 1)
 ON CONFLICT DO NOTHING;
+
+-- Internal receipts made automatically (PW auto, still to approve) whose goods wait for a re-sort.
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'pwautodoprzesortu',
+ 'SELECT d.dm_Id AS DokId, d.dm_NumerPrzychod AS Numer, d.dm_DataUtworzenia AS DataUtworzenia, t.twr_Id AS TowarId, t.twr_Nazwa AS TowarNazwa, t.twr_Symbol AS TowarSymbol, coalesce(p.dmp_Jednostka, t.twr_Jednostka) AS JednostkaMiary, t.twr_Stan AS Stan, coalesce(t.twr_StanZewn, 0) AS StanZewn, t.twr_OpakowanieId AS Opakowanie, coalesce(p.dmp_IloscFaktyczna, p.dmp_IloscSpodziewana) AS Ilosc FROM dok_magazynowe d JOIN dok_magazynowe_pozycje p ON p.dmp_DokumentId = d.dm_Id JOIN twr__Towary t ON t.twr_Id = p.dmp_TowarId WHERE d.dm_Typ = 8 AND d.dm_Status = 0 ORDER BY d.dm_Id, p.dmp_Id', 1)
+ON CONFLICT DO NOTHING;
+-- Whether an internal stock-take is due (set when the stock here and in the external system part).
+ALTER TABLE ustawienia_zarzadzania ADD COLUMN IF NOT EXISTS inwentaryzacjawewnetrzna boolean NOT NULL DEFAULT false;
+CREATE OR REPLACE FUNCTION inwentaryzacjawewnetrznakonieczna(OUT potrzebna boolean) LANGUAGE sql AS $$
+    SELECT coalesce((SELECT inwentaryzacjawewnetrzna FROM ustawienia_zarzadzania WHERE id = 1), false)
+$$;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'inwentaryzacjawewnetrznakonieczna', 'inwentaryzacjawewnetrznakonieczna', 2)
+ON CONFLICT DO NOTHING;
