@@ -578,7 +578,7 @@ CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, 
     zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
     INSERT INTO formy_platnosci (nazwa, skrot, typ, priorytet, opis, mozliwaplatnosc, waluta, nazwawaluty, kurs, mozliwareszta,
         bilansotwarciawidoczna, bilanszamknieciawidoczna, powiazana, bon, zdjecie, kredytforma, kredytdni)
-    SELECT nazwa, skrot, typ, coalesce(priorytet, 0), coalesce(opis, ''), coalesce(mozliwadlaplatnosci, true),
+    SELECT dodajformeplatnosci.nazwa, skrot, typ, coalesce(priorytet, 0), coalesce(opis, ''), coalesce(mozliwadlaplatnosci, true),
            coalesce(walutasymbol, prm.prm_walutaglowna), coalesce(w.nazwa, prm.prm_nazwawaluty), coalesce(w.kurs, 1),
            coalesce(mozliwadlareszty, false), coalesce(bowidoczna, true), coalesce(bzwidoczna, true), powiazana, coalesce(bon, 0), zdjecie,
            coalesce(kredytforma, 0), coalesce(kredytdni, 0)
@@ -787,7 +787,7 @@ ON CONFLICT DO NOTHING;
 -- Returnable packaging (goods of twr_Typ 2) on closed sales documents: issued (a positive quantity)
 -- or taken back (a negative one, as on a return); @typOperacji 1 issued only, 2 taken back only.
 CREATE OR REPLACE FUNCTION opakowania_pozycje(sesjaid int, typdokumentu int, datapocz timestamp, datakon timestamp, typoperacji int)
-RETURNS TABLE (iddokumentu int, typdokumentu int, numerdokumentu text, datawystawienia timestamp, idtowaru int, nazwa text,
+RETURNS TABLE (iddokumentu int, typdok int, numerdokumentu text, datawystawienia timestamp, idtowaru int, nazwa text,
                ilosc numeric, cenabrutto numeric, wartoscbrutto numeric, wydanie boolean) LANGUAGE sql STABLE AS $$
     SELECT d.dok_id, d.dok_typ, d.dok_nrpelny, d.dok_datawyst, t.twr_id, t.twr_nazwa, abs(p.poz_ilosc), p.poz_cenabrutto,
            abs(p.poz_wartoscbrutto), p.poz_ilosc > 0
@@ -801,7 +801,7 @@ CREATE OR REPLACE FUNCTION opakowaniazwrotnepozycje(sesjaid int DEFAULT NULL, ty
     datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
 RETURNS TABLE ("IdDokumentu" int, "TypDokumentu" int, "NumerDokumentu" text, "DataWystawienia" timestamp, "IdTowaru" int, "Nazwa" text,
                "Ilosc" numeric, "CenaBrutto" numeric, "WartoscBrutto" numeric, "WydaniePrzyjecie" text) LANGUAGE sql AS $$
-    SELECT o.iddokumentu, o.typdokumentu, o.numerdokumentu, o.datawystawienia, o.idtowaru, o.nazwa, o.ilosc, o.cenabrutto, o.wartoscbrutto,
+    SELECT o.iddokumentu, o.typdok, o.numerdokumentu, o.datawystawienia, o.idtowaru, o.nazwa, o.ilosc, o.cenabrutto, o.wartoscbrutto,
            CASE WHEN o.wydanie THEN 'Wydanie' ELSE 'Przyjęcie' END
     FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o ORDER BY o.datawystawienia, o.iddokumentu
 $$;
@@ -810,10 +810,10 @@ CREATE OR REPLACE FUNCTION opakowaniazwrotnenadokumentach(sesjaid int DEFAULT NU
     datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
 RETURNS TABLE ("TypDokumentu" int, "IloscPrzyjetych" numeric, "IloscWydanych" numeric, "WartoscBruttoPrzyjetych" numeric, "WartoscBruttoWydanych" numeric)
 LANGUAGE sql AS $$
-    SELECT o.typdokumentu, coalesce(sum(o.ilosc) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.ilosc) FILTER (WHERE o.wydanie), 0),
+    SELECT o.typdok, coalesce(sum(o.ilosc) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.ilosc) FILTER (WHERE o.wydanie), 0),
            coalesce(sum(o.wartoscbrutto) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.wartoscbrutto) FILTER (WHERE o.wydanie), 0)
     FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o
-    GROUP BY ROLLUP (o.typdokumentu) ORDER BY o.typdokumentu NULLS LAST
+    GROUP BY ROLLUP (o.typdok) ORDER BY o.typdok NULLS LAST
 $$;
 CREATE OR REPLACE FUNCTION opakowaniazwrotnetowary(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
     datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
@@ -1435,7 +1435,7 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'pwautodoprzesortu',
  'SELECT d.dm_Id AS DokId, d.dm_NumerPrzychod AS Numer, d.dm_DataUtworzenia AS DataUtworzenia, t.twr_Id AS TowarId, t.twr_Nazwa AS TowarNazwa, t.twr_Symbol AS TowarSymbol, coalesce(p.dmp_Jednostka, t.twr_Jednostka) AS JednostkaMiary, t.twr_Stan AS Stan, coalesce(t.twr_StanZewn, 0) AS StanZewn, t.twr_OpakowanieId AS Opakowanie, coalesce(p.dmp_IloscFaktyczna, p.dmp_IloscSpodziewana) AS Ilosc FROM dok_magazynowe d JOIN dok_magazynowe_pozycje p ON p.dmp_DokumentId = d.dm_Id JOIN twr__Towary t ON t.twr_Id = p.dmp_TowarId WHERE d.dm_Typ = 8 AND d.dm_Status = 0 ORDER BY d.dm_Id, p.dmp_Id', 1)
 ON CONFLICT DO NOTHING;
--- Whether an internal stock-take is due (set when the stock here and in the external system part).
+-- Whether an internal stock-take is due: a flag of the database (nothing in the management logic sets it).
 ALTER TABLE ustawienia_zarzadzania ADD COLUMN IF NOT EXISTS inwentaryzacjawewnetrzna boolean NOT NULL DEFAULT false;
 CREATE OR REPLACE FUNCTION inwentaryzacjawewnetrznakonieczna(OUT potrzebna boolean) LANGUAGE sql AS $$
     SELECT coalesce((SELECT inwentaryzacjawewnetrzna FROM ustawienia_zarzadzania WHERE id = 1), false)
