@@ -1443,3 +1443,16 @@ $$;
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'inwentaryzacjawewnetrznakonieczna', 'inwentaryzacjawewnetrznakonieczna', 2)
 ON CONFLICT DO NOTHING;
+
+-- Warehouse documents marked by the synchronisation with the external system's ids.
+CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowanymag(id int, status int, idprzychod int DEFAULT NULL, idrozchod int DEFAULT NULL,
+    info text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok_magazynowe SET dm_status = status, dm_idzewnprzychod = idprzychod, dm_idzewnrozchod = idrozchod, dm_syncinfo = info
+    WHERE dm_id = ustawdokumentzsynchronizowanymag.id;
+$$;
+-- The external system's purchase price levels (@czyMoria: those of its newer kind).
+CREATE TABLE IF NOT EXISTS poziomy_cen_zakupu (id serial PRIMARY KEY, nazwa text NOT NULL, nowszy_system boolean NOT NULL DEFAULT false);
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'ustawdokumentzsynchronizowanymag', 'ustawdokumentzsynchronizowanymag', 2),
+('Forest', 'poziomycenzakupu', 'SELECT id AS ID, nazwa AS NazwaCenyZkupu FROM poziomy_cen_zakupu WHERE nowszy_system = @czyMoria ORDER BY id', 1)
+ON CONFLICT DO NOTHING;
