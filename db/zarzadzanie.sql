@@ -364,18 +364,11 @@ CREATE OR REPLACE FUNCTION usunwzorzectekstowy(id int) RETURNS void LANGUAGE sql
     DELETE FROM wzorce_tekstowe w WHERE w.id = usunwzorzectekstowy.id AND NOT w.systemowy;
 $$;
 
--- Workstations (pdm_Stanowiska of forest.sql): the management logic adds them by wstawstanowisko with
--- @pos (the workstation of this computer's management or sales), deletes them with their quantities,
--- and sets the touch-screen settings of all tills at once.
+-- Workstations (pdm_Stanowiska of forest.sql): the management logic deletes them with their quantities
+-- and sets the touch-screen settings of all tills at once (adding and changing them: below, with the devices).
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_efektywizualne boolean NOT NULL DEFAULT false;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wyswtowaryzerowe boolean NOT NULL DEFAULT true;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_przenostekstfiltra int NOT NULL DEFAULT 0;
-CREATE OR REPLACE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, pos boolean, stanowiskopos boolean DEFAULT false, opis text DEFAULT NULL,
-    wzorzec boolean DEFAULT false, dokumentdomyslny int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
-    INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_opis, pos_wzorzec, pos_dokdomyslny)
-    VALUES (nazwa, nazwasieciowa, coalesce(stanowiskopos, false), coalesce(opis, ''), coalesce(wzorzec, false), dokumentdomyslny)
-    RETURNING pos_id
-$$;
 CREATE OR REPLACE FUNCTION usunstanowisko(id int) RETURNS void LANGUAGE sql AS $$
     DELETE FROM ilosci_predefiniowane WHERE stanowisko_id = usunstanowisko.id;
     DELETE FROM pdm_stanowiska WHERE pos_id = usunstanowisko.id;
@@ -585,7 +578,7 @@ CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, 
     zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
     INSERT INTO formy_platnosci (nazwa, skrot, typ, priorytet, opis, mozliwaplatnosc, waluta, nazwawaluty, kurs, mozliwareszta,
         bilansotwarciawidoczna, bilanszamknieciawidoczna, powiazana, bon, zdjecie, kredytforma, kredytdni)
-    SELECT nazwa, skrot, typ, coalesce(priorytet, 0), coalesce(opis, ''), coalesce(mozliwadlaplatnosci, true),
+    SELECT dodajformeplatnosci.nazwa, skrot, typ, coalesce(priorytet, 0), coalesce(opis, ''), coalesce(mozliwadlaplatnosci, true),
            coalesce(walutasymbol, prm.prm_walutaglowna), coalesce(w.nazwa, prm.prm_nazwawaluty), coalesce(w.kurs, 1),
            coalesce(mozliwadlareszty, false), coalesce(bowidoczna, true), coalesce(bzwidoczna, true), powiazana, coalesce(bon, 0), zdjecie,
            coalesce(kredytforma, 0), coalesce(kredytdni, 0)
@@ -789,4 +782,677 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'ustawkodikarte', 'ustawkodikarte', 2),
 ('Forest', 'adrespodmiotu',
  'SELECT a.adr_Id AS Id, a.adr_Telefon AS Telefon, a.adr_Faks AS Faks, a.adr_Gmina AS Gmina, a.adr_Ulica AS Ulica, a.adr_NrDomu AS NrDomu, a.adr_NrLokalu AS NrLokalu, a.adr_Kod AS Kod, a.adr_Miejscowosc AS Miejscowosc, a.adr_Poczta AS Poczta, a.adr_Skrytka AS Skrytka, a.adr_Powiat AS Powiat, coalesce(w.woj_Id, 0) AS WojewodztwoId, w.woj_Nazwa AS Wojewodztwo FROM pdm__Podmioty p JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId LEFT JOIN sl_Wojewodztwa w ON w.woj_Id = a.adr_WojewodztwoId WHERE p.pdm_Id = @id', 1)
+ON CONFLICT DO NOTHING;
+
+-- Returnable packaging (goods of twr_Typ 2) on closed sales documents: issued (a positive quantity)
+-- or taken back (a negative one, as on a return); @typOperacji 1 issued only, 2 taken back only.
+CREATE OR REPLACE FUNCTION opakowania_pozycje(sesjaid int, typdokumentu int, datapocz timestamp, datakon timestamp, typoperacji int)
+RETURNS TABLE (iddokumentu int, typdok int, numerdokumentu text, datawystawienia timestamp, idtowaru int, nazwa text,
+               ilosc numeric, cenabrutto numeric, wartoscbrutto numeric, wydanie boolean) LANGUAGE sql STABLE AS $$
+    SELECT d.dok_id, d.dok_typ, d.dok_nrpelny, d.dok_datawyst, t.twr_id, t.twr_nazwa, abs(p.poz_ilosc), p.poz_cenabrutto,
+           abs(p.poz_wartoscbrutto), p.poz_ilosc > 0
+    FROM dok_pozycje p JOIN dok__dokumenty d ON d.dok_id = p.poz_dokumentid JOIN twr__towary t ON t.twr_id = p.poz_towarid
+    WHERE t.twr_typ = 2 AND d.dok_stan <> 0
+      AND (sesjaid IS NULL OR d.dok_sesjaid = sesjaid) AND (opakowania_pozycje.typdokumentu IS NULL OR d.dok_typ = opakowania_pozycje.typdokumentu)
+      AND (datapocz IS NULL OR d.dok_datawyst >= datapocz) AND (datakon IS NULL OR d.dok_datawyst <= datakon)
+      AND (typoperacji IS NULL OR (typoperacji = 1) = (p.poz_ilosc > 0))
+$$;
+CREATE OR REPLACE FUNCTION opakowaniazwrotnepozycje(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
+RETURNS TABLE ("IdDokumentu" int, "TypDokumentu" int, "NumerDokumentu" text, "DataWystawienia" timestamp, "IdTowaru" int, "Nazwa" text,
+               "Ilosc" numeric, "CenaBrutto" numeric, "WartoscBrutto" numeric, "WydaniePrzyjecie" text) LANGUAGE sql AS $$
+    SELECT o.iddokumentu, o.typdok, o.numerdokumentu, o.datawystawienia, o.idtowaru, o.nazwa, o.ilosc, o.cenabrutto, o.wartoscbrutto,
+           CASE WHEN o.wydanie THEN 'Wydanie' ELSE 'Przyjęcie' END
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o ORDER BY o.datawystawienia, o.iddokumentu
+$$;
+-- By document type, and a summary row with no type.
+CREATE OR REPLACE FUNCTION opakowaniazwrotnenadokumentach(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
+RETURNS TABLE ("TypDokumentu" int, "IloscPrzyjetych" numeric, "IloscWydanych" numeric, "WartoscBruttoPrzyjetych" numeric, "WartoscBruttoWydanych" numeric)
+LANGUAGE sql AS $$
+    SELECT o.typdok, coalesce(sum(o.ilosc) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.ilosc) FILTER (WHERE o.wydanie), 0),
+           coalesce(sum(o.wartoscbrutto) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.wartoscbrutto) FILTER (WHERE o.wydanie), 0)
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o
+    GROUP BY ROLLUP (o.typdok) ORDER BY o.typdok NULLS LAST
+$$;
+CREATE OR REPLACE FUNCTION opakowaniazwrotnetowary(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL, typoperacji int DEFAULT NULL)
+RETURNS TABLE ("IdTowaru" int, "NazwaTowaru" text, "IloscPrzyjetych" numeric, "IloscWydanych" numeric, "WartoscBruttoPrzyjetych" numeric,
+               "WartoscBruttoWydanych" numeric) LANGUAGE sql AS $$
+    SELECT o.idtowaru, o.nazwa, coalesce(sum(o.ilosc) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.ilosc) FILTER (WHERE o.wydanie), 0),
+           coalesce(sum(o.wartoscbrutto) FILTER (WHERE NOT o.wydanie), 0), coalesce(sum(o.wartoscbrutto) FILTER (WHERE o.wydanie), 0)
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, typoperacji) o
+    GROUP BY o.idtowaru, o.nazwa ORDER BY o.nazwa
+$$;
+CREATE OR REPLACE FUNCTION opakowaniazwrotnepodsumowanie(sesjaid int DEFAULT NULL, typdokumentu int DEFAULT NULL, datapocz timestamp DEFAULT NULL,
+    datakon timestamp DEFAULT NULL)
+RETURNS TABLE ("IloscPrzyjetych" numeric, "IloscWydanych" numeric, "WartoscPrzyjetych" numeric, "WartoscWydanych" numeric) LANGUAGE sql AS $$
+    SELECT sum(o.ilosc) FILTER (WHERE NOT o.wydanie), sum(o.ilosc) FILTER (WHERE o.wydanie),
+           sum(o.wartoscbrutto) FILTER (WHERE NOT o.wydanie), sum(o.wartoscbrutto) FILTER (WHERE o.wydanie)
+    FROM opakowania_pozycje(sesjaid, typdokumentu, datapocz, datakon, NULL) o
+$$;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'opakowaniazwrotnepozycje', 'opakowaniazwrotnepozycje', 2),
+('Forest', 'opakowaniazwrotnenadokumentach', 'opakowaniazwrotnenadokumentach', 2),
+('Forest', 'opakowaniazwrotnetowary', 'opakowaniazwrotnetowary', 2),
+('Forest', 'opakowaniazwrotnepodsumowanie', 'opakowaniazwrotnepodsumowanie', 2)
+ON CONFLICT DO NOTHING;
+
+-- Devices: fiscal printers and scales of forest.sql (a device is defined first and then given to a
+-- workstation, see poprawstanowisko), RS readers kept with the scales (rodzaj 2), displays, text
+-- printers and their control codes, cash desks.
+ALTER TABLE drukarki_fiskalne ALTER COLUMN stanowisko_id DROP NOT NULL;
+ALTER TABLE drukarki_fiskalne ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
+ALTER TABLE wagi ALTER COLUMN stanowisko_id DROP NOT NULL;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS rodzaj int NOT NULL DEFAULT 1;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS nazwa text NOT NULL DEFAULT '';
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS opis text;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS poczatekdanych int NOT NULL DEFAULT 0;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS koniecdanych int NOT NULL DEFAULT 0;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS komendawazenia text;
+ALTER TABLE wagi ADD COLUMN IF NOT EXISTS wysylaniesekwencyjne boolean NOT NULL DEFAULT false;
+CREATE TABLE IF NOT EXISTS wyswietlacze (id serial PRIMARY KEY, nazwa text NOT NULL, opis text, port text, domyslny boolean NOT NULL DEFAULT false);
+CREATE TABLE IF NOT EXISTS kody_sterujace (id serial PRIMARY KEY, nazwa text NOT NULL, reseton text, nlq text, cpi17 text, cpi20 text);
+CREATE TABLE IF NOT EXISTS drukarki_tekstowe (
+    id serial PRIMARY KEY, nazwa text NOT NULL, drukarka text, stronakodowa text, znakisterujace int REFERENCES kody_sterujace,
+    liczbawierszynastronie int NOT NULL DEFAULT 0, drukujnapisoryginalkopia boolean NOT NULL DEFAULT false, cpi int NOT NULL DEFAULT 0,
+    nlq boolean NOT NULL DEFAULT false, domyslna boolean NOT NULL DEFAULT false
+);
+
+CREATE OR REPLACE FUNCTION nowadrukarkafiskalna(nazwaurzadzenia text, adresserwisu text, nazwakonfiguracjifiskalnej text DEFAULT NULL,
+    domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false, dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL,
+    typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0, protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true,
+    stawkaoplatyrec text DEFAULT '', OUT id int) LANGUAGE sql AS $$
+    UPDATE drukarki_fiskalne SET domyslna = false WHERE coalesce(nowadrukarkafiskalna.domyslna, false);
+    INSERT INTO drukarki_fiskalne (nazwaurzadzenia, adresserwisu, nazwakonfiguracjifiskalnej, domyslna, numersystemowy, linia1, linia2,
+        typlinii1, typlinii2, protokol, drukujrabaty, stawkaoplatyrecyklingowej)
+    VALUES (nazwaurzadzenia, adresserwisu, nazwakonfiguracjifiskalnej, coalesce(domyslna, false), coalesce(drukujnrsys, false),
+            dodatkowalinia1, dodatkowalinia2, coalesce(typlinii1, 0), coalesce(typlinii2, 0), protokol, coalesce(drukujrabaty, true),
+            coalesce(stawkaoplatyrec, ''))
+    RETURNING iddrukarki
+$$;
+CREATE OR REPLACE FUNCTION poprawdrukarkefiskalna(id int, nazwaurzadzenia text, adresserwisu text, nazwakonfiguracjifiskalnej text DEFAULT NULL,
+    domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false, dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL,
+    typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0, protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true,
+    stawkaoplatyrec text DEFAULT '') RETURNS void LANGUAGE sql AS $$
+    UPDATE drukarki_fiskalne SET domyslna = false WHERE coalesce(poprawdrukarkefiskalna.domyslna, false) AND iddrukarki <> poprawdrukarkefiskalna.id;
+    UPDATE drukarki_fiskalne d SET nazwaurzadzenia = poprawdrukarkefiskalna.nazwaurzadzenia, adresserwisu = poprawdrukarkefiskalna.adresserwisu,
+        nazwakonfiguracjifiskalnej = poprawdrukarkefiskalna.nazwakonfiguracjifiskalnej, domyslna = coalesce(poprawdrukarkefiskalna.domyslna, false),
+        numersystemowy = coalesce(drukujnrsys, false), linia1 = dodatkowalinia1, linia2 = dodatkowalinia2,
+        typlinii1 = coalesce(poprawdrukarkefiskalna.typlinii1, 0), typlinii2 = coalesce(poprawdrukarkefiskalna.typlinii2, 0),
+        protokol = poprawdrukarkefiskalna.protokol, drukujrabaty = coalesce(poprawdrukarkefiskalna.drukujrabaty, true),
+        stawkaoplatyrecyklingowej = coalesce(stawkaoplatyrec, '')
+    WHERE d.iddrukarki = poprawdrukarkefiskalna.id;
+$$;
+-- Scales (rodzaj 1) and RS readers (rodzaj 2).
+CREATE OR REPLACE FUNCTION nowe_urzadzenie_rs(rodzaj int, nazwa text, port text, opis text, domyslna boolean, bitydanych int, bitystopu int,
+    parzystosc int, predkosctransmisji int, poczatekdanych int, koniecdanych int, komendawazenia text, wysylaniesekwencyjne boolean)
+RETURNS int LANGUAGE sql AS $$
+    UPDATE wagi SET domyslna = false WHERE wagi.rodzaj = nowe_urzadzenie_rs.rodzaj AND coalesce(nowe_urzadzenie_rs.domyslna, false);
+    INSERT INTO wagi (rodzaj, nazwa, port, opis, domyslna, iloscbitowdanych, iloscbitowstopu, parzystosc, predkosctransmisji, poczatekdanych,
+        koniecdanych, komendawazenia, wysylaniesekwencyjne)
+    VALUES (rodzaj, coalesce(nazwa, ''), coalesce(port, ''), opis, coalesce(domyslna, false), coalesce(bitydanych, 8), coalesce(bitystopu, 1),
+            coalesce(parzystosc, 0), coalesce(predkosctransmisji, 9600), coalesce(poczatekdanych, 0), coalesce(koniecdanych, 0), komendawazenia,
+            coalesce(wysylaniesekwencyjne, false))
+    RETURNING idwagi
+$$;
+CREATE OR REPLACE FUNCTION popraw_urzadzenie_rs(id int, nazwa text, port text, opis text, domyslna boolean, bitydanych int, bitystopu int,
+    parzystosc int, predkosctransmisji int, poczatekdanych int, koniecdanych int, komendawazenia text, wysylaniesekwencyjne boolean)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE wagi w SET domyslna = false
+    WHERE w.rodzaj = (SELECT x.rodzaj FROM wagi x WHERE x.idwagi = popraw_urzadzenie_rs.id) AND w.idwagi <> popraw_urzadzenie_rs.id
+      AND coalesce(popraw_urzadzenie_rs.domyslna, false);
+    UPDATE wagi w SET nazwa = coalesce(popraw_urzadzenie_rs.nazwa, ''), port = coalesce(popraw_urzadzenie_rs.port, ''), opis = popraw_urzadzenie_rs.opis,
+        domyslna = coalesce(popraw_urzadzenie_rs.domyslna, false), iloscbitowdanych = coalesce(bitydanych, 8), iloscbitowstopu = coalesce(bitystopu, 1),
+        parzystosc = coalesce(popraw_urzadzenie_rs.parzystosc, 0), predkosctransmisji = coalesce(popraw_urzadzenie_rs.predkosctransmisji, 9600),
+        poczatekdanych = coalesce(popraw_urzadzenie_rs.poczatekdanych, 0), koniecdanych = coalesce(popraw_urzadzenie_rs.koniecdanych, 0),
+        komendawazenia = popraw_urzadzenie_rs.komendawazenia, wysylaniesekwencyjne = coalesce(popraw_urzadzenie_rs.wysylaniesekwencyjne, false)
+    WHERE w.idwagi = popraw_urzadzenie_rs.id;
+$$;
+CREATE OR REPLACE FUNCTION nowawaga(nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0, komendawazenia text DEFAULT NULL, wysylaniesekwencyjne boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
+    SELECT nowe_urzadzenie_rs(1, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych, koniecdanych,
+                              komendawazenia, wysylaniesekwencyjne)
+$$;
+CREATE OR REPLACE FUNCTION nowyczytnikrs(nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+    SELECT nowe_urzadzenie_rs(2, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych, koniecdanych,
+                              NULL, false)
+$$;
+CREATE OR REPLACE FUNCTION wagapopraw(id int, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0, komendawazenia text DEFAULT NULL, wysylaniesekwencyjne boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+    SELECT popraw_urzadzenie_rs(id, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych,
+                                koniecdanych, komendawazenia, wysylaniesekwencyjne)
+$$;
+CREATE OR REPLACE FUNCTION czytnikrspopraw(id int, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
+    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
+    koniecdanych int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    SELECT popraw_urzadzenie_rs(id, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych,
+                                koniecdanych, NULL, false)
+$$;
+CREATE OR REPLACE FUNCTION nowywyswietlacz(nazwa text, port text DEFAULT NULL, opis text DEFAULT NULL, domyslny boolean DEFAULT false, OUT id int)
+LANGUAGE sql AS $$
+    UPDATE wyswietlacze SET domyslny = false WHERE coalesce(nowywyswietlacz.domyslny, false);
+    INSERT INTO wyswietlacze (nazwa, port, opis, domyslny) VALUES (nazwa, port, opis, coalesce(domyslny, false)) RETURNING wyswietlacze.id
+$$;
+CREATE OR REPLACE FUNCTION wyswietlaczpopraw(id int, nazwa text, port text DEFAULT NULL, opis text DEFAULT NULL, domyslny boolean DEFAULT false)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE wyswietlacze w SET domyslny = false WHERE coalesce(wyswietlaczpopraw.domyslny, false) AND w.id <> wyswietlaczpopraw.id;
+    UPDATE wyswietlacze w SET nazwa = wyswietlaczpopraw.nazwa, port = wyswietlaczpopraw.port, opis = wyswietlaczpopraw.opis,
+        domyslny = coalesce(wyswietlaczpopraw.domyslny, false) WHERE w.id = wyswietlaczpopraw.id;
+$$;
+CREATE OR REPLACE FUNCTION nowadrukarkatekstowa(nazwa text, drukarka text DEFAULT NULL, stronakodowa text DEFAULT NULL, znakisterujace int DEFAULT NULL,
+    liczbawierszynastronie int DEFAULT 0, drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0, nlq int DEFAULT 0,
+    domyslna boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
+    UPDATE drukarki_tekstowe SET domyslna = false WHERE coalesce(nowadrukarkatekstowa.domyslna, false);
+    INSERT INTO drukarki_tekstowe (nazwa, drukarka, stronakodowa, znakisterujace, liczbawierszynastronie, drukujnapisoryginalkopia, cpi, nlq, domyslna)
+    VALUES (nazwa, drukarka, stronakodowa, znakisterujace, coalesce(liczbawierszynastronie, 0), coalesce(drukujnapisoryginalkopia, false),
+            coalesce(cpi, 0), coalesce(nlq, 0) <> 0, coalesce(domyslna, false))
+    RETURNING drukarki_tekstowe.id
+$$;
+CREATE OR REPLACE FUNCTION drukarkatekstowapopraw(id int, nazwa text, drukarka text DEFAULT NULL, stronakodowa text DEFAULT NULL,
+    znakisterujace int DEFAULT NULL, liczbawierszynastronie int DEFAULT 0, drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0,
+    nlq int DEFAULT 0, domyslna boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+    UPDATE drukarki_tekstowe d SET domyslna = false WHERE coalesce(drukarkatekstowapopraw.domyslna, false) AND d.id <> drukarkatekstowapopraw.id;
+    UPDATE drukarki_tekstowe d SET nazwa = drukarkatekstowapopraw.nazwa, drukarka = drukarkatekstowapopraw.drukarka,
+        stronakodowa = drukarkatekstowapopraw.stronakodowa, znakisterujace = drukarkatekstowapopraw.znakisterujace,
+        liczbawierszynastronie = coalesce(drukarkatekstowapopraw.liczbawierszynastronie, 0),
+        drukujnapisoryginalkopia = coalesce(drukarkatekstowapopraw.drukujnapisoryginalkopia, false), cpi = coalesce(drukarkatekstowapopraw.cpi, 0),
+        nlq = coalesce(drukarkatekstowapopraw.nlq, 0) <> 0, domyslna = coalesce(drukarkatekstowapopraw.domyslna, false)
+    WHERE d.id = drukarkatekstowapopraw.id;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'drukarkifiskalnelista',
+ 'SELECT iddrukarki AS IdDrukarkiFisk, nazwaurzadzenia AS NazwaUrzadzenia, coalesce(nazwakonfiguracjifiskalnej, '''') AS NazwaKonfiguracjiFiskalnej, adresserwisu AS AdresSerwisu, domyslna AS Domyslna, numersystemowy AS NumerSystemowy, linia1 AS Linia1, typlinii1 AS TypLinii1, linia2 AS Linia2, typlinii2 AS TypLinii2, protokol AS Protokol, drukujrabaty AS DrukujRabaty, stawkaoplatyrecyklingowej AS StawkaOplatyRecyklingowej FROM drukarki_fiskalne ORDER BY iddrukarki', 1),
+('Forest', 'nowadrukarkafiskalna', 'nowadrukarkafiskalna', 2),
+('Forest', 'poprawdrukarkefiskalna', 'poprawdrukarkefiskalna', 2),
+('Forest', 'usundrukarkefiskalna', 'DELETE FROM drukarki_fiskalne WHERE iddrukarki = @id', 1),
+('Forest', 'wagilista',
+ 'SELECT idwagi AS IdWagi, nazwa AS Nazwa, iloscbitowdanych AS IloscBitowDanych, iloscbitowstopu AS IloscBitowStopu, koniecdanych AS KoniecDanych, poczatekdanych AS PoczatekDanych, parzystosc AS Parzystosc, predkosctransmisji AS PredkoscTransmisji, port AS Port, domyslna AS Domyslna, opis AS Opis, komendawazenia AS KomendaWazenia, wysylaniesekwencyjne AS WysylanieSekwencyjne FROM wagi WHERE rodzaj = 1 ORDER BY idwagi', 1),
+('Forest', 'nowawaga', 'nowawaga', 2),
+('Forest', 'wagapopraw', 'wagapopraw', 2),
+('Forest', 'usunwage', 'DELETE FROM wagi WHERE idwagi = @id AND rodzaj = 1', 1),
+('Forest', 'nowyczytnikrs', 'nowyczytnikrs', 2),
+('Forest', 'czytnikrspopraw', 'czytnikrspopraw', 2),
+('Forest', 'usunczytnikrs', 'DELETE FROM wagi WHERE idwagi = @id AND rodzaj = 2', 1),
+('Forest', 'wyswietlaczelista', 'SELECT id, nazwa, opis, port, domyslny FROM wyswietlacze ORDER BY id', 1),
+('Forest', 'nowywyswietlacz', 'nowywyswietlacz', 2),
+('Forest', 'wyswietlaczpopraw', 'wyswietlaczpopraw', 2),
+('Forest', 'usunwyswietlacz', 'DELETE FROM wyswietlacze WHERE id = @id', 1),
+('Forest', 'drukarkatekstowalista',
+ 'SELECT id AS Id, nazwa AS Nazwa, cpi AS CPI, drukarka AS Drukarka, znakisterujace AS ZnakiSterujace, liczbawierszynastronie AS LiczbaWierszyNaStronie, drukujnapisoryginalkopia AS DrukujNapisOryginalKopia, nlq AS NLQ, stronakodowa AS StronaKodowa, domyslna AS Domyslna FROM drukarki_tekstowe ORDER BY id', 1),
+('Forest', 'nowadrukarkatekstowa', 'nowadrukarkatekstowa', 2),
+('Forest', 'drukarkatekstowapopraw', 'drukarkatekstowapopraw', 2),
+('Forest', 'drukarkatekstowausun', 'DELETE FROM drukarki_tekstowe WHERE id = @id', 1),
+('Forest', 'kodysterujace', 'SELECT id AS Id, nazwa AS Nazwa, reseton AS ResetOn, nlq AS NLQ, cpi17 AS CPI17, cpi20 AS CPI20 FROM kody_sterujace ORDER BY id', 1),
+('Forest', 'listakas', 'SELECT ks_Id AS Id, ks_Nazwa AS Nazwa, ks_Symbol AS Symbol, ks_Opis AS Opis FROM pdm_Kasy ORDER BY ks_Id', 1)
+ON CONFLICT DO NOTHING;
+
+-- A workstation's devices, printout templates, default document categories, cash desk and goods
+-- filter. Its scale, RS reader and fiscal printer are also marked as the workstation's own in their
+-- tables, where the till looks for them. pos_Zwalnianie...: NULL ask, else yes/no.
+ALTER TABLE pdm_stanowiska ALTER COLUMN pos_zwalnianiepowylogowaniu DROP NOT NULL;
+ALTER TABLE pdm_stanowiska ALTER COLUMN pos_zwalnianieposesji DROP NOT NULL;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wagaid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_czytnikrsid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wyswietlaczid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_drukarkafiskid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_filtrid int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriapz int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriawz int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriamm int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriaiw int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriaiww int;
+ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriapr int;
+
+CREATE OR REPLACE FUNCTION poprawstanowisko(posid int, nazwa text DEFAULT NULL, nazwasieciowa text DEFAULT NULL, dokdomyslny int DEFAULT NULL,
+    zwalnianieposesji boolean DEFAULT NULL, zwalnianiepowylog boolean DEFAULT NULL, waga int DEFAULT NULL, czytnikrs int DEFAULT NULL,
+    wyswietlacz int DEFAULT NULL, drukarkafisk int DEFAULT NULL, drukarkatekstowa int DEFAULT NULL, opis text DEFAULT NULL,
+    wzorzec boolean DEFAULT NULL, stanowiskopos boolean DEFAULT NULL, efektywizualne boolean DEFAULT NULL, ekrankliencki boolean DEFAULT NULL,
+    ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL, zakladkailosc boolean DEFAULT NULL,
+    zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL, odwroconeprzewijanie boolean DEFAULT NULL,
+    wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL, wzorzecfaktura int DEFAULT NULL, wzorzecparagon int DEFAULT NULL,
+    wzorzecpai int DEFAULT NULL, wzorzeczwrot int DEFAULT NULL, wzorzecfsd int DEFAULT NULL, wzorzecfsu int DEFAULT NULL,
+    pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL, wysokosc int DEFAULT NULL, domyslnakategoriafs int DEFAULT NULL,
+    domyslnakategoriapa int DEFAULT NULL, domyslnakategoriazw int DEFAULT NULL, domyslnakategoriafsd int DEFAULT NULL,
+    domyslnakategoriafsu int DEFAULT NULL, domyslnakategoriapz int DEFAULT NULL, domyslnakategoriawz int DEFAULT NULL,
+    domyslnakategoriamm int DEFAULT NULL, domyslnakategoriaiw int DEFAULT NULL, domyslnakategoriaiww int DEFAULT NULL,
+    domyslnakategoriapr int DEFAULT NULL, domyslnakasa int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL,
+    przenostekstfiltra int DEFAULT NULL, domyslnyfiltrtowarowy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_stanowiska s SET pos_nazwa = coalesce(nazwa, s.pos_nazwa), pos_nazwasieciowa = coalesce(nazwasieciowa, s.pos_nazwasieciowa),
+        pos_dokdomyslny = dokdomyslny, pos_zwalnianieposesji = zwalnianieposesji, pos_zwalnianiepowylogowaniu = zwalnianiepowylog,
+        pos_wagaid = waga, pos_czytnikrsid = czytnikrs, pos_wyswietlaczid = wyswietlacz, pos_drukarkafiskid = drukarkafisk,
+        pos_drukarkatekstowaid = drukarkatekstowa, pos_opis = opis, pos_wzorzec = coalesce(wzorzec, s.pos_wzorzec),
+        pos_stanowiskopos = coalesce(stanowiskopos, s.pos_stanowiskopos), pos_efektywizualne = coalesce(efektywizualne, s.pos_efektywizualne),
+        pos_ekrankliencki = coalesce(ekrankliencki, s.pos_ekrankliencki), pos_ekrandotykowy = coalesce(ekrandotykowy, s.pos_ekrandotykowy),
+        pos_ekranpodstawowy = coalesce(ekranpodstawowy, s.pos_ekranpodstawowy), pos_kursorukryty = coalesce(kursorukryty, s.pos_kursorukryty),
+        pos_zakladkailoscwidoczna = coalesce(zakladkailosc, s.pos_zakladkailoscwidoczna),
+        pos_zakladkakodwidoczna = coalesce(zakladkakod, s.pos_zakladkakodwidoczna),
+        pos_zakladkarabatwidoczna = coalesce(zakladkarabat, s.pos_zakladkarabatwidoczna),
+        pos_odwroconeprzewijanie = coalesce(odwroconeprzewijanie, s.pos_odwroconeprzewijanie),
+        pos_wracajdolistydotykowej = coalesce(wracajdolistydotykowej, s.pos_wracajdolistydotykowej),
+        pos_widokdomyslny = coalesce(widokdomyslny, s.pos_widokdomyslny),
+        pos_wzorzecfaktura = wzorzecfaktura, pos_wzorzecparagon = wzorzecparagon, pos_wzorzecparagonimienny = wzorzecpai,
+        pos_wzorzeczwrot = wzorzeczwrot, pos_wzorzecfsd = wzorzecfsd, pos_wzorzecfsu = wzorzecfsu,
+        pos_pelenekran = coalesce(pelenekran, s.pos_pelenekran), pos_szerokosc = coalesce(szerokosc, s.pos_szerokosc),
+        pos_wysokosc = coalesce(wysokosc, s.pos_wysokosc), pos_kategoriafs = domyslnakategoriafs, pos_kategoriapa = domyslnakategoriapa,
+        pos_kategoriazw = domyslnakategoriazw, pos_kategoriafsd = domyslnakategoriafsd, pos_kategoriafsu = domyslnakategoriafsu,
+        pos_kategoriapz = domyslnakategoriapz, pos_kategoriawz = domyslnakategoriawz, pos_kategoriamm = domyslnakategoriamm,
+        pos_kategoriaiw = domyslnakategoriaiw, pos_kategoriaiww = domyslnakategoriaiww, pos_kategoriapr = domyslnakategoriapr,
+        pos_kasaid = domyslnakasa, pos_wyswtowaryzerowe = coalesce(wyswtowaryzerowe, s.pos_wyswtowaryzerowe),
+        pos_przenostekstfiltra = coalesce(przenostekstfiltra, s.pos_przenostekstfiltra), pos_filtrid = domyslnyfiltrtowarowy
+    WHERE s.pos_id = posid;
+    UPDATE wagi SET stanowisko_id = CASE WHEN idwagi IN (waga, czytnikrs) THEN posid END
+    WHERE stanowisko_id = posid OR idwagi IN (waga, czytnikrs);
+    UPDATE drukarki_fiskalne SET stanowisko_id = CASE WHEN iddrukarki = drukarkafisk THEN posid END
+    WHERE stanowisko_id = posid OR iddrukarki = drukarkafisk;
+$$;
+-- wstawstanowisko with @pos: the management's call (the till's has none); @id gives the new workstation.
+CREATE OR REPLACE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, pos boolean, stanowiskopos boolean DEFAULT false,
+    dokumentdomyslny int DEFAULT NULL, zwalnianieposesji boolean DEFAULT NULL, zwalnianiepowylog boolean DEFAULT NULL, waga int DEFAULT NULL,
+    czytnikrs int DEFAULT NULL, wyswietlacz int DEFAULT NULL, drukarkafisk int DEFAULT NULL, drukarkatekstowa int DEFAULT NULL,
+    opis text DEFAULT NULL, wzorzec boolean DEFAULT false, efektywizualne boolean DEFAULT NULL, ekrankliencki boolean DEFAULT NULL,
+    ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL, zakladkailosc boolean DEFAULT NULL,
+    zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL, odwroconeprzewijanie boolean DEFAULT NULL,
+    wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL, wzorzecfaktura int DEFAULT NULL, wzorzecparagon int DEFAULT NULL,
+    wzorzecpai int DEFAULT NULL, wzorzeczwrot int DEFAULT NULL, wzorzecfsd int DEFAULT NULL, wzorzecfsu int DEFAULT NULL,
+    pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL, wysokosc int DEFAULT NULL, domyslnakategoriafs int DEFAULT NULL,
+    domyslnakategoriapa int DEFAULT NULL, domyslnakategoriazw int DEFAULT NULL, domyslnakategoriafsd int DEFAULT NULL,
+    domyslnakategoriapz int DEFAULT NULL, domyslnakategoriawz int DEFAULT NULL, domyslnakategoriamm int DEFAULT NULL,
+    domyslnakategoriaiw int DEFAULT NULL, domyslnakategoriaiww int DEFAULT NULL, domyslnakategoriapr int DEFAULT NULL,
+    domyslnakasa int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL, przenostekstfiltra int DEFAULT NULL,
+    domyslnyfiltrtowarowy int DEFAULT NULL, OUT id int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_wzorzec)
+    VALUES (nazwa, nazwasieciowa, coalesce(stanowiskopos, false), coalesce(wzorzec, false)) RETURNING pos_id INTO id;
+    PERFORM poprawstanowisko(id, nazwa, nazwasieciowa, dokumentdomyslny, zwalnianieposesji, zwalnianiepowylog, waga, czytnikrs, wyswietlacz,
+        drukarkafisk, drukarkatekstowa, coalesce(opis, ''), wzorzec, stanowiskopos, efektywizualne, ekrankliencki, ekrandotykowy, ekranpodstawowy,
+        kursorukryty, zakladkailosc, zakladkakod, zakladkarabat, odwroconeprzewijanie, wracajdolistydotykowej, widokdomyslny, wzorzecfaktura,
+        wzorzecparagon, wzorzecpai, wzorzeczwrot, wzorzecfsd, wzorzecfsu, pelenekran, szerokosc, wysokosc, domyslnakategoriafs,
+        domyslnakategoriapa, domyslnakategoriazw, domyslnakategoriafsd, NULL, domyslnakategoriapz, domyslnakategoriawz, domyslnakategoriamm,
+        domyslnakategoriaiw, domyslnakategoriaiww, domyslnakategoriapr, domyslnakasa, wyswtowaryzerowe, przenostekstfiltra, domyslnyfiltrtowarowy);
+END $$;
+-- Workstations with what they point at; @tylkoWolne: only those with no open session.
+CREATE OR REPLACE FUNCTION stanowiska_lista(wzorzec boolean, tylkowolne boolean)
+RETURNS TABLE ("Id" int, "NazwaPOS" text, "SieciowaPOS" text, "DokumentDomyslny" int, "ZwalnianieStanowiskaPoSesji" boolean,
+    "ZwalnianieStanowiskaPoWylogowaniu" boolean, "WyswietlaczId" int, "WyswietlaczNazwa" text, "WagaId" int, "WagaNazwa" text,
+    "CzytnikRSId" int, "CzytnikRSNazwa" text, "DrukarkaFiskId" int, "SerwisDrukarkiFIsk" text, "DrukarkaFiskNazwaUrzadzenia" text,
+    "DrukarkaFiskNazwa" text, "WydrukNumeruSystemowego" boolean, "DodatkowaLinia1" text, "DodatkowaLinia2" text, "TypLinii1" int,
+    "TypLinii2" int, "DrukujRabaty" boolean, "StawkaOplatyRecyklingowej" text, "DrukarkaTekstowaId" int, "DrukarkaTekstowaNazwa" text,
+    "WzorzecFaktura" int, "WzorzecFakturaNazwa" text, "WzorzecParagon" int, "WzorzecParagonNazwa" text, "WzorzecParagonImienny" int,
+    "WzorzecParagonImiennyNazwa" text, "WzorzecZwrot" int, "WzorzecZwrotNazwa" text, "WzorzecFSD" int, "WzorzecFSDNazwa" text,
+    "WzorzecFSU" int, "WzorzecFSUNazwa" text, "EfektyWizualne" boolean, "PelenEkran" boolean, "szerokosc" int, "wysokosc" int,
+    "stanowiskopos" boolean, "EkranKliencki" boolean, "Wzorzec" boolean, "Opis" text, "EkranDotykowy" boolean, "EkranPodstawowy" int,
+    "KursorUkryty" boolean, "ZakladkaIloscWidoczna" boolean, "ZakladkaKodWidoczna" boolean, "ZakladkaRabatWidoczna" boolean,
+    "OdwroconePrzewijanie" boolean, "WracajDoListyDotykowej" int, "WidokDomyslny" int, "DomyslnaKategoriaFS" int, "DomyslnaKategoriaPA" int,
+    "DomyslnaKategoriaZW" int, "DomyslnaKategoriaFSD" int, "DomyslnaKategoriaFSU" int, "DomyslnaKategoriaPZ" int, "DomyslnaKategoriaWZ" int,
+    "DomyslnaKategoriaMM" int, "DomyslnaKategoriaIW" int, "DomyslnaKategoriaIWW" int, "DomyslnaKategoriaPR" int, "IdKasy" int,
+    "NazwaKasy" text, "SymbolKasy" text, "OpisKasy" text, "WyswTowaryZerowe" boolean, "PrzenosTekstFiltra" int, "FiltrId" int,
+    "FiltrNazwa" text) LANGUAGE sql AS $$
+    SELECT s.pos_id, s.pos_nazwa, s.pos_nazwasieciowa, s.pos_dokdomyslny, s.pos_zwalnianieposesji, s.pos_zwalnianiepowylogowaniu,
+           w.id, w.nazwa, g.idwagi, g.nazwa, r.idwagi, r.nazwa, f.iddrukarki, f.adresserwisu, f.nazwaurzadzenia,
+           coalesce(f.nazwakonfiguracjifiskalnej, ''), f.numersystemowy, f.linia1, f.linia2, f.typlinii1, f.typlinii2, f.drukujrabaty,
+           f.stawkaoplatyrecyklingowej, t.id, t.nazwa, s.pos_wzorzecfaktura, w1.nazwa, s.pos_wzorzecparagon, w2.nazwa,
+           s.pos_wzorzecparagonimienny, w3.nazwa, s.pos_wzorzeczwrot, w4.nazwa, s.pos_wzorzecfsd, w5.nazwa, s.pos_wzorzecfsu, w6.nazwa,
+           s.pos_efektywizualne, s.pos_pelenekran, s.pos_szerokosc, s.pos_wysokosc, s.pos_stanowiskopos, s.pos_ekrankliencki, s.pos_wzorzec,
+           s.pos_opis, s.pos_ekrandotykowy, s.pos_ekranpodstawowy, s.pos_kursorukryty, s.pos_zakladkailoscwidoczna, s.pos_zakladkakodwidoczna,
+           s.pos_zakladkarabatwidoczna, s.pos_odwroconeprzewijanie, s.pos_wracajdolistydotykowej, s.pos_widokdomyslny, s.pos_kategoriafs,
+           s.pos_kategoriapa, s.pos_kategoriazw, s.pos_kategoriafsd, s.pos_kategoriafsu, s.pos_kategoriapz, s.pos_kategoriawz,
+           s.pos_kategoriamm, s.pos_kategoriaiw, s.pos_kategoriaiww, s.pos_kategoriapr, k.ks_id, k.ks_nazwa, k.ks_symbol, k.ks_opis,
+           s.pos_wyswtowaryzerowe, s.pos_przenostekstfiltra, x.filtrid, x.nazwa
+    FROM pdm_stanowiska s
+    LEFT JOIN wyswietlacze w ON w.id = s.pos_wyswietlaczid
+    LEFT JOIN wagi g ON g.idwagi = s.pos_wagaid
+    LEFT JOIN wagi r ON r.idwagi = s.pos_czytnikrsid
+    LEFT JOIN drukarki_fiskalne f ON f.iddrukarki = s.pos_drukarkafiskid
+    LEFT JOIN drukarki_tekstowe t ON t.id = s.pos_drukarkatekstowaid
+    LEFT JOIN wzorce_tekstowe w1 ON w1.id = s.pos_wzorzecfaktura
+    LEFT JOIN wzorce_tekstowe w2 ON w2.id = s.pos_wzorzecparagon
+    LEFT JOIN wzorce_tekstowe w3 ON w3.id = s.pos_wzorzecparagonimienny
+    LEFT JOIN wzorce_tekstowe w4 ON w4.id = s.pos_wzorzeczwrot
+    LEFT JOIN wzorce_tekstowe w5 ON w5.id = s.pos_wzorzecfsd
+    LEFT JOIN wzorce_tekstowe w6 ON w6.id = s.pos_wzorzecfsu
+    LEFT JOIN pdm_kasy k ON k.ks_id = s.pos_kasaid
+    LEFT JOIN filtry_towarow x ON x.filtrid = s.pos_filtrid
+    WHERE (stanowiska_lista.wzorzec IS NULL OR s.pos_wzorzec = stanowiska_lista.wzorzec)
+      AND (NOT tylkowolne OR NOT EXISTS (SELECT 1 FROM sesje z WHERE z.stanowisko = s.pos_id::text AND z.zamkniecie IS NULL))
+    ORDER BY s.pos_id
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'stanowiskalista', 'SELECT * FROM stanowiska_lista(@wzorzec, false)', 1),
+('Forest', 'stanowiskalistabezsesji', 'SELECT * FROM stanowiska_lista(NULL, true)', 1),
+('Forest', 'poprawstanowisko', 'poprawstanowisko', 2)
+ON CONFLICT DO NOTHING;
+
+-- Warehouse documents (DokumentMagazynowyEnum: 0 MM, 1 PZ, 2 MM return, 3 WZ return, 4/5 stock-taking,
+-- 6/7 PZ, 8 PW auto, 9 internal re-sort, 11 PW, 12 RW, 13 WZ, 35 PZ return) with their receipt and
+-- issue numbers, and their lines. dm_Status (DokumentMagazynowy.SyncStatusEnum) 0: to approve.
+-- Numbering of the sales (magazynowy false, dok_Typ) and warehouse documents: the next number, an extension.
+CREATE TABLE IF NOT EXISTS numeracje (
+    magazynowy boolean NOT NULL, typ int NOT NULL, nazwa text NOT NULL, symbol text NOT NULL, nowynumer int,
+    rozszerzenie text NOT NULL DEFAULT '', lamaneprzezmagazyn boolean NOT NULL DEFAULT false, lamaneprzezmiesiac boolean NOT NULL DEFAULT false,
+    PRIMARY KEY (magazynowy, typ)
+);
+INSERT INTO numeracje (magazynowy, typ, nazwa, symbol) VALUES
+(false, 1, 'Paragon', 'PA'), (false, 2, 'Zwrot', 'ZW'), (false, 3, 'Faktura', 'FS'), (false, 4, 'Korekta', 'KFS'),
+(false, 5, 'Faktura VAT detaliczna', 'FSD'), (false, 6, 'Faktura uproszczona', 'FSU'),
+(true, 0, 'Przesunięcie międzymagazynowe', 'MM'), (true, 1, 'Przyjęcie zewnętrzne', 'PZ'), (true, 2, 'Zwrot przesunięcia', 'ZMM'),
+(true, 3, 'Zwrot wydania', 'ZWZ'), (true, 4, 'Inwentaryzacja częściowa', 'IW'), (true, 5, 'Inwentaryzacja', 'IW'),
+(true, 6, 'Przyjęcie zewnętrzne', 'PZ'), (true, 7, 'Przyjęcie zewnętrzne', 'PZ'), (true, 8, 'Przychód wewnętrzny', 'PW'),
+(true, 9, 'Przesort', 'PR'), (true, 11, 'Przychód wewnętrzny', 'PW'), (true, 12, 'Rozchód wewnętrzny', 'RW'),
+(true, 13, 'Wydanie zewnętrzne', 'WZ'), (true, 35, 'Zwrot przyjęcia', 'ZPZ')
+ON CONFLICT DO NOTHING;
+CREATE TABLE IF NOT EXISTS dok_magazynowe (
+    dm_id serial PRIMARY KEY, dm_typ int NOT NULL, dm_kategoriaid int, dm_idzewnprzychod int, dm_idzewnrozchod int,
+    dm_nrprzychod int, dm_numerprzychod text, dm_nrrozchod int, dm_numerrozchod text, dm_datautworzenia timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    dm_datazatwierdzenia timestamp, dm_status int NOT NULL DEFAULT 0, dm_syncinfo text, dm_utworzyl text, dm_zatwierdzilid int REFERENCES pdm_uzytkownicy,
+    dm_magazynsklep int REFERENCES mag__magazyny, dm_magazynzrodlowydocelowy int REFERENCES mag__magazyny, dm_wlasny boolean NOT NULL DEFAULT true,
+    dm_dostawcaid int REFERENCES pdm__podmioty, dm_uwagi text, dm_pracownikid int REFERENCES pdm_uzytkownicy
+);
+CREATE TABLE IF NOT EXISTS dok_magazynowe_pozycje (
+    dmp_id serial PRIMARY KEY, dmp_dokumentid int NOT NULL REFERENCES dok_magazynowe ON DELETE CASCADE, dmp_towarid int NOT NULL REFERENCES twr__towary,
+    dmp_iloscspodziewana numeric(18, 4) NOT NULL, dmp_iloscfaktyczna numeric(18, 4), dmp_jednostka text, dmp_uwagi text,
+    dmp_modyfikujestany boolean NOT NULL DEFAULT true
+);
+-- The next number of a warehouse document type in the year, on its receipt (przychod) or issue side.
+CREATE OR REPLACE FUNCTION nastepny_numer_mag(typ int, przychod boolean, OUT nr int, OUT numer text) LANGUAGE sql AS $$
+    SELECT greatest(coalesce(max(CASE WHEN przychod THEN d.dm_nrprzychod ELSE d.dm_nrrozchod END), 0) + 1, coalesce(n.nowynumer, 1)),
+           NULL::text
+    FROM numeracje n LEFT JOIN dok_magazynowe d ON d.dm_typ = n.typ AND year(d.dm_datautworzenia) = year(LOCALTIMESTAMP)
+    WHERE n.magazynowy AND n.typ = nastepny_numer_mag.typ GROUP BY n.nowynumer
+$$;
+CREATE OR REPLACE FUNCTION numeruj_dok_mag(id int, czynrprzychod boolean, czynrrozchod boolean) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok_magazynowe d SET
+        dm_nrprzychod = CASE WHEN czynrprzychod THEN coalesce(d.dm_nrprzychod, (SELECT nr FROM nastepny_numer_mag(d.dm_typ, true))) END,
+        dm_nrrozchod = CASE WHEN czynrrozchod THEN coalesce(d.dm_nrrozchod, (SELECT nr FROM nastepny_numer_mag(d.dm_typ, false))) END
+    WHERE d.dm_id = numeruj_dok_mag.id;
+    UPDATE dok_magazynowe d SET
+        dm_numerprzychod = CASE WHEN d.dm_nrprzychod IS NOT NULL THEN n.symbol || ' ' || d.dm_nrprzychod || '/' || year(d.dm_datautworzenia) || n.rozszerzenie END,
+        dm_numerrozchod = CASE WHEN d.dm_nrrozchod IS NOT NULL THEN n.symbol || '-R ' || d.dm_nrrozchod || '/' || year(d.dm_datautworzenia) || n.rozszerzenie END
+    FROM numeracje n WHERE n.magazynowy AND n.typ = d.dm_typ AND d.dm_id = numeruj_dok_mag.id;
+$$;
+CREATE OR REPLACE FUNCTION nowydokmag(typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
+    nrprzychod int DEFAULT NULL, nrrozprzychod text DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL,
+    status int DEFAULT 0, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
+    magazynsklep int DEFAULT NULL, wlasny boolean DEFAULT true, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, pracownikid int DEFAULT NULL,
+    czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false, idkhzgt boolean DEFAULT false,
+    OUT id int, OUT numerprzychod text, OUT numerrozchod text, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO dok_magazynowe (dm_typ, dm_kategoriaid, dm_idzewnprzychod, dm_idzewnrozchod, dm_nrprzychod, dm_datautworzenia, dm_datazatwierdzenia,
+        dm_status, dm_utworzyl, dm_zatwierdzilid, dm_magazynzrodlowydocelowy, dm_magazynsklep, dm_wlasny, dm_dostawcaid, dm_uwagi, dm_pracownikid)
+    VALUES (typ, idkategorii, idzewnetrzneprzychod, idzewnetrznerozchod, nrprzychod, coalesce(datautworzenia, LOCALTIMESTAMP), datazatwierdzenia,
+        coalesce(status, 0), utworzyl, zatwierdzil, magazynzrodlowydocelowy, magazynsklep, coalesce(wlasny, true), dostawcaid, uwagi, pracownikid)
+    RETURNING dm_id INTO id;
+    PERFORM numeruj_dok_mag(id, coalesce(czynrprzychod, true), coalesce(czynrrozchod, false));
+    SELECT d.dm_numerprzychod, d.dm_numerrozchod, d.dm_dostawcaid INTO numerprzychod, numerrozchod, iddostawcaforest FROM dok_magazynowe d WHERE d.dm_id = id;
+END $$;
+CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL,
+    idzewnetrznerozchod int DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL, status int DEFAULT 0,
+    utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL, magazynsklep int DEFAULT NULL,
+    wlasny boolean DEFAULT true, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, pracownikid int DEFAULT NULL,
+    czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false, OUT numerprzychod text, OUT numerrozchod text) LANGUAGE plpgsql AS $$
+BEGIN
+    UPDATE dok_magazynowe d SET dm_typ = poprawmag.typ, dm_kategoriaid = idkategorii, dm_idzewnprzychod = idzewnetrzneprzychod,
+        dm_idzewnrozchod = idzewnetrznerozchod, dm_datautworzenia = coalesce(datautworzenia, d.dm_datautworzenia), dm_datazatwierdzenia = datazatwierdzenia,
+        dm_status = coalesce(poprawmag.status, 0), dm_utworzyl = utworzyl, dm_zatwierdzilid = zatwierdzil,
+        dm_magazynzrodlowydocelowy = magazynzrodlowydocelowy, dm_magazynsklep = magazynsklep, dm_wlasny = coalesce(wlasny, true),
+        dm_dostawcaid = dostawcaid, dm_uwagi = uwagi, dm_pracownikid = coalesce(pracownikid, d.dm_pracownikid)
+    WHERE d.dm_id = poprawmag.id;
+    DELETE FROM dok_magazynowe_pozycje WHERE dmp_dokumentid = poprawmag.id;
+    PERFORM numeruj_dok_mag(id, coalesce(czynrprzychod, true), coalesce(czynrrozchod, false));
+    SELECT d.dm_numerprzychod, d.dm_numerrozchod INTO numerprzychod, numerrozchod FROM dok_magazynowe d WHERE d.dm_id = poprawmag.id;
+END $$;
+-- A line; @modyfikujStanyMagazynowe (whether it moves the stock when synchronised) is kept with it.
+CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int, towarid int, iloscspodziewana numeric, iloscfaktyczna numeric DEFAULT NULL,
+    jednostkamiary text DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT true, OUT pozycjaid int) LANGUAGE sql AS $$
+    INSERT INTO dok_magazynowe_pozycje (dmp_dokumentid, dmp_towarid, dmp_iloscspodziewana, dmp_iloscfaktyczna, dmp_jednostka, dmp_uwagi, dmp_modyfikujestany)
+    VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi, coalesce(modyfikujstanymagazynowe, true))
+    RETURNING dmp_id
+$$;
+-- Rows @wierszPoczatkowy..@wierszKoncowy (from 1) when given; @tylkoNowe: only those to approve.
+CREATE OR REPLACE FUNCTION dokumentyfiltrowanemag(typ int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL,
+    status int DEFAULT NULL, kategoria int DEFAULT NULL, wierszpoczatkowy int DEFAULT NULL, wierszkoncowy int DEFAULT NULL, tylkonowe boolean DEFAULT false)
+RETURNS TABLE ("Id" int, "KategoriaId" int, "KategoriaNazwa" text, "IdZewnetrznePrzychod" int, "IdZewnetrzneRozchod" int, "NumerPrzychod" text,
+    "NumerRozchod" text, "NrPrzychod" int, "NrRozchod" int, "PracownikId" int, "Rozszerzenie" text, "Typ" int, "DataUtworzenia" timestamp,
+    "DataZatwierdzenia" timestamp, "Status" int, "SyncInfo" text, "Utworzyl" text, "ZatwierdzilId" int, "ZatwierdzilImie" text,
+    "ZatwierdzilNazwisko" text, "MagazynZrodlowyDocelowyId" int, "MagazynZrodlowyDocelowySymbol" text, "MagazynZrodlowyDocelowyNazwa" text,
+    "MagazynSklepId" int, "MagazynSklepSymbol" text, "MagazynSklepNazwa" text, "Wlasny" boolean, "DostawcaId" int, "DostawcaNazwa" text,
+    "DostawcaAkronim" text, "DostawcaNIP" text, "Uwagi" text) LANGUAGE sql AS $$
+    SELECT d.dm_id, d.dm_kategoriaid, k.nazwa, d.dm_idzewnprzychod, d.dm_idzewnrozchod, d.dm_numerprzychod, d.dm_numerrozchod, d.dm_nrprzychod,
+           d.dm_nrrozchod, d.dm_pracownikid, n.rozszerzenie, d.dm_typ, d.dm_datautworzenia, d.dm_datazatwierdzenia, d.dm_status, d.dm_syncinfo,
+           d.dm_utworzyl, z.uzt_id, z.uzt_imie, z.uzt_nazwisko, mz.mag_id, mz.mag_symbol, mz.mag_nazwa, ms.mag_id, ms.mag_symbol, ms.mag_nazwa,
+           d.dm_wlasny, p.pdm_id, p.pdm_nazwa, p.pdm_akronim, p.pdm_nip, d.dm_uwagi
+    FROM dok_magazynowe d
+    LEFT JOIN kategorie_dokumentow k ON k.id = d.dm_kategoriaid
+    LEFT JOIN numeracje n ON n.magazynowy AND n.typ = d.dm_typ
+    LEFT JOIN pdm_uzytkownicy z ON z.uzt_id = d.dm_zatwierdzilid
+    LEFT JOIN mag__magazyny mz ON mz.mag_id = d.dm_magazynzrodlowydocelowy
+    LEFT JOIN mag__magazyny ms ON ms.mag_id = d.dm_magazynsklep
+    LEFT JOIN pdm__podmioty p ON p.pdm_id = d.dm_dostawcaid
+    WHERE (NOT coalesce(tylkonowe, false) OR d.dm_status = 0) AND (dokumentyfiltrowanemag.typ IS NULL OR d.dm_typ = dokumentyfiltrowanemag.typ)
+      AND (dataod IS NULL OR d.dm_datautworzenia >= dataod) AND (datado IS NULL OR d.dm_datautworzenia <= datado)
+      AND (dokumentyfiltrowanemag.status IS NULL OR d.dm_status = dokumentyfiltrowanemag.status)
+      AND (kategoria IS NULL OR d.dm_kategoriaid = kategoria)
+    ORDER BY d.dm_datautworzenia, d.dm_id
+    OFFSET greatest(coalesce(wierszpoczatkowy, 1) - 1, 0) LIMIT CASE WHEN wierszkoncowy IS NULL THEN NULL ELSE wierszkoncowy - greatest(coalesce(wierszpoczatkowy, 1), 1) + 1 END
+$$;
+CREATE OR REPLACE FUNCTION zmiennumeracje(magazynowy boolean, typdok int, rozszerzenie text, nowynr int) RETURNS void LANGUAGE sql AS $$
+    UPDATE numeracje n SET rozszerzenie = coalesce(zmiennumeracje.rozszerzenie, ''), nowynumer = coalesce(nowynr, n.nowynumer)
+    WHERE n.magazynowy = zmiennumeracje.magazynowy AND n.typ = typdok;
+$$;
+CREATE OR REPLACE FUNCTION zmiennumeracjedoksprzedazy(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    SELECT zmiennumeracje(false, typdok, rozszerzenie, nowynr) $$;
+CREATE OR REPLACE FUNCTION zmiennumeracjedokmagazynowych(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    SELECT zmiennumeracje(true, typdok, rozszerzenie, nowynr) $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'nowydokmag', 'nowydokmag', 2),
+('Forest', 'poprawmag', 'poprawmag', 2),
+('Forest', 'dodajpozycjedokmag', 'dodajpozycjedokmag', 2),
+('Forest', 'usundokumentmag', 'DELETE FROM dok_magazynowe WHERE dm_id = @id', 1),
+('Forest', 'dokumentyfiltrowanemag', 'dokumentyfiltrowanemag', 2),
+('Forest', 'danedokmag', 'SELECT * FROM dokumentyfiltrowanemag()', 1),
+('Forest', 'danedokmag_nowe', 'SELECT * FROM dokumentyfiltrowanemag(tylkonowe => true)', 1),
+('Forest', 'danepozycjidokmag',
+ 'SELECT p.dmp_Id AS Id, t.twr_Id AS TowarId, t.twr_Nazwa AS NazwaTowaru, t.twr_Symbol AS symbolTowaru, t.twr_GrupaId AS GrupaId, g.nazwa AS Grupa, coalesce(p.dmp_Jednostka, t.twr_Jednostka) AS JednostkaMiary, t.twr_Kod AS Kod, t.twr_Typ AS Typ, p.dmp_IloscSpodziewana AS IloscSpodziewana, p.dmp_IloscFaktyczna AS IloscFaktyczna, p.dmp_Uwagi AS Uwagi FROM dok_magazynowe_pozycje p JOIN twr__Towary t ON t.twr_Id = p.dmp_TowarId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId WHERE p.dmp_DokumentId = @dokId ORDER BY p.dmp_Id', 1),
+('Forest', 'numeracjedoksprzedazy',
+ 'SELECT n.typ AS Typ, n.nazwa AS Nazwa, greatest(coalesce(n.nowynumer, 1), coalesce((SELECT max(d.dok_Nr) + 1 FROM dok__Dokumenty d WHERE d.dok_Typ = n.typ AND YEAR(d.dok_DataWyst) = YEAR(LOCALTIMESTAMP)), 1)) AS NowyNumer, n.rozszerzenie AS Rozszerzenie, n.lamaneprzezmagazyn AS LamanePrzezMagazyn, n.lamaneprzezmiesiac AS LamanePrzezMiesiac FROM numeracje n WHERE NOT n.magazynowy ORDER BY n.typ', 1),
+('Forest', 'numeracjedokmagazynowych',
+ 'SELECT n.typ AS Typ, n.nazwa AS Nazwa, (SELECT x.nr FROM nastepny_numer_mag(n.typ, true) x) AS NowyNumer, n.rozszerzenie AS Rozszerzenie, n.lamaneprzezmagazyn AS LamanePrzezMagazyn, n.lamaneprzezmiesiac AS LamanePrzezMiesiac FROM numeracje n WHERE n.magazynowy ORDER BY n.typ', 1),
+('Forest', 'zmiennumeracjedoksprzedazy', 'zmiennumeracjedoksprzedazy', 2),
+('Forest', 'zmiennumeracjedokmagazynowych', 'zmiennumeracjedokmagazynowych', 2)
+ON CONFLICT DO NOTHING;
+
+-- The till's categories and goods filters defined by a query (its type and parameter; a filter's
+-- parameter is its name pattern); search modes also of documents.
+ALTER TABLE kategorie ALTER COLUMN dzial_id DROP NOT NULL;
+ALTER TABLE kategorie ADD COLUMN IF NOT EXISTS typzapytania int NOT NULL DEFAULT 0;
+ALTER TABLE kategorie ADD COLUMN IF NOT EXISTS paramzapytania text;
+ALTER TABLE filtry_towarow ADD COLUMN IF NOT EXISTS typzapytania int NOT NULL DEFAULT 0;
+ALTER TABLE tryby_wyszukiwania DROP CONSTRAINT IF EXISTS tryby_wyszukiwania_rodzaj_check;
+ALTER TABLE tryby_wyszukiwania ADD CONSTRAINT tryby_wyszukiwania_rodzaj_check CHECK (rodzaj IN ('towary', 'podmioty', 'dokumenty', 'dokumentymag'));
+CREATE OR REPLACE FUNCTION nowakategoria(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
+    VALUES (nazwa, coalesce(typzapytania, 0), paramzapytania, zdjecie, dzialid, coalesce(napasku, true), coalesce(priorytetkategorii, 0), coalesce(domyslna, 0))
+    RETURNING kategorie.id
+$$;
+CREATE OR REPLACE FUNCTION zmienkategorie(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    UPDATE kategorie k SET nazwa = zmienkategorie.nazwa, typzapytania = coalesce(zmienkategorie.typzapytania, 0),
+        paramzapytania = zmienkategorie.paramzapytania, zdjecie = zmienkategorie.zdjecie, dzial_id = coalesce(dzialid, k.dzial_id),
+        widocznanapasku = coalesce(napasku, true), priorytet = coalesce(priorytetkategorii, 0), domyslne = coalesce(domyslna, 0)
+    WHERE k.id = zmienkategorie.id;
+$$;
+CREATE OR REPLACE FUNCTION usunkategorie(kategoriaid int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM kategorie_towary WHERE kategoria_id = kategoriaid;
+    DELETE FROM kategorie WHERE id = kategoriaid;
+$$;
+CREATE OR REPLACE FUNCTION nowyfiltr(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL, OUT id int)
+LANGUAGE sql AS $$
+    INSERT INTO filtry_towarow (nazwa, typzapytania, wzorzec, zdjecie) VALUES (nazwa, coalesce(typzapytania, 0), coalesce(paramzapytania, ''), zdjecie)
+    RETURNING filtrid
+$$;
+CREATE OR REPLACE FUNCTION zmienfiltr(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE filtry_towarow SET nazwa = zmienfiltr.nazwa, typzapytania = coalesce(zmienfiltr.typzapytania, 0), wzorzec = coalesce(paramzapytania, ''),
+        zdjecie = zmienfiltr.zdjecie WHERE filtrid = zmienfiltr.id;
+$$;
+
+-- Management settings: the start wizard, the warning date, archiving, the stock-taking device's programs.
+CREATE TABLE IF NOT EXISTS ustawienia_zarzadzania (
+    id int PRIMARY KEY, wizardpokazany boolean NOT NULL DEFAULT false, kreatorwykonany int NOT NULL DEFAULT 0, terminostrzezenia timestamp
+);
+INSERT INTO ustawienia_zarzadzania (id) VALUES (1) ON CONFLICT DO NOTHING;
+CREATE TABLE IF NOT EXISTS parametry_archiwizacji (
+    id int PRIMARY KEY CHECK (id = 1), automatyczna int NOT NULL DEFAULT 0, lokalizacjaplikukopii text NOT NULL DEFAULT '',
+    lokalizacjarobocza text NOT NULL DEFAULT '', nazwaarchiwum text NOT NULL DEFAULT '', kompresja boolean NOT NULL DEFAULT true,
+    nadpisywanie boolean NOT NULL DEFAULT false, pokazujokno boolean NOT NULL DEFAULT true, sposobnazwa int NOT NULL DEFAULT 0,
+    datagodzina boolean NOT NULL DEFAULT true, zabezpieczhaslem boolean NOT NULL DEFAULT false, hasloarchiwum text NOT NULL DEFAULT ''
+);
+INSERT INTO parametry_archiwizacji (id) VALUES (1) ON CONFLICT DO NOTHING;
+CREATE TABLE IF NOT EXISTS ustawienia_inwentaryzatora (
+    id int PRIMARY KEY CHECK (id = 1), eksportaplikacja text NOT NULL DEFAULT '', eksportparametr text NOT NULL DEFAULT '',
+    importaplikacja text NOT NULL DEFAULT '', importparametr text NOT NULL DEFAULT ''
+);
+INSERT INTO ustawienia_inwentaryzatora (id) VALUES (1) ON CONFLICT DO NOTHING;
+CREATE OR REPLACE FUNCTION zmienterminostrzezenia(id int, data timestamp, kreatorwykonany int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ustawienia_zarzadzania (id, terminostrzezenia, kreatorwykonany) VALUES (id, data, coalesce(kreatorwykonany, 0))
+    ON CONFLICT (id) DO UPDATE SET terminostrzezenia = EXCLUDED.terminostrzezenia, kreatorwykonany = EXCLUDED.kreatorwykonany;
+$$;
+CREATE OR REPLACE FUNCTION aktualizujparametryarchiwizacji(automatyczna int DEFAULT 0, lokalizacjaplikukopii text DEFAULT '',
+    lokalizacjarobocza text DEFAULT '', nazwaarchiwum text DEFAULT '', kompresja boolean DEFAULT true, nadpisywanie boolean DEFAULT false,
+    pokazujokno boolean DEFAULT true, sposobnazwa int DEFAULT 0, datagodzina boolean DEFAULT true, zabezpieczhaslem boolean DEFAULT false,
+    hasloarchiwum text DEFAULT '') RETURNS void LANGUAGE sql AS $$
+    UPDATE parametry_archiwizacji p SET automatyczna = coalesce(aktualizujparametryarchiwizacji.automatyczna, 0),
+        lokalizacjaplikukopii = coalesce(aktualizujparametryarchiwizacji.lokalizacjaplikukopii, ''),
+        lokalizacjarobocza = coalesce(aktualizujparametryarchiwizacji.lokalizacjarobocza, ''),
+        nazwaarchiwum = coalesce(aktualizujparametryarchiwizacji.nazwaarchiwum, ''), kompresja = coalesce(aktualizujparametryarchiwizacji.kompresja, true),
+        nadpisywanie = coalesce(aktualizujparametryarchiwizacji.nadpisywanie, false), pokazujokno = coalesce(aktualizujparametryarchiwizacji.pokazujokno, true),
+        sposobnazwa = coalesce(aktualizujparametryarchiwizacji.sposobnazwa, 0), datagodzina = coalesce(aktualizujparametryarchiwizacji.datagodzina, true),
+        zabezpieczhaslem = coalesce(aktualizujparametryarchiwizacji.zabezpieczhaslem, false),
+        hasloarchiwum = coalesce(aktualizujparametryarchiwizacji.hasloarchiwum, '')
+    WHERE p.id = 1;
+$$;
+CREATE OR REPLACE FUNCTION poprawustawieniainwentaryzatora(eksportaplikacja text DEFAULT '', eksportparametr text DEFAULT '',
+    importaplikacja text DEFAULT '', importparametr text DEFAULT '') RETURNS void LANGUAGE sql AS $$
+    UPDATE ustawienia_inwentaryzatora u SET eksportaplikacja = coalesce(poprawustawieniainwentaryzatora.eksportaplikacja, ''),
+        eksportparametr = coalesce(poprawustawieniainwentaryzatora.eksportparametr, ''),
+        importaplikacja = coalesce(poprawustawieniainwentaryzatora.importaplikacja, ''),
+        importparametr = coalesce(poprawustawieniainwentaryzatora.importparametr, '')
+    WHERE u.id = 1;
+$$;
+CREATE OR REPLACE FUNCTION zmienustawieniakodowkreskowych(prefiksklienta text DEFAULT NULL, sufiksklienta text DEFAULT NULL,
+    prefiksuzytkownika text DEFAULT NULL, sufiksuzytkownika text DEFAULT NULL, prefikstowaru text DEFAULT NULL, sufikstowaru text DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE fst_parametry SET prm_prefiksklienta = coalesce(prefiksklienta, ''), prm_sufiksklienta = coalesce(sufiksklienta, ''),
+        prm_prefiksuzytkownika = coalesce(prefiksuzytkownika, ''), prm_sufiksuzytkownika = coalesce(sufiksuzytkownika, ''),
+        prm_prefikstowaru = coalesce(prefikstowaru, ''), prm_sufikstowaru = coalesce(sufikstowaru, '')
+    WHERE prm_id = 1;
+$$;
+-- The boss (the first user) gets a login and password.
+CREATE OR REPLACE FUNCTION zmienuzytkownikadomyslnego(login text, haslo text) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    UPDATE pdm_uzytkownicy SET uzt_login = login, uzt_haslo = coalesce(haslo, '') WHERE uzt_id = (SELECT min(uzt_id) FROM pdm_uzytkownicy);
+    IF NOT FOUND THEN
+        INSERT INTO pdm_uzytkownicy (uzt_login, uzt_haslo) VALUES (login, coalesce(haslo, ''));
+    END IF;
+END $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'nowakategoria', 'nowakategoria', 2),
+('Forest', 'zmienkategorie', 'zmienkategorie', 2),
+('Forest', 'usunkategorie', 'usunkategorie', 2),
+('Forest', 'nowyfiltr', 'nowyfiltr', 2),
+('Forest', 'zmienfiltr', 'zmienfiltr', 2),
+('Forest', 'usunfiltr', 'DELETE FROM filtry_towarow WHERE filtrid = @filtrId', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwtowary', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''towary'' ORDER BY id', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwpodmioty', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''podmioty'' ORDER BY id', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwdokumenty', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''dokumenty'' ORDER BY id', 1),
+('Forest', 'zwrocwszystkietrybywyszukiwdokumentymag', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''dokumentymag'' ORDER BY id', 1),
+('Forest', 'wizard', 'SELECT NOT wizardpokazany FROM ustawienia_zarzadzania WHERE id = 1', 1),
+('Forest', 'wizardpokazany', 'UPDATE ustawienia_zarzadzania SET wizardpokazany = true WHERE id = 1', 1),
+('Forest', 'czykreatorwykonany', 'SELECT kreatorwykonany FROM ustawienia_zarzadzania WHERE id = @id', 1),
+('Forest', 'kiedypokazacostrzezenie', 'SELECT terminostrzezenia FROM ustawienia_zarzadzania WHERE id = @id AND terminostrzezenia IS NOT NULL', 1),
+('Forest', 'zmienterminostrzezenia', 'zmienterminostrzezenia', 2),
+('Forest', 'demo', 'SELECT prm_Demo <> 0 FROM fst_Parametry WHERE prm_Id = 1', 1),
+-- The smallest screen height of the tills.
+('Forest', 'podajrozdzielczosc', 'SELECT min(pos_Wysokosc) AS minimum FROM pdm_Stanowiska WHERE pos_StanowiskoPOS', 1),
+-- A till's screen under 768 pixels high has no room for several documents at once.
+('Forest', 'przywrocmultidokumenty', 'UPDATE fst_Parametry SET prm_MultiDokumenty = false WHERE prm_Id = 1', 1),
+('Forest', 'zmienuzytkownikadomyslnego', 'zmienuzytkownikadomyslnego', 2),
+('Forest', 'parametryarchiwizacji',
+ 'SELECT automatyczna AS Automatyczna, lokalizacjaplikukopii AS LokalizacjaPlikuKopii, lokalizacjarobocza AS LokalizacjaRobocza, nazwaarchiwum AS NazwaArchiwum, kompresja AS Kompresja, nadpisywanie AS Nadpisywanie, pokazujokno AS PokazujOkno, sposobnazwa AS SposobNazwa, datagodzina AS DataGodzina, zabezpieczhaslem AS ZabezpieczenieHaslem, hasloarchiwum AS HasloArchiwum FROM parametry_archiwizacji WHERE id = 1', 1),
+('Forest', 'aktualizujparametryarchiwizacji', 'aktualizujparametryarchiwizacji', 2),
+('Forest', 'ustawieniainwentaryzatora',
+ 'SELECT eksportaplikacja AS EksportAplikacja, eksportparametr AS EksportParametr, importaplikacja AS ImportAplikacja, importparametr AS ImportParametr FROM ustawienia_inwentaryzatora WHERE id = 1', 1),
+('Forest', 'poprawustawieniainwentaryzatora', 'poprawustawieniainwentaryzatora', 2),
+('Forest', 'ustawieniakodowkreskowych',
+ 'SELECT nullif(prm_PrefiksKlienta, ''''), nullif(prm_SufiksKlienta, ''''), nullif(prm_PrefiksUzytkownika, ''''), nullif(prm_SufiksUzytkownika, ''''), nullif(prm_PrefiksTowaru, ''''), nullif(prm_SufiksTowaru, '''') FROM fst_Parametry WHERE prm_Id = 1', 1),
+('Forest', 'zmienustawieniakodowkreskowych', 'zmienustawieniakodowkreskowych', 2)
+ON CONFLICT DO NOTHING;
+
+-- Promotions taken over from the external system, their goods (or groups) and customers (or
+-- groups), "dowolna": any; they are switched off and on here.
+CREATE TABLE IF NOT EXISTS promocje (
+    id serial PRIMARY KEY, nazwa text NOT NULL, od timestamp, "do" timestamp, rabat numeric(18, 4) NOT NULL DEFAULT 0,
+    nieaktywna boolean NOT NULL DEFAULT false, cennik_id int REFERENCES cenniki, ograniczonaczasowo boolean NOT NULL DEFAULT false,
+    interwal int NOT NULL DEFAULT 0, calydzien boolean NOT NULL DEFAULT true, robocze boolean NOT NULL DEFAULT false, poczatekzcyklu timestamp,
+    coile int NOT NULL DEFAULT 0, dnitygodnia int NOT NULL DEFAULT 0, dzienmiesiaca int NOT NULL DEFAULT 0, definicjazlozona boolean NOT NULL DEFAULT false,
+    dzienporzadek int NOT NULL DEFAULT 0, dzienrodzaj int NOT NULL DEFAULT 0, miesiac int NOT NULL DEFAULT 0, rodzajpowtorzen int NOT NULL DEFAULT 0,
+    ilepowtorzen int NOT NULL DEFAULT 0, koniecpowtorzen timestamp
+);
+CREATE TABLE IF NOT EXISTS promocje_towary (promocja_id int NOT NULL REFERENCES promocje ON DELETE CASCADE, grupa boolean NOT NULL DEFAULT false,
+    dowolna boolean NOT NULL DEFAULT false, nazwa text);
+CREATE TABLE IF NOT EXISTS promocje_kontrahenci (promocja_id int NOT NULL REFERENCES promocje ON DELETE CASCADE, grupa boolean NOT NULL DEFAULT false,
+    dowolna boolean NOT NULL DEFAULT false, nazwa text);
+-- Warehouses whose stock a synchronisation task brings (syn_Synchro: the task).
+CREATE TABLE IF NOT EXISTS synchro_magazyny (
+    syn_synchro int NOT NULL REFERENCES harmonogramy ON DELETE CASCADE, syn_magazyn int NOT NULL REFERENCES mag__magazyny,
+    syn_czysynchro boolean NOT NULL DEFAULT true, PRIMARY KEY (syn_synchro, syn_magazyn)
+);
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'promocje',
+ 'SELECT p.id AS Id, p."do" AS "Do", p.od AS Od, p.nazwa AS Nazwa, p.rabat AS Rabat, p.nieaktywna AS Nieaktywna, c.nazwa AS CennikNazwa, p.ograniczonaczasowo AS OgraniczonaCzasowo, p.interwal AS Interwal, p.calydzien AS CalyDzien, p.robocze AS Robocze, p.poczatekzcyklu AS PoczatekZCyklu, p.coile AS CoIle, p.dnitygodnia AS DniTygodnia, p.dzienmiesiaca AS DzienMiesiaca, p.definicjazlozona AS DefinicjaZlozona, p.dzienporzadek AS DzienPorzadek, p.dzienrodzaj AS DzienRodzaj, p.miesiac AS Miesiac, p.rodzajpowtorzen AS RodzajPowtorzen, p.ilepowtorzen AS IlePowtorzen, p.koniecpowtorzen AS KoniecPowtorzen FROM promocje p LEFT JOIN cenniki c ON c.id = p.cennik_id ORDER BY p.id', 1),
+('Forest', 'pobierzpromocjetowary', 'SELECT dowolna, nazwa FROM promocje_towary WHERE promocja_id = @id AND grupa = @czyGrupa ORDER BY nazwa', 1),
+('Forest', 'pobierzpromocjekontrahenci', 'SELECT dowolna, nazwa FROM promocje_kontrahenci WHERE promocja_id = @id AND grupa = @czyGrupa ORDER BY nazwa', 1),
+('Forest', 'zaktualizujwszystkiepromocje', 'UPDATE promocje SET nieaktywna = @nieaktywna', 1),
+('Forest', 'zmienpriorytet', 'UPDATE promocje SET nieaktywna = @nieaktywnosc WHERE id = @id', 1),
+('Forest', 'wybierzsynchromagazynow', 'SELECT syn_Magazyn, syn_CzySynchro FROM synchro_magazyny WHERE syn_Synchro = @idSynchro ORDER BY syn_Magazyn', 1),
+('Forest', 'ustawmagazyny', 'INSERT INTO synchro_magazyny (syn_Synchro, syn_Magazyn, syn_CzySynchro) VALUES (@idSyn, @idMag, @Synchro) ON CONFLICT (syn_synchro, syn_magazyn) DO UPDATE SET syn_CzySynchro = EXCLUDED.syn_czysynchro', 1),
+('Forest', 'usunsynchromagazynow', 'DELETE FROM synchro_magazyny WHERE syn_Synchro = @idSyn', 1)
+ON CONFLICT DO NOTHING;
+
+-- Internal receipts made automatically (PW auto, still to approve) whose goods wait for a re-sort.
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'pwautodoprzesortu',
+ 'SELECT d.dm_Id AS DokId, d.dm_NumerPrzychod AS Numer, d.dm_DataUtworzenia AS DataUtworzenia, t.twr_Id AS TowarId, t.twr_Nazwa AS TowarNazwa, t.twr_Symbol AS TowarSymbol, coalesce(p.dmp_Jednostka, t.twr_Jednostka) AS JednostkaMiary, t.twr_Stan AS Stan, coalesce(t.twr_StanZewn, 0) AS StanZewn, t.twr_OpakowanieId AS Opakowanie, coalesce(p.dmp_IloscFaktyczna, p.dmp_IloscSpodziewana) AS Ilosc FROM dok_magazynowe d JOIN dok_magazynowe_pozycje p ON p.dmp_DokumentId = d.dm_Id JOIN twr__Towary t ON t.twr_Id = p.dmp_TowarId WHERE d.dm_Typ = 8 AND d.dm_Status = 0 ORDER BY d.dm_Id, p.dmp_Id', 1)
+ON CONFLICT DO NOTHING;
+-- Whether an internal stock-take is due: a flag of the database (nothing in the management logic sets it).
+ALTER TABLE ustawienia_zarzadzania ADD COLUMN IF NOT EXISTS inwentaryzacjawewnetrzna boolean NOT NULL DEFAULT false;
+CREATE OR REPLACE FUNCTION inwentaryzacjawewnetrznakonieczna(OUT potrzebna boolean) LANGUAGE sql AS $$
+    SELECT coalesce((SELECT inwentaryzacjawewnetrzna FROM ustawienia_zarzadzania WHERE id = 1), false)
+$$;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'inwentaryzacjawewnetrznakonieczna', 'inwentaryzacjawewnetrznakonieczna', 2)
+ON CONFLICT DO NOTHING;
+
+-- Warehouse documents marked by the synchronisation with the external system's ids.
+CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowanymag(id int, status int, idprzychod int DEFAULT NULL, idrozchod int DEFAULT NULL,
+    info text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok_magazynowe SET dm_status = status, dm_idzewnprzychod = idprzychod, dm_idzewnrozchod = idrozchod, dm_syncinfo = info
+    WHERE dm_id = ustawdokumentzsynchronizowanymag.id;
+$$;
+-- The external system's purchase price levels (@czyMoria: those of its newer kind).
+CREATE TABLE IF NOT EXISTS poziomy_cen_zakupu (id serial PRIMARY KEY, nazwa text NOT NULL, nowszy_system boolean NOT NULL DEFAULT false);
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'ustawdokumentzsynchronizowanymag', 'ustawdokumentzsynchronizowanymag', 2),
+('Forest', 'poziomycenzakupu', 'SELECT id AS ID, nazwa AS NazwaCenyZkupu FROM poziomy_cen_zakupu WHERE nowszy_system = @czyMoria ORDER BY id', 1)
 ON CONFLICT DO NOTHING;
