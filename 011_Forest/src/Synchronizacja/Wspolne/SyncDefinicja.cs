@@ -211,10 +211,10 @@ namespace Forest.Synchronizacja.Wspolne
             // The same values under the other names that the code uses.
             Nigdy = nigdy,
             // Kinds that the code names besides the ones above.
-            DweMiesiace = 5,
-            Miesiac = 6,
-            Tydzien = 7,
-            Wczoraj = 8,
+            DweMiesiace = po60dniach,
+            Miesiac = po30dniach,
+            Tydzien = po7dniach,
+            Wczoraj = dzien,
         }
 
 
@@ -541,17 +541,17 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("pobierz z zestawu")]
 				POBIERZ_Z_ZESTAWU = 4,
 				// Kinds that the code names besides the ones above.
-				Aktywni = 5,
+				Aktywni = POBIERZ_WSZYSTKIE,
 				Automatyczni = 6,
-				Cechy = 7,
-				Grupa = 8,
-				Grupy = 9,
+				Cechy = POBIERZ_Z_WYBRANYMI_CECHAMI,
+				Grupa = POBIERZ_Z_WYBRANYCH_GRUP,
+				Grupy = POBIERZ_Z_WYBRANYCH_GRUP,
 				Nic = 10,
 				Reczni = 11,
-				Wszystko = 12,
-				WybraneCechy = 13,
-				WybraneGrupy = 14,
-				Zestaw = 15,
+				Wszystko = POBIERZ_WSZYSTKIE,
+				WybraneCechy = POBIERZ_Z_WYBRANYMI_CECHAMI,
+				WybraneGrupy = POBIERZ_Z_WYBRANYCH_GRUP,
+				Zestaw = POBIERZ_Z_ZESTAWU,
 } 
 
 			UstawieniaSyncKontrahentowEnum m_tryb;
@@ -707,16 +707,16 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("pobierz z zestawu")]
 				POBIERZ_Z_ZESTAWU = 4,
 				// Kinds that the code names besides the ones above.
-				Aktywne = 5,
-				Cechy = 6,
-				Grupa = 7,
-				Grupowanie = 8,
-				Grupy = 9,
-				Zestaw = 10,
+				Aktywne = POBIERZ_WSZYSTKIE,
+				Cechy = POBIERZ_Z_WYBRANYMI_CECHAMI,
+				Grupa = POBIERZ_Z_WYBRANYCH_GRUP,
+				Grupowanie = POBIERZ_Z_WYBRANYCH_GRUP,
+				Grupy = POBIERZ_Z_WYBRANYCH_GRUP,
+				Zestaw = POBIERZ_Z_ZESTAWU,
 				jeden = 11,
-				lista_atrybuty = 12,
-				lista_grupy = 13,
-				wszystkie = 14,
+				lista_atrybuty = POBIERZ_Z_WYBRANYMI_CECHAMI,
+				lista_grupy = POBIERZ_Z_WYBRANYCH_GRUP,
+				wszystkie = POBIERZ_WSZYSTKIE,
 } 
 
 			UstawieniaSyncTowarowEnum m_tryb;
@@ -1220,10 +1220,10 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("Pozycja ze słownika terminów")]
 				FORMA_POWIAZANA = 1,
 				// Kinds that the code names besides the ones above.
-				Form = 2,
-				FormaPlatnosci = 3,
+				Form = FORMA_POWIAZANA,
+				FormaPlatnosci = FORMA_POWIAZANA,
 				Inny = 4,
-				StaleDni = 5,
+				StaleDni = LICZBA_DNI,
 } 
 
 			/// <summary>
