@@ -1027,13 +1027,13 @@ namespace Forest.Obiekty
             Zapisany,
             // Kinds that the code names besides the ones above.
             DaneJuzOtrzymano = 5,
-            DanePodsumowaniaNiezapisane = 6,
-            NaglowekNieZapisany = 7,
+            DanePodsumowaniaNiezapisane = OczekujeDoPodsumowania,
+            NaglowekNieZapisany = OczekujeDoZapisania,
             NieDotyczy = 8,
             Niezapisany = 9,
             Nowy = 10,
-            PozycjeNieZapisane = 11,
-            ZapisujeZakonczony = 12,
+            PozycjeNieZapisane = OczekujeDoZapisuPozycji,
+            ZapisujeZakonczony = Zapisany,
         }
 
         private StanZapisuDokumentuEnum m_stanZapisu = StanZapisuDokumentuEnum.Niezapisywalny;

@@ -28,9 +28,9 @@ namespace Forest.Obiekty
             // The same values under the other names that the code uses.
             Zapisana = zapisana,
             // Kinds that the code names besides the ones above.
-            NiezapisanaPozycja = 4,
-            Niezapisany = 5,
-            ZaznaczonaDoUsuniecia = 6,
+            NiezapisanaPozycja = oczekujeDoZapisania,
+            Niezapisany = oczekujeDoZapisania,
+            ZaznaczonaDoUsuniecia = oczekujeDoUsuniecia,
         }
 
         public enum TypPozycjiEnum

@@ -13,9 +13,9 @@ namespace Forest.Obiekty
         Reklamacja = 2,
         OczywistaPomylka = 3,
         // Kinds that the code names besides the ones above.
-        Brak = 4,
-        Nieokreslono = 5,
-        Pomylka = 6,
-        ZeSprzedazy = 7,
+        Brak = Nieokreslony,
+        Nieokreslono = Nieokreslony,
+        Pomylka = OczywistaPomylka,
+        ZeSprzedazy = ZwrotZeSprzedazy,
     }
 }

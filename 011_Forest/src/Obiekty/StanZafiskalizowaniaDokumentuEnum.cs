@@ -19,6 +19,6 @@ namespace Forest.Obiekty
         Niefiskalizowany = 7,
         Rozpoczety = 8,
         Wszystko = 9,
-        Zakonczony = 10,
+        Zakonczony = Poprawny,
     }
 }

@@ -19,7 +19,7 @@ namespace Forest.Obiekty
         [EnumName("Faktura uproszczona")]
         FakturaUproszczona = 4,
         // Kinds that the code names besides the ones above.
-        ParagonZwykly = 5,
+        ParagonZwykly = Paragon,
         RachunekVatWewnetrzny = 6,
     }
 }

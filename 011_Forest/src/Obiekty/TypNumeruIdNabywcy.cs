@@ -22,7 +22,7 @@ namespace Forest.Obiekty
         /// </summary>
         PESEL,
         // Kinds that the code names besides the ones above.
-        NIE = 4,
+        NIE = Brak,
         Paragon = 5,
         VAT = 6,
     }

@@ -30,8 +30,8 @@ namespace Forest.Urzadzenia.ObiektyUstawien
             SOS,
             // Kinds that the code names besides the ones above.
             Drukarnia = 2,
-            PO = 3,
-            StanowiskoPos = 4,
+            PO = POS,
+            StanowiskoPos = POS,
             WagaTowarowa = 5,
         }
         private int m_Id;
