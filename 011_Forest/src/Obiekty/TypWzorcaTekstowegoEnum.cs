@@ -22,9 +22,9 @@ namespace Forest.Obiekty
         [EnumName("Faktura uproszczona")]
         FSU = 5,
         // Kinds that the code names besides the ones above.
-        DokumentSprzedazyFaktura = 6,
-        DokumentSprzedazyParagon = 7,
-        FakturaUproszczona = 8,
+        DokumentSprzedazyFaktura = Faktura,
+        DokumentSprzedazyParagon = Paragon,
+        FakturaUproszczona = FSU,
         NonPragonzn = 9,
         ParagonWRDA = 10,
         Pragonzn = 11,
