@@ -1,21 +1,8 @@
 namespace Forest.Obiekty
 {
-    // Codes that the shop database's queries take (@typobiektu, @typZestawu, @typ) to tell which
-    // kind of object or set a row is about.
-
-    /// <summary>The object a commission or set entry is for.</summary>
-    public enum DlaObiektu
-    {
-        Towar = 1,
-        Kontrahent = 2
-    }
-
-    /// <summary>How the goods of a commission set are chosen.</summary>
-    public enum TypZestawuProwizji
-    {
-        GrupaTowarowa = 1,
-        CechyTowaru = 2
-    }
+    // Codes that the shop database's queries take (@typobiektu, @typZestawu) to tell which kind of
+    // object or set a row is about; the shop management uses the same codes (SOSDataProvider's
+    // DlaObiektu and TypZestawuProwizji).
 
     /// <summary>The kind of object a synchronised set of ids is for.</summary>
     public enum TypObiektuSynchronizacji
@@ -26,13 +13,6 @@ namespace Forest.Obiekty
     /// <summary>The kind of a synchronised set of ids.</summary>
     public enum TypZestawuDanychSync
     {
-        IdyGrupyKontrahentow = 1
-    }
-
-    /// <summary>The kind of a cash settlement of a session.</summary>
-    public enum RozliczeniaType
-    {
-        OtwarciaSesji = 1,
-        ZamkniecieSesji = 2
+        IdyGrupyKontrahentow = 3
     }
 }
