@@ -12,8 +12,15 @@ using Xunit;
 namespace Forest.Tests
 {
     /// <summary>
+    /// Mono's Windows Forms keep one list of open forms for all threads, so these tests run apart
+    /// from every other test (a test that counts open forms would see theirs).
+    /// </summary>
+    [CollectionDefinition("WinForms", DisableParallelization = true)]
+    public class WinFormsKolekcja { }
+
+    /// <summary>
     /// The touch controls of part 004, driven as the till's screens drive them (Windows Forms under
-    /// Xvfb). One collection, so no two of these touch Windows Forms at once.
+    /// Xvfb).
     /// </summary>
     [Collection("WinForms")]
     public class MiviNorTests
