@@ -192,7 +192,7 @@ namespace Synchronizator.Serwis
                                     ustawienia.sql_server = args[2];
                                     ustawienia.database = args[3];
                                     ustawienia.auth_mode = (RodzajAutentykacji)int.Parse(args[4]);
-                                    if (ustawienia.auth_mode == RodzajAutentykacji.SQL_SERVER)
+                                    if (ustawienia.auth_mode == RodzajAutentykacji.SQLServer)
                                     {
                                         ustawienia.SamLogin = args[5];
 
