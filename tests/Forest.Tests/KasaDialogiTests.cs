@@ -43,20 +43,22 @@ namespace Forest.Tests
         public void IloscZKlawiaturyMaLimitMiejscPoPrzecinkuIBezMinusaAAnulowanieDajeNull()
         {
             string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-            var ilosc = new IloscDialog();
+            using (var ilosc = new IloscDialog())
+            using (var cena = new CenaDialog { MozliweUjemneWartosci = true })
+            {
             ilosc.BiezacaWartosc = "";
             ilosc.F_resetuj();
             Wpisz(ilosc, "-1.2345\r");
             Assert.Equal("1" + sep + "234", ilosc.Rezultat);
             Assert.Equal(1.234m, ilosc.WprowadzonaIlosc);
 
-            var cena = new CenaDialog { MozliweUjemneWartosci = true };
             cena.BiezacaWartosc = "";
             cena.F_resetuj();
             Wpisz(cena, "-5,129");
             Assert.Equal("-5" + sep + "12", cena.BiezacaWartosc);
             cena.F_obsluzZnakZwykly((char)27);
             Assert.Null(cena.WprowadzonaCena);
+            }
         }
 
         [Fact]
@@ -65,7 +67,8 @@ namespace Forest.Tests
             var kierownik = new Uzytkownik { Id = 7, Login = "kierownik" };
             var kasjer = new Uzytkownik { Id = 8, Login = "kasjer" };
             var panel = new PanelTestowy { Rozpoznany = kasjer };
-            var dialog = new DologowanieDialog();
+            using (var dialog = new DologowanieDialog())
+            {
             dialog.F_ustawRodzajLogowania(panel);
             dialog.F_przypiszPracownikow(new List<Uzytkownik> { kierownik });
             dialog.F_resetuj();
@@ -77,19 +80,22 @@ namespace Forest.Tests
             panel.Rozpoznany = kierownik;
             dialog.F_wprowadzKodZCzytnika("7");
             Assert.True(dialog.Dologowano);
+            }
         }
 
         [Fact]
         public void BilansNieJestZatwierdzanyPrzezNieuprawnionego()
         {
             var panel = new PanelTestowy { Rozpoznany = new Uzytkownik { Id = 3, Login = "obcy" } };
-            var bilans = new BilansOtwarciaDialog();
+            using (var bilans = new BilansOtwarciaDialog())
+            {
             bilans.F_ustawRodzajLogowania(panel, new List<Uzytkownik> { new Uzytkownik { Id = 1, Login = "szef" } });
 
             bilans.F_wprowadzKodZCzytnika("3");
 
             Assert.Null(bilans.Zatwierdzajacy);
             Assert.Equal(1, panel.BledyLogowania);
+            }
         }
     }
 }

@@ -99,7 +99,7 @@ namespace Forest
 			this.c_opis.Name = "c_opis";
 			this.c_opis.PosiadaFocus = true;
 			this.c_opis.Size = new System.Drawing.Size(310, 30);
-			this.c_opis.Stan = MiviNor.ForestTextBox.StanEnum.Nieaktywny;
+			this.c_opis.Stan = MiviNor.ForestTextBox.StanEnum.Brak;
 			this.c_opis.TabIndex = 48;
 			this.c_opis.TabStop = false;
 			this.c_opis.Text = "forestTextBox1ggg";
@@ -181,7 +181,7 @@ namespace Forest
 			this.xxx.PosiadaFocus = true;
 			this.xxx.RysujOdbicie = false;
 			this.xxx.Size = new System.Drawing.Size(216, 26);
-			this.xxx.Stan = MiviNor.ForestTextBoxMulti.StanEnum.Nieaktywny;
+			this.xxx.Stan = MiviNor.ForestTextBoxMulti.StanEnum.Brak;
 			this.xxx.TabIndex = 8;
 			this.xxx.TabStop = false;
 			this.xxx.TekstKolor = System.Drawing.Color.Black;
@@ -229,7 +229,7 @@ namespace Forest
 			this.forestTextBox1.Name = "forestTextBox1";
 			this.forestTextBox1.PosiadaFocus = true;
 			this.forestTextBox1.Size = new System.Drawing.Size(152, 26);
-			this.forestTextBox1.Stan = MiviNor.ForestTextBox.StanEnum.Nieaktywny;
+			this.forestTextBox1.Stan = MiviNor.ForestTextBox.StanEnum.Brak;
 			this.forestTextBox1.TabIndex = 6;
 			this.forestTextBox1.TabStop = false;
 			this.forestTextBox1.Text = "forestTextBox1";
@@ -328,7 +328,7 @@ namespace Forest
 			this.forestQuickBar1.AbsolutnaLokalizacjaTekstu = new System.Drawing.Point(-1, -1);
 			this.forestQuickBar1.AbsolutnaLokalizacjaZdjecie = new System.Drawing.Point(-1, -1);
 			this.forestQuickBar1.Czcionka = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
-			this.forestQuickBar1.DodawanieElementow = MiviNor.ForestQuickBar.DodawanieElementowEnum.Automatycznie;
+			this.forestQuickBar1.DodawanieElementow = MiviNor.ForestQuickBar.DodawanieElementowEnum.OdLewej;
 			this.forestQuickBar1.KolorFontElementu = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
 			this.forestQuickBar1.KolorRamkiElemenu = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
 			this.forestQuickBar1.KolorTlaElementuAktywny = System.Drawing.Color.FromArgb(((int)(((byte)(250)))), ((int)(((byte)(250)))), ((int)(((byte)(250)))));

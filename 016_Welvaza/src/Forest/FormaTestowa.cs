@@ -59,14 +59,14 @@ namespace Forest
 
 		private void forestButton1_Click(object sender, EventArgs e)
 		{
-			xxx.Stan = MiviNor.ForestTextBoxMulti.StanEnum.Aktywny;
-			forestTextBox1.Stan = MiviNor.ForestTextBox.StanEnum.Aktywny;
+			xxx.Stan = MiviNor.ForestTextBoxMulti.StanEnum.Karetka;
+			forestTextBox1.Stan = MiviNor.ForestTextBox.StanEnum.Karetka;
 		}
 
 		private void forestButton4_Click(object sender, EventArgs e)
 		{
 			// Only xxx goes back to inactive; forestTextBox1 stays active after forestButton1.
-			xxx.Stan = MiviNor.ForestTextBoxMulti.StanEnum.Nieaktywny;
+			xxx.Stan = MiviNor.ForestTextBoxMulti.StanEnum.Brak;
 		}
 
 		private void forestButton5_Click(object sender, EventArgs e)

@@ -69,7 +69,7 @@ namespace Forest
             this.c_zwaz.Multiline = false;
             this.c_zwaz.Name = "c_zwaz";
             this.c_zwaz.NowaLokalizacjaSkrotu = null;
-            this.c_zwaz.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowa;
+            this.c_zwaz.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
             this.c_zwaz.PokazujPrzyciskZwiekszony = false;
             this.c_zwaz.PosiadaFocus = true;
             this.c_zwaz.PowiekszajFontPoKliknieciu = true;
@@ -84,7 +84,7 @@ namespace Forest
             this.c_zwaz.TabStop = false;
             this.c_zwaz.Text = "Odczytaj masę";
             this.c_zwaz.WymuszajOdswiezanie = false;
-            this.c_zwaz.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.SrodekSrodek;
+            this.c_zwaz.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Srodek;
             this.c_zwaz.WyswietlajTylkoZdjecieZamiastTekstu = false;
             this.c_zwaz.Zainicjowana = false;
             this.c_zwaz.ZaznaczonyKolorFont = System.Drawing.Color.White;

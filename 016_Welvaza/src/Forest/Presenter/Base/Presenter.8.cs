@@ -66,7 +66,7 @@ namespace Forest.Presenter.Base
                 this.forestPanel1.Location = new System.Drawing.Point(0, 0);
                 this.forestPanel1.Margin = new System.Windows.Forms.Padding(0);
                 this.forestPanel1.Name = "forestPanel1";
-                this.forestPanel1.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomo;
+                this.forestPanel1.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomy;
                 this.forestPanel1.PodswietlajDotykowo = true;
                 this.forestPanel1.Podswietlony = false;
                 this.forestPanel1.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -118,7 +118,7 @@ namespace Forest.Presenter.Base
                 this.forestPanel2.Location = new System.Drawing.Point(0, 0);
                 this.forestPanel2.Margin = new System.Windows.Forms.Padding(0);
                 this.forestPanel2.Name = "forestPanel2";
-                this.forestPanel2.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomo;
+                this.forestPanel2.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomy;
                 this.forestPanel2.PodswietlajDotykowo = true;
                 this.forestPanel2.Podswietlony = false;
                 this.forestPanel2.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -178,7 +178,7 @@ namespace Forest.Presenter.Base
                 this.c_trwa.TekstZaznaczonyKolor = System.Drawing.Color.White;
                 this.c_trwa.Text = "Trwa pobieranie danych. Proszę czekać ...";
                 this.c_trwa.Visible = false;
-                this.c_trwa.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Centralnie;
+                this.c_trwa.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Srodek;
                 this.c_trwa.Zaznaczona = false;
                 this.c_trwa.ZnakMaski = '•';
                 //
@@ -204,7 +204,7 @@ namespace Forest.Presenter.Base
                 this.c_nazwa.TekstKolor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(127)))), ((int)(((byte)(14)))));
                 this.c_nazwa.TekstZaznaczonyKolor = System.Drawing.Color.White;
                 this.c_nazwa.Text = "Stanowisko sprzedaży";
-                this.c_nazwa.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Z_Lewej;
+                this.c_nazwa.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Lewo;
                 this.c_nazwa.Zaznaczona = false;
                 this.c_nazwa.ZnakMaski = '•';
                 //
@@ -234,7 +234,7 @@ namespace Forest.Presenter.Base
                 this.forestPanel3.Location = new System.Drawing.Point(0, 333);
                 this.forestPanel3.Margin = new System.Windows.Forms.Padding(0);
                 this.forestPanel3.Name = "forestPanel3";
-                this.forestPanel3.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomo;
+                this.forestPanel3.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomy;
                 this.forestPanel3.PodswietlajDotykowo = true;
                 this.forestPanel3.Podswietlony = false;
                 this.forestPanel3.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -269,7 +269,7 @@ namespace Forest.Presenter.Base
                 this.c_data.TekstKolor = System.Drawing.Color.FromArgb(((int)(((byte)(143)))), ((int)(((byte)(143)))), ((int)(((byte)(143)))));
                 this.c_data.TekstZaznaczonyKolor = System.Drawing.Color.White;
                 this.c_data.Text = "  ";
-                this.c_data.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Do_Prawej;
+                this.c_data.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Prawo;
                 this.c_data.Zaznaczona = false;
                 this.c_data.ZnakMaski = '•';
                 this.c_data.Click += new System.EventHandler(this.c_data_Click);
@@ -296,7 +296,7 @@ namespace Forest.Presenter.Base
                 this.c_czas.TekstKolor = System.Drawing.Color.White;
                 this.c_czas.TekstZaznaczonyKolor = System.Drawing.Color.White;
                 this.c_czas.Text = "  ";
-                this.c_czas.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Do_Prawej;
+                this.c_czas.WyrownanieTekstu = MiviNor.ForestLabel.WyrownanieTekstuEnum.Prawo;
                 this.c_czas.Zaznaczona = false;
                 this.c_czas.ZnakMaski = '•';
                 //
@@ -333,7 +333,7 @@ namespace Forest.Presenter.Base
                 this.forestPanel4.Location = new System.Drawing.Point(0, 228);
                 this.forestPanel4.Margin = new System.Windows.Forms.Padding(0);
                 this.forestPanel4.Name = "forestPanel4";
-                this.forestPanel4.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomo;
+                this.forestPanel4.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomy;
                 this.forestPanel4.PodswietlajDotykowo = true;
                 this.forestPanel4.Podswietlony = false;
                 this.forestPanel4.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -368,7 +368,7 @@ namespace Forest.Presenter.Base
                 this.forestPanel5.Location = new System.Drawing.Point(172, 242);
                 this.forestPanel5.Margin = new System.Windows.Forms.Padding(0);
                 this.forestPanel5.Name = "forestPanel5";
-                this.forestPanel5.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomo;
+                this.forestPanel5.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomy;
                 this.forestPanel5.PodswietlajDotykowo = true;
                 this.forestPanel5.Podswietlony = false;
                 this.forestPanel5.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -407,7 +407,7 @@ namespace Forest.Presenter.Base
                 this.c_panelPaska.Location = new System.Drawing.Point(0, 0);
                 this.c_panelPaska.Margin = new System.Windows.Forms.Padding(0);
                 this.c_panelPaska.Name = "c_panelPaska";
-                this.c_panelPaska.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomo;
+                this.c_panelPaska.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Poziomy;
                 this.c_panelPaska.PodswietlajDotykowo = true;
                 this.c_panelPaska.Podswietlony = false;
                 this.c_panelPaska.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -434,7 +434,7 @@ namespace Forest.Presenter.Base
                 this.c_progressBar.Location = new System.Drawing.Point(3, 3);
                 this.c_progressBar.Maximum = 100;
                 this.c_progressBar.Name = "c_progressBar";
-                this.c_progressBar.RodzajPaska = MiviNor.ForestProgressBar.RodzajPaskaEnum.Ciagly;
+                this.c_progressBar.RodzajPaska = MiviNor.ForestProgressBar.RodzajPaskaEnum.Liniowy;
                 this.c_progressBar.Size = new System.Drawing.Size(455, 12);
                 this.c_progressBar.SzerokoscSegmentu = 6;
                 this.c_progressBar.TabIndex = 0;

@@ -27,7 +27,7 @@ namespace Forest.Presenter.Base
 
             switch (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TrybPracyZmianowej)
             {
-                case TrybPracyZmianowejEnum.Niezdefiniowany:
+                case TrybPracyZmianowejEnum.Niewidoczny:
 
                     // With the shift mode undefined, a missing session is opened silently. The
                     // balance is never shown in this mode.
@@ -70,7 +70,7 @@ namespace Forest.Presenter.Base
 
                     break;
 
-                case TrybPracyZmianowejEnum.Wymuszony:
+                case TrybPracyZmianowejEnum.SOS:
                     // In forced mode a cashier cannot start a session from here. Without an open
                     // session they are sent back to login.
                     if (!l_sesja.SesjaOtwarta)
@@ -105,7 +105,7 @@ namespace Forest.Presenter.Base
                     }
                     break;
 
-                case TrybPracyZmianowejEnum.Dozwolony:
+                case TrybPracyZmianowejEnum.Luzny:
                     if (!l_sesja.SesjaOtwarta)
                     {
                         // In allowed mode the cashier's own setting decides whether the balance is

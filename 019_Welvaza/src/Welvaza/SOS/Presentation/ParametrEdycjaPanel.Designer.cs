@@ -117,7 +117,7 @@ namespace Forest.SOS.Presentation
             this.welvazaPanel2.Location = new System.Drawing.Point(0, 0);
             this.welvazaPanel2.Margin = new System.Windows.Forms.Padding(0);
             this.welvazaPanel2.Name = "welvazaPanel2";
-            this.welvazaPanel2.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowa;
+            this.welvazaPanel2.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
             this.welvazaPanel2.PodswietlajDotykowo = true;
             this.welvazaPanel2.Podswietlony = false;
             this.welvazaPanel2.PodswietlonyKolor1 = System.Drawing.Color.Orange;
@@ -160,7 +160,7 @@ namespace Forest.SOS.Presentation
             this.btZapisz.Name = "btZapisz";
             this.btZapisz.NowaLokalizacjaSkrotu = null;
             this.btZapisz.OffsetZdjecia = new System.Drawing.Point(0, 0);
-            this.btZapisz.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowa;
+            this.btZapisz.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
             this.btZapisz.PodswietlonyKolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btZapisz.PodswietlonyKolor2 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btZapisz.PokazujPrzyciskZwiekszony = false;
@@ -172,7 +172,7 @@ namespace Forest.SOS.Presentation
             this.btZapisz.Size = new System.Drawing.Size(70, 55);
             this.btZapisz.SkalujZdjecie = true;
             this.btZapisz.Skrot = "Ctrl-S";
-            this.btZapisz.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Normalny;
+            this.btZapisz.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Zwykly;
             this.btZapisz.TabIndex = 78;
             this.btZapisz.TabStop = false;
             this.btZapisz.Text = "Zapisz";
@@ -244,7 +244,7 @@ namespace Forest.SOS.Presentation
             this.btAnuluj.Name = "btAnuluj";
             this.btAnuluj.NowaLokalizacjaSkrotu = null;
             this.btAnuluj.OffsetZdjecia = new System.Drawing.Point(0, 0);
-            this.btAnuluj.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowa;
+            this.btAnuluj.OrientacjaGradientu = MiviNor.ForestPanel.OrientacjaGradientuEnum.Pionowy;
             this.btAnuluj.PodswietlonyKolor1 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btAnuluj.PodswietlonyKolor2 = System.Drawing.Color.FromArgb(((int)(((byte)(161)))), ((int)(((byte)(161)))), ((int)(((byte)(161)))));
             this.btAnuluj.PokazujPrzyciskZwiekszony = false;
@@ -256,7 +256,7 @@ namespace Forest.SOS.Presentation
             this.btAnuluj.Size = new System.Drawing.Size(70, 55);
             this.btAnuluj.SkalujZdjecie = true;
             this.btAnuluj.Skrot = "Ctrl-Z";
-            this.btAnuluj.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Normalny;
+            this.btAnuluj.StanPrzycisku = MiviNor.ForestButton.StanPrzyciskuEnum.Zwykly;
             this.btAnuluj.TabIndex = 66;
             this.btAnuluj.TabStop = false;
             this.btAnuluj.Text = "Anuluj";
