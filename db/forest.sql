@@ -688,11 +688,12 @@ CREATE FUNCTION aktualizujspidpos(sesja int) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje SET spid = pg_backend_pid() WHERE id = sesja;
 $$;
 
--- zwrocoperatorowsesji(@sesja): the session's owner, opener and closer (rodzaj).
-CREATE FUNCTION zwrocoperatorowsesji(sesja int) RETURNS TABLE (id int, nazwa text, imie text, nazwisko text, rodzaj text) LANGUAGE sql AS $$
-    SELECT u.uzt_id, u.uzt_login, u.uzt_imie, u.uzt_nazwisko, o.rodzaj
+-- zwrocoperatorowsesji(@sesja): the session's seller (its owner), opener and closer (rodzaj);
+-- 015 reads by position (0 imie, 1 nazwisko, 2 id, 4 rodzaj), the till by name.
+CREATE FUNCTION zwrocoperatorowsesji(sesja int) RETURNS TABLE (imie text, nazwisko text, id int, nazwa text, rodzaj text) LANGUAGE sql AS $$
+    SELECT u.uzt_imie, u.uzt_nazwisko, u.uzt_id, u.uzt_login, o.rodzaj
     FROM sesje s
-    CROSS JOIN LATERAL (VALUES ('wlasciciel', s.uzytkownik_id), ('otwierajacy', s.otwierajacy_id), ('zamykajacy', s.zamykajacy_id)) o (rodzaj, uzytkownik_id)
+    CROSS JOIN LATERAL (VALUES ('sprzedawca', s.uzytkownik_id), ('otwierajacy', s.otwierajacy_id), ('zamykajacy', s.zamykajacy_id)) o (rodzaj, uzytkownik_id)
     JOIN pdm_uzytkownicy u ON u.uzt_id = o.uzytkownik_id
     WHERE s.id = sesja
 $$;
@@ -742,9 +743,15 @@ RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "K
 CREATE FUNCTION bilanskoncowy(sesja int)
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT * FROM bilans(sesja, '{koncowy}', '{1}') $$;
+-- bilansplatnosci(@sesja): the payments of the session's closed documents, one row per document type and form.
 CREATE FUNCTION bilansplatnosci(sesja int)
-RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
-    SELECT * FROM bilans(sesja, '{platnosci}', '{1}') $$;
+RETURNS TABLE ("Typ" int, "FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
+    SELECT d.dok_typ, f.id, f.nazwa, sum(p.kwota), f.waluta, round(sum(p.kwota * p.kurs), 2),
+           (SELECT prm_walutaglowna FROM fst_parametry WHERE prm_id = 1)
+    FROM dok__dokumenty d JOIN platnosci p ON p.dokument_id = d.dok_id JOIN formy_platnosci f ON f.id = p.forma_id
+    WHERE d.dok_sesjaid = sesja AND d.dok_stan <> 0
+    GROUP BY d.dok_typ, f.id ORDER BY d.dok_typ, f.priorytet, f.id
+$$;
 CREATE FUNCTION bilanspobran(sesja int)
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT * FROM bilans(sesja, '{pobrania}', '{1}') $$;
@@ -1121,7 +1128,7 @@ $$;
 
 -- The named queries of the till (and the management logic), and of the synchroniser.
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
-('Forest', 'uprawnienia', 'SELECT nazwa, opis, tytul FROM uprawnienia ORDER BY id', 1),
+('Forest', 'uprawnienia', 'SELECT id, nazwa, opis, tytul FROM uprawnienia ORDER BY id', 1),
 ('Forest', 'zwrocuprawnienia',
  'SELECT p.nazwa AS uprawnienie, p.opis, p.tytul FROM pdm_Uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_RolaId JOIN uprawnienia p ON p.id = r.uprawnienie_id WHERE u.uzt_Login = @nazwaUzytkownika ORDER BY p.id', 1),
 ('Forest', 'listauzytkownikow',

@@ -33,7 +33,7 @@ namespace Forest.Tests
 
         public SerwerSql()
         {
-            if (Slucha()) return;
+            if (Environment.GetEnvironmentVariable("FOREST_SQL") != null || Slucha()) return;
             var katalog = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(katalog.FullName, "Forest.sln"))) katalog = katalog.Parent;
             string port = Uruchom(katalog.FullName, "bash", "stubs/SqlServer/przygotuj-baze.sh").Trim().Split('\n').Last();
