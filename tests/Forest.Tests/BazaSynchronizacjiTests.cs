@@ -30,9 +30,9 @@ namespace Forest.Tests
         {
             Assert.Equal("2.04.11", Zapytanie("wersjabazy").ExecuteScalar().ToString());
             Zapytanie("ustawsemafor").ExecuteNonQuery();
-            Assert.Equal(true, Zapytanie("czyustawionysemafor").ExecuteScalar());
+            Assert.True((bool)Zapytanie("czyustawionysemafor").ExecuteScalar());
             Zapytanie("czyscsemafor").ExecuteNonQuery();
-            Assert.Equal(false, Zapytanie("czyustawionysemafor").ExecuteScalar());
+            Assert.False((bool)Zapytanie("czyustawionysemafor").ExecuteScalar());
         }
 
         [Fact]
