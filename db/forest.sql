@@ -269,7 +269,9 @@ CREATE TABLE twr__towary (
     twr_kod text,
     twr_opis text,
     twr_stan numeric(18, 4) NOT NULL DEFAULT 0,
-    twr_zdjecie bytea
+    twr_zdjecie bytea,
+    twr_oplatarecyklingowa boolean NOT NULL DEFAULT false,
+    twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false
 );
 CREATE TABLE kody_kreskowe (towar_id int NOT NULL REFERENCES twr__towary, kod text NOT NULL, ilosc numeric(18, 4) NOT NULL DEFAULT 1, PRIMARY KEY (towar_id, kod));
 CREATE TABLE cenniki (id serial PRIMARY KEY, nazwa text NOT NULL);
@@ -386,8 +388,10 @@ CREATE TABLE otwarcia_szuflady (id serial PRIMARY KEY, sesja_id int NOT NULL REF
 
 -- Documents (dok_Typ: 1 receipt, 2 return, 3 invoice, 4 correction, 5 retail invoice, 6 simplified
 -- invoice; dok_Stan 0: being written at a till, 1: closed), their lines, VAT summary and payments.
+CREATE TABLE kategorie_dokumentow (id serial PRIMARY KEY, nazwa text NOT NULL);
 CREATE TABLE dok__dokumenty (
     dok_id int PRIMARY KEY,
+    dok_idzewn int,
     dok_typ int NOT NULL DEFAULT 1,
     dok_stan int NOT NULL DEFAULT 0,
     dok_nr int,
@@ -447,7 +451,8 @@ CREATE TABLE dok_pozycje (
     poz_opis text,
     poz_korygujelp int,
     poz_korygujeid int REFERENCES dok_pozycje,
-    poz_fakturadetaliczna boolean NOT NULL DEFAULT false
+    poz_fakturadetaliczna boolean NOT NULL DEFAULT false,
+    poz_koszt numeric(18, 2)
 );
 CREATE TABLE dokumenty_vat (
     dokument_id int NOT NULL REFERENCES dok__dokumenty ON DELETE CASCADE,
@@ -818,25 +823,31 @@ CREATE FUNCTION usunpozycjezwrotu(dokumentid int, lp int) RETURNS void LANGUAGE 
     SELECT przelicz_dokument(dokumentid);
 $$;
 
--- pozycjedokumentu(@dokumentId, @doZwrotu): the document's lines; for a return, each with the
+-- pozycjedokumentu(@dokumentId, @doZwrotu, [@pokazKorygujace]): the document's lines; for a return, each with the
 -- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative), and
--- only those with some left.
-CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false)
+-- only those with some left. Without @pokazKorygujace (015, balancing the lines) the lines that correct
+-- another line of the document are left out and their quantities count in the line that they correct.
+CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false, pokazkorygujace boolean DEFAULT true)
 RETURNS TABLE ("Lp" int, "Id" int, "TowarTyp" int, "TowarId" int, "TowarNazwa" text, "TowarNazwaFiskalna" text, "JednostkaMiary" text,
     "PoziomKwantyzacji" int, "SymbolVAT" text, "StawkaVAT" numeric, "VATNazwa" text, "kodKreskowy" text, "Ilosc" numeric,
     "WartoscRabat" numeric, "CenaNettoPR" numeric, "CenaBruttoPR" numeric, "CenaNetto" numeric, "CenaBrutto" numeric,
     "WartoscNettoPR" numeric, "WartoscBruttoPR" numeric, "WartoscBrutto" numeric, "WartoscNetto" numeric, "WartoscVAT" numeric,
-    "ProcentRabatu" numeric, "Opis" text, "Koryguje" int, "Koszt" numeric)
+    "ProcentRabatu" numeric, "Opis" text, "Koryguje" int, "Koszt" numeric, "KorygujeLp" int, "PKWiU" text, "CenaOtwarta" boolean,
+    "StanowiOplateDodatkowa" boolean, "OplataPodlegajacaVat" boolean)
 LANGUAGE sql AS $$
     SELECT * FROM (
         SELECT p.poz_lp AS lp, p.poz_id, t.twr_typ, t.twr_id, t.twr_nazwa, t.twr_nazwafiskalna, t.twr_jednostka, t.twr_poziomkwant,
                p.poz_symbolvat, p.poz_stawkavat, v.nazwa, t.twr_kod,
-               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id), 0) ELSE 0 END AS ilosc,
+               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id), 0)
+                                  WHEN NOT pokazkorygujace THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k
+                                       WHERE k.poz_korygujeid = p.poz_id AND k.poz_dokumentid = p.poz_dokumentid), 0)
+                                  ELSE 0 END AS ilosc,
                p.poz_wartoscrabat, p.poz_cenanettopr, p.poz_cenabruttopr, p.poz_cenanetto, p.poz_cenabrutto, p.poz_wartoscnettopr,
                p.poz_wartoscbruttopr, p.poz_wartoscbrutto, p.poz_wartoscnetto, p.poz_wartoscvat, p.poz_procentrabatu, p.poz_opis,
-               p.poz_korygujelp, NULL::numeric
+               p.poz_korygujeid, p.poz_koszt, p.poz_korygujelp, t.twr_pkwiu, t.twr_cenaotwarta, t.twr_oplatarecyklingowa, t.twr_oplatapodlegajacavat
         FROM dok_pozycje p JOIN twr__towary t ON t.twr_id = p.poz_towarid LEFT JOIN stawki_vat v ON v.symbol = p.poz_symbolvat
-        WHERE p.poz_dokumentid = dokumentid) x
+        WHERE p.poz_dokumentid = dokumentid
+          AND (pokazkorygujace OR p.poz_korygujeid IS NULL OR NOT EXISTS (SELECT 1 FROM dok_pozycje o WHERE o.poz_id = p.poz_korygujeid AND o.poz_dokumentid = dokumentid))) x
     WHERE NOT dozwrotu OR x.ilosc > 0
     ORDER BY x.lp
 $$;
@@ -932,32 +943,73 @@ CREATE FUNCTION anulujodzyskiwaniedokumentu(dokid int) RETURNS void LANGUAGE sql
     SELECT anulujdokumentsprzedazy(dokid);
 $$;
 
--- dokumentyfiltrowane(@typ, @dataOd, @dataDo, @sync): closed documents of a type issued in the
--- period, of that synchronisation state (any when NULL), with the amounts paid by kind of payment.
-CREATE FUNCTION dokumentyfiltrowane(typ int, dataod timestamp, datado timestamp, sync int DEFAULT NULL)
-RETURNS TABLE ("Typ" int, "Id" int, "NumerPelny" text, "NumerRoz" text, "Nr" int, "PracownikId" int, "PracownikImie" text,
-    "PracownikNazwisko" text, "PodmiotId" int, "PodmiotIdZewn" int, "PodmiotNazwa" text, "PodmiotAkronim" text,
-    "DataWystawienia" timestamp, "WartoscNetto" numeric, "WartoscBrutto" numeric, "WartoscCalk" numeric, "Zsynchronizowany" int,
-    "SyncInfo" text, "Waluta" text, "Fiskalizacja" int, "StatusUniewaznienia" int, "PoziomCenyPoleGT" text, "Opis" text,
-    "KwotaGotowka" numeric, "KwotaKarta" numeric, "KwotaBon" numeric, "KwotaKredyt" numeric, "KwotaRaty" numeric,
-    "KwotaPrzelew" numeric, "NrIdentNabywcy" text, "TypNrIdentNabywcy" int)
+-- dokumentyfiltrowane(@typ, @dataOd, @dataDo, @sync, [@kategoria, @statUniewaznienia, @rodzajZwrotu, @czyUproszczone,
+-- @czyImienny, @wierszPoczatkowy, @wierszKoncowy]): closed documents of a type issued in the period, of that
+-- synchronisation state, category, invalidation status (3: either kind), kind of return, simplified or not,
+-- naming the customer's person or not (any when NULL), rows numbered newest first from 1; with the amounts
+-- paid by kind of payment. 015 reads the columns by position, the till by name.
+CREATE FUNCTION dokumentyfiltrowane(typ int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL, sync int DEFAULT NULL,
+    kategoria int DEFAULT NULL, statuniewaznienia int DEFAULT NULL, rodzajzwrotu int DEFAULT NULL, czyuproszczone boolean DEFAULT NULL,
+    czyimienny boolean DEFAULT NULL, wierszpoczatkowy int DEFAULT NULL, wierszkoncowy int DEFAULT NULL)
+RETURNS TABLE ("Id" int, "IdZewn" int, "Nr" int, "NumerPelny" text, "PracownikId" int, "PracownikImie" text, "PracownikNazwisko" text,
+    "PodmiotId" int, "PodmiotIdZewn" int, "PodmiotNazwa" text, "PodmiotAkronim" text, "PodmiotSymbol" text, "PodmiotNip" text,
+    "PodmiotKodKarty" text, "Typ" int, "DataWystawienia" timestamp, "WartoscNetto" numeric, "WartoscBrutto" numeric,
+    "WartoscVAT" numeric, "OpakowaniaWydane" numeric, "OpakowaniaPrzyjete" numeric, "WartoscCalk" numeric, "Waluta" text,
+    "Stan" int, "SesjaId" int, "SklepId" int, "KasaId" int, "ProgramId" int, "Zsynchronizowany" int, "SyncInfo" text,
+    "ParagonDlaFakturyDetalicznej" int, "NumerRoz" text, "Fiskalizacja" int, "PoziomCenyPoleGT" text, "Opis" text,
+    "PowiazanyId" int, "PowiazanyIdZewn" int, "PowiazanyNumerPelny" text, "KategoriaId" int, "KategoriaNazwa" text,
+    "Uproszczony" boolean, "Imienny" boolean, "StatusUniewaznienia" int, "RodzajZwrotu" int, "ImieNazwiskoKlienta" text,
+    "DataSprzedazyPowiazanego" timestamp, "TypNrIdentNabywcy" int, "NrIdentNabywcy" text,
+    "KwotaGotowka" numeric, "KwotaKarta" numeric, "KwotaBon" numeric, "KwotaKredyt" numeric, "KwotaRaty" numeric, "KwotaPrzelew" numeric)
 LANGUAGE sql AS $$
-    SELECT d.dok_typ, d.dok_id, d.dok_nrpelny, d.dok_nrroz, d.dok_nr, u.uzt_id, u.uzt_imie, u.uzt_nazwisko, k.pdm_id, k.pdm_idzewn,
-           k.pdm_nazwa, k.pdm_akronim, d.dok_datawyst, d.dok_wartoscnetto, d.dok_wartoscbrutto, d.dok_wartosccalk,
-           d.dok_zsynchronizowany, d.dok_syncinfo, d.dok_waluta, d.dok_fiskalizacja, d.dok_statusuniewaznienia,
-           d.dok_poziomcenypolegt, d.dok_opis,
-           sum(p.kwota) FILTER (WHERE f.typ = 0), sum(p.kwota) FILTER (WHERE f.typ = 1), sum(p.kwota) FILTER (WHERE f.typ = 2),
-           sum(p.kwota) FILTER (WHERE f.typ = 3), sum(p.kwota) FILTER (WHERE f.typ = 4), sum(p.kwota) FILTER (WHERE f.typ = 5),
-           d.dok_nridentnabywcy, d.dok_typnridentnabywcy
-    FROM dok__dokumenty d
-    JOIN pdm_uzytkownicy u ON u.uzt_id = d.dok_pracownikid
-    LEFT JOIN pdm__podmioty k ON k.pdm_id = d.dok_podmiotid
-    LEFT JOIN platnosci p ON p.dokument_id = d.dok_id
-    LEFT JOIN formy_platnosci f ON f.id = p.forma_id
-    WHERE d.dok_typ = dokumentyfiltrowane.typ AND d.dok_stan <> 0 AND d.dok_datawyst BETWEEN dataod AND datado
-      AND (dokumentyfiltrowane.sync IS NULL OR d.dok_zsynchronizowany = dokumentyfiltrowane.sync)
-    GROUP BY d.dok_id, u.uzt_id, k.pdm_id
-    ORDER BY d.dok_datawyst, d.dok_id
+    SELECT "Id", "IdZewn", "Nr", "NumerPelny", "PracownikId", "PracownikImie", "PracownikNazwisko", "PodmiotId", "PodmiotIdZewn",
+           "PodmiotNazwa", "PodmiotAkronim", "PodmiotSymbol", "PodmiotNip", "PodmiotKodKarty", "Typ", "DataWystawienia", "WartoscNetto",
+           "WartoscBrutto", "WartoscVAT", "OpakowaniaWydane", "OpakowaniaPrzyjete", "WartoscCalk", "Waluta", "Stan", "SesjaId", "SklepId",
+           "KasaId", "ProgramId", "Zsynchronizowany", "SyncInfo", "ParagonDlaFakturyDetalicznej", "NumerRoz", "Fiskalizacja",
+           "PoziomCenyPoleGT", "Opis", "PowiazanyId", "PowiazanyIdZewn", "PowiazanyNumerPelny", "KategoriaId", "KategoriaNazwa",
+           "Uproszczony", "Imienny", "StatusUniewaznienia", "RodzajZwrotu", "ImieNazwiskoKlienta", "DataSprzedazyPowiazanego",
+           "TypNrIdentNabywcy", "NrIdentNabywcy", "KwotaGotowka", "KwotaKarta", "KwotaBon", "KwotaKredyt", "KwotaRaty", "KwotaPrzelew"
+    FROM (
+        SELECT d.dok_id AS "Id", d.dok_idzewn AS "IdZewn", d.dok_nr AS "Nr", d.dok_nrpelny AS "NumerPelny", u.uzt_id AS "PracownikId",
+               u.uzt_imie AS "PracownikImie", u.uzt_nazwisko AS "PracownikNazwisko", k.pdm_id AS "PodmiotId", k.pdm_idzewn AS "PodmiotIdZewn",
+               k.pdm_nazwa AS "PodmiotNazwa", k.pdm_akronim AS "PodmiotAkronim", k.pdm_symbol AS "PodmiotSymbol", k.pdm_nip AS "PodmiotNip",
+               k.pdm_kodkarty AS "PodmiotKodKarty", d.dok_typ AS "Typ", d.dok_datawyst AS "DataWystawienia", d.dok_wartoscnetto AS "WartoscNetto",
+               d.dok_wartoscbrutto AS "WartoscBrutto", d.dok_wartoscvat AS "WartoscVAT", d.dok_opakowaniawydane AS "OpakowaniaWydane",
+               d.dok_opakowaniaprzyjete AS "OpakowaniaPrzyjete", d.dok_wartosccalk AS "WartoscCalk", d.dok_waluta AS "Waluta",
+               d.dok_stan AS "Stan", d.dok_sesjaid AS "SesjaId", d.dok_sklepid AS "SklepId", d.dok_kasaid AS "KasaId",
+               d.dok_programid AS "ProgramId", d.dok_zsynchronizowany AS "Zsynchronizowany", d.dok_syncinfo AS "SyncInfo",
+               d.dok_paragondlafakturydetalicznej AS "ParagonDlaFakturyDetalicznej", d.dok_nrroz AS "NumerRoz",
+               d.dok_fiskalizacja AS "Fiskalizacja", d.dok_poziomcenypolegt AS "PoziomCenyPoleGT", d.dok_opis AS "Opis",
+               w.dok_id AS "PowiazanyId", w.dok_idzewn AS "PowiazanyIdZewn", w.dok_nrpelny AS "PowiazanyNumerPelny",
+               c.id AS "KategoriaId", c.nazwa AS "KategoriaNazwa", d.dok_uproszczony AS "Uproszczony",
+               coalesce(d.dok_imienazwiskoklienta, '') <> '' AS "Imienny", d.dok_statusuniewaznienia AS "StatusUniewaznienia",
+               coalesce(d.dok_rodzajzwrotu, 0) AS "RodzajZwrotu", coalesce(d.dok_imienazwiskoklienta, '') AS "ImieNazwiskoKlienta",
+               coalesce(d.dok_datasprzedazyzwrot, w.dok_datawyst) AS "DataSprzedazyPowiazanego",
+               d.dok_typnridentnabywcy AS "TypNrIdentNabywcy", d.dok_nridentnabywcy AS "NrIdentNabywcy",
+               sum(p.kwota) FILTER (WHERE f.typ = 0) AS "KwotaGotowka", sum(p.kwota) FILTER (WHERE f.typ = 1) AS "KwotaKarta",
+               sum(p.kwota) FILTER (WHERE f.typ = 2) AS "KwotaBon", sum(p.kwota) FILTER (WHERE f.typ = 3) AS "KwotaKredyt",
+               sum(p.kwota) FILTER (WHERE f.typ = 4) AS "KwotaRaty", sum(p.kwota) FILTER (WHERE f.typ = 5) AS "KwotaPrzelew",
+               row_number() OVER (ORDER BY d.dok_datawyst DESC, d.dok_id DESC) AS wiersz
+        FROM dok__dokumenty d
+        JOIN pdm_uzytkownicy u ON u.uzt_id = d.dok_pracownikid
+        LEFT JOIN pdm__podmioty k ON k.pdm_id = d.dok_podmiotid
+        LEFT JOIN dok__dokumenty w ON w.dok_id = d.dok_dokumentpowiazanyid
+        LEFT JOIN kategorie_dokumentow c ON c.id = d.dok_kategoriaid
+        LEFT JOIN platnosci p ON p.dokument_id = d.dok_id
+        LEFT JOIN formy_platnosci f ON f.id = p.forma_id
+        WHERE d.dok_stan <> 0 AND (dokumentyfiltrowane.typ IS NULL OR d.dok_typ = dokumentyfiltrowane.typ)
+          AND (dataod IS NULL OR d.dok_datawyst >= dataod) AND (datado IS NULL OR d.dok_datawyst <= datado)
+          AND (dokumentyfiltrowane.sync IS NULL OR d.dok_zsynchronizowany = dokumentyfiltrowane.sync)
+          AND (kategoria IS NULL OR d.dok_kategoriaid = kategoria)
+          AND (statuniewaznienia IS NULL OR CASE WHEN statuniewaznienia = 3 THEN d.dok_statusuniewaznienia IN (1, 2)
+                                                 ELSE d.dok_statusuniewaznienia = statuniewaznienia END)
+          AND (dokumentyfiltrowane.rodzajzwrotu IS NULL OR d.dok_rodzajzwrotu = dokumentyfiltrowane.rodzajzwrotu)
+          AND (czyuproszczone IS NULL OR d.dok_uproszczony = czyuproszczone)
+          AND (czyimienny IS NULL OR (coalesce(d.dok_imienazwiskoklienta, '') <> '') = czyimienny)
+        GROUP BY d.dok_id, u.uzt_id, k.pdm_id, w.dok_id, c.id
+    ) x
+    WHERE (wierszpoczatkowy IS NULL OR wiersz >= wierszpoczatkowy) AND (wierszkoncowy IS NULL OR wiersz <= wierszkoncowy)
+    ORDER BY "DataWystawienia", "Id"
 $$;
 
 -- Goods of a category, of a filter; searches.

@@ -401,7 +401,6 @@ CREATE TABLE IF NOT EXISTS cechy_towarow (id serial PRIMARY KEY, nazwa text NOT 
 CREATE TABLE IF NOT EXISTS cechy_towaru (towar_id int NOT NULL REFERENCES twr__towary ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_towarow, PRIMARY KEY (towar_id, cecha_id));
 CREATE TABLE IF NOT EXISTS cechy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 CREATE TABLE IF NOT EXISTS cechy_podmiotu (podmiot_id int NOT NULL REFERENCES pdm__podmioty ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_podmiotow, PRIMARY KEY (podmiot_id, cecha_id));
-CREATE TABLE IF NOT EXISTS kategorie_dokumentow (id serial PRIMARY KEY, nazwa text NOT NULL);
 ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS waluta text NOT NULL DEFAULT 'PLN';
 ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS nazwagt text;
 
@@ -533,10 +532,6 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ON CONFLICT DO NOTHING;
 
 -- Sales documents as the management reads and marks them (dok__Dokumenty of forest.sql).
-ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_idzewn int;
-ALTER TABLE dok_pozycje ADD COLUMN IF NOT EXISTS poz_koszt numeric(18, 2);
-ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatarecyklingowa boolean NOT NULL DEFAULT false;
-ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false;
 CREATE OR REPLACE FUNCTION ustawdokumentuniewazniony(id int, status int) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_statusuniewaznienia = status WHERE dok_id = ustawdokumentuniewazniony.id;
 $$;
