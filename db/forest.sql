@@ -294,6 +294,9 @@ CREATE TABLE stany_magazynowe (mag_id int NOT NULL REFERENCES mag__magazyny, tow
     stan numeric(18, 4) NOT NULL, PRIMARY KEY (mag_id, towar_id));
 
 -- Payment methods and their coin/note values (typ: 0 cash, 1 card, 2 voucher, 3 trade credit, 4 instalments, 5 transfer).
+-- The external system's payment forms that a till's form stands for (powiazana), with their payment terms.
+CREATE TABLE formy_platnosci_zewn (id serial PRIMARY KEY, nazwa text NOT NULL, typ int NOT NULL DEFAULT 0,
+    termin int NOT NULL DEFAULT 0, instytucja int REFERENCES pdm__podmioty);
 CREATE TABLE formy_platnosci (
     id serial PRIMARY KEY,
     priorytet int NOT NULL,
@@ -308,7 +311,11 @@ CREATE TABLE formy_platnosci (
     waluta text NOT NULL DEFAULT 'PLN',
     nazwawaluty text NOT NULL DEFAULT 'złoty polski',
     kurs numeric(18, 4) NOT NULL DEFAULT 1,
-    zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP
+    zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    bon int NOT NULL DEFAULT 0,
+    kredytforma int NOT NULL DEFAULT 0,
+    kredytdni int NOT NULL DEFAULT 0,
+    powiazana int REFERENCES formy_platnosci_zewn
 );
 CREATE TRIGGER formy_platnosci_zmienione BEFORE INSERT OR UPDATE ON formy_platnosci FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
 CREATE TABLE nominaly (
@@ -867,12 +874,15 @@ CREATE FUNCTION przyjmijplatnosc(dokument int, formaid int, kwota numeric, kurs 
     INSERT INTO platnosci (dokument_id, forma_id, kwota, kurs) VALUES (dokument, formaid, kwota, coalesce(kurs, 1));
 $$;
 
--- platnoscidokumentu / platnoscidokumentu2(@dokumentId): the document's payments by form.
+-- platnoscidokumentu / platnoscidokumentu2(@dokumentId): the document's payments by form, with the
+-- form's voucher export, trade credit and the external form that it stands for.
 CREATE FUNCTION platnoscidokumentu(dokumentid int)
-RETURNS TABLE (id int, priorytet int, nazwa text, zdjecie bytea, typ int, waluta text, kurs numeric, kwota numeric) LANGUAGE sql AS $$
-    SELECT f.id, f.priorytet, f.nazwa, f.zdjecie, f.typ, f.waluta, max(p.kurs), sum(p.kwota)
-    FROM platnosci p JOIN formy_platnosci f ON f.id = p.forma_id WHERE p.dokument_id = dokumentid
-    GROUP BY f.id ORDER BY f.priorytet, f.id
+RETURNS TABLE (id int, priorytet int, nazwa text, zdjecie bytea, typ int, waluta text, kurs numeric, kwota numeric,
+    "Bon" int, "KredytForma" int, "KredytDni" int, "Powiazana" int, "PowiazanaTermin" int) LANGUAGE sql AS $$
+    SELECT f.id, f.priorytet, f.nazwa, f.zdjecie, f.typ, f.waluta, max(p.kurs), sum(p.kwota), f.bon, f.kredytforma, f.kredytdni, f.powiazana, z.termin
+    FROM platnosci p JOIN formy_platnosci f ON f.id = p.forma_id LEFT JOIN formy_platnosci_zewn z ON z.id = f.powiazana
+    WHERE p.dokument_id = dokumentid
+    GROUP BY f.id, z.id ORDER BY f.priorytet, f.id
 $$;
 
 -- zmientypiodbiorcedokumentu(@dokumentId, @typ, [@kategoriaId], @czyUproszczona, @nrPelny OUTPUT,

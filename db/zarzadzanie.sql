@@ -559,12 +559,6 @@ $$;
 -- Payment forms, their coin values, the external system's forms (a credit institution, a due
 -- term) and the till's payment sets.
 ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS bon int NOT NULL DEFAULT 0;
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytforma int NOT NULL DEFAULT 0;
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytdni int NOT NULL DEFAULT 0;
-CREATE TABLE IF NOT EXISTS formy_platnosci_zewn (id serial PRIMARY KEY, nazwa text NOT NULL, typ int NOT NULL DEFAULT 0,
-    termin int NOT NULL DEFAULT 0, instytucja int REFERENCES pdm__podmioty);
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS powiazana int REFERENCES formy_platnosci_zewn;
 ALTER TABLE zestawy_platnosci ADD COLUMN IF NOT EXISTS priorytet int NOT NULL DEFAULT 0;
 
 CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
