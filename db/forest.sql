@@ -44,7 +44,8 @@ CREATE TABLE parametry_gt (
     podmiot text NOT NULL DEFAULT '',
     uzytkownik text NOT NULL DEFAULT '',
     haslo text NOT NULL DEFAULT '',
-    autentykacjasql boolean NOT NULL DEFAULT false
+    autentykacjasql boolean NOT NULL DEFAULT false,
+    rodzajsystemu int NOT NULL DEFAULT 0
 );
 INSERT INTO parametry_gt (id) VALUES (1);
 -- typzestawupodmiotu: which customers the till gets; podmiotparam: the ids of their groups, comma-separated.
@@ -556,7 +557,10 @@ CREATE TABLE fst_parametry (
     prm_stosowaniepromocji int NOT NULL DEFAULT 0,
     prm_dodatkowekodykreskowe int NOT NULL DEFAULT 0,
     prm_obslugaoplatdodatkowych int NOT NULL DEFAULT 0,
-    prm_zgodanawysylanieinformacji boolean
+    prm_zgodanawysylanieinformacji boolean,
+    prm_sciezkaedytoraxml text,
+    prm_pwautomatyczne boolean NOT NULL DEFAULT false,
+    prm_typarchitektury int NOT NULL DEFAULT 0
 );
 INSERT INTO fst_parametry (prm_id) VALUES (1);
 CREATE VIEW v_parametrysprzedazy AS
@@ -588,7 +592,10 @@ SELECT prm_cennikglowny AS cennikglowny, prm_interwaldialogu AS interwaldialogu,
        prm_idnabywcyfiskalizacjafs AS idnabywcyfiskalizacjafs, prm_idnabywcyfiskalizacjafsu AS idnabywcyfiskalizacjafsu,
        prm_obslugapromocji AS obslugapromocji, prm_strategiarabatowania AS strategiarabatowania,
        prm_stosowaniepromocji AS stosowaniepromocji, prm_dodatkowekodykreskowe AS dodatkowekodykreskowe,
-       prm_obslugaoplatdodatkowych AS obslugaoplatdodatkowych, prm_zgodanawysylanieinformacji AS zgodanawysylanieinformacji
+       prm_obslugaoplatdodatkowych AS obslugaoplatdodatkowych, prm_zgodanawysylanieinformacji AS zgodanawysylanieinformacji,
+       (SELECT c.nazwa FROM cenniki c WHERE c.id = prm_cennikglowny) AS cennikglownynazwa, prm_pwautomatyczne AS pwautomatyczne,
+       prm_typarchitektury AS typarchitektury, prm_sciezkaedytoraxml AS sciezkaedytoraxml,
+       (SELECT g.rodzajsystemu FROM parametry_gt g WHERE g.id = 1) AS rodzajsystemuzewn
 FROM fst_parametry WHERE prm_id = 1;
 
 -- The shop as the till reads it (zwrocdanesklepu): its company, address, warehouse.

@@ -215,11 +215,7 @@ ON CONFLICT DO NOTHING;
 
 -- Settings: the sales parameters (fst_Parametry), the main price list, the connections of the
 -- synchroniser and of the external trade system, the shop's company, address and name.
-ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_sciezkaedytoraxml text;
-ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_pwautomatyczne boolean NOT NULL DEFAULT false;
-ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_typarchitektury int NOT NULL DEFAULT 0;
 ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS haslo_szefa text NOT NULL DEFAULT '';
-ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS rodzajsystemu int NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS parametry_synchronizatora (
     id int PRIMARY KEY CHECK (id = 1), ip text, port int NOT NULL DEFAULT 0, uzytkownik text NOT NULL DEFAULT '',
     domena text NOT NULL DEFAULT '', haslo text NOT NULL DEFAULT '', zaawansowane boolean NOT NULL DEFAULT false
