@@ -383,14 +383,23 @@ CREATE TABLE drukarki_fiskalne (
     drukujrabaty boolean NOT NULL DEFAULT true,
     stawkaoplatyrecyklingowej text NOT NULL DEFAULT ''
 );
+-- Devices on a serial port: scales (rodzaj 1) and RS readers (rodzaj 2), each given to a workstation or to none.
 CREATE TABLE wagi (
     idwagi serial PRIMARY KEY,
-    stanowisko_id int NOT NULL REFERENCES pdm_stanowiska,
+    stanowisko_id int REFERENCES pdm_stanowiska,
     port text NOT NULL,
     predkosctransmisji int NOT NULL DEFAULT 9600,
     iloscbitowdanych int NOT NULL DEFAULT 8,
     iloscbitowstopu int NOT NULL DEFAULT 1,
-    parzystosc int NOT NULL DEFAULT 0
+    parzystosc int NOT NULL DEFAULT 0,
+    rodzaj int NOT NULL DEFAULT 1,
+    nazwa text NOT NULL DEFAULT '',
+    opis text,
+    domyslna boolean NOT NULL DEFAULT false,
+    poczatekdanych int NOT NULL DEFAULT 0,
+    koniecdanych int NOT NULL DEFAULT 0,
+    komendawazenia text,
+    wysylaniesekwencyjne boolean NOT NULL DEFAULT false
 );
 CREATE TABLE otwarcia_szuflady (id serial PRIMARY KEY, sesja_id int NOT NULL REFERENCES sesje ON DELETE CASCADE, czas timestamp NOT NULL DEFAULT LOCALTIMESTAMP);
 
@@ -1258,8 +1267,10 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'formyplatnoscizestawow', 'SELECT zestaw, formaplatnosci FROM zestawy_platnosci_formy ORDER BY zestaw, formaplatnosci', 1),
 ('Forest', 'wzorcetekstowe', 'SELECT id AS Id, nazwa AS Nazwa, typ AS Typ, tresc, systemowy AS Systemowy, domyslny AS Domyslny, liczbakopii AS LiczbaKopii FROM wzorce_tekstowe ORDER BY id', 1),
 ('Forest', 'drukarkafiskalnastanowiska', 'SELECT * FROM drukarkafiskalnastanowiska(@posid)', 1),
+-- The RS readers: the till's workstation's (@posid), or every one for 015, which sends no @posid: PostgreSQL then
+-- reads @posid as its absolute-value operator on the column posid of brak, NULL.
 ('Forest', 'czytnikirslista',
- 'SELECT idwagi, port, predkosctransmisji, iloscbitowdanych, iloscbitowstopu, parzystosc FROM wagi WHERE stanowisko_id = @posid ORDER BY idwagi', 1),
+ 'SELECT w.idwagi AS IdWagi, w.nazwa AS Nazwa, w.iloscbitowdanych AS IloscBitowDanych, w.iloscbitowstopu AS IloscBitowStopu, w.koniecdanych AS KoniecDanych, w.poczatekdanych AS PoczatekDanych, w.parzystosc AS Parzystosc, w.predkosctransmisji AS PredkoscTransmisji, w.port AS Port, w.domyslna AS Domyslna, w.opis AS Opis FROM wagi w CROSS JOIN (SELECT NULL::int AS posid) brak WHERE w.rodzaj = 2 AND (CAST(@posid AS int) IS NULL OR w.stanowisko_id = CAST(@posid AS int)) ORDER BY w.idwagi', 1),
 ('Forest', 'zdjecietowaru', 'zdjecietowaru', 2),
 ('Forest', 'wstawstanowisko', 'wstawstanowisko', 2),
 ('Forest', 'nazwazalogowanegostanowiska', 'nazwazalogowanegostanowiska', 2),

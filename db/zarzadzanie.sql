@@ -828,15 +828,6 @@ ON CONFLICT DO NOTHING;
 -- printers and their control codes, cash desks.
 ALTER TABLE drukarki_fiskalne ALTER COLUMN stanowisko_id DROP NOT NULL;
 ALTER TABLE drukarki_fiskalne ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
-ALTER TABLE wagi ALTER COLUMN stanowisko_id DROP NOT NULL;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS rodzaj int NOT NULL DEFAULT 1;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS nazwa text NOT NULL DEFAULT '';
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS opis text;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS poczatekdanych int NOT NULL DEFAULT 0;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS koniecdanych int NOT NULL DEFAULT 0;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS komendawazenia text;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS wysylaniesekwencyjne boolean NOT NULL DEFAULT false;
 CREATE TABLE IF NOT EXISTS wyswietlacze (id serial PRIMARY KEY, nazwa text NOT NULL, opis text, port text, domyslny boolean NOT NULL DEFAULT false);
 CREATE TABLE IF NOT EXISTS kody_sterujace (id serial PRIMARY KEY, nazwa text NOT NULL, reseton text, nlq text, cpi17 text, cpi20 text);
 CREATE TABLE IF NOT EXISTS drukarki_tekstowe (
