@@ -49,7 +49,22 @@ CREATE TABLE parametry_gt (
 );
 INSERT INTO parametry_gt (id) VALUES (1);
 -- typzestawupodmiotu: which customers the till gets; podmiotparam: the ids of their groups, comma-separated.
-CREATE TABLE ustawienia_synchronizacji (id int PRIMARY KEY CHECK (id = 1), typzestawupodmiotu int NOT NULL DEFAULT 0, podmiotparam text NOT NULL DEFAULT '');
+-- The rest is the synchroniser's definition that the management logic reads whole (ustawieniasynchronizacji):
+-- cennik names the external system's price level (cenniki.nazwagt) that the main price list follows; the *cena
+-- ids are the external system's purchase price kinds (named in ceny_zakupu), magazyn the warehouse synchronised.
+CREATE TABLE ustawienia_synchronizacji (id int PRIMARY KEY CHECK (id = 1), typzestawupodmiotu int NOT NULL DEFAULT 0, podmiotparam text NOT NULL DEFAULT '',
+    podmiotzestaw text, typzestawutowaru int NOT NULL DEFAULT 1, towarparam text NOT NULL DEFAULT '', towarzestaw text,
+    towarzdjecia boolean NOT NULL DEFAULT false, cennik text, promocje boolean NOT NULL DEFAULT false,
+    przyjeciapza boolean NOT NULL DEFAULT false, przyjeciawza boolean NOT NULL DEFAULT false,
+    pwrwwzawystawionepo timestamp NOT NULL DEFAULT '2000-01-01', przyjeciapzv boolean NOT NULL DEFAULT false,
+    przyjeciapz boolean NOT NULL DEFAULT false, importkpz int NOT NULL DEFAULT 0, przyjeciapw boolean NOT NULL DEFAULT false,
+    przyjeciarw boolean NOT NULL DEFAULT false, przyjeciamm boolean NOT NULL DEFAULT false, przyjeciacena int, inwentaryzacjacena int,
+    grupujparagony boolean NOT NULL DEFAULT false, grupowanieopcje int NOT NULL DEFAULT 0, fakturydetaliczne int NOT NULL DEFAULT 0,
+    platkartacentrumaut int, bon int NOT NULL DEFAULT 0, platboncentrumaut int, sprzedazstanymag int NOT NULL DEFAULT 0, pwcena int,
+    magazyn int, usuwanieraportow int NOT NULL DEFAULT 0, kredytkupiecki int, kredytkupieckitermin int NOT NULL DEFAULT 0,
+    kredytkupieckidni int NOT NULL DEFAULT 0, eksportrozliczen boolean NOT NULL DEFAULT false,
+    eksportkpkwwystpo timestamp NOT NULL DEFAULT '2000-01-01', wylacznoscmagazynu boolean NOT NULL DEFAULT false,
+    automatycznedokumenty int NOT NULL DEFAULT 0);
 INSERT INTO ustawienia_synchronizacji (id) VALUES (1);
 CREATE TABLE grupy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 
@@ -85,6 +100,7 @@ CREATE TABLE mag__magazyny (
     mag_glowny boolean NOT NULL DEFAULT false,
     mag_sync_data timestamp NOT NULL DEFAULT LOCALTIMESTAMP
 );
+ALTER TABLE ustawienia_synchronizacji ADD FOREIGN KEY (magazyn) REFERENCES mag__magazyny;
 CREATE TABLE pdm_sklepy (
     skl_id serial PRIMARY KEY,
     skl_nazwa text NOT NULL,
@@ -275,7 +291,8 @@ CREATE TABLE twr__towary (
     twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false
 );
 CREATE TABLE kody_kreskowe (towar_id int NOT NULL REFERENCES twr__towary, kod text NOT NULL, ilosc numeric(18, 4) NOT NULL DEFAULT 1, PRIMARY KEY (towar_id, kod));
-CREATE TABLE cenniki (id serial PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE cenniki (id serial PRIMARY KEY, nazwa text NOT NULL, waluta text NOT NULL DEFAULT 'PLN', nazwagt text);
+CREATE TABLE ceny_zakupu (id int PRIMARY KEY, nazwa text NOT NULL);
 -- zmieniony: when the row last changed (set by ustaw_zmieniony), for the till's "is my copy current" checks.
 CREATE FUNCTION ustaw_zmieniony() RETURNS trigger LANGUAGE plpgsql AS $$ BEGIN NEW.zmieniony := LOCALTIMESTAMP; RETURN NEW; END $$;
 CREATE TABLE ceny (
@@ -1241,7 +1258,9 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'ustawpolaczenie', 'ustawpolaczenie', 2),
 ('Forest', 'parametrygt',
  'SELECT autentykacjasql AS autentykacjaSQL, podmiot AS Podmiot, haslo AS Haslo, serwer AS Serwer, uzytkownik AS Uzytkownik, nazwasyszewn AS NazwaSysZewn FROM parametry_gt WHERE id = 1', 1),
-('Forest', 'ustawieniasynchronizacji', 'SELECT podmiotparam AS PodmiotParam, typzestawupodmiotu AS TypZestawuPodmiotu FROM ustawienia_synchronizacji WHERE id = 1', 1),
+-- The synchroniser's definition, as 015 reads it whole; the till reads PodmiotParam and TypZestawuPodmiotu.
+('Forest', 'ustawieniasynchronizacji',
+ 'SELECT s.promocje AS Promocje, s.wylacznoscmagazynu AS WylacznoscMagazynu, s.automatycznedokumenty AS AutomatyczneDokumenty, c.nazwa AS CennikNazwa, s.cennik AS Cennik, c.waluta AS Waluta, s.typzestawutowaru AS TypZestawuTowaru, s.towarzestaw AS TowarZestaw, s.towarzdjecia AS TowarZdjecia, s.towarparam AS TowarParam, s.typzestawupodmiotu AS TypZestawuPodmiotu, s.podmiotzestaw AS PodmiotZestaw, s.podmiotparam AS PodmiotParam, s.przyjeciapza AS PrzyjeciaPZa, s.przyjeciawza AS PrzyjeciaWZa, s.pwrwwzawystawionepo AS PWRWWZaWystawionePo, s.przyjeciapzv AS PrzyjeciaPZv, s.przyjeciapz AS PrzyjeciaPZ, s.importkpz AS ImportKPZ, s.przyjeciapw AS PrzyjeciaPW, s.przyjeciarw AS PrzyjeciaRW, s.przyjeciamm AS PrzyjeciaMM, s.przyjeciacena AS PrzyjecieCenaId, cp.nazwa AS PrzyjecieCenaNazwa, s.inwentaryzacjacena AS InwentCenaId, ci.nazwa AS InwentCenaNazwa, s.grupujparagony AS GrupujParagony, s.grupowanieopcje AS GrupowanieOpcje, s.fakturydetaliczne AS FakturyDetaliczne, s.kredytkupieckitermin AS KredytKupieckiTermin, s.kredytkupiecki AS KredytKupiecki, fk.termin AS KredytKupieckiPowiazanaTermin, s.kredytkupieckidni AS KredytKupieckiDni, s.platkartacentrumaut AS PlatKartaCentrumAutId, s.bon AS Bon, s.platboncentrumaut AS PlatBonCentrumAutId, s.pwcena AS PWCenaId, cw.nazwa AS PWCenaNazwa, m.mag_Id AS MagazynId, m.mag_Nazwa AS MagazynNazwa, m.mag_Symbol AS MagazynSymbol, s.usuwanieraportow AS UsuwanieRaportow, s.eksportrozliczen AS EksportRozliczen, s.eksportkpkwwystpo AS EksportKPKWWystPo FROM ustawienia_synchronizacji s LEFT JOIN cenniki c ON c.nazwagt = s.cennik LEFT JOIN ceny_zakupu cp ON cp.id = s.przyjeciacena LEFT JOIN ceny_zakupu ci ON ci.id = s.inwentaryzacjacena LEFT JOIN ceny_zakupu cw ON cw.id = s.pwcena LEFT JOIN formy_platnosci_zewn fk ON fk.id = s.kredytkupiecki LEFT JOIN mag__Magazyny m ON m.mag_Id = s.magazyn WHERE s.id = 1', 1),
 ('Forest', 'grupypodmiot', 'SELECT id AS Id, nazwa AS Nazwa FROM grupy_podmiotow ORDER BY id', 1),
 ('Forest', 'zwrocnazwyzid', 'zwrocnazwyzid', 2),
 ('Forest', 'zwroccenyprogramu', 'zwroccenyprogramu', 2),

@@ -397,8 +397,6 @@ CREATE TABLE IF NOT EXISTS cechy_towarow (id serial PRIMARY KEY, nazwa text NOT 
 CREATE TABLE IF NOT EXISTS cechy_towaru (towar_id int NOT NULL REFERENCES twr__towary ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_towarow, PRIMARY KEY (towar_id, cecha_id));
 CREATE TABLE IF NOT EXISTS cechy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 CREATE TABLE IF NOT EXISTS cechy_podmiotu (podmiot_id int NOT NULL REFERENCES pdm__podmioty ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_podmiotow, PRIMARY KEY (podmiot_id, cecha_id));
-ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS waluta text NOT NULL DEFAULT 'PLN';
-ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS nazwagt text;
 
 CREATE OR REPLACE FUNCTION zmiendanejednostki(symbol text, nazwa text DEFAULT NULL, kwantyfikacja int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     INSERT INTO jednostki_miary VALUES (symbol, coalesce(nazwa, symbol), coalesce(kwantyfikacja, 0))
