@@ -115,5 +115,68 @@ namespace Forest.Tests
                 t.Rollback();
             }
         }
+
+        [Fact]
+        public void ZapytaniaKasyIZarzadzaniaWJednymKsztalcie()
+        {
+            using (var c = Polacz())
+            using (var t = c.BeginTransaction())
+            {
+                var dane = new SqlCommand("INSERT INTO pdm_Uzytkownicy (uzt_Login, uzt_Imie) VALUES (@n, 'Anna'); " +
+                    "INSERT INTO pdm_Stanowiska (pos_Nazwa, pos_NazwaSieciowa) VALUES (@n, @n); " +
+                    "INSERT INTO wagi (stanowisko_id, port, rodzaj) SELECT max(pos_Id), 'COM1', r FROM pdm_Stanowiska, (VALUES (1), (2)) v (r) GROUP BY r; " +
+                    "INSERT INTO wagi (port, rodzaj) VALUES ('COM2', 2); " +
+                    "INSERT INTO sesje (uzytkownik_id, otwarcie) SELECT max(uzt_Id), LOCALTIMESTAMP FROM pdm_Uzytkownicy; " +
+                    "INSERT INTO dok__Dokumenty (dok_Id, dok_Typ, dok_Stan, dok_PracownikId) SELECT coalesce(max(dok_Id), 0) + 1000, 1, 1, (SELECT max(uzt_Id) FROM pdm_Uzytkownicy) FROM dok__Dokumenty; " +
+                    "SELECT max(pos_Id), (SELECT max(id) FROM sesje), (SELECT max(uzt_Id) FROM pdm_Uzytkownicy), (SELECT max(dok_Id) FROM dok__Dokumenty), " +
+                    "(SELECT max(idwagi) FROM wagi WHERE rodzaj = 2 AND stanowisko_id IS NOT NULL), (SELECT max(idwagi) FROM wagi WHERE rodzaj = 2 AND stanowisko_id IS NULL), " +
+                    "(SELECT max(idwagi) FROM wagi WHERE rodzaj = 1) FROM pdm_Stanowiska", c, t);
+                dane.Parameters.AddWithValue("@n", Guid.NewGuid().ToString("N"));
+                int stanowisko, sesja, uzytkownik, dokument, czytnik, wolny, waga;
+                using (var r = dane.ExecuteReader())
+                {
+                    r.Read();
+                    stanowisko = r.GetInt32(0); sesja = r.GetInt32(1); uzytkownik = r.GetInt32(2); dokument = r.GetInt32(3);
+                    czytnik = r.GetInt32(4); wolny = r.GetInt32(5); waga = r.GetInt32(6);
+                }
+
+                // The RS readers: the till's workstation's (016 with @posid), every one (015 sends no @posid).
+                var tekst = new SqlCommand("SELECT tresc FROM v_ZapytaniaSql WHERE nazwa = 'czytnikirslista'", c, t).ExecuteScalar().ToString();
+                Func<SqlCommand, System.Collections.Generic.List<int>> czytniki = k =>
+                {
+                    var l = new System.Collections.Generic.List<int>();
+                    using (var r = k.ExecuteReader()) while (r.Read()) l.Add((int)r["IdWagi"]);
+                    return l;
+                };
+                var kasy = new SqlCommand(tekst, c, t);
+                kasy.Parameters.AddWithValue("@posid", stanowisko);
+                Assert.Equal(new[] { czytnik }, czytniki(kasy));
+                var wszystkie = czytniki(new SqlCommand(tekst, c, t));
+                Assert.Contains(czytnik, wszystkie);
+                Assert.Contains(wolny, wszystkie);
+                Assert.DoesNotContain(waga, wszystkie);
+
+                // 015 reads the session's operators and the documents by position.
+                using (var r = Procedura(c, t, "zwrocoperatorowsesji", "@sesja", sesja).ExecuteReader())
+                {
+                    Assert.True(r.Read());
+                    Assert.Equal("Anna", r.GetString(0));
+                    Assert.Equal(uzytkownik, r.GetInt32(2));
+                    Assert.Equal("sprzedawca", r.GetString(4));
+                }
+                var lista = Procedura(c, t, "dokumentyfiltrowane", "@typ", 1, "@dataOd", DateTime.Today, "@dataDo", DateTime.Today.AddDays(1), "@sync", DBNull.Value,
+                    "@kategoria", DBNull.Value, "@statUniewaznienia", 0, "@czyUproszczone", false, "@wierszPoczatkowy", 1, "@wierszKoncowy", 1);
+                using (var r = lista.ExecuteReader())
+                {
+                    Assert.True(r.Read());
+                    Assert.Equal(54, r.FieldCount);
+                    Assert.Equal(dokument, r.GetInt32(0));
+                    Assert.Equal(1, r.GetInt32(14));
+                    Assert.False(r.GetBoolean(40));
+                    Assert.False(r.Read());
+                }
+                t.Rollback();
+            }
+        }
     }
 }
