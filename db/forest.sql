@@ -44,11 +44,27 @@ CREATE TABLE parametry_gt (
     podmiot text NOT NULL DEFAULT '',
     uzytkownik text NOT NULL DEFAULT '',
     haslo text NOT NULL DEFAULT '',
-    autentykacjasql boolean NOT NULL DEFAULT false
+    autentykacjasql boolean NOT NULL DEFAULT false,
+    rodzajsystemu int NOT NULL DEFAULT 0
 );
 INSERT INTO parametry_gt (id) VALUES (1);
 -- typzestawupodmiotu: which customers the till gets; podmiotparam: the ids of their groups, comma-separated.
-CREATE TABLE ustawienia_synchronizacji (id int PRIMARY KEY CHECK (id = 1), typzestawupodmiotu int NOT NULL DEFAULT 0, podmiotparam text NOT NULL DEFAULT '');
+-- The rest is the synchroniser's definition that the management logic reads whole (ustawieniasynchronizacji):
+-- cennik names the external system's price level (cenniki.nazwagt) that the main price list follows; the *cena
+-- ids are the external system's purchase price kinds (named in ceny_zakupu), magazyn the warehouse synchronised.
+CREATE TABLE ustawienia_synchronizacji (id int PRIMARY KEY CHECK (id = 1), typzestawupodmiotu int NOT NULL DEFAULT 0, podmiotparam text NOT NULL DEFAULT '',
+    podmiotzestaw text, typzestawutowaru int NOT NULL DEFAULT 1, towarparam text NOT NULL DEFAULT '', towarzestaw text,
+    towarzdjecia boolean NOT NULL DEFAULT false, cennik text, promocje boolean NOT NULL DEFAULT false,
+    przyjeciapza boolean NOT NULL DEFAULT false, przyjeciawza boolean NOT NULL DEFAULT false,
+    pwrwwzawystawionepo timestamp NOT NULL DEFAULT '2000-01-01', przyjeciapzv boolean NOT NULL DEFAULT false,
+    przyjeciapz boolean NOT NULL DEFAULT false, importkpz int NOT NULL DEFAULT 0, przyjeciapw boolean NOT NULL DEFAULT false,
+    przyjeciarw boolean NOT NULL DEFAULT false, przyjeciamm boolean NOT NULL DEFAULT false, przyjeciacena int, inwentaryzacjacena int,
+    grupujparagony boolean NOT NULL DEFAULT false, grupowanieopcje int NOT NULL DEFAULT 0, fakturydetaliczne int NOT NULL DEFAULT 0,
+    platkartacentrumaut int, bon int NOT NULL DEFAULT 0, platboncentrumaut int, sprzedazstanymag int NOT NULL DEFAULT 0, pwcena int,
+    magazyn int, usuwanieraportow int NOT NULL DEFAULT 0, kredytkupiecki int, kredytkupieckitermin int NOT NULL DEFAULT 0,
+    kredytkupieckidni int NOT NULL DEFAULT 0, eksportrozliczen boolean NOT NULL DEFAULT false,
+    eksportkpkwwystpo timestamp NOT NULL DEFAULT '2000-01-01', wylacznoscmagazynu boolean NOT NULL DEFAULT false,
+    automatycznedokumenty int NOT NULL DEFAULT 0);
 INSERT INTO ustawienia_synchronizacji (id) VALUES (1);
 CREATE TABLE grupy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 
@@ -84,6 +100,7 @@ CREATE TABLE mag__magazyny (
     mag_glowny boolean NOT NULL DEFAULT false,
     mag_sync_data timestamp NOT NULL DEFAULT LOCALTIMESTAMP
 );
+ALTER TABLE ustawienia_synchronizacji ADD FOREIGN KEY (magazyn) REFERENCES mag__magazyny;
 CREATE TABLE pdm_sklepy (
     skl_id serial PRIMARY KEY,
     skl_nazwa text NOT NULL,
@@ -269,10 +286,13 @@ CREATE TABLE twr__towary (
     twr_kod text,
     twr_opis text,
     twr_stan numeric(18, 4) NOT NULL DEFAULT 0,
-    twr_zdjecie bytea
+    twr_zdjecie bytea,
+    twr_oplatarecyklingowa boolean NOT NULL DEFAULT false,
+    twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false
 );
 CREATE TABLE kody_kreskowe (towar_id int NOT NULL REFERENCES twr__towary, kod text NOT NULL, ilosc numeric(18, 4) NOT NULL DEFAULT 1, PRIMARY KEY (towar_id, kod));
-CREATE TABLE cenniki (id serial PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE cenniki (id serial PRIMARY KEY, nazwa text NOT NULL, waluta text NOT NULL DEFAULT 'PLN', nazwagt text);
+CREATE TABLE ceny_zakupu (id int PRIMARY KEY, nazwa text NOT NULL);
 -- zmieniony: when the row last changed (set by ustaw_zmieniony), for the till's "is my copy current" checks.
 CREATE FUNCTION ustaw_zmieniony() RETURNS trigger LANGUAGE plpgsql AS $$ BEGIN NEW.zmieniony := LOCALTIMESTAMP; RETURN NEW; END $$;
 CREATE TABLE ceny (
@@ -292,6 +312,9 @@ CREATE TABLE stany_magazynowe (mag_id int NOT NULL REFERENCES mag__magazyny, tow
     stan numeric(18, 4) NOT NULL, PRIMARY KEY (mag_id, towar_id));
 
 -- Payment methods and their coin/note values (typ: 0 cash, 1 card, 2 voucher, 3 trade credit, 4 instalments, 5 transfer).
+-- The external system's payment forms that a till's form stands for (powiazana), with their payment terms.
+CREATE TABLE formy_platnosci_zewn (id serial PRIMARY KEY, nazwa text NOT NULL, typ int NOT NULL DEFAULT 0,
+    termin int NOT NULL DEFAULT 0, instytucja int REFERENCES pdm__podmioty);
 CREATE TABLE formy_platnosci (
     id serial PRIMARY KEY,
     priorytet int NOT NULL,
@@ -306,7 +329,11 @@ CREATE TABLE formy_platnosci (
     waluta text NOT NULL DEFAULT 'PLN',
     nazwawaluty text NOT NULL DEFAULT 'złoty polski',
     kurs numeric(18, 4) NOT NULL DEFAULT 1,
-    zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP
+    zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    bon int NOT NULL DEFAULT 0,
+    kredytforma int NOT NULL DEFAULT 0,
+    kredytdni int NOT NULL DEFAULT 0,
+    powiazana int REFERENCES formy_platnosci_zewn
 );
 CREATE TRIGGER formy_platnosci_zmienione BEFORE INSERT OR UPDATE ON formy_platnosci FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
 CREATE TABLE nominaly (
@@ -373,21 +400,32 @@ CREATE TABLE drukarki_fiskalne (
     drukujrabaty boolean NOT NULL DEFAULT true,
     stawkaoplatyrecyklingowej text NOT NULL DEFAULT ''
 );
+-- Devices on a serial port: scales (rodzaj 1) and RS readers (rodzaj 2), each given to a workstation or to none.
 CREATE TABLE wagi (
     idwagi serial PRIMARY KEY,
-    stanowisko_id int NOT NULL REFERENCES pdm_stanowiska,
+    stanowisko_id int REFERENCES pdm_stanowiska,
     port text NOT NULL,
     predkosctransmisji int NOT NULL DEFAULT 9600,
     iloscbitowdanych int NOT NULL DEFAULT 8,
     iloscbitowstopu int NOT NULL DEFAULT 1,
-    parzystosc int NOT NULL DEFAULT 0
+    parzystosc int NOT NULL DEFAULT 0,
+    rodzaj int NOT NULL DEFAULT 1,
+    nazwa text NOT NULL DEFAULT '',
+    opis text,
+    domyslna boolean NOT NULL DEFAULT false,
+    poczatekdanych int NOT NULL DEFAULT 0,
+    koniecdanych int NOT NULL DEFAULT 0,
+    komendawazenia text,
+    wysylaniesekwencyjne boolean NOT NULL DEFAULT false
 );
 CREATE TABLE otwarcia_szuflady (id serial PRIMARY KEY, sesja_id int NOT NULL REFERENCES sesje ON DELETE CASCADE, czas timestamp NOT NULL DEFAULT LOCALTIMESTAMP);
 
 -- Documents (dok_Typ: 1 receipt, 2 return, 3 invoice, 4 correction, 5 retail invoice, 6 simplified
 -- invoice; dok_Stan 0: being written at a till, 1: closed), their lines, VAT summary and payments.
+CREATE TABLE kategorie_dokumentow (id serial PRIMARY KEY, nazwa text NOT NULL);
 CREATE TABLE dok__dokumenty (
     dok_id int PRIMARY KEY,
+    dok_idzewn int,
     dok_typ int NOT NULL DEFAULT 1,
     dok_stan int NOT NULL DEFAULT 0,
     dok_nr int,
@@ -447,7 +485,8 @@ CREATE TABLE dok_pozycje (
     poz_opis text,
     poz_korygujelp int,
     poz_korygujeid int REFERENCES dok_pozycje,
-    poz_fakturadetaliczna boolean NOT NULL DEFAULT false
+    poz_fakturadetaliczna boolean NOT NULL DEFAULT false,
+    poz_koszt numeric(18, 2)
 );
 CREATE TABLE dokumenty_vat (
     dokument_id int NOT NULL REFERENCES dok__dokumenty ON DELETE CASCADE,
@@ -544,7 +583,10 @@ CREATE TABLE fst_parametry (
     prm_stosowaniepromocji int NOT NULL DEFAULT 0,
     prm_dodatkowekodykreskowe int NOT NULL DEFAULT 0,
     prm_obslugaoplatdodatkowych int NOT NULL DEFAULT 0,
-    prm_zgodanawysylanieinformacji boolean
+    prm_zgodanawysylanieinformacji boolean,
+    prm_sciezkaedytoraxml text,
+    prm_pwautomatyczne boolean NOT NULL DEFAULT false,
+    prm_typarchitektury int NOT NULL DEFAULT 0
 );
 INSERT INTO fst_parametry (prm_id) VALUES (1);
 CREATE VIEW v_parametrysprzedazy AS
@@ -576,7 +618,10 @@ SELECT prm_cennikglowny AS cennikglowny, prm_interwaldialogu AS interwaldialogu,
        prm_idnabywcyfiskalizacjafs AS idnabywcyfiskalizacjafs, prm_idnabywcyfiskalizacjafsu AS idnabywcyfiskalizacjafsu,
        prm_obslugapromocji AS obslugapromocji, prm_strategiarabatowania AS strategiarabatowania,
        prm_stosowaniepromocji AS stosowaniepromocji, prm_dodatkowekodykreskowe AS dodatkowekodykreskowe,
-       prm_obslugaoplatdodatkowych AS obslugaoplatdodatkowych, prm_zgodanawysylanieinformacji AS zgodanawysylanieinformacji
+       prm_obslugaoplatdodatkowych AS obslugaoplatdodatkowych, prm_zgodanawysylanieinformacji AS zgodanawysylanieinformacji,
+       (SELECT c.nazwa FROM cenniki c WHERE c.id = prm_cennikglowny) AS cennikglownynazwa, prm_pwautomatyczne AS pwautomatyczne,
+       prm_typarchitektury AS typarchitektury, prm_sciezkaedytoraxml AS sciezkaedytoraxml,
+       (SELECT g.rodzajsystemu FROM parametry_gt g WHERE g.id = 1) AS rodzajsystemuzewn
 FROM fst_parametry WHERE prm_id = 1;
 
 -- The shop as the till reads it (zwrocdanesklepu): its company, address, warehouse.
@@ -818,25 +863,31 @@ CREATE FUNCTION usunpozycjezwrotu(dokumentid int, lp int) RETURNS void LANGUAGE 
     SELECT przelicz_dokument(dokumentid);
 $$;
 
--- pozycjedokumentu(@dokumentId, @doZwrotu): the document's lines; for a return, each with the
+-- pozycjedokumentu(@dokumentId, @doZwrotu, [@pokazKorygujace]): the document's lines; for a return, each with the
 -- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative), and
--- only those with some left.
-CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false)
+-- only those with some left. Without @pokazKorygujace (015, balancing the lines) the lines that correct
+-- another line of the document are left out and their quantities count in the line that they correct.
+CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false, pokazkorygujace boolean DEFAULT true)
 RETURNS TABLE ("Lp" int, "Id" int, "TowarTyp" int, "TowarId" int, "TowarNazwa" text, "TowarNazwaFiskalna" text, "JednostkaMiary" text,
     "PoziomKwantyzacji" int, "SymbolVAT" text, "StawkaVAT" numeric, "VATNazwa" text, "kodKreskowy" text, "Ilosc" numeric,
     "WartoscRabat" numeric, "CenaNettoPR" numeric, "CenaBruttoPR" numeric, "CenaNetto" numeric, "CenaBrutto" numeric,
     "WartoscNettoPR" numeric, "WartoscBruttoPR" numeric, "WartoscBrutto" numeric, "WartoscNetto" numeric, "WartoscVAT" numeric,
-    "ProcentRabatu" numeric, "Opis" text, "Koryguje" int, "Koszt" numeric)
+    "ProcentRabatu" numeric, "Opis" text, "Koryguje" int, "Koszt" numeric, "KorygujeLp" int, "PKWiU" text, "CenaOtwarta" boolean,
+    "StanowiOplateDodatkowa" boolean, "OplataPodlegajacaVat" boolean)
 LANGUAGE sql AS $$
     SELECT * FROM (
         SELECT p.poz_lp AS lp, p.poz_id, t.twr_typ, t.twr_id, t.twr_nazwa, t.twr_nazwafiskalna, t.twr_jednostka, t.twr_poziomkwant,
                p.poz_symbolvat, p.poz_stawkavat, v.nazwa, t.twr_kod,
-               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id), 0) ELSE 0 END AS ilosc,
+               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id), 0)
+                                  WHEN NOT pokazkorygujace THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k
+                                       WHERE k.poz_korygujeid = p.poz_id AND k.poz_dokumentid = p.poz_dokumentid), 0)
+                                  ELSE 0 END AS ilosc,
                p.poz_wartoscrabat, p.poz_cenanettopr, p.poz_cenabruttopr, p.poz_cenanetto, p.poz_cenabrutto, p.poz_wartoscnettopr,
                p.poz_wartoscbruttopr, p.poz_wartoscbrutto, p.poz_wartoscnetto, p.poz_wartoscvat, p.poz_procentrabatu, p.poz_opis,
-               p.poz_korygujelp, NULL::numeric
+               p.poz_korygujeid, p.poz_koszt, p.poz_korygujelp, t.twr_pkwiu, t.twr_cenaotwarta, t.twr_oplatarecyklingowa, t.twr_oplatapodlegajacavat
         FROM dok_pozycje p JOIN twr__towary t ON t.twr_id = p.poz_towarid LEFT JOIN stawki_vat v ON v.symbol = p.poz_symbolvat
-        WHERE p.poz_dokumentid = dokumentid) x
+        WHERE p.poz_dokumentid = dokumentid
+          AND (pokazkorygujace OR p.poz_korygujeid IS NULL OR NOT EXISTS (SELECT 1 FROM dok_pozycje o WHERE o.poz_id = p.poz_korygujeid AND o.poz_dokumentid = dokumentid))) x
     WHERE NOT dozwrotu OR x.ilosc > 0
     ORDER BY x.lp
 $$;
@@ -856,12 +907,15 @@ CREATE FUNCTION przyjmijplatnosc(dokument int, formaid int, kwota numeric, kurs 
     INSERT INTO platnosci (dokument_id, forma_id, kwota, kurs) VALUES (dokument, formaid, kwota, coalesce(kurs, 1));
 $$;
 
--- platnoscidokumentu / platnoscidokumentu2(@dokumentId): the document's payments by form.
+-- platnoscidokumentu / platnoscidokumentu2(@dokumentId): the document's payments by form, with the
+-- form's voucher export, trade credit and the external form that it stands for.
 CREATE FUNCTION platnoscidokumentu(dokumentid int)
-RETURNS TABLE (id int, priorytet int, nazwa text, zdjecie bytea, typ int, waluta text, kurs numeric, kwota numeric) LANGUAGE sql AS $$
-    SELECT f.id, f.priorytet, f.nazwa, f.zdjecie, f.typ, f.waluta, max(p.kurs), sum(p.kwota)
-    FROM platnosci p JOIN formy_platnosci f ON f.id = p.forma_id WHERE p.dokument_id = dokumentid
-    GROUP BY f.id ORDER BY f.priorytet, f.id
+RETURNS TABLE (id int, priorytet int, nazwa text, zdjecie bytea, typ int, waluta text, kurs numeric, kwota numeric,
+    "Bon" int, "KredytForma" int, "KredytDni" int, "Powiazana" int, "PowiazanaTermin" int) LANGUAGE sql AS $$
+    SELECT f.id, f.priorytet, f.nazwa, f.zdjecie, f.typ, f.waluta, max(p.kurs), sum(p.kwota), f.bon, f.kredytforma, f.kredytdni, f.powiazana, z.termin
+    FROM platnosci p JOIN formy_platnosci f ON f.id = p.forma_id LEFT JOIN formy_platnosci_zewn z ON z.id = f.powiazana
+    WHERE p.dokument_id = dokumentid
+    GROUP BY f.id, z.id ORDER BY f.priorytet, f.id
 $$;
 
 -- zmientypiodbiorcedokumentu(@dokumentId, @typ, [@kategoriaId], @czyUproszczona, @nrPelny OUTPUT,
@@ -932,32 +986,73 @@ CREATE FUNCTION anulujodzyskiwaniedokumentu(dokid int) RETURNS void LANGUAGE sql
     SELECT anulujdokumentsprzedazy(dokid);
 $$;
 
--- dokumentyfiltrowane(@typ, @dataOd, @dataDo, @sync): closed documents of a type issued in the
--- period, of that synchronisation state (any when NULL), with the amounts paid by kind of payment.
-CREATE FUNCTION dokumentyfiltrowane(typ int, dataod timestamp, datado timestamp, sync int DEFAULT NULL)
-RETURNS TABLE ("Typ" int, "Id" int, "NumerPelny" text, "NumerRoz" text, "Nr" int, "PracownikId" int, "PracownikImie" text,
-    "PracownikNazwisko" text, "PodmiotId" int, "PodmiotIdZewn" int, "PodmiotNazwa" text, "PodmiotAkronim" text,
-    "DataWystawienia" timestamp, "WartoscNetto" numeric, "WartoscBrutto" numeric, "WartoscCalk" numeric, "Zsynchronizowany" int,
-    "SyncInfo" text, "Waluta" text, "Fiskalizacja" int, "StatusUniewaznienia" int, "PoziomCenyPoleGT" text, "Opis" text,
-    "KwotaGotowka" numeric, "KwotaKarta" numeric, "KwotaBon" numeric, "KwotaKredyt" numeric, "KwotaRaty" numeric,
-    "KwotaPrzelew" numeric, "NrIdentNabywcy" text, "TypNrIdentNabywcy" int)
+-- dokumentyfiltrowane(@typ, @dataOd, @dataDo, @sync, [@kategoria, @statUniewaznienia, @rodzajZwrotu, @czyUproszczone,
+-- @czyImienny, @wierszPoczatkowy, @wierszKoncowy]): closed documents of a type issued in the period, of that
+-- synchronisation state, category, invalidation status (3: either kind), kind of return, simplified or not,
+-- naming the customer's person or not (any when NULL), rows numbered newest first from 1; with the amounts
+-- paid by kind of payment. 015 reads the columns by position, the till by name.
+CREATE FUNCTION dokumentyfiltrowane(typ int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL, sync int DEFAULT NULL,
+    kategoria int DEFAULT NULL, statuniewaznienia int DEFAULT NULL, rodzajzwrotu int DEFAULT NULL, czyuproszczone boolean DEFAULT NULL,
+    czyimienny boolean DEFAULT NULL, wierszpoczatkowy int DEFAULT NULL, wierszkoncowy int DEFAULT NULL)
+RETURNS TABLE ("Id" int, "IdZewn" int, "Nr" int, "NumerPelny" text, "PracownikId" int, "PracownikImie" text, "PracownikNazwisko" text,
+    "PodmiotId" int, "PodmiotIdZewn" int, "PodmiotNazwa" text, "PodmiotAkronim" text, "PodmiotSymbol" text, "PodmiotNip" text,
+    "PodmiotKodKarty" text, "Typ" int, "DataWystawienia" timestamp, "WartoscNetto" numeric, "WartoscBrutto" numeric,
+    "WartoscVAT" numeric, "OpakowaniaWydane" numeric, "OpakowaniaPrzyjete" numeric, "WartoscCalk" numeric, "Waluta" text,
+    "Stan" int, "SesjaId" int, "SklepId" int, "KasaId" int, "ProgramId" int, "Zsynchronizowany" int, "SyncInfo" text,
+    "ParagonDlaFakturyDetalicznej" int, "NumerRoz" text, "Fiskalizacja" int, "PoziomCenyPoleGT" text, "Opis" text,
+    "PowiazanyId" int, "PowiazanyIdZewn" int, "PowiazanyNumerPelny" text, "KategoriaId" int, "KategoriaNazwa" text,
+    "Uproszczony" boolean, "Imienny" boolean, "StatusUniewaznienia" int, "RodzajZwrotu" int, "ImieNazwiskoKlienta" text,
+    "DataSprzedazyPowiazanego" timestamp, "TypNrIdentNabywcy" int, "NrIdentNabywcy" text,
+    "KwotaGotowka" numeric, "KwotaKarta" numeric, "KwotaBon" numeric, "KwotaKredyt" numeric, "KwotaRaty" numeric, "KwotaPrzelew" numeric)
 LANGUAGE sql AS $$
-    SELECT d.dok_typ, d.dok_id, d.dok_nrpelny, d.dok_nrroz, d.dok_nr, u.uzt_id, u.uzt_imie, u.uzt_nazwisko, k.pdm_id, k.pdm_idzewn,
-           k.pdm_nazwa, k.pdm_akronim, d.dok_datawyst, d.dok_wartoscnetto, d.dok_wartoscbrutto, d.dok_wartosccalk,
-           d.dok_zsynchronizowany, d.dok_syncinfo, d.dok_waluta, d.dok_fiskalizacja, d.dok_statusuniewaznienia,
-           d.dok_poziomcenypolegt, d.dok_opis,
-           sum(p.kwota) FILTER (WHERE f.typ = 0), sum(p.kwota) FILTER (WHERE f.typ = 1), sum(p.kwota) FILTER (WHERE f.typ = 2),
-           sum(p.kwota) FILTER (WHERE f.typ = 3), sum(p.kwota) FILTER (WHERE f.typ = 4), sum(p.kwota) FILTER (WHERE f.typ = 5),
-           d.dok_nridentnabywcy, d.dok_typnridentnabywcy
-    FROM dok__dokumenty d
-    JOIN pdm_uzytkownicy u ON u.uzt_id = d.dok_pracownikid
-    LEFT JOIN pdm__podmioty k ON k.pdm_id = d.dok_podmiotid
-    LEFT JOIN platnosci p ON p.dokument_id = d.dok_id
-    LEFT JOIN formy_platnosci f ON f.id = p.forma_id
-    WHERE d.dok_typ = dokumentyfiltrowane.typ AND d.dok_stan <> 0 AND d.dok_datawyst BETWEEN dataod AND datado
-      AND (dokumentyfiltrowane.sync IS NULL OR d.dok_zsynchronizowany = dokumentyfiltrowane.sync)
-    GROUP BY d.dok_id, u.uzt_id, k.pdm_id
-    ORDER BY d.dok_datawyst, d.dok_id
+    SELECT "Id", "IdZewn", "Nr", "NumerPelny", "PracownikId", "PracownikImie", "PracownikNazwisko", "PodmiotId", "PodmiotIdZewn",
+           "PodmiotNazwa", "PodmiotAkronim", "PodmiotSymbol", "PodmiotNip", "PodmiotKodKarty", "Typ", "DataWystawienia", "WartoscNetto",
+           "WartoscBrutto", "WartoscVAT", "OpakowaniaWydane", "OpakowaniaPrzyjete", "WartoscCalk", "Waluta", "Stan", "SesjaId", "SklepId",
+           "KasaId", "ProgramId", "Zsynchronizowany", "SyncInfo", "ParagonDlaFakturyDetalicznej", "NumerRoz", "Fiskalizacja",
+           "PoziomCenyPoleGT", "Opis", "PowiazanyId", "PowiazanyIdZewn", "PowiazanyNumerPelny", "KategoriaId", "KategoriaNazwa",
+           "Uproszczony", "Imienny", "StatusUniewaznienia", "RodzajZwrotu", "ImieNazwiskoKlienta", "DataSprzedazyPowiazanego",
+           "TypNrIdentNabywcy", "NrIdentNabywcy", "KwotaGotowka", "KwotaKarta", "KwotaBon", "KwotaKredyt", "KwotaRaty", "KwotaPrzelew"
+    FROM (
+        SELECT d.dok_id AS "Id", d.dok_idzewn AS "IdZewn", d.dok_nr AS "Nr", d.dok_nrpelny AS "NumerPelny", u.uzt_id AS "PracownikId",
+               u.uzt_imie AS "PracownikImie", u.uzt_nazwisko AS "PracownikNazwisko", k.pdm_id AS "PodmiotId", k.pdm_idzewn AS "PodmiotIdZewn",
+               k.pdm_nazwa AS "PodmiotNazwa", k.pdm_akronim AS "PodmiotAkronim", k.pdm_symbol AS "PodmiotSymbol", k.pdm_nip AS "PodmiotNip",
+               k.pdm_kodkarty AS "PodmiotKodKarty", d.dok_typ AS "Typ", d.dok_datawyst AS "DataWystawienia", d.dok_wartoscnetto AS "WartoscNetto",
+               d.dok_wartoscbrutto AS "WartoscBrutto", d.dok_wartoscvat AS "WartoscVAT", d.dok_opakowaniawydane AS "OpakowaniaWydane",
+               d.dok_opakowaniaprzyjete AS "OpakowaniaPrzyjete", d.dok_wartosccalk AS "WartoscCalk", d.dok_waluta AS "Waluta",
+               d.dok_stan AS "Stan", d.dok_sesjaid AS "SesjaId", d.dok_sklepid AS "SklepId", d.dok_kasaid AS "KasaId",
+               d.dok_programid AS "ProgramId", d.dok_zsynchronizowany AS "Zsynchronizowany", d.dok_syncinfo AS "SyncInfo",
+               d.dok_paragondlafakturydetalicznej AS "ParagonDlaFakturyDetalicznej", d.dok_nrroz AS "NumerRoz",
+               d.dok_fiskalizacja AS "Fiskalizacja", d.dok_poziomcenypolegt AS "PoziomCenyPoleGT", d.dok_opis AS "Opis",
+               w.dok_id AS "PowiazanyId", w.dok_idzewn AS "PowiazanyIdZewn", w.dok_nrpelny AS "PowiazanyNumerPelny",
+               c.id AS "KategoriaId", c.nazwa AS "KategoriaNazwa", d.dok_uproszczony AS "Uproszczony",
+               coalesce(d.dok_imienazwiskoklienta, '') <> '' AS "Imienny", d.dok_statusuniewaznienia AS "StatusUniewaznienia",
+               coalesce(d.dok_rodzajzwrotu, 0) AS "RodzajZwrotu", coalesce(d.dok_imienazwiskoklienta, '') AS "ImieNazwiskoKlienta",
+               coalesce(d.dok_datasprzedazyzwrot, w.dok_datawyst) AS "DataSprzedazyPowiazanego",
+               d.dok_typnridentnabywcy AS "TypNrIdentNabywcy", d.dok_nridentnabywcy AS "NrIdentNabywcy",
+               sum(p.kwota) FILTER (WHERE f.typ = 0) AS "KwotaGotowka", sum(p.kwota) FILTER (WHERE f.typ = 1) AS "KwotaKarta",
+               sum(p.kwota) FILTER (WHERE f.typ = 2) AS "KwotaBon", sum(p.kwota) FILTER (WHERE f.typ = 3) AS "KwotaKredyt",
+               sum(p.kwota) FILTER (WHERE f.typ = 4) AS "KwotaRaty", sum(p.kwota) FILTER (WHERE f.typ = 5) AS "KwotaPrzelew",
+               row_number() OVER (ORDER BY d.dok_datawyst DESC, d.dok_id DESC) AS wiersz
+        FROM dok__dokumenty d
+        JOIN pdm_uzytkownicy u ON u.uzt_id = d.dok_pracownikid
+        LEFT JOIN pdm__podmioty k ON k.pdm_id = d.dok_podmiotid
+        LEFT JOIN dok__dokumenty w ON w.dok_id = d.dok_dokumentpowiazanyid
+        LEFT JOIN kategorie_dokumentow c ON c.id = d.dok_kategoriaid
+        LEFT JOIN platnosci p ON p.dokument_id = d.dok_id
+        LEFT JOIN formy_platnosci f ON f.id = p.forma_id
+        WHERE d.dok_stan <> 0 AND (dokumentyfiltrowane.typ IS NULL OR d.dok_typ = dokumentyfiltrowane.typ)
+          AND (dataod IS NULL OR d.dok_datawyst >= dataod) AND (datado IS NULL OR d.dok_datawyst <= datado)
+          AND (dokumentyfiltrowane.sync IS NULL OR d.dok_zsynchronizowany = dokumentyfiltrowane.sync)
+          AND (kategoria IS NULL OR d.dok_kategoriaid = kategoria)
+          AND (statuniewaznienia IS NULL OR CASE WHEN statuniewaznienia = 3 THEN d.dok_statusuniewaznienia IN (1, 2)
+                                                 ELSE d.dok_statusuniewaznienia = statuniewaznienia END)
+          AND (dokumentyfiltrowane.rodzajzwrotu IS NULL OR d.dok_rodzajzwrotu = dokumentyfiltrowane.rodzajzwrotu)
+          AND (czyuproszczone IS NULL OR d.dok_uproszczony = czyuproszczone)
+          AND (czyimienny IS NULL OR (coalesce(d.dok_imienazwiskoklienta, '') <> '') = czyimienny)
+        GROUP BY d.dok_id, u.uzt_id, k.pdm_id, w.dok_id, c.id
+    ) x
+    WHERE (wierszpoczatkowy IS NULL OR wiersz >= wierszpoczatkowy) AND (wierszkoncowy IS NULL OR wiersz <= wierszkoncowy)
+    ORDER BY "DataWystawienia", "Id"
 $$;
 
 -- Goods of a category, of a filter; searches.
@@ -1163,7 +1258,9 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'ustawpolaczenie', 'ustawpolaczenie', 2),
 ('Forest', 'parametrygt',
  'SELECT autentykacjasql AS autentykacjaSQL, podmiot AS Podmiot, haslo AS Haslo, serwer AS Serwer, uzytkownik AS Uzytkownik, nazwasyszewn AS NazwaSysZewn FROM parametry_gt WHERE id = 1', 1),
-('Forest', 'ustawieniasynchronizacji', 'SELECT podmiotparam AS PodmiotParam, typzestawupodmiotu AS TypZestawuPodmiotu FROM ustawienia_synchronizacji WHERE id = 1', 1),
+-- The synchroniser's definition, as 015 reads it whole; the till reads PodmiotParam and TypZestawuPodmiotu.
+('Forest', 'ustawieniasynchronizacji',
+ 'SELECT s.promocje AS Promocje, s.wylacznoscmagazynu AS WylacznoscMagazynu, s.automatycznedokumenty AS AutomatyczneDokumenty, c.nazwa AS CennikNazwa, s.cennik AS Cennik, c.waluta AS Waluta, s.typzestawutowaru AS TypZestawuTowaru, s.towarzestaw AS TowarZestaw, s.towarzdjecia AS TowarZdjecia, s.towarparam AS TowarParam, s.typzestawupodmiotu AS TypZestawuPodmiotu, s.podmiotzestaw AS PodmiotZestaw, s.podmiotparam AS PodmiotParam, s.przyjeciapza AS PrzyjeciaPZa, s.przyjeciawza AS PrzyjeciaWZa, s.pwrwwzawystawionepo AS PWRWWZaWystawionePo, s.przyjeciapzv AS PrzyjeciaPZv, s.przyjeciapz AS PrzyjeciaPZ, s.importkpz AS ImportKPZ, s.przyjeciapw AS PrzyjeciaPW, s.przyjeciarw AS PrzyjeciaRW, s.przyjeciamm AS PrzyjeciaMM, s.przyjeciacena AS PrzyjecieCenaId, cp.nazwa AS PrzyjecieCenaNazwa, s.inwentaryzacjacena AS InwentCenaId, ci.nazwa AS InwentCenaNazwa, s.grupujparagony AS GrupujParagony, s.grupowanieopcje AS GrupowanieOpcje, s.fakturydetaliczne AS FakturyDetaliczne, s.kredytkupieckitermin AS KredytKupieckiTermin, s.kredytkupiecki AS KredytKupiecki, fk.termin AS KredytKupieckiPowiazanaTermin, s.kredytkupieckidni AS KredytKupieckiDni, s.platkartacentrumaut AS PlatKartaCentrumAutId, s.bon AS Bon, s.platboncentrumaut AS PlatBonCentrumAutId, s.pwcena AS PWCenaId, cw.nazwa AS PWCenaNazwa, m.mag_Id AS MagazynId, m.mag_Nazwa AS MagazynNazwa, m.mag_Symbol AS MagazynSymbol, s.usuwanieraportow AS UsuwanieRaportow, s.eksportrozliczen AS EksportRozliczen, s.eksportkpkwwystpo AS EksportKPKWWystPo FROM ustawienia_synchronizacji s LEFT JOIN cenniki c ON c.nazwagt = s.cennik LEFT JOIN ceny_zakupu cp ON cp.id = s.przyjeciacena LEFT JOIN ceny_zakupu ci ON ci.id = s.inwentaryzacjacena LEFT JOIN ceny_zakupu cw ON cw.id = s.pwcena LEFT JOIN formy_platnosci_zewn fk ON fk.id = s.kredytkupiecki LEFT JOIN mag__Magazyny m ON m.mag_Id = s.magazyn WHERE s.id = 1', 1),
 ('Forest', 'grupypodmiot', 'SELECT id AS Id, nazwa AS Nazwa FROM grupy_podmiotow ORDER BY id', 1),
 ('Forest', 'zwrocnazwyzid', 'zwrocnazwyzid', 2),
 ('Forest', 'zwroccenyprogramu', 'zwroccenyprogramu', 2),
@@ -1189,8 +1286,10 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'formyplatnoscizestawow', 'SELECT zestaw, formaplatnosci FROM zestawy_platnosci_formy ORDER BY zestaw, formaplatnosci', 1),
 ('Forest', 'wzorcetekstowe', 'SELECT id AS Id, nazwa AS Nazwa, typ AS Typ, tresc, systemowy AS Systemowy, domyslny AS Domyslny, liczbakopii AS LiczbaKopii FROM wzorce_tekstowe ORDER BY id', 1),
 ('Forest', 'drukarkafiskalnastanowiska', 'SELECT * FROM drukarkafiskalnastanowiska(@posid)', 1),
+-- The RS readers: the till's workstation's (@posid), or every one for 015, which sends no @posid: PostgreSQL then
+-- reads @posid as its absolute-value operator on the column posid of brak, NULL.
 ('Forest', 'czytnikirslista',
- 'SELECT idwagi, port, predkosctransmisji, iloscbitowdanych, iloscbitowstopu, parzystosc FROM wagi WHERE stanowisko_id = @posid ORDER BY idwagi', 1),
+ 'SELECT w.idwagi AS IdWagi, w.nazwa AS Nazwa, w.iloscbitowdanych AS IloscBitowDanych, w.iloscbitowstopu AS IloscBitowStopu, w.koniecdanych AS KoniecDanych, w.poczatekdanych AS PoczatekDanych, w.parzystosc AS Parzystosc, w.predkosctransmisji AS PredkoscTransmisji, w.port AS Port, w.domyslna AS Domyslna, w.opis AS Opis FROM wagi w CROSS JOIN (SELECT NULL::int AS posid) brak WHERE w.rodzaj = 2 AND (CAST(@posid AS int) IS NULL OR w.stanowisko_id = CAST(@posid AS int)) ORDER BY w.idwagi', 1),
 ('Forest', 'zdjecietowaru', 'zdjecietowaru', 2),
 ('Forest', 'wstawstanowisko', 'wstawstanowisko', 2),
 ('Forest', 'nazwazalogowanegostanowiska', 'nazwazalogowanegostanowiska', 2),
