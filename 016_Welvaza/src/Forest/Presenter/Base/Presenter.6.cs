@@ -442,8 +442,20 @@ namespace Forest.Presenter.Base
             this.Size = new System.Drawing.Size(width, height);
         }
 
+        /// <summary>
+        /// Under Mono, making the form visible inside OnShown raises Shown again; the start runs once.
+        /// </summary>
+        private bool m_uruchomiono;
+
         protected override void OnShown(EventArgs e)
         {
+            if (m_uruchomiono)
+            {
+                base.OnShown(e);
+                return;
+            }
+            m_uruchomiono = true;
+
             #region Ukrycie okna podczas uruchamiania.
 
             // The window stays hidden while the splash is shown and the business logic and dialogs

@@ -69,8 +69,8 @@ namespace Forest.Kontrolki.Final.Inne
     public class DefiniowaniePolaczeniaDialog : ProstyDialog
     {
         private readonly TextBox c_serwer = new TextBox { Text = "127.0.0.1,14330" };
-        private readonly TextBox c_baza = new TextBox { Text = "Forest" };
-        private readonly TextBox c_login = new TextBox { Text = "sa" };
+        private readonly TextBox c_baza = new TextBox { Text = "forest" };
+        private readonly TextBox c_login = new TextBox { Text = "forest" };
         private readonly TextBox c_haslo = new TextBox { UseSystemPasswordChar = true };
         private DBUstawienia m_ustawienia;
 
@@ -79,21 +79,22 @@ namespace Forest.Kontrolki.Final.Inne
             c_tytul.Text = "Połączenie z bazą danych";
             c_komunikat.Visible = false;
             c_ramka.Size = new Size(560, 300);
-            TableLayoutPanel pola = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, Padding = new Padding(8) };
-            F_dodajPole(pola, "Serwer:", c_serwer);
-            F_dodajPole(pola, "Baza danych:", c_baza);
-            F_dodajPole(pola, "Użytkownik:", c_login);
-            F_dodajPole(pola, "Hasło:", c_haslo);
+            Panel pola = new Panel { Dock = DockStyle.Fill };
+            F_dodajPole(pola, 0, "Serwer:", c_serwer);
+            F_dodajPole(pola, 1, "Baza danych:", c_baza);
+            F_dodajPole(pola, 2, "Użytkownik:", c_login);
+            F_dodajPole(pola, 3, "Hasło:", c_haslo);
             c_ramka.Controls.Add(pola);
             pola.BringToFront();
             F_dodajPrzycisk("Zapisz", F_zapisz);
             F_dodajPrzycisk("Anuluj", () => { m_ustawienia = null; F_zamknijDialog(); });
         }
 
-        private static void F_dodajPole(TableLayoutPanel pola, string opis, TextBox pole)
+        private static void F_dodajPole(Panel pola, int wiersz, string opis, TextBox pole)
         {
-            pole.Width = 300;
-            pola.Controls.Add(new Label { Text = opis, AutoSize = true, Anchor = AnchorStyles.Left });
+            pola.Controls.Add(new Label { Text = opis, Location = new Point(12, 14 + wiersz * 36), Size = new Size(120, 24) });
+            pole.Location = new Point(140, 10 + wiersz * 36);
+            pole.Width = 320;
             pola.Controls.Add(pole);
         }
 
