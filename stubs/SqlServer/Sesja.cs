@@ -72,7 +72,7 @@ sealed class Sesja : IDisposable
         string Pole(int przesuniecie) =>
             Encoding.Unicode.GetString(b, BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(przesuniecie)), BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(przesuniecie + 2)) * 2);
         int rozmiar = BinaryPrimitives.ReadInt32LittleEndian(b.AsSpan(8));
-        string login = Pole(40), baza = Pole(68);
+        string login = Pole(40), aplikacja = Pole(48), baza = Pole(68);
         int ibHaslo = BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(44)), cchHaslo = BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(46));
         var haslo = new byte[cchHaslo * 2];
         for (int i = 0; i < haslo.Length; i++)
@@ -87,6 +87,7 @@ sealed class Sesja : IDisposable
             m_pg = new NpgsqlConnection(new NpgsqlConnectionStringBuilder
             {
                 Host = m_pgHost, Port = m_pgPort, Username = login, Password = Encoding.Unicode.GetString(haslo), Database = baza,
+                ApplicationName = aplikacja,
                 Pooling = false
             }.ConnectionString);
             m_pg.Open();

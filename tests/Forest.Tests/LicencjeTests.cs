@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Forest.Tests
 {
-    public class LicencjeTests
+    public class LicencjeTests : IClassFixture<SerwerSql>
     {
         // Nothing listens on port 1: the database cannot be reached.
         const string BazaNiedostepna = "Data Source=127.0.0.1,1;Initial Catalog=Forest;User ID=sa;Password=x;Connect Timeout=2";
@@ -23,6 +23,17 @@ namespace Forest.Tests
             Assert.NotNull(wyjatek);
             Assert.ThrowsAny<Exception>(() => Manager.SprawdzMozliwoscSynchronizacji(BazaNiedostepna, false, BazaNiedostepna));
             Assert.ThrowsAny<Exception>(() => Manager.OdczytajLicencjeZBazyDanych(BazaNiedostepna));
+            Manager.ZwolnijPolaczenie();
+        }
+
+        [Fact]
+        public void BazaBezDanychLicencyjnychOdmawiaStartuISynchronizacji()
+        {
+            string baza = Environment.GetEnvironmentVariable("FOREST_SQL") ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+            Exception wyjatek;
+            Assert.Equal((int)Enumy.LicencjonowanieEnum.Blad, Manager.SprawdzMozliwoscUruchomienia(baza, "forest", out wyjatek));
+            Assert.IsType<LicencjaException>(wyjatek);
+            Assert.Throws<LicencjaException>(() => Manager.OdczytajLicencjeZBazyDanych(baza));
             Manager.ZwolnijPolaczenie();
         }
 
