@@ -109,8 +109,8 @@ namespace SOSDataProvider
                 foreach (DokumentMagazynowyPozycja pozycja in dok.Pozycje)
                 {
                     // Stock changes only for goods that are neither a service nor a recycling fee,
-                    // and only when the document is not in the Zapisany status.
-                    comm.Parameters["@modyfikujStanyMagazynowe"].Value = (pozycja.Towar.Typ != Towar.TypTowaru.Usluga) && (pozycja.Towar.StanowiOplateRecyklingowa == false) && (dok.Status != DokumentMagazynowy.StatusDokumentu.Zapisany);
+                    // and only when the document is not a draft (Roboczy, as 018's copy of this write reads it).
+                    comm.Parameters["@modyfikujStanyMagazynowe"].Value = (pozycja.Towar.Typ != Towar.TypTowaru.Usluga) && (pozycja.Towar.StanowiOplateRecyklingowa == false) && (dok.Status != DokumentMagazynowy.SyncStatusEnum.Roboczy);
                     comm.Parameters["@towarId"].Value = pozycja.TowarId;
                     comm.Parameters["@iloscSpodziewana"].Value = pozycja.Ilosc;
                     comm.Parameters["@iloscFaktyczna"].Value = pozycja.IloscFaktyczna;
