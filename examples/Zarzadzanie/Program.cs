@@ -1,6 +1,7 @@
 using System;
 using Forest.Common;
 using Forest.Common.DB;
+using Forest.Common.XML;
 using Forest.SOS.BusinessLogic;
 
 namespace Forest.Przyklady
