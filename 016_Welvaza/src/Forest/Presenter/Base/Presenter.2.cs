@@ -710,7 +710,7 @@ namespace Forest.Presenter.Base
                     // always with the device settings read at that first call.
                     if (m_drukarkaTekstowa == null)
                     {
-                        m_drukarkaTekstowa = new WydrukiTekstowe.DrukarkaTekstowa(Urzadzenia.Urzadzenia.DrukarkaTekstowa.Ustawienia.Drukarka);
+                        m_drukarkaTekstowa = new DrukarkaTekstowa(Urzadzenia.Urzadzenia.DrukarkaTekstowa.Ustawienia.Drukarka);
                     }
                     // The same prepared output is sent once per copy. With LiczbaKopii of 0
                     // nothing is printed. With 2, two identical printouts are made.
