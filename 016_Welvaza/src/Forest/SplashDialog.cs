@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Forest
 {
     /// <summary>
-    /// Ekran startowy z paskiem postępu uruchamiania. Shift przytrzymany przy starcie (WcisnieteSpecjalne)
+    /// Ekran startowy z paskiem postępu uruchamiania. Shift przytrzymany przy pokazaniu ekranu (WcisnieteSpecjalne)
     /// każe pominąć pliki połączeń.
     /// </summary>
     public class SplashDialog : Form
@@ -28,7 +28,7 @@ namespace Forest
 
         public static bool WcisnieteSpecjalne
         {
-            get { return s_wcisnieteSpecjalne || (Control.ModifierKeys & Keys.Shift) == Keys.Shift; }
+            get { return s_wcisnieteSpecjalne; }
         }
 
         public static void F_pokazSplash()
