@@ -1,11 +1,17 @@
 // Stand-in for SQL Server Management Objects (SMO: Microsoft.SqlServer.Management.Common/Smo), which
-// cannot run against the SQL Server stand-in. Only the members the management logic (014) calls: backup
-// and restore of a database to and from a file, with the T-SQL statements SMO itself would send.
+// cannot run against the SQL Server stand-in. Only the members the management logic (014) calls. The
+// backup and restore are done for real on the PostgreSQL database behind the SQL Server stand-in (whose
+// login, password and database are PostgreSQL's own): pg_dump -Fc writes the backup file, pg_restore
+// reads it back. PostgreSQL is found as the SQL Server stand-in finds it: PGHOST/PGPORT (127.0.0.1:5432).
+// PostgreSQL places a database's files itself, so relocations are kept but not applied.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using System.Text;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace Microsoft.SqlServer.Management.Common
 {
@@ -60,18 +66,32 @@ namespace Microsoft.SqlServer.Management.Smo
         public ServerConnection ConnectionContext { get; private set; }
         public DatabaseCollection Databases { get; private set; }
 
-        internal DataTable F_wykonaj(string sql, params KeyValuePair<string, object>[] parametry)
+        /// <summary>Runs a PostgreSQL client program with the connection's login; its error text is thrown.</summary>
+        internal string F_uruchom(string program, params string[] argumenty)
         {
-            using (SqlConnection polaczenie = new SqlConnection(ConnectionContext.ConnectionString))
+            List<string> wszystkie = new List<string> { "-h", Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1",
+                "-p", Environment.GetEnvironmentVariable("PGPORT") ?? "5432", "-U", ConnectionContext.Login ?? String.Empty, "-w" };
+            wszystkie.AddRange(argumenty);
+            ProcessStartInfo start = new ProcessStartInfo(program, String.Join(" ", wszystkie.ConvertAll(a => "\"" + a.Replace("\"", "\\\"") + "\"")))
             {
-                polaczenie.Open();
-                SqlCommand komenda = new SqlCommand(sql, polaczenie) { CommandTimeout = 0 };
-                foreach (KeyValuePair<string, object> p in parametry) komenda.Parameters.AddWithValue(p.Key, p.Value);
-                DataTable tabela = new DataTable();
-                using (SqlDataReader reader = komenda.ExecuteReader()) tabela.Load(reader);
-                return tabela;
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            start.EnvironmentVariables["PGPASSWORD"] = ConnectionContext.Password ?? String.Empty;
+            using (Process proces = Process.Start(start))
+            {
+                Task<string> bledy = proces.StandardError.ReadToEndAsync();
+                string wyjscie = proces.StandardOutput.ReadToEnd();
+                proces.WaitForExit();
+                if (proces.ExitCode != 0)
+                    throw new FailedOperationException(program + ": " + bledy.Result.Trim());
+                return wyjscie;
             }
         }
+    }
+
+    public class FailedOperationException : Exception
+    {
+        public FailedOperationException(string message) : base(message) { }
     }
 
     public class DatabaseCollection
@@ -85,8 +105,8 @@ namespace Microsoft.SqlServer.Management.Smo
 
         public bool Contains(string name)
         {
-            DataTable wynik = m_serwer.F_wykonaj("SELECT COUNT(*) FROM sys.databases WHERE name = @nazwa", new KeyValuePair<string, object>("@nazwa", name));
-            return Convert.ToInt32(wynik.Rows[0][0]) > 0;
+            return m_serwer.F_uruchom("psql", "-d", "postgres", "-Atc", "SELECT datname FROM pg_database")
+                .Split('\n').Contains(name);
         }
     }
 
@@ -124,21 +144,10 @@ namespace Microsoft.SqlServer.Management.Smo
         public string Database { get; set; }
         public List<BackupDeviceItem> Devices { get; private set; }
 
-        protected static string F_nazwa(string nazwa)
+        /// <summary>The backup file (the first device), with the program's backslashes as this system's separator.</summary>
+        protected string F_plik()
         {
-            return "[" + nazwa.Replace("]", "]]") + "]";
-        }
-
-        protected static string F_tekst(string tekst)
-        {
-            return "N'" + tekst.Replace("'", "''") + "'";
-        }
-
-        protected string F_urzadzenia()
-        {
-            List<string> pliki = new List<string>();
-            foreach (BackupDeviceItem urzadzenie in Devices) pliki.Add("DISK = " + F_tekst(urzadzenie.Name));
-            return String.Join(", ", pliki);
+            return Devices[0].Name.Replace('\\', Path.DirectorySeparatorChar);
         }
     }
 
@@ -149,14 +158,10 @@ namespace Microsoft.SqlServer.Management.Smo
         public bool Initialize { get; set; }
         public BackupTruncateLogType LogTruncation { get; set; }
 
+        /// <summary>The whole database in pg_dump's custom format; the file is replaced (one backup set per file).</summary>
         public void SqlBackup(Server srv)
         {
-            StringBuilder sql = new StringBuilder("BACKUP DATABASE " + F_nazwa(Database) + " TO " + F_urzadzenia());
-            List<string> opcje = new List<string>();
-            if (Incremental) opcje.Add("DIFFERENTIAL");
-            if (Initialize) opcje.Add("INIT");
-            if (opcje.Count > 0) sql.Append(" WITH " + String.Join(", ", opcje));
-            srv.F_wykonaj(sql.ToString());
+            srv.F_uruchom("pg_dump", "-Fc", "-d", Database, "-f", F_plik());
         }
     }
 
@@ -173,20 +178,39 @@ namespace Microsoft.SqlServer.Management.Smo
         public bool NoRecovery { get; set; }
 
         /// <summary>
-        /// Files held in the backup: logical name, physical name, ... (RESTORE FILELISTONLY).
+        /// Files held in the backup (LogicalName, PhysicalName), as RESTORE FILELISTONLY gives them: the
+        /// database's data file, then its log, under the name of the database the backup was taken of.
         /// </summary>
         public DataTable ReadFileList(Server srv)
         {
-            return srv.F_wykonaj("RESTORE FILELISTONLY FROM " + F_urzadzenia());
+            string baza = null;
+            foreach (string linia in srv.F_uruchom("pg_restore", "-l", F_plik()).Split('\n'))
+                if (linia.StartsWith(";     dbname: ")) baza = linia.Substring(";     dbname: ".Length).Trim();
+            if (baza == null) throw new FailedOperationException("The media set is not a database backup.");
+            DataTable pliki = new DataTable();
+            pliki.Columns.Add("LogicalName");
+            pliki.Columns.Add("PhysicalName");
+            pliki.Rows.Add(baza, Path.Combine(Path.GetTempPath(), baza + ".mdf"));
+            pliki.Rows.Add(baza + "_log", Path.Combine(Path.GetTempPath(), baza + "_log.ldf"));
+            return pliki;
         }
 
+        /// <summary>
+        /// Restores into Database: an existing one only with ReplaceDatabase (its objects are replaced),
+        /// a missing one is created first (the login needs the right to create databases).
+        /// </summary>
         public void SqlRestore(Server srv)
         {
-            List<string> opcje = new List<string>();
-            foreach (RelocateFile plik in RelocateFiles) opcje.Add("MOVE " + F_tekst(plik.LogicalFileName) + " TO " + F_tekst(plik.PhysicalFileName));
-            if (ReplaceDatabase) opcje.Add("REPLACE");
-            opcje.Add(NoRecovery ? "NORECOVERY" : "RECOVERY");
-            srv.F_wykonaj("RESTORE DATABASE " + F_nazwa(Database) + " FROM " + F_urzadzenia() + " WITH " + String.Join(", ", opcje));
+            if (srv.Databases.Contains(Database))
+            {
+                if (!ReplaceDatabase) throw new FailedOperationException("The database \"" + Database + "\" already exists.");
+                srv.F_uruchom("pg_restore", "--clean", "--if-exists", "--no-owner", "-d", Database, F_plik());
+            }
+            else
+            {
+                srv.F_uruchom("createdb", Database);
+                srv.F_uruchom("pg_restore", "--no-owner", "-d", Database, F_plik());
+            }
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
 using Forest.Common.DB;
 using Forest.SOS.BusinessLogic;
 using Xunit;
@@ -47,6 +49,28 @@ namespace Forest.Tests
             var z = new SubiektSprintZarzadzanie(Baza());
             Assert.Equal("2.04.11", z.ZwrocWersjeBazy());
             Assert.Contains("Brak danych licencyjnych", Assert.ThrowsAny<Exception>(() => z.ZwrocDaneLicencyjne()).Message);
+        }
+
+        [Fact]
+        public void ArchiwizacjaZapisujeKopieBazySpakowanaHaslem()
+        {
+            var baza = Baza();
+            var z = new SubiektSprintZarzadzanie(baza);
+            string katalog = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(katalog);
+            z.Arch(katalog, Path.Combine(katalog, "robocza"), true, "", true, false, false, true, "tajne");
+
+            using (var zip = Ionic.Zip.ZipFile.Read(Path.Combine(katalog, baza.database + ".zip")))
+            {
+                var plik = zip.Entries.Single();
+                Assert.Equal(baza.database + ".bak", plik.FileName);
+                Assert.Throws<Ionic.Zip.BadPasswordException>(() => plik.Extract(new MemoryStream()));
+                var kopia = new MemoryStream();
+                plik.ExtractWithPassword(kopia, "tajne");
+                Assert.Equal("PGDMP", System.Text.Encoding.ASCII.GetString(kopia.ToArray(), 0, 5));
+            }
+            Assert.False(File.Exists(Path.Combine(katalog, "robocza", baza.database + ".bak")));
+            Assert.Contains("już istnieje", Assert.Throws<Exception>(() => z.Arch(katalog, katalog, true, "", true, false, false)).Message);
         }
     }
 }
