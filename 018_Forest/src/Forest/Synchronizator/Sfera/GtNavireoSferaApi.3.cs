@@ -211,7 +211,7 @@ namespace Forest.Synchronizator.Sfera
                 m_PW_forest.NrPrzychod = nrBiezacy;
                 m_PW_forest.NrRozPrzychod = nrRozszerzenie;
                 m_PW_forest.NumerPrzychod = nrPelny;
-                m_PW_forest.Status = DokumentMagazynowy.SyncStatusEnum.Oryginalny;
+                m_PW_forest.Status = DokumentMagazynowy.SyncStatusEnum.Gotowy;
                 m_PW_forest.Typ = DokumentMagazynowyEnum.PrzyjecieWewnetrzne;
                 m_PW_forest.Wlasny = false;
                 #endregion
