@@ -602,10 +602,13 @@ namespace Forest.Obiekty
             /// </summary>
             [EnumName("sesje pełne w Sprzedaży")]
             Luzny,
-            // Kinds that the code names besides the ones above.
+            // The same modes under the other names that the code uses.
             OsobnaSessjaDlaKazdegoPracownika = Luzny,
             OsobnaSessjaDlaKazdegoPracownikaZLicznikamiKasowymi = SOS,
             WszyscyPracownicyNaJednejSesji = Niewidoczny,
+            Niezdefiniowany = Niewidoczny,
+            Wymuszony = SOS,
+            Dozwolony = Luzny,
         }
         /// <summary>
         /// Parametr określający sposób kontrolowania poprawności NIP-u klienta wprowadzanego w czasie dopisywania go do kartoteki.
