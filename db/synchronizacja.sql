@@ -507,3 +507,683 @@ ON CONFLICT DO NOTHING;
 CREATE OR REPLACE FUNCTION kontrahentgrupowywstaw(nazwa text, symbol text, akronim text, program int, OUT id int) LANGUAGE sql AS $$
     INSERT INTO pdm__podmioty (pdm_nazwa, pdm_symbol, pdm_akronim, pdm_program) VALUES (nazwa, symbol, akronim, program) RETURNING pdm_id
 $$;
+
+-- Goods from the external system keep its ids (twr__Towary of forest.sql, with the columns that
+-- zarzadzanie.sql adds alike); twr_nrzmiany: the external system's change number of the goods
+-- as last brought in, twr_zdjecieidzewn: of its picture, twr_kto: the user whose run changed them.
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_stanzewn numeric(18, 4);
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplataid int REFERENCES twr__towary;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatarecyklingowa boolean NOT NULL DEFAULT false;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_nrzmiany int;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_zdjecieidzewn int;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_miniatura bytea;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_kto int;
+ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_zmieniony timestamp;
+-- The XML lists that the synchroniser sends: <Root><elem a="" .../>...</Root>, its declaration dropped.
+CREATE OR REPLACE FUNCTION xml_elementy(tekst text) RETURNS SETOF xml LANGUAGE sql IMMUTABLE AS $$
+    SELECT unnest(xpath('/*/elem', regexp_replace(tekst, '^<\?xml[^>]*\?>', '')::xml))
+$$;
+CREATE OR REPLACE FUNCTION xml_atrybut(e xml, nazwa text) RETURNS text LANGUAGE sql IMMUTABLE AS $$
+    SELECT (xpath('/elem/@' || nazwa, e))[1]::text
+$$;
+
+-- towarywstaw / towarywstaw1.20 and towaryaktualizuj / towaryaktualizuj1.20 (@id, @symbol, @typ, ...,
+-- @nrZmiany, or the picture @zdjecie and @miniatura in the 1.20 forms, which carry no change numbers).
+CREATE OR REPLACE FUNCTION towarywstaw(id int, symbol text, typ int, nazwa text, nazwafiskalna text, opis text, jednmiary text, kodkresk text,
+    plu text, dowazenia boolean, cenaotwarta boolean, stanmagsyszewn numeric, widoczny boolean, grupaid int, powiazany int, pkwiu text, kto int,
+    stawkavat int, oplata boolean, powiazanaoplata int, oplatapodlegavat boolean, nrzmiany int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO twr__towary (twr_id, twr_symbol, twr_typ, twr_nazwa, twr_nazwafiskalna, twr_opis, twr_jednostka, twr_kod, twr_plu, twr_dowazenia,
+        twr_cenaotwarta, twr_stanzewn, twr_aktywny, twr_grupaid, twr_opakowanieid, twr_pkwiu, twr_kto, twr_vatid, twr_oplatarecyklingowa,
+        twr_oplataid, twr_oplatapodlegajacavat, twr_nrzmiany, twr_zdjecie, twr_miniatura, twr_zmieniony)
+    VALUES (id, symbol, coalesce(typ, 1), nazwa, nazwafiskalna, opis, coalesce(jednmiary, 'szt.'), kodkresk, plu, coalesce(dowazenia, false),
+        coalesce(cenaotwarta, false), stanmagsyszewn, coalesce(widoczny, true), grupaid, powiazany, pkwiu, kto, stawkavat, coalesce(oplata, false),
+        powiazanaoplata, coalesce(oplatapodlegavat, false), nullif(nrzmiany, -1), zdjecie, miniatura, LOCALTIMESTAMP);
+    SELECT setval(pg_get_serial_sequence('twr__towary', 'twr_id'), (SELECT max(twr_id) FROM twr__towary));
+$$;
+CREATE OR REPLACE FUNCTION towaryaktualizuj(id int, symbol text, typ int, nazwa text, nazwafiskalna text, opis text, jednmiary text, kodkresk text,
+    stanmagsyszewn numeric, widoczny boolean, grupaid int, powiazany int, pkwiu text, plu text, dowazenia boolean, cenaotwarta boolean, kto int,
+    stawkavat int, oplata boolean, powiazanaoplata int, oplatapodlegavat boolean, nrzmiany int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE twr__towary SET twr_symbol = $2, twr_typ = coalesce($3, twr_typ), twr_nazwa = $4, twr_nazwafiskalna = $5, twr_opis = $6,
+        twr_jednostka = coalesce($7, twr_jednostka), twr_kod = $8, twr_stanzewn = $9, twr_aktywny = coalesce($10, true), twr_grupaid = $11,
+        twr_opakowanieid = $12, twr_pkwiu = $13, twr_plu = $14, twr_dowazenia = coalesce($15, false), twr_cenaotwarta = coalesce($16, false),
+        twr_kto = $17, twr_vatid = coalesce($18, twr_vatid), twr_oplatarecyklingowa = coalesce($19, false), twr_oplataid = $20,
+        twr_oplatapodlegajacavat = coalesce($21, false), twr_nrzmiany = coalesce(nullif($22, -1), twr_nrzmiany),
+        twr_zdjecie = CASE WHEN $22 IS NULL THEN $23 ELSE twr_zdjecie END, twr_miniatura = CASE WHEN $22 IS NULL THEN $24 ELSE twr_miniatura END,
+        twr_zmieniony = LOCALTIMESTAMP
+    WHERE twr_id = $1;
+$$;
+CREATE OR REPLACE FUNCTION twcechawstaw(towarid int, xml text) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM cechy_towaru WHERE towar_id = towarid;
+    INSERT INTO cechy_towaru (towar_id, cecha_id) SELECT towarid, xml_atrybut(e, 'cecha')::int FROM xml_elementy(xml) e ON CONFLICT DO NOTHING;
+$$;
+
+-- Customers from the external system (pdm__Podmioty of forest.sql, by pdm_IdZewn, with the columns
+-- that zarzadzanie.sql adds alike); pdm_pracownik: the name of its usual salesman there;
+-- pdm_synchro: when the synchroniser last wrote it, so that later changes at the till (zmieniony)
+-- go out (podmiotydoaktualizacji), as do customers that the till added (podmiotydoeksportu).
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_aktywny boolean NOT NULL DEFAULT true;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_indywidualny boolean NOT NULL DEFAULT false;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrdowodu text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_organwyd text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_datawydania timestamp;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrkarty text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumkarta int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumraty int;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_rabat numeric(5, 2) NOT NULL DEFAULT 0;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_zdjecie bytea;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_pracownik text;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_synchro timestamp;
+ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS zmieniony timestamp NOT NULL DEFAULT LOCALTIMESTAMP;
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_trigger WHERE tgname = 'podmioty_zmienione') THEN
+        CREATE TRIGGER podmioty_zmienione BEFORE INSERT OR UPDATE ON pdm__podmioty FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
+    END IF;
+END $$;
+CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text, poczta text,
+    powiat text, skrytka text, telefon text, wojewodztwo int, akronim text, aktywny boolean, bank text, rabat numeric, datawyd timestamp,
+    detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text, organwyd text, pesel text,
+    www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
+    centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text DEFAULT NULL,
+    kodkarty text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+    WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_faks, adr_gmina, adr_kod, adr_miejscowosc, adr_nrdomu, adr_nrlokalu, adr_poczta,
+                   adr_powiat, adr_skrytka, adr_telefon, adr_wojewodztwoid)
+               VALUES (ulica, faks, gmina, kod, miejscowosc, nrdomu, nrlokalu, poczta, powiat, skrytka, telefon, nullif(wojewodztwo, 0))
+               RETURNING adr_id)
+    INSERT INTO pdm__podmioty (pdm_adresid, pdm_akronim, pdm_aktywny, pdm_bank, pdm_rabat, pdm_datawydania, pdm_detaliczny, pdm_email, pdm_nazwa,
+        pdm_pracownik, pdm_nip, pdm_nrdowodu, pdm_rachunekbankowy, pdm_opis, pdm_organwyd, pdm_pesel, pdm_www, pdm_program, pdm_regon,
+        pdm_symbol, pdm_idzewn, pdm_zdjecie, pdm_centrumkarta, pdm_centrumraty, pdm_kredytkupiecki, pdm_uproszczony, pdm_nrkarty,
+        pdm_kodkarty, pdm_synchro)
+    SELECT a.adr_id, coalesce(akronim, ''), coalesce(aktywny, true), bank, coalesce(rabat, 0), datawyd, coalesce(detaliczny, false), email,
+        coalesce(nazwa, ''), pracownik, nip, nrdowodu, rachbankowy, opis, organwyd, pesel, www, program, regon, symbol, idzewn, zdjecie,
+        centrumkarty, centrumraty, coalesce(kredytkupiecki, false), coalesce(czyuproszczony, false), nrkarty, kodkarty, LOCALTIMESTAMP
+    FROM a
+    RETURNING pdm_id
+$$;
+CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text,
+    poczta text, powiat text, skrytka text, telefon text, wojewodztwo int, aktywny boolean, rabat numeric, akronim text, bank text,
+    datawyd timestamp, detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text,
+    organwyd text, pesel text, www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL,
+    centrumkarty int DEFAULT NULL, centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false,
+    nrkarty text DEFAULT NULL, kodkarty text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE adr__adresy SET adr_ulica = $1, adr_faks = $2, adr_gmina = $3, adr_kod = $4, adr_miejscowosc = $5, adr_nrdomu = $6, adr_nrlokalu = $7,
+        adr_poczta = $8, adr_powiat = $9, adr_skrytka = $10, adr_telefon = $11, adr_wojewodztwoid = nullif($12, 0)
+    WHERE adr_id IN (SELECT pdm_adresid FROM pdm__podmioty WHERE pdm_idzewn = $32);
+    UPDATE pdm__podmioty SET pdm_aktywny = coalesce($13, true), pdm_rabat = coalesce($14, 0), pdm_akronim = coalesce($15, ''), pdm_bank = $16,
+        pdm_datawydania = $17, pdm_detaliczny = coalesce($18, false), pdm_email = $19, pdm_nazwa = coalesce($20, ''), pdm_pracownik = $21,
+        pdm_nip = $22, pdm_nrdowodu = $23, pdm_rachunekbankowy = $24, pdm_opis = $25, pdm_organwyd = $26, pdm_pesel = $27, pdm_www = $28,
+        pdm_program = $29, pdm_regon = $30, pdm_symbol = $31, pdm_zdjecie = $33, pdm_centrumkarta = $34, pdm_centrumraty = $35,
+        pdm_kredytkupiecki = coalesce($36, false), pdm_uproszczony = coalesce($37, false), pdm_nrkarty = $38, pdm_kodkarty = $39,
+        pdm_synchro = LOCALTIMESTAMP
+    WHERE pdm_idzewn = $32;
+$$;
+CREATE OR REPLACE FUNCTION pdcechawstaw(podmiotid int, xml text) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM cechy_podmiotu WHERE podmiot_id = podmiotid;
+    INSERT INTO cechy_podmiotu (podmiot_id, cecha_id) SELECT podmiotid, xml_atrybut(e, 'cecha')::int FROM xml_elementy(xml) e ON CONFLICT DO NOTHING;
+$$;
+
+-- Price lists: a main one (following one of the external system's price levels) and its child
+-- lists, one per customer group, at a discount of rabatprocentowy percent; the prices' discount.
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS nadrzedny int REFERENCES cenniki ON DELETE CASCADE;
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS grupapd int;
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS rabatprocentowy numeric(18, 4) NOT NULL DEFAULT 0;
+ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS kto int;
+ALTER TABLE ceny ADD COLUMN IF NOT EXISTS rabat numeric(18, 4) NOT NULL DEFAULT 0;
+ALTER TABLE ceny ADD COLUMN IF NOT EXISTS zablokowana boolean NOT NULL DEFAULT false;
+-- cenywstaw(@cennik, @XML <Ceny><elem towarId="" netto="" brutto="" rabat=""/>...</Ceny>).
+CREATE OR REPLACE FUNCTION cenywstaw(cennik int, xml text) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ceny (cennik_id, towar_id, netto, brutto, rabat)
+    SELECT cennik, xml_atrybut(e, 'towarId')::int, xml_atrybut(e, 'netto')::numeric, xml_atrybut(e, 'brutto')::numeric,
+        coalesce(xml_atrybut(e, 'rabat')::numeric, 0)
+    FROM xml_elementy(xml) e
+    ON CONFLICT (cennik_id, towar_id) DO UPDATE SET netto = EXCLUDED.netto, brutto = EXCLUDED.brutto, rabat = EXCLUDED.rabat
+        WHERE NOT ceny.zablokowana;
+$$;
+-- cennikaktualizacja(@cennik): the child lists of the price list follow its prices less their discount.
+CREATE OR REPLACE FUNCTION cennikaktualizacja(cennik int) RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ceny (cennik_id, towar_id, netto, brutto, rabat)
+    SELECT d.id, c.towar_id, round(c.netto * (100 - d.rabatprocentowy) / 100, 2), round(c.brutto * (100 - d.rabatprocentowy) / 100, 2), d.rabatprocentowy
+    FROM cenniki d JOIN ceny c ON c.cennik_id = d.nadrzedny WHERE d.nadrzedny = cennik
+    ON CONFLICT (cennik_id, towar_id) DO UPDATE SET netto = EXCLUDED.netto, brutto = EXCLUDED.brutto, rabat = EXCLUDED.rabat
+        WHERE NOT ceny.zablokowana;
+$$;
+CREATE OR REPLACE FUNCTION cenniknadrzednywstaw(nazwa text, waluta text, kto int, OUT id int) LANGUAGE sql AS $$
+    INSERT INTO cenniki (nazwa, waluta, kto) VALUES (nazwa, coalesce(waluta, 'PLN'), kto) RETURNING id
+$$;
+-- cennikipodrzedneusun(@cennik): a child list goes with its prices; wyczysccennikipodrzedne(@idCennikaFst): all of a list's.
+CREATE OR REPLACE FUNCTION cennikipodrzedneusun(cennik int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM ceny WHERE cennik_id IN (SELECT id FROM cenniki WHERE id = cennik AND nadrzedny IS NOT NULL);
+    DELETE FROM cenniki WHERE id = cennik AND nadrzedny IS NOT NULL;
+$$;
+CREATE OR REPLACE FUNCTION wyczysccennikipodrzedne(idcennikafst int) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM ceny WHERE cennik_id IN (SELECT id FROM cenniki WHERE nadrzedny = idcennikafst);
+    DELETE FROM cenniki WHERE nadrzedny = idcennikafst;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'towarywstaw', 'towarywstaw', 2),
+('SynchroForest', 'towarywstaw1.20', 'towarywstaw', 2),
+('SynchroForest', 'towaryaktualizuj', 'towaryaktualizuj', 2),
+('SynchroForest', 'towaryaktualizuj1.20', 'towaryaktualizuj', 2),
+('SynchroForest', 'towaryzablokuj', 'UPDATE twr__Towary SET twr_Aktywny = @widoczny, twr_Kto = @kto, twr_Zmieniony = LOCALTIMESTAMP WHERE twr_Id = @id', 1),
+('SynchroForest', 'zdjecietwaktualizuj', 'UPDATE twr__Towary SET twr_Zdjecie = @zdjecie, twr_Miniatura = @miniatura, twr_ZdjecieIdZewn = @zdjecieIdZewn WHERE twr_Id = @id', 1),
+('SynchroForest', 'twcechawstaw', 'twcechawstaw', 2),
+('SynchroForest', 'towary',
+ 'SELECT t.twr_Id AS ID, t.twr_Typ AS Typ, t.twr_Symbol AS Symbol, t.twr_GrupaId AS grupaId, t.twr_OpakowanieId AS powiazany, t.twr_Nazwa AS nazwa, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_Opis AS Opis, t.twr_Kod AS Kodkresk, t.twr_Aktywny AS Dostepnosc, t.twr_VatId AS vatId, t.twr_Jednostka AS jednostka, t.twr_PKWiU AS pkwiu, t.twr_PLU AS plu, t.twr_CenaOtwarta AS cenaotwarta, t.twr_DoWazenia AS dowazenia, t.twr_OplataRecyklingowa AS OplataDodatkowa, t.twr_OplataId AS PowiazanaOplataDodatkowa FROM twr__Towary t ORDER BY t.twr_Id', 1),
+('SynchroForest', 'towary zmiany',
+ 'SELECT t.twr_Id AS TowarId, coalesce(t.twr_NrZmiany, -1) AS ZmianaNR, t.twr_ZdjecieIdZewn AS ZdjecieIdZewn, t.twr_OpakowanieId AS powiazany, t.twr_Aktywny AS Dostepnosc, t.twr_Zmieniony AS DataModyfikacji FROM twr__Towary t ORDER BY t.twr_Id', 1),
+('SynchroForest', 'idtowarow', 'SELECT twr_Id AS Id FROM twr__Towary ORDER BY twr_Id', 1),
+('SynchroForest', 'danetowarusymbol', 'SELECT twr_Id AS Id, twr_Kod AS Kod, twr_Nazwa AS Nazwa, twr_NazwaFiskalna AS NazwaFiskalna, twr_Typ AS Typ, twr_Symbol AS Symbol, twr_Jednostka AS Jednostka FROM twr__Towary WHERE twr_Symbol = @symbol', 1),
+('SynchroForest', 'kodykresk', 'SELECT kod AS Kod, towar_id AS TowarId, ilosc AS Ilosc FROM kody_kreskowe ORDER BY towar_id, kod', 1),
+('SynchroForest', 'kodykreskwstaw', 'INSERT INTO kody_kreskowe (kod, towar_id, ilosc) VALUES (@kod, @towarId, @ilosc)', 1),
+('SynchroForest', 'kodykreskaktualizuj', 'UPDATE kody_kreskowe SET towar_id = @towarId, ilosc = @ilosc WHERE kod = @kod', 1),
+('SynchroForest', 'kodykreskusun', 'DELETE FROM kody_kreskowe WHERE kod = @kod', 1),
+('SynchroForest', 'kodykresktowarusun', 'DELETE FROM kody_kreskowe WHERE towar_id = @towar', 1),
+('SynchroForest', 'sprawdzdodatkowekodykreskowe', 'SELECT prm_DodatkoweKodyKreskowe AS DodatkoweKodyKreskowe FROM fst_Parametry WHERE prm_Id = 1', 1),
+('SynchroForest', 'sprawdzautomatycznedokumenty', 'SELECT automatycznedokumenty AS AutomatyczneDokumenty FROM ustawienia_synchronizacji WHERE id = 1', 1),
+-- Stock: of the shop's goods in the external system, and of the other warehouses.
+('SynchroForest', 'stanmagzewnaktualizuj', 'UPDATE twr__Towary SET twr_StanZewn = @stan WHERE twr_Id = @towar', 1),
+('SynchroForest', 'pobierzstantowaru', 'SELECT towar_id AS twr_Id, mag_id AS mag_Id, stan AS twr_StanMagazynowyZewn FROM stany_magazynowe WHERE mag_id = @idMag ORDER BY towar_id', 1),
+('SynchroForest', 'zapiszstantowaru', 'INSERT INTO stany_magazynowe (mag_id, towar_id, stan) VALUES (@idMagazynu, @idTowaru, @ilosc)', 1),
+('SynchroForest', 'zaktualizujstantowaru', 'UPDATE stany_magazynowe SET stan = @ilosc WHERE mag_id = @idMagazynu AND towar_id = @idTowaru', 1),
+('SynchroForest', 'usunstantowaru', 'DELETE FROM stany_magazynowe WHERE mag_id = @idMagazynu AND towar_id = @idTowaru', 1),
+('SynchroForest', 'dodajdatystanow', 'UPDATE mag__Magazyny SET mag_sync_Data = @data WHERE mag_Id = @idMagazynu', 1),
+('SynchroForest', 'podmiotywstaw', 'podmiotywstaw', 2),
+('SynchroForest', 'podmiotyaktualizuj', 'podmiotyaktualizuj', 2),
+('SynchroForest', 'podmiotyzablokuj', 'UPDATE pdm__Podmioty SET pdm_Aktywny = false, pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Symbol = @symbol', 1),
+('SynchroForest', 'pdcechawstaw', 'pdcechawstaw', 2),
+('SynchroForest', 'podmioty',
+ 'SELECT p.pdm_Id AS id, p.pdm_Akronim AS akronim, p.pdm_Bank AS bank, p.pdm_Detaliczny AS detaliczny, p.pdm_Aktywny AS dostepnosc, p.pdm_Email AS email, p.pdm_Nazwa AS nazwa, p.pdm_Nip AS nip, p.pdm_RachunekBankowy AS nrRachunku, p.pdm_Opis AS opis, p.pdm_Pesel AS pesel, p.pdm_Regon AS regon, p.pdm_Symbol AS symbol, p.pdm_NrDowodu AS nrDowodu, p.pdm_OrganWyd AS organ, p.pdm_Pracownik AS pracownik, p.pdm_Rabat AS Rabat, p.pdm_DataWydania AS dataWyd, p.pdm_Program AS Grupa, p.pdm_Indywidualny AS Indywidualny, p.pdm_CentrumKarta IS NOT NULL AS CentrumKarty, p.pdm_CentrumRaty IS NOT NULL AS CentrumRaty, p.pdm_Www AS www, p.pdm_Zdjecie AS Zdjecie, p.pdm_IdZewn AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_WojewodztwoId AS wojewodztwo, p.pdm_KredytKupiecki AS KredytKupiecki, p.pdm_Uproszczony AS CzyUproszczony, p.pdm_KodKarty AS KodKarty FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_IdZewn IS NOT NULL ORDER BY p.pdm_Id', 1),
+('SynchroForest', 'podmiotydoaktualizacji',
+ 'SELECT p.pdm_Id AS id, p.pdm_Akronim AS akronim, p.pdm_Bank AS bank, p.pdm_Detaliczny AS detaliczny, p.pdm_Aktywny AS dostepnosc, p.pdm_Email AS email, p.pdm_Nazwa AS nazwa, p.pdm_Nip AS nip, p.pdm_RachunekBankowy AS nrRachunku, p.pdm_Opis AS opis, p.pdm_Pesel AS pesel, p.pdm_Regon AS regon, p.pdm_Symbol AS symbol, p.pdm_NrDowodu AS nrDowodu, p.pdm_OrganWyd AS organ, p.pdm_Pracownik AS pracownik, p.pdm_Rabat AS Rabat, p.pdm_DataWydania AS dataWyd, p.pdm_Program AS Grupa, p.pdm_Indywidualny AS Indywidualny, p.pdm_CentrumKarta IS NOT NULL AS CentrumKarty, p.pdm_CentrumRaty IS NOT NULL AS CentrumRaty, p.pdm_Www AS www, p.pdm_Zdjecie AS Zdjecie, p.pdm_IdZewn AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_WojewodztwoId AS wojewodztwo, p.pdm_KredytKupiecki AS KredytKupiecki, p.pdm_Uproszczony AS CzyUproszczony, p.pdm_KodKarty AS KodKarty FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_IdZewn IS NOT NULL AND p.zmieniony > coalesce(p.pdm_Synchro, ''-infinity'') ORDER BY p.pdm_Id', 1),
+('SynchroForest', 'podmiotydoeksportu',
+ 'SELECT p.pdm_Id AS id, p.pdm_Akronim AS akronim, p.pdm_Bank AS bank, p.pdm_Detaliczny AS detaliczny, p.pdm_Aktywny AS dostepnosc, p.pdm_Email AS email, p.pdm_Nazwa AS nazwa, p.pdm_Nip AS nip, p.pdm_RachunekBankowy AS nrRachunku, p.pdm_Opis AS opis, p.pdm_Pesel AS pesel, p.pdm_Regon AS regon, p.pdm_Symbol AS symbol, p.pdm_NrDowodu AS nrDowodu, p.pdm_OrganWyd AS organ, p.pdm_Pracownik AS pracownik, p.pdm_Rabat AS Rabat, p.pdm_DataWydania AS dataWyd, p.pdm_Program AS Grupa, p.pdm_Indywidualny AS Indywidualny, p.pdm_CentrumKarta IS NOT NULL AS CentrumKarty, p.pdm_CentrumRaty IS NOT NULL AS CentrumRaty, p.pdm_Www AS www, p.pdm_Zdjecie AS Zdjecie, p.pdm_IdZewn AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_WojewodztwoId AS wojewodztwo, p.pdm_KredytKupiecki AS KredytKupiecki, p.pdm_Uproszczony AS CzyUproszczony, p.pdm_KodKarty AS KodKarty FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_IdZewn IS NULL AND NOT EXISTS (SELECT 1 FROM pdm_Sklepy s WHERE s.skl_PodmiotId = p.pdm_Id) ORDER BY p.pdm_Id', 1),
+('SynchroForest', 'idzewnpodmiotowaktualizuj', 'UPDATE pdm__Podmioty SET pdm_IdZewn = @IdZewn, pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Id = @Id', 1),
+('SynchroForest', 'symbolepodmiotowaktualizuj', 'UPDATE pdm__Podmioty SET pdm_Symbol = @Symbol, pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Id = @Id', 1),
+('SynchroForest', 'idzewnkontrahenta', 'SELECT pdm_IdZewn FROM pdm__Podmioty WHERE pdm_Id = @id', 1),
+('SynchroForest', 'cenniknadrzedny', 'SELECT coalesce(grupapd, 0) AS GrupaPd, id AS Id, nazwa AS Nazwa, waluta AS Waluta, rabatprocentowy AS RabatProcentowy FROM cenniki WHERE id = @id', 1),
+('SynchroForest', 'cennikipodrzedne', 'SELECT coalesce(grupapd, 0) AS GrupaPd, id AS Id, nazwa AS Nazwa, waluta AS Waluta, rabatprocentowy AS RabatProcentowy FROM cenniki WHERE nadrzedny = @nadrzedny ORDER BY id', 1),
+('SynchroForest', 'cenycennika', 'SELECT c.towar_id AS towarId, t.twr_Symbol AS Symbol, c.brutto, c.netto, c.rabat FROM ceny c JOIN twr__Towary t ON t.twr_Id = c.towar_id WHERE c.cennik_id = @cennik ORDER BY c.towar_id', 1),
+('SynchroForest', 'cenywstaw', 'cenywstaw', 2),
+('SynchroForest', 'cenyaktualizuj', 'UPDATE ceny SET netto = @netto, brutto = @brutto, rabat = @rabat WHERE cennik_id = @cennikId AND towar_id = @towarId AND NOT zablokowana', 1),
+('SynchroForest', 'cennikaktualizacja', 'cennikaktualizacja', 2),
+('SynchroForest', 'cenyusun', 'DELETE FROM ceny WHERE cennik_id = @cennikId AND towar_id = @towarId', 1),
+('SynchroForest', 'cenniknadrzednywstaw', 'cenniknadrzednywstaw', 2),
+('SynchroForest', 'cennikipodrzednewstaw', 'INSERT INTO cenniki (nazwa, nadrzedny, waluta, grupapd, rabatprocentowy, kto) VALUES (@nazwa, @nadrzedny, @waluta, @grupaPd, @procent, @kto)', 1),
+('SynchroForest', 'cennikipodrzedneaktualizuj', 'UPDATE cenniki SET nazwa = @nazwa, waluta = @waluta, rabatprocentowy = @procent, kto = @kto WHERE nadrzedny IS NOT NULL AND grupapd = @grupaPd', 1),
+('SynchroForest', 'cennikipodrzedneusun', 'cennikipodrzedneusun', 2),
+('SynchroForest', 'wyczysccennikipodrzedne', 'wyczysccennikipodrzedne', 2),
+('SynchroForest', 'pobierztlumaczeniecennikow', 'SELECT id AS IdSprint, nazwagt AS CennikNrGT, nazwa AS Nazwa FROM cenniki WHERE nazwagt IS NOT NULL ORDER BY id', 1)
+ON CONFLICT DO NOTHING;
+
+-- Sales documents going out to the external system (dok__Dokumenty of forest.sql): closed ones
+-- (dok_Stan 1) not yet synchronised or that failed (dok_Zsynchronizowany 0 or 2, as 018's own
+-- inline SQL asks); dok_IdZewn and dok_NumerZewn: the external document they went into (several
+-- receipts may go into one). The columns that zarzadzanie.sql adds alike.
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_idzewn int;
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_numerzewn text;
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_kto int;
+ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_cenniknb int;
+ALTER TABLE dok_pozycje ADD COLUMN IF NOT EXISTS poz_koszt numeric(18, 2);
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS bon int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytforma int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytdni int NOT NULL DEFAULT 0;
+ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS powiazana int REFERENCES formy_platnosci_zewn;
+-- ustawdokumentyzsynchronizowane(@idZewn, @sync, @info, @numer, @XML <idy><dok id=""/>...</idy>).
+CREATE OR REPLACE FUNCTION ustawdokumentyzsynchronizowane(idzewn int, sync int, info text, numer text, xml text) RETURNS void LANGUAGE sql AS $$
+    UPDATE dok__dokumenty SET dok_idzewn = idzewn, dok_zsynchronizowany = sync, dok_syncinfo = info, dok_numerzewn = numer
+    WHERE dok_id IN (SELECT (xpath('/dok/@id', e))[1]::text::int
+                     FROM unnest(xpath('/idy/dok', regexp_replace(xml, '^<\?xml[^>]*\?>', '')::xml)) e);
+$$;
+-- Returns and corrections brought in from the external system: wstawdokkorygujacy(..., @dokId
+-- OUTPUT) under a new id (zwrocnoweid), correcting the receipt it came from (@paragonIdZewn);
+-- dodajpozycjedokkoryg(..., @PozycjaID OUTPUT) its lines, @modyfikujStany: the stock comes back.
+CREATE OR REPLACE FUNCTION wstawdokkorygujacy(idzewn int, paragonidzewn int, pracownikid int, nr int, numerpelny text, typ int,
+    datawystawienia timestamp, waluta text, kto int, netto numeric, brutto numeric, vat numeric, opwyd numeric, opprzyj numeric,
+    calkowita numeric, cenniknb int DEFAULT NULL, OUT dokid int) LANGUAGE sql AS $$
+    INSERT INTO dok__dokumenty (dok_id, dok_idzewn, dok_dokumentpowiazanyid, dok_pracownikid, dok_nr, dok_nrpelny, dok_typ, dok_stan,
+        dok_datawyst, dok_waluta, dok_kto, dok_wartoscnetto, dok_wartoscbrutto, dok_wartoscvat, dok_opakowaniawydane, dok_opakowaniaprzyjete,
+        dok_wartosccalk, dok_cenniknb, dok_zsynchronizowany)
+    VALUES ((SELECT id FROM zwrocnoweid('dok__Dokumenty')), idzewn,
+        (SELECT min(d.dok_id) FROM dok__dokumenty d WHERE d.dok_idzewn = paragonidzewn AND d.dok_typ = 1), pracownikid, nr, numerpelny, typ, 1,
+        coalesce(datawystawienia, LOCALTIMESTAMP), coalesce(waluta, 'PLN'), kto, coalesce(netto, 0), coalesce(brutto, 0), coalesce(vat, 0),
+        coalesce(opwyd, 0), coalesce(opprzyj, 0), coalesce(calkowita, 0), cenniknb, 1)
+    RETURNING dok_id
+$$;
+CREATE OR REPLACE FUNCTION dodajpozycjedokkoryg(dokumentid int, towarid int, vatid int, lp int, typtwr int, ilosc numeric, opis text,
+    cenanpr numeric, cenabpr numeric, cenan numeric, cenab numeric, wartoscrabat numeric, wartoscn numeric, wartoscb numeric,
+    wartoscnpr numeric, wartoscbpr numeric, wartoscvat numeric, wartosc numeric, modyfikujstany boolean DEFAULT false,
+    OUT pozycjaid int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_typtowaru, poz_symbolvat, poz_stawkavat, poz_cenanettopr,
+        poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr,
+        poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_opis)
+    VALUES ((SELECT id FROM zwrocnoweid('dok_Pozycje')), dokumentid, lp, towarid, typtwr,
+        (SELECT min(v.symbol) FROM stawki_vat v WHERE v.stawka = vatid), vatid, cenanpr, cenabpr, cenan, cenab, ilosc, coalesce(wartoscrabat, 0),
+        wartoscn, wartoscb, wartoscnpr, wartoscbpr, wartoscvat, wartosc, opis)
+    RETURNING poz_id INTO pozycjaid;
+    IF modyfikujstany THEN
+        UPDATE twr__towary SET twr_stan = twr_stan + abs(ilosc) WHERE twr_id = towarid;
+    END IF;
+END $$;
+
+-- Numbering of warehouse documents (rodzaj 'mag'; typ 5: the PW that a stock-taking gives) and
+-- of sales documents (rodzaj 'sprzedaz', by dok_Typ): the extension after the number, the last
+-- number given, and whether the numbering restarts by warehouse or by month.
+CREATE TABLE IF NOT EXISTS numeracja_dokumentow (
+    rodzaj text NOT NULL CHECK (rodzaj IN ('mag', 'sprzedaz')),
+    typ int NOT NULL,
+    symbol text NOT NULL,
+    rozszerzenie text NOT NULL DEFAULT '',
+    ostatni int NOT NULL DEFAULT 0,
+    lamprzezmagazyn boolean NOT NULL DEFAULT false,
+    lamprzezmiesiac boolean NOT NULL DEFAULT false,
+    PRIMARY KEY (rodzaj, typ)
+);
+INSERT INTO numeracja_dokumentow (rodzaj, typ, symbol) VALUES ('mag', 5, 'PW'), ('sprzedaz', 1, 'PA'), ('sprzedaz', 2, 'ZW'),
+    ('sprzedaz', 3, 'FS'), ('sprzedaz', 4, 'KFS'), ('sprzedaz', 5, 'FSD'), ('sprzedaz', 6, 'FSU') ON CONFLICT DO NOTHING;
+-- nowynumerdokmag(@typDok, @nr OUTPUT, @nrPelny OUTPUT, @roz OUTPUT): the next number, as "PW 7/ROZ".
+CREATE OR REPLACE FUNCTION nowynumerdokmag(typdok int, OUT nr int, OUT nrpelny text, OUT roz text) LANGUAGE sql AS $$
+    UPDATE numeracja_dokumentow SET ostatni = ostatni + 1 WHERE rodzaj = 'mag' AND typ = typdok
+    RETURNING ostatni, symbol || ' ' || ostatni || CASE WHEN rozszerzenie = '' THEN '' ELSE '/' || rozszerzenie END, rozszerzenie
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'dokumentydoeksportu',
+ 'SELECT d.dok_Id AS Id, d.dok_IdZewn AS IdZewn, d.dok_NrPelny AS NumerPelny, d.dok_NrRoz AS NumerRoz, d.dok_Nr AS Nr, u.uzt_Id AS PracownikId, u.uzt_Imie AS PracownikImie, u.uzt_Nazwisko AS PracownikNazwisko, d.dok_KategoriaId AS Kategoria, coalesce(k.pdm_Id, 0) AS PodmiotId, k.pdm_IdZewn AS PodmiotIdZewn, k.pdm_Nazwa AS PodmiotNazwa, k.pdm_Akronim AS PodmiotAkronim, coalesce(k.pdm_Indywidualny, false) AS PodmiotIndywidualny, k.pdm_Pracownik AS PracownikPodst, coalesce(k.pdm_Detaliczny, false) AS PodmiotDetaliczny, p.dok_Id AS KorygujeId, p.dok_IdZewn AS KorygujeIdZewn, p.dok_NrPelny AS KorygujeNumer, CASE WHEN d.dok_Typ = 4 THEN p.dok_NrIdentNabywcy ELSE d.dok_NrIdentNabywcy END AS NrIdentNabywcy, CASE WHEN d.dok_Typ = 4 THEN coalesce(p.dok_TypNrIdentNabywcy, 0) ELSE d.dok_TypNrIdentNabywcy END AS TypNrIdentNabywcy, coalesce(p.dok_Fiskalizacja, 0) AS KorygujeStanFiskalizacji, d.dok_Typ AS Typ, d.dok_DataWyst AS DataWystawienia, d.dok_WartoscNetto AS WartoscNetto, d.dok_WartoscBrutto AS WartoscBrutto, d.dok_Zsynchronizowany AS Zsynchronizowany, d.dok_WartoscCalk AS WartoscCalk, d.dok_Waluta AS Waluta, d.dok_PoziomCenyPoleGT AS poziomCenyPoleGT, d.dok_Fiskalizacja AS Fiskalizacja, d.dok_StatusUniewaznienia AS StatusUniewaznienia, d.dok_Opis AS Opis, d.dok_KasaId AS IdKasy, coalesce(d.dok_RodzajZwrotu, 0) AS RodzajZwrotu, d.dok_ImieNazwiskoKlienta AS ImieNazwiskoKlienta, coalesce(d.dok_DataSprzedazyZwrot, p.dok_DataWyst) AS DataSprzedazyPowiazanego FROM dok__Dokumenty d JOIN pdm_Uzytkownicy u ON u.uzt_Id = d.dok_PracownikId LEFT JOIN pdm__Podmioty k ON k.pdm_Id = d.dok_PodmiotId LEFT JOIN dok__Dokumenty p ON p.dok_Id = d.dok_DokumentPowiazanyId WHERE d.dok_Typ = @typ AND d.dok_Uproszczony = @czyUproszczona AND d.dok_Stan = 1 AND d.dok_Zsynchronizowany IN (0, 2) ORDER BY d.dok_DataWyst, d.dok_Id', 1),
+('SynchroForest', 'pozycjedokumentu2',
+ 'SELECT p.poz_DokumentId AS DokumentId, p.poz_Id AS Id, p.poz_Lp AS Lp, p.poz_KorygujeLp AS KorygujeLp, p.poz_KorygujeId AS Koryguje, t.twr_Id AS TowarId, t.twr_Typ AS TowarTyp, t.twr_Nazwa AS TowarNazwa, t.twr_Jednostka AS JednostkaMiary, p.poz_Ilosc AS Ilosc, p.poz_WartoscRabat AS WartoscRabat, p.poz_CenaNettoPR AS CenaNettoPR, p.poz_CenaBruttoPR AS CenaBruttoPR, p.poz_CenaNetto AS CenaNetto, p.poz_CenaBrutto AS CenaBrutto, p.poz_WartoscNettoPR AS WartoscNettoPR, p.poz_WartoscBruttoPR AS WartoscBruttoPR, p.poz_WartoscBrutto AS WartoscBrutto, p.poz_WartoscNetto AS WartoscNetto, p.poz_ProcentRabatu AS ProcentRabatu, p.poz_Koszt AS Koszt, p.poz_Opis AS Opis, p.poz_StawkaVat AS StawkaVat, p.poz_SymbolVat AS SymbolVat FROM dok_Pozycje p JOIN dok__Dokumenty d ON d.dok_Id = p.poz_DokumentId JOIN twr__Towary t ON t.twr_Id = p.poz_TowarId WHERE d.dok_Typ = @typDokumentu AND d.dok_Stan = 1 AND d.dok_Zsynchronizowany IN (0, 2) ORDER BY p.poz_DokumentId, p.poz_Lp', 1),
+('SynchroForest', 'platnoscidokumentu3',
+ 'SELECT p.dokument_id AS DokumentId, f.id AS Id, f.waluta AS Waluta, p.kurs AS Kurs, f.nazwa AS Nazwa, f.typ AS Typ, sum(p.kwota) AS Kwota, f.kredytforma AS KredytForma, f.kredytdni AS KredytDni, f.powiazana AS Powiazana, z.termin AS PowiazanaTermin, f.bon AS Bon FROM platnosci p JOIN dok__Dokumenty d ON d.dok_Id = p.dokument_id JOIN formy_platnosci f ON f.id = p.forma_id LEFT JOIN formy_platnosci_zewn z ON z.id = f.powiazana WHERE d.dok_Typ = @typDokumentu AND d.dok_Stan = 1 AND d.dok_Zsynchronizowany IN (0, 2) GROUP BY p.dokument_id, f.id, p.kurs, z.termin ORDER BY p.dokument_id, f.id', 1),
+-- 1 when several documents went into that external document.
+('SynchroForest', 'sprawdzczygrupowy', 'SELECT CASE WHEN count(*) > 1 THEN 1 ELSE 0 END FROM dok__Dokumenty WHERE dok_IdZewn = @id', 1),
+('SynchroForest', 'ustawdokumentyzsynchronizowane', 'ustawdokumentyzsynchronizowane', 2),
+('SynchroForest', 'ustawdokumentuniewazniony', 'UPDATE dok__Dokumenty SET dok_StatusUniewaznienia = @status WHERE dok_Id = @id', 1),
+('SynchroForest', 'idyzewnetrznedokumentowsprzedazy', 'SELECT DISTINCT dok_IdZewn AS Id FROM dok__Dokumenty WHERE dok_IdZewn IS NOT NULL AND dok_Typ IN (1, 3, 5, 6) ORDER BY 1', 1),
+('SynchroForest', 'pobierzidsyszewn', 'SELECT dok_IdZewn FROM dok__Dokumenty WHERE dok_Id = @idDokWewn', 1),
+('SynchroForest', 'idzewnkorektzwrotow', 'SELECT dok_IdZewn AS Id FROM dok__Dokumenty WHERE dok_Typ IN (2, 4) AND dok_IdZewn IS NOT NULL ORDER BY 1', 1),
+('SynchroForest', 'wstawdokkorygujacy', 'wstawdokkorygujacy', 2),
+('SynchroForest', 'dodajpozycjedokkoryg', 'dodajpozycjedokkoryg', 2),
+('SynchroForest', 'rozdoksprzedazy', 'SELECT rozszerzenie AS napis FROM numeracja_dokumentow WHERE rodzaj = ''sprzedaz'' AND typ = @dokTyp', 1),
+('SynchroForest', 'rozpw', 'SELECT rozszerzenie FROM numeracja_dokumentow WHERE rodzaj = ''mag'' AND typ = 5', 1),
+('SynchroForest', 'nowynumerdokmag', 'nowynumerdokmag', 2),
+-- The numbering goes on from @nowyNr with extension @rozszerzenie.
+('SynchroForest', 'zmiennumeracjedokmagazynowych', 'UPDATE numeracja_dokumentow SET rozszerzenie = @rozszerzenie, ostatni = @nowyNr - 1 WHERE rodzaj = ''mag'' AND typ = @typDok', 1),
+('SynchroForest', 'ustawparametrynumeracjimagazynowych', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''mag'' AND typ = @typ', 1),
+('SynchroForest', 'ustawparametrynumeracjisprzedazy', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''sprzedaz'' AND typ = @typ', 1)
+ON CONFLICT DO NOTHING;
+
+-- Warehouse documents (receipts, transfers, returns, stock-takings and re-sorts; typ as 011
+-- DokumentMagazynowyEnum; status as DokumentMagazynowy.SyncStatusEnum: 0 to approve, 1 to
+-- synchronise, 2 synchronised, 3 error, 4 put aside): brought in from the external system or made
+-- at the shop (wlasny), with the external documents of their incoming and outgoing side.
+CREATE TABLE IF NOT EXISTS dokumenty_magazynowe (
+    id serial PRIMARY KEY,
+    typ int NOT NULL,
+    status int NOT NULL DEFAULT 0,
+    idkategorii int REFERENCES kategorie_dokumentow,
+    idzewnetrzneprzychod int, numerprzychod text, nrprzychod int, nrrozprzychod text,
+    idzewnetrznerozchod int, numerrozchod text, nrrozchod int, nrrozrozchod text,
+    datautworzenia timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
+    datazatwierdzenia timestamp,
+    utworzyl text,
+    zatwierdzil int REFERENCES pdm_uzytkownicy,
+    pracownikid int REFERENCES pdm_uzytkownicy,
+    magazynsklep int REFERENCES mag__magazyny,
+    magazynzrodlowydocelowy int REFERENCES mag__magazyny,
+    dostawcaid int REFERENCES pdm__podmioty,
+    wlasny boolean NOT NULL DEFAULT false,
+    uwagi text,
+    syncinfo text
+);
+CREATE TABLE IF NOT EXISTS dokumenty_magazynowe_pozycje (
+    id serial PRIMARY KEY,
+    dokumentid int NOT NULL REFERENCES dokumenty_magazynowe ON DELETE CASCADE,
+    towarid int NOT NULL REFERENCES twr__towary,
+    iloscspodziewana numeric(18, 4),
+    iloscfaktyczna numeric(18, 4),
+    jednostkamiary text,
+    uwagi text
+);
+INSERT INTO numeracja_dokumentow (rodzaj, typ, symbol) VALUES ('mag', 6, 'RW') ON CONFLICT DO NOTHING;
+-- Goods come in with receipts, transfers to the shop, returns of sales and internal receipts; go out
+-- with returned transfers, internal and external issues and returned receipts.
+CREATE OR REPLACE FUNCTION kierunek_dokumentu_mag(typ int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN typ IN (0, 1, 3, 6, 7, 8, 11) THEN 1 WHEN typ IN (2, 12, 13, 35) THEN -1 ELSE 0 END
+$$;
+-- wstawdokmagazynowy(..., @idKhZGt: @dostawcaId is the external system's id, @id OUTPUT,
+-- @idDostawcaForest OUTPUT).
+CREATE OR REPLACE FUNCTION wstawdokmagazynowy(typ int, datautworzenia timestamp, status int, wlasny boolean, idzewnetrzneprzychod int DEFAULT NULL,
+    numerprzychod text DEFAULT NULL, nrprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL, numerrozchod text DEFAULT NULL,
+    nrrozchod int DEFAULT NULL, idkategorii int DEFAULT NULL, utworzyl text DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
+    magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL, uwagi text DEFAULT NULL,
+    idkhzgt boolean DEFAULT false, OUT id int, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
+BEGIN
+    iddostawcaforest := CASE WHEN idkhzgt THEN (SELECT min(p.pdm_id) FROM pdm__podmioty p WHERE p.pdm_idzewn = dostawcaid) ELSE dostawcaid END;
+    INSERT INTO dokumenty_magazynowe (typ, datautworzenia, status, wlasny, idzewnetrzneprzychod, numerprzychod, nrprzychod, idzewnetrznerozchod,
+        numerrozchod, nrrozchod, idkategorii, utworzyl, magazynzrodlowydocelowy, magazynsklep, dostawcaid, datazatwierdzenia, uwagi)
+    VALUES (typ, coalesce(datautworzenia, LOCALTIMESTAMP), coalesce(status, 0), coalesce(wlasny, false), idzewnetrzneprzychod, numerprzychod,
+        nrprzychod, idzewnetrznerozchod, numerrozchod, nrrozchod, idkategorii, utworzyl, magazynzrodlowydocelowy, magazynsklep, iddostawcaforest,
+        datazatwierdzenia, uwagi)
+    RETURNING dokumenty_magazynowe.id INTO id;
+END $$;
+-- dodajpozycjedokmag(@dokumentId, @towarId, @iloscSpodziewana, [@iloscFaktyczna], @jednostkaMiary, [@uwagi],
+-- @modyfikujStanyMagazynowe, @PozycjaID OUTPUT): with the stock changed by the quantity, in or out by the document's type.
+CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int, towarid int, iloscspodziewana numeric, jednostkamiary text DEFAULT NULL,
+    iloscfaktyczna numeric DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT false, OUT pozycjaid int) LANGUAGE plpgsql AS $$
+BEGIN
+    INSERT INTO dokumenty_magazynowe_pozycje (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi)
+    VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi) RETURNING id INTO pozycjaid;
+    IF modyfikujstanymagazynowe THEN
+        UPDATE twr__towary SET twr_stan = twr_stan + coalesce(iloscfaktyczna, iloscspodziewana, 0)
+            * kierunek_dokumentu_mag((SELECT d.typ FROM dokumenty_magazynowe d WHERE d.id = dokumentid))
+        WHERE twr_id = towarid;
+    END IF;
+END $$;
+-- poprawmag(@id, ...): the document changed at the shop; its lines are given again after it. A
+-- document made here gets the next PW number for its incoming side (@czyNrPrzychod) and RW for
+-- its outgoing side (@czyNrRozchod), given back in @numerPrzychod and @numerRozchod.
+CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, datautworzenia timestamp, status int, wlasny boolean, pracownikid int,
+    idzewnetrzneprzychod int DEFAULT NULL, idkategorii int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
+    datazatwierdzenia timestamp DEFAULT NULL, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
+    magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, czynrprzychod boolean DEFAULT false,
+    czynrrozchod boolean DEFAULT false, OUT numerrozchod text, OUT numerprzychod text) LANGUAGE plpgsql AS $$
+DECLARE n record;
+BEGIN
+    UPDATE dokumenty_magazynowe d SET typ = poprawmag.typ, datautworzenia = poprawmag.datautworzenia, status = poprawmag.status,
+        wlasny = poprawmag.wlasny, pracownikid = poprawmag.pracownikid, idzewnetrzneprzychod = poprawmag.idzewnetrzneprzychod,
+        idkategorii = poprawmag.idkategorii, idzewnetrznerozchod = poprawmag.idzewnetrznerozchod,
+        datazatwierdzenia = poprawmag.datazatwierdzenia, utworzyl = poprawmag.utworzyl, zatwierdzil = poprawmag.zatwierdzil,
+        magazynzrodlowydocelowy = poprawmag.magazynzrodlowydocelowy, magazynsklep = poprawmag.magazynsklep,
+        dostawcaid = poprawmag.dostawcaid, uwagi = poprawmag.uwagi
+    WHERE d.id = poprawmag.id;
+    DELETE FROM dokumenty_magazynowe_pozycje p WHERE p.dokumentid = poprawmag.id;
+    IF czynrprzychod THEN
+        SELECT * INTO n FROM nowynumerdokmag(5);
+        UPDATE dokumenty_magazynowe d SET numerprzychod = n.nrpelny, nrprzychod = n.nr, nrrozprzychod = n.roz WHERE d.id = poprawmag.id;
+    END IF;
+    IF czynrrozchod THEN
+        SELECT * INTO n FROM nowynumerdokmag(6);
+        UPDATE dokumenty_magazynowe d SET numerrozchod = n.nrpelny, nrrozchod = n.nr, nrrozrozchod = n.roz WHERE d.id = poprawmag.id;
+    END IF;
+    SELECT d.numerrozchod, d.numerprzychod INTO numerrozchod, numerprzychod FROM dokumenty_magazynowe d WHERE d.id = poprawmag.id;
+END $$;
+-- The warehouses whose stock a schedule brings in (harmonogramy of forest.sql).
+CREATE TABLE IF NOT EXISTS harmonogramy_magazyny (
+    syn_id int NOT NULL REFERENCES harmonogramy ON DELETE CASCADE,
+    syn_magazyn int NOT NULL REFERENCES mag__magazyny,
+    syn_czysynchro boolean NOT NULL DEFAULT true,
+    PRIMARY KEY (syn_id, syn_magazyn)
+);
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'wstawdokmagazynowy', 'wstawdokmagazynowy', 2),
+('SynchroForest', 'dodajpozycjedokmag', 'dodajpozycjedokmag', 2),
+('SynchroForest', 'poprawmag', 'poprawmag', 2),
+-- The incoming side of the document came from a return of an external receipt (@nrRozchod, @numerRozchod).
+('SynchroForest', 'uaktualnijpwpowstalezkpz', 'UPDATE dokumenty_magazynowe SET nrrozchod = @nrRozchod, numerrozchod = @numerRozchod WHERE id = @id', 1),
+('SynchroForest', 'przyjeciadosynchronizacji',
+ 'SELECT k.id AS IdKategorii, k.nazwa AS NazwaKategorii, d.id AS Id, d.idzewnetrzneprzychod AS IdZewnetrznePrzychod, d.idzewnetrznerozchod AS IdZewnetrzneRozchod, d.numerprzychod AS NumerPrzychod, d.numerrozchod AS NumerRozchod, d.nrrozprzychod AS NrRozPrzychod, d.nrrozrozchod AS NrRozRozchod, d.nrprzychod AS NrPrzychod, d.nrrozchod AS NrRozchod, d.datautworzenia AS DataUtworzenia, d.datazatwierdzenia AS DataZatwierdzenia, d.utworzyl AS Utworzyl, d.status AS Status, z.uzt_Id AS ZatwierdzilId, z.uzt_Imie AS ZatwierdzilImie, z.uzt_Nazwisko AS ZatwierdzilNazwisko, d.wlasny AS Wlasny, s.mag_Id AS MagazynSklepId, s.mag_Symbol AS MagazynSklepSymbol, s.mag_Nazwa AS MagazynSklepNazwa, p.pdm_Id AS DostawcaId, p.pdm_IdZewn AS DostawcaIdZewn, p.pdm_Nazwa AS DostawcaNazwa, p.pdm_Pracownik AS PracownikPodst, m.mag_Id AS MagazynZrodlowyDocelowyId, m.mag_Symbol AS MagazynZrodlowyDocelowySymbol, m.mag_Nazwa AS MagazynZrodlowyDocelowyNazwa, d.typ AS Typ, d.uwagi AS Uwagi FROM dokumenty_magazynowe d LEFT JOIN kategorie_dokumentow k ON k.id = d.idkategorii LEFT JOIN pdm_Uzytkownicy z ON z.uzt_Id = d.zatwierdzil LEFT JOIN mag__Magazyny s ON s.mag_Id = d.magazynsklep LEFT JOIN mag__Magazyny m ON m.mag_Id = d.magazynzrodlowydocelowy LEFT JOIN pdm__Podmioty p ON p.pdm_Id = d.dostawcaid WHERE d.status = 1 AND d.typ NOT IN (4, 5, 9) ORDER BY d.id', 1),
+('SynchroForest', 'przesortydosynchronizacji',
+ 'SELECT k.id AS IdKategorii, k.nazwa AS NazwaKategorii, d.id AS Id, d.idzewnetrzneprzychod AS IdZewnetrznePrzychod, d.idzewnetrznerozchod AS IdZewnetrzneRozchod, d.numerprzychod AS NumerPrzychod, d.numerrozchod AS NumerRozchod, d.nrrozprzychod AS NrRozPrzychod, d.nrrozrozchod AS NrRozRozchod, d.nrprzychod AS NrPrzychod, d.nrrozchod AS NrRozchod, d.datautworzenia AS DataUtworzenia, d.datazatwierdzenia AS DataZatwierdzenia, d.utworzyl AS Utworzyl, d.status AS Status, z.uzt_Id AS ZatwierdzilId, z.uzt_Imie AS ZatwierdzilImie, z.uzt_Nazwisko AS ZatwierdzilNazwisko, d.wlasny AS Wlasny, s.mag_Id AS MagazynSklepId, s.mag_Symbol AS MagazynSklepSymbol, s.mag_Nazwa AS MagazynSklepNazwa, p.pdm_Id AS DostawcaId, p.pdm_IdZewn AS DostawcaIdZewn, p.pdm_Nazwa AS DostawcaNazwa, m.mag_Id AS MagazynZrodlowyDocelowyId, m.mag_Symbol AS MagazynZrodlowyDocelowySymbol, m.mag_Nazwa AS MagazynZrodlowyDocelowyNazwa, d.typ AS Typ, d.uwagi AS Uwagi FROM dokumenty_magazynowe d LEFT JOIN kategorie_dokumentow k ON k.id = d.idkategorii LEFT JOIN pdm_Uzytkownicy z ON z.uzt_Id = d.zatwierdzil LEFT JOIN mag__Magazyny s ON s.mag_Id = d.magazynsklep LEFT JOIN mag__Magazyny m ON m.mag_Id = d.magazynzrodlowydocelowy LEFT JOIN pdm__Podmioty p ON p.pdm_Id = d.dostawcaid WHERE d.status = 1 AND d.typ = 9 ORDER BY d.id', 1),
+('SynchroForest', 'inwentaryzacjedosynchronizacji',
+ 'SELECT k.id AS IdKategorii, k.nazwa AS NazwaKategorii, d.id AS Id, d.idzewnetrzneprzychod AS IdZewnetrznePrzychod, d.idzewnetrznerozchod AS IdZewnetrzneRozchod, d.numerprzychod AS NumerPrzychod, d.numerrozchod AS NumerRozchod, d.nrrozprzychod AS NrRozPrzychod, d.nrrozrozchod AS NrRozRozchod, d.nrprzychod AS NrPrzychod, d.nrrozchod AS NrRozchod, d.datautworzenia AS DataUtworzenia, d.datazatwierdzenia AS DataZatwierdzenia, d.utworzyl AS Utworzyl, d.status AS Status, z.uzt_Id AS ZatwierdzilId, z.uzt_Imie AS ZatwierdzilImie, z.uzt_Nazwisko AS ZatwierdzilNazwisko, d.wlasny AS Wlasny, s.mag_Id AS MagazynSklepId, s.mag_Symbol AS MagazynSklepSymbol, s.mag_Nazwa AS MagazynSklepNazwa, p.pdm_Id AS DostawcaId, p.pdm_IdZewn AS DostawcaIdZewn, p.pdm_Nazwa AS DostawcaNazwa, m.mag_Id AS MagazynZrodlowyDocelowyId, m.mag_Symbol AS MagazynZrodlowyDocelowySymbol, m.mag_Nazwa AS MagazynZrodlowyDocelowyNazwa, d.typ AS Typ, d.uwagi AS Uwagi FROM dokumenty_magazynowe d LEFT JOIN kategorie_dokumentow k ON k.id = d.idkategorii LEFT JOIN pdm_Uzytkownicy z ON z.uzt_Id = d.zatwierdzil LEFT JOIN mag__Magazyny s ON s.mag_Id = d.magazynsklep LEFT JOIN mag__Magazyny m ON m.mag_Id = d.magazynzrodlowydocelowy LEFT JOIN pdm__Podmioty p ON p.pdm_Id = d.dostawcaid WHERE d.status = 1 AND d.typ IN (4, 5) ORDER BY d.id', 1),
+('SynchroForest', 'danepozycjidokmag',
+ 'SELECT p.id AS Id, p.towarid AS TowarId, t.twr_Nazwa AS nazwaTowaru, t.twr_Symbol AS SymbolTowaru, p.jednostkamiary AS JednostkaMiary, p.iloscspodziewana AS IloscSpodziewana, p.iloscfaktyczna AS IloscFaktyczna, p.uwagi AS Uwagi FROM dokumenty_magazynowe_pozycje p JOIN twr__Towary t ON t.twr_Id = p.towarid WHERE p.dokumentid = @dokId ORDER BY p.id', 1),
+('SynchroForest', 'ustawdokumentzsynchronizowanymag', 'UPDATE dokumenty_magazynowe SET idzewnetrzneprzychod = @idPrzychod, idzewnetrznerozchod = @idRozchod, status = @status, syncinfo = @info WHERE id = @id', 1),
+-- Documents brought in that wait for approval are approved as they came (automatic approval).
+('SynchroForest', 'zatwierdzdokumentymagazynowe', 'zatwierdzdokumentymagazynowe', 2),
+('SynchroForest', 'sprawdzpz', 'SELECT numerprzychod AS NumerPelny, nrprzychod AS Nr, nrrozprzychod AS NrRoz FROM dokumenty_magazynowe WHERE idzewnetrzneprzychod = @pzIdSysZewn ORDER BY id', 1),
+('SynchroForest', 'idzewndokmagazynowych', 'SELECT idzewnetrzneprzychod AS Id FROM dokumenty_magazynowe WHERE idzewnetrzneprzychod IS NOT NULL ORDER BY 1', 1),
+('SynchroForest', 'idzewndokmagazynowych2', 'SELECT idzewnetrznerozchod AS Id FROM dokumenty_magazynowe WHERE idzewnetrznerozchod IS NOT NULL ORDER BY 1', 1),
+('SynchroForest', 'wybierzsynchromagazynow', 'SELECT syn_magazyn AS syn_Magazyn, syn_czysynchro AS syn_CzySynchro FROM harmonogramy_magazyny WHERE syn_id = @idSynchro ORDER BY syn_magazyn', 1),
+('SynchroForest', 'ustawmagazyny', 'INSERT INTO harmonogramy_magazyny (syn_id, syn_magazyn, syn_czysynchro) VALUES (@idSyn, @idMag, @Synchro) ON CONFLICT (syn_id, syn_magazyn) DO UPDATE SET syn_czysynchro = EXCLUDED.syn_czysynchro', 1),
+('SynchroForest', 'usunsynchromagazynow', 'DELETE FROM harmonogramy_magazyny WHERE syn_id = @idSyn', 1),
+-- The shop's stock is levelled to the external system's.
+('SynchroForest', 'wyrownajstany', 'UPDATE twr__Towary SET twr_Stan = twr_StanZewn WHERE twr_StanZewn IS NOT NULL', 1),
+('SynchroForest', 'ustawparametrkontrolinip', 'UPDATE fst_Parametry SET prm_KontrolaNIP = @KontrNip WHERE prm_Id = 1', 1),
+('SynchroForest', 'ustawparametrkontrahencifsu', 'UPDATE fst_Parametry SET prm_KontrahenciFSu = @khFsu WHERE prm_Id = 1', 1),
+('SynchroForest', 'zakonczedycjekontrahenta', 'UPDATE pdm__Podmioty SET pdm_Synchro = LOCALTIMESTAMP WHERE pdm_Id = @idKontrahenta', 1),
+('SynchroForest', 'podmienidkh', 'SELECT pdm_Id AS IdKontrahenta FROM pdm__Podmioty WHERE pdm_IdZewn = @Kh ORDER BY pdm_Id', 1)
+ON CONFLICT DO NOTHING;
+CREATE OR REPLACE FUNCTION zatwierdzdokumentymagazynowe() RETURNS void LANGUAGE sql AS $$
+    UPDATE dokumenty_magazynowe_pozycje p SET iloscfaktyczna = p.iloscspodziewana
+    FROM dokumenty_magazynowe d WHERE d.id = p.dokumentid AND d.status = 0 AND NOT d.wlasny AND p.iloscfaktyczna IS NULL;
+    UPDATE dokumenty_magazynowe SET status = 1, datazatwierdzenia = LOCALTIMESTAMP WHERE status = 0 AND NOT wlasny;
+$$;
+
+-- Promotions of the external system (by its ids): a discount for a time, on some price list, for
+-- goods or goods groups (czygrupa) and customers or customer groups, or any (czydowgrtw, czydowgrkh);
+-- when it holds: from-to, on given days or by a repeating cycle.
+CREATE TABLE IF NOT EXISTS promocje (
+    id int PRIMARY KEY,
+    nazwa text,
+    rabat numeric(18, 4) NOT NULL DEFAULT 0,
+    od timestamp, "do" timestamp,
+    nieaktywna boolean NOT NULL DEFAULT false,
+    czydowgrtw boolean NOT NULL DEFAULT false, czydowgrkh boolean NOT NULL DEFAULT false,
+    cennikid int, cenniknazwa text,
+    ograniczonaczasowo boolean NOT NULL DEFAULT false, interwal int NOT NULL DEFAULT 0,
+    calydzien boolean NOT NULL DEFAULT true, robocze boolean NOT NULL DEFAULT false,
+    poczatekzcyklu timestamp, coile int NOT NULL DEFAULT 0, dnitygodnia int NOT NULL DEFAULT 0,
+    dzienmiesiaca int NOT NULL DEFAULT 0, definicjazlozona boolean NOT NULL DEFAULT false,
+    dzienporzadek int NOT NULL DEFAULT 0, dzienrodzaj int NOT NULL DEFAULT 0, miesiac int NOT NULL DEFAULT 0,
+    rodzajpowtorzen int NOT NULL DEFAULT 0, ilepowtorzen int NOT NULL DEFAULT 0, koniecpowtorzen timestamp
+);
+CREATE TABLE IF NOT EXISTS promocje_towary (
+    idpromocja int NOT NULL REFERENCES promocje ON DELETE CASCADE, idtowar int NOT NULL, czygrupa boolean NOT NULL,
+    PRIMARY KEY (idpromocja, idtowar, czygrupa)
+);
+CREATE TABLE IF NOT EXISTS promocje_kontrahenci (
+    idpromocja int NOT NULL REFERENCES promocje ON DELETE CASCADE, idkontrahent int NOT NULL, czygrupa boolean NOT NULL,
+    PRIMARY KEY (idpromocja, idkontrahent, czygrupa)
+);
+-- aktualizujwstawnowepromocje(@IdPromocja, @cel, @czyTow, @czyGr): the goods (@czyTow) or customer,
+-- a group of them (@czyGr), joins the promotion.
+CREATE OR REPLACE FUNCTION aktualizujwstawnowepromocje(idpromocja int, cel int, czytow boolean, czygr boolean) RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    IF czytow THEN
+        INSERT INTO promocje_towary VALUES (idpromocja, cel, coalesce(czygr, false)) ON CONFLICT DO NOTHING;
+    ELSE
+        INSERT INTO promocje_kontrahenci VALUES (idpromocja, cel, coalesce(czygr, false)) ON CONFLICT DO NOTHING;
+    END IF;
+END $$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'zapiszpromocje',
+ 'INSERT INTO promocje (id, nazwa, rabat, od, "do", nieaktywna, czydowgrtw, czydowgrkh, cennikid, cenniknazwa, ograniczonaczasowo, interwal, calydzien, robocze, poczatekzcyklu, coile, dnitygodnia, dzienmiesiaca, definicjazlozona, dzienporzadek, dzienrodzaj, miesiac, rodzajpowtorzen, ilepowtorzen, koniecpowtorzen) VALUES (@Id, @Nazwa, @Rabat, @Od, @Do, @Nieaktywna, @CzyDowGrTw, @CzyDowGrKh, @CennikId, @CennikNazwa, @OgraniczonaCzasowo, @Interwal, @CalyDzien, @Robocze, @PoczatekZCyklu, @CoIle, @DniTygodnia, @DzienMiesiaca, @DefinicjaZlozona, @DzienPorzadek, @DzienRodzaj, @Miesiac, @RodzajPowtorzen, @IlePowtorzen, @KoniecPowtorzen)', 1),
+('SynchroForest', 'zapisztwpromocji', 'INSERT INTO promocje_towary (idpromocja, idtowar, czygrupa) VALUES (@IdPromocja, @IdTowar, @CzyGrupa) ON CONFLICT DO NOTHING', 1),
+('SynchroForest', 'zapiszkhpromocji', 'INSERT INTO promocje_kontrahenci (idpromocja, idkontrahent, czygrupa) VALUES (@IdPromocja, @IdKontrahent, @CzyGrupa) ON CONFLICT DO NOTHING', 1),
+('SynchroForest', 'aktualizujnowepromocje',
+ 'UPDATE promocje SET nazwa = @Nazwa, rabat = @Rabat, od = @Od, "do" = @Do, czydowgrtw = @CzyDowGrTw, czydowgrkh = @CzyDowGrKh, cennikid = @CennikId, cenniknazwa = @CennikNazwa, ograniczonaczasowo = @OgraniczonaCzasowo, interwal = @Interwal, calydzien = @CalyDzien, robocze = @Robocze, poczatekzcyklu = @PoczatekZCyklu, coile = @CoIle, dnitygodnia = @DniTygodnia, dzienmiesiaca = @DzienMiesiaca, definicjazlozona = @DefinicjaZlozona, dzienporzadek = @DzienPorzadek, dzienrodzaj = @DzienRodzaj, miesiac = @Miesiac, rodzajpowtorzen = @RodzajPowtorzen, ilepowtorzen = @IlePowtorzen, koniecpowtorzen = @KoniecPowtorzen WHERE id = @IdPromocja', 1),
+('SynchroForest', 'aktualizujwstawnowepromocje', 'aktualizujwstawnowepromocje', 2),
+('SynchroForest', 'usunnowepromocje', 'DELETE FROM promocje WHERE id = @IdPromocja', 1),
+('SynchroForest', 'wyczyscnowepromocje', 'DELETE FROM promocje', 1),
+('SynchroForest', 'pobierznowepromocje',
+ 'SELECT id AS Id, nazwa AS Nazwa, rabat AS Rabat, od AS Od, "do" AS "Do", nieaktywna AS Nieaktywna, cennikid AS CennikId, cenniknazwa AS CennikNazwa, ograniczonaczasowo AS OgraniczonaCzasowo, interwal AS Interwal, calydzien AS CalyDzien, robocze AS Robocze, poczatekzcyklu AS PoczatekZCyklu, coile AS CoIle, dnitygodnia AS DniTygodnia, dzienmiesiaca AS DzienMiesiaca, definicjazlozona AS DefinicjaZlozona, dzienporzadek AS DzienPorzadek, dzienrodzaj AS DzienRodzaj, miesiac AS Miesiac, rodzajpowtorzen AS RodzajPowtorzen, ilepowtorzen AS IlePowtorzen, koniecpowtorzen AS KoniecPowtorzen, czydowgrkh AS CzyDowolnaGrKh, czydowgrtw AS CzyDowolnaGrTw FROM promocje ORDER BY id', 1),
+('SynchroForest', 'pobierztowarypromocji', 'SELECT idpromocja AS IdPromocja, idtowar AS IdTowar, czygrupa AS CzyGrupa FROM promocje_towary ORDER BY idpromocja, idtowar', 1),
+('SynchroForest', 'pobierzkontrahentowpromocji', 'SELECT idpromocja AS IdPromocja, idkontrahent AS IdKontrahent, czygrupa AS CzyGrupa FROM promocje_kontrahenci ORDER BY idpromocja, idkontrahent', 1)
+ON CONFLICT DO NOTHING;
+
+-- The shop's identity, by which the synchronisation manager (019) knows it: zwrocdanesklepu gives
+-- the shop as v_DaneSklepu does, its company's name second and the shop's GUID 49th (018 F_zwrocGuidSklepu).
+ALTER TABLE pdm_sklepy ADD COLUMN IF NOT EXISTS skl_guid uuid NOT NULL DEFAULT gen_random_uuid();
+-- slownikizainicjalizowane(@ok OUTPUT): the dictionaries that sales need were brought in.
+CREATE OR REPLACE FUNCTION slownikizainicjalizowane(OUT ok boolean) LANGUAGE sql AS $$
+    SELECT EXISTS (SELECT 1 FROM stawki_vat) AND EXISTS (SELECT 1 FROM jednostki_miary) AND EXISTS (SELECT 1 FROM mag__magazyny)
+$$;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroForest', 'zwrocdanesklepu',
+ 'SELECT v.*, p.pdm_Akronim AS AkronimPodmiotu, p.pdm_Symbol AS SymbolPodmiotu, p.pdm_Www AS WwwPodmiotu, p.pdm_IdZewn AS IdZewnPodmiotu, s.skl_AdresId AS AdresSklepuId, s.skl_MagazynId AS MagazynSklepuId, s.skl_Guid AS GuidSklepu FROM v_DaneSklepu v JOIN pdm_Sklepy s ON s.skl_Id = v."SklepId" JOIN pdm__Podmioty p ON p.pdm_Id = s.skl_PodmiotId ORDER BY v."SklepId" LIMIT 1', 1),
+('SynchroForest', 'slownikizainicjalizowane', 'slownikizainicjalizowane', 2)
+ON CONFLICT DO NOTHING;
+
+-- ============================================================================================
+-- The external trade system's database as the synchroniser reads it (018 GtNavireoDbHandler: the
+-- named queries of v_ZapytaniaSqlSynchroSysZewn and its own inline SQL, run on the connection that
+-- parametrygt names), written from those callers: what the external system keeps, filled by its
+-- stand-in or by a test. The tables that the inline SQL names keep those names (tw__Towar,
+-- tw_ZmianaTw, pd_Uzytkownik, kh__Kontrahent, adr__Ewid, dok__Dokument, su_Parametr); the rest
+-- are in the schema syszewn. Goods types: 1 goods, 2 set, 4 service, 8 extra service, 16 recycling
+-- charge; warehouse document kinds (dok_Typ, dok_Podtyp): 9 MM, 10/1 PW, 10/2 WZ, 11/1 PZ,
+-- 11/2 PZ aprowizacja, 11/3 PZ with VAT, 12 dependent PW, 13 dependent RW, 35 RW; sales corrections
+-- and returns: dok_Typ 4 and 2.
+CREATE SCHEMA IF NOT EXISTS syszewn;
+CREATE TABLE IF NOT EXISTS syszewn.parametry (id int PRIMARY KEY CHECK (id = 1), wersja text NOT NULL DEFAULT '1.0',
+    kontrahencifsu int NOT NULL DEFAULT 0, kontrolanip int NOT NULL DEFAULT 0, wymusrozszerzenie boolean NOT NULL DEFAULT false);
+INSERT INTO syszewn.parametry (id) VALUES (1) ON CONFLICT DO NOTHING;
+-- Which payments sales may use: trade credit, instalments (and its institution), card (and its
+-- authorisation centre), transfer.
+CREATE TABLE IF NOT EXISTS su_parametr (su_id int PRIMARY KEY CHECK (su_id = 1), su_platodr boolean NOT NULL DEFAULT false,
+    su_kredytspr boolean NOT NULL DEFAULT false, su_kredytsprid int, su_kartaspr boolean NOT NULL DEFAULT false, su_kartasprid int,
+    su_przelewspr boolean NOT NULL DEFAULT false);
+INSERT INTO su_parametr (su_id) VALUES (1) ON CONFLICT DO NOTHING;
+CREATE TABLE IF NOT EXISTS syszewn.numeracja (typ int PRIMARY KEY, lamprzezmagazyn boolean NOT NULL DEFAULT false,
+    lamprzezmiesiac boolean NOT NULL DEFAULT false);
+CREATE TABLE IF NOT EXISTS syszewn.waluty (symbol text PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS syszewn.kursy (symbol text NOT NULL, data timestamp NOT NULL, kurs numeric(18, 4) NOT NULL, PRIMARY KEY (symbol, data));
+CREATE TABLE IF NOT EXISTS syszewn.jednostki (symbol text PRIMARY KEY, nazwa text NOT NULL, kwantyfikacja int NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS syszewn.stawki_vat (id int PRIMARY KEY, symbol text NOT NULL, nazwa text NOT NULL, procent numeric(5, 2), priorytet int NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS syszewn.grupy_towarow (id int PRIMARY KEY, nazwa text NOT NULL, priorytet int NOT NULL DEFAULT 0, zdjecie bytea);
+CREATE TABLE IF NOT EXISTS syszewn.grupy_kontrahentow (id int PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS syszewn.cechy_towarow (id int PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS syszewn.cechy_kontrahentow (id int PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS syszewn.kategorie (id int PRIMARY KEY, nazwa text NOT NULL);
+CREATE TABLE IF NOT EXISTS syszewn.formy_platnosci (id int PRIMARY KEY, nazwa text NOT NULL, termin int NOT NULL DEFAULT 0, typ int NOT NULL DEFAULT 0, instytucja int);
+-- posident: the shop (its GUID) that took the warehouse over; znacznik: marked as a shop's.
+CREATE TABLE IF NOT EXISTS syszewn.magazyny (id int PRIMARY KEY, symbol text NOT NULL, nazwa text NOT NULL, opis text,
+    pos boolean NOT NULL DEFAULT false, glowny boolean NOT NULL DEFAULT false, posident uuid, znacznik boolean NOT NULL DEFAULT false,
+    telefon text, faks text, ulica text, nrdomu text, nrlokalu text, kod text, miejscowosc text, wojewodztwo int, poczta text, gmina text,
+    powiat text, skrytka text);
+CREATE TABLE IF NOT EXISTS syszewn.kasy (id int PRIMARY KEY, symbol text NOT NULL, nazwa text NOT NULL, opis text);
+CREATE TABLE IF NOT EXISTS syszewn.poziomy_cen (nr int PRIMARY KEY CHECK (nr BETWEEN 1 AND 10), nazwa text NOT NULL, waluta text NOT NULL DEFAULT 'PLN');
+CREATE TABLE IF NOT EXISTS pd_uzytkownik (uz_id int PRIMARY KEY, uz_identyfikator text NOT NULL, uz_imie text, uz_nazwisko text,
+    uz_status boolean NOT NULL DEFAULT true, uz_login text, uz_haslo text, uz_kasa int);
+CREATE TABLE IF NOT EXISTS syszewn.uzytkownicy_uprawnienia (uzytkownik int NOT NULL, uprawnienie int NOT NULL, PRIMARY KEY (uzytkownik, uprawnienie));
+CREATE TABLE IF NOT EXISTS syszewn.podmiot_glowny (id int PRIMARY KEY CHECK (id = 1), idzewn int, symbol text, akronim text, nazwa text, nip text,
+    regon text, bank text, rachunek text, email text, www text, telefon text, faks text, ulica text, nrdomu text, nrlokalu text, kod text,
+    miejscowosc text, wojewodztwo int, poczta text, gmina text, powiat text, skrytka text);
+-- Customers; their NIP and address in adr__Ewid (adr_TypAdresu 1: the customer's main address).
+CREATE TABLE IF NOT EXISTS kh__kontrahent (kh_id int PRIMARY KEY, kh_symbol text, kh_akronim text NOT NULL, kh_nazwa text NOT NULL,
+    kh_regon text, kh_pesel text, kh_bank text, kh_rachunek text, kh_email text, kh_www text, kh_opis text, kh_nrdowodu text, kh_organ text,
+    kh_datawyd timestamp, kh_pracownik text, kh_rabat numeric(5, 2), kh_grupa int, kh_aktywny boolean NOT NULL DEFAULT true,
+    kh_detaliczny boolean NOT NULL DEFAULT false, kh_indywidualny boolean NOT NULL DEFAULT false, kh_centrumkarty boolean NOT NULL DEFAULT false,
+    kh_centrumraty boolean NOT NULL DEFAULT false, kh_platodroczone boolean NOT NULL DEFAULT false, kh_uproszczony boolean NOT NULL DEFAULT false,
+    kh_kodkarty text, kh_zdjecie bytea);
+CREATE TABLE IF NOT EXISTS adr__ewid (adr_id serial PRIMARY KEY, adr_idobiektu int NOT NULL, adr_typadresu int NOT NULL DEFAULT 1, adr_nip text,
+    adr_telefon text, adr_faks text, adr_ulica text, adr_nrdomu text, adr_nrlokalu text, adr_kod text, adr_miejscowosc text, adr_wojewodztwo int,
+    adr_poczta text, adr_gmina text, adr_powiat text, adr_skrytka text);
+CREATE TABLE IF NOT EXISTS syszewn.kontrahenci_cechy (kontrahent int NOT NULL, cecha int NOT NULL, PRIMARY KEY (kontrahent, cecha));
+-- Goods; tw_ZmianaTw: the change number of each (raised when it changes) and when it changed.
+CREATE TABLE IF NOT EXISTS tw__towar (tw_id int PRIMARY KEY, tw_typ int NOT NULL DEFAULT 1, tw_symbol text NOT NULL, tw_grupa int,
+    tw_powiazany int, tw_nazwa text NOT NULL, tw_nazwafiskalna text, tw_opis text, tw_kodkresk text, tw_zdjecie bytea, tw_zdjecieid int,
+    tw_aktywny boolean NOT NULL DEFAULT true, tw_vat int, tw_jednostka text NOT NULL DEFAULT 'szt.', tw_pkwiu text, tw_plu text,
+    tw_cenaotwarta boolean NOT NULL DEFAULT false, tw_dowazenia boolean NOT NULL DEFAULT false, tw_oplataid int);
+CREATE TABLE IF NOT EXISTS tw_zmianatw (twz_towarid int PRIMARY KEY, twz_nrzmiany int NOT NULL DEFAULT 0, twz_czasmodyf timestamp NOT NULL DEFAULT LOCALTIMESTAMP);
+CREATE TABLE IF NOT EXISTS syszewn.towary_cechy (towar int NOT NULL, cecha int NOT NULL, PRIMARY KEY (towar, cecha));
+CREATE TABLE IF NOT EXISTS syszewn.kody_kreskowe (kod text PRIMARY KEY, towar int NOT NULL, ilosc numeric(18, 4));
+CREATE TABLE IF NOT EXISTS syszewn.stany (towar int NOT NULL, magazyn int NOT NULL, stan numeric(18, 4) NOT NULL, PRIMARY KEY (towar, magazyn));
+CREATE TABLE IF NOT EXISTS dok__dokument (dok_id int PRIMARY KEY, dok_typ int NOT NULL, dok_podtyp int NOT NULL DEFAULT 0, dok_nr int NOT NULL,
+    dok_nrpelny text NOT NULL, dok_datawyst timestamp NOT NULL, dok_magid int, dok_zrodlo int, dok_zwrotmm int NOT NULL DEFAULT 0, dok_uwagi text,
+    dok_wystawil text, dok_kategoria int, dok_kontrahent int, dok_personel int, dok_koryguje int, dok_dodok int, dok_dodoknrpelny text,
+    dok_dodokdata timestamp, dok_netto numeric(18, 2) NOT NULL DEFAULT 0, dok_brutto numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_opakowaniaprzyj numeric(18, 2) NOT NULL DEFAULT 0, dok_opakowaniawyd numeric(18, 2) NOT NULL DEFAULT 0,
+    dok_calk numeric(18, 2) NOT NULL DEFAULT 0, dok_waluta text NOT NULL DEFAULT 'PLN', dok_cenniknb boolean NOT NULL DEFAULT false);
+CREATE TABLE IF NOT EXISTS syszewn.dokumenty_pozycje (dokument int NOT NULL REFERENCES dok__dokument ON DELETE CASCADE, lp int NOT NULL,
+    towar int NOT NULL, ilosc numeric(18, 4) NOT NULL, procentvat numeric(5, 2) NOT NULL DEFAULT 0, vat int, cenanetto numeric(18, 2) NOT NULL DEFAULT 0,
+    cenabrutto numeric(18, 2) NOT NULL DEFAULT 0, wartnetto numeric(18, 2) NOT NULL DEFAULT 0, wartbrutto numeric(18, 2) NOT NULL DEFAULT 0,
+    wartvat numeric(18, 2) NOT NULL DEFAULT 0, korygujelp int NOT NULL DEFAULT 0, opis text, jednostka text NOT NULL DEFAULT 'szt.',
+    jednostkawyb text, przelicznik numeric(18, 4) NOT NULL DEFAULT 1, przelicznikwyb numeric(18, 4), PRIMARY KEY (dokument, lp));
+-- Promotions (of a price level nr 1..10, a discount, when they hold), their goods and customers.
+CREATE TABLE IF NOT EXISTS syszewn.promocje (pc_id int PRIMARY KEY, pc_nazwa text NOT NULL, pc_rabat numeric(18, 4) NOT NULL DEFAULT 0,
+    pc_od timestamp, pc_do timestamp, pc_nieaktywna boolean NOT NULL DEFAULT false, pc_cenypoziom int, pc_ograniczonaczasowo boolean NOT NULL DEFAULT false,
+    pc_interwal int NOT NULL DEFAULT 0, pc_calydzien boolean NOT NULL DEFAULT true, pc_robocze boolean NOT NULL DEFAULT false, pc_poczatekzcyklu timestamp,
+    pc_coile int NOT NULL DEFAULT 0, pc_dnitygodnia int NOT NULL DEFAULT 0, pc_dzienmiesiaca int NOT NULL DEFAULT 0,
+    pc_definicjazlozona boolean NOT NULL DEFAULT false, pc_dzienporzadek int NOT NULL DEFAULT 0, pc_dzienrodzaj int NOT NULL DEFAULT 0,
+    pc_miesiac int NOT NULL DEFAULT 0, pc_rodzajpowtorzen int NOT NULL DEFAULT 0, pc_ilepowtorzen int NOT NULL DEFAULT 0, pc_koniecpowtorzen timestamp,
+    pc_khgrid int, pc_wyborkh int NOT NULL DEFAULT 0, pc_twgrid int, pc_wybortw int NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS syszewn.promocje_towary (promocja int NOT NULL REFERENCES syszewn.promocje ON DELETE CASCADE, towar int NOT NULL, PRIMARY KEY (promocja, towar));
+CREATE TABLE IF NOT EXISTS syszewn.promocje_kontrahenci (promocja int NOT NULL REFERENCES syszewn.promocje ON DELETE CASCADE, kontrahent int NOT NULL, PRIMARY KEY (promocja, kontrahent));
+
+-- The other external system's (018 MoriaDbHandler, MoriaSferaApi) tables that its inline SQL names:
+-- the customers' memberships of loyalty programmes, and whether a customer's NIP must be unique (1).
+CREATE SCHEMA IF NOT EXISTS modeldanychcontainer;
+CREATE TABLE IF NOT EXISTS modeldanychcontainer.uczestnictwaprogramowlojalnosciowych (id serial PRIMARY KEY, numerkarty text, punkty numeric(18, 2) NOT NULL DEFAULT 0,
+    podmiot_id int NOT NULL, programlojalnosciowy_id int NOT NULL, UNIQUE (podmiot_id, programlojalnosciowy_id));
+CREATE TABLE IF NOT EXISTS modeldanychcontainer.parametrypodmiotow (id int PRIMARY KEY CHECK (id = 1), przestrzegajunikalnoscinipu int NOT NULL DEFAULT 0);
+INSERT INTO modeldanychcontainer.parametrypodmiotow (id) VALUES (1) ON CONFLICT DO NOTHING;
+
+-- The shop database's objects that 018's inline SQL names: the warehouse document kinds' number
+-- extensions (v_TypyDokMagazynowych: [Typ] 5 the PW of a stock-taking) and sp_UstawParametrySync,
+-- which makes sure the synchronisation's settings row is there.
+CREATE OR REPLACE VIEW v_typydokmagazynowych AS SELECT typ, symbol, rozszerzenie FROM numeracja_dokumentow WHERE rodzaj = 'mag';
+CREATE OR REPLACE FUNCTION sp_ustawparametrysync() RETURNS void LANGUAGE sql AS $$
+    INSERT INTO ustawienia_synchronizacji (id) VALUES (1) ON CONFLICT DO NOTHING;
+$$;
+
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('SynchroSysZewn', 'wersjabazy', 'SELECT wersja FROM syszewn.parametry WHERE id = 1', 1),
+('SynchroSysZewn', 'metadane - waluty', 'SELECT symbol AS Symbol, nazwa AS Nazwa FROM syszewn.waluty ORDER BY symbol', 1),
+('SynchroSysZewn', 'pokrewne - kursy', 'SELECT DISTINCT ON (symbol) symbol AS Symbol, kurs AS Kurs, data AS Data FROM syszewn.kursy ORDER BY symbol, data DESC', 1),
+('SynchroSysZewn', 'metadane - jednostkimiary', 'SELECT symbol AS Symbol, nazwa AS Nazwa, kwantyfikacja AS Kwantyfikacja FROM syszewn.jednostki ORDER BY symbol', 1),
+('SynchroSysZewn', 'metadane - stawkivat', 'SELECT id AS Id, nazwa AS Nazwa, procent AS Procent, symbol AS Symbol, priorytet AS Priorytet FROM syszewn.stawki_vat ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - grupytw', 'SELECT id AS Id, nazwa AS Nazwa, zdjecie AS Zdjecie, priorytet AS Priorytet FROM syszewn.grupy_towarow ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - grupykh', 'SELECT id AS Id, nazwa AS Nazwa FROM syszewn.grupy_kontrahentow ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - cechytw', 'SELECT id AS Id, nazwa AS Nazwa FROM syszewn.cechy_towarow ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - cechykh', 'SELECT id AS Id, nazwa AS Nazwa FROM syszewn.cechy_kontrahentow ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - kategorie', 'SELECT id AS Id, nazwa AS Nazwa FROM syszewn.kategorie ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - formyplatnosci', 'SELECT id AS Id, nazwa AS Nazwa, termin AS Termin, typ AS Typ, instytucja AS Instytucja FROM syszewn.formy_platnosci ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - magazyny', 'SELECT m.id AS Id, m.nazwa AS Nazwa, m.symbol AS Symbol, m.opis AS Opis, m.pos AS czyPOS, m.glowny AS czyGlowny, m.ulica AS Ulica, m.nrdomu AS NrDomu, m.nrlokalu AS NrLokalu, m.kod AS Kod, m.miejscowosc AS Miejscowosc, NULL::int AS adrId FROM syszewn.magazyny m ORDER BY m.id', 1),
+('SynchroSysZewn', 'listakas', 'SELECT id AS Id, nazwa AS Nazwa, symbol AS Symbol, opis AS Opis FROM syszewn.kasy ORDER BY id', 1),
+('SynchroSysZewn', 'metadane - poziomycengt', 'SELECT max(nazwa) FILTER (WHERE nr = 1) AS Cennik1, max(waluta) FILTER (WHERE nr = 1) AS Waluta1, max(nazwa) FILTER (WHERE nr = 2) AS Cennik2, max(waluta) FILTER (WHERE nr = 2) AS Waluta2, max(nazwa) FILTER (WHERE nr = 3) AS Cennik3, max(waluta) FILTER (WHERE nr = 3) AS Waluta3, max(nazwa) FILTER (WHERE nr = 4) AS Cennik4, max(waluta) FILTER (WHERE nr = 4) AS Waluta4, max(nazwa) FILTER (WHERE nr = 5) AS Cennik5, max(waluta) FILTER (WHERE nr = 5) AS Waluta5, max(nazwa) FILTER (WHERE nr = 6) AS Cennik6, max(waluta) FILTER (WHERE nr = 6) AS Waluta6, max(nazwa) FILTER (WHERE nr = 7) AS Cennik7, max(waluta) FILTER (WHERE nr = 7) AS Waluta7, max(nazwa) FILTER (WHERE nr = 8) AS Cennik8, max(waluta) FILTER (WHERE nr = 8) AS Waluta8, max(nazwa) FILTER (WHERE nr = 9) AS Cennik9, max(waluta) FILTER (WHERE nr = 9) AS Waluta9, max(nazwa) FILTER (WHERE nr = 10) AS Cennik10, max(waluta) FILTER (WHERE nr = 10) AS Waluta10 FROM syszewn.poziomy_cen', 1),
+('SynchroSysZewn', 'uzytkownicy', 'SELECT uz_Id AS Id, uz_Identyfikator AS Identyfikator, uz_Nazwisko AS Nazwisko, uz_Imie AS Imie, uz_Status AS status, uz_Login AS Login, uz_Haslo AS Haslo, uz_Haslo AS HasloFST, uz_Kasa AS IdKasy FROM pd_Uzytkownik ORDER BY uz_Id', 1),
+('SynchroSysZewn', 'uzytkownicyuprawnienia', 'SELECT uzytkownik AS UzytkownikId, uprawnienie AS UprawnienieId FROM syszewn.uzytkownicy_uprawnienia ORDER BY 1, 2', 1),
+('SynchroSysZewn', 'metadane - podmiotglowny', 'SELECT akronim, idzewn AS IdZewn, regon, rachunek AS Rachbankowy, www, email, nazwa, nip AS Nip, symbol, bank FROM syszewn.podmiot_glowny WHERE id = 1', 1),
+('SynchroSysZewn', 'metadane - adrescentrali', 'SELECT p.telefon, p.faks, p.ulica, p.nrdomu AS nrDomu, p.nrlokalu AS nrLokalu, p.poczta, p.powiat, p.wojewodztwo AS Wojewodztwo, p.kod, p.gmina, p.miejscowosc, p.skrytka FROM syszewn.podmiot_glowny p WHERE p.id = 1', 1),
+('SynchroSysZewn', 'metadane - adressklepu', 'SELECT m.telefon, m.faks, m.ulica, m.nrdomu AS nrDomu, m.nrlokalu AS nrLokalu, m.poczta, m.powiat, m.wojewodztwo AS Wojewodztwo, m.kod, m.gmina, m.miejscowosc, m.skrytka FROM syszewn.magazyny m WHERE m.id = @magazyn', 1),
+('SynchroSysZewn', 'aktywni kontrahenci', 'SELECT k.kh_Id AS id, k.kh_Akronim AS akronim, k.kh_Bank AS bank, k.kh_Detaliczny AS detaliczny, k.kh_Aktywny AS dostepnosc, k.kh_Email AS email, k.kh_Nazwa AS nazwa, a.adr_NIP AS nip, k.kh_Rachunek AS nrRachunku, k.kh_Opis AS opis, k.kh_Pesel AS pesel, k.kh_Regon AS regon, k.kh_Symbol AS symbol, k.kh_NrDowodu AS nrDowodu, k.kh_Organ AS organ, k.kh_Pracownik AS pracownik, k.kh_Rabat AS Rabat, k.kh_DataWyd AS dataWyd, k.kh_Grupa AS Grupa, k.kh_Indywidualny AS Indywidualny, k.kh_CentrumKarty AS CentrumKarty, k.kh_CentrumRaty AS CentrumRaty, k.kh_Www AS www, k.kh_Zdjecie AS Zdjecie, k.kh_Id AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_Wojewodztwo AS wojewodztwo, k.kh_PlatOdroczone AS KredytKupiecki, k.kh_Uproszczony AS CzyUproszczony, k.kh_KodKarty AS KodKarty FROM kh__Kontrahent k LEFT JOIN adr__Ewid a ON a.adr_IdObiektu = k.kh_Id AND a.adr_TypAdresu = 1 WHERE k.kh_Aktywny ORDER BY k.kh_Id', 1),
+('SynchroSysZewn', 'kontrahenci z cechami', 'SELECT k.kh_Id AS id, k.kh_Akronim AS akronim, k.kh_Bank AS bank, k.kh_Detaliczny AS detaliczny, k.kh_Aktywny AS dostepnosc, k.kh_Email AS email, k.kh_Nazwa AS nazwa, a.adr_NIP AS nip, k.kh_Rachunek AS nrRachunku, k.kh_Opis AS opis, k.kh_Pesel AS pesel, k.kh_Regon AS regon, k.kh_Symbol AS symbol, k.kh_NrDowodu AS nrDowodu, k.kh_Organ AS organ, k.kh_Pracownik AS pracownik, k.kh_Rabat AS Rabat, k.kh_DataWyd AS dataWyd, k.kh_Grupa AS Grupa, k.kh_Indywidualny AS Indywidualny, k.kh_CentrumKarty AS CentrumKarty, k.kh_CentrumRaty AS CentrumRaty, k.kh_Www AS www, k.kh_Zdjecie AS Zdjecie, k.kh_Id AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_Wojewodztwo AS wojewodztwo, k.kh_PlatOdroczone AS KredytKupiecki, k.kh_Uproszczony AS CzyUproszczony, k.kh_KodKarty AS KodKarty FROM kh__Kontrahent k LEFT JOIN adr__Ewid a ON a.adr_IdObiektu = k.kh_Id AND a.adr_TypAdresu = 1 WHERE k.kh_Aktywny AND EXISTS (SELECT 1 FROM syszewn.kontrahenci_cechy c WHERE c.kontrahent = k.kh_Id AND c.cecha::text IN (SELECT unnest(string_to_array(replace(podmiotparam, '' '', ''''), '','')) FROM ustawienia_synchronizacji WHERE id = 1)) ORDER BY k.kh_Id', 1),
+('SynchroSysZewn', 'kontrahenci z grup', 'SELECT k.kh_Id AS id, k.kh_Akronim AS akronim, k.kh_Bank AS bank, k.kh_Detaliczny AS detaliczny, k.kh_Aktywny AS dostepnosc, k.kh_Email AS email, k.kh_Nazwa AS nazwa, a.adr_NIP AS nip, k.kh_Rachunek AS nrRachunku, k.kh_Opis AS opis, k.kh_Pesel AS pesel, k.kh_Regon AS regon, k.kh_Symbol AS symbol, k.kh_NrDowodu AS nrDowodu, k.kh_Organ AS organ, k.kh_Pracownik AS pracownik, k.kh_Rabat AS Rabat, k.kh_DataWyd AS dataWyd, k.kh_Grupa AS Grupa, k.kh_Indywidualny AS Indywidualny, k.kh_CentrumKarty AS CentrumKarty, k.kh_CentrumRaty AS CentrumRaty, k.kh_Www AS www, k.kh_Zdjecie AS Zdjecie, k.kh_Id AS IdSysZewn, a.adr_Faks AS faks, a.adr_Telefon AS telefon, a.adr_Gmina AS gmina, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_NrDomu AS nrDomu, a.adr_NrLokalu AS nrlokalu, a.adr_Poczta AS poczta, a.adr_Powiat AS powiat, a.adr_Skrytka AS skrytka, a.adr_Ulica AS ulica, a.adr_Wojewodztwo AS wojewodztwo, k.kh_PlatOdroczone AS KredytKupiecki, k.kh_Uproszczony AS CzyUproszczony, k.kh_KodKarty AS KodKarty FROM kh__Kontrahent k LEFT JOIN adr__Ewid a ON a.adr_IdObiektu = k.kh_Id AND a.adr_TypAdresu = 1 WHERE k.kh_Aktywny AND k.kh_Grupa::text IN (SELECT unnest(string_to_array(replace(podmiotparam, '' '', ''''), '','')) FROM ustawienia_synchronizacji WHERE id = 1) ORDER BY k.kh_Id', 1),
+('SynchroSysZewn', 'idaktywnychkontrahentow', 'SELECT kh_Id AS Id FROM kh__Kontrahent WHERE kh_Aktywny ORDER BY kh_Id', 1),
+('SynchroSysZewn', 'pokrewne - kontrahencicechy', 'SELECT cecha AS cechaId, kontrahent AS podmiotId FROM syszewn.kontrahenci_cechy ORDER BY 2, 1', 1),
+('SynchroSysZewn', 'aktywne towary 1.20', 'SELECT T.tw_Id AS ID, CASE T.tw_Typ WHEN 2 THEN 4 WHEN 4 THEN 3 WHEN 8 THEN 3 WHEN 16 THEN 5 ELSE 1 END AS Typ, T.tw_Symbol AS Symbol, T.tw_Grupa AS grupaId, T.tw_Powiazany AS powiazany, T.tw_Nazwa AS nazwa, T.tw_NazwaFiskalna AS nazwafiskalna, T.tw_Opis AS Opis, T.tw_KodKresk AS Kodkresk, T.tw_Zdjecie AS Zdjecie, T.tw_Aktywny AS Dostepnosc, T.tw_Vat AS vatId, T.tw_Jednostka AS jednostka, T.tw_PKWiU AS pkwiu, T.tw_PLU AS plu, T.tw_CenaOtwarta AS cenaotwarta, T.tw_DoWazenia AS dowazenia, T.tw_Typ = 16 AS OplataDodatkowa, T.tw_OplataId AS PowiazanaOplataDodatkowa FROM tw__Towar T WHERE T.tw_Aktywny ORDER BY T.tw_Id', 1),
+('SynchroSysZewn', 'towary z cechami 1.20', 'SELECT T.tw_Id AS ID, CASE T.tw_Typ WHEN 2 THEN 4 WHEN 4 THEN 3 WHEN 8 THEN 3 WHEN 16 THEN 5 ELSE 1 END AS Typ, T.tw_Symbol AS Symbol, T.tw_Grupa AS grupaId, T.tw_Powiazany AS powiazany, T.tw_Nazwa AS nazwa, T.tw_NazwaFiskalna AS nazwafiskalna, T.tw_Opis AS Opis, T.tw_KodKresk AS Kodkresk, T.tw_Zdjecie AS Zdjecie, T.tw_Aktywny AS Dostepnosc, T.tw_Vat AS vatId, T.tw_Jednostka AS jednostka, T.tw_PKWiU AS pkwiu, T.tw_PLU AS plu, T.tw_CenaOtwarta AS cenaotwarta, T.tw_DoWazenia AS dowazenia, T.tw_Typ = 16 AS OplataDodatkowa, T.tw_OplataId AS PowiazanaOplataDodatkowa FROM tw__Towar T WHERE T.tw_Aktywny AND EXISTS (SELECT 1 FROM syszewn.towary_cechy c WHERE c.towar = T.tw_Id AND c.cecha::text IN (SELECT unnest(string_to_array(replace(towarparam, '' '', ''''), '','')) FROM ustawienia_synchronizacji WHERE id = 1)) ORDER BY T.tw_Id', 1),
+('SynchroSysZewn', 'towary z grup 1.20', 'SELECT T.tw_Id AS ID, CASE T.tw_Typ WHEN 2 THEN 4 WHEN 4 THEN 3 WHEN 8 THEN 3 WHEN 16 THEN 5 ELSE 1 END AS Typ, T.tw_Symbol AS Symbol, T.tw_Grupa AS grupaId, T.tw_Powiazany AS powiazany, T.tw_Nazwa AS nazwa, T.tw_NazwaFiskalna AS nazwafiskalna, T.tw_Opis AS Opis, T.tw_KodKresk AS Kodkresk, T.tw_Zdjecie AS Zdjecie, T.tw_Aktywny AS Dostepnosc, T.tw_Vat AS vatId, T.tw_Jednostka AS jednostka, T.tw_PKWiU AS pkwiu, T.tw_PLU AS plu, T.tw_CenaOtwarta AS cenaotwarta, T.tw_DoWazenia AS dowazenia, T.tw_Typ = 16 AS OplataDodatkowa, T.tw_OplataId AS PowiazanaOplataDodatkowa FROM tw__Towar T WHERE T.tw_Aktywny AND T.tw_Grupa::text IN (SELECT unnest(string_to_array(replace(towarparam, '' '', ''''), '','')) FROM ustawienia_synchronizacji WHERE id = 1) ORDER BY T.tw_Id', 1),
+('SynchroSysZewn', 'wszystkie towary 1.20', 'SELECT T.tw_Id AS ID, CASE T.tw_Typ WHEN 2 THEN 4 WHEN 4 THEN 3 WHEN 8 THEN 3 WHEN 16 THEN 5 ELSE 1 END AS Typ, T.tw_Symbol AS Symbol, T.tw_Grupa AS grupaId, T.tw_Powiazany AS powiazany, T.tw_Nazwa AS nazwa, T.tw_NazwaFiskalna AS nazwafiskalna, T.tw_Opis AS Opis, T.tw_KodKresk AS Kodkresk, T.tw_Zdjecie AS Zdjecie, T.tw_Aktywny AS Dostepnosc, T.tw_Vat AS vatId, T.tw_Jednostka AS jednostka, T.tw_PKWiU AS pkwiu, T.tw_PLU AS plu, T.tw_CenaOtwarta AS cenaotwarta, T.tw_DoWazenia AS dowazenia, T.tw_Typ = 16 AS OplataDodatkowa, T.tw_OplataId AS PowiazanaOplataDodatkowa FROM tw__Towar T', 1),
+('SynchroSysZewn', 'dane towarow', 'SELECT T.tw_Id AS ID, CASE T.tw_Typ WHEN 2 THEN 4 WHEN 4 THEN 3 WHEN 8 THEN 3 WHEN 16 THEN 5 ELSE 1 END AS Typ, T.tw_Symbol AS Symbol, T.tw_Grupa AS grupaId, T.tw_Powiazany AS powiazany, T.tw_Nazwa AS nazwa, T.tw_NazwaFiskalna AS nazwafiskalna, T.tw_Opis AS Opis, T.tw_KodKresk AS Kodkresk, T.tw_Aktywny AS Dostepnosc, T.tw_Vat AS vatId, T.tw_Jednostka AS jednostka, T.tw_PKWiU AS pkwiu, T.tw_PLU AS plu, T.tw_CenaOtwarta AS cenaotwarta, T.tw_DoWazenia AS dowazenia, T.tw_Typ = 16 AS OplataDodatkowa, T.tw_OplataId AS PowiazanaOplataDodatkowa FROM tw__Towar T', 1),
+('SynchroSysZewn', 'wszystkie towary', 'SELECT * FROM (SELECT T.tw_Id AS TowarId, coalesce(z.twz_NrZmiany, 0) AS ZmianaNR, T.tw_ZdjecieId AS ZdjecieIdZewn, T.tw_Powiazany AS powiazany, T.tw_Aktywny AS Dostepnosc, z.twz_CzasModyf AS DataModyfikacji, T.tw_Id AS twz_TowarId FROM tw__Towar T LEFT JOIN tw_ZmianaTw z ON z.twz_TowarId = T.tw_Id) x', 1),
+('SynchroSysZewn', 'aktywne towary', 'SELECT * FROM (SELECT T.tw_Id AS TowarId, coalesce(z.twz_NrZmiany, 0) AS ZmianaNR, T.tw_ZdjecieId AS ZdjecieIdZewn, T.tw_Powiazany AS powiazany, T.tw_Aktywny AS Dostepnosc, z.twz_CzasModyf AS DataModyfikacji, T.tw_Id AS twz_TowarId FROM tw__Towar T LEFT JOIN tw_ZmianaTw z ON z.twz_TowarId = T.tw_Id WHERE T.tw_Aktywny) x', 1),
+('SynchroSysZewn', 'towary z cechami', 'SELECT * FROM (SELECT T.tw_Id AS TowarId, coalesce(z.twz_NrZmiany, 0) AS ZmianaNR, T.tw_ZdjecieId AS ZdjecieIdZewn, T.tw_Powiazany AS powiazany, T.tw_Aktywny AS Dostepnosc, z.twz_CzasModyf AS DataModyfikacji, T.tw_Id AS twz_TowarId FROM tw__Towar T LEFT JOIN tw_ZmianaTw z ON z.twz_TowarId = T.tw_Id WHERE T.tw_Aktywny AND EXISTS (SELECT 1 FROM syszewn.towary_cechy c WHERE c.towar = T.tw_Id AND c.cecha::text IN (SELECT unnest(string_to_array(replace(towarparam, '' '', ''''), '','')) FROM ustawienia_synchronizacji WHERE id = 1))) x', 1),
+('SynchroSysZewn', 'towary z grup', 'SELECT * FROM (SELECT T.tw_Id AS TowarId, coalesce(z.twz_NrZmiany, 0) AS ZmianaNR, T.tw_ZdjecieId AS ZdjecieIdZewn, T.tw_Powiazany AS powiazany, T.tw_Aktywny AS Dostepnosc, z.twz_CzasModyf AS DataModyfikacji, T.tw_Id AS twz_TowarId FROM tw__Towar T LEFT JOIN tw_ZmianaTw z ON z.twz_TowarId = T.tw_Id WHERE T.tw_Aktywny AND T.tw_Grupa::text IN (SELECT unnest(string_to_array(replace(towarparam, '' '', ''''), '','')) FROM ustawienia_synchronizacji WHERE id = 1)) x', 1),
+('SynchroSysZewn', 'zdjecie towaru', 'SELECT tw_Zdjecie AS Zdjecie FROM tw__Towar WHERE tw_Id = @towarId', 1),
+('SynchroSysZewn', 'pokrewne - towarycechy', 'SELECT towar AS towarId, cecha AS cechaId FROM syszewn.towary_cechy ORDER BY 1, 2', 1),
+('SynchroSysZewn', 'pokrewne - kodykresk', 'SELECT kod AS Kod, towar AS TowarId, ilosc AS Ilosc FROM syszewn.kody_kreskowe ORDER BY towar, kod', 1),
+('SynchroSysZewn', 'pokrewne - kodykresk - stary', 'SELECT kod AS Kod, towar AS TowarId FROM syszewn.kody_kreskowe ORDER BY towar, kod', 1),
+('SynchroSysZewn', 'pokrewne - stanymagzewn', 'SELECT s.towar, s.stan, t.tw_Symbol AS Symbol FROM syszewn.stany s JOIN tw__Towar t ON t.tw_Id = s.towar WHERE s.magazyn = @magazyn ORDER BY s.towar', 1),
+('SynchroSysZewn', 'stanytowarowdlapw', 'SELECT stan, towar AS towarid FROM syszewn.stany WHERE magazyn::text = @magazyn ORDER BY towar', 1),
+('SynchroSysZewn', 'pobierztabelestanow', 'SELECT towar AS st_TowId, magazyn AS st_MagId, stan AS st_Stan FROM syszewn.stany WHERE magazyn = @magId AND magazyn <> @magGlowny ORDER BY towar', 1),
+('SynchroSysZewn', 'pokrewne - promocje', 'SELECT p.pc_rabat AS RabatProcentowy, p.pc_nazwa AS nazwa, coalesce(p.pc_khgrid, 0) AS GrupaKh, p.pc_od AS DataOd, p.pc_wybortw = 1 AS CzyListaTw, p.pc_twgrid AS GrupaTw FROM syszewn.promocje p WHERE NOT p.pc_nieaktywna AND p.pc_cenypoziom::text = @poziomCeny ORDER BY p.pc_id', 1),
+('SynchroSysZewn', 'dokumentykorygujace', 'SELECT d.dok_Id AS Id, d.dok_Nr AS numer, d.dok_NrPelny AS numerpelny, d.dok_DataWyst AS Data, d.dok_Typ AS Typ, d.dok_Brutto AS WartBrutto, d.dok_Netto AS WartNetto, d.dok_OpakowaniaPrzyj AS OpakowaniaPrzyj, d.dok_OpakowaniaWyd AS OpakowaniaWyd, d.dok_Calk AS WartCalk, d.dok_Waluta AS waluta, d.dok_Personel AS Wystawil, d.dok_CennikNB AS CennikNB, d.dok_Koryguje AS koryguje FROM dok__Dokument d WHERE d.dok_Typ IN (2, 4) AND d.dok_MagId = @magazyn ORDER BY d.dok_Id', 1),
+('SynchroSysZewn', 'pozycjedoksprzedazy', 'SELECT t.tw_Typ AS Typ, p.lp AS Lp, p.towar AS Towar, p.ilosc AS Ilosc, p.procentvat AS ProcentVAt, p.cenanetto AS CenaNetto, p.cenabrutto AS CenaBrutto, p.wartnetto AS WartNetto, p.wartbrutto AS WartBrutto, p.wartvat AS WartVat, p.vat AS vatID, p.korygujelp AS KorygujeLp, p.opis AS Opis, p.jednostka AS JednostkaSprz, p.jednostkawyb AS JednostkaWyb, p.przelicznik AS przelicznikJednSprz, p.przelicznikwyb AS przelicznikJednWyb FROM syszewn.dokumenty_pozycje p LEFT JOIN tw__Towar t ON t.tw_Id = p.towar WHERE p.dokument = @dokument ORDER BY p.lp', 1),
+('SynchroSysZewn', 'dokumentymagazynowe', 'SELECT d.dok_Typ AS Typ, d.dok_Podtyp AS PodTyp, d.dok_DataWyst AS DataUtworzenia, d.dok_Zrodlo AS Zrodlo, d.dok_ZwrotMM AS ZwrotMM, d.dok_Id AS Id, d.dok_NrPelny AS nrPelny, d.dok_Nr AS numer, d.dok_Uwagi AS Uwagi, d.dok_Wystawil AS Wystawil, d.dok_Kategoria AS KategoriaId, d.dok_DoDok AS DoDokId FROM dok__Dokument d WHERE d.dok_MagId = @magazyn AND ((d.dok_Typ = 11 AND d.dok_Podtyp = 1 AND @pz = 1) OR (d.dok_Typ = 11 AND d.dok_Podtyp = 2 AND @pza = 1) OR (d.dok_Typ = 11 AND d.dok_Podtyp = 3 AND @pzv = 1) OR (d.dok_Typ = 9 AND @mm = 1) OR (d.dok_DataWyst >= @PWRWWZaWystawionePo AND ((d.dok_Typ = 10 AND d.dok_Podtyp = 2 AND @wza = 1) OR (d.dok_Typ IN (10, 12) AND d.dok_Podtyp <> 2 AND @pw = 1) OR (d.dok_Typ IN (13, 35) AND @rw = 1)))) ORDER BY d.dok_Id', 1),
+('SynchroSysZewn', 'pozycjedokmagazynowych', 'SELECT p.towar AS Towar, p.jednostka AS JednostkaSprz, p.ilosc AS IloscSpodziewana, p.jednostkawyb AS JednostkaWyb, t.tw_Typ AS Typ, p.przelicznik AS przelicznikJednSprz, p.przelicznikwyb AS przelicznikJednWyb, t.tw_Typ = 16 AS OplataDodatkowa FROM syszewn.dokumenty_pozycje p LEFT JOIN tw__Towar t ON t.tw_Id = p.towar WHERE p.dokument = @dokument ORDER BY p.lp', 1),
+('SynchroSysZewn', 'aktualizujadresmagazynu', 'UPDATE syszewn.magazyny SET telefon = @telefon, faks = @faks, ulica = @ulica, nrdomu = @nrDomu, nrlokalu = @nrLokalu, kod = @kod, miejscowosc = @miejscowosc, wojewodztwo = @wojewodztwoId, poczta = @poczta, gmina = @gmina, powiat = @powiat, skrytka = @skrytka WHERE id = @magazyn', 1),
+('SynchroSysZewn', 'aktualizujznacznikmagazynu', 'UPDATE syszewn.magazyny SET znacznik = true WHERE id = @Id', 1),
+('SynchroSysZewn', 'idkasy', 'SELECT uz_Kasa FROM pd_Uzytkownik WHERE uz_Id = @userId', 1),
+('SynchroSysZewn', 'kontrahencifsu', 'SELECT kontrahencifsu FROM syszewn.parametry WHERE id = 1', 1),
+('SynchroSysZewn', 'nip', 'SELECT kontrolanip FROM syszewn.parametry WHERE id = 1', 1),
+('SynchroSysZewn', 'updatepersonelid', 'UPDATE dok__Dokument SET dok_Personel = @personelId WHERE dok_Id = @dokumentId', 1),
+('SynchroSysZewn', 'updatepowiazanydokument', 'UPDATE dok__Dokument SET dok_DoDok = @doDokId, dok_DoDokNrPelny = @doDokNrPelny, dok_DoDokData = @doDokDataWystawienia WHERE dok_Id = @dokumentId', 1),
+('SynchroSysZewn', 'czyistniejekolumnaposident', 'SELECT count(*) FROM information_schema.columns WHERE table_schema = ''syszewn'' AND table_name = ''magazyny'' AND column_name = ''posident''', 1),
+('SynchroSysZewn', 'czymoznazablokowacmagazyn', 'SELECT count(*) FROM syszewn.magazyny WHERE id = @magId AND posident IS NOT NULL AND posident <> @posIdent', 1),
+('SynchroSysZewn', 'znajdzidzablokowanegomagazynu', 'SELECT m.id, m.nazwa, m.symbol FROM syszewn.magazyny m WHERE m.posident = @posIdent ORDER BY m.id', 1),
+('SynchroSysZewn', 'pobierznazwycennikowsyszewn', 'SELECT max(nazwa) FILTER (WHERE nr = 1) AS twp_NazwaCeny1, max(nazwa) FILTER (WHERE nr = 2) AS twp_NazwaCeny2, max(nazwa) FILTER (WHERE nr = 3) AS twp_NazwaCeny3, max(nazwa) FILTER (WHERE nr = 4) AS twp_NazwaCeny4, max(nazwa) FILTER (WHERE nr = 5) AS twp_NazwaCeny5, max(nazwa) FILTER (WHERE nr = 6) AS twp_NazwaCeny6, max(nazwa) FILTER (WHERE nr = 7) AS twp_NazwaCeny7, max(nazwa) FILTER (WHERE nr = 8) AS twp_NazwaCeny8, max(nazwa) FILTER (WHERE nr = 9) AS twp_NazwaCeny9, max(nazwa) FILTER (WHERE nr = 10) AS twp_NazwaCeny10 FROM syszewn.poziomy_cen', 1),
+('SynchroSysZewn', 'pobierznowepromocjesyszewn', 'SELECT pc_id AS pc_Id, pc_nazwa AS pc_Nazwa, pc_rabat AS pc_Rabat, pc_od AS pc_Od, pc_do AS pc_Do, pc_nieaktywna AS pc_Nieaktywna, pc_cenypoziom AS pc_CenyPoziom, pc_ograniczonaczasowo AS pc_OgraniczonaCzasowo, pc_interwal AS pc_Interwal, pc_calydzien AS pc_CalyDzien, pc_robocze AS pc_Robocze, pc_poczatekzcyklu AS pc_PoczatekZCyklu, pc_coile AS pc_CoIle, pc_dnitygodnia AS pc_DniTygodnia, pc_dzienmiesiaca AS pc_DzienMiesiaca, pc_definicjazlozona AS pc_DefinicjaZlozona, pc_dzienporzadek AS pc_DzienPorzadek, pc_dzienrodzaj AS pc_DzienRodzaj, pc_miesiac AS pc_Miesiac, pc_rodzajpowtorzen AS pc_RodzajPowtorzen, pc_ilepowtorzen AS pc_IlePowtorzen, pc_koniecpowtorzen AS pc_KoniecPowtorzen, pc_khgrid AS pc_KhGrId, pc_wyborkh AS pc_WyborKh, pc_twgrid AS pc_TwGrId, pc_wybortw AS pc_WyborTw FROM syszewn.promocje ORDER BY pc_id', 1),
+('SynchroSysZewn', 'pobierztwkhpromocjisyszewn', 'SELECT promocja AS IdPromocja, towar AS IdTowar, NULL::int AS IdKontrahent FROM syszewn.promocje_towary UNION ALL SELECT promocja, NULL, kontrahent FROM syszewn.promocje_kontrahenci ORDER BY 1', 1),
+('SynchroSysZewn', 'pobierzparametrynumeracji', 'SELECT typ, lamprzezmagazyn, lamprzezmiesiac FROM syszewn.numeracja ORDER BY typ', 1),
+('SynchroSysZewn', 'wymusroznrdokumentow', 'UPDATE syszewn.parametry SET wymusrozszerzenie = true WHERE id = 1', 1)
+ON CONFLICT DO NOTHING;

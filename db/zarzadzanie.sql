@@ -215,11 +215,7 @@ ON CONFLICT DO NOTHING;
 
 -- Settings: the sales parameters (fst_Parametry), the main price list, the connections of the
 -- synchroniser and of the external trade system, the shop's company, address and name.
-ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_sciezkaedytoraxml text;
-ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_pwautomatyczne boolean NOT NULL DEFAULT false;
-ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_typarchitektury int NOT NULL DEFAULT 0;
 ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS haslo_szefa text NOT NULL DEFAULT '';
-ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS rodzajsystemu int NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS parametry_synchronizatora (
     id int PRIMARY KEY CHECK (id = 1), ip text, port int NOT NULL DEFAULT 0, uzytkownik text NOT NULL DEFAULT '',
     domena text NOT NULL DEFAULT '', haslo text NOT NULL DEFAULT '', zaawansowane boolean NOT NULL DEFAULT false
@@ -401,9 +397,6 @@ CREATE TABLE IF NOT EXISTS cechy_towarow (id serial PRIMARY KEY, nazwa text NOT 
 CREATE TABLE IF NOT EXISTS cechy_towaru (towar_id int NOT NULL REFERENCES twr__towary ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_towarow, PRIMARY KEY (towar_id, cecha_id));
 CREATE TABLE IF NOT EXISTS cechy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 CREATE TABLE IF NOT EXISTS cechy_podmiotu (podmiot_id int NOT NULL REFERENCES pdm__podmioty ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_podmiotow, PRIMARY KEY (podmiot_id, cecha_id));
-CREATE TABLE IF NOT EXISTS kategorie_dokumentow (id serial PRIMARY KEY, nazwa text NOT NULL);
-ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS waluta text NOT NULL DEFAULT 'PLN';
-ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS nazwagt text;
 
 CREATE OR REPLACE FUNCTION zmiendanejednostki(symbol text, nazwa text DEFAULT NULL, kwantyfikacja int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     INSERT INTO jednostki_miary VALUES (symbol, coalesce(nazwa, symbol), coalesce(kwantyfikacja, 0))
@@ -533,10 +526,6 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ON CONFLICT DO NOTHING;
 
 -- Sales documents as the management reads and marks them (dok__Dokumenty of forest.sql).
-ALTER TABLE dok__dokumenty ADD COLUMN IF NOT EXISTS dok_idzewn int;
-ALTER TABLE dok_pozycje ADD COLUMN IF NOT EXISTS poz_koszt numeric(18, 2);
-ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatarecyklingowa boolean NOT NULL DEFAULT false;
-ALTER TABLE twr__towary ADD COLUMN IF NOT EXISTS twr_oplatapodlegajacavat boolean NOT NULL DEFAULT false;
 CREATE OR REPLACE FUNCTION ustawdokumentuniewazniony(id int, status int) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_statusuniewaznienia = status WHERE dok_id = ustawdokumentuniewazniony.id;
 $$;
@@ -564,12 +553,6 @@ $$;
 -- Payment forms, their coin values, the external system's forms (a credit institution, a due
 -- term) and the till's payment sets.
 ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS bon int NOT NULL DEFAULT 0;
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytforma int NOT NULL DEFAULT 0;
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytdni int NOT NULL DEFAULT 0;
-CREATE TABLE IF NOT EXISTS formy_platnosci_zewn (id serial PRIMARY KEY, nazwa text NOT NULL, typ int NOT NULL DEFAULT 0,
-    termin int NOT NULL DEFAULT 0, instytucja int REFERENCES pdm__podmioty);
-ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS powiazana int REFERENCES formy_platnosci_zewn;
 ALTER TABLE zestawy_platnosci ADD COLUMN IF NOT EXISTS priorytet int NOT NULL DEFAULT 0;
 
 CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
@@ -843,15 +826,6 @@ ON CONFLICT DO NOTHING;
 -- printers and their control codes, cash desks.
 ALTER TABLE drukarki_fiskalne ALTER COLUMN stanowisko_id DROP NOT NULL;
 ALTER TABLE drukarki_fiskalne ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
-ALTER TABLE wagi ALTER COLUMN stanowisko_id DROP NOT NULL;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS rodzaj int NOT NULL DEFAULT 1;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS nazwa text NOT NULL DEFAULT '';
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS opis text;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS domyslna boolean NOT NULL DEFAULT false;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS poczatekdanych int NOT NULL DEFAULT 0;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS koniecdanych int NOT NULL DEFAULT 0;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS komendawazenia text;
-ALTER TABLE wagi ADD COLUMN IF NOT EXISTS wysylaniesekwencyjne boolean NOT NULL DEFAULT false;
 CREATE TABLE IF NOT EXISTS wyswietlacze (id serial PRIMARY KEY, nazwa text NOT NULL, opis text, port text, domyslny boolean NOT NULL DEFAULT false);
 CREATE TABLE IF NOT EXISTS kody_sterujace (id serial PRIMARY KEY, nazwa text NOT NULL, reseton text, nlq text, cpi17 text, cpi20 text);
 CREATE TABLE IF NOT EXISTS drukarki_tekstowe (
