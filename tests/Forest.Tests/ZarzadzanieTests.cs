@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using Forest.Common.DB;
+using Forest.Obiekty;
 using Forest.SOS.BusinessLogic;
 using Xunit;
 
@@ -71,6 +72,27 @@ namespace Forest.Tests
             }
             Assert.False(File.Exists(Path.Combine(katalog, "robocza", baza.database + ".bak")));
             Assert.Contains("już istnieje", Assert.Throws<Exception>(() => z.Arch(katalog, katalog, true, "", true, false, false)).Message);
+        }
+
+        [Fact]
+        public void TowaryFiltrowaneTypemIAktywnoscia()
+        {
+            var baza = Baza();
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            using (var c = new SqlConnection(baza.ConnectionString))
+            {
+                c.Open();
+                var k = new SqlCommand("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@n, @n, 23); " +
+                    "INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid, twr_aktywny) SELECT @n || t, 'Towar ' || @n, t, max(id), t = 1 FROM stawki_vat, (VALUES (1), (3)) v (t) GROUP BY t", c);
+                k.Parameters.AddWithValue("@n", n);
+                k.ExecuteNonQuery();
+            }
+            var towary = new SubiektSprintZarzadzanie(baza).TowaryManager;
+            Func<Towar.TypTowaru?, bool?, string[]> lista = (typ, aktywny) => towary.ZwrocListeTowarow(null, new GrupaTowaru(-1, ""), new CechaTowaru(-1, ""), "", new Cennik(-1, "", true),
+                false, TowaryManager.ListaMode.wszystko, TowaryManager.StanEnum.wszystkie, typ, aktywny).Select(t => t.Symbol).Where(s => s.StartsWith(n)).OrderBy(s => s).ToArray();
+            Assert.Equal(new[] { n + "1", n + "3" }, lista(null, null));
+            Assert.Equal(new[] { n + "3" }, lista(Towar.TypTowaru.Usluga, null));
+            Assert.Equal(new[] { n + "1" }, lista(null, true));
         }
     }
 }
