@@ -568,7 +568,7 @@ CREATE TABLE fst_parametry (
     prm_dodajwszystkofakturadet boolean NOT NULL DEFAULT true,
     prm_zezwalajnazwdlafsdet boolean NOT NULL DEFAULT false,
     prm_kontrolanip int NOT NULL DEFAULT 0,
-    prm_fakturydetaliczneokres int NOT NULL DEFAULT 0,
+    prm_fakturydetaliczneokres int NOT NULL DEFAULT 90,
     prm_kontrahencifsu int NOT NULL DEFAULT 0,
     prm_wydrukstornooffline boolean NOT NULL DEFAULT false,
     prm_zwdopaniefiskalnego int NOT NULL DEFAULT 0,

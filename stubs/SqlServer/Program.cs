@@ -2,6 +2,7 @@
 // authentication and that runs what it receives on a local PostgreSQL.
 // Start: SqlServer [port]   (or SQLSERVER_PORT; default 14330). PostgreSQL: PGHOST/PGPORT (127.0.0.1:5432).
 // The login, password and database of the SqlClient connection are PostgreSQL's own.
+// SQL Server's master (the login's database or USE master) is the login's own PostgreSQL database.
 using System.Net;
 using System.Net.Sockets;
 

@@ -82,15 +82,13 @@ sealed class Sesja : IDisposable
         }
         if (baza == "") baza = login;
         var o = new TdsOdpowiedz();
+        m_polaczenie = new NpgsqlConnectionStringBuilder
+        {
+            Host = m_pgHost, Port = m_pgPort, Username = login, Password = Encoding.Unicode.GetString(haslo), ApplicationName = aplikacja, Pooling = false
+        };
         try
         {
-            m_pg = new NpgsqlConnection(new NpgsqlConnectionStringBuilder
-            {
-                Host = m_pgHost, Port = m_pgPort, Username = login, Password = Encoding.Unicode.GetString(haslo), Database = baza,
-                ApplicationName = aplikacja,
-                Pooling = false
-            }.ConnectionString);
-            m_pg.Open();
+            m_pg = Polacz(baza);
         }
         catch (Exception ex)
         {
@@ -119,12 +117,49 @@ sealed class Sesja : IDisposable
         return true;
     }
 
+    NpgsqlConnectionStringBuilder m_polaczenie;
+    string m_baza;
+
+    /// <summary>Opens the PostgreSQL database of that name. SQL Server's master is the login's own
+    /// database (PostgreSQL's default for it) unless PostgreSQL has one named master.</summary>
+    NpgsqlConnection Polacz(string baza)
+    {
+        m_polaczenie.Database = baza;
+        var pg = new NpgsqlConnection(m_polaczenie.ConnectionString);
+        try { pg.Open(); }
+        catch (PostgresException ex) when (ex.SqlState == "3D000" && baza.Equals("master", StringComparison.OrdinalIgnoreCase))
+        {
+            pg.Dispose();
+            m_polaczenie.Database = m_polaczenie.Username;
+            pg = new NpgsqlConnection(m_polaczenie.ConnectionString);
+            pg.Open();
+        }
+        m_baza = baza;
+        return pg;
+    }
+
     TdsOdpowiedz Batch(byte[] dane)
     {
         var c = new TdsCzytnik(dane);
         c.Naglowki();
         string sql = c.Ucs2((dane.Length - c.Poz) / 2);
         var o = new TdsOdpowiedz();
+        var uzyj = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*use\s+\[?([^\]\s;]+)\]?\s*;?\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        if (uzyj.Success && m_transakcja == null)
+        {
+            string stara = m_baza;
+            Wykonaj(o, 0xFD, () =>
+            {
+                var pg = Polacz(uzyj.Groups[1].Value);
+                m_pg.Dispose();
+                m_pg = pg;
+                o.EnvChange(1, m_baza, stara);
+                o.Blad(5701, 0, $"Changed database context to '{m_baza}'.", info: true);
+                o.Done(0xFD, 0, 0, 0);
+                return 0;
+            });
+            return o;
+        }
         long wiersze = Wykonaj(o, 0xFD, () => Zapytanie(o, 0xFD, Tsql.NaPostgres(sql), new List<Parametr>(), Tsql.Pisownia(sql)));
         if (wiersze != -2) o.Done(0xFD, wiersze >= 0 ? TdsOdpowiedz.DoneCount : (ushort)0, 0xC3, Math.Max(wiersze, 0));
         return o;
@@ -147,7 +182,10 @@ sealed class Sesja : IDisposable
         var c = new TdsCzytnik(dane);
         c.Naglowki();
         int dl = c.U16();
-        string proc = dl == 0xFFFF ? (c.U16() == 10 ? "sp_executesql" : "?") : c.Ucs2(dl);
+        string proc = dl == 0xFFFF ? c.U16() switch
+        {
+            10 => "sp_executesql", 11 => "sp_prepare", 12 => "sp_execute", 13 => "sp_prepexec", 15 => "sp_unprepare", var n => "?" + n
+        } : c.Ucs2(dl);
         c.U16();
         var par = new List<Parametr>();
         while (!c.Koniec && c.B[c.Poz] != 0xFF && c.B[c.Poz] != 0x80)
@@ -167,10 +205,50 @@ sealed class Sesja : IDisposable
                 string sql = (string)par[0].Wartosc;
                 return Zapytanie(o, 0xFF, Tsql.NaPostgres(sql), par.Skip(2).ToList(), Tsql.Pisownia(sql));
             }
+            if (proc.ToLowerInvariant() is "sp_prepare" or "sp_prepexec" or "sp_execute" or "sp_unprepare")
+                return Przygotowane(o, proc.ToLowerInvariant(), par);
             return Procedura(o, proc, par);
         });
         if (wiersze != -2) o.Done(0xFE, wiersze >= 0 ? TdsOdpowiedz.DoneCount : (ushort)0, 0xE0, Math.Max(wiersze, 0));
         return o;
+    }
+
+    readonly Dictionary<int, string> m_przygotowane = new();
+    int m_ostatniUchwyt;
+
+    /// <summary>Prepared statements: sp_prepare/sp_prepexec (@handle OUTPUT, @params, @stmt, ...) keep the
+    /// statement under a new handle and give it back; sp_execute (@handle, ...) runs it again with new
+    /// parameters; sp_unprepare (@handle) drops it.</summary>
+    long Przygotowane(TdsOdpowiedz o, string proc, List<Parametr> par)
+    {
+        long wiersze = -1;
+        string sql;
+        if (proc == "sp_prepare" || proc == "sp_prepexec")
+        {
+            sql = (string)par[2].Wartosc;
+            par[0].Wartosc = ++m_ostatniUchwyt;
+            m_przygotowane[m_ostatniUchwyt] = sql;
+            if (proc == "sp_prepexec") wiersze = Zapytanie(o, 0xFF, Tsql.NaPostgres(sql), par.Skip(3).ToList(), Tsql.Pisownia(sql));
+        }
+        else
+        {
+            int uchwyt = Convert.ToInt32(par[0].Wartosc);
+            if (!m_przygotowane.TryGetValue(uchwyt, out sql))
+                throw new ProceduraException(8179, $"Could not find prepared statement with handle {uchwyt}.");
+            if (proc == "sp_unprepare") m_przygotowane.Remove(uchwyt);
+            else wiersze = Zapytanie(o, 0xFF, Tsql.NaPostgres(sql), par.Skip(1).ToList(), Tsql.Pisownia(sql));
+        }
+        ZwroconeParametry(o, par);
+        return wiersze;
+    }
+
+    void ZwroconeParametry(TdsOdpowiedz o, List<Parametr> par)
+    {
+        foreach (var p in par.Where(p => p.Wyjsciowy))
+        {
+            o.W.Write((byte)0xAC); o.W.Write((ushort)p.Pozycja); o.BVarchar(p.Nazwa); o.W.Write((byte)1);
+            o.W.Write(0); o.W.Write((ushort)0x0009); p.Typ.Pisz(o.W); p.Typ.PiszWartosc(o.W, p.Wartosc);
+        }
     }
 
     /// <summary>Runs a request; inside a transaction a savepoint keeps a failed statement from
@@ -358,11 +436,7 @@ sealed class Sesja : IDisposable
         }
         finally { wlasna?.Dispose(); }
         o.W.Write((byte)0x79); o.W.Write(status);
-        foreach (var p in par.Where(p => p.Wyjsciowy))
-        {
-            o.W.Write((byte)0xAC); o.W.Write((ushort)p.Pozycja); o.BVarchar(p.Nazwa); o.W.Write((byte)1);
-            o.W.Write(0); o.W.Write((ushort)0x0009); p.Typ.Pisz(o.W); p.Typ.PiszWartosc(o.W, p.Wartosc);
-        }
+        ZwroconeParametry(o, par);
         return zmienione;
     }
 

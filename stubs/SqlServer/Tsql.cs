@@ -1,5 +1,5 @@
 // Rewrites the T-SQL idioms that the programs' own inline SQL uses into PostgreSQL's dialect.
-// Only these: [brackets], ISNULL, GETDATE(), COUNT (an int in T-SQL), master..sysdatabases,
+// Only these: [brackets], ISNULL, GETDATE(), COUNT (an int in T-SQL), master..sysdatabases, master.sys.master_files,
 // ::fn_listextendedproperty(...) (read from the table sys.extended_properties),
 // and IF <condition> SELECT a ELSE SELECT b. The rest (YEAR, sys.objects, OBJECT_ID, ...) are
 // objects of the database (db/).
@@ -49,6 +49,7 @@ static class Tsql
     static string Przepisz(string s)
     {
         s = Regex.Replace(s, @"\bmaster\.\.", "", Opcje);
+        s = Regex.Replace(s, @"\bmaster\.sys\.", "sys.", Opcje);
         s = Regex.Replace(s, @"\[([^\]]+)\]", m => Regex.IsMatch(m.Groups[1].Value, @"^[A-Za-z_][A-Za-z0-9_]*$") ? m.Groups[1].Value : "\"" + m.Groups[1].Value.ToLowerInvariant() + "\"");
         s = Regex.Replace(s, @"::\s*fn_listextendedproperty\s*\([^)]*\)", "sys.extended_properties", Opcje);
         s = Regex.Replace(s, @"\bISNULL\s*\(", "COALESCE(", Opcje);

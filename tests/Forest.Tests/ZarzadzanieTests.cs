@@ -5,6 +5,7 @@ using System.Linq;
 using Forest.Common.DB;
 using Forest.Obiekty;
 using Forest.SOS.BusinessLogic;
+using Forest.Urzadzenia.ObiektyUstawien;
 using Xunit;
 
 namespace Forest.Tests
@@ -93,6 +94,41 @@ namespace Forest.Tests
             Assert.Equal(new[] { n + "1", n + "3" }, lista(null, null));
             Assert.Equal(new[] { n + "3" }, lista(Towar.TypTowaru.Usluga, null));
             Assert.Equal(new[] { n + "1" }, lista(null, true));
+        }
+
+        [Fact]
+        public void PelneLogowanieCzytaDaneUzytkownika()
+        {
+            var baza = Baza();
+            int id = NowyUzytkownik(baza, "tajne");
+            var z = new SubiektSprintZarzadzanie(baza);
+            Assert.True(z.Loguj(id, "tajne", false));
+            Assert.Equal(id, z.ZalogowanyUzytkownik.Id);
+        }
+
+        [Fact]
+        public void StanowiskoDodaneJestNaLiscie()
+        {
+            var urzadzenia = new SubiektSprintZarzadzanie(Baza()).UrzadzeniaManager;
+            string n = "Kasa " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int id = urzadzenia.Stanowisko_Dodaj(new StanowiskoUstawienia { Nazwa = n, NazwaSieciowa = n });
+            using (var c = new SqlConnection(Baza().ConnectionString))
+            {
+                c.Open();
+                var k = new SqlCommand("SELECT pos_Nazwa FROM pdm_Stanowiska WHERE pos_Id = @id", c);
+                k.Parameters.AddWithValue("@id", id);
+                Assert.Equal(n, k.ExecuteScalar());
+            }
+            // The list is read behind the licence check, which the database without a licence refuses.
+            Assert.Contains("Brak danych licencyjnych", Assert.ThrowsAny<Exception>(() => urzadzenia.Stanowiska_ZwrocListe(false)).Message);
+        }
+
+        [Fact]
+        public void UstawieniaSystemuNowejBazy()
+        {
+            // Behind the facade's licence check: the settings as the data provider reads them.
+            var p = new SOSDataProvider.DbAPI(Baza()).ZwrocUstawieniaSystemu();
+            Assert.Equal(90, p.OkresFakturyDetaliczne);
         }
     }
 }
