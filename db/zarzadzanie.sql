@@ -15,6 +15,14 @@ DO $$ BEGIN
     END IF;
 END $$;
 
+-- CHARINDEX(szukany, tekst): the 1-based position, 0 if absent.
+CREATE OR REPLACE FUNCTION charindex(szukany text, tekst text) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT strpos(tekst, szukany) $$;
+-- master.sys.master_files, which the restore (014 PobierzSciezkeMDF) reads for the server's data folder:
+-- the master database (id 1) has its data file (id 1, master.mdf as SQL Server names it) in PostgreSQL's
+-- data directory (readable with pg_read_all_settings, which stubs/SqlServer/przygotuj-baze.sh grants).
+CREATE OR REPLACE VIEW sys.master_files AS
+SELECT 1 AS database_id, 1 AS file_id, 'master'::text AS name, current_setting('data_directory') || '/master.mdf' AS physical_name;
+
 -- sp_ZwrocNoweID(@nazwaTabeli, @id OUTPUT): the next id for that table, from the same counters as zwrocnoweid.
 CREATE OR REPLACE FUNCTION sp_zwrocnoweid(nazwatabeli text, OUT id int) LANGUAGE sql AS $$
     SELECT zwrocnoweid(nazwatabeli)
