@@ -1438,3 +1438,21 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'ustawdokumentzsynchronizowanymag', 'ustawdokumentzsynchronizowanymag', 2),
 ('Forest', 'poziomycenzakupu', 'SELECT id AS ID, nazwa AS NazwaCenyZkupu FROM poziomy_cen_zakupu WHERE nowszy_system = @czyMoria ORDER BY id', 1)
 ON CONFLICT DO NOTHING;
+
+-- The base rows of a fresh shop database that the code reads: the home currency (fst_Parametry's
+-- prm_WalutaGlowna), the VAT rates that the fiscal code sends (a percentage, or none: exempt), and
+-- the search modes (tresc: the procedure that takes @search and gives the ids found).
+INSERT INTO waluty (symbol, nazwa, kurs) VALUES ('PLN', 'złoty polski', 1) ON CONFLICT DO NOTHING;
+INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('23', '23%', 23), ('8', '8%', 8), ('5', '5%', 5), ('0', '0%', 0), ('zw', 'zwolniona', NULL)
+ON CONFLICT DO NOTHING;
+CREATE OR REPLACE FUNCTION szukajdokumentow(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
+    SELECT d.dok_id FROM dok__dokumenty d WHERE d.dok_nrpelny ILIKE '%' || search || '%' ORDER BY d.dok_id
+$$;
+CREATE OR REPLACE FUNCTION szukajdokumentowmagazynowych(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
+    SELECT d.dm_id FROM dok_magazynowe d
+    WHERE d.dm_numerprzychod ILIKE '%' || search || '%' OR d.dm_numerrozchod ILIKE '%' || search || '%' ORDER BY d.dm_id
+$$;
+INSERT INTO tryby_wyszukiwania (rodzaj, nazwa, tresc)
+SELECT r, n, t FROM (VALUES ('towary', 'Nazwa, symbol lub kod', 'szukajtowarow'), ('podmioty', 'Nazwa, NIP lub karta', 'szukajpodmiotow'),
+    ('dokumenty', 'Numer dokumentu', 'szukajdokumentow'), ('dokumentymag', 'Numer dokumentu', 'szukajdokumentowmagazynowych')) v (r, n, t)
+WHERE NOT EXISTS (SELECT 1 FROM tryby_wyszukiwania w WHERE w.rodzaj = v.r);
