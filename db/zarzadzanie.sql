@@ -15,8 +15,15 @@ DO $$ BEGIN
     END IF;
 END $$;
 
--- CHARINDEX(szukany, tekst): the 1-based position, 0 if absent.
+-- CHARINDEX(szukany, tekst[, od]): the 1-based position (searched from od), 0 if absent.
 CREATE OR REPLACE FUNCTION charindex(szukany text, tekst text) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT strpos(tekst, szukany) $$;
+CREATE OR REPLACE FUNCTION charindex(szukany text, tekst text, od int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN strpos(substr(tekst, greatest(od, 1)), szukany) = 0 THEN 0 ELSE strpos(substr(tekst, greatest(od, 1)), szukany) + greatest(od, 1) - 1 END
+$$;
+-- SERVERPROPERTY('ProductVersion'), which creating a database (015 ZalozPlikBazy) reads: the server's own version.
+CREATE OR REPLACE FUNCTION serverproperty(nazwa text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT CASE lower(nazwa) WHEN 'productversion' THEN current_setting('server_version') END
+$$;
 -- master.sys.master_files, which the restore (014 PobierzSciezkeMDF) reads for the server's data folder:
 -- the master database (id 1) has its data file (id 1, master.mdf as SQL Server names it) in PostgreSQL's
 -- data directory (readable with pg_read_all_settings, which stubs/SqlServer/przygotuj-baze.sh grants).

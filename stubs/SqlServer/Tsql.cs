@@ -1,5 +1,6 @@
 // Rewrites the T-SQL idioms that the programs' own inline SQL uses into PostgreSQL's dialect.
-// Only these: [brackets], ISNULL, GETDATE(), COUNT (an int in T-SQL), master..sysdatabases, master.sys.master_files,
+// Only these: [brackets] (not [1], an array subscript), ISNULL, GETDATE(), COUNT (an int in T-SQL), CONVERT(type, x),
+// nvarchar, master..sysdatabases, master.sys.master_files, USE (in Sesja),
 // ::fn_listextendedproperty(...) (read from the table sys.extended_properties),
 // and IF <condition> SELECT a ELSE SELECT b. The rest (YEAR, sys.objects, OBJECT_ID, ...) are
 // objects of the database (db/).
@@ -50,11 +51,13 @@ static class Tsql
     {
         s = Regex.Replace(s, @"\bmaster\.\.", "", Opcje);
         s = Regex.Replace(s, @"\bmaster\.sys\.", "sys.", Opcje);
-        s = Regex.Replace(s, @"\[([^\]]+)\]", m => Regex.IsMatch(m.Groups[1].Value, @"^[A-Za-z_][A-Za-z0-9_]*$") ? m.Groups[1].Value : "\"" + m.Groups[1].Value.ToLowerInvariant() + "\"");
+        s = Regex.Replace(s, @"\[([^\]]+)\]", m => Regex.IsMatch(m.Groups[1].Value, @"^\d+$") ? m.Value
+            : Regex.IsMatch(m.Groups[1].Value, @"^[A-Za-z_][A-Za-z0-9_]*$") ? m.Groups[1].Value : "\"" + m.Groups[1].Value.ToLowerInvariant() + "\"");
         s = Regex.Replace(s, @"::\s*fn_listextendedproperty\s*\([^)]*\)", "sys.extended_properties", Opcje);
         s = Regex.Replace(s, @"\bISNULL\s*\(", "COALESCE(", Opcje);
         s = Regex.Replace(s, @"\bGETDATE\s*\(\s*\)", "LOCALTIMESTAMP", Opcje);
         s = Liczenie(s);
+        s = Konwersja(s);
         var jesli = Regex.Match(s, @"^\s*IF\s+", Opcje);
         if (jesli.Success)
         {
@@ -97,6 +100,20 @@ static class Tsql
             i = j;
         }
         return sb.Append(s, i, s.Length - i).ToString();
+    }
+
+    /// <summary>CONVERT(type, expression) is CAST(expression AS type); nvarchar is varchar.</summary>
+    static string Konwersja(string s)
+    {
+        s = Regex.Replace(s, @"\bnvarchar\b", "varchar", Opcje);
+        for (var m = Regex.Match(s, @"\bCONVERT\s*\(\s*(\w+(?:\s*\(\s*\d+\s*\))?)\s*,", Opcje); m.Success;
+             m = Regex.Match(s, @"\bCONVERT\s*\(\s*(\w+(?:\s*\(\s*\d+\s*\))?)\s*,", Opcje))
+        {
+            int glebokosc = 1, j = m.Index + m.Length;
+            while (j < s.Length && glebokosc > 0) { if (s[j] == '(') glebokosc++; else if (s[j] == ')') glebokosc--; j++; }
+            s = s.Substring(0, m.Index) + "CAST(" + s.Substring(m.Index + m.Length, j - 1 - m.Index - m.Length) + " AS " + m.Groups[1].Value + ")" + s.Substring(j);
+        }
+        return s;
     }
 
     /// <summary>Column names come back from PostgreSQL in lower case; the spelling the SQL used is restored.</summary>

@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Prepares the PostgreSQL that the SQL Server stand-in runs on (run as root): starts the newest
-# installed cluster if it is down, creates the role forest (password forest; it may read the server's
-# settings, as master.sys.master_files gives the data folder) and, when it is missing
+# installed cluster if it is down, creates the role forest (password forest; it may create databases and
+# read the server's settings, as master.sys.master_files gives the data folder) and, when it is missing
 # or --nowa is given, the database forest loaded from db/*.sql (in name order, forest.sql first). Prints the cluster's port.
 set -euo pipefail
 cd "$(dirname "$0")/../.."
@@ -10,7 +10,7 @@ pg_ctlcluster "$wersja" main status >/dev/null || pg_ctlcluster "$wersja" main s
 port=$(pg_conftool -s "$wersja" main show port 2>/dev/null || echo 5432)
 jako_postgres() { runuser -u postgres -- "$@"; }
 jako_postgres psql -p "$port" -v ON_ERROR_STOP=1 -qc \
-  "DO \$\$BEGIN IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'forest') THEN CREATE ROLE forest LOGIN PASSWORD 'forest'; END IF; END\$\$; GRANT pg_read_all_settings TO forest;"
+  "DO \$\$BEGIN IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'forest') THEN CREATE ROLE forest LOGIN PASSWORD 'forest'; END IF; END\$\$; GRANT pg_read_all_settings TO forest; ALTER ROLE forest CREATEDB;"
 if [ "${1:-}" = "--nowa" ] || ! jako_postgres psql -p "$port" -Atc "SELECT 1 FROM pg_database WHERE datname = 'forest'" | grep -q 1; then
   jako_postgres dropdb -p "$port" --force --if-exists forest
   jako_postgres createdb -p "$port" -E UTF8 -T template0 -l C -O forest forest

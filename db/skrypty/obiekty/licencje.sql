@@ -1,0 +1,1 @@
+../../licencje.sql

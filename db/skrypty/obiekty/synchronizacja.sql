@@ -1,0 +1,1 @@
+../../synchronizacja.sql

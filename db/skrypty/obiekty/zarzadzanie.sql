@@ -1,0 +1,1 @@
+../../zarzadzanie.sql
