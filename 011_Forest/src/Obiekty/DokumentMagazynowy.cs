@@ -52,7 +52,16 @@ namespace Forest.Obiekty
 			Wyslany = 9,
 			ZatwierdzenieAutomatyczne = 10,
 			wysylany = 11,
-}
+			Oryginalny = zsynchronizowany,
+		}
+
+		/// <summary>
+		/// The document states under the names of the warehouse document screens.
+		/// </summary>
+		public static class StatusDokumentu
+		{
+			public const SyncStatusEnum Zapisany = SyncStatusEnum.doZatwierdzenia;
+		}
 
 		private int? m_IdZewnetrznePrzychod;
 		private int? m_IdZewnetrzneRozchod;
