@@ -482,7 +482,7 @@ namespace SOSDataProvider
                     // process-wide and persists until the next call. The value written is the
                     // negation of isReadOnly, so NIP becomes read-only when the licence is valid
                     // or a demo is running and editable otherwise.
-                    atrybut.GetType().GetField("isReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(atrybut, !isReadOnly);
+                    atrybut.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(atrybut, !isReadOnly);
                 }
                 
                 return ret;

@@ -353,7 +353,7 @@ namespace Forest.SOS.Presentation
                 ReadOnlyAttribute attrib = (ReadOnlyAttribute)TypeDescriptor.GetProperties(typeof(SyncHarmonogram))[p.Name].Attributes[typeof(ReadOnlyAttribute)];
                 // Reads the framework's private isReadOnly field by name, so only properties not
                 // marked read-only are changed.
-                if (attrib.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(attrib).Equals(false))
+                if (attrib.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(attrib).Equals(false))
                 {
                     // Values are set directly on the object, so the grid raises no
                     // PropertyValueChanged and the unsaved-change highlight is not switched on
