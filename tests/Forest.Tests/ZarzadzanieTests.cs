@@ -152,5 +152,31 @@ namespace Forest.Tests
                 }
             }
         }
+
+        [Fact]
+        public void DearchiwizacjaPodNowaNazwa()
+        {
+            var baza = Baza();
+            string katalog = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(katalog);
+            new SubiektSprintZarzadzanie(baza).Arch(katalog, Path.Combine(katalog, "robocza"), true, "", true, false, false, true, "tajne");
+            var kopia = Baza();
+            string nowa = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            SubiektSprintZarzadzanie.Dearch(kopia, Path.Combine(katalog, baza.database + ".zip"), Path.Combine(katalog, "robocza"), false, true, nowa, true, "tajne");
+            try
+            {
+                Assert.Equal(nowa, kopia.database);
+                Assert.Equal("2.04.11", new SubiektSprintZarzadzanie(kopia).ZwrocWersjeBazy());
+            }
+            finally
+            {
+                SqlConnection.ClearAllPools();
+                using (var c = new SqlConnection(kopia.ConnectionStringSerwer))
+                {
+                    c.Open();
+                    new SqlCommand("DROP DATABASE " + nowa + " WITH (FORCE)", c).ExecuteNonQuery();
+                }
+            }
+        }
     }
 }
