@@ -834,9 +834,9 @@ namespace Forest.Synchronizator
                 catch (Exception ex)
                 {
                     log.Error("Błąd podczas sprawdzania możliwości synchronizacji", ex);
-                    // An error whose message mentions "fst__Welvaza" is replaced with a generic
+                    // An error whose message mentions "fst__Forest" is replaced with a generic
                     // damaged-licence message.
-                    if (ex.Message.Contains("fst__Welvaza"))
+                    if (ex.Message.Contains("fst__Forest"))
                         ex = new Exception("Uszkodzone dane licencyjne. Nie można przeprowadzić synchronizacji.");
 
                     wyjatek = ex;
