@@ -26,6 +26,11 @@ WHERE id = 1 AND serwer = '';
 CREATE OR REPLACE VIEW sys.schemas AS SELECT n.oid::int AS schema_id, n.nspname::text AS name FROM pg_namespace n;
 CREATE OR REPLACE VIEW sys.tables AS SELECT c.relname::text AS name, c.relnamespace::int AS schema_id FROM pg_class c WHERE c.relkind IN ('r', 'p');
 
+-- The shop's ten price levels, each following the external system's level of the same number
+-- (nazwagt Cennik1..Cennik10, as poziomycengt and the dictionaries' sync pair them).
+INSERT INTO cenniki (nazwa, nazwagt) SELECT 'Cennik ' || n, 'Cennik' || n FROM generate_series(1, 10) n
+WHERE NOT EXISTS (SELECT 1 FROM cenniki c WHERE c.nazwagt = 'Cennik' || n);
+
 -- The semaphore: set while a synchronisation runs (ustawsemafor, czyscsemafor, czyustawionysemafor).
 CREATE TABLE IF NOT EXISTS semafor_synchronizacji (
     id int PRIMARY KEY CHECK (id = 1),
@@ -1073,6 +1078,8 @@ CREATE TABLE IF NOT EXISTS syszewn.magazyny (id int PRIMARY KEY, symbol text NOT
     powiat text, skrytka text);
 CREATE TABLE IF NOT EXISTS syszewn.kasy (id int PRIMARY KEY, symbol text NOT NULL, nazwa text NOT NULL, opis text);
 CREATE TABLE IF NOT EXISTS syszewn.poziomy_cen (nr int PRIMARY KEY CHECK (nr BETWEEN 1 AND 10), nazwa text NOT NULL, waluta text NOT NULL DEFAULT 'PLN');
+-- The external system has its ten price levels from the start, named as the shop's levels are.
+INSERT INTO syszewn.poziomy_cen (nr, nazwa) SELECT n, 'Cennik ' || n FROM generate_series(1, 10) n ON CONFLICT DO NOTHING;
 CREATE TABLE IF NOT EXISTS pd_uzytkownik (uz_id int PRIMARY KEY, uz_identyfikator text NOT NULL, uz_imie text, uz_nazwisko text,
     uz_status boolean NOT NULL DEFAULT true, uz_login text, uz_haslo text, uz_kasa int);
 CREATE TABLE IF NOT EXISTS syszewn.uzytkownicy_uprawnienia (uzytkownik int NOT NULL, uprawnienie int NOT NULL, PRIMARY KEY (uzytkownik, uprawnienie));
