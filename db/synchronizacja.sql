@@ -155,106 +155,106 @@ BEGIN
 END $$;
 -- raportwpis<kind>dodaj(@IdWystapienia, @Status, @Info, [@RodzajSync,] ..., @id OUTPUT) and
 -- raportwpis<kind>popraw(@id, the same).
-CREATE OR REPLACE FUNCTION raportwpiskhdodaj(idwystapienia int, status int, info text, rodzajsync int, symbolkh text, akronimkh text,
-    nazwakh text, idkh int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiskhdodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symbolkh text DEFAULT NULL, akronimkh text DEFAULT NULL,
+    nazwakh text DEFAULT NULL, idkh int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('kh', NULL, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symbolkh, 'Akronim', akronimkh, 'Nazwa', nazwakh, 'Id', idkh))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiskhpopraw(id int, idwystapienia int, status int, info text, rodzajsync int, symbolkh text, akronimkh text,
-    nazwakh text, idkh int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiskhpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symbolkh text DEFAULT NULL, akronimkh text DEFAULT NULL,
+    nazwakh text DEFAULT NULL, idkh int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('kh', id, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symbolkh, 'Akronim', akronimkh, 'Nazwa', nazwakh, 'Id', idkh))
 $$;
-CREATE OR REPLACE FUNCTION raportwpistwdodaj(idwystapienia int, status int, info text, rodzajsync int, symboltw text, nazwatw text, idtw int,
+CREATE OR REPLACE FUNCTION raportwpistwdodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symboltw text DEFAULT NULL, nazwatw text DEFAULT NULL, idtw int DEFAULT NULL,
     OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('tw', NULL, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symboltw, 'Nazwa', nazwatw, 'Id', idtw))
 $$;
-CREATE OR REPLACE FUNCTION raportwpistwpopraw(id int, idwystapienia int, status int, info text, rodzajsync int, symboltw text, nazwatw text,
-    idtw int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpistwpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symboltw text DEFAULT NULL, nazwatw text DEFAULT NULL,
+    idtw int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('tw', id, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symboltw, 'Nazwa', nazwatw, 'Id', idtw))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisuzdodaj(idwystapienia int, status int, info text, rodzajsync int, uzimienazwisko text, iduz int,
+CREATE OR REPLACE FUNCTION raportwpisuzdodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, uzimienazwisko text DEFAULT NULL, iduz int DEFAULT NULL,
     OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('uz', NULL, idwystapienia, status, info, rodzajsync, jsonb_build_object('ImieNazwisko', uzimienazwisko, 'Id', iduz))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisuzpopraw(id int, idwystapienia int, status int, info text, rodzajsync int, uzimienazwisko text,
-    iduz int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisuzpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, uzimienazwisko text DEFAULT NULL,
+    iduz int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('uz', id, idwystapienia, status, info, rodzajsync, jsonb_build_object('ImieNazwisko', uzimienazwisko, 'Id', iduz))
 $$;
 -- raportwpiswalutydodaj(@symbol, @nazwa, @kurs, @syncId): a currency whose rate was brought in.
 CREATE OR REPLACE FUNCTION raportwpiswalutydodaj(symbol text, nazwa text, kurs numeric, syncid int) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('waluty', NULL, syncid, 3, NULL, NULL, jsonb_build_object('Symbol', symbol, 'Nazwa', nazwa, 'Kurs', kurs))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisinwentdodaj(idwystapienia int, status int, info text, pwid int, pwnumer text, rwid int, rwnumer text,
-    przesort boolean, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisinwentdodaj(idwystapienia int, status int, info text DEFAULT NULL, pwid int DEFAULT NULL, pwnumer text DEFAULT NULL, rwid int DEFAULT NULL, rwnumer text DEFAULT NULL,
+    przesort boolean DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('inwent', NULL, idwystapienia, status, info, NULL,
         jsonb_build_object('PWId', pwid, 'PWNumer', pwnumer, 'RWId', rwid, 'RWNumer', rwnumer, 'Przesort', przesort))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisinwentpopraw(id int, idwystapienia int, status int, info text, pwid int, pwnumer text, rwid int,
-    rwnumer text, przesort boolean) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisinwentpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, pwid int DEFAULT NULL, pwnumer text DEFAULT NULL, rwid int DEFAULT NULL,
+    rwnumer text DEFAULT NULL, przesort boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('inwent', id, idwystapienia, status, info, NULL,
         jsonb_build_object('PWId', pwid, 'PWNumer', pwnumer, 'RWId', rwid, 'RWNumer', rwnumer, 'Przesort', przesort))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiskorektydodaj(idwystapienia int, status int, info text, iddok int, numerdok text, kierunek int,
+CREATE OR REPLACE FUNCTION raportwpiskorektydodaj(idwystapienia int, status int, info text DEFAULT NULL, iddok int DEFAULT NULL, numerdok text DEFAULT NULL, kierunek int DEFAULT NULL,
     OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('korekty', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentId', iddok, 'Numer', numerdok, 'Kierunek', kierunek))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiskorektypopraw(id int, idwystapienia int, status int, info text, iddok int, numerdok text,
-    kierunek int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiskorektypopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, iddok int DEFAULT NULL, numerdok text DEFAULT NULL,
+    kierunek int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('korekty', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentId', iddok, 'Numer', numerdok, 'Kierunek', kierunek))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisprzyjeciadodaj(idwystapienia int, status int, info text, rodzajsync int, dokumentnumer text,
-    zwrotnumer text, dokumentfstid int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisprzyjeciadodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, dokumentnumer text DEFAULT NULL,
+    zwrotnumer text DEFAULT NULL, dokumentfstid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('przyjecia', NULL, idwystapienia, status, info, rodzajsync,
         jsonb_build_object('DokumentNumer', dokumentnumer, 'ZwrotNumer', zwrotnumer, 'DokumentId', dokumentfstid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisprzyjeciapopraw(id int, idwystapienia int, status int, info text, rodzajsync int, dokumentnumer text,
-    zwrotnumer text, dokumentfstid int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisprzyjeciapopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, dokumentnumer text DEFAULT NULL,
+    zwrotnumer text DEFAULT NULL, dokumentfstid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('przyjecia', id, idwystapienia, status, info, rodzajsync,
         jsonb_build_object('DokumentNumer', dokumentnumer, 'ZwrotNumer', zwrotnumer, 'DokumentId', dokumentfstid))
 $$;
 -- Invoices (fs), simplified (fsu) and retail ones (fsd): the document's number and id.
-CREATE OR REPLACE FUNCTION raportwpisfsdodaj(idwystapienia int, status int, info text, dokumentnumer text, dokumentid int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsdodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('fs', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfspopraw(id int, idwystapienia int, status int, info text, dokumentnumer text, dokumentid int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfspopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('fs', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsudodaj(idwystapienia int, status int, info text, dokumentnumer text, dokumentid int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsudodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('fsu', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsupopraw(id int, idwystapienia int, status int, info text, dokumentnumer text, dokumentid int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsupopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('fsu', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsddodaj(idwystapienia int, status int, info text, dokumentnumer text, dokumentid int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsddodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('fsd', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsdpopraw(id int, idwystapienia int, status int, info text, dokumentnumer text, dokumentid int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsdpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('fsd', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiswzdodaj(idwystapienia int, status int, info text, dokumentnumer text, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiswzdodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('wz', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiswzpopraw(id int, idwystapienia int, status int, info text, dokumentnumer text) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiswzpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('wz', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer))
 $$;
 -- Receipts (pa): the document, its customer, date and whether it groups several receipts.
-CREATE OR REPLACE FUNCTION raportwpispadodaj(idwystapienia int, status int, info text, dokumentnumer text, dokumentid int,
-    kontrahentnazwa text, kontrahentid int, data timestamp, zbiorczy boolean, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpispadodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL,
+    kontrahentnazwa text DEFAULT NULL, kontrahentid int DEFAULT NULL, data timestamp DEFAULT NULL, zbiorczy boolean DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('pa', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid,
         'KontrahentNazwa', kontrahentnazwa, 'KontrahentId', kontrahentid, 'Data', data, 'Zbiorczy', zbiorczy))
 $$;
-CREATE OR REPLACE FUNCTION raportwpispapopraw(id int, idwystapienia int, status int, info text, dokumentnumer text, dokumentid int,
-    kontrahentnazwa text, kontrahentid int, data timestamp, zbiorczy boolean) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpispapopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL,
+    kontrahentnazwa text DEFAULT NULL, kontrahentid int DEFAULT NULL, data timestamp DEFAULT NULL, zbiorczy boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('pa', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid,
         'KontrahentNazwa', kontrahentnazwa, 'KontrahentId', kontrahentid, 'Data', data, 'Zbiorczy', zbiorczy))
 $$;
 -- Price lists: added, removed or their percentage changed (@RodzajZmiany); a price changed.
-CREATE OR REPLACE FUNCTION raportwpiscennikdodaj(idwystapienia int, status int, info text, cenniknazwa text, cennikid int,
-    staryprocent numeric, nowyprocent numeric, rodzajzmiany int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiscennikdodaj(idwystapienia int, status int, info text DEFAULT NULL, cenniknazwa text DEFAULT NULL, cennikid int DEFAULT NULL,
+    staryprocent numeric DEFAULT NULL, nowyprocent numeric DEFAULT NULL, rodzajzmiany int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('cennik', NULL, idwystapienia, status, info, rodzajzmiany, jsonb_build_object('CennikNazwa', cenniknazwa,
         'CennikId', cennikid, 'StaryProcent', staryprocent, 'NowyProcent', nowyprocent))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiscennikpopraw(id int, idwystapienia int, status int, info text, cenniknazwa text, cennikid int,
-    staryprocent numeric, nowyprocent numeric, rodzajzmiany int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiscennikpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, cenniknazwa text DEFAULT NULL, cennikid int DEFAULT NULL,
+    staryprocent numeric DEFAULT NULL, nowyprocent numeric DEFAULT NULL, rodzajzmiany int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('cennik', id, idwystapienia, status, info, rodzajzmiany, jsonb_build_object('CennikNazwa', cenniknazwa,
         'CennikId', cennikid, 'StaryProcent', staryprocent, 'NowyProcent', nowyprocent))
 $$;

@@ -22,6 +22,7 @@ namespace Forest.Tests
         static (Forest.Synchronizator.Synchronizacja sync, ForestDB forest, SyncDefinicja definicja, SyncRaport raport) Przygotuj(string zadanie)
         {
             Wynik wynik;
+            log4net.Config.XmlConfigurator.Configure(new System.IO.FileInfo("/tmp/sync2_run/log.config")); //TMP
             var forest = new ForestDB { Settings = Ustawienia() };
             forest.Initialize(out wynik);
             var ustGT = forest.F_zwrocUstawieniaPolaczeniaSysZewn(out wynik);
@@ -35,28 +36,45 @@ namespace Forest.Tests
             return (new Forest.Synchronizator.Synchronizacja(forest, gt, false), forest, definicja, raport);
         }
 
+        static object Sql(string polecenie)
+        {
+            using (var c = new SqlConnection(Baza.ConnectionString))
+            {
+                c.Open();
+                return new SqlCommand(polecenie, c).ExecuteScalar();
+            }
+        }
+
         [Fact]
         public void Slowniki()
         {
+            Sql("INSERT INTO syszewn.magazyny (id, symbol, nazwa) VALUES (9101, 'MT', 'Magazyn testowy') ON CONFLICT DO NOTHING");
             var z = Przygotuj("Słowniki");
             z.sync.F_synchronizujSlowniki(z.raport);
             Assert.True(z.raport.Slowniki == SyncStatusEnum.Wykonany, z.raport.SlownikiInfo);
+            Assert.Equal("MT", Sql("SELECT mag_symbol FROM mag__magazyny WHERE mag_nazwa = 'Magazyn testowy'"));
         }
 
         [Fact]
         public void Towary()
         {
+            Sql("INSERT INTO syszewn.stawki_vat (id, symbol, nazwa, procent) VALUES (9301, '23', 'podstawowa', 23) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO tw__towar (tw_id, tw_symbol, tw_nazwa, tw_vat) VALUES (9201, 'TT-9201', 'Towar testowy', 9301) ON CONFLICT DO NOTHING");
             var z = Przygotuj("Towary");
+            z.sync.F_synchronizujSlowniki(null);
             z.sync.F_syncTowary(z.definicja, z.raport);
-            Assert.True(z.raport.Towary == SyncStatusEnum.Wykonany, z.raport.TowaryInfo);
+            Assert.True(z.raport.Towary == SyncStatusEnum.Wykonany, z.raport.Towary + z.raport.TowaryInfo + z.raport.Info);
+            Assert.Equal("Towar testowy", Sql("SELECT twr_nazwa FROM twr__towary WHERE twr_symbol = 'TT-9201'"));
         }
 
         [Fact]
         public void Kontrahenci()
         {
+            Sql("INSERT INTO kh__kontrahent (kh_id, kh_symbol, kh_akronim, kh_nazwa) VALUES (9401, 'KT', 'Testowy', 'Kontrahent testowy') ON CONFLICT DO NOTHING");
             var z = Przygotuj("Kontrahenci");
             z.sync.SynchronizujKontrahentow(z.definicja, z.raport);
             Assert.True(z.raport.Kontrahenci == SyncStatusEnum.Wykonany, z.raport.KontrahenciInfo);
+            Assert.Equal("Kontrahent testowy", Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9401"));
         }
 
         [Fact]
