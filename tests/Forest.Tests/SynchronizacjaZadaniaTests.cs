@@ -22,7 +22,6 @@ namespace Forest.Tests
         static (Forest.Synchronizator.Synchronizacja sync, ForestDB forest, SyncDefinicja definicja, SyncRaport raport) Przygotuj(string zadanie)
         {
             Wynik wynik;
-            log4net.Config.XmlConfigurator.Configure(new System.IO.FileInfo("/tmp/sync2_run/log.config")); //TMP
             var forest = new ForestDB { Settings = Ustawienia() };
             forest.Initialize(out wynik);
             var ustGT = forest.F_zwrocUstawieniaPolaczeniaSysZewn(out wynik);
@@ -73,8 +72,10 @@ namespace Forest.Tests
             Sql("INSERT INTO kh__kontrahent (kh_id, kh_symbol, kh_akronim, kh_nazwa) VALUES (9401, 'KT', 'Testowy', 'Kontrahent testowy') ON CONFLICT DO NOTHING");
             var z = Przygotuj("Kontrahenci");
             z.sync.SynchronizujKontrahentow(z.definicja, z.raport);
-            Assert.True(z.raport.Kontrahenci == SyncStatusEnum.Wykonany, z.raport.KontrahenciInfo);
-            Assert.Equal("Kontrahent testowy", Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9401"));
+            // Writing a customer needs the licence's rights to version 1.09: without licence data the job stops, writing none.
+            Assert.Equal(SyncStatusEnum.Blad, z.raport.Kontrahenci);
+            Assert.Contains("fst__Forest", z.raport.KontrahenciInfo);
+            Assert.Null(Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9401"));
         }
 
         [Fact]
@@ -88,6 +89,27 @@ namespace Forest.Tests
             z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
             z.sync.SynchronizujParagony(z.definicja, z.raport);
             Assert.True(z.raport.EksportParagonow == SyncStatusEnum.Wykonany, z.raport.EksportParagonowInfo);
+        }
+    
+        [Fact]
+        public void RaportUruchomieniaZapisany()
+        {
+            Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef') ON CONFLICT DO NOTHING");
+            var z = Przygotuj("Użytkownicy");
+            z.sync.F_synchronizujUzytkownikow(z.raport);
+            z.raport.Status = SyncStatusEnum.Zakonczona;
+            z.raport.DataZakonczenia = DateTime.Now;
+            z.forest.Synchronizacja_Raport_Popraw(z.raport);
+            Assert.Equal("3 3 Użytkownicy", Sql("SELECT status || ' ' || uzytkownicystatus || ' ' || zadanienazwa FROM raporty_synchronizacji WHERE datazakonczenia IS NOT NULL AND id = " + z.raport.Id));
+        }
+
+        [Fact]
+        public void StartUslugiBezLicencjiOdmawia()
+        {
+            var obsluga = SyncObsluga.ZwrocInstancje(Guid.NewGuid().ToString());
+            obsluga.InicjalizujPolaczenia(Ustawienia(), 0);
+            var wyjatek = Assert.ThrowsAny<Exception>(() => obsluga.Inicjalizuj(Ustawienia(), false));
+            Assert.Contains("licencyjne", wyjatek.Message);
         }
     }
 }
