@@ -302,12 +302,12 @@ namespace ZenleZa
         public dynamic Jm { get; set; }
         public dynamic IloscJm { get; set; }
         public dynamic Opis { get; set; }
-        public dynamic CenaNettoPrzedRabatem { get; set; }
-        public dynamic CenaNettoPoRabacie { get; set; }
-        public dynamic CenaBruttoPrzedRabatem { get; set; }
-        public dynamic CenaBruttoPoRabacie { get; set; }
+        public dynamic CenaNettoPrzedRabatem { get; set; } = 0m;
+        public dynamic CenaNettoPoRabacie { get; set; } = 0m;
+        public dynamic CenaBruttoPrzedRabatem { get; set; } = 0m;
+        public dynamic CenaBruttoPoRabacie { get; set; } = 0m;
         public dynamic CenaMagazynowa { get; set; }
-        public dynamic RabatProcent { get; set; }
+        public dynamic RabatProcent { get; set; } = 0m;
         public void Usun() { Wlasciciel.Usun(this); }
     }
 
@@ -379,7 +379,7 @@ namespace ZenleZa
         public dynamic StatusDokumentu { get; set; } = 0;
         public dynamic StatusFiskalny { get; set; }
         public dynamic WalutaSymbol { get; set; }
-        public dynamic LiczonyOdCenNetto { get; set; }
+        public dynamic LiczonyOdCenNetto { get; set; } = false;
         public dynamic FakturaUproszczona { get; set; }
         public dynamic DokumentFiskalnyDlaPodatnikaVat { get; set; }
         public dynamic RodzajZwrotuDetal { get; set; }

@@ -82,15 +82,18 @@ namespace Forest.Tests
         public void Paragony()
         {
             Sql("INSERT INTO syszewn.magazyny (id, symbol, nazwa) VALUES (9101, 'MT', 'Magazyn testowy') ON CONFLICT DO NOTHING");
-            Sql("INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa) SELECT 'Sklep', 'Sklep Pod Lipą' WHERE NOT EXISTS (SELECT 1 FROM pdm__podmioty WHERE pdm_akronim = 'Sklep')");
-            Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', pdm_id FROM pdm__podmioty WHERE pdm_akronim = 'Sklep' AND NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
             Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef') ON CONFLICT DO NOTHING");
+            // The shop: its company is customer 1, whose receipts go to the external system without a customer.
+            Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa) VALUES (1, 'Sklep', 'Sklep Pod Lipą') ON CONFLICT DO NOTHING");
+            Sql("SELECT setval('pdm__podmioty_pdm_id_seq', (SELECT max(pdm_id) FROM pdm__podmioty))");
+            Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', 1 WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
             var z = Przygotuj("Paragony");
             z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
+            // No receipt waits: the job logs in to the external system, finds none and ends well.
             z.sync.SynchronizujParagony(z.definicja, z.raport);
             Assert.True(z.raport.EksportParagonow == SyncStatusEnum.Wykonany, z.raport.EksportParagonowInfo);
         }
-    
+
         [Fact]
         public void RaportUruchomieniaZapisany()
         {
