@@ -14,10 +14,10 @@ ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_typarchitektury int NOT N
 ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS haslo_szefa text NOT NULL DEFAULT '';
 ALTER TABLE parametry_gt ADD COLUMN IF NOT EXISTS rodzajsystemu int NOT NULL DEFAULT 0;
 -- The external system's connection (parametrygt) points at this machine: the SQL Server stand-in and
--- the database whose schema syszewn holds the external system's data; SQL login forest, its
--- password as the management logic stores it (SzyfratorRSA.F_zakodujCiag). Set only while empty.
+-- the database whose schema syszewn holds the external system's data; SQL login forest. Its password
+-- is encrypted with this machine's key (SzyfratorRSA): the management logic stores it
+-- (ZapiszParametryPolaczenia_GT). Set only while empty.
 UPDATE parametry_gt SET nazwasyszewn = 'Subiekt GT', serwer = '127.0.0.1,14330', podmiot = 'forest', uzytkownik = 'forest',
-    haslo = 'W+oOAtIVJPTKerst3pyXf3qMGI8szElixKkmSHnBXt6o9ppASUHdTHJrEc9fXS4R+A3QyQyfKl6qcr8cI5K42Cd+fFULsmy/ldQvKbElcoedK/QdOUZGVQvFwoFFPqeZ76/r+UiILno5RkqZgaV9xDcAi0H0xEsTfHsDAB+pm3lT3coK5O5AEgD7fBuY/mppun2yRqjsk6TCkgeA7qztH63uof7ERM4xtgMGnZ7n7K2zbx+Zre00+mCa/tCaZsfBrpFBbI8E6xL7c/fKfQQXV+sA/jBQQTJEimLuwF3yFMPBFwkIAC3rzLGJ9SMG5QGdqlESBYRIDp0+SVtiTO3eQA==',
     rodzajsystemu = 1
 WHERE id = 1 AND serwer = '';
 

@@ -18,6 +18,18 @@ namespace Forest.Tests
         static DBUstawienia Ustawienia() => new DBUstawienia { sql_server = Baza.DataSource, database = Baza.InitialCatalog,
             auth_mode = RodzajAutentykacji.SQLServer, SamLogin = Baza.UserID, SamoHaslo = Baza.Password };
 
+        // The external connection's password, encrypted with this machine's key as the management logic stores it.
+        static SynchronizacjaZadaniaTests()
+        {
+            using (var c = new SqlConnection(Baza.ConnectionString))
+            {
+                c.Open();
+                var k = new SqlCommand("UPDATE parametry_gt SET haslo = @haslo WHERE id = 1", c);
+                k.Parameters.AddWithValue("@haslo", SzyfratorRSA.F_zakodujCiag(Baza.Password));
+                k.ExecuteNonQuery();
+            }
+        }
+
         // As SyncObsluga.InicjalizujPolaczenia and Inicjalizuj join them.
         static (Forest.Synchronizator.Synchronizacja sync, ForestDB forest, SyncDefinicja definicja, SyncRaport raport) Przygotuj(string zadanie)
         {
