@@ -1447,11 +1447,9 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ON CONFLICT DO NOTHING;
 
 -- The base rows of a fresh shop database that the code reads: the home currency (fst_Parametry's
--- prm_WalutaGlowna), the VAT rates that the fiscal code sends (a percentage, or none: exempt), and
--- the search modes (tresc: the procedure that takes @search and gives the ids found).
+-- prm_WalutaGlowna) and the search modes (the VAT rates come from the external system with the
+-- synchronised dictionaries; the search modes' tresc: the procedure that takes @search and gives the ids found).
 INSERT INTO waluty (symbol, nazwa, kurs) VALUES ('PLN', 'złoty polski', 1) ON CONFLICT DO NOTHING;
-INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('23', '23%', 23), ('8', '8%', 8), ('5', '5%', 5), ('0', '0%', 0), ('zw', 'zwolniona', NULL)
-ON CONFLICT DO NOTHING;
 CREATE OR REPLACE FUNCTION szukajdokumentow(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
     SELECT d.dok_id FROM dok__dokumenty d WHERE d.dok_nrpelny ILIKE '%' || search || '%' ORDER BY d.dok_id
 $$;
