@@ -232,8 +232,8 @@ namespace Forest.ParserRaportow.Parsery {
 
 			foreach (XmlNode v in node.ChildNodes) {
 				if (v.NodeType == XmlNodeType.Element) {
-					if (node.LocalName != "sqlParameters" ||
-					node.NamespaceURI != SilnikParsujacy.SilnikParsujacyXmlNamespace) {
+					if (v.LocalName != "sqlParameter" ||
+					v.NamespaceURI != SilnikParsujacy.SilnikParsujacyXmlNamespace) {
 						throw new ParsingException(string.Format("sqlParameter expected but {0} found", v.OuterXml));
 					}
 
