@@ -788,26 +788,32 @@ BEGIN
     END IF;
 END $$;
 
--- Numbering of warehouse documents (rodzaj 'mag'; typ 5: the PW that a stock-taking gives) and
--- of sales documents (rodzaj 'sprzedaz', by dok_Typ): the extension after the number, the last
--- number given, and whether the numbering restarts by warehouse or by month.
-CREATE TABLE IF NOT EXISTS numeracja_dokumentow (
-    rodzaj text NOT NULL CHECK (rodzaj IN ('mag', 'sprzedaz')),
-    typ int NOT NULL,
-    symbol text NOT NULL,
-    rozszerzenie text NOT NULL DEFAULT '',
-    ostatni int NOT NULL DEFAULT 0,
-    lamprzezmagazyn boolean NOT NULL DEFAULT false,
-    lamprzezmiesiac boolean NOT NULL DEFAULT false,
-    PRIMARY KEY (rodzaj, typ)
+-- Numbering of the sales documents (magazynowy false, by dok_Typ) and of the warehouse documents
+-- (magazynowy true, by DokumentMagazynowyEnum; typ 5: the PW that a stock-taking gives), one table
+-- for the synchroniser and the management logic (zarzadzanie.sql): the next number (at least
+-- nowynumer), the extension after it, and whether the numbering restarts by warehouse or by month.
+CREATE TABLE IF NOT EXISTS numeracje (
+    magazynowy boolean NOT NULL, typ int NOT NULL, nazwa text NOT NULL, symbol text NOT NULL, nowynumer int,
+    rozszerzenie text NOT NULL DEFAULT '', lamaneprzezmagazyn boolean NOT NULL DEFAULT false, lamaneprzezmiesiac boolean NOT NULL DEFAULT false,
+    PRIMARY KEY (magazynowy, typ)
 );
-INSERT INTO numeracja_dokumentow (rodzaj, typ, symbol) VALUES ('mag', 5, 'PW'), ('sprzedaz', 1, 'PA'), ('sprzedaz', 2, 'ZW'),
-    ('sprzedaz', 3, 'FS'), ('sprzedaz', 4, 'KFS'), ('sprzedaz', 5, 'FSD'), ('sprzedaz', 6, 'FSU') ON CONFLICT DO NOTHING;
--- nowynumerdokmag(@typDok, @nr OUTPUT, @nrPelny OUTPUT, @roz OUTPUT): the next number, as "PW 7/ROZ".
-CREATE OR REPLACE FUNCTION nowynumerdokmag(typdok int, OUT nr int, OUT nrpelny text, OUT roz text) LANGUAGE sql AS $$
-    UPDATE numeracja_dokumentow SET ostatni = ostatni + 1 WHERE rodzaj = 'mag' AND typ = typdok
-    RETURNING ostatni, symbol || ' ' || ostatni || CASE WHEN rozszerzenie = '' THEN '' ELSE '/' || rozszerzenie END, rozszerzenie
-$$;
+INSERT INTO numeracje (magazynowy, typ, nazwa, symbol) VALUES
+(false, 1, 'Paragon', 'PA'), (false, 2, 'Zwrot', 'ZW'), (false, 3, 'Faktura', 'FS'), (false, 4, 'Korekta', 'KFS'),
+(false, 5, 'Faktura VAT detaliczna', 'FSD'), (false, 6, 'Faktura uproszczona', 'FSU'),
+(true, 0, 'Przesunięcie międzymagazynowe', 'MM'), (true, 1, 'Przyjęcie zewnętrzne', 'PZ'), (true, 2, 'Zwrot przesunięcia', 'ZMM'),
+(true, 3, 'Zwrot wydania', 'ZWZ'), (true, 4, 'Inwentaryzacja częściowa', 'IW'), (true, 5, 'Inwentaryzacja', 'PW'),
+(true, 6, 'Przyjęcie zewnętrzne', 'PZ'), (true, 7, 'Przyjęcie zewnętrzne', 'PZ'), (true, 8, 'Przychód wewnętrzny', 'PW'),
+(true, 9, 'Przesort', 'PR'), (true, 11, 'Przychód wewnętrzny', 'PW'), (true, 12, 'Rozchód wewnętrzny', 'RW'),
+(true, 13, 'Wydanie zewnętrzne', 'WZ'), (true, 35, 'Zwrot przyjęcia', 'ZPZ')
+ON CONFLICT DO NOTHING;
+-- nowynumerdokmag(@typDok, @nr OUTPUT, @nrPelny OUTPUT, @roz OUTPUT): the next number of that warehouse
+-- document type, taken (the numbering goes on after it), as numeruj_dok_mag writes it.
+CREATE OR REPLACE FUNCTION nowynumerdokmag(typdok int, OUT nr int, OUT nrpelny text, OUT roz text) LANGUAGE plpgsql AS $$
+BEGIN
+    nr := (SELECT x.nr FROM nastepny_numer_mag(typdok, true) x);
+    UPDATE numeracje n SET nowynumer = nowynumerdokmag.nr + 1 WHERE n.magazynowy AND n.typ = typdok
+    RETURNING n.symbol || ' ' || nowynumerdokmag.nr || '/' || year(LOCALTIMESTAMP) || n.rozszerzenie, n.rozszerzenie INTO nrpelny, roz;
+END $$;
 
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'dokumentydoeksportu',
@@ -825,19 +831,21 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'idzewnkorektzwrotow', 'SELECT dok_IdZewn AS Id FROM dok__Dokumenty WHERE dok_Typ IN (2, 4) AND dok_IdZewn IS NOT NULL ORDER BY 1', 1),
 ('SynchroForest', 'wstawdokkorygujacy', 'wstawdokkorygujacy', 2),
 ('SynchroForest', 'dodajpozycjedokkoryg', 'dodajpozycjedokkoryg', 2),
-('SynchroForest', 'rozdoksprzedazy', 'SELECT rozszerzenie AS napis FROM numeracja_dokumentow WHERE rodzaj = ''sprzedaz'' AND typ = @dokTyp', 1),
-('SynchroForest', 'rozpw', 'SELECT rozszerzenie FROM numeracja_dokumentow WHERE rodzaj = ''mag'' AND typ = 5', 1),
+('SynchroForest', 'rozdoksprzedazy', 'SELECT rozszerzenie AS napis FROM numeracje WHERE NOT magazynowy AND typ = @dokTyp', 1),
+('SynchroForest', 'rozpw', 'SELECT rozszerzenie FROM numeracje WHERE magazynowy AND typ = 5', 1),
 ('SynchroForest', 'nowynumerdokmag', 'nowynumerdokmag', 2),
 -- The numbering goes on from @nowyNr with extension @rozszerzenie.
-('SynchroForest', 'zmiennumeracjedokmagazynowych', 'UPDATE numeracja_dokumentow SET rozszerzenie = @rozszerzenie, ostatni = @nowyNr - 1 WHERE rodzaj = ''mag'' AND typ = @typDok', 1),
-('SynchroForest', 'ustawparametrynumeracjimagazynowych', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''mag'' AND typ = @typ', 1),
-('SynchroForest', 'ustawparametrynumeracjisprzedazy', 'UPDATE numeracja_dokumentow SET lamprzezmagazyn = @lamPrzezMagazyn, lamprzezmiesiac = @lamPrzezMiesiac WHERE rodzaj = ''sprzedaz'' AND typ = @typ', 1)
+('SynchroForest', 'zmiennumeracjedokmagazynowych', 'UPDATE numeracje SET rozszerzenie = @rozszerzenie, nowynumer = @nowyNr WHERE magazynowy AND typ = @typDok', 1),
+('SynchroForest', 'ustawparametrynumeracjimagazynowych', 'UPDATE numeracje SET lamaneprzezmagazyn = @lamPrzezMagazyn, lamaneprzezmiesiac = @lamPrzezMiesiac WHERE magazynowy AND typ = @typ', 1),
+('SynchroForest', 'ustawparametrynumeracjisprzedazy', 'UPDATE numeracje SET lamaneprzezmagazyn = @lamPrzezMagazyn, lamaneprzezmiesiac = @lamPrzezMiesiac WHERE NOT magazynowy AND typ = @typ', 1)
 ON CONFLICT DO NOTHING;
 
 -- Warehouse documents (receipts, transfers, returns, stock-takings and re-sorts; typ as 011
 -- DokumentMagazynowyEnum; status as DokumentMagazynowy.SyncStatusEnum: 0 to approve, 1 to
 -- synchronise, 2 synchronised, 3 error, 4 put aside): brought in from the external system or made
--- at the shop (wlasny), with the external documents of their incoming and outgoing side.
+-- at the shop (wlasny), with the external documents of their incoming and outgoing side; one
+-- table for the synchroniser and the management logic (zarzadzanie.sql). A line keeps whether it
+-- moved the stock (modyfikujstany).
 CREATE TABLE IF NOT EXISTS dokumenty_magazynowe (
     id serial PRIMARY KEY,
     typ int NOT NULL,
@@ -864,9 +872,30 @@ CREATE TABLE IF NOT EXISTS dokumenty_magazynowe_pozycje (
     iloscspodziewana numeric(18, 4),
     iloscfaktyczna numeric(18, 4),
     jednostkamiary text,
-    uwagi text
+    uwagi text,
+    modyfikujstany boolean NOT NULL DEFAULT false
 );
-INSERT INTO numeracja_dokumentow (rodzaj, typ, symbol) VALUES ('mag', 6, 'RW') ON CONFLICT DO NOTHING;
+-- The next number of a warehouse document type in the year, on its receipt (przychod) or issue side.
+CREATE OR REPLACE FUNCTION nastepny_numer_mag(typ int, przychod boolean, OUT nr int, OUT numer text) LANGUAGE sql AS $$
+    SELECT greatest(coalesce(max(CASE WHEN przychod THEN d.nrprzychod ELSE d.nrrozchod END), 0) + 1, coalesce(n.nowynumer, 1)),
+           NULL::text
+    FROM numeracje n LEFT JOIN dokumenty_magazynowe d ON d.typ = n.typ AND year(d.datautworzenia) = year(LOCALTIMESTAMP)
+    WHERE n.magazynowy AND n.typ = nastepny_numer_mag.typ GROUP BY n.nowynumer
+$$;
+-- A document gets the next number of its type on the sides asked for (@czyNrPrzychod, @czyNrRozchod)
+-- that have none yet; the other side keeps what it has.
+CREATE OR REPLACE FUNCTION numeruj_dok_mag(id int, czynrprzychod boolean, czynrrozchod boolean) RETURNS void LANGUAGE sql AS $$
+    UPDATE dokumenty_magazynowe d SET
+        nrprzychod = CASE WHEN czynrprzychod THEN coalesce(d.nrprzychod, (SELECT nr FROM nastepny_numer_mag(d.typ, true))) ELSE d.nrprzychod END,
+        nrrozchod = CASE WHEN czynrrozchod THEN coalesce(d.nrrozchod, (SELECT nr FROM nastepny_numer_mag(d.typ, false))) ELSE d.nrrozchod END
+    WHERE d.id = numeruj_dok_mag.id;
+    UPDATE dokumenty_magazynowe d SET
+        numerprzychod = CASE WHEN czynrprzychod THEN n.symbol || ' ' || d.nrprzychod || '/' || year(d.datautworzenia) || n.rozszerzenie ELSE d.numerprzychod END,
+        nrrozprzychod = CASE WHEN czynrprzychod THEN n.rozszerzenie ELSE d.nrrozprzychod END,
+        numerrozchod = CASE WHEN czynrrozchod THEN n.symbol || '-R ' || d.nrrozchod || '/' || year(d.datautworzenia) || n.rozszerzenie ELSE d.numerrozchod END,
+        nrrozrozchod = CASE WHEN czynrrozchod THEN n.rozszerzenie ELSE d.nrrozrozchod END
+    FROM numeracje n WHERE n.magazynowy AND n.typ = d.typ AND d.id = numeruj_dok_mag.id;
+$$;
 -- Goods come in with receipts, transfers to the shop, returns of sales and internal receipts; go out
 -- with returned transfers, internal and external issues and returned receipts.
 CREATE OR REPLACE FUNCTION kierunek_dokumentu_mag(typ int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
@@ -888,45 +917,46 @@ BEGIN
         datazatwierdzenia, uwagi)
     RETURNING dokumenty_magazynowe.id INTO id;
 END $$;
--- dodajpozycjedokmag(@dokumentId, @towarId, @iloscSpodziewana, [@iloscFaktyczna], @jednostkaMiary, [@uwagi],
--- @modyfikujStanyMagazynowe, @PozycjaID OUTPUT): with the stock changed by the quantity, in or out by the document's type.
+-- dodajpozycjedokmag(@dokumentId, @towarId, @iloscSpodziewana, @iloscFaktyczna, @jednostkaMiary, @uwagi,
+-- @modyfikujStanyMagazynowe, @PozycjaID OUTPUT), from the synchroniser and the management logic alike:
+-- with the stock changed by the quantity, in or out by the document's type, when asked.
 CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int, towarid int, iloscspodziewana numeric, jednostkamiary text DEFAULT NULL,
     iloscfaktyczna numeric DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT false, OUT pozycjaid int) LANGUAGE plpgsql AS $$
 BEGIN
-    INSERT INTO dokumenty_magazynowe_pozycje (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi)
-    VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi) RETURNING id INTO pozycjaid;
+    INSERT INTO dokumenty_magazynowe_pozycje (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi, modyfikujstany)
+    VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi, coalesce(modyfikujstanymagazynowe, false))
+    RETURNING id INTO pozycjaid;
     IF modyfikujstanymagazynowe THEN
         UPDATE twr__towary SET twr_stan = twr_stan + coalesce(iloscfaktyczna, iloscspodziewana, 0)
             * kierunek_dokumentu_mag((SELECT d.typ FROM dokumenty_magazynowe d WHERE d.id = dokumentid))
         WHERE twr_id = towarid;
     END IF;
 END $$;
--- poprawmag(@id, ...): the document changed at the shop; its lines are given again after it. A
--- document made here gets the next PW number for its incoming side (@czyNrPrzychod) and RW for
--- its outgoing side (@czyNrRozchod), given back in @numerPrzychod and @numerRozchod.
-CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, datautworzenia timestamp, status int, wlasny boolean, pracownikid int,
-    idzewnetrzneprzychod int DEFAULT NULL, idkategorii int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
+-- poprawmag(@id, ...), from the synchroniser and the management logic alike: the document changed at
+-- the shop; its lines are given again after it (the stock that the old lines moved is moved back). It
+-- gets the next number of its type for its incoming side (@czyNrPrzychod) and its outgoing side
+-- (@czyNrRozchod) where it has none, given back in @numerPrzychod and @numerRozchod.
+CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, datautworzenia timestamp DEFAULT NULL, status int DEFAULT 0, wlasny boolean DEFAULT false,
+    pracownikid int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idkategorii int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
     datazatwierdzenia timestamp DEFAULT NULL, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
     magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, czynrprzychod boolean DEFAULT false,
     czynrrozchod boolean DEFAULT false, OUT numerrozchod text, OUT numerprzychod text) LANGUAGE plpgsql AS $$
-DECLARE n record;
 BEGIN
-    UPDATE dokumenty_magazynowe d SET typ = poprawmag.typ, datautworzenia = poprawmag.datautworzenia, status = poprawmag.status,
-        wlasny = poprawmag.wlasny, pracownikid = poprawmag.pracownikid, idzewnetrzneprzychod = poprawmag.idzewnetrzneprzychod,
+    UPDATE twr__towary t SET twr_stan = t.twr_stan - p.ilosc
+    FROM (SELECT p.towarid, sum(coalesce(p.iloscfaktyczna, p.iloscspodziewana, 0) * kierunek_dokumentu_mag(d.typ)) AS ilosc
+          FROM dokumenty_magazynowe_pozycje p JOIN dokumenty_magazynowe d ON d.id = p.dokumentid
+          WHERE p.dokumentid = poprawmag.id AND p.modyfikujstany GROUP BY p.towarid) p
+    WHERE t.twr_id = p.towarid;
+    DELETE FROM dokumenty_magazynowe_pozycje p WHERE p.dokumentid = poprawmag.id;
+    UPDATE dokumenty_magazynowe d SET typ = poprawmag.typ, datautworzenia = coalesce(poprawmag.datautworzenia, d.datautworzenia),
+        status = coalesce(poprawmag.status, 0), wlasny = coalesce(poprawmag.wlasny, false), pracownikid = coalesce(poprawmag.pracownikid, d.pracownikid),
+        idzewnetrzneprzychod = poprawmag.idzewnetrzneprzychod,
         idkategorii = poprawmag.idkategorii, idzewnetrznerozchod = poprawmag.idzewnetrznerozchod,
         datazatwierdzenia = poprawmag.datazatwierdzenia, utworzyl = poprawmag.utworzyl, zatwierdzil = poprawmag.zatwierdzil,
         magazynzrodlowydocelowy = poprawmag.magazynzrodlowydocelowy, magazynsklep = poprawmag.magazynsklep,
         dostawcaid = poprawmag.dostawcaid, uwagi = poprawmag.uwagi
     WHERE d.id = poprawmag.id;
-    DELETE FROM dokumenty_magazynowe_pozycje p WHERE p.dokumentid = poprawmag.id;
-    IF czynrprzychod THEN
-        SELECT * INTO n FROM nowynumerdokmag(5);
-        UPDATE dokumenty_magazynowe d SET numerprzychod = n.nrpelny, nrprzychod = n.nr, nrrozprzychod = n.roz WHERE d.id = poprawmag.id;
-    END IF;
-    IF czynrrozchod THEN
-        SELECT * INTO n FROM nowynumerdokmag(6);
-        UPDATE dokumenty_magazynowe d SET numerrozchod = n.nrpelny, nrrozchod = n.nr, nrrozrozchod = n.roz WHERE d.id = poprawmag.id;
-    END IF;
+    PERFORM numeruj_dok_mag(poprawmag.id, coalesce(czynrprzychod, false), coalesce(czynrrozchod, false));
     SELECT d.numerrozchod, d.numerprzychod INTO numerrozchod, numerprzychod FROM dokumenty_magazynowe d WHERE d.id = poprawmag.id;
 END $$;
 -- The warehouses whose stock a schedule brings in (harmonogramy of forest.sql).
@@ -1139,7 +1169,7 @@ INSERT INTO modeldanychcontainer.parametrypodmiotow (id) VALUES (1) ON CONFLICT 
 -- The shop database's objects that 018's inline SQL names: the warehouse document kinds' number
 -- extensions (v_TypyDokMagazynowych: [Typ] 5 the PW of a stock-taking) and sp_UstawParametrySync,
 -- which makes sure the synchronisation's settings row is there.
-CREATE OR REPLACE VIEW v_typydokmagazynowych AS SELECT typ, symbol, rozszerzenie FROM numeracja_dokumentow WHERE rodzaj = 'mag';
+CREATE OR REPLACE VIEW v_typydokmagazynowych AS SELECT typ, symbol, rozszerzenie FROM numeracje WHERE magazynowy;
 CREATE OR REPLACE FUNCTION sp_ustawparametrysync() RETURNS void LANGUAGE sql AS $$
     INSERT INTO ustawienia_synchronizacji (id) VALUES (1) ON CONFLICT DO NOTHING;
 $$;

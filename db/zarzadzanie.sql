@@ -1121,51 +1121,10 @@ ON CONFLICT DO NOTHING;
 
 -- Warehouse documents (DokumentMagazynowyEnum: 0 MM, 1 PZ, 2 MM return, 3 WZ return, 4/5 stock-taking,
 -- 6/7 PZ, 8 PW auto, 9 internal re-sort, 11 PW, 12 RW, 13 WZ, 35 PZ return) with their receipt and
--- issue numbers, and their lines. dm_Status (DokumentMagazynowy.SyncStatusEnum) 0: to approve.
--- Numbering of the sales (magazynowy false, dok_Typ) and warehouse documents: the next number, an extension.
-CREATE TABLE IF NOT EXISTS numeracje (
-    magazynowy boolean NOT NULL, typ int NOT NULL, nazwa text NOT NULL, symbol text NOT NULL, nowynumer int,
-    rozszerzenie text NOT NULL DEFAULT '', lamaneprzezmagazyn boolean NOT NULL DEFAULT false, lamaneprzezmiesiac boolean NOT NULL DEFAULT false,
-    PRIMARY KEY (magazynowy, typ)
-);
-INSERT INTO numeracje (magazynowy, typ, nazwa, symbol) VALUES
-(false, 1, 'Paragon', 'PA'), (false, 2, 'Zwrot', 'ZW'), (false, 3, 'Faktura', 'FS'), (false, 4, 'Korekta', 'KFS'),
-(false, 5, 'Faktura VAT detaliczna', 'FSD'), (false, 6, 'Faktura uproszczona', 'FSU'),
-(true, 0, 'Przesunięcie międzymagazynowe', 'MM'), (true, 1, 'Przyjęcie zewnętrzne', 'PZ'), (true, 2, 'Zwrot przesunięcia', 'ZMM'),
-(true, 3, 'Zwrot wydania', 'ZWZ'), (true, 4, 'Inwentaryzacja częściowa', 'IW'), (true, 5, 'Inwentaryzacja', 'IW'),
-(true, 6, 'Przyjęcie zewnętrzne', 'PZ'), (true, 7, 'Przyjęcie zewnętrzne', 'PZ'), (true, 8, 'Przychód wewnętrzny', 'PW'),
-(true, 9, 'Przesort', 'PR'), (true, 11, 'Przychód wewnętrzny', 'PW'), (true, 12, 'Rozchód wewnętrzny', 'RW'),
-(true, 13, 'Wydanie zewnętrzne', 'WZ'), (true, 35, 'Zwrot przyjęcia', 'ZPZ')
-ON CONFLICT DO NOTHING;
-CREATE TABLE IF NOT EXISTS dok_magazynowe (
-    dm_id serial PRIMARY KEY, dm_typ int NOT NULL, dm_kategoriaid int, dm_idzewnprzychod int, dm_idzewnrozchod int,
-    dm_nrprzychod int, dm_numerprzychod text, dm_nrrozchod int, dm_numerrozchod text, dm_datautworzenia timestamp NOT NULL DEFAULT LOCALTIMESTAMP,
-    dm_datazatwierdzenia timestamp, dm_status int NOT NULL DEFAULT 0, dm_syncinfo text, dm_utworzyl text, dm_zatwierdzilid int REFERENCES pdm_uzytkownicy,
-    dm_magazynsklep int REFERENCES mag__magazyny, dm_magazynzrodlowydocelowy int REFERENCES mag__magazyny, dm_wlasny boolean NOT NULL DEFAULT true,
-    dm_dostawcaid int REFERENCES pdm__podmioty, dm_uwagi text, dm_pracownikid int REFERENCES pdm_uzytkownicy
-);
-CREATE TABLE IF NOT EXISTS dok_magazynowe_pozycje (
-    dmp_id serial PRIMARY KEY, dmp_dokumentid int NOT NULL REFERENCES dok_magazynowe ON DELETE CASCADE, dmp_towarid int NOT NULL REFERENCES twr__towary,
-    dmp_iloscspodziewana numeric(18, 4) NOT NULL, dmp_iloscfaktyczna numeric(18, 4), dmp_jednostka text, dmp_uwagi text,
-    dmp_modyfikujestany boolean NOT NULL DEFAULT true
-);
--- The next number of a warehouse document type in the year, on its receipt (przychod) or issue side.
-CREATE OR REPLACE FUNCTION nastepny_numer_mag(typ int, przychod boolean, OUT nr int, OUT numer text) LANGUAGE sql AS $$
-    SELECT greatest(coalesce(max(CASE WHEN przychod THEN d.dm_nrprzychod ELSE d.dm_nrrozchod END), 0) + 1, coalesce(n.nowynumer, 1)),
-           NULL::text
-    FROM numeracje n LEFT JOIN dok_magazynowe d ON d.dm_typ = n.typ AND year(d.dm_datautworzenia) = year(LOCALTIMESTAMP)
-    WHERE n.magazynowy AND n.typ = nastepny_numer_mag.typ GROUP BY n.nowynumer
-$$;
-CREATE OR REPLACE FUNCTION numeruj_dok_mag(id int, czynrprzychod boolean, czynrrozchod boolean) RETURNS void LANGUAGE sql AS $$
-    UPDATE dok_magazynowe d SET
-        dm_nrprzychod = CASE WHEN czynrprzychod THEN coalesce(d.dm_nrprzychod, (SELECT nr FROM nastepny_numer_mag(d.dm_typ, true))) END,
-        dm_nrrozchod = CASE WHEN czynrrozchod THEN coalesce(d.dm_nrrozchod, (SELECT nr FROM nastepny_numer_mag(d.dm_typ, false))) END
-    WHERE d.dm_id = numeruj_dok_mag.id;
-    UPDATE dok_magazynowe d SET
-        dm_numerprzychod = CASE WHEN d.dm_nrprzychod IS NOT NULL THEN n.symbol || ' ' || d.dm_nrprzychod || '/' || year(d.dm_datautworzenia) || n.rozszerzenie END,
-        dm_numerrozchod = CASE WHEN d.dm_nrrozchod IS NOT NULL THEN n.symbol || '-R ' || d.dm_nrrozchod || '/' || year(d.dm_datautworzenia) || n.rozszerzenie END
-    FROM numeracje n WHERE n.magazynowy AND n.typ = d.dm_typ AND d.dm_id = numeruj_dok_mag.id;
-$$;
+-- issue numbers, and their lines; status (DokumentMagazynowy.SyncStatusEnum) 0: to approve. The tables
+-- (dokumenty_magazynowe, dokumenty_magazynowe_pozycje), the numbering of the sales and warehouse
+-- documents (numeracje, numeruj_dok_mag, nastepny_numer_mag) and poprawmag and dodajpozycjedokmag
+-- are the synchroniser's too, in synchronizacja.sql, loaded before this file.
 CREATE OR REPLACE FUNCTION nowydokmag(typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
     nrprzychod int DEFAULT NULL, nrrozprzychod text DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL,
     status int DEFAULT 0, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
@@ -1173,37 +1132,15 @@ CREATE OR REPLACE FUNCTION nowydokmag(typ int, idkategorii int DEFAULT NULL, idz
     czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false, idkhzgt boolean DEFAULT false,
     OUT id int, OUT numerprzychod text, OUT numerrozchod text, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
 BEGIN
-    INSERT INTO dok_magazynowe (dm_typ, dm_kategoriaid, dm_idzewnprzychod, dm_idzewnrozchod, dm_nrprzychod, dm_datautworzenia, dm_datazatwierdzenia,
-        dm_status, dm_utworzyl, dm_zatwierdzilid, dm_magazynzrodlowydocelowy, dm_magazynsklep, dm_wlasny, dm_dostawcaid, dm_uwagi, dm_pracownikid)
-    VALUES (typ, idkategorii, idzewnetrzneprzychod, idzewnetrznerozchod, nrprzychod, coalesce(datautworzenia, LOCALTIMESTAMP), datazatwierdzenia,
-        coalesce(status, 0), utworzyl, zatwierdzil, magazynzrodlowydocelowy, magazynsklep, coalesce(wlasny, true), dostawcaid, uwagi, pracownikid)
-    RETURNING dm_id INTO id;
+    INSERT INTO dokumenty_magazynowe (typ, idkategorii, idzewnetrzneprzychod, idzewnetrznerozchod, nrprzychod, nrrozprzychod, datautworzenia,
+        datazatwierdzenia, status, utworzyl, zatwierdzil, magazynzrodlowydocelowy, magazynsklep, wlasny, dostawcaid, uwagi, pracownikid)
+    VALUES (typ, idkategorii, idzewnetrzneprzychod, idzewnetrznerozchod, nrprzychod, nrrozprzychod, coalesce(datautworzenia, LOCALTIMESTAMP),
+        datazatwierdzenia, coalesce(status, 0), utworzyl, zatwierdzil, magazynzrodlowydocelowy, magazynsklep, coalesce(wlasny, true), dostawcaid,
+        uwagi, pracownikid)
+    RETURNING dokumenty_magazynowe.id INTO id;
     PERFORM numeruj_dok_mag(id, coalesce(czynrprzychod, true), coalesce(czynrrozchod, false));
-    SELECT d.dm_numerprzychod, d.dm_numerrozchod, d.dm_dostawcaid INTO numerprzychod, numerrozchod, iddostawcaforest FROM dok_magazynowe d WHERE d.dm_id = id;
+    SELECT d.numerprzychod, d.numerrozchod, d.dostawcaid INTO numerprzychod, numerrozchod, iddostawcaforest FROM dokumenty_magazynowe d WHERE d.id = nowydokmag.id;
 END $$;
-CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL,
-    idzewnetrznerozchod int DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL, status int DEFAULT 0,
-    utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL, magazynsklep int DEFAULT NULL,
-    wlasny boolean DEFAULT true, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, pracownikid int DEFAULT NULL,
-    czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false, OUT numerprzychod text, OUT numerrozchod text) LANGUAGE plpgsql AS $$
-BEGIN
-    UPDATE dok_magazynowe d SET dm_typ = poprawmag.typ, dm_kategoriaid = idkategorii, dm_idzewnprzychod = idzewnetrzneprzychod,
-        dm_idzewnrozchod = idzewnetrznerozchod, dm_datautworzenia = coalesce(datautworzenia, d.dm_datautworzenia), dm_datazatwierdzenia = datazatwierdzenia,
-        dm_status = coalesce(poprawmag.status, 0), dm_utworzyl = utworzyl, dm_zatwierdzilid = zatwierdzil,
-        dm_magazynzrodlowydocelowy = magazynzrodlowydocelowy, dm_magazynsklep = magazynsklep, dm_wlasny = coalesce(wlasny, true),
-        dm_dostawcaid = dostawcaid, dm_uwagi = uwagi, dm_pracownikid = coalesce(pracownikid, d.dm_pracownikid)
-    WHERE d.dm_id = poprawmag.id;
-    DELETE FROM dok_magazynowe_pozycje WHERE dmp_dokumentid = poprawmag.id;
-    PERFORM numeruj_dok_mag(id, coalesce(czynrprzychod, true), coalesce(czynrrozchod, false));
-    SELECT d.dm_numerprzychod, d.dm_numerrozchod INTO numerprzychod, numerrozchod FROM dok_magazynowe d WHERE d.dm_id = poprawmag.id;
-END $$;
--- A line; @modyfikujStanyMagazynowe (whether it moves the stock when synchronised) is kept with it.
-CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int, towarid int, iloscspodziewana numeric, iloscfaktyczna numeric DEFAULT NULL,
-    jednostkamiary text DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT true, OUT pozycjaid int) LANGUAGE sql AS $$
-    INSERT INTO dok_magazynowe_pozycje (dmp_dokumentid, dmp_towarid, dmp_iloscspodziewana, dmp_iloscfaktyczna, dmp_jednostka, dmp_uwagi, dmp_modyfikujestany)
-    VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi, coalesce(modyfikujstanymagazynowe, true))
-    RETURNING dmp_id
-$$;
 -- Rows @wierszPoczatkowy..@wierszKoncowy (from 1) when given; @tylkoNowe: only those to approve.
 CREATE OR REPLACE FUNCTION dokumentyfiltrowanemag(typ int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL,
     status int DEFAULT NULL, kategoria int DEFAULT NULL, wierszpoczatkowy int DEFAULT NULL, wierszkoncowy int DEFAULT NULL, tylkonowe boolean DEFAULT false)
@@ -1213,22 +1150,22 @@ RETURNS TABLE ("Id" int, "KategoriaId" int, "KategoriaNazwa" text, "IdZewnetrzne
     "ZatwierdzilNazwisko" text, "MagazynZrodlowyDocelowyId" int, "MagazynZrodlowyDocelowySymbol" text, "MagazynZrodlowyDocelowyNazwa" text,
     "MagazynSklepId" int, "MagazynSklepSymbol" text, "MagazynSklepNazwa" text, "Wlasny" boolean, "DostawcaId" int, "DostawcaNazwa" text,
     "DostawcaAkronim" text, "DostawcaNIP" text, "Uwagi" text) LANGUAGE sql AS $$
-    SELECT d.dm_id, d.dm_kategoriaid, k.nazwa, d.dm_idzewnprzychod, d.dm_idzewnrozchod, d.dm_numerprzychod, d.dm_numerrozchod, d.dm_nrprzychod,
-           d.dm_nrrozchod, d.dm_pracownikid, n.rozszerzenie, d.dm_typ, d.dm_datautworzenia, d.dm_datazatwierdzenia, d.dm_status, d.dm_syncinfo,
-           d.dm_utworzyl, z.uzt_id, z.uzt_imie, z.uzt_nazwisko, mz.mag_id, mz.mag_symbol, mz.mag_nazwa, ms.mag_id, ms.mag_symbol, ms.mag_nazwa,
-           d.dm_wlasny, p.pdm_id, p.pdm_nazwa, p.pdm_akronim, p.pdm_nip, d.dm_uwagi
-    FROM dok_magazynowe d
-    LEFT JOIN kategorie_dokumentow k ON k.id = d.dm_kategoriaid
-    LEFT JOIN numeracje n ON n.magazynowy AND n.typ = d.dm_typ
-    LEFT JOIN pdm_uzytkownicy z ON z.uzt_id = d.dm_zatwierdzilid
-    LEFT JOIN mag__magazyny mz ON mz.mag_id = d.dm_magazynzrodlowydocelowy
-    LEFT JOIN mag__magazyny ms ON ms.mag_id = d.dm_magazynsklep
-    LEFT JOIN pdm__podmioty p ON p.pdm_id = d.dm_dostawcaid
-    WHERE (NOT coalesce(tylkonowe, false) OR d.dm_status = 0) AND (dokumentyfiltrowanemag.typ IS NULL OR d.dm_typ = dokumentyfiltrowanemag.typ)
-      AND (dataod IS NULL OR d.dm_datautworzenia >= dataod) AND (datado IS NULL OR d.dm_datautworzenia <= datado)
-      AND (dokumentyfiltrowanemag.status IS NULL OR d.dm_status = dokumentyfiltrowanemag.status)
-      AND (kategoria IS NULL OR d.dm_kategoriaid = kategoria)
-    ORDER BY d.dm_datautworzenia, d.dm_id
+    SELECT d.id, d.idkategorii, k.nazwa, d.idzewnetrzneprzychod, d.idzewnetrznerozchod, d.numerprzychod, d.numerrozchod, d.nrprzychod,
+           d.nrrozchod, d.pracownikid, n.rozszerzenie, d.typ, d.datautworzenia, d.datazatwierdzenia, d.status, d.syncinfo,
+           d.utworzyl, z.uzt_id, z.uzt_imie, z.uzt_nazwisko, mz.mag_id, mz.mag_symbol, mz.mag_nazwa, ms.mag_id, ms.mag_symbol, ms.mag_nazwa,
+           d.wlasny, p.pdm_id, p.pdm_nazwa, p.pdm_akronim, p.pdm_nip, d.uwagi
+    FROM dokumenty_magazynowe d
+    LEFT JOIN kategorie_dokumentow k ON k.id = d.idkategorii
+    LEFT JOIN numeracje n ON n.magazynowy AND n.typ = d.typ
+    LEFT JOIN pdm_uzytkownicy z ON z.uzt_id = d.zatwierdzil
+    LEFT JOIN mag__magazyny mz ON mz.mag_id = d.magazynzrodlowydocelowy
+    LEFT JOIN mag__magazyny ms ON ms.mag_id = d.magazynsklep
+    LEFT JOIN pdm__podmioty p ON p.pdm_id = d.dostawcaid
+    WHERE (NOT coalesce(tylkonowe, false) OR d.status = 0) AND (dokumentyfiltrowanemag.typ IS NULL OR d.typ = dokumentyfiltrowanemag.typ)
+      AND (dataod IS NULL OR d.datautworzenia >= dataod) AND (datado IS NULL OR d.datautworzenia <= datado)
+      AND (dokumentyfiltrowanemag.status IS NULL OR d.status = dokumentyfiltrowanemag.status)
+      AND (kategoria IS NULL OR d.idkategorii = kategoria)
+    ORDER BY d.datautworzenia, d.id
     OFFSET greatest(coalesce(wierszpoczatkowy, 1) - 1, 0) LIMIT CASE WHEN wierszkoncowy IS NULL THEN NULL ELSE wierszkoncowy - greatest(coalesce(wierszpoczatkowy, 1), 1) + 1 END
 $$;
 CREATE OR REPLACE FUNCTION zmiennumeracje(magazynowy boolean, typdok int, rozszerzenie text, nowynr int) RETURNS void LANGUAGE sql AS $$
@@ -1244,12 +1181,12 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'nowydokmag', 'nowydokmag', 2),
 ('Forest', 'poprawmag', 'poprawmag', 2),
 ('Forest', 'dodajpozycjedokmag', 'dodajpozycjedokmag', 2),
-('Forest', 'usundokumentmag', 'DELETE FROM dok_magazynowe WHERE dm_id = @id', 1),
+('Forest', 'usundokumentmag', 'DELETE FROM dokumenty_magazynowe WHERE id = @id', 1),
 ('Forest', 'dokumentyfiltrowanemag', 'dokumentyfiltrowanemag', 2),
 ('Forest', 'danedokmag', 'SELECT * FROM dokumentyfiltrowanemag()', 1),
 ('Forest', 'danedokmag_nowe', 'SELECT * FROM dokumentyfiltrowanemag(tylkonowe => true)', 1),
 ('Forest', 'danepozycjidokmag',
- 'SELECT p.dmp_Id AS Id, t.twr_Id AS TowarId, t.twr_Nazwa AS NazwaTowaru, t.twr_Symbol AS symbolTowaru, t.twr_GrupaId AS GrupaId, g.nazwa AS Grupa, coalesce(p.dmp_Jednostka, t.twr_Jednostka) AS JednostkaMiary, t.twr_Kod AS Kod, t.twr_Typ AS Typ, p.dmp_IloscSpodziewana AS IloscSpodziewana, p.dmp_IloscFaktyczna AS IloscFaktyczna, p.dmp_Uwagi AS Uwagi FROM dok_magazynowe_pozycje p JOIN twr__Towary t ON t.twr_Id = p.dmp_TowarId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId WHERE p.dmp_DokumentId = @dokId ORDER BY p.dmp_Id', 1),
+ 'SELECT p.id AS Id, t.twr_Id AS TowarId, t.twr_Nazwa AS NazwaTowaru, t.twr_Symbol AS symbolTowaru, t.twr_GrupaId AS GrupaId, g.nazwa AS Grupa, coalesce(p.jednostkamiary, t.twr_Jednostka) AS JednostkaMiary, t.twr_Kod AS Kod, t.twr_Typ AS Typ, p.iloscspodziewana AS IloscSpodziewana, p.iloscfaktyczna AS IloscFaktyczna, p.uwagi AS Uwagi FROM dokumenty_magazynowe_pozycje p JOIN twr__Towary t ON t.twr_Id = p.towarid LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId WHERE p.dokumentid = @dokId ORDER BY p.id', 1),
 ('Forest', 'numeracjedoksprzedazy',
  'SELECT n.typ AS Typ, n.nazwa AS Nazwa, greatest(coalesce(n.nowynumer, 1), coalesce((SELECT max(d.dok_Nr) + 1 FROM dok__Dokumenty d WHERE d.dok_Typ = n.typ AND YEAR(d.dok_DataWyst) = YEAR(LOCALTIMESTAMP)), 1)) AS NowyNumer, n.rozszerzenie AS Rozszerzenie, n.lamaneprzezmagazyn AS LamanePrzezMagazyn, n.lamaneprzezmiesiac AS LamanePrzezMiesiac FROM numeracje n WHERE NOT n.magazynowy ORDER BY n.typ', 1),
 ('Forest', 'numeracjedokmagazynowych',
@@ -1401,11 +1338,8 @@ CREATE TABLE IF NOT EXISTS promocje_towary (promocja_id int NOT NULL REFERENCES 
     dowolna boolean NOT NULL DEFAULT false, nazwa text);
 CREATE TABLE IF NOT EXISTS promocje_kontrahenci (promocja_id int NOT NULL REFERENCES promocje ON DELETE CASCADE, grupa boolean NOT NULL DEFAULT false,
     dowolna boolean NOT NULL DEFAULT false, nazwa text);
--- Warehouses whose stock a synchronisation task brings (syn_Synchro: the task).
-CREATE TABLE IF NOT EXISTS synchro_magazyny (
-    syn_synchro int NOT NULL REFERENCES harmonogramy ON DELETE CASCADE, syn_magazyn int NOT NULL REFERENCES mag__magazyny,
-    syn_czysynchro boolean NOT NULL DEFAULT true, PRIMARY KEY (syn_synchro, syn_magazyn)
-);
+-- Warehouses whose stock a synchronisation task brings (syn_Id: the task): the synchroniser's
+-- harmonogramy_magazyny (synchronizacja.sql).
 
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'promocje',
@@ -1414,15 +1348,15 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'pobierzpromocjekontrahenci', 'SELECT dowolna, nazwa FROM promocje_kontrahenci WHERE promocja_id = @id AND grupa = @czyGrupa ORDER BY nazwa', 1),
 ('Forest', 'zaktualizujwszystkiepromocje', 'UPDATE promocje SET nieaktywna = @nieaktywna', 1),
 ('Forest', 'zmienpriorytet', 'UPDATE promocje SET nieaktywna = @nieaktywnosc WHERE id = @id', 1),
-('Forest', 'wybierzsynchromagazynow', 'SELECT syn_Magazyn, syn_CzySynchro FROM synchro_magazyny WHERE syn_Synchro = @idSynchro ORDER BY syn_Magazyn', 1),
-('Forest', 'ustawmagazyny', 'INSERT INTO synchro_magazyny (syn_Synchro, syn_Magazyn, syn_CzySynchro) VALUES (@idSyn, @idMag, @Synchro) ON CONFLICT (syn_synchro, syn_magazyn) DO UPDATE SET syn_CzySynchro = EXCLUDED.syn_czysynchro', 1),
-('Forest', 'usunsynchromagazynow', 'DELETE FROM synchro_magazyny WHERE syn_Synchro = @idSyn', 1)
+('Forest', 'wybierzsynchromagazynow', 'SELECT syn_Magazyn, syn_CzySynchro FROM harmonogramy_magazyny WHERE syn_Id = @idSynchro ORDER BY syn_Magazyn', 1),
+('Forest', 'ustawmagazyny', 'INSERT INTO harmonogramy_magazyny (syn_Id, syn_Magazyn, syn_CzySynchro) VALUES (@idSyn, @idMag, @Synchro) ON CONFLICT (syn_id, syn_magazyn) DO UPDATE SET syn_CzySynchro = EXCLUDED.syn_czysynchro', 1),
+('Forest', 'usunsynchromagazynow', 'DELETE FROM harmonogramy_magazyny WHERE syn_Id = @idSyn', 1)
 ON CONFLICT DO NOTHING;
 
 -- Internal receipts made automatically (PW auto, still to approve) whose goods wait for a re-sort.
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'pwautodoprzesortu',
- 'SELECT d.dm_Id AS DokId, d.dm_NumerPrzychod AS Numer, d.dm_DataUtworzenia AS DataUtworzenia, t.twr_Id AS TowarId, t.twr_Nazwa AS TowarNazwa, t.twr_Symbol AS TowarSymbol, coalesce(p.dmp_Jednostka, t.twr_Jednostka) AS JednostkaMiary, t.twr_Stan AS Stan, coalesce(t.twr_StanZewn, 0) AS StanZewn, t.twr_OpakowanieId AS Opakowanie, coalesce(p.dmp_IloscFaktyczna, p.dmp_IloscSpodziewana) AS Ilosc FROM dok_magazynowe d JOIN dok_magazynowe_pozycje p ON p.dmp_DokumentId = d.dm_Id JOIN twr__Towary t ON t.twr_Id = p.dmp_TowarId WHERE d.dm_Typ = 8 AND d.dm_Status = 0 ORDER BY d.dm_Id, p.dmp_Id', 1)
+ 'SELECT d.id AS DokId, d.numerprzychod AS Numer, d.datautworzenia AS DataUtworzenia, t.twr_Id AS TowarId, t.twr_Nazwa AS TowarNazwa, t.twr_Symbol AS TowarSymbol, coalesce(p.jednostkamiary, t.twr_Jednostka) AS JednostkaMiary, t.twr_Stan AS Stan, coalesce(t.twr_StanZewn, 0) AS StanZewn, t.twr_OpakowanieId AS Opakowanie, coalesce(p.iloscfaktyczna, p.iloscspodziewana) AS Ilosc FROM dokumenty_magazynowe d JOIN dokumenty_magazynowe_pozycje p ON p.dokumentid = d.id JOIN twr__Towary t ON t.twr_Id = p.towarid WHERE d.typ = 8 AND d.status = 0 ORDER BY d.id, p.id', 1)
 ON CONFLICT DO NOTHING;
 -- Whether an internal stock-take is due: a flag of the database (nothing in the management logic sets it).
 ALTER TABLE ustawienia_zarzadzania ADD COLUMN IF NOT EXISTS inwentaryzacjawewnetrzna boolean NOT NULL DEFAULT false;
@@ -1436,14 +1370,16 @@ ON CONFLICT DO NOTHING;
 -- Warehouse documents marked by the synchronisation with the external system's ids.
 CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowanymag(id int, status int, idprzychod int DEFAULT NULL, idrozchod int DEFAULT NULL,
     info text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
-    UPDATE dok_magazynowe SET dm_status = status, dm_idzewnprzychod = idprzychod, dm_idzewnrozchod = idrozchod, dm_syncinfo = info
-    WHERE dm_id = ustawdokumentzsynchronizowanymag.id;
+    UPDATE dokumenty_magazynowe SET status = ustawdokumentzsynchronizowanymag.status, idzewnetrzneprzychod = idprzychod,
+        idzewnetrznerozchod = idrozchod, syncinfo = info
+    WHERE dokumenty_magazynowe.id = ustawdokumentzsynchronizowanymag.id;
 $$;
--- The external system's purchase price levels (@czyMoria: those of its newer kind).
-CREATE TABLE IF NOT EXISTS poziomy_cen_zakupu (id serial PRIMARY KEY, nazwa text NOT NULL, nowszy_system boolean NOT NULL DEFAULT false);
+-- The external system's purchase price levels (ceny_zakupu of forest.sql, which the synchronisation's
+-- settings name; @czyMoria: those of its newer kind).
+ALTER TABLE ceny_zakupu ADD COLUMN IF NOT EXISTS nowszy_system boolean NOT NULL DEFAULT false;
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'ustawdokumentzsynchronizowanymag', 'ustawdokumentzsynchronizowanymag', 2),
-('Forest', 'poziomycenzakupu', 'SELECT id AS ID, nazwa AS NazwaCenyZkupu FROM poziomy_cen_zakupu WHERE nowszy_system = @czyMoria ORDER BY id', 1)
+('Forest', 'poziomycenzakupu', 'SELECT id AS ID, nazwa AS NazwaCenyZkupu FROM ceny_zakupu WHERE nowszy_system = @czyMoria ORDER BY id', 1)
 ON CONFLICT DO NOTHING;
 
 -- The base rows of a fresh shop database that the code reads: the home currency (fst_Parametry's
@@ -1454,8 +1390,8 @@ CREATE OR REPLACE FUNCTION szukajdokumentow(search text) RETURNS TABLE ("Id" int
     SELECT d.dok_id FROM dok__dokumenty d WHERE d.dok_nrpelny ILIKE '%' || search || '%' ORDER BY d.dok_id
 $$;
 CREATE OR REPLACE FUNCTION szukajdokumentowmagazynowych(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
-    SELECT d.dm_id FROM dok_magazynowe d
-    WHERE d.dm_numerprzychod ILIKE '%' || search || '%' OR d.dm_numerrozchod ILIKE '%' || search || '%' ORDER BY d.dm_id
+    SELECT d.id FROM dokumenty_magazynowe d
+    WHERE d.numerprzychod ILIKE '%' || search || '%' OR d.numerrozchod ILIKE '%' || search || '%' ORDER BY d.id
 $$;
 INSERT INTO tryby_wyszukiwania (rodzaj, nazwa, tresc)
 SELECT r, n, t FROM (VALUES ('towary', 'Nazwa, symbol lub kod', 'szukajtowarow'), ('podmioty', 'Nazwa, NIP lub karta', 'szukajpodmiotow'),
