@@ -1324,28 +1324,20 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'zmienustawieniakodowkreskowych', 'zmienustawieniakodowkreskowych', 2)
 ON CONFLICT DO NOTHING;
 
--- Promotions taken over from the external system, their goods (or groups) and customers (or
--- groups), "dowolna": any; they are switched off and on here.
-CREATE TABLE IF NOT EXISTS promocje (
-    id serial PRIMARY KEY, nazwa text NOT NULL, od timestamp, "do" timestamp, rabat numeric(18, 4) NOT NULL DEFAULT 0,
-    nieaktywna boolean NOT NULL DEFAULT false, cennik_id int REFERENCES cenniki, ograniczonaczasowo boolean NOT NULL DEFAULT false,
-    interwal int NOT NULL DEFAULT 0, calydzien boolean NOT NULL DEFAULT true, robocze boolean NOT NULL DEFAULT false, poczatekzcyklu timestamp,
-    coile int NOT NULL DEFAULT 0, dnitygodnia int NOT NULL DEFAULT 0, dzienmiesiaca int NOT NULL DEFAULT 0, definicjazlozona boolean NOT NULL DEFAULT false,
-    dzienporzadek int NOT NULL DEFAULT 0, dzienrodzaj int NOT NULL DEFAULT 0, miesiac int NOT NULL DEFAULT 0, rodzajpowtorzen int NOT NULL DEFAULT 0,
-    ilepowtorzen int NOT NULL DEFAULT 0, koniecpowtorzen timestamp
-);
-CREATE TABLE IF NOT EXISTS promocje_towary (promocja_id int NOT NULL REFERENCES promocje ON DELETE CASCADE, grupa boolean NOT NULL DEFAULT false,
-    dowolna boolean NOT NULL DEFAULT false, nazwa text);
-CREATE TABLE IF NOT EXISTS promocje_kontrahenci (promocja_id int NOT NULL REFERENCES promocje ON DELETE CASCADE, grupa boolean NOT NULL DEFAULT false,
-    dowolna boolean NOT NULL DEFAULT false, nazwa text);
+-- Promotions taken over from the external system (promocje, promocje_towary, promocje_kontrahenci of
+-- synchronizacja.sql, by the external system's ids, which the shop's goods, groups and customers'
+-- groups keep as their ids and its customers as pdm_IdZewn), their goods (or groups) and customers
+-- (or groups), "dowolna": any group; they are switched off and on here.
 -- Warehouses whose stock a synchronisation task brings (syn_Id: the task): the synchroniser's
 -- harmonogramy_magazyny (synchronizacja.sql).
 
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'promocje',
- 'SELECT p.id AS Id, p."do" AS "Do", p.od AS Od, p.nazwa AS Nazwa, p.rabat AS Rabat, p.nieaktywna AS Nieaktywna, c.nazwa AS CennikNazwa, p.ograniczonaczasowo AS OgraniczonaCzasowo, p.interwal AS Interwal, p.calydzien AS CalyDzien, p.robocze AS Robocze, p.poczatekzcyklu AS PoczatekZCyklu, p.coile AS CoIle, p.dnitygodnia AS DniTygodnia, p.dzienmiesiaca AS DzienMiesiaca, p.definicjazlozona AS DefinicjaZlozona, p.dzienporzadek AS DzienPorzadek, p.dzienrodzaj AS DzienRodzaj, p.miesiac AS Miesiac, p.rodzajpowtorzen AS RodzajPowtorzen, p.ilepowtorzen AS IlePowtorzen, p.koniecpowtorzen AS KoniecPowtorzen FROM promocje p LEFT JOIN cenniki c ON c.id = p.cennik_id ORDER BY p.id', 1),
-('Forest', 'pobierzpromocjetowary', 'SELECT dowolna, nazwa FROM promocje_towary WHERE promocja_id = @id AND grupa = @czyGrupa ORDER BY nazwa', 1),
-('Forest', 'pobierzpromocjekontrahenci', 'SELECT dowolna, nazwa FROM promocje_kontrahenci WHERE promocja_id = @id AND grupa = @czyGrupa ORDER BY nazwa', 1),
+ 'SELECT p.id AS Id, p."do" AS "Do", p.od AS Od, p.nazwa AS Nazwa, p.rabat AS Rabat, p.nieaktywna AS Nieaktywna, p.cenniknazwa AS CennikNazwa, p.ograniczonaczasowo AS OgraniczonaCzasowo, p.interwal AS Interwal, p.calydzien AS CalyDzien, p.robocze AS Robocze, p.poczatekzcyklu AS PoczatekZCyklu, p.coile AS CoIle, p.dnitygodnia AS DniTygodnia, p.dzienmiesiaca AS DzienMiesiaca, p.definicjazlozona AS DefinicjaZlozona, p.dzienporzadek AS DzienPorzadek, p.dzienrodzaj AS DzienRodzaj, p.miesiac AS Miesiac, p.rodzajpowtorzen AS RodzajPowtorzen, p.ilepowtorzen AS IlePowtorzen, p.koniecpowtorzen AS KoniecPowtorzen FROM promocje p ORDER BY p.id', 1),
+('Forest', 'pobierzpromocjetowary',
+ 'SELECT false AS dowolna, coalesce(CASE WHEN x.czygrupa THEN g.nazwa ELSE t.twr_Nazwa END, x.idtowar::text) AS nazwa FROM promocje_towary x LEFT JOIN twr__Towary t ON t.twr_Id = x.idtowar LEFT JOIN grupy_towarow g ON g.id = x.idtowar WHERE x.idpromocja = @id AND x.czygrupa = @czyGrupa UNION ALL SELECT true, NULL FROM promocje p WHERE p.id = @id AND true = @czyGrupa AND p.czydowgrtw ORDER BY 2', 1),
+('Forest', 'pobierzpromocjekontrahenci',
+ 'SELECT false AS dowolna, coalesce(CASE WHEN x.czygrupa THEN g.nazwa ELSE (SELECT min(k.pdm_Nazwa) FROM pdm__Podmioty k WHERE k.pdm_IdZewn = x.idkontrahent) END, x.idkontrahent::text) AS nazwa FROM promocje_kontrahenci x LEFT JOIN grupy_podmiotow g ON g.id = x.idkontrahent WHERE x.idpromocja = @id AND x.czygrupa = @czyGrupa UNION ALL SELECT true, NULL FROM promocje p WHERE p.id = @id AND true = @czyGrupa AND p.czydowgrkh ORDER BY 2', 1),
 ('Forest', 'zaktualizujwszystkiepromocje', 'UPDATE promocje SET nieaktywna = @nieaktywna', 1),
 ('Forest', 'zmienpriorytet', 'UPDATE promocje SET nieaktywna = @nieaktywnosc WHERE id = @id', 1),
 ('Forest', 'wybierzsynchromagazynow', 'SELECT syn_Magazyn, syn_CzySynchro FROM harmonogramy_magazyny WHERE syn_Id = @idSynchro ORDER BY syn_Magazyn', 1),
