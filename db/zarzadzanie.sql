@@ -709,7 +709,8 @@ RETURNS void LANGUAGE sql AS $$
 $$;
 CREATE OR REPLACE FUNCTION zwrocliczbewszystkichtowarow(OUT liczbatw int) LANGUAGE sql AS $$ SELECT count(*)::int FROM twr__towary $$;
 
--- Customers (pdm__Podmioty of forest.sql) with what the management shows.
+-- Customers (pdm__Podmioty of forest.sql) with what the management shows; their usual salesman is the
+-- name that the synchroniser brings (pdm_pracownik, synchronizacja.sql).
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_aktywny boolean NOT NULL DEFAULT true;
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_indywidualny boolean NOT NULL DEFAULT false;
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_cennikid int REFERENCES cenniki;
@@ -719,7 +720,6 @@ ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_datawydania timestamp;
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_nrkarty text;
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumkarta int;
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_centrumraty int;
-ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_pracownikpodst int REFERENCES pdm_uzytkownicy;
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_rabat numeric(5, 2) NOT NULL DEFAULT 0;
 ALTER TABLE pdm__podmioty ADD COLUMN IF NOT EXISTS pdm_zdjecie bytea;
 CREATE OR REPLACE FUNCTION zwrocliczbewszystkichpodmiotow(OUT liczbapd int) LANGUAGE sql AS $$ SELECT count(*)::int FROM pdm__podmioty $$;
@@ -755,11 +755,10 @@ LANGUAGE sql AS $$
     SELECT p.pdm_id, p.pdm_idzewn, p.pdm_symbol, p.pdm_nazwa, p.pdm_akronim, p.pdm_nip, p.pdm_rachunekbankowy, p.pdm_bank, p.pdm_kodkarty,
            p.pdm_nrkarty, p.pdm_opis, p.pdm_detaliczny, p.pdm_indywidualny, p.pdm_aktywny, p.pdm_centrumkarta IS NOT NULL,
            p.pdm_centrumraty IS NOT NULL, p.pdm_email, p.pdm_regon, p.pdm_pesel, p.pdm_nrdowodu, p.pdm_datawydania, p.pdm_organwyd,
-           coalesce(p.pdm_grupaid, 0), g.nazwa, trim(coalesce(u.uzt_imie, '') || ' ' || coalesce(u.uzt_nazwisko, '')), p.pdm_kredytkupiecki,
+           coalesce(p.pdm_grupaid, 0), g.nazwa, coalesce(p.pdm_pracownik, ''), p.pdm_kredytkupiecki,
            p.pdm_uproszczony, coalesce(p.pdm_cennikid, -1), c.nazwa, p.pdm_rabat, p.pdm_zdjecie
     FROM pdm__podmioty p
     LEFT JOIN grupy_podmiotow g ON g.id = p.pdm_grupaid
-    LEFT JOIN pdm_uzytkownicy u ON u.uzt_id = p.pdm_pracownikpodst
     LEFT JOIN cenniki c ON c.id = p.pdm_cennikid
     WHERE (coalesce(programid, -1) = -1 OR (programid = -2 AND p.pdm_grupaid IS NULL) OR p.pdm_grupaid = programid)
       AND (coalesce(cechaid, -1) = -1
