@@ -815,6 +815,18 @@ BEGIN
     RETURNING n.symbol || ' ' || nowynumerdokmag.nr || '/' || year(LOCALTIMESTAMP) || n.rozszerzenie, n.rozszerzenie INTO nrpelny, roz;
 END $$;
 
+-- The numbering of a document type goes on from @nowyNr (when given) with extension @rozszerzenie
+-- (the synchroniser's and the management's zmiennumeracjedokmagazynowych, the management's zmiennumeracjedoksprzedazy).
+CREATE OR REPLACE FUNCTION zmiennumeracje(magazynowy boolean, typdok int, rozszerzenie text, nowynr int) RETURNS void LANGUAGE sql AS $$
+    UPDATE numeracje n SET rozszerzenie = coalesce(zmiennumeracje.rozszerzenie, ''), nowynumer = coalesce(nowynr, n.nowynumer)
+    WHERE n.magazynowy = zmiennumeracje.magazynowy AND n.typ = typdok;
+$$;
+CREATE OR REPLACE FUNCTION zmiennumeracjedoksprzedazy(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    SELECT zmiennumeracje(false, typdok, rozszerzenie, nowynr) $$;
+CREATE OR REPLACE FUNCTION zmiennumeracjedokmagazynowych(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    SELECT zmiennumeracje(true, typdok, rozszerzenie, nowynr) $$;
+
+
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'dokumentydoeksportu',
  'SELECT d.dok_Id AS Id, d.dok_IdZewn AS IdZewn, d.dok_NrPelny AS NumerPelny, d.dok_NrRoz AS NumerRoz, d.dok_Nr AS Nr, u.uzt_Id AS PracownikId, u.uzt_Imie AS PracownikImie, u.uzt_Nazwisko AS PracownikNazwisko, d.dok_KategoriaId AS Kategoria, coalesce(k.pdm_Id, 0) AS PodmiotId, k.pdm_IdZewn AS PodmiotIdZewn, k.pdm_Nazwa AS PodmiotNazwa, k.pdm_Akronim AS PodmiotAkronim, coalesce(k.pdm_Indywidualny, false) AS PodmiotIndywidualny, k.pdm_Pracownik AS PracownikPodst, coalesce(k.pdm_Detaliczny, false) AS PodmiotDetaliczny, p.dok_Id AS KorygujeId, p.dok_IdZewn AS KorygujeIdZewn, p.dok_NrPelny AS KorygujeNumer, CASE WHEN d.dok_Typ = 4 THEN p.dok_NrIdentNabywcy ELSE d.dok_NrIdentNabywcy END AS NrIdentNabywcy, CASE WHEN d.dok_Typ = 4 THEN coalesce(p.dok_TypNrIdentNabywcy, 0) ELSE d.dok_TypNrIdentNabywcy END AS TypNrIdentNabywcy, coalesce(p.dok_Fiskalizacja, 0) AS KorygujeStanFiskalizacji, d.dok_Typ AS Typ, d.dok_DataWyst AS DataWystawienia, d.dok_WartoscNetto AS WartoscNetto, d.dok_WartoscBrutto AS WartoscBrutto, d.dok_Zsynchronizowany AS Zsynchronizowany, d.dok_WartoscCalk AS WartoscCalk, d.dok_Waluta AS Waluta, d.dok_PoziomCenyPoleGT AS poziomCenyPoleGT, d.dok_Fiskalizacja AS Fiskalizacja, d.dok_StatusUniewaznienia AS StatusUniewaznienia, d.dok_Opis AS Opis, d.dok_KasaId AS IdKasy, coalesce(d.dok_RodzajZwrotu, 0) AS RodzajZwrotu, d.dok_ImieNazwiskoKlienta AS ImieNazwiskoKlienta, coalesce(d.dok_DataSprzedazyZwrot, p.dok_DataWyst) AS DataSprzedazyPowiazanego FROM dok__Dokumenty d JOIN pdm_Uzytkownicy u ON u.uzt_Id = d.dok_PracownikId LEFT JOIN pdm__Podmioty k ON k.pdm_Id = d.dok_PodmiotId LEFT JOIN dok__Dokumenty p ON p.dok_Id = d.dok_DokumentPowiazanyId WHERE d.dok_Typ = @typ AND d.dok_Uproszczony = @czyUproszczona AND d.dok_Stan = 1 AND d.dok_Zsynchronizowany IN (0, 2) ORDER BY d.dok_DataWyst, d.dok_Id', 1),
@@ -834,8 +846,7 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'rozdoksprzedazy', 'SELECT rozszerzenie AS napis FROM numeracje WHERE NOT magazynowy AND typ = @dokTyp', 1),
 ('SynchroForest', 'rozpw', 'SELECT rozszerzenie FROM numeracje WHERE magazynowy AND typ = 5', 1),
 ('SynchroForest', 'nowynumerdokmag', 'nowynumerdokmag', 2),
--- The numbering goes on from @nowyNr with extension @rozszerzenie.
-('SynchroForest', 'zmiennumeracjedokmagazynowych', 'UPDATE numeracje SET rozszerzenie = @rozszerzenie, nowynumer = @nowyNr WHERE magazynowy AND typ = @typDok', 1),
+('SynchroForest', 'zmiennumeracjedokmagazynowych', 'zmiennumeracjedokmagazynowych', 2),
 ('SynchroForest', 'ustawparametrynumeracjimagazynowych', 'UPDATE numeracje SET lamaneprzezmagazyn = @lamPrzezMagazyn, lamaneprzezmiesiac = @lamPrzezMiesiac WHERE magazynowy AND typ = @typ', 1),
 ('SynchroForest', 'ustawparametrynumeracjisprzedazy', 'UPDATE numeracje SET lamaneprzezmagazyn = @lamPrzezMagazyn, lamaneprzezmiesiac = @lamPrzezMiesiac WHERE NOT magazynowy AND typ = @typ', 1)
 ON CONFLICT DO NOTHING;

@@ -1122,7 +1122,7 @@ ON CONFLICT DO NOTHING;
 -- 6/7 PZ, 8 PW auto, 9 internal re-sort, 11 PW, 12 RW, 13 WZ, 35 PZ return) with their receipt and
 -- issue numbers, and their lines; status (DokumentMagazynowy.SyncStatusEnum) 0: to approve. The tables
 -- (dokumenty_magazynowe, dokumenty_magazynowe_pozycje), the numbering of the sales and warehouse
--- documents (numeracje, numeruj_dok_mag, nastepny_numer_mag) and poprawmag and dodajpozycjedokmag
+-- documents (numeracje, numeruj_dok_mag, nastepny_numer_mag, zmiennumeracje...) and poprawmag and dodajpozycjedokmag
 -- are the synchroniser's too, in synchronizacja.sql, loaded before this file.
 CREATE OR REPLACE FUNCTION nowydokmag(typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
     nrprzychod int DEFAULT NULL, nrrozprzychod text DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL,
@@ -1167,15 +1167,6 @@ RETURNS TABLE ("Id" int, "KategoriaId" int, "KategoriaNazwa" text, "IdZewnetrzne
     ORDER BY d.datautworzenia, d.id
     OFFSET greatest(coalesce(wierszpoczatkowy, 1) - 1, 0) LIMIT CASE WHEN wierszkoncowy IS NULL THEN NULL ELSE wierszkoncowy - greatest(coalesce(wierszpoczatkowy, 1), 1) + 1 END
 $$;
-CREATE OR REPLACE FUNCTION zmiennumeracje(magazynowy boolean, typdok int, rozszerzenie text, nowynr int) RETURNS void LANGUAGE sql AS $$
-    UPDATE numeracje n SET rozszerzenie = coalesce(zmiennumeracje.rozszerzenie, ''), nowynumer = coalesce(nowynr, n.nowynumer)
-    WHERE n.magazynowy = zmiennumeracje.magazynowy AND n.typ = typdok;
-$$;
-CREATE OR REPLACE FUNCTION zmiennumeracjedoksprzedazy(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
-    SELECT zmiennumeracje(false, typdok, rozszerzenie, nowynr) $$;
-CREATE OR REPLACE FUNCTION zmiennumeracjedokmagazynowych(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
-    SELECT zmiennumeracje(true, typdok, rozszerzenie, nowynr) $$;
-
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'nowydokmag', 'nowydokmag', 2),
 ('Forest', 'poprawmag', 'poprawmag', 2),
