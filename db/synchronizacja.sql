@@ -5,7 +5,8 @@
 -- case; a procedure (typ 2) is the function of that name with its parameters by name (OUT parameters
 -- are output parameters, a set-returning function gives a result set). Text queries (typ 1) read
 -- their values from @parameters. Every object is created only when missing, so the file may be
--- loaded again, and before or after db/zarzadzanie.sql (columns that both add are added alike).
+-- loaded again; it is loaded before db/zarzadzanie.sql, which uses its warehouse documents, their
+-- numbering, promotions and warehouses of a sync task (columns that both add are added alike).
 
 -- Columns that the synchroniser reads and the management logic (zarzadzanie.sql) adds alike.
 ALTER TABLE fst_parametry ADD COLUMN IF NOT EXISTS prm_sciezkaedytoraxml text;
