@@ -175,7 +175,10 @@ CREATE TABLE pdm_stanowiska (
     pos_ekrankliencki boolean NOT NULL DEFAULT false,
     pos_kategoriafs int, pos_kategoriapa int, pos_kategoriazw int, pos_kategoriafsd int, pos_kategoriafsu int,
     pos_zwalnianiepowylogowaniu boolean NOT NULL DEFAULT false,
-    pos_zwalnianieposesji boolean NOT NULL DEFAULT false
+    pos_zwalnianieposesji boolean NOT NULL DEFAULT false,
+    pos_wyswtowaryzerowe boolean NOT NULL DEFAULT true,
+    pos_przenostekstfiltra int NOT NULL DEFAULT 0,
+    pos_filtrid int
 );
 CREATE VIEW v_stanowiskasklep AS
 SELECT s.pos_id AS id, s.pos_nazwa AS nazwapos, s.pos_nazwasieciowa AS sieciowapos, s.pos_opis AS opis,
@@ -192,8 +195,9 @@ SELECT s.pos_id AS id, s.pos_nazwa AS nazwapos, s.pos_nazwasieciowa AS sieciowap
        s.pos_kategoriafs AS domyslnakategoriafs, s.pos_kategoriapa AS domyslnakategoriapa, s.pos_kategoriazw AS domyslnakategoriazw,
        s.pos_kategoriafsd AS domyslnakategoriafsd, s.pos_kategoriafsu AS domyslnakategoriafsu,
        s.pos_zwalnianiepowylogowaniu AS zwalnianiestanowiskapowylogowaniu, s.pos_zwalnianieposesji AS zwalnianiestanowiskaposesji,
-       s.pos_kasaid AS idkasy
-FROM pdm_stanowiska s;
+       s.pos_kasaid AS idkasy, k.ks_nazwa AS nazwakasy, k.ks_symbol AS symbolkasy, k.ks_opis AS opiskasy,
+       s.pos_wyswtowaryzerowe AS wyswtowaryzerowe, s.pos_przenostekstfiltra AS przenostekstfiltra, s.pos_filtrid AS filtrid
+FROM pdm_stanowiska s LEFT JOIN pdm_kasy k ON k.ks_id = s.pos_kasaid;
 
 -- Synchronisation schedules: when the service runs and what each run moves.
 CREATE TABLE harmonogramy (
@@ -568,7 +572,7 @@ CREATE TABLE fst_parametry (
     prm_dodajwszystkofakturadet boolean NOT NULL DEFAULT true,
     prm_zezwalajnazwdlafsdet boolean NOT NULL DEFAULT false,
     prm_kontrolanip int NOT NULL DEFAULT 0,
-    prm_fakturydetaliczneokres int NOT NULL DEFAULT 0,
+    prm_fakturydetaliczneokres int NOT NULL DEFAULT 90,
     prm_kontrahencifsu int NOT NULL DEFAULT 0,
     prm_wydrukstornooffline boolean NOT NULL DEFAULT false,
     prm_zwdopaniefiskalnego int NOT NULL DEFAULT 0,
@@ -1083,6 +1087,11 @@ $$;
 -- settings of the pattern workstation if there is one; nazwazalogowanegostanowiska(@sesjaId).
 CREATE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, stanowiskopos boolean, OUT id int) LANGUAGE plpgsql AS $$
 BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pdm_stanowiska w WHERE w.pos_wzorzec) THEN
+        INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos) VALUES (nazwa, nazwasieciowa, stanowiskopos)
+        RETURNING pos_id INTO id;
+        RETURN;
+    END IF;
     INSERT INTO pdm_stanowiska SELECT (jsonb_populate_record(null::pdm_stanowiska,
         coalesce((SELECT to_jsonb(w) FROM pdm_stanowiska w WHERE w.pos_wzorzec LIMIT 1), '{}'::jsonb)
         || jsonb_build_object('pos_id', nextval('pdm_stanowiska_pos_id_seq'), 'pos_nazwa', nazwa, 'pos_nazwasieciowa', nazwasieciowa,
@@ -1335,4 +1344,8 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'zapisidnabywcyparagonu', 'zapisidnabywcyparagonu', 2),
 ('Forest', 'anulujdokumentsprzedazy', 'anulujdokumentsprzedazy', 2),
 ('Forest', 'anulujodzyskiwaniedokumentu', 'anulujodzyskiwaniedokumentu', 2),
-('Forest', 'dokumentyfiltrowane', 'dokumentyfiltrowane', 2);
+('Forest', 'dokumentyfiltrowane', 'dokumentyfiltrowane', 2),
+-- The promotions (tables in synchronizacja.sql), read as the synchroniser reads them.
+('Forest', 'pobierznowepromocje', 'SELECT id AS Id, nazwa AS Nazwa, rabat AS Rabat, od AS Od, "do" AS "Do", nieaktywna AS Nieaktywna, cennikid AS CennikId, cenniknazwa AS CennikNazwa, ograniczonaczasowo AS OgraniczonaCzasowo, interwal AS Interwal, calydzien AS CalyDzien, robocze AS Robocze, poczatekzcyklu AS PoczatekZCyklu, coile AS CoIle, dnitygodnia AS DniTygodnia, dzienmiesiaca AS DzienMiesiaca, definicjazlozona AS DefinicjaZlozona, dzienporzadek AS DzienPorzadek, dzienrodzaj AS DzienRodzaj, miesiac AS Miesiac, rodzajpowtorzen AS RodzajPowtorzen, ilepowtorzen AS IlePowtorzen, koniecpowtorzen AS KoniecPowtorzen, czydowgrkh AS CzyDowolnaGrKh, czydowgrtw AS CzyDowolnaGrTw FROM promocje ORDER BY id', 1),
+('Forest', 'pobierzkontrahentowpromocji', 'SELECT idpromocja AS IdPromocja, idkontrahent AS IdKontrahent, czygrupa AS CzyGrupa FROM promocje_kontrahenci ORDER BY idpromocja, idkontrahent', 1),
+('Forest', 'pobierztowarypromocji', 'SELECT idpromocja AS IdPromocja, idtowar AS IdTowar, czygrupa AS CzyGrupa FROM promocje_towary ORDER BY idpromocja, idtowar', 1);
