@@ -763,8 +763,8 @@ CREATE FUNCTION bilansnominaly(sesja int, rozliczeniaxml text, typ int) RETURNS 
     DELETE FROM rozliczenia_kasowe r WHERE r.sesja_id = sesja AND r.typ = bilansnominaly.typ;
     SELECT rozliczenie_z_xml(sesja, typ, rozliczeniaxml);
 $$;
--- pobraniekasowenominaly(@sesja, @zlecajacy, @uwagi, @idKasy, @pobraniaXML): cash taken out.
-CREATE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, idkasy int, pobraniaxml text) RETURNS void LANGUAGE sql AS $$
+-- pobraniekasowenominaly(@sesja, @zlecajacy, @uwagi, @pobraniaXML[, @idKasy]): cash paid in or taken out.
+CREATE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, pobraniaxml text, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT rozliczenie_z_xml(sesja, 3, pobraniaxml, zlecajacy, uwagi, idkasy);
 $$;
 

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using Forest.Common.DB;
+using Forest.Obiekty;
+using Xunit;
+
+namespace Forest.Tests
+{
+    [CollectionDefinition("Kasa", DisableParallelization = true)]
+    public class KasaKolekcja { }
+
+    /// <summary>
+    /// The till's jobs through its own data layer (016 LogikaBiznesowa, KolejkaDB, DBReader over the named
+    /// queries) against the SQL Server stand-in, as Presenter calls them past the licence check.
+    /// </summary>
+    [Collection("Kasa")]
+    public class KasaTests : IClassFixture<SerwerSql>
+    {
+        static object Sql(string sql, params object[] p)
+        {
+            using (var c = new SqlConnection(Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString))
+            {
+                c.Open();
+                var k = new SqlCommand(sql, c);
+                for (int i = 0; i < p.Length; i++) k.Parameters.AddWithValue("@p" + i, p[i]);
+                return k.ExecuteScalar();
+            }
+        }
+
+        static void Ok(Wynik w) => Assert.True(w.RodzajBledu == Wynik.TypBledu.BezBledu, w.PelnyOpis);
+
+        /// <summary>The start past the licence check (Presenter.F_inicjujAplikacje from step 3), with a shop and a new cashier of the given privileges.</summary>
+        static LogikaBiznesowa.LogikaBiznesowa Start(out string login, params string[] uprawnienia)
+        {
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = Environment.GetEnvironmentVariable("FOREST_SQL")
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+            login = "k" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Sql("INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa) SELECT 'Sklep', 'Sklep' WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy); " +
+                "INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', pdm_id FROM pdm__podmioty WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy) ORDER BY pdm_id DESC LIMIT 1; " +
+                "INSERT INTO formy_platnosci (priorytet, nazwa, skrot, typ) SELECT 1, 'Gotówka', 'G', 0 WHERE NOT EXISTS (SELECT 1 FROM formy_platnosci WHERE typ = 0); " +
+                "INSERT INTO uprawnienia (nazwa, tytul) SELECT unnest(@p2::text[]), 'test' ON CONFLICT DO NOTHING; INSERT INTO role (nazwa) VALUES (@p0); " +
+                "INSERT INTO role_uprawnienia SELECT r.id, u.id FROM role r, uprawnienia u WHERE r.nazwa = @p0 AND u.nazwa = ANY (@p2::text[]); " +
+                "INSERT INTO pdm_Uzytkownicy (uzt_Login, uzt_Haslo, uzt_Kod, uzt_RolaId) SELECT @p0, @p1, 'K' || @p0, id FROM role WHERE nazwa = @p0",
+                login, Forest.Common.XML.Szyfrator.F_zwrocSkrotMD5("tajne"), "{" + string.Join(",", uprawnienia) + "}");
+            var l = new LogikaBiznesowa.LogikaBiznesowa();
+            Wynik w;
+            l.F_pobierzZapytaniaSQL(out w); Ok(w);
+            l.F_naprawDokumenty(out w); Ok(w);
+            l.F_pobierzWszystkieUprawnienia(out w); Ok(w);
+            l.F_zwrocUstawieniaGT(out w); Ok(w);
+            // The parameters read the licence (extra barcodes) and refuse without licence data: the check stays in force,
+            // and the run goes on with the parameters' defaults.
+            Assert.Throws<Forest.Licencje.LicencjaException>(() => l.F_pobierzParametrySystemu(out w));
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu();
+            l.F_pobierzDaneSklepu(out w); Ok(w);
+            l.F_pobierzDaneStanowiska(out w); Ok(w);
+            l.F_zwrocDaneWojewodztw(out w); Ok(w);
+            l.F_zwrocDanePromocji(out w); Ok(w);
+            l.F_zwrocGrupyKontrahentow(out w); Ok(w);
+            l.F_pobierzTowaryZBiezacymiCenami(true, out w); Ok(w);
+            return l;
+        }
+
+        [Fact]
+        public void StartLogowanieHaslemIKartaIOdblokowanieInnymUzytkownikiem()
+        {
+            string login, kierownik;
+            Start(out kierownik, "sprzedaż", "sesja:blokada:odblokowanie");
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            // The workstation is made on the first start and found on the next.
+            Assert.Equal(System.Net.Dns.GetHostEntry("localhost").HostName, Kontekst.KontekstInstance.Stanowisko.NazwaSieciowa);
+            Assert.Equal(Sql("SELECT skl_nazwa FROM pdm_sklepy ORDER BY skl_id LIMIT 1"), Kontekst.KontekstInstance.Sklep.NazwaSklepu);
+
+            var kasjer = l.F_zwrocLoginDlaLogowaniaTradycyjnego(login.ToUpper(), "tajne", out w); Ok(w);
+            Assert.Equal(login, kasjer.Login);
+            Assert.Null(l.F_zwrocLoginDlaLogowaniaTradycyjnego(login, "zle", out w));
+            Assert.Equal(kasjer.Id, l.F_zwrocLoginDlaLogowaniaKarty("k" + login, out w).Id);
+            Assert.Null(l.F_zwrocLoginDlaLogowaniaKarty(login, out w));
+            Assert.True(l.F_czyJestUprawnienie(login, "sprzedaż", false, out w));
+
+            // Unlocking the station: the users who may unlock it (Presenter_Metody.F_odblokuj...).
+            var odblokowujacy = l.F_zwrocListeUzytkownikow("sesja:blokada:odblokowanie", true, out w); Ok(w);
+            Assert.Contains(odblokowujacy, u => u.Login == kierownik);
+            Assert.DoesNotContain(odblokowujacy, u => u.Login == login);
+        }
+
+        [Fact]
+        public void ZmianaOtwarcieZKwotaWplataWyplataPrzewidywanaGotowkaIZamkniecie()
+        {
+            string login;
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            Kontekst.KontekstInstance.BiezacyPracownik = l.F_zwrocLoginDlaLogowaniaTradycyjnego(login, "tajne", out w);
+            Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+            l.F_otworzSesje(out w); Ok(w);
+            int sesja = Kontekst.KontekstInstance.SesjaId;
+            Assert.True(l.F_logujSieDoSesji(out w));
+            Assert.Equal(sesja, Kontekst.KontekstInstance.SesjaId);
+            Assert.True(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+
+            // Loading the payment forms fails on Mono (011 FormaPlatnosci); the cash form is built from its row.
+            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" } };
+            Func<decimal, List<Nominal>> kwota = k => new List<Nominal> { new Nominal { FormaPlatnosci = gotowka, Mnoznik = 1, Kwota = k } };
+            l.F_bilansOtwarciaNominaly(kwota(100m), out w); Ok(w);
+            // A cash-in is a negative take-out, a pay-out a positive one.
+            l.F_wprowadzRozliczenieKasowe(kwota(-30m), Kontekst.KontekstInstance.BiezacyPracownik, "wpłata", out w); Ok(w);
+            l.F_wprowadzRozliczenieKasowe(kwota(10m), Kontekst.KontekstInstance.BiezacyPracownik, "wypłata", out w); Ok(w);
+            Assert.Contains("120.00", l.F_zwrocPrzewidywanyStanKasy(sesja, out w)); Ok(w);
+
+            l.F_bilansZamknieciaNominaly(kwota(120m), out w); Ok(w);
+            var koniec = l.F_zwrocBilansKoncowy(out w); Ok(w);
+            Assert.Equal(120m, Assert.Single(koniec).KwotaWGlownej);
+            l.F_wylogujZSesji(out w); Ok(w);
+            l.F_zakonczSesje(out w); Ok(w);
+            Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+        }
+    }
+}
