@@ -28,6 +28,14 @@ namespace Forest.Tests
             }
         }
 
+        /// <summary>The till's form as the data layer sees it (Kontekst.IPresenter): every call does nothing.</summary>
+        class PustyPresenter : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public PustyPresenter() : base(typeof(IPresenterInterface)) { }
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage m)
+                => new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, null, (System.Runtime.Remoting.Messaging.IMethodCallMessage)m);
+        }
+
         static void Ok(Wynik w) => Assert.True(w.RodzajBledu == Wynik.TypBledu.BezBledu, w.PelnyOpis);
 
         /// <summary>The start past the licence check (Presenter.F_inicjujAplikacje from step 3), with a shop and a new cashier of the given privileges.</summary>
@@ -52,7 +60,7 @@ namespace Forest.Tests
             // The parameters read the licence (extra barcodes) and refuse without licence data: the check stays in force,
             // and the run goes on with the parameters' defaults.
             Assert.Throws<Forest.Licencje.LicencjaException>(() => l.F_pobierzParametrySystemu(out w));
-            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu();
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu { DomyslnyDokument = Dokument.TypDokumentuEnum.Paragon };
             l.F_pobierzDaneSklepu(out w); Ok(w);
             l.F_pobierzDaneStanowiska(out w); Ok(w);
             l.F_zwrocDaneWojewodztw(out w); Ok(w);
@@ -115,6 +123,59 @@ namespace Forest.Tests
             l.F_wylogujZSesji(out w); Ok(w);
             l.F_zakonczSesje(out w); Ok(w);
             Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+        }
+
+        [Fact]
+        public void SprzedazTowarPoKodzieStornoRabatKlientPlatnoscIZapis()
+        {
+            string login;
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = Environment.GetEnvironmentVariable("FOREST_SQL")
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+            string kod = "59" + DateTime.Now.Ticks % 100000000000;
+            Sql("INSERT INTO cenniki (nazwa) SELECT 'Detaliczny' WHERE NOT EXISTS (SELECT 1 FROM fst_parametry WHERE prm_cennikglowny IS NOT NULL); " +
+                "UPDATE fst_parametry SET prm_cennikglowny = (SELECT max(id) FROM cenniki) WHERE prm_cennikglowny IS NULL; " +
+                "INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('23', '23%', 23) ON CONFLICT DO NOTHING; " +
+                "INSERT INTO twr__Towary (twr_Symbol, twr_Nazwa, twr_Kod, twr_Stan, twr_VatId) SELECT @p0, 'Chleb', @p0, 10, id FROM stawki_vat WHERE symbol = '23'; " +
+                "INSERT INTO ceny (cennik_id, towar_id, netto, brutto) SELECT prm_cennikglowny, currval('twr__towary_twr_id_seq'), 3.25, 4 FROM fst_parametry; " +
+                "INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa, pdm_kodkarty) VALUES ('Nowak', 'Jan Nowak', 'C' || @p0)", kod);
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            Kontekst.KontekstInstance.BiezacyPracownik = l.F_zwrocLoginDlaLogowaniaTradycyjnego(login, "tajne", out w);
+            l.F_otworzSesje(out w); Ok(w);
+            l.F_logujSieDoSesji(out w); Ok(w);
+
+            l.F_stworzNowyDokument();
+            var towar = l.F_zwrocTowarOKodzie(kod);
+            Assert.Equal(4m, towar.Ceny.CenaBrutto);
+            l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
+            var p2 = l.F_stworzPozycje(towar, 1, -1, -1, 0.1m, null, "");
+            l.F_dodajPozycjeNaDokument(p2);
+            var dok = Kontekst.KontekstInstance.BiezacyDokument;
+            Assert.Equal(11.6m, dok.SumaBrutto);
+            // Voiding a line adds its negative (Presenter.F_stornujPozycje, then F_fiskalizujPozycje).
+            l.F_dodajPozycjeNaDokument(l.F_anulujPozycje(p2));
+            Assert.Equal(8m, dok.SumaBrutto);
+            dok.Kontrahent = l.F_zwrocKlienta("c" + kod, out w); Ok(w);
+            Assert.Equal("Jan Nowak", dok.Kontrahent.Nazwa);
+
+            // The save as KolejkaDB's writer makes it (its thread waits on document states: see the report).
+            Kontekst.IPresenter = (IPresenterInterface)new PustyPresenter().GetTransparentProxy();
+            var db = new Forest.BazaDanych.DBReader();
+            db.F_pobierzZapytaniaSql(out w); Ok(w);
+            dok.Id = db.F_zwrocNoweId("dok__Dokumenty", out w); Ok(w);
+            db.F_zapiszDokument(dok.Id, Kontekst.KontekstInstance.SesjaId, Kontekst.KontekstInstance.BiezacyPracownik.Id, Kontekst.KontekstInstance.Sklep.IdSklepu, -1, out w); Ok(w);
+            foreach (var p in dok.Pozycje) { db.F_zapiszPozycje(dok.Id, false, p, out w); Ok(w); }
+            dok.F_podsumujDokument();
+            db.F_zapiszWartosciStawekVat(dok, out w); Ok(w);
+            db.F_zapiszPodsumowanieDokumentu(dok, out w); Ok(w);
+            string numer;
+            db.F_zapiszTypIOdbiorceIOpisDokumentu(dok.Id, dok.F_zwrocTypDokumentu(), dok.Powiazany, dok.Uwagi, dok.Kontrahent, null, dok.CzyUproszczona, out numer, out w); Ok(w);
+            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" }, Kwota = 8m };
+            db.F_zapiszPlatnosci(dok.Id, new List<FormaPlatnosci> { gotowka }, out w); Ok(w);
+            l.F_ustawDokumentNaZakonczony(dok, out w); Ok(w);
+            Assert.Matches(@"^PA \d+/\d{4}$", numer);
+            Assert.Equal(numer + " 1 6.50 1.50 8.00 8.00 " + dok.Kontrahent.Id, Sql("SELECT dok_nrpelny || ' ' || dok_stan || ' ' || dok_wartoscnetto || ' ' || dok_wartoscvat || ' ' || " +
+                "dok_wartoscbrutto || ' ' || (SELECT sum(kwota) FROM platnosci WHERE dokument_id = dok_id) || ' ' || dok_podmiotid FROM dok__dokumenty WHERE dok_id = @p0", dok.Id));
         }
     }
 }
