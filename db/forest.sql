@@ -868,8 +868,8 @@ CREATE FUNCTION usunpozycjezwrotu(dokumentid int, lp int) RETURNS void LANGUAGE 
 $$;
 
 -- pozycjedokumentu(@dokumentId, @doZwrotu, [@pokazKorygujace]): the document's lines; for a return, each with the
--- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative), and
--- only those with some left. Without @pokazKorygujace (015, balancing the lines) the lines that correct
+-- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative; a void on the receipt itself
+-- corrects its line by poz_KorygujeLp alone), and only those with some left. Without @pokazKorygujace (015, balancing the lines) the lines that correct
 -- another line of the document are left out and their quantities count in the line that they correct.
 CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false, pokazkorygujace boolean DEFAULT true)
 RETURNS TABLE ("Lp" int, "Id" int, "TowarTyp" int, "TowarId" int, "TowarNazwa" text, "TowarNazwaFiskalna" text, "JednostkaMiary" text,
@@ -882,7 +882,8 @@ LANGUAGE sql AS $$
     SELECT * FROM (
         SELECT p.poz_lp AS lp, p.poz_id, t.twr_typ, t.twr_id, t.twr_nazwa, t.twr_nazwafiskalna, t.twr_jednostka, t.twr_poziomkwant,
                p.poz_symbolvat, p.poz_stawkavat, v.nazwa, t.twr_kod,
-               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id), 0)
+               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id
+                                       OR (k.poz_dokumentid = p.poz_dokumentid AND k.poz_korygujeid IS NULL AND k.poz_korygujelp = p.poz_lp)), 0)
                                   WHEN NOT pokazkorygujace THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k
                                        WHERE k.poz_korygujeid = p.poz_id AND k.poz_dokumentid = p.poz_dokumentid), 0)
                                   ELSE 0 END AS ilosc,

@@ -155,6 +155,7 @@ namespace Forest.Tests
             // Voiding a line adds its negative (Presenter.F_stornujPozycje, then F_fiskalizujPozycje).
             l.F_dodajPozycjeNaDokument(l.F_anulujPozycje(p2));
             Assert.Equal(8m, dok.SumaBrutto);
+            Kontekst.KontekstInstance.ListaPodmiotow = l.F_zwrocKlientow(false, out w); Ok(w);
             dok.Kontrahent = l.F_zwrocKlienta("c" + kod, out w); Ok(w);
             Assert.Equal("Jan Nowak", dok.Kontrahent.Nazwa);
 
@@ -176,6 +177,12 @@ namespace Forest.Tests
             Assert.Matches(@"^PA \d+/\d{4}$", numer);
             Assert.Equal(numer + " 1 6.50 1.50 8.00 8.00 " + dok.Kontrahent.Id, Sql("SELECT dok_nrpelny || ' ' || dok_stan || ' ' || dok_wartoscnetto || ' ' || dok_wartoscvat || ' ' || " +
                 "dok_wartoscbrutto || ' ' || (SELECT sum(kwota) FROM platnosci WHERE dokument_id = dok_id) || ' ' || dok_podmiotid FROM dok__dokumenty WHERE dok_id = @p0", dok.Id));
+
+            // A return: the day's receipts, then the receipt's lines left to return (the voided line nets out).
+            var paragon = l.F_ZwrocListeParagonow(DateTime.Today, out w).Find(d => d.Id == dok.Id); Ok(w);
+            Assert.Equal("Jan Nowak", paragon.Kontrahent.Nazwa);
+            var doZwrotu = l.F_zwrocPozycjeDokumentu(paragon, out w); Ok(w);
+            Assert.Equal(2m, Assert.Single(doZwrotu, p => p.Ilosc != 0).Ilosc);
         }
     }
 }
