@@ -125,13 +125,13 @@ namespace Forest.Tests
             Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
         }
 
-        [Fact]
-        public void SprzedazTowarPoKodzieStornoRabatKlientPlatnoscIZapis()
+        /// <summary>A cashier logged in to a new shift, and a new good (code kod, 4.00 gross at 23%) and customer (card "C" + kod).</summary>
+        static LogikaBiznesowa.LogikaBiznesowa Zmiana(out string kod)
         {
             string login;
             Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = Environment.GetEnvironmentVariable("FOREST_SQL")
                 ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
-            string kod = "59" + DateTime.Now.Ticks % 100000000000;
+            kod = "59" + DateTime.Now.Ticks % 100000000000;
             Sql("INSERT INTO cenniki (nazwa) SELECT 'Detaliczny' WHERE NOT EXISTS (SELECT 1 FROM fst_parametry WHERE prm_cennikglowny IS NOT NULL); " +
                 "UPDATE fst_parametry SET prm_cennikglowny = (SELECT max(id) FROM cenniki) WHERE prm_cennikglowny IS NULL; " +
                 "INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('23', '23%', 23) ON CONFLICT DO NOTHING; " +
@@ -143,6 +143,29 @@ namespace Forest.Tests
             Kontekst.KontekstInstance.BiezacyPracownik = l.F_zwrocLoginDlaLogowaniaTradycyjnego(login, "tajne", out w);
             l.F_otworzSesje(out w); Ok(w);
             l.F_logujSieDoSesji(out w); Ok(w);
+            Kontekst.IPresenter = (IPresenterInterface)new PustyPresenter().GetTransparentProxy();
+            return l;
+        }
+
+        /// <summary>The document's header and lines written as KolejkaDB's writer writes them.</summary>
+        static Forest.BazaDanych.DBReader ZapiszNaglowekIPozycje(Dokument dok)
+        {
+            Wynik w;
+            var db = new Forest.BazaDanych.DBReader();
+            db.F_pobierzZapytaniaSql(out w); Ok(w);
+            dok.Id = db.F_zwrocNoweId("dok__Dokumenty", out w); Ok(w);
+            db.F_zapiszDokument(dok.Id, Kontekst.KontekstInstance.SesjaId, Kontekst.KontekstInstance.BiezacyPracownik.Id, Kontekst.KontekstInstance.Sklep.IdSklepu, -1, out w); Ok(w);
+            foreach (var p in dok.Pozycje) { db.F_zapiszPozycje(dok.Id, false, p, out w); Ok(w); }
+            dok.StanZapisu = Dokument.StanZapisuDokumentuEnum.PozycjeNieZapisane;
+            return db;
+        }
+
+        [Fact]
+        public void SprzedazTowarPoKodzieStornoRabatKlientPlatnoscIZapis()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
 
             l.F_stworzNowyDokument();
             var towar = l.F_zwrocTowarOKodzie(kod);
@@ -160,12 +183,7 @@ namespace Forest.Tests
             Assert.Equal("Jan Nowak", dok.Kontrahent.Nazwa);
 
             // The save as KolejkaDB's writer makes it (its thread waits on document states: see the report).
-            Kontekst.IPresenter = (IPresenterInterface)new PustyPresenter().GetTransparentProxy();
-            var db = new Forest.BazaDanych.DBReader();
-            db.F_pobierzZapytaniaSql(out w); Ok(w);
-            dok.Id = db.F_zwrocNoweId("dok__Dokumenty", out w); Ok(w);
-            db.F_zapiszDokument(dok.Id, Kontekst.KontekstInstance.SesjaId, Kontekst.KontekstInstance.BiezacyPracownik.Id, Kontekst.KontekstInstance.Sklep.IdSklepu, -1, out w); Ok(w);
-            foreach (var p in dok.Pozycje) { db.F_zapiszPozycje(dok.Id, false, p, out w); Ok(w); }
+            var db = ZapiszNaglowekIPozycje(dok);
             dok.F_podsumujDokument();
             db.F_zapiszWartosciStawekVat(dok, out w); Ok(w);
             db.F_zapiszPodsumowanieDokumentu(dok, out w); Ok(w);
@@ -183,6 +201,34 @@ namespace Forest.Tests
             Assert.Equal("Jan Nowak", paragon.Kontrahent.Nazwa);
             var doZwrotu = l.F_zwrocPozycjeDokumentu(paragon, out w); Ok(w);
             Assert.Equal(2m, Assert.Single(doZwrotu, p => p.Ilosc != 0).Ilosc);
+        }
+
+        [Fact]
+        public void AnulowanieParagonuPorzucenieOdzyskiwanegoISzuflada()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
+            Func<Dokument> nowy = () =>
+            {
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(l.F_zwrocTowarOKodzie(kod), 1, -1, -1, null, null, ""));
+                ZapiszNaglowekIPozycje(Kontekst.KontekstInstance.BiezacyDokument);
+                return Kontekst.KontekstInstance.BiezacyDokument;
+            };
+            Func<Dokument, object> jest = d => Sql("SELECT count(*) FROM dok__dokumenty WHERE dok_id = @p0", d.Id);
+            var anulowany = nowy();
+            l.F_anulujBiezacyDokument(out w); Ok(w);
+            Assert.Equal(Dokument.StanOtwarciaDokumentuEnum.Anulowany, anulowany.StanOtwarciaDokumentu);
+            Assert.Equal(0, jest(anulowany));
+
+            // An unfinished document found at the start and not taken up (Presenter: F_AnulujOdzyskiwanieDokumentu).
+            var porzucony = nowy();
+            l.F_AnulujOdzyskiwanieDokumentu(porzucony.Id, out w); Ok(w);
+            Assert.Equal(0, jest(porzucony));
+
+            l.F_zalogujOtwarcieSzuflady(out w); Ok(w);
+            Assert.Equal(1, Sql("SELECT count(*)::int FROM otwarcia_szuflady WHERE sesja_id = @p0", Kontekst.KontekstInstance.SesjaId));
         }
     }
 }
