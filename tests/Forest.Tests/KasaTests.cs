@@ -58,9 +58,9 @@ namespace Forest.Tests
             l.F_pobierzWszystkieUprawnienia(out w); Ok(w);
             l.F_zwrocUstawieniaGT(out w); Ok(w);
             // The parameters read the licence (extra barcodes) and refuse without licence data: the check stays in force,
-            // and the run goes on with the parameters' defaults.
+            // and the run goes on with the parameters' defaults, receipts saved when closed (the writer starts then).
             Assert.Throws<Forest.Licencje.LicencjaException>(() => l.F_pobierzParametrySystemu(out w));
-            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu { DomyslnyDokument = Dokument.TypDokumentuEnum.Paragon };
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu { DomyslnyDokument = Dokument.TypDokumentuEnum.Paragon, ZapisOnLineSprzedazy = false };
             l.F_pobierzDaneSklepu(out w); Ok(w);
             l.F_pobierzDaneStanowiska(out w); Ok(w);
             l.F_zwrocDaneWojewodztw(out w); Ok(w);
