@@ -1148,9 +1148,12 @@ CREATE FUNCTION zwroccenyprogramu(programid int) RETURNS TABLE (towarid int, cen
 $$;
 
 -- Customers: wstawpodmiot(..., @id OUTPUT) adds one with its address; zmienpodmiot and poprawpodmiot(@idPdm, ...) change one.
-CREATE FUNCTION wstawpodmiot(nazwa text, akronim text, nip text, ulica text, nrdomu text, nrlokalu text, kod text, miejscowosc text,
-    wojewodztwo int, kodkarty text, program int, detaliczny boolean, pesel text, telefon text, www text, email text,
-    kredytkupiecki boolean, czyuproszczony boolean, symbol text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+-- SqlClient does not send a parameter whose value is null (an unset NIP, province...), so those default to NULL.
+CREATE FUNCTION wstawpodmiot(nazwa text, akronim text DEFAULT NULL, nip text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu text DEFAULT
+    NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, wojewodztwo int DEFAULT NULL, kodkarty text
+    DEFAULT NULL, program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL, www
+    text DEFAULT NULL, email text DEFAULT NULL, kredytkupiecki boolean DEFAULT NULL, czyuproszczony boolean DEFAULT NULL, symbol text
+    DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_nrdomu, adr_nrlokalu, adr_kod, adr_miejscowosc, adr_wojewodztwoid, adr_telefon)
                VALUES (ulica, nrdomu, nrlokalu, kod, miejscowosc, wojewodztwo, telefon) RETURNING adr_id)
     INSERT INTO pdm__podmioty (pdm_nazwa, pdm_akronim, pdm_symbol, pdm_nip, pdm_kodkarty, pdm_program, pdm_detaliczny, pdm_pesel, pdm_www,
@@ -1159,9 +1162,11 @@ CREATE FUNCTION wstawpodmiot(nazwa text, akronim text, nip text, ulica text, nrd
         coalesce(czyuproszczony, false), a.adr_id FROM a
     RETURNING pdm_id
 $$;
-CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text, nip text, ulica text, nrdomu text, nrlokalu text, kod text,
-    miejscowosc text, wojewodztwo int, program int, detaliczny boolean, pesel text, telefon text, kodkarty text, czyuproszczony boolean,
-    www text, email text, symbol text DEFAULT NULL, kredytkupiecki boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text DEFAULT NULL, nip text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu
+    text DEFAULT NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, wojewodztwo int DEFAULT NULL,
+    program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL, kodkarty text
+    DEFAULT NULL, czyuproszczony boolean DEFAULT NULL, www text DEFAULT NULL, email text DEFAULT NULL, symbol text DEFAULT NULL,
+    kredytkupiecki boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm__podmioty SET pdm_nazwa = nazwa, pdm_akronim = akronim, pdm_symbol = coalesce(symbol, pdm_symbol), pdm_nip = nip,
            pdm_kodkarty = kodkarty, pdm_program = program, pdm_detaliczny = coalesce(detaliczny, false), pdm_pesel = pesel, pdm_www = www,
            pdm_email = email, pdm_uproszczony = coalesce(czyuproszczony, false), pdm_kredytkupiecki = coalesce(kredytkupiecki, pdm_kredytkupiecki)

@@ -201,6 +201,16 @@ namespace Forest.Tests
             Assert.Equal("Jan Nowak", paragon.Kontrahent.Nazwa);
             var doZwrotu = l.F_zwrocPozycjeDokumentu(paragon, out w); Ok(w);
             Assert.Equal(2m, Assert.Single(doZwrotu, p => p.Ilosc != 0).Ilosc);
+
+            // A new customer entered at the till, made the receipt's buyer; the receipt is then offered for a retail invoice.
+            var nowy = new Podmiot { Nazwa = "Anna Kowal", Akronim = "Kowal", KodKarty = "N" + kod };
+            nowy.Adres.Wojewodztwo = new Wojewodztwo();
+            l.F_wprowadzKontrahenta(nowy, out w); Ok(w);
+            Kontekst.KontekstInstance.ListaPodmiotow = l.F_zwrocKlientow(false, out w); Ok(w);
+            Assert.Equal(nowy.Id, l.F_zwrocKlienta("n" + kod, out w).Id);
+            l.F_aktualizujOdbiorceDokumentu(dok.Id, nowy.Id, out w); Ok(w);
+            paragon = l.F_ZwrocListeParagonowDlaFakturyDetalicznej(DateTime.Today, out w).Find(d => d.Id == dok.Id); Ok(w);
+            Assert.Equal("Anna Kowal", paragon.Kontrahent.Nazwa);
         }
 
         [Fact]
