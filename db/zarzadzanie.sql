@@ -15,6 +15,21 @@ DO $$ BEGIN
     END IF;
 END $$;
 
+-- CHARINDEX(szukany, tekst[, od]): the 1-based position (searched from od), 0 if absent.
+CREATE OR REPLACE FUNCTION charindex(szukany text, tekst text) RETURNS int LANGUAGE sql IMMUTABLE AS $$ SELECT strpos(tekst, szukany) $$;
+CREATE OR REPLACE FUNCTION charindex(szukany text, tekst text, od int) RETURNS int LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN strpos(substr(tekst, greatest(od, 1)), szukany) = 0 THEN 0 ELSE strpos(substr(tekst, greatest(od, 1)), szukany) + greatest(od, 1) - 1 END
+$$;
+-- SERVERPROPERTY('ProductVersion'), which creating a database (015 ZalozPlikBazy) reads: the server's own version.
+CREATE OR REPLACE FUNCTION serverproperty(nazwa text) RETURNS text LANGUAGE sql STABLE AS $$
+    SELECT CASE lower(nazwa) WHEN 'productversion' THEN current_setting('server_version') END
+$$;
+-- master.sys.master_files, which the restore (014 PobierzSciezkeMDF) reads for the server's data folder:
+-- the master database (id 1) has its data file (id 1, master.mdf as SQL Server names it) in PostgreSQL's
+-- data directory (readable with pg_read_all_settings, which stubs/SqlServer/przygotuj-baze.sh grants).
+CREATE OR REPLACE VIEW sys.master_files AS
+SELECT 1 AS database_id, 1 AS file_id, 'master'::text AS name, current_setting('data_directory') || '/master.mdf' AS physical_name;
+
 -- sp_ZwrocNoweID(@nazwaTabeli, @id OUTPUT): the next id for that table, from the same counters as zwrocnoweid.
 CREATE OR REPLACE FUNCTION sp_zwrocnoweid(nazwatabeli text, OUT id int) LANGUAGE sql AS $$
     SELECT zwrocnoweid(nazwatabeli)
@@ -1430,3 +1445,21 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'ustawdokumentzsynchronizowanymag', 'ustawdokumentzsynchronizowanymag', 2),
 ('Forest', 'poziomycenzakupu', 'SELECT id AS ID, nazwa AS NazwaCenyZkupu FROM poziomy_cen_zakupu WHERE nowszy_system = @czyMoria ORDER BY id', 1)
 ON CONFLICT DO NOTHING;
+
+-- The base rows of a fresh shop database that the code reads: the home currency (fst_Parametry's
+-- prm_WalutaGlowna), the VAT rates that the fiscal code sends (a percentage, or none: exempt), and
+-- the search modes (tresc: the procedure that takes @search and gives the ids found).
+INSERT INTO waluty (symbol, nazwa, kurs) VALUES ('PLN', 'złoty polski', 1) ON CONFLICT DO NOTHING;
+INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('23', '23%', 23), ('8', '8%', 8), ('5', '5%', 5), ('0', '0%', 0), ('zw', 'zwolniona', NULL)
+ON CONFLICT DO NOTHING;
+CREATE OR REPLACE FUNCTION szukajdokumentow(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
+    SELECT d.dok_id FROM dok__dokumenty d WHERE d.dok_nrpelny ILIKE '%' || search || '%' ORDER BY d.dok_id
+$$;
+CREATE OR REPLACE FUNCTION szukajdokumentowmagazynowych(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
+    SELECT d.dm_id FROM dok_magazynowe d
+    WHERE d.dm_numerprzychod ILIKE '%' || search || '%' OR d.dm_numerrozchod ILIKE '%' || search || '%' ORDER BY d.dm_id
+$$;
+INSERT INTO tryby_wyszukiwania (rodzaj, nazwa, tresc)
+SELECT r, n, t FROM (VALUES ('towary', 'Nazwa, symbol lub kod', 'szukajtowarow'), ('podmioty', 'Nazwa, NIP lub karta', 'szukajpodmiotow'),
+    ('dokumenty', 'Numer dokumentu', 'szukajdokumentow'), ('dokumentymag', 'Numer dokumentu', 'szukajdokumentowmagazynowych')) v (r, n, t)
+WHERE NOT EXISTS (SELECT 1 FROM tryby_wyszukiwania w WHERE w.rodzaj = v.r);
