@@ -134,8 +134,8 @@ namespace Forest.Tests
             kod = "59" + DateTime.Now.Ticks % 100000000000;
             Sql("INSERT INTO cenniki (nazwa) SELECT 'Detaliczny' WHERE NOT EXISTS (SELECT 1 FROM fst_parametry WHERE prm_cennikglowny IS NOT NULL); " +
                 "UPDATE fst_parametry SET prm_cennikglowny = (SELECT max(id) FROM cenniki) WHERE prm_cennikglowny IS NULL; " +
-                "INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('23', '23%', 23) ON CONFLICT DO NOTHING; " +
-                "INSERT INTO twr__Towary (twr_Symbol, twr_Nazwa, twr_Kod, twr_Stan, twr_VatId) SELECT @p0, 'Chleb', @p0, 10, id FROM stawki_vat WHERE symbol = '23'; " +
+                "INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('t23', '23%', 23) ON CONFLICT DO NOTHING; " +
+                "INSERT INTO twr__Towary (twr_Symbol, twr_Nazwa, twr_Kod, twr_Stan, twr_VatId) SELECT @p0, 'Chleb', @p0, 10, id FROM stawki_vat WHERE symbol = 't23'; " +
                 "INSERT INTO ceny (cennik_id, towar_id, netto, brutto) SELECT prm_cennikglowny, currval('twr__towary_twr_id_seq'), 3.25, 4 FROM fst_parametry; " +
                 "INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa, pdm_kodkarty) VALUES ('Nowak', 'Jan Nowak', 'C' || @p0)", kod);
             var l = Start(out login, "sprzedaż");
