@@ -175,7 +175,10 @@ CREATE TABLE pdm_stanowiska (
     pos_ekrankliencki boolean NOT NULL DEFAULT false,
     pos_kategoriafs int, pos_kategoriapa int, pos_kategoriazw int, pos_kategoriafsd int, pos_kategoriafsu int,
     pos_zwalnianiepowylogowaniu boolean NOT NULL DEFAULT false,
-    pos_zwalnianieposesji boolean NOT NULL DEFAULT false
+    pos_zwalnianieposesji boolean NOT NULL DEFAULT false,
+    pos_wyswtowaryzerowe boolean NOT NULL DEFAULT true,
+    pos_przenostekstfiltra int NOT NULL DEFAULT 0,
+    pos_filtrid int
 );
 CREATE VIEW v_stanowiskasklep AS
 SELECT s.pos_id AS id, s.pos_nazwa AS nazwapos, s.pos_nazwasieciowa AS sieciowapos, s.pos_opis AS opis,
@@ -192,8 +195,9 @@ SELECT s.pos_id AS id, s.pos_nazwa AS nazwapos, s.pos_nazwasieciowa AS sieciowap
        s.pos_kategoriafs AS domyslnakategoriafs, s.pos_kategoriapa AS domyslnakategoriapa, s.pos_kategoriazw AS domyslnakategoriazw,
        s.pos_kategoriafsd AS domyslnakategoriafsd, s.pos_kategoriafsu AS domyslnakategoriafsu,
        s.pos_zwalnianiepowylogowaniu AS zwalnianiestanowiskapowylogowaniu, s.pos_zwalnianieposesji AS zwalnianiestanowiskaposesji,
-       s.pos_kasaid AS idkasy
-FROM pdm_stanowiska s;
+       s.pos_kasaid AS idkasy, k.ks_nazwa AS nazwakasy, k.ks_symbol AS symbolkasy, k.ks_opis AS opiskasy,
+       s.pos_wyswtowaryzerowe AS wyswtowaryzerowe, s.pos_przenostekstfiltra AS przenostekstfiltra, s.pos_filtrid AS filtrid
+FROM pdm_stanowiska s LEFT JOIN pdm_kasy k ON k.ks_id = s.pos_kasaid;
 
 -- Synchronisation schedules: when the service runs and what each run moves.
 CREATE TABLE harmonogramy (
@@ -759,8 +763,8 @@ CREATE FUNCTION bilansnominaly(sesja int, rozliczeniaxml text, typ int) RETURNS 
     DELETE FROM rozliczenia_kasowe r WHERE r.sesja_id = sesja AND r.typ = bilansnominaly.typ;
     SELECT rozliczenie_z_xml(sesja, typ, rozliczeniaxml);
 $$;
--- pobraniekasowenominaly(@sesja, @zlecajacy, @uwagi, @idKasy, @pobraniaXML): cash taken out.
-CREATE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, idkasy int, pobraniaxml text) RETURNS void LANGUAGE sql AS $$
+-- pobraniekasowenominaly(@sesja, @zlecajacy, @uwagi, @pobraniaXML[, @idKasy]): cash paid in or taken out.
+CREATE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, pobraniaxml text, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT rozliczenie_z_xml(sesja, 3, pobraniaxml, zlecajacy, uwagi, idkasy);
 $$;
 
@@ -864,8 +868,8 @@ CREATE FUNCTION usunpozycjezwrotu(dokumentid int, lp int) RETURNS void LANGUAGE 
 $$;
 
 -- pozycjedokumentu(@dokumentId, @doZwrotu, [@pokazKorygujace]): the document's lines; for a return, each with the
--- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative), and
--- only those with some left. Without @pokazKorygujace (015, balancing the lines) the lines that correct
+-- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative; a void on the receipt itself
+-- corrects its line by poz_KorygujeLp alone), and only those with some left. Without @pokazKorygujace (015, balancing the lines) the lines that correct
 -- another line of the document are left out and their quantities count in the line that they correct.
 CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false, pokazkorygujace boolean DEFAULT true)
 RETURNS TABLE ("Lp" int, "Id" int, "TowarTyp" int, "TowarId" int, "TowarNazwa" text, "TowarNazwaFiskalna" text, "JednostkaMiary" text,
@@ -878,7 +882,8 @@ LANGUAGE sql AS $$
     SELECT * FROM (
         SELECT p.poz_lp AS lp, p.poz_id, t.twr_typ, t.twr_id, t.twr_nazwa, t.twr_nazwafiskalna, t.twr_jednostka, t.twr_poziomkwant,
                p.poz_symbolvat, p.poz_stawkavat, v.nazwa, t.twr_kod,
-               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id), 0)
+               p.poz_ilosc + CASE WHEN dozwrotu THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k WHERE k.poz_korygujeid = p.poz_id
+                                       OR (k.poz_dokumentid = p.poz_dokumentid AND k.poz_korygujeid IS NULL AND k.poz_korygujelp = p.poz_lp)), 0)
                                   WHEN NOT pokazkorygujace THEN coalesce((SELECT sum(k.poz_ilosc) FROM dok_pozycje k
                                        WHERE k.poz_korygujeid = p.poz_id AND k.poz_dokumentid = p.poz_dokumentid), 0)
                                   ELSE 0 END AS ilosc,
@@ -1083,6 +1088,11 @@ $$;
 -- settings of the pattern workstation if there is one; nazwazalogowanegostanowiska(@sesjaId).
 CREATE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, stanowiskopos boolean, OUT id int) LANGUAGE plpgsql AS $$
 BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pdm_stanowiska w WHERE w.pos_wzorzec) THEN
+        INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos) VALUES (nazwa, nazwasieciowa, stanowiskopos)
+        RETURNING pos_id INTO id;
+        RETURN;
+    END IF;
     INSERT INTO pdm_stanowiska SELECT (jsonb_populate_record(null::pdm_stanowiska,
         coalesce((SELECT to_jsonb(w) FROM pdm_stanowiska w WHERE w.pos_wzorzec LIMIT 1), '{}'::jsonb)
         || jsonb_build_object('pos_id', nextval('pdm_stanowiska_pos_id_seq'), 'pos_nazwa', nazwa, 'pos_nazwasieciowa', nazwasieciowa,
@@ -1138,9 +1148,12 @@ CREATE FUNCTION zwroccenyprogramu(programid int) RETURNS TABLE (towarid int, cen
 $$;
 
 -- Customers: wstawpodmiot(..., @id OUTPUT) adds one with its address; zmienpodmiot and poprawpodmiot(@idPdm, ...) change one.
-CREATE FUNCTION wstawpodmiot(nazwa text, akronim text, nip text, ulica text, nrdomu text, nrlokalu text, kod text, miejscowosc text,
-    wojewodztwo int, kodkarty text, program int, detaliczny boolean, pesel text, telefon text, www text, email text,
-    kredytkupiecki boolean, czyuproszczony boolean, symbol text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+-- SqlClient does not send a parameter whose value is null (an unset NIP, province...), so those default to NULL.
+CREATE FUNCTION wstawpodmiot(nazwa text, akronim text DEFAULT NULL, nip text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu text DEFAULT
+    NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, wojewodztwo int DEFAULT NULL, kodkarty text
+    DEFAULT NULL, program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL, www
+    text DEFAULT NULL, email text DEFAULT NULL, kredytkupiecki boolean DEFAULT NULL, czyuproszczony boolean DEFAULT NULL, symbol text
+    DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_nrdomu, adr_nrlokalu, adr_kod, adr_miejscowosc, adr_wojewodztwoid, adr_telefon)
                VALUES (ulica, nrdomu, nrlokalu, kod, miejscowosc, wojewodztwo, telefon) RETURNING adr_id)
     INSERT INTO pdm__podmioty (pdm_nazwa, pdm_akronim, pdm_symbol, pdm_nip, pdm_kodkarty, pdm_program, pdm_detaliczny, pdm_pesel, pdm_www,
@@ -1149,9 +1162,11 @@ CREATE FUNCTION wstawpodmiot(nazwa text, akronim text, nip text, ulica text, nrd
         coalesce(czyuproszczony, false), a.adr_id FROM a
     RETURNING pdm_id
 $$;
-CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text, nip text, ulica text, nrdomu text, nrlokalu text, kod text,
-    miejscowosc text, wojewodztwo int, program int, detaliczny boolean, pesel text, telefon text, kodkarty text, czyuproszczony boolean,
-    www text, email text, symbol text DEFAULT NULL, kredytkupiecki boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text DEFAULT NULL, nip text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu
+    text DEFAULT NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, wojewodztwo int DEFAULT NULL,
+    program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL, kodkarty text
+    DEFAULT NULL, czyuproszczony boolean DEFAULT NULL, www text DEFAULT NULL, email text DEFAULT NULL, symbol text DEFAULT NULL,
+    kredytkupiecki boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm__podmioty SET pdm_nazwa = nazwa, pdm_akronim = akronim, pdm_symbol = coalesce(symbol, pdm_symbol), pdm_nip = nip,
            pdm_kodkarty = kodkarty, pdm_program = program, pdm_detaliczny = coalesce(detaliczny, false), pdm_pesel = pesel, pdm_www = www,
            pdm_email = email, pdm_uproszczony = coalesce(czyuproszczony, false), pdm_kredytkupiecki = coalesce(kredytkupiecki, pdm_kredytkupiecki)
@@ -1241,7 +1256,7 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'zwrocformyplatnosci', 'SELECT * FROM formy_platnosci ORDER BY priorytet', 1),
 ('Forest', 'zwrocnominaly', 'SELECT forma_id AS formaid, mnoznik FROM nominaly ORDER BY forma_id, mnoznik', 1),
 ('Forest', 'zwroctowary',
- 'SELECT t.twr_Id AS id, t.twr_Nazwa AS nazwa, t.twr_PLU AS plu, t.twr_PKWiU AS pkwiu, t.twr_DoWazenia AS dowazenia, t.twr_CenaOtwarta AS cenaotwarta, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_PoziomKwant AS poziomkwant, t.twr_OpakowanieId AS opakowanie, t.twr_Kod AS kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.twr_Typ AS typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka AS vat, t.twr_Jednostka AS jednostka, g.nazwa AS grupa, t.twr_GrupaId AS grupaid, t.twr_Opis AS opis, t.twr_Symbol AS symbol, t.twr_Stan AS stan, t.twr_Zdjecie AS zdjecie FROM twr__Towary t JOIN stawki_vat v ON v.id = t.twr_VatId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId LEFT JOIN ceny c ON c.towar_id = t.twr_Id AND c.cennik_id = (SELECT prm_CennikGlowny FROM fst_Parametry WHERE prm_Id = 1) ORDER BY t.twr_Id', 1),
+ 'SELECT t.twr_Id AS id, t.twr_Nazwa AS nazwa, t.twr_PLU AS plu, t.twr_PKWiU AS pkwiu, t.twr_DoWazenia AS dowazenia, t.twr_CenaOtwarta AS cenaotwarta, t.twr_NazwaFiskalna AS nazwafiskalna, t.twr_PoziomKwant AS poziomkwant, t.twr_OpakowanieId AS opakowanie, t.twr_Kod AS kod, 0 AS rabat, c.netto AS cenanettopr, c.brutto AS cenabruttopr, c.brutto AS cenabrutto, t.twr_Typ AS typ, v.symbol AS symbolvat, v.nazwa AS vatnazwa, v.stawka / 100 AS vat, t.twr_Jednostka AS jednostka, g.nazwa AS grupa, t.twr_GrupaId AS grupaid, t.twr_Opis AS opis, t.twr_Symbol AS symbol, t.twr_Stan AS stan, t.twr_Zdjecie AS zdjecie FROM twr__Towary t JOIN stawki_vat v ON v.id = t.twr_VatId LEFT JOIN grupy_towarow g ON g.id = t.twr_GrupaId LEFT JOIN ceny c ON c.towar_id = t.twr_Id AND c.cennik_id = (SELECT prm_CennikGlowny FROM fst_Parametry WHERE prm_Id = 1) ORDER BY t.twr_Id', 1),
 ('Forest', 'dodatkowekodykreskowe', 'SELECT towar_id AS towarid, kod FROM kody_kreskowe ORDER BY towar_id, kod', 1),
 ('Forest', 'harmonogramy', 'SELECT h.id AS Id, h.nazwa AS Nazwa, h.aktywne AS Aktywne, h.cykliczny AS Cykliczny, h.statusostatnio AS StatusOstatnio, h.ostatnio AS Ostatnio, h.razdziennie AS RazDziennie, h.godzina AS Godzina, h.godzinado AS GodzinaDo, h.interwal AS Interwal, h.dnitygodnia AS DniTygodnia, h.datapoczatek AS DataPoczatek, h.ostatniocykl AS OstatnioCykl, h.paragony AS Paragony, h.faktury AS Faktury, h.fakturydetaliczne AS FakturyDetaliczne, h.fakturyuproszczone AS FakturyUproszczone, h.eksportzwrotow AS EksportZwrotow, h.stanymagazynowe AS StanyMagazynowe, h.kontrahenci AS Kontrahenci, h.towary AS Towary, h.slowniki AS Slowniki, h.cenniki AS Cenniki, h.uzytkownicy AS Uzytkownicy, h.przyjecia AS Przyjecia, h.zwroty AS Zwroty, h.stanymagazynowezewnetrzne AS StanyMagazynoweZewnetrzne, h.inwentaryzacja AS Inwentaryzacja, h.przesort AS Przesort, h.danepodmiotu AS DanePodmiotu, h.dokumentykasowe AS DokumentyKasowe, h.stantowarow AS StanTowarow, h.zlecajacyhaslo AS ZlecajacyHaslo, u.uzt_Id AS ZlecajacyId, u.uzt_IdZewn AS ZlecajacyIdZewn, u.uzt_Imie AS ZlecajacyImie, u.uzt_Nazwisko AS ZlecajacyNazwisko, u.uzt_Login AS ZlecajacyLogin FROM harmonogramy h LEFT JOIN pdm_Uzytkownicy u ON u.uzt_Id = h.zlecajacy_id ORDER BY h.id', 1),
 ('Forest', 'dodajharmonogram', 'dodajharmonogram', 2),
@@ -1335,4 +1350,11 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'zapisidnabywcyparagonu', 'zapisidnabywcyparagonu', 2),
 ('Forest', 'anulujdokumentsprzedazy', 'anulujdokumentsprzedazy', 2),
 ('Forest', 'anulujodzyskiwaniedokumentu', 'anulujodzyskiwaniedokumentu', 2),
-('Forest', 'dokumentyfiltrowane', 'dokumentyfiltrowane', 2);
+('Forest', 'dokumentyfiltrowane', 'dokumentyfiltrowane', 2),
+-- The till's customers, all or by card code (pdm_NrKarty, pdm_Rabat, pdm_Aktywny: columns of zarzadzanie.sql).
+('Forest', 'zwrocklientow', 'SELECT p.pdm_Id AS id, p.pdm_IdZewn AS idzewn, p.pdm_Symbol AS symbol, p.pdm_Nazwa AS nazwa, p.pdm_Akronim AS akronim, p.pdm_NIP AS nip, p.pdm_PESEL AS pesel, p.pdm_REGON AS regon, p.pdm_Bank AS bank, p.pdm_RachunekBankowy AS rachunek, p.pdm_Email AS email, p.pdm_WWW AS www, p.pdm_Opis AS opis, p.pdm_KodKarty AS kodkarty, p.pdm_NrKarty AS nrkarty, p.pdm_Program AS program, p.pdm_Rabat AS rabat, p.pdm_Detaliczny AS czydetaliczny, p.pdm_Uproszczony AS czyuproszczony, p.pdm_KredytKupiecki AS kredytkupiecki, p.pdm_Aktywny AS aktywny, a.adr_Ulica AS ulica, a.adr_NrDomu AS nrdomu, a.adr_NrLokalu AS nrlokalu, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_Telefon AS telefon FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_Aktywny AND (@zUproszczonymi OR NOT p.pdm_Uproszczony) ORDER BY p.pdm_Nazwa', 1),
+('Forest', 'zwrocklienta', 'SELECT p.pdm_Id AS id, p.pdm_IdZewn AS idzewn, p.pdm_Symbol AS symbol, p.pdm_Nazwa AS nazwa, p.pdm_Akronim AS akronim, p.pdm_NIP AS nip, p.pdm_PESEL AS pesel, p.pdm_REGON AS regon, p.pdm_Bank AS bank, p.pdm_RachunekBankowy AS rachunek, p.pdm_Email AS email, p.pdm_WWW AS www, p.pdm_Opis AS opis, p.pdm_KodKarty AS kodkarty, p.pdm_NrKarty AS nrkarty, p.pdm_Program AS program, p.pdm_Rabat AS rabat, p.pdm_Detaliczny AS czydetaliczny, p.pdm_Uproszczony AS czyuproszczony, p.pdm_KredytKupiecki AS kredytkupiecki, p.pdm_Aktywny AS aktywny, a.adr_Ulica AS ulica, a.adr_NrDomu AS nrdomu, a.adr_NrLokalu AS nrlokalu, a.adr_Kod AS kod, a.adr_Miejscowosc AS miejscowosc, a.adr_Telefon AS telefon FROM pdm__Podmioty p LEFT JOIN adr__Adresy a ON a.adr_Id = p.pdm_AdresId WHERE p.pdm_Aktywny AND (lower(p.pdm_KodKarty) = lower(@klient) OR lower(p.pdm_NrKarty) = lower(@klient)) ORDER BY p.pdm_Id LIMIT 1', 1),
+-- The promotions (tables in synchronizacja.sql), read as the synchroniser reads them.
+('Forest', 'pobierznowepromocje', 'SELECT id AS Id, nazwa AS Nazwa, rabat AS Rabat, od AS Od, "do" AS "Do", nieaktywna AS Nieaktywna, cennikid AS CennikId, cenniknazwa AS CennikNazwa, ograniczonaczasowo AS OgraniczonaCzasowo, interwal AS Interwal, calydzien AS CalyDzien, robocze AS Robocze, poczatekzcyklu AS PoczatekZCyklu, coile AS CoIle, dnitygodnia AS DniTygodnia, dzienmiesiaca AS DzienMiesiaca, definicjazlozona AS DefinicjaZlozona, dzienporzadek AS DzienPorzadek, dzienrodzaj AS DzienRodzaj, miesiac AS Miesiac, rodzajpowtorzen AS RodzajPowtorzen, ilepowtorzen AS IlePowtorzen, koniecpowtorzen AS KoniecPowtorzen, czydowgrkh AS CzyDowolnaGrKh, czydowgrtw AS CzyDowolnaGrTw FROM promocje ORDER BY id', 1),
+('Forest', 'pobierzkontrahentowpromocji', 'SELECT idpromocja AS IdPromocja, idkontrahent AS IdKontrahent, czygrupa AS CzyGrupa FROM promocje_kontrahenci ORDER BY idpromocja, idkontrahent', 1),
+('Forest', 'pobierztowarypromocji', 'SELECT idpromocja AS IdPromocja, idtowar AS IdTowar, czygrupa AS CzyGrupa FROM promocje_towary ORDER BY idpromocja, idtowar', 1);

@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using Forest.Common.DB;
+using Forest.Obiekty;
+using Xunit;
+
+namespace Forest.Tests
+{
+    [CollectionDefinition("Kasa", DisableParallelization = true)]
+    public class KasaKolekcja { }
+
+    /// <summary>
+    /// The till's jobs through its own data layer (016 LogikaBiznesowa, KolejkaDB, DBReader over the named
+    /// queries) against the SQL Server stand-in, as Presenter calls them past the licence check.
+    /// </summary>
+    [Collection("Kasa")]
+    public class KasaTests : IClassFixture<SerwerSql>
+    {
+        static object Sql(string sql, params object[] p)
+        {
+            using (var c = new SqlConnection(Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString))
+            {
+                c.Open();
+                var k = new SqlCommand(sql, c);
+                for (int i = 0; i < p.Length; i++) k.Parameters.AddWithValue("@p" + i, p[i]);
+                return k.ExecuteScalar();
+            }
+        }
+
+        /// <summary>The till's form as the data layer sees it (Kontekst.IPresenter): every call does nothing.</summary>
+        class PustyPresenter : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public PustyPresenter() : base(typeof(IPresenterInterface)) { }
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage m)
+                => new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, null, (System.Runtime.Remoting.Messaging.IMethodCallMessage)m);
+        }
+
+        static void Ok(Wynik w) => Assert.True(w.RodzajBledu == Wynik.TypBledu.BezBledu, w.PelnyOpis);
+
+        /// <summary>The start past the licence check (Presenter.F_inicjujAplikacje from step 3), with a shop and a new cashier of the given privileges.</summary>
+        static LogikaBiznesowa.LogikaBiznesowa Start(out string login, params string[] uprawnienia)
+        {
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = Environment.GetEnvironmentVariable("FOREST_SQL")
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+            login = "k" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Sql("INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa) SELECT 'Sklep', 'Sklep' WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy); " +
+                "INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', pdm_id FROM pdm__podmioty WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy) ORDER BY pdm_id DESC LIMIT 1; " +
+                "INSERT INTO formy_platnosci (priorytet, nazwa, skrot, typ) SELECT 1, 'Gotówka', 'G', 0 WHERE NOT EXISTS (SELECT 1 FROM formy_platnosci WHERE typ = 0); " +
+                "INSERT INTO uprawnienia (nazwa, tytul) SELECT unnest(@p2::text[]), 'test' ON CONFLICT DO NOTHING; INSERT INTO role (nazwa) VALUES (@p0); " +
+                "INSERT INTO role_uprawnienia SELECT r.id, u.id FROM role r, uprawnienia u WHERE r.nazwa = @p0 AND u.nazwa = ANY (@p2::text[]); " +
+                "INSERT INTO pdm_Uzytkownicy (uzt_Login, uzt_Haslo, uzt_Kod, uzt_RolaId) SELECT @p0, @p1, 'K' || @p0, id FROM role WHERE nazwa = @p0",
+                login, Forest.Common.XML.Szyfrator.F_zwrocSkrotMD5("tajne"), "{" + string.Join(",", uprawnienia) + "}");
+            var l = new LogikaBiznesowa.LogikaBiznesowa();
+            Wynik w;
+            l.F_pobierzZapytaniaSQL(out w); Ok(w);
+            l.F_naprawDokumenty(out w); Ok(w);
+            l.F_pobierzWszystkieUprawnienia(out w); Ok(w);
+            l.F_zwrocUstawieniaGT(out w); Ok(w);
+            // The parameters read the licence (extra barcodes) and refuse without licence data: the check stays in force,
+            // and the run goes on with the parameters' defaults, receipts saved when closed (the writer starts then).
+            Assert.Throws<Forest.Licencje.LicencjaException>(() => l.F_pobierzParametrySystemu(out w));
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu { DomyslnyDokument = Dokument.TypDokumentuEnum.Paragon, ZapisOnLineSprzedazy = false };
+            l.F_pobierzDaneSklepu(out w); Ok(w);
+            l.F_pobierzDaneStanowiska(out w); Ok(w);
+            l.F_zwrocDaneWojewodztw(out w); Ok(w);
+            l.F_zwrocDanePromocji(out w); Ok(w);
+            l.F_zwrocGrupyKontrahentow(out w); Ok(w);
+            l.F_pobierzTowaryZBiezacymiCenami(true, out w); Ok(w);
+            return l;
+        }
+
+        [Fact]
+        public void StartLogowanieHaslemIKartaIOdblokowanieInnymUzytkownikiem()
+        {
+            string login, kierownik;
+            Start(out kierownik, "sprzedaż", "sesja:blokada:odblokowanie");
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            // The workstation is made on the first start and found on the next.
+            Assert.Equal(System.Net.Dns.GetHostEntry("localhost").HostName, Kontekst.KontekstInstance.Stanowisko.NazwaSieciowa);
+            Assert.Equal(Sql("SELECT skl_nazwa FROM pdm_sklepy ORDER BY skl_id LIMIT 1"), Kontekst.KontekstInstance.Sklep.NazwaSklepu);
+
+            var kasjer = l.F_zwrocLoginDlaLogowaniaTradycyjnego(login.ToUpper(), "tajne", out w); Ok(w);
+            Assert.Equal(login, kasjer.Login);
+            Assert.Null(l.F_zwrocLoginDlaLogowaniaTradycyjnego(login, "zle", out w));
+            Assert.Equal(kasjer.Id, l.F_zwrocLoginDlaLogowaniaKarty("k" + login, out w).Id);
+            Assert.Null(l.F_zwrocLoginDlaLogowaniaKarty(login, out w));
+            Assert.True(l.F_czyJestUprawnienie(login, "sprzedaż", false, out w));
+
+            // Unlocking the station: the users who may unlock it (Presenter_Metody.F_odblokuj...).
+            var odblokowujacy = l.F_zwrocListeUzytkownikow("sesja:blokada:odblokowanie", true, out w); Ok(w);
+            Assert.Contains(odblokowujacy, u => u.Login == kierownik);
+            Assert.DoesNotContain(odblokowujacy, u => u.Login == login);
+        }
+
+        [Fact]
+        public void ZmianaOtwarcieZKwotaWplataWyplataPrzewidywanaGotowkaIZamkniecie()
+        {
+            string login;
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            Kontekst.KontekstInstance.BiezacyPracownik = l.F_zwrocLoginDlaLogowaniaTradycyjnego(login, "tajne", out w);
+            Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+            l.F_otworzSesje(out w); Ok(w);
+            int sesja = Kontekst.KontekstInstance.SesjaId;
+            Assert.True(l.F_logujSieDoSesji(out w));
+            Assert.Equal(sesja, Kontekst.KontekstInstance.SesjaId);
+            Assert.True(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+
+            // Loading the payment forms fails on Mono (011 FormaPlatnosci); the cash form is built from its row.
+            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" } };
+            Func<decimal, List<Nominal>> kwota = k => new List<Nominal> { new Nominal { FormaPlatnosci = gotowka, Mnoznik = 1, Kwota = k } };
+            l.F_bilansOtwarciaNominaly(kwota(100m), out w); Ok(w);
+            // A cash-in is a negative take-out, a pay-out a positive one.
+            l.F_wprowadzRozliczenieKasowe(kwota(-30m), Kontekst.KontekstInstance.BiezacyPracownik, "wpłata", out w); Ok(w);
+            l.F_wprowadzRozliczenieKasowe(kwota(10m), Kontekst.KontekstInstance.BiezacyPracownik, "wypłata", out w); Ok(w);
+            Assert.Contains("120.00", l.F_zwrocPrzewidywanyStanKasy(sesja, out w)); Ok(w);
+
+            l.F_bilansZamknieciaNominaly(kwota(120m), out w); Ok(w);
+            var koniec = l.F_zwrocBilansKoncowy(out w); Ok(w);
+            Assert.Equal(120m, Assert.Single(koniec).KwotaWGlownej);
+            l.F_wylogujZSesji(out w); Ok(w);
+            l.F_zakonczSesje(out w); Ok(w);
+            Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+        }
+
+        /// <summary>A cashier logged in to a new shift, and a new good (code kod, 4.00 gross at 23%) and customer (card "C" + kod).</summary>
+        static LogikaBiznesowa.LogikaBiznesowa Zmiana(out string kod)
+        {
+            string login;
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = Environment.GetEnvironmentVariable("FOREST_SQL")
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+            kod = "59" + DateTime.Now.Ticks % 100000000000;
+            Sql("INSERT INTO cenniki (nazwa) SELECT 'Detaliczny' WHERE NOT EXISTS (SELECT 1 FROM fst_parametry WHERE prm_cennikglowny IS NOT NULL); " +
+                "UPDATE fst_parametry SET prm_cennikglowny = (SELECT max(id) FROM cenniki) WHERE prm_cennikglowny IS NULL; " +
+                "INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES ('t23', '23%', 23) ON CONFLICT DO NOTHING; " +
+                "INSERT INTO twr__Towary (twr_Symbol, twr_Nazwa, twr_Kod, twr_Stan, twr_VatId) SELECT @p0, 'Chleb', @p0, 10, id FROM stawki_vat WHERE symbol = 't23'; " +
+                "INSERT INTO ceny (cennik_id, towar_id, netto, brutto) SELECT prm_cennikglowny, currval('twr__towary_twr_id_seq'), 3.25, 4 FROM fst_parametry; " +
+                "INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa, pdm_kodkarty) VALUES ('Nowak', 'Jan Nowak', 'C' || @p0)", kod);
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            Kontekst.KontekstInstance.BiezacyPracownik = l.F_zwrocLoginDlaLogowaniaTradycyjnego(login, "tajne", out w);
+            l.F_otworzSesje(out w); Ok(w);
+            l.F_logujSieDoSesji(out w); Ok(w);
+            Kontekst.IPresenter = (IPresenterInterface)new PustyPresenter().GetTransparentProxy();
+            return l;
+        }
+
+        /// <summary>The document's header and lines written as KolejkaDB's writer writes them.</summary>
+        static Forest.BazaDanych.DBReader ZapiszNaglowekIPozycje(Dokument dok)
+        {
+            Wynik w;
+            var db = new Forest.BazaDanych.DBReader();
+            db.F_pobierzZapytaniaSql(out w); Ok(w);
+            dok.Id = db.F_zwrocNoweId("dok__Dokumenty", out w); Ok(w);
+            db.F_zapiszDokument(dok.Id, Kontekst.KontekstInstance.SesjaId, Kontekst.KontekstInstance.BiezacyPracownik.Id, Kontekst.KontekstInstance.Sklep.IdSklepu, -1, out w); Ok(w);
+            foreach (var p in dok.Pozycje) { db.F_zapiszPozycje(dok.Id, false, p, out w); Ok(w); }
+            dok.StanZapisu = Dokument.StanZapisuDokumentuEnum.PozycjeNieZapisane;
+            return db;
+        }
+
+        [Fact]
+        public void SprzedazTowarPoKodzieStornoRabatKlientPlatnoscIZapis()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
+
+            l.F_stworzNowyDokument();
+            var towar = l.F_zwrocTowarOKodzie(kod);
+            Assert.Equal(4m, towar.Ceny.CenaBrutto);
+            l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
+            var p2 = l.F_stworzPozycje(towar, 1, -1, -1, 0.1m, null, "");
+            l.F_dodajPozycjeNaDokument(p2);
+            var dok = Kontekst.KontekstInstance.BiezacyDokument;
+            Assert.Equal(11.6m, dok.SumaBrutto);
+            // Voiding a line adds its negative (Presenter.F_stornujPozycje, then F_fiskalizujPozycje).
+            l.F_dodajPozycjeNaDokument(l.F_anulujPozycje(p2));
+            Assert.Equal(8m, dok.SumaBrutto);
+            Kontekst.KontekstInstance.ListaPodmiotow = l.F_zwrocKlientow(false, out w); Ok(w);
+            dok.Kontrahent = l.F_zwrocKlienta("c" + kod, out w); Ok(w);
+            Assert.Equal("Jan Nowak", dok.Kontrahent.Nazwa);
+
+            // The save as KolejkaDB's writer makes it (its thread waits on document states: see the report).
+            var db = ZapiszNaglowekIPozycje(dok);
+            dok.F_podsumujDokument();
+            db.F_zapiszWartosciStawekVat(dok, out w); Ok(w);
+            db.F_zapiszPodsumowanieDokumentu(dok, out w); Ok(w);
+            string numer;
+            db.F_zapiszTypIOdbiorceIOpisDokumentu(dok.Id, dok.F_zwrocTypDokumentu(), dok.Powiazany, dok.Uwagi, dok.Kontrahent, null, dok.CzyUproszczona, out numer, out w); Ok(w);
+            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" }, Kwota = 8m };
+            db.F_zapiszPlatnosci(dok.Id, new List<FormaPlatnosci> { gotowka }, out w); Ok(w);
+            l.F_ustawDokumentNaZakonczony(dok, out w); Ok(w);
+            Assert.Matches(@"^PA \d+/\d{4}$", numer);
+            Assert.Equal(numer + " 1 6.50 1.50 8.00 8.00 " + dok.Kontrahent.Id, Sql("SELECT dok_nrpelny || ' ' || dok_stan || ' ' || dok_wartoscnetto || ' ' || dok_wartoscvat || ' ' || " +
+                "dok_wartoscbrutto || ' ' || (SELECT sum(kwota) FROM platnosci WHERE dokument_id = dok_id) || ' ' || dok_podmiotid FROM dok__dokumenty WHERE dok_id = @p0", dok.Id));
+
+            // A return: the day's receipts, then the receipt's lines left to return (the voided line nets out).
+            var paragon = l.F_ZwrocListeParagonow(DateTime.Today, out w).Find(d => d.Id == dok.Id); Ok(w);
+            Assert.Equal("Jan Nowak", paragon.Kontrahent.Nazwa);
+            var doZwrotu = l.F_zwrocPozycjeDokumentu(paragon, out w); Ok(w);
+            Assert.Equal(2m, Assert.Single(doZwrotu, p => p.Ilosc != 0).Ilosc);
+
+            // A new customer entered at the till, made the receipt's buyer; the receipt is then offered for a retail invoice.
+            var nowy = new Podmiot { Nazwa = "Anna Kowal", Akronim = "Kowal", KodKarty = "N" + kod };
+            nowy.Adres.Wojewodztwo = new Wojewodztwo();
+            l.F_wprowadzKontrahenta(nowy, out w); Ok(w);
+            Kontekst.KontekstInstance.ListaPodmiotow = l.F_zwrocKlientow(false, out w); Ok(w);
+            Assert.Equal(nowy.Id, l.F_zwrocKlienta("n" + kod, out w).Id);
+            l.F_aktualizujOdbiorceDokumentu(dok.Id, nowy.Id, out w); Ok(w);
+            paragon = l.F_ZwrocListeParagonowDlaFakturyDetalicznej(DateTime.Today, out w).Find(d => d.Id == dok.Id); Ok(w);
+            Assert.Equal("Anna Kowal", paragon.Kontrahent.Nazwa);
+        }
+
+        [Fact]
+        public void AnulowanieParagonuPorzucenieOdzyskiwanegoISzuflada()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
+            Func<Dokument> nowy = () =>
+            {
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(l.F_zwrocTowarOKodzie(kod), 1, -1, -1, null, null, ""));
+                ZapiszNaglowekIPozycje(Kontekst.KontekstInstance.BiezacyDokument);
+                return Kontekst.KontekstInstance.BiezacyDokument;
+            };
+            Func<Dokument, object> jest = d => Sql("SELECT count(*) FROM dok__dokumenty WHERE dok_id = @p0", d.Id);
+            var anulowany = nowy();
+            l.F_anulujBiezacyDokument(out w); Ok(w);
+            Assert.Equal(Dokument.StanOtwarciaDokumentuEnum.Anulowany, anulowany.StanOtwarciaDokumentu);
+            Assert.Equal(0, jest(anulowany));
+
+            // An unfinished document found at the start and not taken up (Presenter: F_AnulujOdzyskiwanieDokumentu).
+            var porzucony = nowy();
+            l.F_AnulujOdzyskiwanieDokumentu(porzucony.Id, out w); Ok(w);
+            Assert.Equal(0, jest(porzucony));
+
+            l.F_zalogujOtwarcieSzuflady(out w); Ok(w);
+            Assert.Equal(1, Sql("SELECT count(*)::int FROM otwarcia_szuflady WHERE sesja_id = @p0", Kontekst.KontekstInstance.SesjaId));
+        }
+    }
+}
