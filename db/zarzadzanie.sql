@@ -512,8 +512,8 @@ RETURNS TABLE (id int, operatorid int, imie text, nazwisko text, stanowiskoid in
     ORDER BY s.otwarcie DESC
 $$;
 CREATE OR REPLACE FUNCTION zwrocdanesesji(sesja int)
-RETURNS TABLE (id int, otwarcie timestamp, zamkniecie timestamp, logowanie timestamp, wylogowanie timestamp, stanowiskoid int,
-               stanowiskonazwa text, stanowiskosieciowa text, kasaid int) LANGUAGE sql AS $$
+RETURNS TABLE (id int, otwarcie timestamp, zamkniecie timestamp, logowanie timestamp, wylogowanie timestamp, stanowisko int,
+               stanowiskonazwa text, stanowiskonazwasieciowa text, kasaid int) LANGUAGE sql AS $$
     SELECT s.id, s.otwarcie, s.zamkniecie,
            coalesce((SELECT max(r.powrot) FROM sesje_przerwy r WHERE r.sesja_id = s.id), s.otwarcie),
            (SELECT max(r.wyjscie) FROM sesje_przerwy r WHERE r.sesja_id = s.id), p.pos_id, p.pos_nazwa, p.pos_nazwasieciowa, p.pos_kasaid

@@ -1031,9 +1031,9 @@ namespace Forest.Obiekty
             NaglowekNieZapisany = OczekujeDoZapisania,
             NieDotyczy = 8,
             Niezapisany = 9,
-            Nowy = 10,
+            Nowy = NaglowekNieZapisany,
             PozycjeNieZapisane = OczekujeDoZapisuPozycji,
-            ZapisujeZakonczony = Zapisany,
+            ZapisujeZakonczony = DanePodsumowaniaNiezapisane,
         }
 
         private StanZapisuDokumentuEnum m_stanZapisu = StanZapisuDokumentuEnum.Niezapisywalny;

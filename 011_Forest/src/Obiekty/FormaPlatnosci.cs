@@ -420,7 +420,7 @@ namespace Forest.Obiekty
             DisplayName = (DisplayNameAttribute)TypeDescriptor.GetProperties(GetType())["FormaPlatnosciZewn"].Attributes[typeof(DisplayNameAttribute)];
             // For merchant credit, the same property holds the linked term, so only its label
             // changes.
-            DisplayName.GetType().GetField("_displayName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(DisplayName, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki)?"    Termin:":"Powiązana forma płatności z Systemu Handlowego");
+            DisplayName.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.DisplayName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(DisplayName, (m_formaPlatnosciTyp == FormaPlatnosciTypEnum.KredytKupiecki)?"    Termin:":"Powiązana forma płatności z Systemu Handlowego");
         }
 
         /// <summary>

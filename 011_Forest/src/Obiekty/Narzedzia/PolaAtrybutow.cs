@@ -4,7 +4,7 @@ using System.Reflection;
 namespace Forest.Obiekty.Narzedzia
 {
     /// <summary>
-    /// Names of the private fields of BrowsableAttribute and ReadOnlyAttribute that the settings
+    /// Names of the private fields of BrowsableAttribute, ReadOnlyAttribute and DisplayNameAttribute that the settings
     /// objects rewrite to show, hide or lock a row of the property grid. The fields are named
     /// differently in each runtime's class library, so the name is taken from the one in use.
     /// </summary>
@@ -17,5 +17,8 @@ namespace Forest.Obiekty.Narzedzia
 
         public static readonly string IsReadOnly =
             typeof(ReadOnlyAttribute).GetField("isReadOnly", Flagi) != null ? "isReadOnly" : "<IsReadOnly>k__BackingField";
+
+        public static readonly string DisplayName =
+            typeof(DisplayNameAttribute).GetField("_displayName", Flagi) != null ? "_displayName" : "<DisplayNameValue>k__BackingField";
     }
 }
