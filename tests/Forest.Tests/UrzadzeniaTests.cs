@@ -1,5 +1,8 @@
 using System;
 using System.IO.Ports;
+using Forest.Obiekty;
+using Forest.Stubs.PortSzeregowy;
+using Forest.Stubs.SerwerFiskalizacji;
 using System.Threading;
 using Forest.Urzadzenia;
 using Forest.Urzadzenia.ObiektyUstawien;
@@ -38,6 +41,32 @@ namespace Forest.Tests
             Assert.False(new CztynikRS(new CzytnikRSUstawienia { Port = port, PredkoscTransmisji = 9600, IloscBitowDanych = 8, IloscBitowStopu = StopBits.One }).F_otworzPort());
             using (var waga = new Waga(new WagaUstawienia { Port = port, PredkoscTransmisji = 9600, IloscBitowDanych = 8, IloscBitowStopu = StopBits.One }))
                 Assert.False(waga.F_otworzPort());
+        }
+
+        [Fact]
+        public void WyswietlaczPokazujeTekstNaUrzadzeniu()
+        {
+            using (var urzadzenie = new PortSzeregowyPty())
+            {
+                var wyswietlacz = new Wyswietlacz(new WyswietlaczUstawienia { Port = urzadzenie.Port });
+                Assert.True(wyswietlacz.F_otworzPort());
+                wyswietlacz.F_wyswietlDane("SUMA 12,50");
+
+                Assert.Equal("SUMA 12,50", urzadzenie.F_Odbierz());
+            }
+        }
+
+        [Fact]
+        public void SzufladaOtwieraSiePrzezSerwisFiskalizacji()
+        {
+            var ustawienia = new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DF1", AdresSerwisu = AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35421") };
+            var serwis = SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DF1");
+
+            var serwer = new SerwerFiskalizacjiWrapper(ustawienia.AdresSerwisu.AdresSerweraFiskalizacji);
+            Assert.True(serwer.TestujUrzadzenie(ustawienia.NazwaUrzadzenia));
+            serwer.OtworzSzuflade(ustawienia.NazwaUrzadzenia);
+
+            Assert.Equal(1, serwis.OtwarciaSzuflady("DF1"));
         }
     }
 }
