@@ -68,5 +68,17 @@ namespace Forest.Tests
 
             Assert.Equal(1, serwis.OtwarciaSzuflady("DF1"));
         }
+
+        [Fact]
+        public void WagaWysylaKomendeWazeniaZeZnakamiSterujacymi()
+        {
+            using (var urzadzenie = new PortSzeregowyPty())
+            using (var waga = new Waga(new WagaUstawienia { Port = urzadzenie.Port, PredkoscTransmisji = 9600, IloscBitowDanych = 8, IloscBitowStopu = StopBits.One, PoczatekDanych = -1, KoniecDanych = -1, KomendaWazenia = @"W\r" }))
+            {
+                Assert.True(waga.F_otworzPort());
+                waga.F_wyslijZadanieZwazenia();
+                Assert.Equal("W\r\n", urzadzenie.F_Odbierz());
+            }
+        }
     }
 }
