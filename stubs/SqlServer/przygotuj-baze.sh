@@ -2,7 +2,8 @@
 # Prepares the PostgreSQL that the SQL Server stand-in runs on (run as root): starts the newest
 # installed cluster if it is down, creates the role forest (password forest; it may create databases and
 # read the server's settings, as master.sys.master_files gives the data folder) and, when it is missing
-# or --nowa is given, the database forest loaded from db/*.sql (in name order, forest.sql first). Prints the cluster's port.
+# or --nowa is given, the database forest loaded from db/*.sql (in name order, forest.sql first), and its
+# copy forest_kasa for the till's tests (their shop data stays apart). Prints the cluster's port.
 set -euo pipefail
 cd "$(dirname "$0")/../.."
 wersja=$(ls /etc/postgresql | sort -V | tail -n 1)
@@ -17,5 +18,7 @@ if [ "${1:-}" = "--nowa" ] || ! jako_postgres psql -p "$port" -Atc "SELECT 1 FRO
   for plik in db/*.sql; do
     PGPASSWORD=forest psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$port" -U forest -d forest -f "$plik"
   done
+  jako_postgres dropdb -p "$port" --force --if-exists forest_kasa
+  jako_postgres createdb -p "$port" -T forest -O forest forest_kasa
 fi
 echo "$port"

@@ -12,7 +12,8 @@ namespace Forest.Tests
 
     /// <summary>
     /// The till's jobs through its own data layer (016 LogikaBiznesowa, KolejkaDB, DBReader over the named
-    /// queries) against the SQL Server stand-in, as Presenter calls them past the licence check.
+    /// queries) against the SQL Server stand-in, as Presenter calls them past the licence check, in the
+    /// database forest_kasa (a copy of forest), so that their shop data stays apart from the other tests.
     /// </summary>
     [Collection("Kasa")]
     public class KasaTests : IClassFixture<SerwerSql>
@@ -42,7 +43,7 @@ namespace Forest.Tests
         static LogikaBiznesowa.LogikaBiznesowa Start(out string login, params string[] uprawnienia)
         {
             Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = Environment.GetEnvironmentVariable("FOREST_SQL")
-                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest_kasa;User ID=forest;Password=forest";
             login = "k" + Guid.NewGuid().ToString("N").Substring(0, 12);
             Sql("INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa) SELECT 'Sklep', 'Sklep' WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy); " +
                 "INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', pdm_id FROM pdm__podmioty WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy) ORDER BY pdm_id DESC LIMIT 1; " +
@@ -130,7 +131,7 @@ namespace Forest.Tests
         {
             string login;
             Forest.Ustawienia.Ustawienia.UstawieniaInstance.ConnectionString = Environment.GetEnvironmentVariable("FOREST_SQL")
-                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest_kasa;User ID=forest;Password=forest";
             kod = "59" + DateTime.Now.Ticks % 100000000000;
             Sql("INSERT INTO cenniki (nazwa) SELECT 'Detaliczny' WHERE NOT EXISTS (SELECT 1 FROM fst_parametry WHERE prm_cennikglowny IS NOT NULL); " +
                 "UPDATE fst_parametry SET prm_cennikglowny = (SELECT max(id) FROM cenniki) WHERE prm_cennikglowny IS NULL; " +
