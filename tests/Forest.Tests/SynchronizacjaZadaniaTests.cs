@@ -18,13 +18,15 @@ namespace Forest.Tests
         static DBUstawienia Ustawienia() => new DBUstawienia { sql_server = Baza.DataSource, database = Baza.InitialCatalog,
             auth_mode = RodzajAutentykacji.SQLServer, SamLogin = Baza.UserID, SamoHaslo = Baza.Password };
 
-        // The external connection's password, encrypted with this machine's key as the management logic stores it.
+        // The external system on the same server and database; its password, encrypted with this machine's key as the management logic stores it.
         static SynchronizacjaZadaniaTests()
         {
             using (var c = new SqlConnection(Baza.ConnectionString))
             {
                 c.Open();
-                var k = new SqlCommand("UPDATE parametry_gt SET haslo = @haslo WHERE id = 1", c);
+                var k = new SqlCommand("UPDATE parametry_gt SET haslo = @haslo, serwer = @serwer, podmiot = @baza WHERE id = 1", c);
+                k.Parameters.AddWithValue("@serwer", Baza.DataSource);
+                k.Parameters.AddWithValue("@baza", Baza.InitialCatalog);
                 k.Parameters.AddWithValue("@haslo", SzyfratorRSA.F_zakodujCiag(Baza.Password));
                 k.ExecuteNonQuery();
             }
@@ -125,6 +127,52 @@ namespace Forest.Tests
             obsluga.InicjalizujPolaczenia(Ustawienia(), 0);
             var wyjatek = Assert.ThrowsAny<Exception>(() => obsluga.Inicjalizuj(Ustawienia(), false));
             Assert.Contains("licencyjne", wyjatek.Message);
+        }
+        [Fact]
+        public void DaneSklepuIUzytkownicy()
+        {
+            Sql("INSERT INTO syszewn.podmiot_glowny (id, idzewn, symbol, akronim, nazwa, nip, miejscowosc) VALUES (1, 1, 'FT', 'Firma', 'Firma Testowa', '5250000000', 'Lipno') ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (9501, 'Kasjer', 'Anna', 'Kasjerka', 'Kasjer') ON CONFLICT DO NOTHING");
+            var z = Przygotuj("Dane sklepu");
+            z.sync.F_synchronizujDaneSklepu(z.definicja, z.raport);
+            // Writing the shop's data needs the licence's rights, as writing a customer does: without licence data it stops.
+            Assert.Equal(SyncStatusEnum.Blad, z.raport.DanePodmiotu);
+            Assert.Contains("fst__Forest", z.raport.DanePodmiotuInfo);
+            z.sync.F_synchronizujUzytkownikow(z.raport);
+            Assert.True(z.raport.Uzytkownicy == SyncStatusEnum.Wykonany, z.raport.UzytkownicyInfo);
+            Assert.Equal("Anna", Sql("SELECT uzt_imie FROM pdm_uzytkownicy WHERE uzt_idzewn = 9501"));
+        }
+
+        [Fact(Skip = "the price list job's inline UPDATE alias ... FROM is not yet rewritten by the SQL Server stand-in")]
+        public void CennikiIPromocje()
+        {
+            Sql("INSERT INTO syszewn.promocje (pc_id, pc_nazwa, pc_rabat, pc_cenypoziom) VALUES (9601, 'Promocja testowa', 10, 1) ON CONFLICT DO NOTHING");
+            var z = Przygotuj("Cenniki");
+            z.sync.F_synchronizujSlowniki(null);
+            z.definicja.Cenniki.PoziomGlowny = new Forest.Obiekty.PoziomCen { NazwaGT = "Cennik1", NazwaCennika = "Cennik 1" };
+            z.sync.F_synchronizujCenniki(z.definicja, z.raport);
+            Assert.True(z.raport.Cenniki == SyncStatusEnum.Wykonany, z.raport.CennikiInfo);
+            Assert.Equal("Promocja testowa", Sql("SELECT nazwa FROM promocje WHERE nazwa = 'Promocja testowa'"));
+        }
+
+        [Fact]
+        public void StanyKorektyDokumentyMagazynowe()
+        {
+            Sql("INSERT INTO syszewn.magazyny (id, symbol, nazwa) VALUES (9101, 'MT', 'Magazyn testowy') ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.stawki_vat (id, symbol, nazwa, procent) VALUES (9301, '23', 'podstawowa', 23) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO tw__towar (tw_id, tw_symbol, tw_nazwa, tw_vat) VALUES (9201, 'TT-9201', 'Towar testowy', 9301) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.stany (towar, magazyn, stan) VALUES (9201, 9101, 7) ON CONFLICT DO NOTHING");
+            var z = Przygotuj("Stany");
+            z.sync.F_synchronizujSlowniki(null);
+            z.sync.F_syncTowary(z.definicja, z.raport);
+            z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
+            z.sync.F_pobierzStanMagZewn(z.definicja, z.raport);
+            z.sync.F_pobierzDokumentyKorygujace(z.definicja, z.raport);
+            z.sync.F_pobierzDokumentyMagazynowe(z.definicja, z.raport);
+            Assert.True(z.raport.ZewnStanyMag == SyncStatusEnum.Wykonany, z.raport.ZewnStanyMagInfo);
+            Assert.Equal(7m, Sql("SELECT twr_stanzewn FROM twr__towary WHERE twr_symbol = 'TT-9201'"));
+            Assert.True(z.raport.Zwroty == SyncStatusEnum.Wykonany, z.raport.ZwrotyInfo);
+            Assert.True(z.raport.PrzyjecieTowaru == SyncStatusEnum.Wykonany, z.raport.PrzyjecieTowaruInfo);
         }
     }
 }
