@@ -174,5 +174,91 @@ namespace Forest.Tests
             Assert.True(z.raport.Zwroty == SyncStatusEnum.Wykonany, z.raport.ZwrotyInfo);
             Assert.True(z.raport.PrzyjecieTowaru == SyncStatusEnum.Wykonany, z.raport.PrzyjecieTowaruInfo);
         }
+
+        [Fact]
+        public void PojedynczyDokumentBezLicencjiOdmawia()
+        {
+            Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny) VALUES (9701, 1, 1, 'PA 9701') ON CONFLICT DO NOTHING");
+            var z = Przygotuj("Pojedynczy");
+            var dokument = new Forest.Obiekty.Dokument { Id = 9701, NumerPelny = "PA 9701", Typ = Forest.Obiekty.Dokument.TypDokumentuEnum.Paragon };
+            string odpowiedz = z.sync.SynchronizujPojedynczy(z.definicja, new Forest.Obiekty.Uzytkownik(), dokument);
+            Assert.Contains("fst__Forest", odpowiedz);
+        }
+
+        // The service's published object over TCP remoting, its connections joined as Inicjalizuj joins them past its licence check.
+        static ISynchronizator Usluga()
+        {
+            var obsluga = SyncObsluga.ZwrocInstancje(null);
+            obsluga.InicjalizujPolaczenia(Ustawienia(), 0);
+            var pole = (Func<string, System.Reflection.FieldInfo>)(n => typeof(SyncObsluga).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance));
+            var forest = (ForestDB)pole("m_welvaza").GetValue(obsluga);
+            var gt = pole("m_systemZewn").GetValue(obsluga);
+            ((Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler)gt).Inicjalizuj(forest.F_pobierzZapytaniaSqlSysZewn(out Wynik wynik));
+            pole("m_Synchronizator").SetValue(obsluga, new Forest.Synchronizator.Synchronizacja(forest, (Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler)gt, false));
+            var definicja = new SyncDefinicja();
+            forest.F_pobierzUstawieniaSynchro(definicja, out wynik);
+            pole("m_definicjaSynchronizacji").SetValue(obsluga, definicja);
+            pole("m_monitory").SetValue(obsluga, Activator.CreateInstance(pole("m_monitory").FieldType));
+            var wolny = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            wolny.Start();
+            int port = ((System.Net.IPEndPoint)wolny.LocalEndpoint).Port;
+            wolny.Stop();
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Tcp.TcpChannel(
+                new System.Collections.Hashtable { ["port"] = port, ["name"] = "test-" + port, ["bindTo"] = "127.0.0.1", ["typeFilterLevel"] = "Full" }, null, null), false);
+            System.Runtime.Remoting.RemotingServices.Marshal(new InterfejsSynchronizatora(), "Synchronizator");
+            return (ISynchronizator)Activator.GetObject(typeof(ISynchronizator), "tcp://127.0.0.1:" + port + "/Synchronizator");
+        }
+
+        static SyncRaport Czekaj(ISynchronizator usluga, int id)
+        {
+            for (int i = 0; i < 120; i++)
+            {
+                var r = usluga.ZwrocStanZadania(id);
+                if (r != null && r.Status != SyncStatusEnum.Pracuje) return r;
+                System.Threading.Thread.Sleep(500);
+            }
+            return usluga.ZwrocStanZadania(id);
+        }
+
+        [Fact]
+        public void ZadaniaDefinicjaILogPrzezRemoting()
+        {
+            Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef') ON CONFLICT DO NOTHING");
+            var usluga = Usluga();
+            var zlecajacy = new Forest.Obiekty.Uzytkownik { Id = 1 };
+            // Tasks: add, change, list, run by hand, status, stop, delete.
+            var zadanie = new SyncHarmonogram { Nazwa = "Ręczne", Uzytkownicy = true, Zlecajacy = zlecajacy };
+            int id = usluga.DodajZadanie(zadanie);
+            // As the manager does, the task is changed as the list gives it back.
+            zadanie = usluga.ZwrocListeZadan().Find(t => t.Id == id);
+            zadanie.Nazwa = "Ręczne zmienione";
+            usluga.ModyfikujZadanie(zadanie);
+            Assert.Contains(usluga.ZwrocListeZadan(), t => t.Id == zadanie.Id && t.Nazwa == "Ręczne zmienione");
+            usluga.UruchomZadanieRecznie(zadanie.Id, false);
+            var raport = Czekaj(usluga, zadanie.Id);
+            // The run starts and is recorded; the task monitor's licence check then stops it.
+            Assert.Equal(SyncStatusEnum.ZakonczonaBledem, raport.Status);
+            Assert.Contains("licencyjne", raport.Info);
+            usluga.PrzerwijWykonywanieZadania(zadanie.Id);
+            usluga.UsunZadanie(zadanie.Id);
+            Assert.DoesNotContain(usluga.ZwrocListeZadan(), t => t.Id == zadanie.Id);
+
+            // A scheduled task that is due now is picked up by its monitor.
+            var cykliczne = new SyncHarmonogram { Nazwa = "Zaplanowane", Uzytkownicy = true, Zlecajacy = zlecajacy, Cykliczny = true };
+            cykliczne.Cykl.Godzina = DateTime.Now.TimeOfDay;
+            cykliczne.Id = usluga.DodajZadanie(cykliczne);
+            Assert.Contains("licencyjne", Czekaj(usluga, cykliczne.Id).Info);
+            usluga.UsunZadanie(cykliczne.Id);
+
+            // The sync definition: read, change, and the change is kept in the database.
+            var definicja = usluga.ZwrocDefinicjeSynchronizacji();
+            definicja.EksportSprzedazy.GrupujParagony = !definicja.EksportSprzedazy.GrupujParagony;
+            usluga.ModyfikujDefinicjeSynchronizacji(definicja);
+            Assert.Equal(definicja.EksportSprzedazy.GrupujParagony, Sql("SELECT grupujparagony FROM ustawienia_synchronizacji"));
+            Assert.Equal(definicja.EksportSprzedazy.GrupujParagony, usluga.ZwrocDefinicjeSynchronizacji().EksportSprzedazy.GrupujParagony);
+
+            // The live log tells what happened.
+            Assert.Contains("Dodano nowe zadanie: Zaplanowane", usluga.ZwrocWpisyLogu(0));
+        }
     }
 }
