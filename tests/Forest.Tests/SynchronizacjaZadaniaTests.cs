@@ -162,17 +162,24 @@ namespace Forest.Tests
             Sql("INSERT INTO syszewn.stawki_vat (id, symbol, nazwa, procent) VALUES (9301, '23', 'podstawowa', 23) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO tw__towar (tw_id, tw_symbol, tw_nazwa, tw_vat) VALUES (9201, 'TT-9201', 'Towar testowy', 9301) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO syszewn.stany (towar, magazyn, stan) VALUES (9201, 9101, 7) ON CONFLICT DO NOTHING");
+            // A correction and a goods receipt (PZ) in the external system's warehouse, one line each.
+            Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_nr, dok_nrpelny, dok_datawyst, dok_magid, dok_brutto) VALUES (9801, 2, 1, 'KFS 1/TEST', now(), 9101, -12.3) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_podtyp, dok_nr, dok_nrpelny, dok_datawyst, dok_magid) VALUES (9802, 11, 1, 1, 'PZ 1/TEST', now(), 9101) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.dokumenty_pozycje (dokument, lp, towar, ilosc) VALUES (9801, 1, 9201, -1), (9802, 1, 9201, 5) ON CONFLICT DO NOTHING");
             var z = Przygotuj("Stany");
             z.sync.F_synchronizujSlowniki(null);
             z.sync.F_syncTowary(z.definicja, z.raport);
             z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
             z.sync.F_pobierzStanMagZewn(z.definicja, z.raport);
             z.sync.F_pobierzDokumentyKorygujace(z.definicja, z.raport);
+            z.definicja.Przyjecia.PZ = true;
             z.sync.F_pobierzDokumentyMagazynowe(z.definicja, z.raport);
             Assert.True(z.raport.ZewnStanyMag == SyncStatusEnum.Wykonany, z.raport.ZewnStanyMagInfo);
             Assert.Equal(7m, Sql("SELECT twr_stanzewn FROM twr__towary WHERE twr_symbol = 'TT-9201'"));
             Assert.True(z.raport.Zwroty == SyncStatusEnum.Wykonany, z.raport.ZwrotyInfo);
-            Assert.True(z.raport.PrzyjecieTowaru == SyncStatusEnum.Wykonany, z.raport.PrzyjecieTowaruInfo);
+            Assert.Equal(9801, Sql("SELECT dok_idzewn FROM dok__dokumenty WHERE dok_nrpelny = 'KFS 1/TEST'"));
+            // Writing a warehouse document needs the licence's rights: without licence data it stops.
+            Assert.Contains("fst__Forest", z.raport.PrzyjecieTowaruInfo);
         }
 
         [Fact]
