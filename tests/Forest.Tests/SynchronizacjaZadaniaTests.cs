@@ -92,15 +92,20 @@ namespace Forest.Tests
             Assert.Null(Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9401"));
         }
 
+        // The shop: its company is customer 1, whose receipts go to the external system without a customer.
+        static void Sklep()
+        {
+            Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa) VALUES (1, 'Sklep', 'Sklep Pod Lipą') ON CONFLICT DO NOTHING");
+            Sql("SELECT setval('pdm__podmioty_pdm_id_seq', (SELECT max(pdm_id) FROM pdm__podmioty))");
+            Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', 1 WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
+        }
+
         [Fact]
         public void Paragony()
         {
             Sql("INSERT INTO syszewn.magazyny (id, symbol, nazwa) VALUES (9101, 'MT', 'Magazyn testowy') ON CONFLICT DO NOTHING");
             Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef') ON CONFLICT DO NOTHING");
-            // The shop: its company is customer 1, whose receipts go to the external system without a customer.
-            Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa) VALUES (1, 'Sklep', 'Sklep Pod Lipą') ON CONFLICT DO NOTHING");
-            Sql("SELECT setval('pdm__podmioty_pdm_id_seq', (SELECT max(pdm_id) FROM pdm__podmioty))");
-            Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', 1 WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
+            Sklep();
             var z = Przygotuj("Paragony");
             z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
             // No receipt waits: the job logs in to the external system, finds none and ends well.
@@ -133,6 +138,7 @@ namespace Forest.Tests
         {
             Sql("INSERT INTO syszewn.podmiot_glowny (id, idzewn, symbol, akronim, nazwa, nip, miejscowosc) VALUES (1, 1, 'FT', 'Firma', 'Firma Testowa', '5250000000', 'Lipno') ON CONFLICT DO NOTHING");
             Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (9501, 'Kasjer', 'Anna', 'Kasjerka', 'Kasjer') ON CONFLICT DO NOTHING");
+            Sklep();
             var z = Przygotuj("Dane sklepu");
             z.sync.F_synchronizujDaneSklepu(z.definicja, z.raport);
             // Writing the shop's data needs the licence's rights, as writing a customer does: without licence data it stops.
@@ -166,6 +172,7 @@ namespace Forest.Tests
             Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_nr, dok_nrpelny, dok_datawyst, dok_magid, dok_brutto) VALUES (9801, 2, 1, 'KFS 1/TEST', now(), 9101, -12.3) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_podtyp, dok_nr, dok_nrpelny, dok_datawyst, dok_magid) VALUES (9802, 11, 1, 1, 'PZ 1/TEST', now(), 9101) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO syszewn.dokumenty_pozycje (dokument, lp, towar, ilosc) VALUES (9801, 1, 9201, -1), (9802, 1, 9201, 5) ON CONFLICT DO NOTHING");
+            Sklep();
             var z = Przygotuj("Stany");
             z.sync.F_synchronizujSlowniki(null);
             z.sync.F_syncTowary(z.definicja, z.raport);
