@@ -18,13 +18,15 @@ namespace Forest.Tests
         static DBUstawienia Ustawienia() => new DBUstawienia { sql_server = Baza.DataSource, database = Baza.InitialCatalog,
             auth_mode = RodzajAutentykacji.SQLServer, SamLogin = Baza.UserID, SamoHaslo = Baza.Password };
 
-        // The external connection's password, encrypted with this machine's key as the management logic stores it.
+        // The external system on the same server and database; its password, encrypted with this machine's key as the management logic stores it.
         static SynchronizacjaZadaniaTests()
         {
             using (var c = new SqlConnection(Baza.ConnectionString))
             {
                 c.Open();
-                var k = new SqlCommand("UPDATE parametry_gt SET haslo = @haslo WHERE id = 1", c);
+                var k = new SqlCommand("UPDATE parametry_gt SET haslo = @haslo, serwer = @serwer, podmiot = @baza WHERE id = 1", c);
+                k.Parameters.AddWithValue("@serwer", Baza.DataSource);
+                k.Parameters.AddWithValue("@baza", Baza.InitialCatalog);
                 k.Parameters.AddWithValue("@haslo", SzyfratorRSA.F_zakodujCiag(Baza.Password));
                 k.ExecuteNonQuery();
             }
@@ -90,15 +92,20 @@ namespace Forest.Tests
             Assert.Null(Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9401"));
         }
 
+        // The shop: its company is customer 1, whose receipts go to the external system without a customer.
+        static void Sklep()
+        {
+            Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa) VALUES (1, 'Sklep', 'Sklep Pod Lipą') ON CONFLICT DO NOTHING");
+            Sql("SELECT setval('pdm__podmioty_pdm_id_seq', (SELECT max(pdm_id) FROM pdm__podmioty))");
+            Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', 1 WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
+        }
+
         [Fact]
         public void Paragony()
         {
             Sql("INSERT INTO syszewn.magazyny (id, symbol, nazwa) VALUES (9101, 'MT', 'Magazyn testowy') ON CONFLICT DO NOTHING");
             Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef') ON CONFLICT DO NOTHING");
-            // The shop: its company is customer 1, whose receipts go to the external system without a customer.
-            Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa) VALUES (1, 'Sklep', 'Sklep Pod Lipą') ON CONFLICT DO NOTHING");
-            Sql("SELECT setval('pdm__podmioty_pdm_id_seq', (SELECT max(pdm_id) FROM pdm__podmioty))");
-            Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', 1 WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
+            Sklep();
             var z = Przygotuj("Paragony");
             z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
             // No receipt waits: the job logs in to the external system, finds none and ends well.
@@ -125,6 +132,147 @@ namespace Forest.Tests
             obsluga.InicjalizujPolaczenia(Ustawienia(), 0);
             var wyjatek = Assert.ThrowsAny<Exception>(() => obsluga.Inicjalizuj(Ustawienia(), false));
             Assert.Contains("licencyjne", wyjatek.Message);
+        }
+        [Fact]
+        public void DaneSklepuIUzytkownicy()
+        {
+            Sql("INSERT INTO syszewn.podmiot_glowny (id, idzewn, symbol, akronim, nazwa, nip, miejscowosc) VALUES (1, 1, 'FT', 'Firma', 'Firma Testowa', '5250000000', 'Lipno') ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (9501, 'Kasjer', 'Anna', 'Kasjerka', 'Kasjer') ON CONFLICT DO NOTHING");
+            Sklep();
+            var z = Przygotuj("Dane sklepu");
+            z.sync.F_synchronizujDaneSklepu(z.definicja, z.raport);
+            // Writing the shop's data needs the licence's rights, as writing a customer does: without licence data it stops.
+            Assert.Equal(SyncStatusEnum.Blad, z.raport.DanePodmiotu);
+            Assert.Contains("fst__Forest", z.raport.DanePodmiotuInfo);
+            z.sync.F_synchronizujUzytkownikow(z.raport);
+            Assert.True(z.raport.Uzytkownicy == SyncStatusEnum.Wykonany, z.raport.UzytkownicyInfo);
+            Assert.Equal("Anna", Sql("SELECT uzt_imie FROM pdm_uzytkownicy WHERE uzt_idzewn = 9501"));
+        }
+
+        [Fact(Skip = "the price list job's inline UPDATE alias ... FROM is not yet rewritten by the SQL Server stand-in")]
+        public void CennikiIPromocje()
+        {
+            Sql("INSERT INTO syszewn.promocje (pc_id, pc_nazwa, pc_rabat, pc_cenypoziom) VALUES (9601, 'Promocja testowa', 10, 1) ON CONFLICT DO NOTHING");
+            var z = Przygotuj("Cenniki");
+            z.sync.F_synchronizujSlowniki(null);
+            z.definicja.Cenniki.PoziomGlowny = new Forest.Obiekty.PoziomCen { NazwaGT = "Cennik1", NazwaCennika = "Cennik 1" };
+            z.sync.F_synchronizujCenniki(z.definicja, z.raport);
+            Assert.True(z.raport.Cenniki == SyncStatusEnum.Wykonany, z.raport.CennikiInfo);
+            Assert.Equal("Promocja testowa", Sql("SELECT nazwa FROM promocje WHERE nazwa = 'Promocja testowa'"));
+        }
+
+        [Fact]
+        public void StanyKorektyDokumentyMagazynowe()
+        {
+            Sql("INSERT INTO syszewn.magazyny (id, symbol, nazwa) VALUES (9101, 'MT', 'Magazyn testowy') ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.stawki_vat (id, symbol, nazwa, procent) VALUES (9301, '23', 'podstawowa', 23) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO tw__towar (tw_id, tw_symbol, tw_nazwa, tw_vat) VALUES (9201, 'TT-9201', 'Towar testowy', 9301) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.stany (towar, magazyn, stan) VALUES (9201, 9101, 7) ON CONFLICT DO NOTHING");
+            // A correction and a goods receipt (PZ) in the external system's warehouse, one line each.
+            Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_nr, dok_nrpelny, dok_datawyst, dok_magid, dok_brutto) VALUES (9801, 2, 1, 'KFS 1/TEST', now(), 9101, -12.3) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_podtyp, dok_nr, dok_nrpelny, dok_datawyst, dok_magid) VALUES (9802, 11, 1, 1, 'PZ 1/TEST', now(), 9101) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.dokumenty_pozycje (dokument, lp, towar, ilosc) VALUES (9801, 1, 9201, -1), (9802, 1, 9201, 5) ON CONFLICT DO NOTHING");
+            Sklep();
+            var z = Przygotuj("Stany");
+            z.sync.F_synchronizujSlowniki(null);
+            z.sync.F_syncTowary(z.definicja, z.raport);
+            z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
+            z.sync.F_pobierzStanMagZewn(z.definicja, z.raport);
+            z.sync.F_pobierzDokumentyKorygujace(z.definicja, z.raport);
+            z.definicja.Przyjecia.PZ = true;
+            z.sync.F_pobierzDokumentyMagazynowe(z.definicja, z.raport);
+            Assert.True(z.raport.ZewnStanyMag == SyncStatusEnum.Wykonany, z.raport.ZewnStanyMagInfo);
+            Assert.Equal(7m, Sql("SELECT twr_stanzewn FROM twr__towary WHERE twr_symbol = 'TT-9201'"));
+            Assert.True(z.raport.Zwroty == SyncStatusEnum.Wykonany, z.raport.ZwrotyInfo);
+            Assert.Equal(9801, Sql("SELECT dok_idzewn FROM dok__dokumenty WHERE dok_nrpelny = 'KFS 1/TEST'"));
+            // Writing a warehouse document needs the licence's rights: without licence data it stops.
+            Assert.Contains("fst__Forest", z.raport.PrzyjecieTowaruInfo);
+        }
+
+        [Fact]
+        public void PojedynczyDokumentBezLicencjiOdmawia()
+        {
+            Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny) VALUES (9701, 1, 1, 'PA 9701') ON CONFLICT DO NOTHING");
+            var z = Przygotuj("Pojedynczy");
+            var dokument = new Forest.Obiekty.Dokument { Id = 9701, NumerPelny = "PA 9701", Typ = Forest.Obiekty.Dokument.TypDokumentuEnum.Paragon };
+            string odpowiedz = z.sync.SynchronizujPojedynczy(z.definicja, new Forest.Obiekty.Uzytkownik(), dokument);
+            Assert.Contains("fst__Forest", odpowiedz);
+        }
+
+        // The service's published object over TCP remoting, its connections joined as Inicjalizuj joins them past its licence check.
+        static ISynchronizator Usluga()
+        {
+            var obsluga = SyncObsluga.ZwrocInstancje(null);
+            obsluga.InicjalizujPolaczenia(Ustawienia(), 0);
+            var pole = (Func<string, System.Reflection.FieldInfo>)(n => typeof(SyncObsluga).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance));
+            var forest = (ForestDB)pole("m_welvaza").GetValue(obsluga);
+            var gt = pole("m_systemZewn").GetValue(obsluga);
+            ((Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler)gt).Inicjalizuj(forest.F_pobierzZapytaniaSqlSysZewn(out Wynik wynik));
+            pole("m_Synchronizator").SetValue(obsluga, new Forest.Synchronizator.Synchronizacja(forest, (Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler)gt, false));
+            var definicja = new SyncDefinicja();
+            forest.F_pobierzUstawieniaSynchro(definicja, out wynik);
+            pole("m_definicjaSynchronizacji").SetValue(obsluga, definicja);
+            pole("m_monitory").SetValue(obsluga, Activator.CreateInstance(pole("m_monitory").FieldType));
+            var wolny = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            wolny.Start();
+            int port = ((System.Net.IPEndPoint)wolny.LocalEndpoint).Port;
+            wolny.Stop();
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Tcp.TcpChannel(
+                new System.Collections.Hashtable { ["port"] = port, ["name"] = "test-" + port, ["bindTo"] = "127.0.0.1", ["typeFilterLevel"] = "Full" }, null, null), false);
+            System.Runtime.Remoting.RemotingServices.Marshal(new InterfejsSynchronizatora(), "Synchronizator");
+            return (ISynchronizator)Activator.GetObject(typeof(ISynchronizator), "tcp://127.0.0.1:" + port + "/Synchronizator");
+        }
+
+        static SyncRaport Czekaj(ISynchronizator usluga, int id)
+        {
+            for (int i = 0; i < 120; i++)
+            {
+                var r = usluga.ZwrocStanZadania(id);
+                if (r != null && r.Status != SyncStatusEnum.Pracuje) return r;
+                System.Threading.Thread.Sleep(500);
+            }
+            return usluga.ZwrocStanZadania(id);
+        }
+
+        [Fact]
+        public void ZadaniaDefinicjaILogPrzezRemoting()
+        {
+            Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef') ON CONFLICT DO NOTHING");
+            var usluga = Usluga();
+            var zlecajacy = new Forest.Obiekty.Uzytkownik { Id = 1 };
+            // Tasks: add, change, list, run by hand, status, stop, delete.
+            var zadanie = new SyncHarmonogram { Nazwa = "Ręczne", Uzytkownicy = true, Zlecajacy = zlecajacy };
+            int id = usluga.DodajZadanie(zadanie);
+            // As the manager does, the task is changed as the list gives it back.
+            zadanie = usluga.ZwrocListeZadan().Find(t => t.Id == id);
+            zadanie.Nazwa = "Ręczne zmienione";
+            usluga.ModyfikujZadanie(zadanie);
+            Assert.Contains(usluga.ZwrocListeZadan(), t => t.Id == zadanie.Id && t.Nazwa == "Ręczne zmienione");
+            usluga.UruchomZadanieRecznie(zadanie.Id, false);
+            var raport = Czekaj(usluga, zadanie.Id);
+            // The run starts and is recorded; the task monitor's licence check then stops it.
+            Assert.Equal(SyncStatusEnum.ZakonczonaBledem, raport.Status);
+            Assert.Contains("licencyjne", raport.Info);
+            usluga.PrzerwijWykonywanieZadania(zadanie.Id);
+            usluga.UsunZadanie(zadanie.Id);
+            Assert.DoesNotContain(usluga.ZwrocListeZadan(), t => t.Id == zadanie.Id);
+
+            // A scheduled task that is due now is picked up by its monitor.
+            var cykliczne = new SyncHarmonogram { Nazwa = "Zaplanowane", Uzytkownicy = true, Zlecajacy = zlecajacy, Cykliczny = true };
+            cykliczne.Cykl.Godzina = DateTime.Now.TimeOfDay;
+            cykliczne.Id = usluga.DodajZadanie(cykliczne);
+            Assert.Contains("licencyjne", Czekaj(usluga, cykliczne.Id).Info);
+            usluga.UsunZadanie(cykliczne.Id);
+
+            // The sync definition: read, change, and the change is kept in the database.
+            var definicja = usluga.ZwrocDefinicjeSynchronizacji();
+            definicja.EksportSprzedazy.GrupujParagony = !definicja.EksportSprzedazy.GrupujParagony;
+            usluga.ModyfikujDefinicjeSynchronizacji(definicja);
+            Assert.Equal(definicja.EksportSprzedazy.GrupujParagony, Sql("SELECT grupujparagony FROM ustawienia_synchronizacji"));
+            Assert.Equal(definicja.EksportSprzedazy.GrupujParagony, usluga.ZwrocDefinicjeSynchronizacji().EksportSprzedazy.GrupujParagony);
+
+            // The live log tells what happened.
+            Assert.Contains("Dodano nowe zadanie: Zaplanowane", usluga.ZwrocWpisyLogu(0));
         }
     }
 }
