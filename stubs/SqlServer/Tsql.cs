@@ -58,6 +58,15 @@ static class Tsql
         s = Regex.Replace(s, @"\bGETDATE\s*\(\s*\)", "LOCALTIMESTAMP", Opcje);
         s = Liczenie(s);
         s = Konwersja(s);
+        // UPDATE alias SET alias.col = ... FROM table alias JOIN other o ON cond WHERE ...: PostgreSQL
+        // names the updated table after UPDATE, its columns bare, and the joined table in FROM.
+        var zmiana = Regex.Match(s, @"^\s*UPDATE\s+(\w+)\s+SET\s+(.+?)\s+FROM\s+(\w+)\s+\1\s+(?:INNER\s+)?JOIN\s+(\w+)\s+(\w+)\s+ON\s+(.+?)\s+WHERE\s+(.+)$", Opcje);
+        if (zmiana.Success)
+        {
+            var g = zmiana.Groups;
+            string ustaw = Regex.Replace(g[2].Value, @"(^|,)\s*" + g[1].Value + @"\.(\w+)\s*=", "$1 $2 =", Opcje);
+            s = $"UPDATE {g[3].Value} {g[1].Value} SET {ustaw} FROM {g[4].Value} {g[5].Value} WHERE ({g[6].Value}) AND {g[7].Value}";
+        }
         var jesli = Regex.Match(s, @"^\s*IF\s+", Opcje);
         if (jesli.Success)
         {
