@@ -178,5 +178,122 @@ namespace Forest.Tests
                 }
             }
         }
-    }
+    
+        static object Sql(string tekst, params object[] wartosci)
+        {
+            using (var c = new SqlConnection(Baza().ConnectionString))
+            {
+                c.Open();
+                var k = new SqlCommand(tekst, c);
+                for (int i = 0; i < wartosci.Length; i++) k.Parameters.AddWithValue("@p" + i, wartosci[i]);
+                return k.ExecuteScalar();
+            }
+        }
+
+        static SubiektSprintZarzadzanie Zalogowany()
+        {
+            var z = new SubiektSprintZarzadzanie(Baza());
+            Assert.True(z.Loguj(NowyUzytkownik(z.BazaDanych, "tajne"), "tajne", false));
+            return z;
+        }
+
+        /// <summary>A new database has no shop: the first one, as the set-up would leave it.</summary>
+        static void Sklep()
+        {
+            Sql("INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa, pdm_nip) SELECT 'Sklep', 'Sklep', '1234563218' WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy); " +
+                "INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', max(pdm_id) FROM pdm__podmioty WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
+        }
+
+        [Fact]
+        public void UstawieniaPolaczeniaSystemuISklepuZapisane()
+        {
+            var z = new SubiektSprintZarzadzanie(Baza());
+            var u = z.ZwrocUstawieniaPolaczenia();
+            var b = new SqlConnectionStringBuilder(z.BazaDanych.ConnectionString);
+            u.GTUstawienia.Serwer = b.DataSource; u.GTUstawienia.Baza = b.InitialCatalog; u.GTUstawienia.Uzytkownik = b.UserID; u.GTUstawienia.Haslo = b.Password;
+            u.SyncUstawienia.Port = 4321;
+            // The shop database is no external system's database: the facade refuses it and saves nothing.
+            Assert.Contains("nie jest prawidłową bazą", Assert.Throws<Exception>(() => z.ZapiszUstawieniaPolaczenia(u)).Message);
+            var dbapi = new SOSDataProvider.DbAPI(z.BazaDanych);
+            dbapi.ZapiszPatametryPolaczenia_Sync(u.SyncUstawienia);
+            Assert.Equal(4321, z.ZwrocUstawieniaPolaczenia().SyncUstawienia.Port);
+
+            var p = dbapi.ZwrocUstawieniaSystemu();
+            p.OkresFakturyDetaliczne = 30;
+            z.ZapiszUstawieniaSystemu(p);
+            try { Assert.Equal(30, dbapi.ZwrocUstawieniaSystemu().OkresFakturyDetaliczne); }
+            finally { p.OkresFakturyDetaliczne = 90; z.ZapiszUstawieniaSystemu(p); }
+
+            Sklep();
+            var s = z.ZwrocDaneSklepu();
+            s.NazwaSklepu = "Sklep " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            z.ZapiszDaneSklepu(s, true, false);
+            Assert.Equal(s.NazwaSklepu, z.ZwrocDaneSklepu().NazwaSklepu);
+            s.NazwaSklepu = "";
+            Assert.Contains("niepoprawna nazwa sklepu", Assert.Throws<Exception>(() => z.ZapiszDaneSklepu(s, true, false)).Message);
+        }
+
+        [Fact]
+        public void DokumentSprzedazyWyszukanyOdlozonyUniewaznionyIZafiskalizowany()
+        {
+            var z = Zalogowany();
+            string n = "PA " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int id = (int)Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny, dok_pracownikid) SELECT coalesce(max(dok_id), 0) + 1, 1, 1, @p0, @p1 FROM dok__dokumenty; SELECT max(dok_id) FROM dok__dokumenty", n, z.ZalogowanyUzytkownik.Id);
+            var dokumenty = z.DokumentyManager;
+            var tryb = z.Slowniki.ZwrocListeTrybowWyszukiwaniaDokumentowSprzedazy().First();
+            var d = dokumenty.ZwrocListeDokumentowSprzedazy(tryb, null, false, false, null, null, null, null, n, null, null, true).Single();
+            Assert.Equal(id, d.Id);
+            dokumenty.Odloz(d);
+            dokumenty.Uniewaznij(d);
+            dokumenty.UstawJakoZafiskalizowany(d);
+            var zapisany = dokumenty.ZwrocDokument(id);
+            Assert.Equal(Dokument.SyncStatusEnum.Odlozony, d.Sync);
+            Assert.NotEqual(Dokument.SyncStatusEnum.doSynchronizacji, zapisany.Sync);
+            Assert.Equal(StatusUniewaznienia.Uniewazniony, zapisany.StatusUniewaznienia);
+            Assert.Equal(Dokument.StanFiskalizacjiDokumentuEnum.Zafiskalizowany, zapisany.StanFiskalizacji);
+        }
+
+        [Fact]
+        public void SesjaOtwartaZamknietaZRozliczonymMankiemIBilansemOpakowan()
+        {
+            var z = Zalogowany();
+            Sql("INSERT INTO formy_platnosci (priorytet, nazwa, skrot, typ) SELECT 1, 'Gotówka', 'G', 0 WHERE NOT EXISTS (SELECT 1 FROM formy_platnosci WHERE typ = 0 AND waluta = 'PLN')");
+            string ns = "S" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var stanowisko = new StanowiskoUstawienia { Nazwa = ns, NazwaSieciowa = ns };
+            stanowisko.Id = z.UrzadzeniaManager.Stanowisko_Dodaj(stanowisko);
+            var sesje = z.SesjeManager;
+            int id = sesje.NowaSesja(z.ZalogowanyUzytkownik, stanowisko, new System.Collections.Generic.List<FormaPlatnosci>());
+            Assert.Contains(sesje.ZwrocListeSesji(z.ZalogowanyUzytkownik, Sesja.StatusSesjiSOS.Dowolny, null, null), s => s.Id == id);
+            var sesja = sesje.ZwrocDaneSesji(new Sesja { Id = id });
+            sesja.dec_BilansSumaRoznica = -12.5m;
+            sesje.RozliczManko(sesja, z.ZalogowanyUzytkownik, null);
+            Assert.NotNull(sesje.Opakowania_Podsumowanie(sesja, null, null, null));
+            sesje.ZamknijSesjeUzytkownika(z.ZalogowanyUzytkownik);
+            Assert.DoesNotContain(sesje.ZwrocListeSesji(z.ZalogowanyUzytkownik, Sesja.StatusSesjiSOS.Otwarta, null, null), s => s.Id == id);
+        }
+
+        [Fact]
+        public void CenaTowaruZmienionaIZablokowana()
+        {
+            var z = new SubiektSprintZarzadzanie(Baza());
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int id = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid) SELECT @p0, @p0, 1, max(id) FROM stawki_vat; SELECT max(twr_id) FROM twr__towary WHERE twr_symbol = @p0", n);
+            var towar = z.TowaryManager.ZwrocDaneTowaru(id, true);
+            z.TowaryManager.ZmienCeneTowaru(towar.ListaCen.First(), 10m, 12.3m, true);
+            var cena = z.TowaryManager.ZwrocDaneTowaru(id, true).ListaCen.First();
+            Assert.Equal(12.3m, cena.CenaBrutto);
+            Assert.True(cena.ZablokowanaSynchronizacja);
+        }
+
+        [Fact]
+        public void AktywacjaOnlineOdrzuconaPrzezSerwerLicencji()
+        {
+            using (new Forest.Licencje.Rejestracja.SerwerRejestracji())
+            {
+                Sklep();
+                var odpowiedz = new SubiektSprintZarzadzanie(Baza()).AktywacjaManager.AktywujOnline("L-1");
+                Assert.Equal(Forest.Licencje.StatusOdpowiedziSerweraLicencji.ERROR, odpowiedz.Status);
+            }
+        }
+}
 }
