@@ -315,5 +315,65 @@ namespace Forest.Tests
             Assert.Equal(12.3m, cena.CenaBrutto);
             Assert.True(cena.ZablokowanaSynchronizacja);
         }
+
+        [Fact(Skip = "db: dodajpozycjedokmag stands twice, so a call by parameter names is not unique")]
+        public void DokumentMagazynowyDodanyIUsunietyIPrzesortWewnetrzny()
+        {
+            var z = Zalogowany();
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int id = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid, twr_stanzewn) " +
+                "SELECT @p0, @p0, 1, max(id), 5 FROM stawki_vat; SELECT max(twr_id) FROM twr__towary WHERE twr_symbol = @p0", n);
+            var dokumenty = z.DokumentyManager;
+            var przesort = dokumenty.DodajPrzesortWewnetrzny();
+            Assert.Contains(przesort.Pozycje, p => p.Towar.Id == id && p.IloscWMagazynie == 5);
+
+            var towar = z.TowaryManager.ZwrocDaneTowaru(id, false);
+            var dok = new DokumentMagazynowy { Typ = DokumentMagazynowyEnum.PZ, Wlasny = true, Utworzyl = z.ZalogowanyUzytkownik, MagazynSklep = z.Magazyn,
+                Pozycje = new System.Collections.Generic.List<DokumentMagazynowyPozycja> { new DokumentMagazynowyPozycja { Towar = towar, Ilosc = 2 } } };
+            dokumenty.DodajDokumentMagazynowy(dok);
+            Assert.Contains(dokumenty.ZwrocListeNowychDokumentowMagazynowych(), d => d.Id == dok.Id);
+            dokumenty.UsunDokumentMagazynowy(dok);
+            Assert.DoesNotContain(dokumenty.ZwrocListeNowychDokumentowMagazynowych(), d => d.Id == dok.Id);
+        }
+
+        [Fact]
+        public void KontrahentWyszukanyZKodemIKarta()
+        {
+            var z = new SubiektSprintZarzadzanie(Baza());
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int id = (int)Sql("INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa) VALUES (@p0, @p0); SELECT max(pdm_id) FROM pdm__podmioty", n);
+            var kontrahenci = z.KontrahenciManager;
+            kontrahenci.UstawKodOrazKarte(id, "K" + n, "C" + n);
+            var p = kontrahenci.ZwrocListeKontrahentow(z.Slowniki.ZwrocListeTrybowWyszukiwaniaKontrahentow().First(), new GrupaKontrahenta(-1, ""), new CechaKontrahenta(-1, ""), null, null, null, n, true).Single();
+            Assert.Equal(id, p.Id);
+            Assert.Equal("C" + n, p.KodKarty);
+        }
+
+        [Fact]
+        public void SlownikiDzialyIKategorie()
+        {
+            var slowniki = new SubiektSprintZarzadzanie(Baza()).Slowniki;
+            var dzial = new Dzial { Nazwa = "D" + Guid.NewGuid().ToString("N").Substring(0, 8) };
+            dzial.Id = slowniki.DodajDzial(dzial);
+            Assert.Contains(slowniki.ZwrocListeDzialow(true), d => d.Id == dzial.Id && d.Nazwa == dzial.Nazwa);
+            slowniki.UsunDzial(dzial);
+            Assert.DoesNotContain(slowniki.ZwrocListeDzialow(true), d => d.Id == dzial.Id);
+            Assert.NotEmpty(slowniki.ZwrocListeCennikow(false, false));
+        }
+
+        [Fact]
+        public void UrzadzeniaDodaneISprawdzane()
+        {
+            var urzadzenia = new SubiektSprintZarzadzanie(Baza()).UrzadzeniaManager;
+            var waga = new WagaUstawienia { Nazwa = "Waga " + Guid.NewGuid().ToString("N").Substring(0, 8), Port = "COM1" };
+            waga.Id = urzadzenia.Waga_Dodaj(waga);
+            Assert.Contains(urzadzenia.Wagi_ZwrocListe(), w => w.Id == waga.Id && w.Nazwa == waga.Nazwa);
+            urzadzenia.Waga_Usun(waga.Id);
+            Assert.DoesNotContain(urzadzenia.Wagi_ZwrocListe(), w => w.Id == waga.Id);
+            Assert.Contains("Port", Assert.Throws<Exception>(() => urzadzenia.Waga_Dodaj(new WagaUstawienia { Nazwa = "W" })).Message);
+            var wyswietlacz = new WyswietlaczUstawienia { Nazwa = "Wyświetlacz", Port = "COM2" };
+            wyswietlacz.Id = urzadzenia.Wyswietlacz_Dodaj(wyswietlacz);
+            Assert.Contains(urzadzenia.Wyswietlacze_ZwrocListe(), w => w.Id == wyswietlacz.Id);
+        }
     }
 }
