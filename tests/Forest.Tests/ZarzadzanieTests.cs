@@ -375,5 +375,32 @@ namespace Forest.Tests
             wyswietlacz.Id = urzadzenia.Wyswietlacz_Dodaj(wyswietlacz);
             Assert.Contains(urzadzenia.Wyswietlacze_ZwrocListe(), w => w.Id == wyswietlacz.Id);
         }
+
+        [Fact]
+        public void WydrukiTekstowyIGraficznyPrzypisaneDoStanowiska()
+        {
+            var z = new SubiektSprintZarzadzanie(Baza());
+            var wydruki = z.WydrukiManager;
+            string n = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var wzorzec = new WzorzecTekstowy { Nazwa = "W" + n, Tresc = "{Numer}", Typ = TypWzorcaTekstowegoEnum.Paragon };
+            wzorzec.Id = wydruki.DodajWzorzecTekstowy(wzorzec);
+            wzorzec.Tresc = "{Numer} {Data}";
+            wydruki.ModyfikujWzorzecTekstowy(wzorzec);
+            Assert.Equal("{Numer} {Data}", new SubiektSprintZarzadzanie(Baza()).WydrukiManager.ZwrocWydrukiTekstowe().Single(w => w.Id == wzorzec.Id).Tresc);
+
+            var szablon = new SzablonWydruku { Nazwa = "S" + n, RodzajSzablonu = RodzajSzablonu.Graficzny, Dane = new byte[] { 1, 2, 3 } };
+            wydruki.ZapiszSzablonWydruku(szablon);
+            szablon = wydruki.ZwrocSzablonPoNazwie(szablon.Nazwa);
+            Assert.Equal(new byte[] { 1, 2, 3 }, szablon.Dane);
+
+            var stanowisko = new StanowiskoUstawienia { Nazwa = "K" + n, NazwaSieciowa = "K" + n };
+            stanowisko.Id = z.UrzadzeniaManager.Stanowisko_Dodaj(stanowisko);
+            wydruki.ZapiszZrodloDanych(new ZrodloDanych { Nazwa = "Z" + n, Dane = new byte[] { 4 } });
+            wydruki.ZapiszWydruk(new WydrukInformacje { Stanowisko = stanowisko, Szablon = szablon, ZrodloDanych = wydruki.ZwrocZrodloDanychPoNazwie("Z" + n),
+                TypWydruku = wydruki.ZwrocTypyWydruku().First(), Drukarka = "Drukarka", Nazwa = "Wydruk " + n, LiczbaKopii = 2 });
+            var przypisany = wydruki.ZwrocInformacjeOWydrukachStanowiska(stanowisko.Id).Single();
+            Assert.Equal(szablon.Id, przypisany.Szablon.Id);
+            Assert.Equal(2, przypisany.LiczbaKopii);
+        }
     }
 }
