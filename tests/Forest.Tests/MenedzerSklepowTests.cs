@@ -1,4 +1,7 @@
 using System;
+using System.Data.SqlClient;
+using System.Linq;
+using Forest.Synchronizacja.Wspolne;
 using Forest.Common;
 using Synchronizator.Kontroler;
 using Synchronizator.Kontroler.Logika;
@@ -8,7 +11,7 @@ using Xunit;
 namespace Forest.Tests
 {
     /// <summary>The multi-shop manager's logic (019): shops added, switched to and removed, the rest renumbered.</summary>
-    public class MenedzerSklepowTests
+    public class MenedzerSklepowTests : IClassFixture<SerwerSql>
     {
         [Fact]
         public void SklepDodanyPrzelaczonyIUsuniety()
@@ -42,6 +45,37 @@ namespace Forest.Tests
                 foreach (var s in sklepy) KontekstKontrolera.SklepyForest.Remove(s);
                 XMLManager.F_zwrocXMLManager().F_zapiszSklepy();
             }
+        }
+
+        [Fact]
+        public void ZadanieSynchronizacjiZdefiniowaneZmienioneIUsuniete()
+        {
+            var b = new SqlConnectionStringBuilder(Environment.GetEnvironmentVariable("FOREST_SQL")
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest");
+            var sklep = new SklepZUstawieniami { Guid = Guid.NewGuid().ToString() };
+            sklep.DbUstawienia.sql_server = b.DataSource; sklep.DbUstawienia.database = b.InitialCatalog;
+            sklep.DbUstawienia.auth_mode = Forest.Common.DB.RodzajAutentykacji.mixed; sklep.DbUstawienia.SamLogin = b.UserID; sklep.DbUstawienia.SamoHaslo = b.Password;
+            var poprzedni = KontekstKontrolera.BiezacySklep;
+            KontekstKontrolera.BiezacySklep = sklep;
+            KontekstKontrolera.GTUstawienia = KontekstKontrolera.GTUstawienia ?? new Forest.Common.DB.SystemZewnetrznyUstawienia();
+            try
+            {
+                // The service is not running: the manager keeps the tasks in the shop's database itself.
+                var usluga = new KontrolerUslugi();
+                var zadanie = new SyncHarmonogram { Nazwa = "Noc " + sklep.Guid.Substring(0, 8), Towary = true, Zlecajacy = new Forest.Obiekty.Uzytkownik { Id = 1 },
+                    KontenerMagazynow = new System.Collections.Generic.List<Forest.Obiekty.Magazyn>() };
+                zadanie.Id = usluga.DodajZadanie(zadanie);
+                // The list is read behind the licence check: as the controller reads it before the check.
+                var baza = global::Synchronizator.Kontroler.DB.DBReader.F_zwrocDBReader();
+                Assert.True(baza.Synchronizacja_Zadanie_ZwrocListe(sklep).Single(z => z.Id == zadanie.Id).Towary);
+                zadanie.Towary = false;
+                usluga.ModyfikujZadanie(zadanie);
+                Assert.False(baza.Synchronizacja_Zadanie_ZwrocListe(sklep).Single(z => z.Id == zadanie.Id).Towary);
+                usluga.UsunZadanie(zadanie.Id);
+                Assert.DoesNotContain(baza.Synchronizacja_Zadanie_ZwrocListe(sklep), z => z.Id == zadanie.Id);
+                Assert.Contains("Nazwa", Assert.Throws<Exception>(() => usluga.DodajZadanie(new SyncHarmonogram())).Message);
+            }
+            finally { KontekstKontrolera.BiezacySklep = poprzedni; }
         }
     }
 }
