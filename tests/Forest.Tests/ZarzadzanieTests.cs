@@ -278,6 +278,9 @@ namespace Forest.Tests
             Assert.Equal(id, d.Id);
             dokumenty.Odloz(d);
             dokumenty.Uniewaznij(d);
+            // Fiscalising finds this machine's workstation behind the licence check, which the database without a licence refuses;
+            // the document is then marked as fiscalised by hand.
+            Assert.Contains("Brak danych licencyjnych", Assert.ThrowsAny<Exception>(() => dokumenty.Fiskalizuj(d)).Message);
             dokumenty.UstawJakoZafiskalizowany(d);
             var zapisany = dokumenty.ZwrocDokument(id);
             Assert.Equal(Dokument.SyncStatusEnum.Odlozony, d.Sync);
