@@ -271,7 +271,7 @@ namespace Forest.Tests
         {
             var z = Zalogowany();
             string n = "PA " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            int id = (int)Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny, dok_pracownikid) SELECT coalesce(max(dok_id), 0) + 1, 1, 1, @p0, @p1 FROM dok__dokumenty; SELECT max(dok_id) FROM dok__dokumenty", n, z.ZalogowanyUzytkownik.Id);
+            int id = (int)Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny, dok_pracownikid) SELECT id, 1, 1, @p0, @p1 FROM sp_ZwrocNoweID('dok__Dokumenty'); SELECT max(dok_id) FROM dok__dokumenty WHERE dok_nrpelny = @p0", n, z.ZalogowanyUzytkownik.Id);
             var dokumenty = z.DokumentyManager;
             var tryb = z.Slowniki.ZwrocListeTrybowWyszukiwaniaDokumentowSprzedazy().First();
             var d = dokumenty.ZwrocListeDokumentowSprzedazy(tryb, null, false, false, null, null, null, null, n, null, null, true).Single();
