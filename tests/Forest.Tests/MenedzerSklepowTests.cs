@@ -62,7 +62,15 @@ namespace Forest.Tests
             {
                 // The service is not running: the manager keeps the tasks in the shop's database itself.
                 var usluga = new KontrolerUslugi();
-                var zadanie = new SyncHarmonogram { Nazwa = "Noc " + sklep.Guid.Substring(0, 8), Towary = true, Zlecajacy = new Forest.Obiekty.Uzytkownik { Id = 1 },
+                int zlecajacy;
+                using (var c = new SqlConnection(sklep.DbUstawienia.ConnectionString))
+                {
+                    c.Open();
+                    var k = new SqlCommand("INSERT INTO pdm_Uzytkownicy (uzt_Login) VALUES (@n); SELECT max(uzt_Id) FROM pdm_Uzytkownicy WHERE uzt_Login = @n", c);
+                    k.Parameters.AddWithValue("@n", sklep.Guid.Substring(0, 16));
+                    zlecajacy = (int)k.ExecuteScalar();
+                }
+                var zadanie = new SyncHarmonogram { Nazwa = "Noc " + sklep.Guid.Substring(0, 8), Towary = true, Zlecajacy = new Forest.Obiekty.Uzytkownik { Id = zlecajacy },
                     KontenerMagazynow = new System.Collections.Generic.List<Forest.Obiekty.Magazyn>() };
                 zadanie.Id = usluga.DodajZadanie(zadanie);
                 // The list is read behind the licence check: as the controller reads it before the check.
