@@ -227,33 +227,25 @@ namespace Forest.Tests
         }
 
         [Fact]
-        public void UstawieniaPolaczeniaSystemuISklepuZapisane()
-        {
-            var z = new SubiektSprintZarzadzanie(Baza());
-            var u = z.ZwrocUstawieniaPolaczenia();
-            var b = new SqlConnectionStringBuilder(z.BazaDanych.ConnectionString);
-            u.GTUstawienia.Serwer = b.DataSource; u.GTUstawienia.Baza = b.InitialCatalog; u.GTUstawienia.Uzytkownik = b.UserID; u.GTUstawienia.Haslo = b.Password;
-            u.SyncUstawienia.Port = 4321;
-            // The shop database is no external system's database: the facade refuses it and saves nothing.
-            Assert.Contains("nie jest prawidłową bazą", Assert.Throws<Exception>(() => z.ZapiszUstawieniaPolaczenia(u)).Message);
-            var dbapi = new SOSDataProvider.DbAPI(z.BazaDanych);
-            dbapi.ZapiszPatametryPolaczenia_Sync(u.SyncUstawienia);
-            Assert.Equal(4321, z.ZwrocUstawieniaPolaczenia().SyncUstawienia.Port);
-
-            var p = dbapi.ZwrocUstawieniaSystemu();
-            p.OkresFakturyDetaliczne = 30;
-            z.ZapiszUstawieniaSystemu(p);
-            try { Assert.Equal(30, dbapi.ZwrocUstawieniaSystemu().OkresFakturyDetaliczne); }
-            finally { p.OkresFakturyDetaliczne = 90; z.ZapiszUstawieniaSystemu(p); }
-
-        }
-
-        [Fact]
-        public void DaneSklepuZapisaneAAktywacjaOdrzucona()
+        public void UstawieniaPolaczeniaSystemuISklepuZapisaneAAktywacjaOdrzucona()
         {
             WNowejBazie(baza =>
             {
                 var z = new SubiektSprintZarzadzanie(baza);
+                var u = z.ZwrocUstawieniaPolaczenia();
+                u.GTUstawienia.Serwer = baza.sql_server; u.GTUstawienia.Baza = baza.database; u.GTUstawienia.Uzytkownik = baza.SamLogin; u.GTUstawienia.Haslo = baza.SamoHaslo;
+                u.SyncUstawienia.Port = 4321;
+                // The shop database is no external system's database: the facade refuses it and saves nothing; past that check:
+                Assert.Contains("nie jest prawidłową bazą", Assert.Throws<Exception>(() => z.ZapiszUstawieniaPolaczenia(u)).Message);
+                var dbapi = new SOSDataProvider.DbAPI(baza);
+                dbapi.ZapiszPatametryPolaczenia_Sync(u.SyncUstawienia);
+                Assert.Equal(4321, z.ZwrocUstawieniaPolaczenia().SyncUstawienia.Port);
+
+                var p = dbapi.ZwrocUstawieniaSystemu();
+                p.OkresFakturyDetaliczne = 30;
+                z.ZapiszUstawieniaSystemu(p);
+                Assert.Equal(30, dbapi.ZwrocUstawieniaSystemu().OkresFakturyDetaliczne);
+
                 var s = z.ZwrocDaneSklepu();
                 s.NazwaSklepu = "Sklep " + Guid.NewGuid().ToString("N").Substring(0, 8);
                 z.ZapiszDaneSklepu(s, true, false);
@@ -377,6 +369,7 @@ namespace Forest.Tests
             var wyswietlacz = new WyswietlaczUstawienia { Nazwa = "Wyświetlacz", Port = "COM2" };
             wyswietlacz.Id = urzadzenia.Wyswietlacz_Dodaj(wyswietlacz);
             Assert.Contains(urzadzenia.Wyswietlacze_ZwrocListe(), w => w.Id == wyswietlacz.Id);
+            urzadzenia.Wyswietlacz_Usun(wyswietlacz.Id);
         }
 
         [Fact]
