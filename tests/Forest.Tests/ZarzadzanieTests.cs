@@ -297,6 +297,22 @@ namespace Forest.Tests
             Assert.DoesNotContain(sesje.ZwrocListeSesji(z.ZalogowanyUzytkownik, Sesja.StatusSesjiSOS.Otwarta, null, null), s => s.Id == id);
         }
 
+        [Fact(Skip = "db: zakonczsesje takes no @zamykajacy; and under Mono FormaPlatnosci.UstawWidocznosc (011) finds no _displayName field")]
+        public void SesjaZakonczonaZRozliczonymMankiem()
+        {
+            var z = Zalogowany();
+            Sql("INSERT INTO formy_platnosci (priorytet, nazwa, skrot, typ) SELECT 1, 'Gotówka', 'G', 0 WHERE NOT EXISTS (SELECT 1 FROM formy_platnosci WHERE typ = 0)");
+            string ns = "S" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var stanowisko = new StanowiskoUstawienia { Nazwa = ns, NazwaSieciowa = ns };
+            stanowisko.Id = z.UrzadzeniaManager.Stanowisko_Dodaj(stanowisko);
+            int id = z.SesjeManager.NowaSesja(z.ZalogowanyUzytkownik, stanowisko, new System.Collections.Generic.List<FormaPlatnosci>());
+            z.SesjeManager.ZakonczSesje(id, new System.Collections.Generic.List<FormaPlatnosci>());
+            var sesja = z.SesjeManager.ZwrocDaneSesji(new Sesja { Id = id });
+            sesja.dec_BilansSumaRoznica = -12.5m;
+            z.SesjeManager.RozliczManko(sesja, z.ZalogowanyUzytkownik, null);
+            Assert.Equal(12.5m, Convert.ToDecimal(Sql("SELECT sum(p.kwota) FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id WHERE r.sesja_id = @p0", id)));
+        }
+
         [Fact(Skip = "db: the named query ZmienCeneTowaru, which DbAPI runs as text, is only the procedure's name")]
         public void CenaTowaruZmienionaIZablokowana()
         {
