@@ -701,9 +701,10 @@ CREATE FUNCTION przerwysesji(sesja int) RETURNS TABLE (wyjscie timestamp, powrot
 $$;
 
 -- zakonczsesje(@czas, @sesja) and zakonczsesjeuzytkownika(@uzytkownik, @czas, @zamykajacy).
-CREATE FUNCTION zakonczsesje(czas timestamp, sesja int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zakonczsesje(czas timestamp, sesja int, zamykajacy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje_przerwy SET powrot = coalesce(czas, LOCALTIMESTAMP) WHERE sesja_id = sesja AND powrot IS NULL;
-    UPDATE sesje SET zamkniecie = coalesce(czas, LOCALTIMESTAMP) WHERE id = sesja AND zamkniecie IS NULL;
+    UPDATE sesje SET zamkniecie = coalesce(czas, LOCALTIMESTAMP), zamykajacy_id = coalesce(zamykajacy, zamykajacy_id)
+    WHERE id = sesja AND zamkniecie IS NULL;
 $$;
 CREATE FUNCTION zakonczsesjeuzytkownika(uzytkownik int, czas timestamp, zamykajacy int) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje_przerwy p SET powrot = coalesce(czas, LOCALTIMESTAMP) FROM sesje s

@@ -734,7 +734,7 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'towaryprzefiltrowanefiltr', 'SELECT * FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM filtry_towarow x WHERE f."Nazwa" ILIKE x.wzorzec)', 1),
 ('Forest', 'towaryprzefiltrowanefiltruproszczone', 'SELECT f."Id", f."Nazwa", f."Symbol" FROM towaryfiltrowane() f WHERE @wszystkie OR NOT EXISTS (SELECT 1 FROM filtry_towarow x WHERE f."Nazwa" ILIKE x.wzorzec)', 1),
 ('Forest', 'cenytowaru', 'SELECT c.id AS CennikId, c.nazwa AS CennikNazwa, x.netto AS CenaNetto, x.brutto AS CenaBrutto, x.zablokowana AS ZablokujSynchronizacje FROM ceny x JOIN cenniki c ON c.id = x.cennik_id WHERE x.towar_id = @id ORDER BY c.id', 1),
-('Forest', 'zmiencenetowaru', 'zmiencenetowaru', 2),
+('Forest', 'zmiencenetowaru', 'SELECT zmiencenetowaru(@cennikId, @towarId, @cenaBrutto, @cenaNetto, @zablokuj)', 1),
 ('Forest', 'odblokujceny', 'UPDATE ceny SET zablokowana = false WHERE zablokowana', 1),
 ('Forest', 'stanysos', 'SELECT twr_Id AS Id, twr_Stan AS Stan, coalesce(twr_StanZewn, 0) AS StanZewnetrzny FROM twr__Towary ORDER BY twr_Id', 1),
 ('Forest', 'zwrocliczbewszystkichtowarow', 'zwrocliczbewszystkichtowarow', 2),

@@ -297,7 +297,7 @@ namespace Forest.Tests
             Assert.DoesNotContain(sesje.ZwrocListeSesji(z.ZalogowanyUzytkownik, Sesja.StatusSesjiSOS.Otwarta, null, null), s => s.Id == id);
         }
 
-        [Fact(Skip = "db: zakonczsesje takes no @zamykajacy; and under Mono FormaPlatnosci.UstawWidocznosc (011) finds no _displayName field")]
+        [Fact]
         public void SesjaZakonczonaZRozliczonymMankiem()
         {
             var z = Zalogowany();
@@ -313,7 +313,7 @@ namespace Forest.Tests
             Assert.Equal(12.5m, Convert.ToDecimal(Sql("SELECT sum(p.kwota) FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id WHERE r.sesja_id = @p0", id)));
         }
 
-        [Fact(Skip = "db: the named query ZmienCeneTowaru, which DbAPI runs as text, is only the procedure's name")]
+        [Fact]
         public void CenaTowaruZmienionaIZablokowana()
         {
             var z = new SubiektSprintZarzadzanie(Baza());
@@ -327,7 +327,7 @@ namespace Forest.Tests
             Assert.True(cena.ZablokowanaSynchronizacja);
         }
 
-        [Fact(Skip = "db: dodajpozycjedokmag stands twice, so a call by parameter names is not unique")]
+        [Fact]
         public void DokumentMagazynowyDodanyIUsunietyIPrzesortWewnetrzny()
         {
             var z = Zalogowany();
