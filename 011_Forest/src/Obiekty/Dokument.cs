@@ -364,12 +364,12 @@ namespace Forest.Obiekty
         #region MULTIKAS - 3.4.3.0
 
         /// <summary>
-        /// The sync state as the duplicate and not-synchronised marks are written to the database.
+        /// The sync state as the set-aside (Zdublowany, written by OdlozDokument) and not-synchronised marks are written to the database.
         /// </summary>
         public enum EnumStatusSynchronizacji
         {
             NieSynchronizowany = SyncStatusEnum.do_synchronizacji,
-            Zdublowany = 5
+            Zdublowany = SyncStatusEnum.odłożony
         }
         public enum SyncStatusEnum
         {

@@ -15,7 +15,7 @@ namespace Forest.Obiekty
 		public enum EnumStatusSynchronizacji
 		{
 		    NieSynchronizowany = SyncStatusEnum.doSynchronizacji,
-		    Zdublowany = 5
+		    Zdublowany = SyncStatusEnum.odłożony
 		}
 		/// <summary>
 		/// Typ wyliczeniowy określający aktualny status synchronizacji dokumentu   
