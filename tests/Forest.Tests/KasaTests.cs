@@ -241,5 +241,94 @@ namespace Forest.Tests
             l.F_zalogujOtwarcieSzuflady(out w); Ok(w);
             Assert.Equal(1, Sql("SELECT count(*)::int FROM otwarcia_szuflady WHERE sesja_id = @p0", Kontekst.KontekstInstance.SesjaId));
         }
+        /// <summary>The document saved and closed as KolejkaDB's writer does it, paid in cash; returns its number.</summary>
+        static string Zapisz(LogikaBiznesowa.LogikaBiznesowa l, Dokument dok)
+        {
+            Wynik w;
+            string numer;
+            var db = ZapiszNaglowekIPozycje(dok);
+            dok.F_podsumujDokument();
+            db.F_zapiszWartosciStawekVat(dok, out w); Ok(w);
+            db.F_zapiszPodsumowanieDokumentu(dok, out w); Ok(w);
+            db.F_zapiszTypIOdbiorceIOpisDokumentu(dok.Id, dok.F_zwrocTypDokumentu(), dok.Powiazany, dok.Uwagi, dok.Kontrahent, null, dok.CzyUproszczona, out numer, out w); Ok(w);
+            l.F_ustawDokumentNaZakonczony(dok, out w); Ok(w);
+            return numer;
+        }
+
+        /// <summary>A document of the given type with a line that corrects the receipt's line (Presenter.F_przejdzDoWystawianiaZwrotu /
+        /// ...FakturyDetalicznej, then F_dokonajZwrotuPozycjiLubZakupuDetalicznej for one piece).</summary>
+        static Dokument Korekta(LogikaBiznesowa.LogikaBiznesowa l, Dokument paragon, Dokument.TypDokumentuEnum typ, Pozycja.TypPozycjiEnum typPozycji)
+        {
+            Wynik w;
+            l.F_stworzNowyDokument();
+            var dok = Kontekst.KontekstInstance.BiezacyDokument;
+            dok.CzyUproszczona = false;
+            dok.Typ = typ;
+            dok.Powiazany = paragon;
+            l.F_wlaczUstawieniaDlaZwrotuIDetalicznej();
+            var zrodlo = Assert.Single(l.F_zwrocPozycjeDokumentu(paragon, out w)); Ok(w);
+            var p = l.F_stworzPozycje(zrodlo.Towar, 1, zrodlo.Lp, zrodlo.Id, zrodlo.RabatBazodanowy, zrodlo.CenaBrutto, "");
+            p.TypPozycji = typPozycji;
+            l.F_dodajPozycjeNaDokument(p);
+            return dok;
+        }
+
+        /// <summary>A receipt for three of the good, saved, as the return and invoice lists read it back.</summary>
+        static Dokument Paragon(LogikaBiznesowa.LogikaBiznesowa l, string kod)
+        {
+            Wynik w;
+            l.F_stworzNowyDokument();
+            l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(l.F_zwrocTowarOKodzie(kod), 3, -1, -1, null, null, ""));
+            var sprzedaz = Kontekst.KontekstInstance.BiezacyDokument;
+            Zapisz(l, sprzedaz);
+            Kontekst.KontekstInstance.ListaPodmiotow = l.F_zwrocKlientow(false, out w); Ok(w);
+            var paragon = l.F_ZwrocListeParagonow(DateTime.Today, out w).Find(d => d.Id == sprzedaz.Id); Ok(w);
+            return paragon;
+        }
+
+        [Fact(Skip = "011 Dokument.TypDokumentuEnum: FakturaWewnetrzna (the return's type, Presenter.F_przejdzDoWystawianiaZwrotu) is not Zwrot, so DBReader.F_zapiszPozycje stores the returned quantity positive")]
+        public void ZwrotPomniejszaIloscDoZwrotuParagonu()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
+            var paragon = Paragon(l, kod);
+            var zwrot = Korekta(l, paragon, Dokument.TypDokumentuEnum.FakturaWewnetrzna, Pozycja.TypPozycjiEnum.Zwrot);
+            Zapisz(l, zwrot);
+            Assert.Equal(paragon.Id, Sql("SELECT dok_dokumentpowiazanyid FROM dok__dokumenty WHERE dok_id = @p0", zwrot.Id));
+            Assert.Equal(2m, Assert.Single(l.F_zwrocPozycjeDokumentu(paragon, out w)).Ilosc);
+        }
+
+        [Fact]
+        public void FakturaDetalicznaDoParagonu()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
+            var paragon = Paragon(l, kod);
+            Assert.False(l.F_CzyParagonPowiazanyZFDetaliczna(paragon.Id, out w)); Ok(w);
+            var faktura = Korekta(l, paragon, Dokument.TypDokumentuEnum.FakturaDetaliczna, Pozycja.TypPozycjiEnum.ZakupDetaliczny);
+            Assert.Matches(@"^FSD? ", Zapisz(l, faktura) ?? "");
+            Assert.True(l.F_CzyParagonPowiazanyZFDetaliczna(paragon.Id, out w)); Ok(w);
+            Assert.Contains(paragon.Id, l.F_ZwrocListeParagonowDlaKtorychBylaFSDet(out w)); Ok(w);
+        }
+
+        [Fact]
+        public void SerwisFiskalizacjiLaczySieIOtwieraSzuflade()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFK", AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35431") };
+            var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DFK");
+            Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
+            try
+            {
+                Assert.Equal(LogikaBiznesowa.LogikaBiznesowa.StanSerwisuFiskalizacjiEnum.OK, l.F_inicjujFiskalizacje());
+                Assert.True(l.F_otworzSzuflade());
+                Assert.Equal(1, serwis.OtwarciaSzuflady("DFK"));
+                // Fiscal printing and the daily report are not served by the stand-in (it throws NotSupportedException).
+            }
+            finally { Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = null; }
+        }
     }
 }
