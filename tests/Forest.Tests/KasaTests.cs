@@ -314,6 +314,43 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void PrzelaczenieMiedzyOtwartymiDokumentamiIOdzyskanieNiezakonczonego()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
+            var towar = l.F_zwrocTowarOKodzie(kod);
+            l.F_stworzNowyDokument();
+            l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
+            var pierwszy = Kontekst.KontekstInstance.BiezacyDokument;
+            l.F_stworzNowyDokument();
+            l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 1, -1, -1, null, null, ""));
+            var drugi = Kontekst.KontekstInstance.BiezacyDokument;
+
+            // Back to the first (Presenter.F_przelaczBiezacyDokument): its lines go to the writer's queue again, and it is closed alone.
+            Kontekst.KontekstInstance.BiezacyDokument = pierwszy;
+            l.F_przywrocDokument(pierwszy);
+            foreach (var p in pierwszy.Pozycje) l.F_przywrocPozycjeNaDokument(p);
+            Assert.All(pierwszy.Pozycje, p => Assert.True(p.PozycjaPrzywracana));
+            Zapisz(l, pierwszy);
+            Assert.Equal(8m, Sql("SELECT dok_wartoscbrutto FROM dok__dokumenty WHERE dok_id = @p0", pierwszy.Id));
+            Assert.Equal(4m, drugi.SumaBrutto);
+
+            // The second left unfinished, then recovered at the next login (Presenter.c_dialogPrzywracania_OdzyskujDane): its row
+            // is dropped and its saved lines (good, quantity, discount, price) are made again from the buffered goods on a new document.
+            Kontekst.KontekstInstance.BiezacyDokument = drugi;
+            ZapiszNaglowekIPozycje(drugi);
+            l.F_AnulujOdzyskiwanieDokumentu(drugi.Id, out w); Ok(w);
+            l.F_stworzNowyDokument();
+            foreach (var p in drugi.Pozycje)
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(l.F_zwrocZbuforowanyTowarOId(p.Towar.Id.Value), p.Ilosc, -1, -1, p.RabatBazodanowy, p.CenaBrutto, p.Opis));
+            var odzyskany = Kontekst.KontekstInstance.BiezacyDokument;
+            Zapisz(l, odzyskany);
+            Assert.Equal(0, Sql("SELECT count(*) FROM dok__dokumenty WHERE dok_id = @p0", drugi.Id));
+            Assert.Equal(4m, Sql("SELECT dok_wartoscbrutto FROM dok__dokumenty WHERE dok_id = @p0", odzyskany.Id));
+        }
+
+        [Fact]
         public void SerwisFiskalizacjiLaczySieIOtwieraSzuflade()
         {
             string kod;
