@@ -350,22 +350,31 @@ namespace Forest.Tests
             Assert.Equal(4m, Sql("SELECT dok_wartoscbrutto FROM dok__dokumenty WHERE dok_id = @p0", odzyskany.Id));
         }
 
+        /// <summary>Runs in an application domain of its own: the stand-in's service name is one per domain, and the devices test publishes it too.</summary>
+        public class Fiskalizacja : MarshalByRefObject
+        {
+            public string Uruchom()
+            {
+                string kod;
+                var l = Zmiana(out kod);
+                var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFK", AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35431") };
+                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DFK");
+                Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
+                return l.F_inicjujFiskalizacje() + " " + l.F_otworzSzuflade() + " " + serwis.OtwarciaSzuflady("DFK");
+            }
+        }
+
         [Fact]
         public void SerwisFiskalizacjiLaczySieIOtwieraSzuflade()
         {
-            string kod;
-            var l = Zmiana(out kod);
-            var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFK", AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35431") };
-            var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DFK");
-            Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
+            // Fiscal printing and the daily report are not served by the stand-in (it throws NotSupportedException).
+            var domena = AppDomain.CreateDomain("Fiskalizacja", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                Assert.Equal(LogikaBiznesowa.LogikaBiznesowa.StanSerwisuFiskalizacjiEnum.OK, l.F_inicjujFiskalizacje());
-                Assert.True(l.F_otworzSzuflade());
-                Assert.Equal(1, serwis.OtwarciaSzuflady("DFK"));
-                // Fiscal printing and the daily report are not served by the stand-in (it throws NotSupportedException).
+                var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
+                Assert.Equal("OK True 1", f.Uruchom());
             }
-            finally { Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = null; }
+            finally { AppDomain.Unload(domena); }
         }
     }
 }
