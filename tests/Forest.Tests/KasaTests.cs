@@ -286,7 +286,7 @@ namespace Forest.Tests
             return paragon;
         }
 
-        [Fact(Skip = "011 Dokument.TypDokumentuEnum: FakturaWewnetrzna (the return's type, Presenter.F_przejdzDoWystawianiaZwrotu) is not Zwrot, so DBReader.F_zapiszPozycje stores the returned quantity positive")]
+        [Fact]
         public void ZwrotPomniejszaIloscDoZwrotuParagonu()
         {
             string kod;

@@ -933,7 +933,7 @@ namespace Forest.Obiekty
             DOSW = 7,
             DokumentMagazynowy = 8,
             DowodSprzedazy = 9,
-            FakturaWewnetrzna = 10,
+            FakturaWewnetrzna = Zwrot, // the till's return: "faktura wewnetrzna (zwrot)"
             FormularzZwrotuKlienta = 11,
             KFaktura = 12,
             NieokreslonyDokumentHandlowy = 13,
