@@ -1126,6 +1126,9 @@ CREATE TABLE IF NOT EXISTS syszewn.kasy (id int PRIMARY KEY, symbol text NOT NUL
 CREATE TABLE IF NOT EXISTS syszewn.poziomy_cen (nr int PRIMARY KEY CHECK (nr BETWEEN 1 AND 10), nazwa text NOT NULL, waluta text NOT NULL DEFAULT 'PLN');
 -- The external system has its ten price levels from the start, named as the shop's levels are.
 INSERT INTO syszewn.poziomy_cen (nr, nazwa) SELECT n, 'Cennik ' || n FROM generate_series(1, 10) n ON CONFLICT DO NOTHING;
+-- Each good's price at each level (018 F_pobierzDaneCen asks for it under the level's name, Cennik1..Cennik10).
+CREATE TABLE IF NOT EXISTS syszewn.ceny (towar int NOT NULL, poziom int NOT NULL CHECK (poziom BETWEEN 1 AND 10), netto numeric(18, 2) NOT NULL,
+    brutto numeric(18, 2) NOT NULL, rabat numeric(18, 4) NOT NULL DEFAULT 0, PRIMARY KEY (towar, poziom));
 CREATE TABLE IF NOT EXISTS pd_uzytkownik (uz_id int PRIMARY KEY, uz_identyfikator text NOT NULL, uz_imie text, uz_nazwisko text,
     uz_status boolean NOT NULL DEFAULT true, uz_login text, uz_haslo text, uz_kasa int);
 CREATE TABLE IF NOT EXISTS syszewn.uzytkownicy_uprawnienia (uzytkownik int NOT NULL, uprawnienie int NOT NULL, PRIMARY KEY (uzytkownik, uprawnienie));
@@ -1252,3 +1255,7 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroSysZewn', 'pobierzparametrynumeracji', 'SELECT typ, lamprzezmagazyn, lamprzezmiesiac FROM syszewn.numeracja ORDER BY typ', 1),
 ('SynchroSysZewn', 'wymusroznrdokumentow', 'UPDATE syszewn.parametry SET wymusrozszerzenie = true WHERE id = 1', 1)
 ON CONFLICT DO NOTHING;
+-- The prices of one price level, named as the level (018 F_pobierzDaneCen: towarId, Symbol, brutto, netto, rabat).
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ)
+SELECT 'SynchroSysZewn', 'Cennik' || n, 'SELECT t.tw_id AS towarId, t.tw_symbol AS Symbol, c.brutto, c.netto, c.rabat FROM syszewn.ceny c JOIN tw__towar t ON t.tw_id = c.towar WHERE c.poziom = ' || n, 1
+FROM generate_series(1, 10) n ON CONFLICT DO NOTHING;

@@ -149,16 +149,22 @@ namespace Forest.Tests
             Assert.Equal("Anna", Sql("SELECT uzt_imie FROM pdm_uzytkownicy WHERE uzt_idzewn = 9501"));
         }
 
-        [Fact(Skip = "the price-list job stops at the price query named after the external price level (cennik1), which db/ does not serve yet")]
+        [Fact]
         public void CennikiIPromocje()
         {
             Sql("INSERT INTO syszewn.promocje (pc_id, pc_nazwa, pc_rabat, pc_cenypoziom) VALUES (9601, 'Promocja testowa', 10, 1) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.stawki_vat (id, symbol, nazwa, procent) VALUES (9301, '23', 'podstawowa', 23) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO tw__towar (tw_id, tw_symbol, tw_nazwa, tw_vat) VALUES (9202, 'TC-9202', 'Towar z ceną', 9301) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.ceny (towar, poziom, netto, brutto) VALUES (9202, 1, 10, 12.30) ON CONFLICT DO NOTHING");
             var z = Przygotuj("Cenniki");
             z.sync.F_synchronizujSlowniki(null);
+            z.sync.F_syncTowary(z.definicja, z.raport);
             z.definicja.Cenniki.PoziomGlowny = new Forest.Obiekty.PoziomCen { NazwaGT = "Cennik1", NazwaCennika = "Cennik 1" };
             z.sync.F_synchronizujCenniki(z.definicja, z.raport);
             Assert.True(z.raport.Cenniki == SyncStatusEnum.Wykonany, z.raport.CennikiInfo);
-            Assert.Equal("Promocja testowa", Sql("SELECT nazwa FROM promocje WHERE nazwa = 'Promocja testowa'"));
+            Assert.Equal(12.30m, Sql("SELECT brutto FROM ceny WHERE towar_id = 9202 AND cennik_id = (SELECT id FROM cenniki WHERE nazwagt = 'Cennik1')"));
+            // With the shop's default (simplified) promotions the promotion becomes a child price list of the main one.
+            Assert.Equal("Promocja testowa", Sql("SELECT nazwa FROM cenniki WHERE nadrzedny IS NOT NULL AND nazwa = 'Promocja testowa'"));
         }
 
         [Fact]
