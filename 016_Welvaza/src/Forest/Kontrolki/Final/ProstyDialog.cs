@@ -56,6 +56,11 @@ namespace Forest.Kontrolki.Final
         /// <summary>
         /// Dodaje przycisk do rzędu przycisków (od prawej); kolejność dodawania to kolejność dla Enter/Esc.
         /// </summary>
+        public void F_przypiszKomunikat(string komunikat)
+        {
+            c_komunikat.Text = komunikat;
+        }
+
         protected Button F_dodajPrzycisk(string tekst, Action akcja)
         {
             Button przycisk = new Button { Text = tekst, Size = new Size(130, 40), Font = new Font("Tahoma", 10, FontStyle.Bold) };

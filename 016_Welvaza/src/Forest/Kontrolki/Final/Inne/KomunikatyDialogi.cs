@@ -66,11 +66,6 @@ namespace Forest.Kontrolki.Final.Inne
             F_dodajPrzycisk("Nie", () => F_zakoncz(RezultatEnum.Nie));
         }
 
-        public void F_przypiszKomunikat(string komunikat)
-        {
-            c_komunikat.Text = komunikat;
-        }
-
         public void F_zakoncz(RezultatEnum rezultat)
         {
             m_rezultat = rezultat;
@@ -102,11 +97,6 @@ namespace Forest.Kontrolki.Final.Inne
             F_dodajPrzycisk("Anuluj", () => F_zakoncz(RezultatEnum.Anuluj));
         }
 
-        public void F_przypiszKomunikat(string komunikat)
-        {
-            c_komunikat.Text = komunikat;
-        }
-
         public void F_zakoncz(RezultatEnum rezultat)
         {
             m_rezultat = rezultat;
@@ -136,11 +126,6 @@ namespace Forest.Kontrolki.Final.Inne
             F_dodajPrzycisk("Napraw", () => F_zakoncz(RezultatEnum.Napraw));
             F_dodajPrzycisk("Nie fiskalizuj", () => F_zakoncz(RezultatEnum.NieFiskalizuj));
             F_dodajPrzycisk("Anuluj", () => F_zakoncz(RezultatEnum.AnulujFiskalizacje));
-        }
-
-        public void F_przypiszKomunikat(string komunikat)
-        {
-            c_komunikat.Text = komunikat;
         }
 
         public void F_zakoncz(RezultatEnum rezultat)
