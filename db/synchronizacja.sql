@@ -458,10 +458,10 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('SynchroForest', 'waluty', 'SELECT symbol AS Symbol, nazwa AS Nazwa FROM waluty ORDER BY symbol', 1),
 ('SynchroForest', 'walutywstaw', 'INSERT INTO waluty (symbol, nazwa) VALUES (@symbol, @nazwa)', 1),
 ('SynchroForest', 'walutyaktualizuj', 'UPDATE waluty SET nazwa = @nazwa WHERE symbol = @symbol', 1),
--- The rates of the till's payment forms, by the form's name (what a cash withdrawal names).
-('SynchroForest', 'kursywalut', 'SELECT nazwa AS Symbol, kurs AS Kurs, zmieniony AS Data FROM formy_platnosci ORDER BY id', 1),
+-- The current rate of each currency of the till's payment forms (what a cash withdrawal names).
+('SynchroForest', 'kursywalut', 'SELECT DISTINCT ON (waluta) waluta AS Symbol, kurs AS Kurs, zmieniony AS Data FROM formy_platnosci ORDER BY waluta, zmieniony DESC', 1),
 ('SynchroForest', 'dokumentykasowedoeksportu',
- 'SELECT r.id AS Id, r.czas AS DataWystawienia, sum(p.kwota) AS Kwota, min(f.nazwa) AS IdWaluty, coalesce(r.uwagi, '''') AS Uwagi, coalesce(r.zlecajacy_id, s.uzytkownik_id) AS ZlecajacyId, r.kasa_id AS KasaId FROM rozliczenia_kasowe r JOIN sesje s ON s.id = r.sesja_id JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id JOIN formy_platnosci f ON f.id = p.forma_id WHERE r.typ = 3 AND NOT r.wyeksportowane AND @wszystkie = 1 AND r.czas >= @dataOd GROUP BY r.id, s.uzytkownik_id ORDER BY r.id', 1),
+ 'SELECT r.id AS Id, r.czas AS DataWystawienia, sum(p.kwota) AS Kwota, min(f.waluta) AS IdWaluty, coalesce(r.uwagi, '''') AS Uwagi, coalesce(r.zlecajacy_id, s.uzytkownik_id) AS ZlecajacyId, r.kasa_id AS KasaId FROM rozliczenia_kasowe r JOIN sesje s ON s.id = r.sesja_id JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id JOIN formy_platnosci f ON f.id = p.forma_id WHERE r.typ = 3 AND NOT r.wyeksportowane AND @wszystkie = 1 AND r.czas >= @dataOd GROUP BY r.id, s.uzytkownik_id ORDER BY r.id', 1),
 ('SynchroForest', 'aktualizacjaiddokkasowych', 'UPDATE rozliczenia_kasowe SET wyeksportowane = true WHERE id = @idPobrania', 1),
 ('SynchroForest', 'formyplatnosci', 'SELECT id AS Id, nazwa AS Nazwa, termin AS Termin, typ AS Typ, instytucja AS Instytucja FROM formy_platnosci_zewn ORDER BY id', 1),
 ('SynchroForest', 'formyplatnosciwstaw', 'INSERT INTO formy_platnosci_zewn (id, nazwa, termin, typ, instytucja) VALUES (@id, @nazwa, @termin, @typ, @instytucja)', 1),

@@ -29,8 +29,10 @@ namespace DbManLib
         ErpSubjectState GetErpState(ADODB.Connection cn, string baza);
     }
 
-    public class CoLicManagerClass : ILicManager
+    public class CoLicManagerClass : ZenleZa.ObiektCOM, ILicManager
     {
+        static CoLicManagerClass() { ExtensibleClassFactory.RegisterObjectCreationCallback(ZenleZa.ObiektyCOM.Nieznany); }
+
         private static void SprawdzPolaczenie(ADODB.Connection cn, string baza)
         {
             if (cn == null || cn.State == 0)
@@ -40,7 +42,8 @@ namespace DbManLib
         public void GetLicInfo(ADODB.Connection cn, string baza, ref LicenseInfo info)
         {
             SprawdzPolaczenie(cn, baza);
-            info.bstrRightsVer = string.Empty;
+            // No product has a licence here: the refusal that the synchroniser reads as "no licence".
+            throw new COMException("Brak licencji produktu " + info.lProgID + ".", -2147217656);
         }
 
         public void GetLicInfoExt(ADODB.Connection cn, string baza, int idProduktu, out int nDemo, out int nExpired, out int nRegistered, out int nRightsOK, int opcje)

@@ -23,6 +23,21 @@ namespace ZenleZa
     [ComImport, Guid("7E2C0E6A-5C8B-4F5E-9E11-2F5C5B7A9E03"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface Baza { }
 
+    /// <summary>
+    /// The COM objects that the server hands out. The stand-in's objects derive from this ComImport
+    /// class, so the runtime makes them COM objects that Marshal.ReleaseComObject takes, as the
+    /// code releases the server's; each class gives, in its static constructor, the IUnknown it
+    /// stands on. The runtime reaches them through a proxy: one object sets another's state
+    /// through properties, never through its fields.
+    /// </summary>
+    [ComImport, Guid("7E2C0E6A-5C8B-4F5E-9E11-2F5C5B7A9E04")]
+    public class ObiektCOM { }
+
+    internal static class ObiektyCOM
+    {
+        internal static IntPtr Nieznany(IntPtr zewnetrzny) { return Marshal.GetIUnknownForObject(new object()); }
+    }
+
     public enum ProduktEnum { gtaProduktSubiekt = 1 }
     public enum TelefonTypEnum { gtaTelefonTypSluzbowy = 1, gtaTelefonTypPrywatny = 2 }
     public enum SlownikEnum { gtaBrak = 0 }
@@ -178,8 +193,9 @@ namespace ZenleZa
     }
 
     /// <summary>A 1-based collection of the COM server.</summary>
-    public class KolekcjaGT<T> : IEnumerable
+    public class KolekcjaGT<T> : ObiektCOM, IEnumerable
     {
+        static KolekcjaGT() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
         protected readonly List<T> Elementy;
         public KolekcjaGT(List<T> elementy) { Elementy = elementy; }
         public int Liczba { get { return Elementy.Count; } }
@@ -187,9 +203,10 @@ namespace ZenleZa
         public IEnumerator GetEnumerator() { return Elementy.GetEnumerator(); }
     }
 
-    public class KhTelefon
+    public class KhTelefon : ObiektCOM
     {
-        internal KhTelefony Wlasciciel;
+        static KhTelefon() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
+        internal KhTelefony Wlasciciel { get; set; }
         public string Nazwa { get; set; }
         public string Numer { get; set; }
         public bool Rodzaj { get; set; }
@@ -200,6 +217,7 @@ namespace ZenleZa
 
     public class KhTelefony : KolekcjaGT<KhTelefon>
     {
+        static KhTelefony() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
         public KhTelefony() : base(new List<KhTelefon>()) { }
         public KhTelefon Dodaj(string numer)
         {
@@ -211,9 +229,10 @@ namespace ZenleZa
     }
 
     /// <summary>A customer of the GT system. Zapisz adds a new one to the database (giving it its id and symbol).</summary>
-    public class Kontrahent
+    public class Kontrahent : ObiektCOM
     {
-        internal BazaGT BazaDanych;
+        static Kontrahent() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
+        internal BazaGT BazaDanych { get; set; }
         public dynamic Identyfikator { get; internal set; }
         public dynamic Symbol { get; set; }
         public dynamic Nazwa { get; set; }
@@ -272,6 +291,7 @@ namespace ZenleZa
 
     public class Kontrahenci : KolekcjaGT<Kontrahent>
     {
+        static Kontrahenci() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
         private readonly BazaGT m_baza;
         public Kontrahenci(BazaGT baza) : base(baza.Kontrahenci) { m_baza = baza; }
         public dynamic Dodaj(int typ) { return new Kontrahent { BazaDanych = m_baza, Typ = typ }; }
@@ -293,9 +313,10 @@ namespace ZenleZa
         public Kontrahenci OtworzKolekcje(object filtr, object sortowanie) { return new Kontrahenci(m_baza); }
     }
 
-    public class SuPozycja
+    public class SuPozycja : ObiektCOM
     {
-        internal SuPozycje Wlasciciel;
+        static SuPozycja() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
+        internal SuPozycje Wlasciciel { get; set; }
         public dynamic Id { get; internal set; }
         public dynamic TowarId { get; internal set; }
         public dynamic TowarNazwa { get; internal set; }
@@ -313,6 +334,7 @@ namespace ZenleZa
 
     public class SuPozycje : KolekcjaGT<SuPozycja>
     {
+        static SuPozycje() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
         private readonly SuDokument m_dokument;
         public SuPozycje(SuDokument dokument) : base(new List<SuPozycja>()) { m_dokument = dokument; }
 
@@ -333,8 +355,9 @@ namespace ZenleZa
         internal void Wyczysc() { Elementy.Clear(); }
     }
 
-    public class SuBrak
+    public class SuBrak : ObiektCOM
     {
+        static SuBrak() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
         public dynamic TowarSymbol { get; internal set; }
         public dynamic Jm { get; internal set; }
         public dynamic Brak { get; internal set; }
@@ -345,10 +368,11 @@ namespace ZenleZa
     /// number) and moves the stock of a warehouse document; the goods lacking for an issue are
     /// listed in PozycjeBrakujace and block the save.
     /// </summary>
-    public class SuDokument
+    public class SuDokument : ObiektCOM
     {
-        internal BazaGT BazaDanych;
-        internal Subiekt Sesja;
+        static SuDokument() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
+        internal BazaGT BazaDanych { get; set; }
+        internal Subiekt Sesja { get; set; }
         private bool m_stanyZapisane;
 
         public SuDokument() { Pozycje = new SuPozycje(this); }
@@ -362,10 +386,10 @@ namespace ZenleZa
         public dynamic Uwagi { get; set; }
         public dynamic Wystawil { get; set; }
         public dynamic Odebral { get; set; }
-        public dynamic MiejsceWystawienia { get; set; }
-        public dynamic DataWystawienia { get; set; }
+        public dynamic MiejsceWystawienia { get; set; } = "";
+        public dynamic DataWystawienia { get; set; } = DateTime.Today;
         public dynamic DataSprzedazy { get; set; }
-        public dynamic DataMagazynowa { get; set; }
+        public dynamic DataMagazynowa { get; set; } = DateTime.Today;
         public dynamic DataZakonczeniaDostawy { get; set; }
         public dynamic DoDokumentuNumerPelny { get; set; }
         public dynamic DoDokumentuDataWystawienia { get; set; }
@@ -373,7 +397,7 @@ namespace ZenleZa
         public dynamic OdbiorcaId { get; set; }
         public dynamic KategoriaId { get; set; }
         public dynamic KasaId { get; set; }
-        public dynamic PoziomCenyId { get; set; }
+        public dynamic PoziomCenyId { get; set; } = 0;
         public dynamic MagazynNadawczyId { get; set; }
         public dynamic MagazynOdbiorczyId { get; set; }
         public dynamic StatusDokumentu { get; set; } = 0;
@@ -455,7 +479,7 @@ namespace ZenleZa
                 {
                     decimal stan;
                     BazaDanych.Stany.TryGetValue(Tuple.Create(grupa.Key, Magazyn), out stan);
-                    decimal potrzeba = grupa.Sum(p => Convert.ToDecimal(p.IloscJm ?? 0m));
+                    decimal potrzeba = grupa.Sum(p => Convert.ToDecimal((object)p.IloscJm ?? 0m));
                     if (potrzeba > stan)
                         braki.Add(new SuBrak { TowarSymbol = BazaDanych.Towary[grupa.Key].Item1, Jm = BazaDanych.Towary[grupa.Key].Item3, Brak = potrzeba - stan });
                 }
@@ -547,9 +571,10 @@ namespace ZenleZa
     }
 
     /// <summary>A cash document (cash in / cash out).</summary>
-    public class FinDokument
+    public class FinDokument : ObiektCOM
     {
-        internal BazaGT BazaDanych;
+        static FinDokument() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
+        internal BazaGT BazaDanych { get; set; }
         public DokFinTypEnum Rodzaj { get; internal set; }
         public dynamic KasaId { get; internal set; }
         public dynamic Identyfikator { get; internal set; }

@@ -242,7 +242,7 @@ namespace Forest.Tests
                 lista.F_dodajElement("Bon towarowy", 4, new Bitmap(40, 30));
 
                 lista.F_rozwin();
-                Pompuj(300);
+                for (int i = 0; i < 30 && !lista.Rozwiniety; i++) Pompuj(100);
                 Assert.True(lista.Rozwiniety);
                 lista.F_obsluzZnakZwykly('b');
                 lista.F_obsluzZnakZwykly('b');

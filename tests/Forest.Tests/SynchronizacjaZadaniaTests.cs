@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.SqlClient;
 using Forest.Common;
 using Forest.Common.DB;
@@ -100,17 +101,111 @@ namespace Forest.Tests
             Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) SELECT 'Sklep', 1 WHERE NOT EXISTS (SELECT 1 FROM pdm_sklepy)");
         }
 
-        [Fact]
-        public void Paragony()
+        // A good in the external system and the shop, with its stock in warehouse 9101, the boss as a user, a cash
+        // payment form and a customer known to both sides; the job's connections joined as for Przygotuj.
+        static (Forest.Synchronizator.Synchronizacja sync, ForestDB forest, SyncDefinicja definicja, SyncRaport raport) PrzygotujDokumenty(string zadanie, int towar)
         {
             Sql("INSERT INTO syszewn.magazyny (id, symbol, nazwa) VALUES (9101, 'MT', 'Magazyn testowy') ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO syszewn.stawki_vat (id, symbol, nazwa, procent) VALUES (9301, '23', 'podstawowa', 23) ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO tw__towar (tw_id, tw_symbol, tw_nazwa, tw_vat) VALUES (" + towar + ", 'T-" + towar + "', 'Towar " + towar + "', 9301) ON CONFLICT DO NOTHING");
             Sql("INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef') ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO kh__kontrahent (kh_id, kh_symbol, kh_akronim, kh_nazwa) VALUES (9402, 'KD', 'Dostawca', 'Dostawca testowy') ON CONFLICT DO NOTHING");
             Sklep();
-            var z = Przygotuj("Paragony");
+            // The customer was synchronised after its last change, so no job updates it.
+            Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa, pdm_idzewn, pdm_synchro) VALUES (9950, 'Dostawca', 'Dostawca testowy', 9402, 'infinity') ON CONFLICT DO NOTHING");
+            Sql("INSERT INTO formy_platnosci (id, nazwa, skrot, typ, priorytet) VALUES (9901, 'Gotówka', 'G', 0, 1) ON CONFLICT DO NOTHING");
+            var z = Przygotuj(zadanie);
+            z.sync.F_synchronizujSlowniki(null);
+            z.sync.F_syncTowary(z.definicja, z.raport);
+            z.sync.F_synchronizujUzytkownikow(z.raport);
             z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
-            // No receipt waits: the job logs in to the external system, finds none and ends well.
+            var gt = ZenleZa.MagazynGT.Baza(Baza.DataSource, Baza.InitialCatalog);
+            gt.Towary[towar] = Tuple.Create("T-" + towar, "Towar " + towar, "szt.");
+            gt.Stany[Tuple.Create(towar, 9101)] = 5m;
+            return z;
+        }
+
+        // A sales document of the till (typ as Dokument.TypDokumentuEnum) with one line of the good, paid in cash.
+        static void DokumentSprzedazy(int id, int typ, int podmiot, int towar, int ilosc, int? powiazany = null)
+        {
+            Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_dokumentpowiazanyid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
+                + "SELECT " + id + ", " + typ + ", 1, 1, 'D " + id + "', uzt_id, " + podmiot + ", " + (powiazany?.ToString() ?? "NULL") + ", 10, 12.30, 12.30 FROM pdm_uzytkownicy WHERE uzt_idzewn = 1");
+            Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat, poz_korygujeid) "
+                + "SELECT " + id + ", " + id + ", 1, twr_id, 10, 12.30, 10, 12.30, " + ilosc + ", 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, '23', " + (powiazany?.ToString() ?? "NULL") + " FROM twr__towary WHERE twr_symbol = 'T-" + towar + "'");
+            Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (" + id + ", 9901, 12.30)");
+        }
+
+        [Fact]
+        public void ParagonIZwrotTrafiajaDoSystemuZewnetrznego()
+        {
+            Sql("DELETE FROM dok__dokumenty WHERE dok_id IN (9903, 9902)");
+            var z = PrzygotujDokumenty("Paragony i zwroty", 9203);
+            z.definicja.EksportSprzedazy.GrupujParagony = false;
+            var gt = ZenleZa.MagazynGT.Baza(Baza.DataSource, Baza.InitialCatalog);
+            // A receipt for the shop's own company (no customer) goes out as PA and takes the good from the warehouse.
+            DokumentSprzedazy(9902, 1, 1, 9203, 1);
             z.sync.SynchronizujParagony(z.definicja, z.raport);
             Assert.True(z.raport.EksportParagonow == SyncStatusEnum.Wykonany, z.raport.EksportParagonowInfo);
+            Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9902"));
+            Assert.Equal(4m, gt.Stany[Tuple.Create(9203, 9101)]);
+            // Its return, stored with a negative quantity, goes out as ZW and brings the good back.
+            DokumentSprzedazy(9903, 2, 1, 9203, -1, 9902);
+            z.sync.SynchronizujZwroty(z.definicja, z.raport);
+            Assert.True(z.raport.EksportZwrotow == SyncStatusEnum.OK, z.raport.EksportZwrotowInfo);
+            Assert.Contains(gt.Dokumenty, d => d.Rodzaj.StartsWith("ZW") && (int)d.Identyfikator == (int)Sql("SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9903"));
+            Assert.Equal(5m, gt.Stany[Tuple.Create(9203, 9101)]);
+        }
+
+        [Fact]
+        public void FakturaTrafiaDoSystemuZewnetrznego()
+        {
+            Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9904");
+            var z = PrzygotujDokumenty("Faktury", 9205);
+            // An invoice for a customer known to the external system goes out as FS, on that customer.
+            DokumentSprzedazy(9904, 3, 9950, 9205, 1);
+            z.sync.SynchronizujFaktury(z.definicja, z.raport);
+            Assert.True(z.raport.EksportFaktur == SyncStatusEnum.OK, z.raport.EksportFakturInfo);
+            var gt = ZenleZa.MagazynGT.Baza(Baza.DataSource, Baza.InitialCatalog);
+            Assert.Contains(gt.Dokumenty, d => d.Rodzaj == "FS" && (int)d.KontrahentId == 9402 && (int)d.Identyfikator == (int)Sql("SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9904"));
+        }
+
+        [Fact]
+        public void DokumentyMagazynoweIKasoweTrafiajaDoSystemuZewnetrznego()
+        {
+            Sql("DELETE FROM dokumenty_magazynowe WHERE id IN (9961, 9965, 9969)");
+            Sql("DELETE FROM rozliczenia_kasowe WHERE id = 9971");
+            var z = PrzygotujDokumenty("Magazynowe", 9204);
+            var gt = ZenleZa.MagazynGT.Baza(Baza.DataSource, Baza.InitialCatalog);
+            // A goods receipt (PZ) of 3 from the customer, a stock-taking and a re-sort that each find 4 where 3 were booked.
+            foreach (var typ in new[] { 1, 5, 9 })
+            {
+                Sql("INSERT INTO dokumenty_magazynowe (id, typ, status, utworzyl, zatwierdzil, magazynsklep, dostawcaid, wlasny, datazatwierdzenia) "
+                    + "SELECT " + (9960 + typ) + ", " + typ + ", 1, 'Jan Szef', uzt_id, 9101, 9950, true, now() FROM pdm_uzytkownicy WHERE uzt_idzewn = 1");
+                Sql("INSERT INTO dokumenty_magazynowe_pozycje (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary) "
+                    + "SELECT " + (9960 + typ) + ", twr_id, 3, " + (typ == 1 ? 3 : 4) + ", 'szt.' FROM twr__towary WHERE twr_symbol = 'T-9204'");
+            }
+            // A cash withdrawal of the boss's session from cash desk 1.
+            Sql("INSERT INTO sesje (uzytkownik_id, otwarcie) SELECT uzt_id, now() FROM pdm_uzytkownicy WHERE uzt_idzewn = 1");
+            Sql("INSERT INTO rozliczenia_kasowe (id, sesja_id, typ, uwagi, kasa_id) SELECT 9971, max(id), 3, 'Pobranie', 1 FROM sesje");
+            Sql("INSERT INTO rozliczenia_kasowe_pozycje (rozliczenie_id, forma_id, kwota) VALUES (9971, 9901, 50)");
+            z.definicja.Przyjecia.CenaPZ = z.definicja.InwentaryzacjaCena = new Forest.Obiekty.CenaZakupu { Id = 1, Nazwa = "Cena zakupu" };
+            z.definicja.DokumentyKasowe.EksportRozliczenKasowych = true;
+            z.definicja.DokumentyKasowe.DataPoczatkowaDokumentyKasowe = DateTime.Today;
+            int kasowe = gt.DokumentyFinansowe.Count, dokumenty = gt.Dokumenty.Count;
+            z.sync.SynchronizujPrzyjecia(z.definicja, z.raport);
+            z.sync.SynchronizujInwentaryzacje(z.definicja, z.raport);
+            z.sync.SynchronizujPrzesorty(z.definicja, z.raport);
+            z.sync.F_synchronizujDokumentyKasowe(z.definicja, z.raport);
+            Assert.True(z.raport.PrzyjecieTowaru == SyncStatusEnum.OK, z.raport.PrzyjecieTowaruInfo);
+            Assert.True(z.raport.Inwentaryzacja == SyncStatusEnum.OK && z.raport.Przesort == SyncStatusEnum.OK,
+                z.raport.InwentaryzacjaInfo + z.raport.PrzesortInfo);
+            // Each is marked synchronised and written as a document of the external system: PZ, then PW for each surplus.
+            Assert.Equal("2 2 2", Sql("SELECT string_agg(status::text, ' ' ORDER BY id) FROM dokumenty_magazynowe WHERE id IN (9961, 9965, 9969)"));
+            Assert.Equal(new[] { "PZ", "PW", "PW" }, gt.Dokumenty.Skip(dokumenty).Select(d => d.Rodzaj));
+            // The receipt adds 3, the stock-taking and the re-sort 1 each.
+            Assert.Equal(10m, gt.Stany[Tuple.Create(9204, 9101)]);
+            Assert.Equal(true, Sql("SELECT wyeksportowane FROM rozliczenia_kasowe WHERE id = 9971"));
+            Assert.Equal(kasowe + 1, gt.DokumentyFinansowe.Count);
         }
 
         [Fact]

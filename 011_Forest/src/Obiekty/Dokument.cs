@@ -924,13 +924,13 @@ namespace Forest.Obiekty
             ParagonZwrotny = Zwrot,
             VatDetaliczny = FakturaDetaliczna,
             ZW = Zwrot,
+            DOSW = Zwrot, // the returns that the sync sends out as ZW
             ZwrotSprzedazy = Zwrot,
             ZwrotTowaru = Zwrot,
             korektaSprzedazy = Korekta,
             ttFaktura = Faktura,
             ttFakturaKorygujaca = Korekta,
             // Kinds that the code names besides the ones above.
-            DOSW = 7,
             DokumentMagazynowy = 8,
             DowodSprzedazy = 9,
             FakturaWewnetrzna = Zwrot, // the till's return: "faktura wewnetrzna (zwrot)"

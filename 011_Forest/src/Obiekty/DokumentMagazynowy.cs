@@ -44,8 +44,8 @@ namespace Forest.Obiekty
 			roboczy = doZatwierdzenia,
 			sycnhronizowane = zsynchronizowany,
 			zatwierdzony = zsynchronizowany,
+			Gotowy = zsynchronizowany, // written to the external system
 			// Kinds that the code names besides the ones above.
-			Gotowy = 5,
 			ManualnieDoWyslania = 6,
 			Pominiety = 7,
 			Wszystko = 8,

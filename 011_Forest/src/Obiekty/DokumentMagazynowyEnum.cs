@@ -69,6 +69,7 @@ namespace Forest.Obiekty
         MiedzymagazynowyRozchod = MM,
         PZAprowizacja = PZa,
         PrzesortAutomatyczny = Przesort,
+        ZmianaStanu = Przesort, // the re-sort, written like a stock-taking
         PrzesunicieMiedzymagazynowe = MM,
         Przesuniecie = MM,
         PrzesuniecieMiedzymagazynowe = MM,
@@ -115,7 +116,6 @@ namespace Forest.Obiekty
         RozchodZewnetrzny = 59,
         WZ = 60,
         WydanieKorekcyjne = 61,
-        ZmianaStanu = 62,
         ZwiekszenieBMP = 63,
         ZwiekszenieKPZ = 64,
         ZwiekszenieZFZ = 65,
