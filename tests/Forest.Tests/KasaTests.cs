@@ -357,22 +357,32 @@ namespace Forest.Tests
             {
                 string kod;
                 var l = Zmiana(out kod);
-                var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFK", AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35431") };
+                var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFK", DrukujNumerSystemowy = true, AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35431") };
                 var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DFK");
                 Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
-                return l.F_inicjujFiskalizacje() + " " + l.F_otworzSzuflade() + " " + serwis.OtwarciaSzuflady("DFK");
+                var wynik = l.F_inicjujFiskalizacje() + " " + l.F_otworzSzuflade() + " " + serwis.OtwarciaSzuflady("DFK");
+                // A receipt is printed whole when it is closed, and the day ends with the daily report.
+                var parametry = Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu;
+                parametry.FiskalizujParagony = true;
+                parametry.FiskalizacjaOnLineSprzedazy = false;
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(l.F_zwrocTowarOKodzie(kod), 2, -1, -1, null, null, ""));
+                var paragon = Kontekst.KontekstInstance.BiezacyDokument;
+                Zapisz(l, paragon);
+                l.F_fiskalizujDokument(1, false);
+                return wynik + " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon")
+                    + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
             }
         }
 
         [Fact]
-        public void SerwisFiskalizacjiLaczySieIOtwieraSzuflade()
+        public void SerwisFiskalizacjiSzufladaParagonIRaportDobowy()
         {
-            // Fiscal printing and the daily report are not served by the stand-in (it throws NotSupportedException).
             var domena = AppDomain.CreateDomain("Fiskalizacja", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
-                Assert.Equal("OK True 1", f.Uruchom());
+                Assert.Equal("OK True 1 Fiskalny paragon True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
         }
