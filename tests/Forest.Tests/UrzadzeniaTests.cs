@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.IO.Ports;
 using Forest.Obiekty;
 using Forest.Stubs.PortSzeregowy;
@@ -79,6 +80,45 @@ namespace Forest.Tests
                 waga.F_wyslijZadanieZwazenia();
                 Assert.Equal("W\r\n", urzadzenie.F_Odbierz());
             }
+        }
+
+        // Mono never raises SerialPort.DataReceived: the test raises it on the device's port, as .NET does when bytes arrive.
+        static void DaneOdebrane(object urzadzenie)
+        {
+            var port = (SerialPort)urzadzenie.GetType().GetField("m_port", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(urzadzenie);
+            var zdarzenie = Activator.CreateInstance(typeof(SerialDataReceivedEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { SerialData.Chars }, null);
+            typeof(SerialPort).GetMethod("OnDataReceived", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(SerialDataReceivedEventArgs) }, null).Invoke(port, new[] { zdarzenie });
+        }
+
+        [Fact]
+        public void CzytnikKodowIWagaOdczytujaDaneZUrzadzen()
+        {
+            using (var urzadzenie = new PortSzeregowyPty())
+            {
+                var czytnik = new CztynikRS(new CzytnikRSUstawienia { Port = urzadzenie.Port, PredkoscTransmisji = 9600, IloscBitowDanych = 8, IloscBitowStopu = StopBits.One });
+                string kod = null;
+                czytnik.OdczytanoTowar += k => kod = k;
+                Assert.True(czytnik.F_otworzPort());
+                urzadzenie.F_Wyslij("5901234123457\r\n");
+                DaneOdebrane(czytnik);
+                Assert.Equal("5901234123457", kod);
+            }
+            var kultura = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pl-PL");
+            try
+            {
+                using (var urzadzenie = new PortSzeregowyPty())
+                using (var waga = new Waga(new WagaUstawienia { Port = urzadzenie.Port, PredkoscTransmisji = 9600, IloscBitowDanych = 8, IloscBitowStopu = StopBits.One, PoczatekDanych = -1, KoniecDanych = -1 }))
+                {
+                    decimal? masa = null;
+                    waga.ZwazonoTowar += m => masa = m;
+                    Assert.True(waga.F_otworzPort());
+                    urzadzenie.F_Wyslij("+  1.250 kg\r\n");
+                    DaneOdebrane(waga);
+                    Assert.Equal(1.25m, masa);
+                }
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = kultura; }
         }
     }
 }
