@@ -129,7 +129,7 @@ namespace Forest.Tests
         static void DokumentSprzedazy(int id, int typ, int podmiot, int towar, int ilosc, int? powiazany = null)
         {
             Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_dokumentpowiazanyid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
-                + "SELECT " + id + ", " + typ + ", 1, 1, 'D " + id + "', uzt_id, " + podmiot + ", " + (powiazany?.ToString() ?? "NULL") + ", 10, 12.30, 12.30 FROM pdm_uzytkownicy WHERE uzt_idzewn = 1");
+                + "SELECT " + id + ", " + typ + ", 1, 1, 'D " + id + "', uzt_id, " + podmiot + ", " + (powiazany?.ToString() ?? "NULL") + ", 10, 12.30, 12.30 FROM pdm_uzytkownicy WHERE uzt_id = 1");
             Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat, poz_korygujeid) "
                 + "SELECT " + id + ", " + id + ", 1, twr_id, 10, 12.30, 10, 12.30, " + ilosc + ", 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, '23', " + (powiazany?.ToString() ?? "NULL") + " FROM twr__towary WHERE twr_symbol = 'T-" + towar + "'");
             Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (" + id + ", 9901, 12.30)");
@@ -180,12 +180,12 @@ namespace Forest.Tests
             foreach (var typ in new[] { 1, 5, 9 })
             {
                 Sql("INSERT INTO dokumenty_magazynowe (id, typ, status, utworzyl, zatwierdzil, magazynsklep, dostawcaid, wlasny, datazatwierdzenia) "
-                    + "SELECT " + (9960 + typ) + ", " + typ + ", 1, 'Jan Szef', uzt_id, 9101, 9950, true, now() FROM pdm_uzytkownicy WHERE uzt_idzewn = 1");
+                    + "SELECT " + (9960 + typ) + ", " + typ + ", 1, 'Jan Szef', uzt_id, 9101, 9950, true, now() FROM pdm_uzytkownicy WHERE uzt_id = 1");
                 Sql("INSERT INTO dokumenty_magazynowe_pozycje (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary) "
                     + "SELECT " + (9960 + typ) + ", twr_id, 3, " + (typ == 1 ? 3 : 4) + ", 'szt.' FROM twr__towary WHERE twr_symbol = 'T-9204'");
             }
             // A cash withdrawal of the boss's session from cash desk 1.
-            Sql("INSERT INTO sesje (uzytkownik_id, otwarcie) SELECT uzt_id, now() FROM pdm_uzytkownicy WHERE uzt_idzewn = 1");
+            Sql("INSERT INTO sesje (uzytkownik_id, otwarcie) SELECT uzt_id, now() FROM pdm_uzytkownicy WHERE uzt_id = 1");
             Sql("INSERT INTO rozliczenia_kasowe (id, sesja_id, typ, uwagi, kasa_id) SELECT 9971, max(id), 3, 'Pobranie', 1 FROM sesje");
             Sql("INSERT INTO rozliczenia_kasowe_pozycje (rozliczenie_id, forma_id, kwota) VALUES (9971, 9901, 50)");
             z.definicja.Przyjecia.CenaPZ = z.definicja.InwentaryzacjaCena = new Forest.Obiekty.CenaZakupu { Id = 1, Nazwa = "Cena zakupu" };
