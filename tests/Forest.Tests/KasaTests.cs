@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using Forest.Common.DB;
@@ -361,7 +362,8 @@ namespace Forest.Tests
                 var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DFK");
                 Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
                 var wynik = l.F_inicjujFiskalizacje() + " " + l.F_otworzSzuflade() + " " + serwis.OtwarciaSzuflady("DFK");
-                // A receipt is printed whole when it is closed, and the day ends with the daily report.
+                // A receipt is printed whole when it is closed, the last document again on demand (the presenter's
+                // fiskalizujPoprzedniDokument), and the day ends with the daily report.
                 var parametry = Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu;
                 parametry.FiskalizujParagony = true;
                 parametry.FiskalizacjaOnLineSprzedazy = false;
@@ -370,19 +372,21 @@ namespace Forest.Tests
                 var paragon = Kontekst.KontekstInstance.BiezacyDokument;
                 Zapisz(l, paragon);
                 l.F_fiskalizujDokument(1, false);
+                Kontekst.KontekstInstance.OstatnioZapisanyDokument = paragon;
+                typeof(LogikaBiznesowa.LogikaBiznesowa).GetMethod("F_fiskalizujPoprzedniDokument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l, new object[] { 1, false });
                 return wynik + " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon")
                     + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
             }
         }
 
         [Fact]
-        public void SerwisFiskalizacjiSzufladaParagonIRaportDobowy()
+        public void SerwisFiskalizacjiSzufladaParagonPonownyWydrukIRaportDobowy()
         {
             var domena = AppDomain.CreateDomain("Fiskalizacja", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
-                Assert.Equal("OK True 1 Fiskalny paragon True 1", f.Uruchom());
+                Assert.Equal("OK True 1 Fiskalny paragon,paragon True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
         }
