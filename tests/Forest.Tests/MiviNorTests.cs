@@ -52,7 +52,7 @@ namespace Forest.Tests
                 Application.DoEvents();
         }
 
-        static void WKulturze(string kultura, Action dzialanie)
+        internal static void WKulturze(string kultura, Action dzialanie)
         {
             var stara = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo(kultura);

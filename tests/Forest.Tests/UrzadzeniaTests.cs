@@ -103,9 +103,7 @@ namespace Forest.Tests
                 DaneOdebrane(czytnik);
                 Assert.Equal("5901234123457", kod);
             }
-            var kultura = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pl-PL");
-            try
+            MiviNorTests.WKulturze("pl-PL", () =>
             {
                 using (var urzadzenie = new PortSzeregowyPty())
                 using (var waga = new Waga(new WagaUstawienia { Port = urzadzenie.Port, PredkoscTransmisji = 9600, IloscBitowDanych = 8, IloscBitowStopu = StopBits.One, PoczatekDanych = -1, KoniecDanych = -1 }))
@@ -117,8 +115,7 @@ namespace Forest.Tests
                     DaneOdebrane(waga);
                     Assert.Equal(1.25m, masa);
                 }
-            }
-            finally { System.Threading.Thread.CurrentThread.CurrentCulture = kultura; }
+            });
         }
     }
 }
