@@ -359,7 +359,7 @@ namespace Forest.Tests
                 string kod;
                 var l = Zmiana(out kod);
                 var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFK", DrukujNumerSystemowy = true, AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35431") };
-                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DFK");
+                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, ustawienia);
                 Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
                 var wynik = l.F_inicjujFiskalizacje() + " " + l.F_otworzSzuflade() + " " + serwis.OtwarciaSzuflady("DFK");
                 // A receipt is printed whole when it is closed, the last document again on demand (the presenter's

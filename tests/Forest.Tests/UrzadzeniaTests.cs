@@ -61,7 +61,7 @@ namespace Forest.Tests
         public void SzufladaOtwieraSiePrzezSerwisFiskalizacji()
         {
             var ustawienia = new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DF1", AdresSerwisu = AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35421") };
-            var serwis = SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DF1");
+            var serwis = SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, ustawienia);
 
             var serwer = new SerwerFiskalizacjiWrapper(ustawienia.AdresSerwisu.AdresSerweraFiskalizacji);
             Assert.True(serwer.TestujUrzadzenie(ustawienia.NazwaUrzadzenia));
