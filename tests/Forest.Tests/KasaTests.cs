@@ -374,19 +374,33 @@ namespace Forest.Tests
                 l.F_fiskalizujDokument(1, false);
                 Kontekst.KontekstInstance.OstatnioZapisanyDokument = paragon;
                 typeof(LogikaBiznesowa.LogikaBiznesowa).GetMethod("F_fiskalizujPoprzedniDokument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l, new object[] { 1, false });
-                return wynik + " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon")
+                wynik += " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon");
+                // On-line sale: each line goes to the printer as it is added, a voided line too, and closing the receipt ends it.
+                parametry.FiskalizacjaOnLineSprzedazy = true;
+                l.F_stworzNowyDokument();
+                var towar = l.F_zwrocTowarOKodzie(kod);
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
+                var p2 = l.F_stworzPozycje(towar, 1, -1, -1, null, null, "");
+                l.F_dodajPozycjeNaDokument(p2);
+                l.F_dodajPozycjeNaDokument(l.F_anulujPozycje(p2));
+                var online = Kontekst.KontekstInstance.BiezacyDokument;
+                Zapisz(l, online);
+                l.F_fiskalizujDokument(1, false);
+                var wydruk = System.IO.File.ReadAllText(Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.PlikWydrukow("DFK")).TrimEnd().Split(new[] { "\n\n" }, StringSplitOptions.None);
+                return wynik + " " + online.StanOtwarciaDokumentu + " " + serwis.Wydrukowane("DFK")[2].Equals(online.Id) + " " + wydruk[wydruk.Length - 1].Substring(20).Replace("\n", "|").Replace(online.Id.ToString(), "online")
                     + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
             }
         }
 
         [Fact]
-        public void SerwisFiskalizacjiSzufladaParagonPonownyWydrukIRaportDobowy()
+        public void SerwisFiskalizacjiSzufladaParagonPonownyWydrukSprzedazOnLineIRaportDobowy()
         {
             var domena = AppDomain.CreateDomain("Fiskalizacja", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
-                Assert.Equal("OK True 1 Fiskalny paragon,paragon True 1", f.Uruchom());
+                Assert.Equal("OK True 1 Fiskalny paragon,paragon Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 0.23%|Chleb 1 szt. x 4.00 = 4.00 0.23%|" +
+                    "STORNO Chleb 1 szt. x 4.00 = 4.00 0.23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
         }
