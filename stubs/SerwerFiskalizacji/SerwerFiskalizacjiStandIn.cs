@@ -127,6 +127,8 @@ namespace Forest.Stubs.SerwerFiskalizacji
         /// <summary>A line as printed, and its value in the total (a return or void counts against it).</summary>
         private static void Dodaj(Zadanie zadanie, IElementDokumentFiskalny element, bool zwrot)
         {
+            // A line that is neither goods nor packaging has no fiscal form (the till's client sends none on-line).
+            if (element == null) return;
             var towar = element as TowarDokumentFiskalny;
             var opakowanie = element as OpakowanieDokumentFiskalny;
             decimal wartosc = towar != null ? towar.Ilosc * towar.CenaPoRabacie : opakowanie.Ilosc * opakowanie.Cena;
@@ -180,7 +182,7 @@ namespace Forest.Stubs.SerwerFiskalizacji
             lock (m_zadania)
             {
                 var zadanie = Nowe(nazwaUrzadzenia, idParagonu, dokument);
-                foreach (var p in listaPozycji) Dodaj(zadanie, p.Element, p.Rodzaj == PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
+                foreach (var p in listaPozycji.Where(p => p != null)) Dodaj(zadanie, p.Element, p.Rodzaj == PozycjaOfflineDokumentuFiskalnego.RodzajPozycjiEnum.Zwrot);
                 Drukuj(zadanie, StanFiskalizacjiClass.StanFiskalizacjiEnum.Zafiskalizowany, wplaconaKwota, dokument?.NumerIdentNabywcy);
                 return m_ostatnieZadanie;
             }
@@ -205,9 +207,11 @@ namespace Forest.Stubs.SerwerFiskalizacji
         {
             lock (m_zadania) Dodaj(Otwarte(idZadaniaOnline), pozycjaDokumentuFiskalnego, true);
         }
+        /// <summary>Cancels an open document; one already ended stays as it is.</summary>
         public void AnulujFiskalizacje(int idZadania)
         {
-            lock (m_zadania) Drukuj(Otwarte(idZadania), StanFiskalizacjiClass.StanFiskalizacjiEnum.Anulowany, 0m, null);
+            lock (m_zadania)
+                if (ZadanieUzywane(idZadania)) Drukuj(m_zadania[idZadania], StanFiskalizacjiClass.StanFiskalizacjiEnum.Anulowany, 0m, null);
         }
         /// <summary>Ends an open document; one already ended stays as it is.</summary>
         public void ZakonczFiskalizacje(int idZadania) => ZakonczFiskalizacje(idZadania, -1, 0m, null);
