@@ -980,6 +980,15 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'kodysterujace', 'SELECT id AS Id, nazwa AS Nazwa, reseton AS ResetOn, nlq AS NLQ, cpi17 AS CPI17, cpi20 AS CPI20 FROM kody_sterujace ORDER BY id', 1),
 ('Forest', 'listakas', 'SELECT ks_Id AS Id, ks_Nazwa AS Nazwa, ks_Symbol AS Symbol, ks_Opis AS Opis FROM pdm_Kasy ORDER BY ks_Id', 1)
 ON CONFLICT DO NOTHING;
+-- The till's own devices (016 DBReader): its scale (@posid), its display, its text printer and that printer's control codes (@id).
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'wagastanowiska',
+ 'SELECT idwagi, iloscbitowdanych, iloscbitowstopu, koniecdanych, poczatekdanych, parzystosc, predkosctransmisji, komendawazenia, port, wysylaniesekwencyjne AS WysylanieSekwencyjne FROM wagi WHERE rodzaj = 1 AND stanowisko_id = @posid ORDER BY idwagi LIMIT 1', 1),
+('Forest', 'wyswietlaczstanowiska', 'SELECT w.port FROM pdm_Stanowiska s JOIN wyswietlacze w ON w.id = s.pos_WyswietlaczId WHERE s.pos_Id = @posid', 1),
+('Forest', 'drukarkatekstowaoid',
+ 'SELECT nazwa, drukarka AS Drukarka, liczbawierszynastronie AS LiczbaWierszyNaStronie, cpi, nlq, drukujnapisoryginalkopia, stronakodowa AS StronaKodowa, znakisterujace FROM drukarki_tekstowe WHERE id = @id', 1),
+('Forest', 'kodysterujaceoid', 'SELECT reseton AS ResetOn, nlq AS Nlq, cpi17 AS CPI17, cpi20 AS CPI20 FROM kody_sterujace WHERE id = @id', 1)
+ON CONFLICT DO NOTHING;
 
 -- A workstation's devices, printout templates, default document categories, cash desk and goods
 -- filter. Its scale, RS reader and fiscal printer are also marked as the workstation's own in their

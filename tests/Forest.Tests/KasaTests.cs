@@ -127,6 +127,33 @@ namespace Forest.Tests
             Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
         }
 
+        [Fact]
+        public void StanowiskoZWagaWyswietlaczemIDrukarkaTekstowaWczytujeIchUstawienia()
+        {
+            string login;
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            int pos = Kontekst.KontekstInstance.Stanowisko.StanowiskoId;
+            Sql("INSERT INTO wagi (stanowisko_id, port, rodzaj, komendawazenia) VALUES (@p0, 'COM7', 1, 'W'); " +
+                "INSERT INTO wyswietlacze (nazwa, port) VALUES ('Wyświetlacz', 'COM8'); " +
+                "INSERT INTO kody_sterujace (nazwa, reseton) VALUES ('Epson', 'R'); " +
+                "INSERT INTO drukarki_tekstowe (nazwa, drukarka, stronakodowa, znakisterujace, liczbawierszynastronie) SELECT 'Tekstowa', 'lp', 'Strona kodowa Mazovia', max(id), 60 FROM kody_sterujace; " +
+                "UPDATE pdm_stanowiska SET pos_wyswietlaczid = (SELECT max(id) FROM wyswietlacze), pos_drukarkatekstowaid = (SELECT max(id) FROM drukarki_tekstowe) WHERE pos_id = @p0", pos);
+            try
+            {
+                l.F_pobierzDaneStanowiska(out w); Ok(w);
+                Assert.Equal("COM7", l.F_zwrocUstawieniaWagi(out w).Port); Ok(w);
+                Assert.Equal("COM8", l.F_zwrocUstawieniaWyswietlacza(out w).Port); Ok(w);
+                var drukarka = l.F_zwrocUstawieniaDrukarkiTekstowej(out w); Ok(w);
+                Assert.Equal(60, drukarka.LiczbaWierszyNaStronie);
+                Assert.Equal("R", drukarka.KodySterujace.ResetOn);
+            }
+            finally
+            {
+                Sql("UPDATE pdm_stanowiska SET pos_wyswietlaczid = NULL, pos_drukarkatekstowaid = NULL WHERE pos_id = @p0; DELETE FROM wagi WHERE stanowisko_id = @p0 AND rodzaj = 1", pos);
+            }
+        }
+
         /// <summary>A cashier logged in to a new shift, and a new good (code kod, 4.00 gross at 23%) and customer (card "C" + kod).</summary>
         static LogikaBiznesowa.LogikaBiznesowa Zmiana(out string kod)
         {
