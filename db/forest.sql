@@ -1104,6 +1104,11 @@ CREATE FUNCTION nazwazalogowanegostanowiska(sesjaid int) RETURNS TABLE (nazwa te
     SELECT coalesce(p.pos_nazwa, s.stanowisko) FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko WHERE s.id = sesjaid
 $$;
 
+-- sp_stanTowaru(@towarId, @stan OUTPUT): the good's stock.
+CREATE FUNCTION sp_stantowaru(towarid int DEFAULT NULL, OUT stan numeric(18, 3)) LANGUAGE sql AS $$
+    SELECT twr_stan FROM twr__towary WHERE twr_id = towarid
+$$;
+
 -- otwarcieszuflady(@sesja): the drawer was opened.
 CREATE FUNCTION otwarcieszuflady(sesja int) RETURNS void LANGUAGE sql AS $$
     INSERT INTO otwarcia_szuflady (sesja_id) VALUES (sesja);
@@ -1291,7 +1296,8 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'kategoriedzialow',
  'SELECT k.id AS kategoriaid, k.nazwa, k.zdjecie, k.priorytet AS PriorytetKategoria, k.domyslne AS Domyslne, k.widocznanapasku, k.dzial_id AS DzialId FROM kategorie k ORDER BY k.dzial_id, k.priorytet, k.id', 1),
 ('Forest', 'pobierztowaryzkategorii', 'pobierztowaryzkategorii', 2),
-('Forest', 'filtrytowarow', 'SELECT filtrid, nazwa, zdjecie FROM filtry_towarow ORDER BY filtrid', 1),
+-- The management reads also how a filter is defined (typzapytania: zarzadzanie.sql; its parameter is the pattern).
+('Forest', 'filtrytowarow', 'SELECT filtrid, nazwa, zdjecie, typzapytania AS TypZapytania, CASE WHEN typzapytania = 3 THEN wzorzec END AS Zapytanie, wzorzec AS ParamZapytania FROM filtry_towarow ORDER BY filtrid', 1),
 ('Forest', 'pobierztowaryzfiltra', 'pobierztowaryzfiltra', 2),
 ('Forest', 'zwroctrybywyszukiwaniatowary', 'SELECT nazwa, tresc, nazwaplikuwiersza, klasawiersza, zdjecie FROM tryby_wyszukiwania WHERE rodzaj = ''towary'' ORDER BY id', 1),
 ('Forest', 'zwroctrybywyszukiwaniapodmioty', 'SELECT nazwa, tresc, nazwaplikuwiersza, klasawiersza, zdjecie FROM tryby_wyszukiwania WHERE rodzaj = ''podmioty'' ORDER BY id', 1),

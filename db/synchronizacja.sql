@@ -308,6 +308,60 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
  'SELECT autentykacjasql AS autentykacjaSQL, podmiot AS Podmiot, haslo AS Haslo, serwer AS Serwer, uzytkownik AS Uzytkownik, nazwasyszewn AS NazwaSysZewn, haslo_szefa AS HasloSzefa, rodzajsystemu AS RodzajSystemu FROM parametry_gt WHERE id = 1', 1)
 ON CONFLICT DO NOTHING;
 
+-- The reports as the management reads them (015 Synchronizacja_Raport_*): a run, with each area's
+-- status (0 where the run left it empty), and its entries by kind (@syncId).
+CREATE OR REPLACE VIEW v_raporty_synchronizacji AS
+SELECT r.id AS "Id", r.data AS "Data", r.datazakonczenia AS "DataZakonczenia", coalesce(r.zadanieid, 0) AS "ZadanieId",
+       r.zadanienazwa AS "ZadanieNazwa", r.status AS "Status", r.info AS "Info",
+       coalesce(r.khstatus, 0) AS "KhStatus", r.khinfo AS "KhInfo", coalesce(r.twstatus, 0) AS "TwStatus", r.twinfo AS "TwInfo",
+       coalesce(r.cennikistatus, 0) AS "CennikiStatus", r.cennikiinfo AS "CennikiInfo",
+       coalesce(r.slownikistatus, 0) AS "SlownikiStatus", r.slownikiinfo AS "SlownikiInfo",
+       coalesce(r.uzytkownicystatus, 0) AS "UzytkownicyStatus", r.uzytkownicyinfo AS "UzytkownicyInfo", r.kursywalutinfo AS "KursyWalutInfo",
+       coalesce(r.przyjeciastatus, 0) AS "PrzyjeciaStatus", r.przyjeciainfo AS "PrzyjeciaInfo",
+       coalesce(r.fakturystatus, 0) AS "FakturyStatus", r.fakturyinfo AS "FakturyInfo",
+       coalesce(r.fakturydetstatus, 0) AS "FakturyDet", r.fakturydetinfo AS "FakturyDetInfo",
+       coalesce(r.fakturyuprstatus, 0) AS "FakturyUpr", r.fakturyuprinfo AS "FakturyUprInfo",
+       coalesce(r.paragonystatus, 0) AS "ParagonyStatus", r.paragonyinfo AS "ParagonyInfo",
+       coalesce(r.stanymagstatus, 0) AS "StanyMagStatus", r.stanymaginfo AS "StanyMagInfo",
+       coalesce(r.zwrotystatus, 0) AS "ZwrotyStatus", r.zwrotyinfo AS "ZwrotyInfo",
+       coalesce(r.eksportzwrotowstatus, 0) AS "EksportZwrotowStatus", r.eksportzwrotowinfo AS "EksportZwrotowInfo",
+       coalesce(r.zewnstanymagstatus, 0) AS "ZewnStanyMagstatus", r.zewnstanymaginfo AS "ZewnStanyMagInfo",
+       coalesce(r.inwentaryzacjastatus, 0) AS "InwentaryzacjaStatus", r.inwentaryzacjainfo AS "InwentaryzacjaInfo",
+       coalesce(r.przesortstatus, 0) AS "PrzesortStatus", r.przesortinfo AS "PrzesortInfo",
+       coalesce(r.danepodmiotu, 0) AS "DanePodmiotu", r.danepodmiotuinfo AS "DanePodmiotuInfo",
+       r.dokumentykasowe AS "DokumentyKasowe", r.dokumentykasoweinfo AS "DokumentyKasoweInfo",
+       coalesce(r.innestanymagstatus, 0) AS "InneStanyMagazynowe", r.innestanymaginfo AS "InneStanyMagazynoweInfo"
+FROM raporty_synchronizacji r;
+-- raportyfiltrowane(@status, @harm, @dataOd, @dataDo, @ile): each filter may be left out; newest first.
+CREATE OR REPLACE FUNCTION raportyfiltrowane(status int DEFAULT NULL, harm int DEFAULT NULL, dataod timestamp DEFAULT NULL,
+    datado timestamp DEFAULT NULL, ile int DEFAULT NULL) RETURNS SETOF v_raporty_synchronizacji LANGUAGE sql AS $$
+    SELECT * FROM v_raporty_synchronizacji r
+    WHERE (raportyfiltrowane.status IS NULL OR r."Status" = raportyfiltrowane.status) AND (harm IS NULL OR r."ZadanieId" = harm)
+      AND (dataod IS NULL OR r."Data" >= dataod) AND (datado IS NULL OR r."Data" <= datado)
+    ORDER BY r."Data" DESC, r."Id" DESC LIMIT ile
+$$;
+INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
+('Forest', 'raportyfiltrowane', 'raportyfiltrowane', 2),
+('Forest', 'raport', 'SELECT * FROM v_raporty_synchronizacji WHERE "Id" = @id', 1),
+('Forest', 'raportwpisykh', 'SELECT id AS Id, status AS Status, info AS Info, coalesce(rodzajsync, 0) AS RodzajSync, dane->>''Symbol'' AS SymbolKh, dane->>''Akronim'' AS AkronimKh, dane->>''Nazwa'' AS NazwaKh, (dane->>''Id'')::int AS IdKh FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''kh'' ORDER BY id', 1),
+('Forest', 'raportwpisyuz', 'SELECT id AS Id, status AS Status, info AS Info, coalesce(rodzajsync, 0) AS RodzajSync, dane->>''ImieNazwisko'' AS ImieNazwisko, (dane->>''Id'')::int AS IdUz FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''uz'' ORDER BY id', 1),
+('Forest', 'raportwpisytw', 'SELECT id AS Id, status AS Status, info AS Info, coalesce(rodzajsync, 0) AS RodzajSync, dane->>''Symbol'' AS SymbolTw, dane->>''Nazwa'' AS NazwaTw, (dane->>''Id'')::int AS IdTw FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''tw'' ORDER BY id', 1),
+('Forest', 'kursywalutraport', 'SELECT dane->>''Symbol'' AS Symbol, dane->>''Nazwa'' AS Nazwa, (dane->>''Kurs'')::numeric AS Kurs FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''waluty'' ORDER BY id', 1),
+('Forest', 'raportwpisyinwent', 'SELECT id AS Id, status AS Status, info AS Info, coalesce((dane->>''PWId'')::int, 0) AS PWid, dane->>''PWNumer'' AS PWnumer, coalesce((dane->>''RWId'')::int, 0) AS RWid, dane->>''RWNumer'' AS RWnumer FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''inwent'' AND NOT coalesce((dane->>''Przesort'')::boolean, false) ORDER BY id', 1),
+('Forest', 'raportwpisyprzesort', 'SELECT id AS Id, status AS Status, info AS Info, coalesce((dane->>''PWId'')::int, 0) AS PWid, dane->>''PWNumer'' AS PWnumer, coalesce((dane->>''RWId'')::int, 0) AS RWid, dane->>''RWNumer'' AS RWnumer FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''inwent'' AND coalesce((dane->>''Przesort'')::boolean, false) ORDER BY id', 1),
+-- Corrections taken in from goods issues (Kierunek 3, PrzyjmijWZ); the others are the returns exported.
+('Forest', 'raportwpisykorekty', 'SELECT id AS Id, status AS Status, info AS Info, (dane->>''DokumentId'')::int AS IdDok, dane->>''Numer'' AS NumerDok, coalesce((dane->>''Kierunek'')::int, 0) AS Kierunek FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''korekty'' AND (dane->>''Kierunek'')::int = 3 ORDER BY id', 1),
+('Forest', 'raportwpisyeksportzwrotow', 'SELECT id AS Id, status AS Status, info AS Info, (dane->>''DokumentId'')::int AS IdDok, dane->>''Numer'' AS NumerDok, coalesce((dane->>''Kierunek'')::int, 0) AS Kierunek FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''korekty'' AND coalesce((dane->>''Kierunek'')::int, 0) <> 3 ORDER BY id', 1),
+('Forest', 'raportwpisyprzyjecia', 'SELECT id AS Id, status AS Status, info AS Info, coalesce(rodzajsync, 0) AS RodzajSync, dane->>''DokumentNumer'' AS DokumentNumer, dane->>''ZwrotNumer'' AS ZwrotNumer, (dane->>''DokumentId'')::int AS DokumentFstId FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''przyjecia'' ORDER BY id', 1),
+('Forest', 'raportwpisyfs', 'SELECT id AS Id, status AS Status, info AS Info, coalesce((dane->>''DokumentId'')::int, 0) AS DokumentId, dane->>''DokumentNumer'' AS DokumentNumer FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''fs'' ORDER BY id', 1),
+('Forest', 'raportwpisyfsu', 'SELECT id AS Id, status AS Status, info AS Info, coalesce((dane->>''DokumentId'')::int, 0) AS DokumentId, dane->>''DokumentNumer'' AS DokumentNumer FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''fsu'' ORDER BY id', 1),
+('Forest', 'raportwpisyfsd', 'SELECT id AS Id, status AS Status, info AS Info, coalesce((dane->>''DokumentId'')::int, 0) AS DokumentId, dane->>''DokumentNumer'' AS DokumentNumer FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''fsd'' ORDER BY id', 1),
+('Forest', 'raportwpisywz', 'SELECT id AS Id, status AS Status, info AS Info, dane->>''DokumentNumer'' AS DokumentNumer FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''wz'' ORDER BY id', 1),
+('Forest', 'raportwpisypa', 'SELECT id AS Id, status AS Status, info AS Info, dane->>''DokumentNumer'' AS DokumentNumer, (dane->>''DokumentId'')::int AS DokumentId, dane->>''KontrahentNazwa'' AS KontrahentNazwa, (dane->>''KontrahentId'')::int AS KontrahentId, (dane->>''Data'')::timestamp AS Data, coalesce((dane->>''Zbiorczy'')::boolean, false) AS Zbiorczy FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''pa'' ORDER BY id', 1),
+('Forest', 'raportwpisycenniki', 'SELECT id AS Id, status AS Status, info AS Info, dane->>''CennikNazwa'' AS CennikNazwa, coalesce((dane->>''CennikId'')::int, 0) AS CennikId, (dane->>''StaryProcent'')::numeric AS StaryProcent, (dane->>''NowyProcent'')::numeric AS NowyProcent, coalesce(rodzajsync, 0) AS RodzajZmiany FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''cennik'' ORDER BY id', 1),
+('Forest', 'raportwpisyzmianycen', 'SELECT id AS Id, dane->>''CennikNazwa'' AS CennikNazwa, coalesce((dane->>''CennikId'')::int, 0) AS CennikId, dane->>''TowarNazwa'' AS TowarNazwa, coalesce((dane->>''TowarId'')::int, 0) AS TowarId, (dane->>''StaraCena'')::numeric AS StaraCena, (dane->>''NowaCena'')::numeric AS NowaCena FROM raporty_wpisy WHERE raport_id = @syncId AND rodzaj = ''zmianaceny'' ORDER BY id', 1)
+ON CONFLICT DO NOTHING;
+
 -- The synchronisation's definition (018 F_pobierzUstawieniaSynchro, ustawsychroobiektowspecjalnych):
 -- one row of forest.sql's ustawienia_synchronizacji. cennik names the external system's price level
 -- (cenniki.nazwagt) that the main price list follows; the *cena ids are the external system's

@@ -128,6 +128,13 @@ $$;
 CREATE OR REPLACE FUNCTION sp_usunwydruk(idwydruku int) RETURNS void LANGUAGE sql AS $$
     DELETE FROM wdr__wydruki WHERE wdr_id = idwydruku;
 $$;
+-- sp_ZmienWydrukiGraficzneNa2013: each workstation's newest system printout of each type becomes its default.
+CREATE OR REPLACE FUNCTION sp_zmienwydrukigraficznena2013() RETURNS void LANGUAGE sql AS $$
+    INSERT INTO wdr_wydrukidomyslne (wdo_idstanowiska, wdo_idtypuwydruku, wdo_idwydruku)
+    SELECT DISTINCT ON (wdr_idstanowiska, wdr_idtypuwydruku) wdr_idstanowiska, wdr_idtypuwydruku, wdr_id FROM wdr__wydruki
+    WHERE wdr_systemowy ORDER BY wdr_idstanowiska, wdr_idtypuwydruku, wdr_id DESC
+    ON CONFLICT (wdo_idstanowiska, wdo_idtypuwydruku) DO UPDATE SET wdo_idwydruku = EXCLUDED.wdo_idwydruku;
+$$;
 
 -- sp_UstawHasloUzytkownikom(@haslo): every user gets that password (a new database).
 CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
@@ -227,6 +234,18 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'usunuprawnieniaroli', 'usunuprawnieniaroli', 2),
 ('Forest', 'zmienuprawnienieroli', 'zmienuprawnienieroli', 2)
 ON CONFLICT DO NOTHING;
+-- The roles and their permissions under the names of 015's inline SQL (its simplified-invoice setting, permission 92).
+CREATE OR REPLACE VIEW upr_role AS SELECT id AS rol_id, nazwa AS rol_nazwa FROM role;
+CREATE OR REPLACE VIEW upr_roleuprawnienia AS
+SELECT rola_id AS rup_rolaid, uprawnienie_id AS rup_uprawnienieid, ''::text AS rup_opis, NULL::timestamp AS rup_rekmodyfikacja,
+       NULL::int AS rup_rekmodyfikacjakto, NULL::timestamp AS rup_rekutworzenie, NULL::int AS rup_rekutworzeniekto
+FROM role_uprawnienia;
+CREATE OR REPLACE FUNCTION upr_roleuprawnienia_wstaw() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    PERFORM zmienuprawnienieroli(NEW.rup_rolaid, NEW.rup_uprawnienieid, false);
+    RETURN NEW;
+END $$;
+CREATE OR REPLACE TRIGGER upr_roleuprawnienia_wstaw INSTEAD OF INSERT ON upr_roleuprawnienia FOR EACH ROW EXECUTE FUNCTION upr_roleuprawnienia_wstaw();
 
 -- Settings: the sales parameters (fst_Parametry), the main price list, the connections of the
 -- synchroniser and of the external trade system, the shop's company, address and name.
@@ -374,6 +393,17 @@ $$;
 CREATE OR REPLACE FUNCTION usunwzorzectekstowy(id int) RETURNS void LANGUAGE sql AS $$
     DELETE FROM wzorce_tekstowe w WHERE w.id = usunwzorzectekstowy.id AND NOT w.systemowy;
 $$;
+-- sp_ZmienWydrukiTekstoweNa2013: every workstation prints each document with the default text template of its
+-- type (TypWzorcaTekstowegoEnum: 0 invoice, 1 receipt, 2 named receipt, 3 return, 4 retail, 5 simplified invoice).
+CREATE OR REPLACE FUNCTION sp_zmienwydrukitekstowena2013() RETURNS void LANGUAGE sql AS $$
+    UPDATE pdm_stanowiska SET
+        pos_wzorzecfaktura = coalesce((SELECT max(id) FROM wzorce_tekstowe WHERE typ = 0 AND domyslny), pos_wzorzecfaktura),
+        pos_wzorzecparagon = coalesce((SELECT max(id) FROM wzorce_tekstowe WHERE typ = 1 AND domyslny), pos_wzorzecparagon),
+        pos_wzorzecparagonimienny = coalesce((SELECT max(id) FROM wzorce_tekstowe WHERE typ = 2 AND domyslny), pos_wzorzecparagonimienny),
+        pos_wzorzeczwrot = coalesce((SELECT max(id) FROM wzorce_tekstowe WHERE typ = 3 AND domyslny), pos_wzorzeczwrot),
+        pos_wzorzecfsd = coalesce((SELECT max(id) FROM wzorce_tekstowe WHERE typ = 4 AND domyslny), pos_wzorzecfsd),
+        pos_wzorzecfsu = coalesce((SELECT max(id) FROM wzorce_tekstowe WHERE typ = 5 AND domyslny), pos_wzorzecfsu);
+$$;
 
 -- Workstations (pdm_Stanowiska of forest.sql): the management logic deletes them with their quantities
 -- and sets the touch-screen settings of all tills at once (adding and changing them: below, with the devices).
@@ -510,6 +540,12 @@ RETURNS TABLE (id int, operatorid int, imie text, nazwisko text, stanowiskoid in
       AND (listasesji.stan IS NULL OR x.statussos = listasesji.stan)
       AND (dataod IS NULL OR s.otwarcie >= dataod) AND (datado IS NULL OR s.otwarcie <= datado)
     ORDER BY s.otwarcie DESC
+$$;
+-- sp_ListaSesji: the same, as the telemetry (003) asks for it.
+CREATE OR REPLACE FUNCTION sp_listasesji(uzytkownik int DEFAULT NULL, stan int DEFAULT NULL, dataod timestamp DEFAULT NULL, datado timestamp DEFAULT NULL)
+RETURNS TABLE (id int, operatorid int, imie text, nazwisko text, stanowiskoid int, stanowiskonazwa text, stanowiskosieciowa text,
+               otwarcie timestamp, zamkniecie timestamp, statussos int, komunikat text, roznica numeric, doplata numeric) LANGUAGE sql AS $$
+    SELECT * FROM listasesji(uzytkownik, stan, dataod, datado)
 $$;
 CREATE OR REPLACE FUNCTION zwrocdanesesji(sesja int)
 RETURNS TABLE (id int, otwarcie timestamp, zamkniecie timestamp, logowanie timestamp, wylogowanie timestamp, stanowisko int,
@@ -1297,6 +1333,14 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'nowyfiltr', 'nowyfiltr', 2),
 ('Forest', 'zmienfiltr', 'zmienfiltr', 2),
 ('Forest', 'usunfiltr', 'DELETE FROM filtry_towarow WHERE filtrid = @filtrId', 1),
+-- The goods' categories as the management lists them, all or those in no department; the query of a category
+-- defined by one (typzapytania 3) is its parameter.
+('Forest', 'kategorietowarow', 'SELECT k.id AS KategoriaId, k.nazwa AS Nazwa, k.zdjecie AS Zdjecie, k.typzapytania AS TypZapytania, CASE WHEN k.typzapytania = 3 THEN k.paramzapytania END AS Zapytanie, k.paramzapytania AS ParamZapytania, k.dzial_id AS DzialId, d.nazwa AS DzialNazwa, k.widocznanapasku AS WidocznaNaPasku, k.priorytet AS PriorytetKategoria, k.domyslne AS Domyslne FROM kategorie k LEFT JOIN dzialy d ON d.id = k.dzial_id ORDER BY k.priorytet, k.id', 1),
+('Forest', 'kategorietowarownieprzypisane', 'SELECT k.id AS KategoriaId, k.nazwa AS Nazwa, k.zdjecie AS Zdjecie, k.typzapytania AS TypZapytania, CASE WHEN k.typzapytania = 3 THEN k.paramzapytania END AS Zapytanie, k.paramzapytania AS ParamZapytania, k.dzial_id AS DzialId, NULL::text AS DzialNazwa, k.widocznanapasku AS WidocznaNaPasku, k.priorytet AS PriorytetKategoria, k.domyslne AS Domyslne FROM kategorie k WHERE k.dzial_id IS NULL ORDER BY k.priorytet, k.id', 1),
+-- The synchroniser's named sets of customers and goods (the external system's queries of those names; a
+-- goods set is read by its name and " 1.20"), of one kind or, with no @typObiektu, all: PostgreSQL then reads
+-- @typObiektu as its absolute-value operator on the column of brak, NULL.
+('Forest', 'zapytaniasynchrozestawy', 'SELECT z.nazwa AS Nazwa FROM (VALUES (''Aktywni kontrahenci'', ''Kontrahent''), (''Kontrahenci z cechami'', ''Kontrahent''), (''Kontrahenci z grup'', ''Kontrahent''), (''Aktywne towary'', ''Towar''), (''Towary z cechami'', ''Towar''), (''Towary z grup'', ''Towar''), (''Wszystkie towary'', ''Towar'')) z (nazwa, obiekt) CROSS JOIN (SELECT NULL::int AS typobiektu) brak WHERE CAST(@typObiektu AS text) IS NULL OR z.obiekt = CAST(@typObiektu AS text) ORDER BY z.obiekt, z.nazwa', 1),
 ('Forest', 'zwrocwszystkietrybywyszukiwtowary', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''towary'' ORDER BY id', 1),
 ('Forest', 'zwrocwszystkietrybywyszukiwpodmioty', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''podmioty'' ORDER BY id', 1),
 ('Forest', 'zwrocwszystkietrybywyszukiwdokumenty', 'SELECT nazwa, tresc FROM tryby_wyszukiwania WHERE rodzaj = ''dokumenty'' ORDER BY id', 1),

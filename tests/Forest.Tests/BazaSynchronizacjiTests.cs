@@ -9,8 +9,9 @@ namespace Forest.Tests
     /// <summary>The synchroniser's named queries (db/synchronizacja.sql), run as 018 ForestDB runs them.</summary>
     public class BazaSynchronizacjiTests : IClassFixture<SerwerSql>, IDisposable
     {
-        readonly SqlConnection m_polaczenie = new SqlConnection(Environment.GetEnvironmentVariable("FOREST_SQL")
-            ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest");
+        static readonly string s_polaczenie = Environment.GetEnvironmentVariable("FOREST_SQL")
+            ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest";
+        readonly SqlConnection m_polaczenie = new SqlConnection(s_polaczenie);
         readonly Dictionary<string, (string tresc, CommandType typ)> m_zapytania = new Dictionary<string, (string, CommandType)>();
 
         public BazaSynchronizacjiTests()
@@ -68,15 +69,15 @@ namespace Forest.Tests
             // The service stopped during the run: the run is marked broken off.
             Zapytanie("raportustawprzerwane").ExecuteNonQuery();
 
-            var odczyt = new SqlCommand("SELECT w.status, w.info, r.status AS raport FROM raporty_wpisy w JOIN raporty_synchronizacji r ON r.id = w.raport_id WHERE w.id = @id", m_polaczenie);
-            odczyt.Parameters.AddWithValue("@id", idWpisu);
-            using (var r = odczyt.ExecuteReader())
-            {
-                Assert.True(r.Read());
-                Assert.Equal(4, (int)r["status"]);
-                Assert.Equal("brak stawki VAT", (string)r["info"]);
-                Assert.Equal(5, (int)r["raport"]);
-            }
+            // Read back as the management and the shops' manager read it (015 DbAPI): the run among the reports, its entry.
+            var b = new SqlConnectionStringBuilder(s_polaczenie);
+            var dbapi = new SOSDataProvider.DbAPI(new Forest.Common.DB.DBUstawienia { sql_server = b.DataSource, database = b.InitialCatalog,
+                auth_mode = Forest.Common.DB.RodzajAutentykacji.mixed, SamLogin = b.UserID, SamoHaslo = b.Password });
+            Assert.Equal(5, (int)Assert.Single(dbapi.Synchronizacja_Raport_ZwrocListe(null, 0, null, null, null), r => r.Id == idRaportu).Status);
+            var odczyt = Assert.Single(dbapi.Synchronizacja_Raport_Tw_Zwroc(idRaportu));
+            Assert.Equal(4, (int)odczyt.Status);
+            Assert.Equal("brak stawki VAT", odczyt.Blad);
+            Assert.Equal(7, odczyt.TowarId);
         }
     }
 }
