@@ -39,7 +39,7 @@ namespace Forest.Tests
                 Assert.Equal("D1", dokumenty[0]["Nazwa"].InnerText);
                 var pozycje = dokumenty[0].SelectNodes("Pozycje/DaneTowaru");
                 Assert.Equal(2, pozycje.Count);
-                Assert.Equal("2,5".Replace(",", "."), pozycje[0]["Ilosc"].InnerText);
+                Assert.Equal("2.5", pozycje[0]["Ilosc"].InnerText);
                 Assert.Equal("TOW-3", pozycje[1]["Symbol"].InnerText);
                 Assert.Equal("5909999", pozycje[1]["KodKreskowy"].InnerText);
             }

@@ -27,6 +27,7 @@ namespace Forest.Tests
             string program = Path.Combine(urzadzenie, "urzadzenie.sh");
             File.WriteAllText(program, "d=$(dirname \"$0\"); f=\"$2\"; [ -n \"$MONO_IOMAP\" ] && f=$(printf '%s' \"$2\" | tr '\\\\' /)\n" +
                 "if [ \"$1\" = wyslij ]; then cp \"$f\" \"$d/towary.txt\"; else cp \"$d/odczyt.csv\" \"$f\"; fi\n");
+            string lang = Environment.GetEnvironmentVariable("LANG");
             try
             {
                 Inwentaryzator.EksportujDane(new[] {
@@ -36,11 +37,13 @@ namespace Forest.Tests
                 Assert.Equal(new[] { "5901234;TOW-1;Mleko;2.49", "5905678;TOW-2;Chleb;4" }, File.ReadAllLines(Path.Combine(urzadzenie, "towary.txt")));
                 Assert.False(File.Exists(katalog + "DoUrzadzenia.txt"));
 
-                File.WriteAllLines(Path.Combine(urzadzenie, "odczyt.csv"), new[] { "D1,5901234,3,TOW-1", "D2,5905678,1,TOW-2", "D1,5909999,2,TOW-3" });
+                File.WriteAllLines(Path.Combine(urzadzenie, "odczyt.csv"), new[] { "D1,5901234,3,TOW-1", "D2,5905678,1,TOW-2", "D1,5909999,2.5,TOW-3" });
+                // The parser reads quantities in the Polish culture, which it takes from the environment it inherits.
+                Environment.SetEnvironmentVariable("LANG", "pl_PL.UTF-8");
                 var dokumenty = Inwentaryzator.ImportujDane("/bin/sh", "\"" + program + "\" odbierz \"%plik%\"");
                 Assert.Equal(new[] { "D1", "D2" }, Array.ConvertAll(dokumenty, d => d.Nazwa));
                 Assert.Equal(new[] { "TOW-1", "TOW-3" }, Array.ConvertAll(dokumenty[0].Pozycje, p => p.Symbol));
-                Assert.Equal(2m, dokumenty[0].Pozycje[1].Ilosc);
+                Assert.Equal(2.5m, dokumenty[0].Pozycje[1].Ilosc);
                 Assert.Equal("5905678", dokumenty[1].Pozycje[0].KodKreskowy);
                 Assert.False(File.Exists(katalog + "ZUrzadzenia.txt"));
 
@@ -51,6 +54,7 @@ namespace Forest.Tests
             }
             finally
             {
+                Environment.SetEnvironmentVariable("LANG", lang);
                 Directory.Delete(urzadzenie, true);
                 File.Delete(katalog + "Inwentaryzacja.Parser.exe");
                 File.Delete(katalog + "inwentaryzator.xslt");
