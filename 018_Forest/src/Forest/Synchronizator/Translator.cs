@@ -820,7 +820,12 @@ namespace Forest.Synchronizator
         public Podmiot F_przetlumaczPodmiotGlowny(SqlDataReader dane)
         {
             Podmiot Wynik = new Podmiot();
-            dane.Read();
+            // A database without its shop has no company row yet: null, as for an empty address.
+            if (!dane.Read())
+            {
+                dane.Close();
+                return null;
+            }
             Wynik.Akronim = dane["akronim"].ToString();
             Int32 id;
             Wynik.IdZewn = Int32.TryParse(dane["IdZewn"].ToString(), out id) ? (int?)id : null;

@@ -92,7 +92,7 @@ namespace Forest.Synchronizator
                     var zarzadcaLicencji = Licencje.DostawcaManageraLicencji.ManagerLicencji;
 
                     // wykonaj walidacje numeru nip podmotu ponieważ aktualizowanie danych mogłoby spowodować usunięcie numeru licencji
-                    if (podmiotForestDB.NIP != null && !podmiotForestDB.NIP.Equals(podmiotSysZewn.NIP) && zarzadcaLicencji.WersjaSprinta != Licencje.WersjaSprintaEnum.Lokalna)
+                    if (podmiotForestDB != null && podmiotForestDB.NIP != null && !podmiotForestDB.NIP.Equals(podmiotSysZewn.NIP) && zarzadcaLicencji.WersjaSprinta != Licencje.WersjaSprintaEnum.Lokalna)
                     {
                         var wynikOdczytuLicencji = zarzadcaLicencji.OdczytajLicencjeZBazyDanych(this.m_ForestDB.Settings.ConnectionString);
                         var statusLicencji = wynikOdczytuLicencji.SprawdzStatusLicencji();

@@ -651,7 +651,7 @@ namespace Forest.Synchronizator
                 m_cmd.Parameters.AddWithValue("@email", podmiotGlowny.Email);
                 m_cmd.Parameters.AddWithValue("@www", podmiotGlowny.WWW);
                 m_cmd.Parameters.AddWithValue("@regon", podmiotGlowny.REGON);
-                m_cmd.Parameters.AddWithValue("@idZewn", podmiotGlowny.Id);
+                m_cmd.Parameters.AddWithValue("@idZewn", podmiotGlowny.IdZewn);
 
                 m_cmd.ExecuteNonQuery();
 
