@@ -311,7 +311,9 @@ namespace Synchronizator.Serwis
             try
             {
                 log.Error("Stop serwisu synchronizacji");
-                RemotingServices.Unmarshal(referencja);
+                RemotingServices.Disconnect(synchronizator);
+                ChannelServices.UnregisterChannel(ChannelServices.GetChannel("kanal-serwera-synchronizacji"));
+                synchronizator.Stop();
             }
             catch (Exception ex)
             {

@@ -546,7 +546,7 @@ namespace Forest.Synchronizator
                         Thread.Sleep(new TimeSpan(0, 0, 0, 10));
                     }
                 }
-                catch
+                catch (Exception e) when (!(e is ThreadAbortException))
                 {
                     Thread.Sleep(new TimeSpan(1, 0, 0));
                 }
