@@ -2,7 +2,8 @@
 // Only these: [brackets] (not [1], an array subscript), ISNULL, GETDATE(), COUNT (an int in T-SQL), CONVERT(type, x),
 // nvarchar, master..sysdatabases, master.sys.master_files, USE (in Sesja),
 // ::fn_listextendedproperty(...) (read from the table sys.extended_properties),
-// and IF <condition> SELECT a ELSE SELECT b. The rest (YEAR, sys.objects, OBJECT_ID, ...) are
+// IF <condition> SELECT a ELSE SELECT b, and BEGIN TRY x END TRY BEGIN CATCH END CATCH (x runs, its error is
+// ignored). The rest (YEAR, sys.objects, OBJECT_ID, ...) are
 // objects of the database (db/).
 using System.Text;
 using System.Text.RegularExpressions;
@@ -15,6 +16,9 @@ static class Tsql
 
     public static string NaPostgres(string sql)
     {
+        var proba = Regex.Match(sql, @"^\s*BEGIN\s+TRY\s+(.+?);?\s+END\s+TRY\s+BEGIN\s+CATCH\s+END\s+CATCH\s*;?\s*$", Opcje);
+        if (proba.Success)
+            return "DO $$ BEGIN EXECUTE '" + NaPostgres(proba.Groups[1].Value).Replace("'", "''") + "'; EXCEPTION WHEN OTHERS THEN NULL; END $$";
         // Strings and comments are left untouched: the rewrites apply to the code between them.
         var literaly = new List<string>();
         var kod = new StringBuilder();
