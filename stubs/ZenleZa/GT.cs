@@ -1,11 +1,15 @@
 // Stand-in for the GT trade system's COM automation server (the ZenleZa interop: GT, Navireo,
-// Subiekt, documents, customers, cash documents) and its Sprint licence interface. It keeps what
-// the synchroniser writes in its own store, one per server and database (MagazynGT), so it can be
-// read back. Values the COM server gives as VARIANTs are dynamic here, as the embedded interop
+// Subiekt, documents, customers, cash documents) and its Sprint licence interface. It works on the
+// external system's tables that the synchroniser reads (db/synchronizacja.sql: tw__Towar,
+// kh__Kontrahent and adr__Ewid, syszewn.stany, dok__Dokument and syszewn.dokumenty_pozycje), on the
+// server and database of the session, so what the synchroniser writes lands there and moves the
+// stock there; the open objects of a session (and cash documents, which have no table) are kept in
+// its store, one per server and database (MagazynGT). Values the COM server gives as VARIANTs are dynamic here, as the embedded interop
 // types made them. The Sprint licence part has no licences: it always refuses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Runtime.InteropServices;
 
@@ -66,16 +70,48 @@ namespace ZenleZa
         public List<Kontrahent> Kontrahenci { get; } = new List<Kontrahent>();
         public List<SuDokument> Dokumenty { get; } = new List<SuDokument>();
         public List<FinDokument> DokumentyFinansowe { get; } = new List<FinDokument>();
-        /// <summary>Goods by id: symbol, name, unit (tests put them here).</summary>
-        public Dictionary<int, Tuple<string, string, string>> Towary { get; } = new Dictionary<int, Tuple<string, string, string>>();
-        /// <summary>Stock of a good in a warehouse, (towarId, magazynId).</summary>
-        public Dictionary<Tuple<int, int>, decimal> Stany { get; } = new Dictionary<Tuple<int, int>, decimal>();
         /// <summary>Warehouses taken over by a shop, by warehouse id: the shop's guid.</summary>
         public Dictionary<int, string> PrzejeteMagazyny { get; } = new Dictionary<int, string>();
         public HashSet<Guid> SklepySprint { get; } = new HashSet<Guid>();
         public string ZarejestrowanySklep { get; set; }
         public string WersjaTekst { get; set; } = "1.48.0";
         internal int OstatnieId;
+        /// <summary>The connection to the external system's database, from the session's login.</summary>
+        internal string Polaczenie { get; set; }
+
+        /// <summary>Runs a statement on the external system's database with the values as @p0, @p1, ...; the first value back.</summary>
+        internal object Sql(string polecenie, params object[] wartosci)
+        {
+            using (var c = new SqlConnection(Polaczenie))
+            {
+                c.Open();
+                var k = new SqlCommand(polecenie, c);
+                for (int i = 0; i < wartosci.Length; i++)
+                    k.Parameters.AddWithValue("@p" + i, wartosci[i] ?? DBNull.Value);
+                object wynik = k.ExecuteScalar();
+                return wynik == DBNull.Value ? null : wynik;
+            }
+        }
+
+        /// <summary>A good of tw__Towar: symbol, name, unit; null when there is none.</summary>
+        internal Tuple<string, string, string> Towar(int id)
+        {
+            string wiersz = (string)Sql("SELECT tw_symbol || chr(9) || tw_nazwa || chr(9) || tw_jednostka FROM tw__towar WHERE tw_id = @p0", id);
+            if (wiersz == null)
+                return null;
+            var pola = wiersz.Split('\t');
+            return Tuple.Create(pola[0], pola[1], pola[2]);
+        }
+
+        internal decimal Stan(int towar, int magazyn)
+        {
+            return Convert.ToDecimal(Sql("SELECT coalesce(sum(stan), 0) FROM syszewn.stany WHERE towar = @p0 AND magazyn = @p1", towar, magazyn));
+        }
+
+        internal void ZmienStan(int towar, int magazyn, decimal zmiana)
+        {
+            Sql("INSERT INTO syszewn.stany (towar, magazyn, stan) VALUES (@p0, @p1, @p2) ON CONFLICT (towar, magazyn) DO UPDATE SET stan = syszewn.stany.stan + @p2", towar, magazyn, zmiana);
+        }
     }
 
     public static class MagazynGT
@@ -126,7 +162,10 @@ namespace ZenleZa
         {
             if (string.IsNullOrEmpty(Baza))
                 throw new COMException("Nie wskazano bazy podmiotu.");
-            return new Subiekt(MagazynGT.Baza(Serwer, Baza));
+            var baza = MagazynGT.Baza(Serwer, Baza);
+            baza.Polaczenie = new SqlConnectionStringBuilder { DataSource = Serwer, InitialCatalog = Baza, UserID = Uzytkownik,
+                Password = new DbManLib.CoScramblerClass().Decode(UzytkownikHaslo ?? "", 16) }.ConnectionString;
+            return new Subiekt(baza);
         }
     }
 
@@ -141,6 +180,7 @@ namespace ZenleZa
             if (string.IsNullOrEmpty(baza))
                 throw new COMException("Nie wskazano bazy podmiotu.");
             BazaDanych = MagazynGT.Baza(serwer, baza);
+            BazaDanych.Polaczenie = new SqlConnectionStringBuilder { DataSource = serwer, InitialCatalog = baza, UserID = uzytkownik, Password = haslo }.ConnectionString;
         }
     }
 
@@ -275,15 +315,22 @@ namespace ZenleZa
         }
         public bool Zamkniety { get; private set; }
 
+        /// <summary>Writes the customer to kh__Kontrahent and its main address with its NIP to adr__Ewid.</summary>
         public void Zapisz()
         {
             if (Identyfikator == null)
             {
-                Identyfikator = ++BazaDanych.OstatnieId;
+                Identyfikator = Convert.ToInt32(BazaDanych.Sql("SELECT coalesce(max(kh_id), 0) + 1 FROM kh__kontrahent"));
                 if (Symbol == null || ((string)Symbol).Length == 0)
                     Symbol = "KH" + Identyfikator;
+                BazaDanych.Sql("INSERT INTO kh__kontrahent (kh_id, kh_akronim, kh_nazwa) VALUES (@p0, '', '')", (int)Identyfikator);
+                BazaDanych.Sql("INSERT INTO adr__ewid (adr_idobiektu, adr_typadresu) VALUES (@p0, 1)", (int)Identyfikator);
                 BazaDanych.Kontrahenci.Add(this);
             }
+            BazaDanych.Sql("UPDATE kh__kontrahent SET kh_symbol = @p1, kh_akronim = coalesce(@p2, ''), kh_nazwa = coalesce(@p3, @p2, ''), kh_regon = @p4, kh_email = @p5, kh_www = @p6, kh_opis = @p7 WHERE kh_id = @p0",
+                (int)Identyfikator, (string)Symbol, (string)Nazwa, (string)NazwaPelna, (string)REGON, (string)Email, (string)WWW, (string)Uwagi);
+            BazaDanych.Sql("UPDATE adr__ewid SET adr_nip = @p1, adr_ulica = @p2, adr_nrdomu = @p3, adr_nrlokalu = @p4, adr_kod = @p5, adr_miejscowosc = @p6 WHERE adr_idobiektu = @p0 AND adr_typadresu = 1",
+                (int)Identyfikator, (string)NIP, (string)Ulica, (string)NrDomu, (string)NrLokalu, (string)KodPocztowy, (string)Miejscowosc);
         }
 
         public void Zamknij() { Zamkniety = true; }
@@ -298,8 +345,14 @@ namespace ZenleZa
         public dynamic Wczytaj(object id)
         {
             var kontrahent = m_baza.Kontrahenci.FirstOrDefault(k => (int)k.Identyfikator == Convert.ToInt32(id));
-            if (kontrahent == null)
+            if (kontrahent != null)
+                return kontrahent;
+            string wiersz = (string)m_baza.Sql("SELECT coalesce(k.kh_symbol, '') || chr(9) || k.kh_akronim || chr(9) || k.kh_nazwa || chr(9) || coalesce(a.adr_nip, '') FROM kh__kontrahent k LEFT JOIN adr__ewid a ON a.adr_idobiektu = k.kh_id AND a.adr_typadresu = 1 WHERE k.kh_id = @p0", Convert.ToInt32(id));
+            if (wiersz == null)
                 throw new COMException(string.Format("Nie znaleziono kontrahenta o identyfikatorze {0}.", id));
+            var pola = wiersz.Split('\t');
+            kontrahent = new Kontrahent { BazaDanych = m_baza, Identyfikator = Convert.ToInt32(id), Symbol = pola[0], Nazwa = pola[1], NazwaPelna = pola[2], NIP = pola[3] };
+            m_baza.Kontrahenci.Add(kontrahent);
             return kontrahent;
         }
     }
@@ -342,8 +395,8 @@ namespace ZenleZa
         public dynamic Dodaj(object idTowaru)
         {
             int towarId = Convert.ToInt32(idTowaru);
-            Tuple<string, string, string> towar;
-            if (!m_dokument.BazaDanych.Towary.TryGetValue(towarId, out towar))
+            var towar = m_dokument.BazaDanych.Towar(towarId);
+            if (towar == null)
                 throw new COMException(string.Format("Nie znaleziono towaru o identyfikatorze {0}.", towarId));
             var pozycja = new SuPozycja { Wlasciciel = this, Id = ++m_dokument.BazaDanych.OstatnieId, TowarId = towarId, TowarNazwa = towar.Item2, Jm = towar.Item3, IloscJm = 0m };
             Elementy.Add(pozycja);
@@ -407,8 +460,14 @@ namespace ZenleZa
         public dynamic FakturaUproszczona { get; set; }
         public dynamic DokumentFiskalnyDlaPodatnikaVat { get; set; }
         public dynamic RodzajZwrotuDetal { get; set; }
-        /// <summary>The GT document type code (21 a sales invoice).</summary>
-        public dynamic Typ { get { return Rodzaj == "FS" ? 21 : Rodzaj == "PA" || Rodzaj == "PAi" ? 12 : 0; } }
+        /// <summary>The document kind as dok__Dokument keeps it (dok_Typ, dok_Podtyp): the warehouse kinds and the returns as
+        /// db/synchronizacja.sql lists them, the sales kinds apart from them (21 a sales invoice, 20 a receipt).</summary>
+        private static readonly Dictionary<string, int[]> Typy = new Dictionary<string, int[]> {
+            { "FS", new[] { 21, 0 } }, { "FSd", new[] { 21, 1 } }, { "PA", new[] { 20, 0 } }, { "PAi", new[] { 20, 1 } }, { "ZW", new[] { 4, 0 } },
+            { "ZWn", new[] { 4, 1 } }, { "PZ", new[] { 11, 1 } }, { "PZv", new[] { 11, 3 } }, { "ZPZ", new[] { 11, 4 } }, { "PW", new[] { 10, 1 } },
+            { "WZ", new[] { 10, 2 } }, { "RW", new[] { 35, 0 } }, { "MM", new[] { 9, 0 } } };
+        public dynamic Typ { get { return Typy[Rodzaj][0]; } }
+        private int Podtyp { get { return Typy[Rodzaj][1]; } }
         public dynamic TypNrIdentNabywcy { get; set; }
         public dynamic NrIdentNabywcy { get; set; }
         public bool Uniewazniony { get; private set; }
@@ -477,11 +536,10 @@ namespace ZenleZa
                 var braki = new List<SuBrak>();
                 foreach (var grupa in Pozycje.Wszystkie.GroupBy(p => (int)p.TowarId))
                 {
-                    decimal stan;
-                    BazaDanych.Stany.TryGetValue(Tuple.Create(grupa.Key, Magazyn), out stan);
+                    decimal stan = BazaDanych.Stan(grupa.Key, Magazyn);
                     decimal potrzeba = grupa.Sum(p => Convert.ToDecimal((object)p.IloscJm ?? 0m));
                     if (potrzeba > stan)
-                        braki.Add(new SuBrak { TowarSymbol = BazaDanych.Towary[grupa.Key].Item1, Jm = BazaDanych.Towary[grupa.Key].Item3, Brak = potrzeba - stan });
+                        braki.Add(new SuBrak { TowarSymbol = BazaDanych.Towar(grupa.Key).Item1, Jm = BazaDanych.Towar(grupa.Key).Item3, Brak = potrzeba - stan });
                 }
                 PozycjeBrakujace = new KolekcjaGT<SuBrak>(braki);
                 if (braki.Count > 0)
@@ -489,29 +547,31 @@ namespace ZenleZa
             }
             if (Identyfikator == null)
             {
-                Identyfikator = ++BazaDanych.OstatnieId;
+                Identyfikator = Convert.ToInt32(BazaDanych.Sql("SELECT coalesce(max(dok_id), 0) + 1 FROM dok__dokument"));
                 if (Numer == null || (int)Numer == 0)
-                    Numer = BazaDanych.Dokumenty.Count(d => d.Rodzaj == Rodzaj) + 1;
+                    Numer = Convert.ToInt32(BazaDanych.Sql("SELECT count(*) + 1 FROM dok__dokument WHERE dok_typ = @p0 AND dok_podtyp = @p1", Typ, Podtyp));
                 NumerPelny = string.Format("{0} {1}{2}/{3}", Rodzaj, Numer, string.IsNullOrEmpty((string)NumerRozszerzenie) ? "" : "/" + NumerRozszerzenie,
                     (DataWystawienia is DateTime ? (DateTime)DataWystawienia : DateTime.Today).Year);
+                BazaDanych.Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_podtyp, dok_nr, dok_nrpelny, dok_datawyst, dok_magid, dok_kontrahent, dok_uwagi, dok_netto, dok_brutto) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10)",
+                    (int)Identyfikator, Typ, Podtyp, (int)Numer, (string)NumerPelny, DataWystawienia is DateTime ? (DateTime)DataWystawienia : DateTime.Today, Magazyn,
+                    KontrahentId == null ? null : (object)Convert.ToInt32(KontrahentId), (string)Uwagi, Convert.ToDecimal(WartoscNetto ?? 0m), Convert.ToDecimal(WartoscBrutto ?? 0m));
+                int lp = 0;
+                foreach (var p in Pozycje.Wszystkie)
+                {
+                    decimal ilosc = Convert.ToDecimal(p.IloscJm ?? 0m), netto = Convert.ToDecimal(p.CenaNettoPoRabacie ?? 0m), brutto = Convert.ToDecimal(p.CenaBruttoPoRabacie ?? 0m);
+                    BazaDanych.Sql("INSERT INTO syszewn.dokumenty_pozycje (dokument, lp, towar, ilosc, cenanetto, cenabrutto, wartnetto, wartbrutto, jednostka) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)",
+                        (int)Identyfikator, ++lp, (int)p.TowarId, ilosc, netto, brutto, ilosc * netto, ilosc * brutto, (string)p.Jm ?? "szt.");
+                }
                 BazaDanych.Dokumenty.Add(this);
             }
             if ((Rozchodowy || Przychodowy) && !m_stanyZapisane)
             {
                 foreach (var p in Pozycje.Wszystkie)
                 {
-                    var klucz = Tuple.Create((int)p.TowarId, Magazyn);
-                    decimal stan;
-                    BazaDanych.Stany.TryGetValue(klucz, out stan);
                     decimal ilosc = Convert.ToDecimal(p.IloscJm ?? 0m);
-                    BazaDanych.Stany[klucz] = Rozchodowy ? stan - ilosc : stan + ilosc;
+                    BazaDanych.ZmienStan((int)p.TowarId, Magazyn, Rozchodowy ? -ilosc : ilosc);
                     if (Rodzaj == "MM" && MagazynOdbiorczyId != null)
-                    {
-                        var docelowy = Tuple.Create((int)p.TowarId, (int)MagazynOdbiorczyId);
-                        decimal stanDocelowy;
-                        BazaDanych.Stany.TryGetValue(docelowy, out stanDocelowy);
-                        BazaDanych.Stany[docelowy] = stanDocelowy + ilosc;
-                    }
+                        BazaDanych.ZmienStan((int)p.TowarId, (int)MagazynOdbiorczyId, ilosc);
                 }
                 m_stanyZapisane = true;
             }
@@ -529,6 +589,8 @@ namespace ZenleZa
         public void Usun(bool pytaj)
         {
             BazaDanych.Dokumenty.Remove(this);
+            if (Identyfikator != null)
+                BazaDanych.Sql("DELETE FROM dok__dokument WHERE dok_id = @p0", (int)Identyfikator);
         }
     }
 
@@ -557,7 +619,7 @@ namespace ZenleZa
         public SuDokument DodajRW() { return Nowy("RW"); }
         public SuDokument DodajMM() { return Nowy("MM"); }
 
-        public bool Istnieje(object id) { return m_baza.Dokumenty.Any(d => (int)d.Identyfikator == Convert.ToInt32(id)); }
+        public bool Istnieje(object id) { return m_baza.Sql("SELECT 1 FROM dok__dokument WHERE dok_id = @p0", Convert.ToInt32(id)) != null; }
 
         public SuDokument WczytajDokument(object id)
         {

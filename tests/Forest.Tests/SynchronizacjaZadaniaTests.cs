@@ -119,17 +119,17 @@ namespace Forest.Tests
             z.sync.F_syncTowary(z.definicja, z.raport);
             z.sync.F_synchronizujUzytkownikow(z.raport);
             z.definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9101 };
-            var gt = ZenleZa.MagazynGT.Baza(Baza.DataSource, Baza.InitialCatalog);
-            gt.Towary[towar] = Tuple.Create("T-" + towar, "Towar " + towar, "szt.");
-            gt.Stany[Tuple.Create(towar, 9101)] = 5m;
+            Sql("INSERT INTO syszewn.stany (towar, magazyn, stan) VALUES (" + towar + ", 9101, 5) ON CONFLICT (towar, magazyn) DO UPDATE SET stan = 5");
             return z;
         }
 
-        // A sales document of the till (typ as Dokument.TypDokumentuEnum) with one line of the good, paid in cash.
-        static void DokumentSprzedazy(int id, int typ, int podmiot, int towar, int ilosc, int? powiazany = null)
+        static object Stan(int towar) => Sql("SELECT stan FROM syszewn.stany WHERE magazyn = 9101 AND towar = " + towar);
+
+        // A sales document of the till (typ as Dokument.TypDokumentuEnum) with one line of the good, paid in cash; no customer as the till stores it (NULL).
+        static void DokumentSprzedazy(int id, int typ, int? podmiot, int towar, int ilosc, int? powiazany = null)
         {
             Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_dokumentpowiazanyid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
-                + "SELECT " + id + ", " + typ + ", 1, 1, 'D " + id + "', uzt_id, " + podmiot + ", " + (powiazany?.ToString() ?? "NULL") + ", 10, 12.30, 12.30 FROM pdm_uzytkownicy WHERE uzt_id = 1");
+                + "SELECT " + id + ", " + typ + ", 1, 1, 'D " + id + "', uzt_id, " + (podmiot?.ToString() ?? "NULL") + ", " + (powiazany?.ToString() ?? "NULL") + ", 10, 12.30, 12.30 FROM pdm_uzytkownicy WHERE uzt_id = 1");
             Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat, poz_korygujeid) "
                 + "SELECT " + id + ", " + id + ", 1, twr_id, 10, 12.30, 10, 12.30, " + ilosc + ", 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, '23', " + (powiazany?.ToString() ?? "NULL") + " FROM twr__towary WHERE twr_symbol = 'T-" + towar + "'");
             Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (" + id + ", 9901, 12.30)");
@@ -141,19 +141,18 @@ namespace Forest.Tests
             Sql("DELETE FROM dok__dokumenty WHERE dok_id IN (9903, 9902)");
             var z = PrzygotujDokumenty("Paragony i zwroty", 9203);
             z.definicja.EksportSprzedazy.GrupujParagony = false;
-            var gt = ZenleZa.MagazynGT.Baza(Baza.DataSource, Baza.InitialCatalog);
-            // A receipt for the shop's own company (no customer) goes out as PA and takes the good from the warehouse.
-            DokumentSprzedazy(9902, 1, 1, 9203, 1);
+            // A receipt without a customer goes out as PA and takes the good from the external system's warehouse.
+            DokumentSprzedazy(9902, 1, null, 9203, 1);
             z.sync.SynchronizujParagony(z.definicja, z.raport);
             Assert.True(z.raport.EksportParagonow == SyncStatusEnum.Wykonany, z.raport.EksportParagonowInfo);
             Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9902"));
-            Assert.Equal(4m, gt.Stany[Tuple.Create(9203, 9101)]);
+            Assert.Equal(4m, Stan(9203));
             // Its return, stored with a negative quantity, goes out as ZW and brings the good back.
-            DokumentSprzedazy(9903, 2, 1, 9203, -1, 9902);
+            DokumentSprzedazy(9903, 2, null, 9203, -1, 9902);
             z.sync.SynchronizujZwroty(z.definicja, z.raport);
             Assert.True(z.raport.EksportZwrotow == SyncStatusEnum.OK, z.raport.EksportZwrotowInfo);
-            Assert.Contains(gt.Dokumenty, d => d.Rodzaj.StartsWith("ZW") && (int)d.Identyfikator == (int)Sql("SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9903"));
-            Assert.Equal(5m, gt.Stany[Tuple.Create(9203, 9101)]);
+            Assert.StartsWith("ZW", (string)Sql("SELECT dok_nrpelny FROM dok__dokument WHERE dok_id = (SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9903)"));
+            Assert.Equal(5m, Stan(9203));
         }
 
         [Fact]
@@ -165,8 +164,7 @@ namespace Forest.Tests
             DokumentSprzedazy(9904, 3, 9950, 9205, 1);
             z.sync.SynchronizujFaktury(z.definicja, z.raport);
             Assert.True(z.raport.EksportFaktur == SyncStatusEnum.OK, z.raport.EksportFakturInfo);
-            var gt = ZenleZa.MagazynGT.Baza(Baza.DataSource, Baza.InitialCatalog);
-            Assert.Contains(gt.Dokumenty, d => d.Rodzaj == "FS" && (int)d.KontrahentId == 9402 && (int)d.Identyfikator == (int)Sql("SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9904"));
+            Assert.Equal(9402, Sql("SELECT dok_kontrahent FROM dok__dokument WHERE dok_nrpelny LIKE 'FS %' AND dok_id = (SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9904)"));
         }
 
         [Fact]
@@ -191,7 +189,7 @@ namespace Forest.Tests
             z.definicja.Przyjecia.CenaPZ = z.definicja.InwentaryzacjaCena = new Forest.Obiekty.CenaZakupu { Id = 1, Nazwa = "Cena zakupu" };
             z.definicja.DokumentyKasowe.EksportRozliczenKasowych = true;
             z.definicja.DokumentyKasowe.DataPoczatkowaDokumentyKasowe = DateTime.Today;
-            int kasowe = gt.DokumentyFinansowe.Count, dokumenty = gt.Dokumenty.Count;
+            int kasowe = gt.DokumentyFinansowe.Count, dokumenty = Convert.ToInt32(Sql("SELECT coalesce(max(dok_id), 0) FROM dok__dokument"));
             z.sync.SynchronizujPrzyjecia(z.definicja, z.raport);
             z.sync.SynchronizujInwentaryzacje(z.definicja, z.raport);
             z.sync.SynchronizujPrzesorty(z.definicja, z.raport);
@@ -201,9 +199,9 @@ namespace Forest.Tests
                 z.raport.InwentaryzacjaInfo + z.raport.PrzesortInfo);
             // Each is marked synchronised and written as a document of the external system: PZ, then PW for each surplus.
             Assert.Equal("2 2 2", Sql("SELECT string_agg(status::text, ' ' ORDER BY id) FROM dokumenty_magazynowe WHERE id IN (9961, 9965, 9969)"));
-            Assert.Equal(new[] { "PZ", "PW", "PW" }, gt.Dokumenty.Skip(dokumenty).Select(d => d.Rodzaj));
+            Assert.Equal("PZ PW PW", Sql("SELECT string_agg(split_part(dok_nrpelny, ' ', 1), ' ' ORDER BY dok_id) FROM dok__dokument WHERE dok_id > " + dokumenty));
             // The receipt adds 3, the stock-taking and the re-sort 1 each.
-            Assert.Equal(10m, gt.Stany[Tuple.Create(9204, 9101)]);
+            Assert.Equal(10m, Stan(9204));
             Assert.Equal(true, Sql("SELECT wyeksportowane FROM rozliczenia_kasowe WHERE id = 9971"));
             Assert.Equal(kasowe + 1, gt.DokumentyFinansowe.Count);
         }
