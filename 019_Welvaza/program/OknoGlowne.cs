@@ -73,6 +73,7 @@ namespace Synchronizator.Kontroler
             foreach (SklepZUstawieniami sklep in KontekstKontrolera.SklepyForest)
                 F_zarejestrujSklep(sklep);
             KontekstKontrolera.Logika.KontrolerUslugi.F_uruchomMonitorowanie();
+            KontekstKontrolera.Logika.KontrolerUslugi.F_KontrolujUsluge(KontekstKontrolera.SynchronizatorUstawienia, true);
             c_zegar.Start();
             F_pokazPanel(c_sklepy);
         }

@@ -98,7 +98,9 @@ namespace Synchronizator.Kontroler.Logika
 							// F_KontrolujUsluge finds the service again.
 							if (m_serviceController == null)
 							{
-								m_status = StatusEnum.odłączony;
+								// Without a service control manager (Mono) a manager attached over remoting stays attached.
+								if (m_syncObject == null)
+									m_status = StatusEnum.odłączony;
 							}
 							else
 							{
@@ -603,6 +605,7 @@ namespace Synchronizator.Kontroler.Logika
 					m_podlaczany = true;
 					m_serviceController = null;
 					bool impersonated = false;
+					bool bezMenedzeraUslug = false;
 					try
 					{
 						if (!usluga.AreCorrect)
@@ -635,16 +638,21 @@ namespace Synchronizator.Kontroler.Logika
 									sc.Dispose();
 							}
 						}
+						catch (NotImplementedException)
+						{
+							// Mono has no service control manager: the service's remoting object below tells whether it runs.
+							bezMenedzeraUslug = true;
+						}
 						catch (Exception  exc1)
 						{
 							throw new Exception(String.Format("Brak uprawnień do dostępu do kontrolera usług na komputerze {0}. Błąd: {1}", usluga.Adres, exc1.Message));
 						}
-						if (m_serviceController == null)
+						if (m_serviceController == null && !bezMenedzeraUslug)
 						{
 							throw new Exception(String.Format("Nie znaleziono usługi {0} na komputerze {1}.", SERVICEDISPLAYNAME, usluga.Adres));
 						}
-						m_serviceController.Refresh();
-						if (m_serviceController.Status == ServiceControllerStatus.Running)
+						m_serviceController?.Refresh();
+						if (bezMenedzeraUslug || m_serviceController.Status == ServiceControllerStatus.Running)
 						{
 							try
 							{
