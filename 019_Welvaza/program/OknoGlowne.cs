@@ -124,6 +124,13 @@ namespace Synchronizator.Kontroler
         private void F_dodajSklep()
         {
             SklepZUstawieniami sklep = new SklepZUstawieniami { Guid = Guid.NewGuid().ToString() };
+            // The shop's database: from its connection file, as the till and the service read theirs.
+            using (OpenFileDialog plik = new OpenFileDialog { Title = "Plik startowy bazy sklepu", Filter = "XML|*.xml" })
+            {
+                if (plik.ShowDialog(this) != DialogResult.OK) return;
+                sklep.DbUstawienia = Forest.Common.XML.ForestXML.ReadFromXML(plik.FileName).startup;
+                sklep.DbUstawienia.NazwaPliku = plik.FileName;
+            }
             using (Form dialog = new Form { Text = "Nowy sklep", Size = new Size(480, 520), StartPosition = FormStartPosition.CenterParent })
             {
                 PropertyGrid siatka = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = sklep };
