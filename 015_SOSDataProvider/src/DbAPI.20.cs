@@ -776,7 +776,7 @@ namespace SOSDataProvider
         }
 
         /// <summary>
-        /// Finds the settings of the workstation this program runs on. Only scale-type workstations
+        /// Finds the settings of the workstation this program runs on. Only till (POS) workstations
         /// are considered, and the first match is returned. Returns null when none matches.
         /// </summary>
         public StanowiskoUstawienia Stanowisko_ZwrocBiezace()

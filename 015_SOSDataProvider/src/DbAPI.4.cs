@@ -406,6 +406,7 @@ namespace SOSDataProvider
                 // missing current price list; when an id is present, the name is read from the
                 // same row and the list is marked as main.
                 int? tmp = (czytnik["cennikglowny"] != DBNull.Value) ? (int?)czytnik["cennikglowny"] : null;
+                ustawienia.BiezacyCennikId = tmp;
                 if(tmp!=null)
                 {
                     ustawienia.BiezacyCennik = new Cennik();

@@ -12,9 +12,9 @@ namespace Forest.Synchronizacja.Wspolne
         public enum KontrahentSyncEnum { Dodany_FST, Dodany_SysZewn, Poprawiony_FST, Poprawiony_SysZewn, Zablokowany,
         // Kinds that the code names besides the ones above.
         Aktualizacja = 5,
-        Blokada = 6,
+        Blokada = Zablokowany,
         Eksport = 7,
-        Wstawienie = 8,
+        Wstawienie = Dodany_FST,
     };
 
         private int m_id;

@@ -14,8 +14,8 @@ namespace Forest.Synchronizacja.Wspolne
         // The same values under the other names that the code uses.
         Eksport = eksport,
         // Kinds that the code names besides the ones above.
-        InsERT_CyreRel = 2,
-        PrzyjmijWZ = 3,
+        InsERT_CyreRel = import,
+        PrzyjmijWZ = import,
     };
 
         private int m_id;

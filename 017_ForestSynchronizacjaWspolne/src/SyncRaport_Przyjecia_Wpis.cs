@@ -12,8 +12,8 @@ namespace Forest.Synchronizacja.Wspolne
         /// </summary>
         public enum PrzyjeciaSyncEnum { import, eksport,
         // Kinds that the code names besides the ones above.
-        PZ = 2,
-        Przyjecie = 3,
+        PZ = import,
+        Przyjecie = eksport,
     };
 
         private int m_id;

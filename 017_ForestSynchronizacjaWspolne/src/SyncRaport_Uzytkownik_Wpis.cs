@@ -10,9 +10,9 @@ namespace Forest.Synchronizacja.Wspolne
         /// </summary>
         public enum UzytkownikSyncEnum { Dodany, Poprawiony, Zablokowany,
         // Kinds that the code names besides the ones above.
-        PobieranieAKTUALIZACJA = 3,
-        PobieranieWSTAW = 4,
-        PobieranieZABLOKUJ = 5,
+        PobieranieAKTUALIZACJA = Poprawiony,
+        PobieranieWSTAW = Dodany,
+        PobieranieZABLOKUJ = Zablokowany,
     };
 
         private int m_id;

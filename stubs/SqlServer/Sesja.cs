@@ -8,7 +8,7 @@ using NpgsqlTypes;
 
 namespace SqlServer;
 
-sealed class Sesja : IDisposable
+sealed partial class Sesja : IDisposable
 {
     readonly TdsStrumien m_tds;
     readonly string m_pgHost;
@@ -160,6 +160,7 @@ sealed class Sesja : IDisposable
             });
             return o;
         }
+        if (KopiaZapasowa(sql, o)) return o;
         long wiersze = Wykonaj(o, 0xFD, () => Zapytanie(o, 0xFD, Tsql.NaPostgres(sql), new List<Parametr>(), Tsql.Pisownia(sql)));
         if (wiersze != -2) o.Done(0xFD, wiersze >= 0 ? TdsOdpowiedz.DoneCount : (ushort)0, 0xC3, Math.Max(wiersze, 0));
         return o;

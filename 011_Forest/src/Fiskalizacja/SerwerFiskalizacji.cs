@@ -114,7 +114,7 @@ namespace Forest.Fiskalizacja.Wspolne
             Towar,
             Zwrot,
             // Kinds that the code names besides the ones above.
-            Sprzedaz = 2,
+            Sprzedaz = Towar,
         }
 
         public PozycjaOfflineDokumentuFiskalnego(IElementDokumentFiskalny element, RodzajPozycjiEnum rodzaj)

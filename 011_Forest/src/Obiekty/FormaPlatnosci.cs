@@ -113,8 +113,8 @@ namespace Forest.Obiekty
             [EnumName("Powiąż z terminem ze słownika z systemu handlowego")]
             FORMA_POWIAZANA,
             // Kinds that the code names besides the ones above.
-            TerminLiczbaDni = 3,
-            Zewnetrzny = 4,
+            TerminLiczbaDni = LICZBA_DNI,
+            Zewnetrzny = FORMA_POWIAZANA,
         }
         /// <summary>
         /// Wielkość kontrolki z wyborem nominałów, odnosi się do wszystkich form płatności.
@@ -138,7 +138,7 @@ namespace Forest.Obiekty
             Krokowo,
             // Kinds that the code names besides the ones above.
             Mnoznik = 3,
-            Nominal = 4,
+            Nominal = Nominaly,
         }
         /// <summary>
         /// Jeden nominał wraz z ilością.

@@ -21,8 +21,8 @@ namespace Forest.Obiekty
             Kategoria,
             Filtr,
             // Kinds that the code names besides the ones above.
-            StaticznaTowarow = 2,
-            TypKategoriiTowaru = 3,
+            StaticznaTowarow = Filtr,
+            TypKategoriiTowaru = Kategoria,
         }
 
         [TypeConverter(typeof(EnumConverter<UstawieniaZbioruEnum>))]
@@ -40,11 +40,11 @@ namespace Forest.Obiekty
             Cechy = CECHY,
             Grupy = GRUPY,
             // Kinds that the code names besides the ones above.
-            CechaEnum = 4,
-            GrupaEnum = 5,
-            TowarEnum = 6,
-            TylkoLista = 7,
-            ZapytanieEnum = 8,
+            CechaEnum = CECHY,
+            GrupaEnum = GRUPY,
+            TowarEnum = WYBRANE,
+            TylkoLista = WYBRANE,
+            ZapytanieEnum = SQL,
         }
 
         [TypeConverter(typeof(EnumConverter<DomyslnaKategoria>))]
@@ -53,7 +53,7 @@ namespace Forest.Obiekty
             nie = 0,
             tak = 1,
             // Kinds that the code names besides the ones above.
-            Domyslna = 2,
+            Domyslna = tak,
         }
         #endregion
 

@@ -282,7 +282,7 @@ namespace Forest.Obiekty
             ZamienNaParagon,
             // Kinds that the code names besides the ones above.
             KieszonkowyParagon = 2,
-            Rozdziel = 3,
+            Rozdziel = ZamienNaParagon,
             UKasier = 4,
             WDodatkowychLiniach = 5,
             WRazemZPozycjami = 6,
@@ -445,10 +445,10 @@ namespace Forest.Obiekty
             [EnumName("Techniczne zero")]
             TechniczneZero,
             // Kinds that the code names besides the ones above.
-            FiskalniePoTowarze = 3,
+            FiskalniePoTowarze = TechniczneZero,
             KasowanieKosztu = 4,
             PrzekazuWraziePlatnosci = 5,
-            VAT0 = 6,
+            VAT0 = TechniczneZero,
         }
 
         /// <summary>

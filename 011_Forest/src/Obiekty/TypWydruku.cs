@@ -64,8 +64,8 @@ namespace Forest.Obiekty
         [EnumName("Zestawienie opakowań - pozycje")]
         OpakowaniaPozycje = 29,
         // Kinds that the code names besides the ones above.
-        BilansOpakowanRaportRozszerzony = 30,
-        BilansOpakowanRaportUproszczony = 31,
+        BilansOpakowanRaportRozszerzony = OpakowaniaGrupowane,
+        BilansOpakowanRaportUproszczony = OpakowaniaPozycje,
         BilansOtwarcia = OtwarcieSprzedazy,
         BilansZamkniecia = ZamkniecieSprzedazy,
         DokumentInformacyjny = 34,
@@ -81,7 +81,7 @@ namespace Forest.Obiekty
         DowodSprzedazyImienny = ParagonImienny,
         DowodSprzedazyParagon = Paragon,
         Faktura = FakturaSprzedazy,
-        KasaWplataWyplata = 47,
+        KasaWplataWyplata = PobranieGotowki,
         ParagonFiskalnyDuplikat = 48,
         ParagonNiefiskalny = 49,
         PobraniaKasa = PobranieGotowki,

@@ -18,6 +18,6 @@ namespace Forest.Obiekty.BilansOpakowan
         /// </summary>
         PozycjeDokumentów = 3,
         // Kinds that the code names besides the ones above.
-        PrzezAsortyment = 4,
+        PrzezAsortyment = Opakowanie,
     }
 }

@@ -1201,8 +1201,8 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("Zamień na płatność kredytem")]
 				CENTRUM_RATALNE = 1,
 				// Kinds that the code names besides the ones above.
-				Brutto = 2,
-				Paragon = 3,
+				Brutto = ZAMIEN_NA_GOTOWKE,
+				Paragon = ZAMIEN_NA_GOTOWKE,
 }
 
 			public enum EksportSprzedazyStanyMagEnum

@@ -29,10 +29,10 @@ namespace Forest.Urzadzenia.ObiektyUstawien
             [EnumName("zarządzanie")]
             SOS,
             // Kinds that the code names besides the ones above.
-            Drukarnia = 2,
+            Drukarnia = SOS,
             PO = POS,
             StanowiskoPos = POS,
-            WagaTowarowa = 5,
+            WagaTowarowa = POS,
         }
         private int m_Id;
         private string m_Nazwa;
@@ -1124,10 +1124,10 @@ WzorzecZwrot= value.WzorzecZwrot;
             [EnumName("(tak jak dla systemu)")]
             TakJakDlaSystemu,
             // Kinds that the code names besides the ones above.
-            BrakUstawienia = 3,
-            Nie = 4,
-            Pytaj = 5,
-            Tak = 6,
+            BrakUstawienia = TakJakDlaSystemu,
+            Nie = EkranLogowania,
+            Pytaj = TakJakDlaSystemu,
+            Tak = ZamkniecieProgramu,
         }
 
         [DefaultValue(null)]
