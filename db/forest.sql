@@ -1291,7 +1291,7 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'kategoriedzialow',
  'SELECT k.id AS kategoriaid, k.nazwa, k.zdjecie, k.priorytet AS PriorytetKategoria, k.domyslne AS Domyslne, k.widocznanapasku, k.dzial_id AS DzialId FROM kategorie k ORDER BY k.dzial_id, k.priorytet, k.id', 1),
 ('Forest', 'pobierztowaryzkategorii', 'pobierztowaryzkategorii', 2),
-('Forest', 'filtrytowarow', 'SELECT filtrid, nazwa, zdjecie FROM filtry_towarow ORDER BY filtrid', 1),
+('Forest', 'filtrytowarow', 'SELECT filtrid, nazwa, zdjecie, typzapytania AS TypZapytania, CASE WHEN typzapytania = 3 THEN wzorzec END AS Zapytanie, wzorzec AS ParamZapytania FROM filtry_towarow ORDER BY filtrid', 1),
 ('Forest', 'pobierztowaryzfiltra', 'pobierztowaryzfiltra', 2),
 ('Forest', 'zwroctrybywyszukiwaniatowary', 'SELECT nazwa, tresc, nazwaplikuwiersza, klasawiersza, zdjecie FROM tryby_wyszukiwania WHERE rodzaj = ''towary'' ORDER BY id', 1),
 ('Forest', 'zwroctrybywyszukiwaniapodmioty', 'SELECT nazwa, tresc, nazwaplikuwiersza, klasawiersza, zdjecie FROM tryby_wyszukiwania WHERE rodzaj = ''podmioty'' ORDER BY id', 1),

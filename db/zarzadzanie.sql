@@ -1204,9 +1204,12 @@ ALTER TABLE tryby_wyszukiwania DROP CONSTRAINT IF EXISTS tryby_wyszukiwania_rodz
 ALTER TABLE tryby_wyszukiwania ADD CONSTRAINT tryby_wyszukiwania_rodzaj_check CHECK (rodzaj IN ('towary', 'podmioty', 'dokumenty', 'dokumentymag'));
 CREATE OR REPLACE FUNCTION nowakategoria(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
     dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
-    INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
+    WITH k AS (INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
     VALUES (nazwa, coalesce(typzapytania, 0), paramzapytania, zdjecie, dzialid, coalesce(napasku, true), coalesce(priorytetkategorii, 0), coalesce(domyslna, 0))
-    RETURNING kategorie.id
+    RETURNING kategorie.id),
+    -- the chosen goods (type 0, their ids in the parameter) are the goods of the category that the till reads
+    t AS (INSERT INTO kategorie_towary (kategoria_id, towar_id) SELECT k.id, x::int FROM k, unnest(string_to_array(paramzapytania, ',')) x WHERE coalesce(typzapytania, 0) = 0)
+    SELECT id FROM k
 $$;
 CREATE OR REPLACE FUNCTION zmienkategorie(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
     dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
@@ -1214,6 +1217,8 @@ CREATE OR REPLACE FUNCTION zmienkategorie(id int, nazwa text, typzapytania int D
         paramzapytania = zmienkategorie.paramzapytania, zdjecie = zmienkategorie.zdjecie, dzial_id = coalesce(dzialid, k.dzial_id),
         widocznanapasku = coalesce(napasku, true), priorytet = coalesce(priorytetkategorii, 0), domyslne = coalesce(domyslna, 0)
     WHERE k.id = zmienkategorie.id;
+    DELETE FROM kategorie_towary WHERE kategoria_id = zmienkategorie.id;
+    INSERT INTO kategorie_towary (kategoria_id, towar_id) SELECT zmienkategorie.id, x::int FROM unnest(string_to_array(paramzapytania, ',')) x WHERE coalesce(typzapytania, 0) = 0;
 $$;
 CREATE OR REPLACE FUNCTION usunkategorie(kategoriaid int) RETURNS void LANGUAGE sql AS $$
     DELETE FROM kategorie_towary WHERE kategoria_id = kategoriaid;
@@ -1292,6 +1297,10 @@ END $$;
 
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'nowakategoria', 'nowakategoria', 2),
+('Forest', 'kategorietowarow',
+ 'SELECT k.id AS KategoriaId, k.nazwa AS Nazwa, k.zdjecie AS Zdjecie, k.typzapytania AS TypZapytania, CASE WHEN k.typzapytania = 3 THEN k.paramzapytania END AS Zapytanie, k.paramzapytania AS ParamZapytania, k.dzial_id AS DzialId, d.nazwa AS DzialNazwa, k.widocznanapasku AS WidocznaNaPasku, k.priorytet AS PriorytetKategoria, k.domyslne AS Domyslne FROM kategorie k LEFT JOIN dzialy d ON d.id = k.dzial_id ORDER BY k.priorytet DESC, k.id', 1),
+('Forest', 'kategorietowarownieprzypisane',
+ 'SELECT k.id AS KategoriaId, k.nazwa AS Nazwa, k.zdjecie AS Zdjecie, k.typzapytania AS TypZapytania, CASE WHEN k.typzapytania = 3 THEN k.paramzapytania END AS Zapytanie, k.paramzapytania AS ParamZapytania, k.dzial_id AS DzialId, NULL AS DzialNazwa, k.widocznanapasku AS WidocznaNaPasku, k.priorytet AS PriorytetKategoria, k.domyslne AS Domyslne FROM kategorie k WHERE k.dzial_id IS NULL ORDER BY k.priorytet DESC, k.id', 1),
 ('Forest', 'zmienkategorie', 'zmienkategorie', 2),
 ('Forest', 'usunkategorie', 'usunkategorie', 2),
 ('Forest', 'nowyfiltr', 'nowyfiltr', 2),

@@ -414,5 +414,64 @@ namespace Forest.Tests
             Assert.Equal(szablon.Id, przypisany.Szablon.Id);
             Assert.Equal(2, przypisany.LiczbaKopii);
         }
+
+        [Fact]
+        public void KonwersjaBazyZaczynaOdKopiiZapasowej()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                string kopia = baza.database + "_kopia_20411";
+                try
+                {
+                    z.KonwertujBaze(20411, 20411);
+                    Assert.Equal(1, Convert.ToInt32(Sql(baza, "SELECT count(*) FROM sys.sysdatabases WHERE name = @p0", kopia)));
+                    var b = Baza();
+                    b.database = kopia;
+                    Assert.Equal("2.04.11", new SubiektSprintZarzadzanie(b).ZwrocWersjeBazy());
+                }
+                finally
+                {
+                    SqlConnection.ClearAllPools();
+                    Sql(baza, "SELECT 1"); // the copy is dropped from another database
+                    using (var c = new SqlConnection(Baza().ConnectionStringSerwer))
+                    {
+                        c.Open();
+                        new SqlCommand("DROP DATABASE IF EXISTS " + kopia + " WITH (FORCE)", c).ExecuteNonQuery();
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void CennikGlownyZapisanyWUstawieniachSystemu()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var dbapi = new SOSDataProvider.DbAPI(baza);
+                var cennik = z.Slowniki.ZwrocListeCennikow(false, false).First();
+                var p = dbapi.ZwrocUstawieniaSystemu();
+                p.BiezacyCennik = cennik;
+                z.ZapiszUstawieniaSystemu(p);
+                Assert.Equal(cennik.Id, dbapi.ZwrocUstawieniaSystemu().BiezacyCennikId);
+            });
+        }
+
+        [Fact]
+        public void KategoriaTowarowSprawdzonaZapisanaINaLiscie()
+        {
+            var slowniki = new SubiektSprintZarzadzanie(Baza()).Slowniki;
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int towar = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid) " +
+                "SELECT @p0, @p0, 1, max(id) FROM stawki_vat; SELECT max(twr_id) FROM twr__towary WHERE twr_symbol = @p0", n);
+            var kategoria = new Kategoria(Kategoria.TypKategoriiEnum.Kategoria) { Nazwa = "K" + n, Typ = Kategoria.UstawieniaZbioruEnum.WYBRANE, Towary = new System.Collections.Generic.List<Towar>() };
+            Assert.Contains("co najmniej jeden towar", Assert.Throws<Exception>(() => slowniki.DodajKategorie(kategoria)).Message);
+            kategoria.Towary.Add(new Towar { Id = towar });
+            kategoria.Id = slowniki.DodajKategorie(kategoria);
+            var zapisana = slowniki.ZwrocListeKategorii(false, Kategoria.TypKategoriiEnum.Kategoria).Single(k => k.Id == kategoria.Id);
+            Assert.Equal(Kategoria.UstawieniaZbioruEnum.WYBRANE, zapisana.Typ);
+            Assert.Equal(new[] { towar }, zapisana.Towary.Select(t => t.Id.Value));
+        }
     }
 }
