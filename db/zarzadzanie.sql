@@ -1397,3 +1397,11 @@ INSERT INTO tryby_wyszukiwania (rodzaj, nazwa, tresc)
 SELECT r, n, t FROM (VALUES ('towary', 'Nazwa, symbol lub kod', 'szukajtowarow'), ('podmioty', 'Nazwa, NIP lub karta', 'szukajpodmiotow'),
     ('dokumenty', 'Numer dokumentu', 'szukajdokumentow'), ('dokumentymag', 'Numer dokumentu', 'szukajdokumentowmagazynowych')) v (r, n, t)
 WHERE NOT EXISTS (SELECT 1 FROM tryby_wyszukiwania w WHERE w.rodzaj = v.r);
+
+-- A fresh database's fiscal service connection (tcp on 3542, as 011 AdresSerwisuFiskalizacji addresses the
+-- service when nothing else is set) and the text printers' control code set of the ESC/P printers
+-- (reset ESC @, near letter quality ESC x 1, 17 cpi SI, 20 cpi ESC M), which the management picks from.
+UPDATE fst_parametry SET prm_portserwisufiskalizacji = coalesce(prm_portserwisufiskalizacji, 3542),
+    prm_protokolserwisufiskalizacji = coalesce(prm_protokolserwisufiskalizacji, 'tcp') WHERE prm_id = 1;
+INSERT INTO kody_sterujace (nazwa, reseton, nlq, cpi17, cpi20)
+SELECT 'ESC/P', '27,64', '27,120,1', '15', '27,77' WHERE NOT EXISTS (SELECT 1 FROM kody_sterujace);

@@ -473,5 +473,80 @@ namespace Forest.Tests
             Assert.Equal(Kategoria.UstawieniaZbioruEnum.WYBRANE, zapisana.Typ);
             Assert.Equal(new[] { towar }, zapisana.Towary.Select(t => t.Id.Value));
         }
+
+        [Fact]
+        public void OpcjeSerwisuFiskalizacjiIArchiwizacjiNowejBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var opcje = z.ZwrocOpcjePolaczeniaZSerwisemFiskalizacji();
+                Assert.Equal("tcp", opcje.Protokol);
+                opcje.Port = 4567;
+                z.ZapiszOpcjePolaczeniaZSerwisemFiskalizacji(opcje);
+                Assert.Equal(4567, z.ZwrocOpcjePolaczeniaZSerwisemFiskalizacji().Port);
+
+                var p = z.ZwrocParametryArchiwizacji();
+                p.ZabezpieczenieArchiwumHaslem = true;
+                p.HasloArchiwum = "";
+                Assert.Contains("nie może być puste", Assert.Throws<Exception>(() => z.PoprawParametryArchiwizacji(p)).Message);
+                p.HasloArchiwum = "tajne";
+                z.PoprawParametryArchiwizacji(p);
+                Assert.Equal("tajne", z.ZwrocParametryArchiwizacji().HasloArchiwum);
+            });
+        }
+
+        [Fact]
+        public void DomyslnyDokumentFakturaUproszczonaWracaZBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var d = z.ZwrocDomyslneTypyDokumentow();
+                d.DokumentGlobalny = TypDokumentuPustyEnum.FakturaUproszczona;
+                z.ZapiszDomyslneDokumenty(d);
+                Assert.Equal(TypDokumentuPustyEnum.FakturaUproszczona, z.ZwrocDomyslneTypyDokumentow().DokumentGlobalny);
+            });
+        }
+
+        [Fact]
+        public void FormaPlatnosciDodanaIKredytBezDniOdrzucony()
+        {
+            WNowejBazie(baza =>
+            {
+                var slowniki = new SubiektSprintZarzadzanie(baza).Slowniki;
+                var pln = slowniki.ZwrocListeWalut().First();
+                Assert.Contains("większa od 0", Assert.Throws<Exception>(() => slowniki.DodajFormePlatnosci(new FormaPlatnosci { Nazwa = "Kredyt", Skrot = "K",
+                    Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Kredyt, KredytForma = FormaPlatnosci.KredytKupieckiEnum.LICZBA_DNI, TerminDni = 0, Waluta = pln })).Message);
+                int id = slowniki.DodajFormePlatnosci(new FormaPlatnosci { Nazwa = "Bon", Skrot = "B", Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Bon, Waluta = pln });
+                Assert.Contains(slowniki.ZwrocListeFormPlatnosci(false), f => f.Id == id && f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Bon);
+            });
+        }
+
+        [Fact]
+        public void DrukarkiFiskalnaITekstowaDodaneDoNowejBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var urzadzenia = z.UrzadzeniaManager;
+                var fiskalna = new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "Posnet", NazwaKonfiguracjiFiskalnej = "Kasa 1", AdresSerwisu = new AdresSerwisuFiskalizacji { AdresSieciowyKomputera = "127.0.0.1" } };
+                Assert.Contains("Nazwa komputera", Assert.Throws<Exception>(() => urzadzenia.DrukarkiFiskalne_Dodaj(new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "X", NazwaKonfiguracjiFiskalnej = "X" })).Message);
+                fiskalna.Id = urzadzenia.DrukarkiFiskalne_Dodaj(fiskalna);
+                Assert.Contains(urzadzenia.DrukarkiFiskalne_ZwrocListe(), d => d.Id == fiskalna.Id && d.NazwaKonfiguracjiFiskalnej == "Kasa 1");
+                var tekstowa = new DrukarkaTekstowaUstawienia { Nazwa = "Igła", Drukarka = "Igła", StronaKodowa = StronaKodowa.Slownik.Keys.First(), KodySterujace = z.Slowniki.ZwrocZnakiSterujace().First() };
+                int id = urzadzenia.DrukarkiTekstowe_Dodaj(tekstowa);
+                Assert.Contains(new SubiektSprintZarzadzanie(baza).UrzadzeniaManager.DrukarkiTekstowe_ZwrocListe(), d => d.Id == id && d.KodySterujace.ResetOn == "27,64");
+            });
+        }
+
+        [Fact]
+        public void RejestracjaOnlineOdrzucona()
+        {
+            var aktywacja = new SubiektSprintZarzadzanie(Baza()).AktywacjaManager;
+            using (new Forest.Licencje.Rejestracja.SerwerRejestracji())
+                Assert.Equal(Forest.Licencje.StatusOdpowiedziSerweraLicencji.ERROR, aktywacja.RejestrujOnline("L-1",
+                    new global::SOSBusinessLogic.AktywacjaManager.BiznesoweDaneRejestracji { NazwaFirmy = "Sklep", Nip = "1234563218" }).Status);
+        }
     }
 }
