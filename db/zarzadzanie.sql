@@ -1240,9 +1240,12 @@ ALTER TABLE tryby_wyszukiwania DROP CONSTRAINT IF EXISTS tryby_wyszukiwania_rodz
 ALTER TABLE tryby_wyszukiwania ADD CONSTRAINT tryby_wyszukiwania_rodzaj_check CHECK (rodzaj IN ('towary', 'podmioty', 'dokumenty', 'dokumentymag'));
 CREATE OR REPLACE FUNCTION nowakategoria(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
     dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
-    INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
+    WITH k AS (INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
     VALUES (nazwa, coalesce(typzapytania, 0), paramzapytania, zdjecie, dzialid, coalesce(napasku, true), coalesce(priorytetkategorii, 0), coalesce(domyslna, 0))
-    RETURNING kategorie.id
+    RETURNING kategorie.id),
+    -- the chosen goods (type 0, their ids in the parameter) are the goods of the category that the till reads
+    t AS (INSERT INTO kategorie_towary (kategoria_id, towar_id) SELECT k.id, x::int FROM k, unnest(string_to_array(paramzapytania, ',')) x WHERE coalesce(typzapytania, 0) = 0)
+    SELECT id FROM k
 $$;
 CREATE OR REPLACE FUNCTION zmienkategorie(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
     dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
@@ -1250,6 +1253,8 @@ CREATE OR REPLACE FUNCTION zmienkategorie(id int, nazwa text, typzapytania int D
         paramzapytania = zmienkategorie.paramzapytania, zdjecie = zmienkategorie.zdjecie, dzial_id = coalesce(dzialid, k.dzial_id),
         widocznanapasku = coalesce(napasku, true), priorytet = coalesce(priorytetkategorii, 0), domyslne = coalesce(domyslna, 0)
     WHERE k.id = zmienkategorie.id;
+    DELETE FROM kategorie_towary WHERE kategoria_id = zmienkategorie.id;
+    INSERT INTO kategorie_towary (kategoria_id, towar_id) SELECT zmienkategorie.id, x::int FROM unnest(string_to_array(paramzapytania, ',')) x WHERE coalesce(typzapytania, 0) = 0;
 $$;
 CREATE OR REPLACE FUNCTION usunkategorie(kategoriaid int) RETURNS void LANGUAGE sql AS $$
     DELETE FROM kategorie_towary WHERE kategoria_id = kategoriaid;
@@ -1432,3 +1437,11 @@ INSERT INTO tryby_wyszukiwania (rodzaj, nazwa, tresc)
 SELECT r, n, t FROM (VALUES ('towary', 'Nazwa, symbol lub kod', 'szukajtowarow'), ('podmioty', 'Nazwa, NIP lub karta', 'szukajpodmiotow'),
     ('dokumenty', 'Numer dokumentu', 'szukajdokumentow'), ('dokumentymag', 'Numer dokumentu', 'szukajdokumentowmagazynowych')) v (r, n, t)
 WHERE NOT EXISTS (SELECT 1 FROM tryby_wyszukiwania w WHERE w.rodzaj = v.r);
+
+-- A fresh database's fiscal service connection (tcp on 3542, as 011 AdresSerwisuFiskalizacji addresses the
+-- service when nothing else is set) and the text printers' control code set of the ESC/P printers
+-- (reset ESC @, near letter quality ESC x 1, 17 cpi SI, 20 cpi ESC M), which the management picks from.
+UPDATE fst_parametry SET prm_portserwisufiskalizacji = coalesce(prm_portserwisufiskalizacji, 3542),
+    prm_protokolserwisufiskalizacji = coalesce(prm_protokolserwisufiskalizacji, 'tcp') WHERE prm_id = 1;
+INSERT INTO kody_sterujace (nazwa, reseton, nlq, cpi17, cpi20)
+SELECT 'ESC/P', '27,64', '27,120,1', '15', '27,77' WHERE NOT EXISTS (SELECT 1 FROM kody_sterujace);

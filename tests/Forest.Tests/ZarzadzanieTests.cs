@@ -414,5 +414,139 @@ namespace Forest.Tests
             Assert.Equal(szablon.Id, przypisany.Szablon.Id);
             Assert.Equal(2, przypisany.LiczbaKopii);
         }
+
+        [Fact]
+        public void KonwersjaBazyZaczynaOdKopiiZapasowej()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                string kopia = baza.database + "_kopia_20411";
+                try
+                {
+                    z.KonwertujBaze(20411, 20411);
+                    Assert.Equal(1, Convert.ToInt32(Sql(baza, "SELECT count(*) FROM sys.sysdatabases WHERE name = @p0", kopia)));
+                    var b = Baza();
+                    b.database = kopia;
+                    Assert.Equal("2.04.11", new SubiektSprintZarzadzanie(b).ZwrocWersjeBazy());
+                }
+                finally
+                {
+                    SqlConnection.ClearAllPools();
+                    Sql(baza, "SELECT 1"); // the copy is dropped from another database
+                    using (var c = new SqlConnection(Baza().ConnectionStringSerwer))
+                    {
+                        c.Open();
+                        new SqlCommand("DROP DATABASE IF EXISTS " + kopia + " WITH (FORCE)", c).ExecuteNonQuery();
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void CennikGlownyZapisanyWUstawieniachSystemu()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var dbapi = new SOSDataProvider.DbAPI(baza);
+                var cennik = z.Slowniki.ZwrocListeCennikow(false, false).First();
+                var p = dbapi.ZwrocUstawieniaSystemu();
+                p.BiezacyCennik = cennik;
+                z.ZapiszUstawieniaSystemu(p);
+                Assert.Equal(cennik.Id, dbapi.ZwrocUstawieniaSystemu().BiezacyCennikId);
+            });
+        }
+
+        [Fact]
+        public void KategoriaTowarowSprawdzonaZapisanaINaLiscie()
+        {
+            var slowniki = new SubiektSprintZarzadzanie(Baza()).Slowniki;
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int towar = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid) " +
+                "SELECT @p0, @p0, 1, max(id) FROM stawki_vat; SELECT max(twr_id) FROM twr__towary WHERE twr_symbol = @p0", n);
+            var kategoria = new Kategoria(Kategoria.TypKategoriiEnum.Kategoria) { Nazwa = "K" + n, Typ = Kategoria.UstawieniaZbioruEnum.WYBRANE, Towary = new System.Collections.Generic.List<Towar>() };
+            Assert.Contains("co najmniej jeden towar", Assert.Throws<Exception>(() => slowniki.DodajKategorie(kategoria)).Message);
+            kategoria.Towary.Add(new Towar { Id = towar });
+            kategoria.Id = slowniki.DodajKategorie(kategoria);
+            var zapisana = slowniki.ZwrocListeKategorii(false, Kategoria.TypKategoriiEnum.Kategoria).Single(k => k.Id == kategoria.Id);
+            Assert.Equal(Kategoria.UstawieniaZbioruEnum.WYBRANE, zapisana.Typ);
+            Assert.Equal(new[] { towar }, zapisana.Towary.Select(t => t.Id.Value));
+        }
+
+        [Fact]
+        public void OpcjeSerwisuFiskalizacjiIArchiwizacjiNowejBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var opcje = z.ZwrocOpcjePolaczeniaZSerwisemFiskalizacji();
+                Assert.Equal("tcp", opcje.Protokol);
+                opcje.Port = 4567;
+                z.ZapiszOpcjePolaczeniaZSerwisemFiskalizacji(opcje);
+                Assert.Equal(4567, z.ZwrocOpcjePolaczeniaZSerwisemFiskalizacji().Port);
+
+                var p = z.ZwrocParametryArchiwizacji();
+                p.ZabezpieczenieArchiwumHaslem = true;
+                p.HasloArchiwum = "";
+                Assert.Contains("nie może być puste", Assert.Throws<Exception>(() => z.PoprawParametryArchiwizacji(p)).Message);
+                p.HasloArchiwum = "tajne";
+                z.PoprawParametryArchiwizacji(p);
+                Assert.Equal("tajne", z.ZwrocParametryArchiwizacji().HasloArchiwum);
+            });
+        }
+
+        [Fact]
+        public void DomyslnyDokumentFakturaUproszczonaWracaZBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var d = z.ZwrocDomyslneTypyDokumentow();
+                d.DokumentGlobalny = TypDokumentuPustyEnum.FakturaUproszczona;
+                z.ZapiszDomyslneDokumenty(d);
+                Assert.Equal(TypDokumentuPustyEnum.FakturaUproszczona, z.ZwrocDomyslneTypyDokumentow().DokumentGlobalny);
+            });
+        }
+
+        [Fact]
+        public void FormaPlatnosciDodanaIKredytBezDniOdrzucony()
+        {
+            WNowejBazie(baza =>
+            {
+                var slowniki = new SubiektSprintZarzadzanie(baza).Slowniki;
+                var pln = slowniki.ZwrocListeWalut().First();
+                Assert.Contains("większa od 0", Assert.Throws<Exception>(() => slowniki.DodajFormePlatnosci(new FormaPlatnosci { Nazwa = "Kredyt", Skrot = "K",
+                    Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Kredyt, KredytForma = FormaPlatnosci.KredytKupieckiEnum.LICZBA_DNI, TerminDni = 0, Waluta = pln })).Message);
+                int id = slowniki.DodajFormePlatnosci(new FormaPlatnosci { Nazwa = "Bon", Skrot = "B", Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Bon, Waluta = pln });
+                Assert.Contains(slowniki.ZwrocListeFormPlatnosci(false), f => f.Id == id && f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Bon);
+            });
+        }
+
+        [Fact]
+        public void DrukarkiFiskalnaITekstowaDodaneDoNowejBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var urzadzenia = z.UrzadzeniaManager;
+                var fiskalna = new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "Posnet", NazwaKonfiguracjiFiskalnej = "Kasa 1", AdresSerwisu = new AdresSerwisuFiskalizacji { AdresSieciowyKomputera = "127.0.0.1" } };
+                Assert.Contains("Nazwa komputera", Assert.Throws<Exception>(() => urzadzenia.DrukarkiFiskalne_Dodaj(new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "X", NazwaKonfiguracjiFiskalnej = "X" })).Message);
+                fiskalna.Id = urzadzenia.DrukarkiFiskalne_Dodaj(fiskalna);
+                Assert.Contains(urzadzenia.DrukarkiFiskalne_ZwrocListe(), d => d.Id == fiskalna.Id && d.NazwaKonfiguracjiFiskalnej == "Kasa 1");
+                var tekstowa = new DrukarkaTekstowaUstawienia { Nazwa = "Igła", Drukarka = "Igła", StronaKodowa = StronaKodowa.Slownik.Keys.First(), KodySterujace = z.Slowniki.ZwrocZnakiSterujace().First() };
+                int id = urzadzenia.DrukarkiTekstowe_Dodaj(tekstowa);
+                Assert.Contains(new SubiektSprintZarzadzanie(baza).UrzadzeniaManager.DrukarkiTekstowe_ZwrocListe(), d => d.Id == id && d.KodySterujace.ResetOn == "27,64");
+            });
+        }
+
+        [Fact]
+        public void RejestracjaOnlineOdrzucona()
+        {
+            var aktywacja = new SubiektSprintZarzadzanie(Baza()).AktywacjaManager;
+            using (new Forest.Licencje.Rejestracja.SerwerRejestracji())
+                Assert.Equal(Forest.Licencje.StatusOdpowiedziSerweraLicencji.ERROR, aktywacja.RejestrujOnline("L-1",
+                    new global::SOSBusinessLogic.AktywacjaManager.BiznesoweDaneRejestracji { NazwaFirmy = "Sklep", Nip = "1234563218" }).Status);
+        }
     }
 }
