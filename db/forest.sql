@@ -677,7 +677,7 @@ LANGUAGE sql AS $$
 $$;
 
 -- logujdosesji(@stanowisko, @login, @czas, @sesja OUTPUT): the user's open session, its open break
--- ended; a new session when there is none.
+-- ended; a new session when there is none; the session is at the station where the user logs in.
 CREATE FUNCTION logujdosesji(stanowisko int, login text, czas timestamp, OUT sesja int) LANGUAGE plpgsql AS $$
 BEGIN
     SELECT s.id INTO sesja FROM sesje s JOIN pdm_uzytkownicy u ON u.uzt_id = s.uzytkownik_id
@@ -687,6 +687,7 @@ BEGIN
     ELSE
         UPDATE sesje_przerwy SET powrot = coalesce(czas, LOCALTIMESTAMP) WHERE sesja_id = sesja AND powrot IS NULL;
     END IF;
+    UPDATE sesje SET stanowisko = logujdosesji.stanowisko::text WHERE id = sesja;
 END $$;
 
 -- wylogujzsesji(@czas, @sesja): the cashier leaves; the session stays open with a break.

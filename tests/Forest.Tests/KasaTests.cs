@@ -65,6 +65,7 @@ namespace Forest.Tests
             Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu { DomyslnyDokument = Dokument.TypDokumentuEnum.Paragon, ZapisOnLineSprzedazy = false };
             l.F_pobierzDaneSklepu(out w); Ok(w);
             l.F_pobierzDaneStanowiska(out w); Ok(w);
+            l.F_pobierzFormyPlatnosci(out w); Ok(w);
             l.F_zwrocDaneWojewodztw(out w); Ok(w);
             l.F_zwrocDanePromocji(out w); Ok(w);
             l.F_zwrocGrupyKontrahentow(out w); Ok(w);
@@ -108,10 +109,11 @@ namespace Forest.Tests
             int sesja = Kontekst.KontekstInstance.SesjaId;
             Assert.True(l.F_logujSieDoSesji(out w));
             Assert.Equal(sesja, Kontekst.KontekstInstance.SesjaId);
-            Assert.True(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+            // The open shift is found again (as at the next login after a restart) as the user's own, at this station.
+            Assert.Equal(Sesja.TypSesjiOtwartejEnum.SesjaUzytkownika, l.F_zwrocStanSesji(login, out w).TypSesjiOtwartej);
+            Assert.Equal(Kontekst.KontekstInstance.Stanowisko.StanowiskoId.ToString(), Sql("SELECT stanowisko FROM sesje WHERE id = @p0", sesja));
 
-            // Loading the payment forms fails on Mono (011 FormaPlatnosci); the cash form is built from its row.
-            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" } };
+            var gotowka = Kontekst.KontekstInstance.FormyPlatnosci.Find(f => f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Gotówka);
             Func<decimal, List<Nominal>> kwota = k => new List<Nominal> { new Nominal { FormaPlatnosci = gotowka, Mnoznik = 1, Kwota = k } };
             l.F_bilansOtwarciaNominaly(kwota(100m), out w); Ok(w);
             // A cash-in is a negative take-out, a pay-out a positive one.
@@ -191,7 +193,8 @@ namespace Forest.Tests
             db.F_zapiszPodsumowanieDokumentu(dok, out w); Ok(w);
             string numer;
             db.F_zapiszTypIOdbiorceIOpisDokumentu(dok.Id, dok.F_zwrocTypDokumentu(), dok.Powiazany, dok.Uwagi, dok.Kontrahent, null, dok.CzyUproszczona, out numer, out w); Ok(w);
-            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" }, Kwota = 8m };
+            var gotowka = Kontekst.KontekstInstance.FormyPlatnosci.Find(f => f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Gotówka);
+            gotowka.Kwota = 8m;
             db.F_zapiszPlatnosci(dok.Id, new List<FormaPlatnosci> { gotowka }, out w); Ok(w);
             l.F_ustawDokumentNaZakonczony(dok, out w); Ok(w);
             Assert.Matches(@"^PA \d+/\d{4}$", numer);

@@ -941,7 +941,7 @@ namespace Forest.Obiekty
 			return m_nazwa;
 		}
 
-        private List<NominalIlosc> m_rozbicie;
+        private List<NominalIlosc> m_rozbicie = new List<NominalIlosc>();
         /// <summary>
         /// Lista występujących nominałów - zawiera informację o ewentualnych wybranych przez sprzedawcę ilościach.
         /// </summary>

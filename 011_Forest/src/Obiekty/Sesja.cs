@@ -368,8 +368,8 @@ namespace Forest.Obiekty
             Ukradziona,
             BledneStanowisko,
             // Kinds that the code names besides the ones above.
-            OtwartaTepraz = 5,
-            OtwartaWczesniej = 6,
+            OtwartaTepraz = SesjaUzytkownika,
+            OtwartaWczesniej = SesjaUzytkownika,
             SesjaUzytkownika = 7,
             SesjaWielouzytkownika = 8,
             UzytkownikPracujeZnadSesja = 9,

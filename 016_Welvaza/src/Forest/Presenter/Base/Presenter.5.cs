@@ -31,14 +31,15 @@ namespace Forest.Presenter.Base
             // CzasPokazaniaDialoguPobierania has been set, otherwise it measures from the default
             // DateTime and is very large.
             long wyswietlonyCzas = (DateTime.Now.Ticks - m_pobieranieDanychInfo[funkcja].CzasPokazaniaDialoguPobierania.Ticks) / TimeSpan.TicksPerMillisecond;
-            // A critical database error stops this timer, clears the busy state and shows the
-            // error text carried in WynikBazodanowy.
+            // A critical database error stops this timer, clears the busy state, shows the
+            // error text carried in WynikBazodanowy and closes the program.
             if (m_pobieranieDanychInfo[funkcja].BladKrytyczny)
             {
                 zegar.Enabled = false;
                 KontekstInstance.TrwaPobieranieDanych = StanPobieraniaDanych.Brak;
                 Wynik wynik = m_pobieranieDanychInfo[funkcja].WynikBazodanowy;
                 F_wyswietlDialogBledu(TypBleduEnum.Blad, "Błąd bazy danych: " + Environment.NewLine + wynik.Komunikat);
+                F_zamknijAplikacjeAwaryjnie(true);
             }
             if (m_pobieranieDanychInfo[funkcja].WyswietlonoDialog)
             {
@@ -100,7 +101,7 @@ namespace Forest.Presenter.Base
             // While m_zablokujPokazywanieDialoguPobierania is set it waits until the request
             // finishes. Example: with a 100 ms timer interval and 500 ms idle, it waits for five
             // ticks.
-            while (!m_pobieranieDanychInfo[funkcja].Zakonczono &&
+            while (!m_pobieranieDanychInfo[funkcja].Zakonczono && !m_pobieranieDanychInfo[funkcja].BladKrytyczny &&
                 (m_pobieranieDanychInfo[funkcja].IloscProb * zegar.Interval < m_pobieranieDanychInfo[funkcja].InterwalBezwladnosci || m_zablokujPokazywanieDialoguPobierania))
             {
                 Thread.Sleep(100);
@@ -108,6 +109,8 @@ namespace Forest.Presenter.Base
                 // Other UI events can run here too, including ones that start further requests.
                 Application.DoEvents();
             }
+            // A critical error that the timer has not shown yet is shown, and the program closed, here.
+            if (m_pobieranieDanychInfo[funkcja].BladKrytyczny) zegarMonitowaniaPobierania_Tick(zegar, EventArgs.Empty);
             Thread.Sleep(10);
             // The request is still running after the idle interval; record when the dialog is
             // shown so the minimum display time can be measured.
