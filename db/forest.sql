@@ -118,6 +118,25 @@ CREATE TABLE uprawnienia (
     tytul text NOT NULL,
     opis text NOT NULL DEFAULT ''
 );
+-- The permission dictionary: the names that the till checks (F_czyJestUprawnienie compares them in lower
+-- case) and the ids that the management logic checks (SprawdzUprawnienie; 17: controlling the sync service).
+INSERT INTO uprawnienia (id, nazwa, tytul) VALUES
+(1, 'sprzedaż', 'Sprzedaż'),
+(2, 'sprzedaż:rabat', 'Udzielanie rabatu'),
+(3, 'sprzedaż:zmianaCeny', 'Zmiana ceny'),
+(4, 'sprzedaż:stan:ujemny', 'Sprzedaż poniżej stanu'),
+(5, 'sprzedaz:paragon:rabatNaKoniec', 'Rabat na koniec paragonu'),
+(6, 'sprzedaż:paragon:AnulowanieDokumentu', 'Anulowanie dokumentu'),
+(7, 'sprzedaż:otwieranieSzuflady', 'Otwieranie szuflady'),
+(8, 'sprzedaż:fsd', 'Faktura detaliczna'),
+(9, 'sprzedaż:zwrot:1', 'Zwrot'),
+(10, 'sprzedaż:nowyKlientZCennikiem', 'Nowy klient z cennikiem'),
+(11, 'sprzedaż:pobranie', 'Pobranie z kasy'),
+(12, 'sprzedaz:raportdobowy', 'Raport dobowy'),
+(13, 'sesja:blokada:odblokowanie', 'Odblokowanie stanowiska'),
+(14, 'sesja:bilans:zatwierdzanie', 'Zatwierdzanie bilansu'),
+(17, 'synchronizacja:usluga', 'Kontrola usługi synchronizacji');
+SELECT setval('uprawnienia_id_seq', 17);
 CREATE TABLE role (id serial PRIMARY KEY, nazwa text NOT NULL UNIQUE);
 CREATE TABLE role_uprawnienia (
     rola_id int NOT NULL REFERENCES role,

@@ -154,6 +154,34 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void NowaBazaZDanymiPrzykladowymiKierownikMaUprawnieniaAKasjerNie()
+        {
+            Forest.Common.Global.Inicjalizuj();
+            var baza = Baza();
+            baza.database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, true);
+            try
+            {
+                // The sample users (1 the manager, 2 the cashier) have the new database's empty password.
+                var kierownik = new SubiektSprintZarzadzanie(baza);
+                Assert.True(kierownik.Loguj(1, "", false));
+                Assert.True(kierownik.SprawdzUprawnienie(17, false));
+                var kasjer = new SubiektSprintZarzadzanie(baza);
+                Assert.True(kasjer.Loguj(2, "", false));
+                Assert.False(kasjer.SprawdzUprawnienie(17, false));
+            }
+            finally
+            {
+                SqlConnection.ClearAllPools();
+                using (var c = new SqlConnection(baza.ConnectionStringSerwer))
+                {
+                    c.Open();
+                    new SqlCommand("DROP DATABASE " + baza.database + " WITH (FORCE)", c).ExecuteNonQuery();
+                }
+            }
+        }
+
+        [Fact]
         public void DearchiwizacjaPodNowaNazwa()
         {
             var baza = Baza();
