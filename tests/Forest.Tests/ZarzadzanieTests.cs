@@ -235,11 +235,11 @@ namespace Forest.Tests
                 var u = z.ZwrocUstawieniaPolaczenia();
                 u.GTUstawienia.Serwer = baza.sql_server; u.GTUstawienia.Baza = baza.database; u.GTUstawienia.Uzytkownik = baza.SamLogin; u.GTUstawienia.Haslo = baza.SamoHaslo;
                 u.SyncUstawienia.Port = 4321;
-                // The shop database is no external system's database: the facade refuses it and saves nothing; past that check:
-                Assert.Contains("nie jest prawidłową bazą", Assert.Throws<Exception>(() => z.ZapiszUstawieniaPolaczenia(u)).Message);
-                var dbapi = new SOSDataProvider.DbAPI(baza);
-                dbapi.ZapiszPatametryPolaczenia_Sync(u.SyncUstawienia);
+                // The external system's tables stand in the shop database, marked as that system's database: both are saved.
+                z.ZapiszUstawieniaPolaczenia(u);
                 Assert.Equal(4321, z.ZwrocUstawieniaPolaczenia().SyncUstawienia.Port);
+                Assert.Equal(baza.SamoHaslo, z.ZwrocUstawieniaPolaczenia().GTUstawienia.Haslo);
+                var dbapi = new SOSDataProvider.DbAPI(baza);
 
                 var p = dbapi.ZwrocUstawieniaSystemu();
                 p.OkresFakturyDetaliczne = 30;

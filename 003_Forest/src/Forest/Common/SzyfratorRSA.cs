@@ -11,7 +11,9 @@ namespace Forest.Common
     /// </summary>
     public static class SzyfratorRSA
     {
-        private const string NazwaKontenera = "Forest.SzyfratorRSA";
+        // A 1024-bit key: its Base64 text (172 characters) fits the 255 characters that the callers
+        // store (015 ustawparametrygt @haslo).
+        private const string NazwaKontenera = "Forest.SzyfratorRSA.1024";
         private static readonly object s_blokada = new object();
 
         private static RSACryptoServiceProvider F_dostawca()
@@ -19,7 +21,7 @@ namespace Forest.Common
             CspParameters parametry = new CspParameters();
             parametry.KeyContainerName = NazwaKontenera;
             parametry.Flags = CspProviderFlags.UseMachineKeyStore;
-            RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048, parametry);
+            RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024, parametry);
             rsa.PersistKeyInCsp = true;
             return rsa;
         }
