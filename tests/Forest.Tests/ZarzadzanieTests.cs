@@ -548,5 +548,19 @@ namespace Forest.Tests
                 Assert.Equal(Forest.Licencje.StatusOdpowiedziSerweraLicencji.ERROR, aktywacja.RejestrujOnline("L-1",
                     new global::SOSBusinessLogic.AktywacjaManager.BiznesoweDaneRejestracji { NazwaFirmy = "Sklep", Nip = "1234563218" }).Status);
         }
+
+        [Fact]
+        public void PromocjaWylaczonaZJejTowarami()
+        {
+            var slowniki = new SubiektSprintZarzadzanie(Baza()).Slowniki;
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int id = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid) SELECT @p0, @p0, 1, max(id) FROM stawki_vat; " +
+                "INSERT INTO promocje (id, nazwa, rabat) SELECT coalesce(max(id), 0) + 1, @p0, 10 FROM promocje; " +
+                "INSERT INTO promocje_towary (idpromocja, idtowar, czygrupa) SELECT max(p.id), max(t.twr_id), false FROM promocje p, twr__towary t WHERE t.twr_symbol = @p0; SELECT max(id) FROM promocje", n);
+            slowniki.ZmienPromocje(id, true);
+            var promocja = slowniki.ZwrocPromocje().Single(p => p.Id == id);
+            Assert.True(promocja.Nieaktywna);
+            Assert.Equal(new[] { n }, slowniki.PobierzTowaryPromocji(false, id));
+        }
     }
 }
