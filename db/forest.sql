@@ -652,7 +652,7 @@ LEFT JOIN sl_wojewodztwa w ON w.woj_id = a.adr_wojewodztwoid
 LEFT JOIN mag__magazyny m ON m.mag_id = s.skl_magazynid;
 
 -- zwrocnoweid(@nazwaTabeli, @id OUTPUT): the next id for that table.
-CREATE FUNCTION zwrocnoweid(nazwatabeli text, OUT id int) LANGUAGE sql AS $$
+CREATE FUNCTION zwrocnoweid(nazwatabeli text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     INSERT INTO identyfikatory VALUES (lower(nazwatabeli), 1)
     ON CONFLICT (nazwa_tabeli) DO UPDATE SET ostatnie_id = identyfikatory.ostatnie_id + 1
     RETURNING ostatnie_id
@@ -660,7 +660,7 @@ $$;
 
 -- Sessions.
 -- otworzsesje(@login, @stanowisko, @czas, @sesja OUTPUT): opens a session for the user.
-CREATE FUNCTION otworzsesje(login text, stanowisko text, czas timestamp, OUT sesja int) LANGUAGE sql AS $$
+CREATE FUNCTION otworzsesje(login text DEFAULT NULL, stanowisko text DEFAULT NULL, czas timestamp DEFAULT NULL, OUT sesja int) LANGUAGE sql AS $$
     INSERT INTO sesje (uzytkownik_id, stanowisko, otwarcie)
     SELECT u.uzt_id, otworzsesje.stanowisko, coalesce(czas, LOCALTIMESTAMP) FROM pdm_uzytkownicy u WHERE u.uzt_login = otworzsesje.login
     RETURNING id
@@ -668,7 +668,8 @@ $$;
 
 -- stansesji(@login, @stanowisko, @stan, @dataotwarcia, @komunikat, @sesja OUTPUT): the user's open
 -- session: stan 0 none, 1 opened today, -1 opened on an earlier day.
-CREATE FUNCTION stansesji(login text, stanowisko int, OUT stan int, OUT dataotwarcia timestamp, OUT komunikat text, OUT sesja int)
+CREATE FUNCTION stansesji(login text DEFAULT NULL, stanowisko int DEFAULT NULL, OUT stan int, OUT dataotwarcia timestamp, OUT komunikat text,
+    OUT sesja int)
 LANGUAGE sql AS $$
     SELECT CASE WHEN s.id IS NULL THEN 0 WHEN s.otwarcie::date = current_date THEN 1 ELSE -1 END, s.otwarcie, ''::text, s.id
     FROM (SELECT 1) x
@@ -678,7 +679,7 @@ $$;
 
 -- logujdosesji(@stanowisko, @login, @czas, @sesja OUTPUT): the user's open session, its open break
 -- ended; a new session when there is none.
-CREATE FUNCTION logujdosesji(stanowisko int, login text, czas timestamp, OUT sesja int) LANGUAGE plpgsql AS $$
+CREATE FUNCTION logujdosesji(stanowisko int DEFAULT NULL, login text DEFAULT NULL, czas timestamp DEFAULT NULL, OUT sesja int) LANGUAGE plpgsql AS $$
 BEGIN
     SELECT s.id INTO sesja FROM sesje s JOIN pdm_uzytkownicy u ON u.uzt_id = s.uzytkownik_id
     WHERE u.uzt_login = logujdosesji.login AND s.zamkniecie IS NULL ORDER BY s.otwarcie DESC LIMIT 1;
@@ -690,23 +691,23 @@ BEGIN
 END $$;
 
 -- wylogujzsesji(@czas, @sesja): the cashier leaves; the session stays open with a break.
-CREATE FUNCTION wylogujzsesji(czas timestamp, sesja int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION wylogujzsesji(czas timestamp DEFAULT NULL, sesja int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO sesje_przerwy (sesja_id, wyjscie) SELECT sesja, coalesce(czas, LOCALTIMESTAMP)
     WHERE NOT EXISTS (SELECT 1 FROM sesje_przerwy WHERE sesja_id = sesja AND powrot IS NULL);
 $$;
 
 -- przerwysesji(@sesja): the session's breaks.
-CREATE FUNCTION przerwysesji(sesja int) RETURNS TABLE (wyjscie timestamp, powrot timestamp) LANGUAGE sql AS $$
+CREATE FUNCTION przerwysesji(sesja int DEFAULT NULL) RETURNS TABLE (wyjscie timestamp, powrot timestamp) LANGUAGE sql AS $$
     SELECT p.wyjscie, p.powrot FROM sesje_przerwy p WHERE p.sesja_id = sesja ORDER BY p.wyjscie
 $$;
 
 -- zakonczsesje(@czas, @sesja) and zakonczsesjeuzytkownika(@uzytkownik, @czas, @zamykajacy).
-CREATE FUNCTION zakonczsesje(czas timestamp, sesja int, zamykajacy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zakonczsesje(czas timestamp DEFAULT NULL, sesja int DEFAULT NULL, zamykajacy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje_przerwy SET powrot = coalesce(czas, LOCALTIMESTAMP) WHERE sesja_id = sesja AND powrot IS NULL;
     UPDATE sesje SET zamkniecie = coalesce(czas, LOCALTIMESTAMP), zamykajacy_id = coalesce(zamykajacy, zamykajacy_id)
     WHERE id = sesja AND zamkniecie IS NULL;
 $$;
-CREATE FUNCTION zakonczsesjeuzytkownika(uzytkownik int, czas timestamp, zamykajacy int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zakonczsesjeuzytkownika(uzytkownik int DEFAULT NULL, czas timestamp DEFAULT NULL, zamykajacy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje_przerwy p SET powrot = coalesce(czas, LOCALTIMESTAMP) FROM sesje s
     WHERE s.id = p.sesja_id AND s.uzytkownik_id = uzytkownik AND s.zamkniecie IS NULL AND p.powrot IS NULL;
     UPDATE sesje SET zamkniecie = coalesce(czas, LOCALTIMESTAMP), zamykajacy_id = zamykajacy
@@ -714,33 +715,33 @@ CREATE FUNCTION zakonczsesjeuzytkownika(uzytkownik int, czas timestamp, zamykaja
 $$;
 
 -- naprawsesje(@pracownik, @czas): a break the employee's open sessions were left in is ended.
-CREATE FUNCTION naprawsesje(pracownik int, czas timestamp) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION naprawsesje(pracownik int DEFAULT NULL, czas timestamp DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje_przerwy p SET powrot = coalesce(czas, LOCALTIMESTAMP) FROM sesje s
     WHERE s.id = p.sesja_id AND s.uzytkownik_id = pracownik AND s.zamkniecie IS NULL AND p.powrot IS NULL;
 $$;
 
 -- anulujotwarciesesji(@login, @sesja): a session opened by mistake is removed while it has no documents.
-CREATE FUNCTION anulujotwarciesesji(login text, sesja int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION anulujotwarciesesji(login text DEFAULT NULL, sesja int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM sesje s USING pdm_uzytkownicy u
     WHERE s.id = sesja AND u.uzt_id = s.uzytkownik_id AND u.uzt_login = anulujotwarciesesji.login
       AND NOT EXISTS (SELECT 1 FROM dok__dokumenty d WHERE d.dok_sesjaid = s.id);
 $$;
 
-CREATE FUNCTION otwierajacysesji(sesja int, otwierajacy int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION otwierajacysesji(sesja int DEFAULT NULL, otwierajacy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje SET otwierajacy_id = otwierajacy WHERE id = sesja;
 $$;
-CREATE FUNCTION zamykajacysesji(sesja int, zamykajacy int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zamykajacysesji(sesja int DEFAULT NULL, zamykajacy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje SET zamykajacy_id = zamykajacy WHERE id = sesja;
 $$;
 
 -- aktualizujspidpos(@sesja): the connection that now works for the session.
-CREATE FUNCTION aktualizujspidpos(sesja int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION aktualizujspidpos(sesja int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE sesje SET spid = pg_backend_pid() WHERE id = sesja;
 $$;
 
 -- zwrocoperatorowsesji(@sesja): the session's seller (its owner), opener and closer (rodzaj);
 -- 015 reads by position (0 imie, 1 nazwisko, 2 id, 4 rodzaj), the till by name.
-CREATE FUNCTION zwrocoperatorowsesji(sesja int) RETURNS TABLE (imie text, nazwisko text, id int, nazwa text, rodzaj text) LANGUAGE sql AS $$
+CREATE FUNCTION zwrocoperatorowsesji(sesja int DEFAULT NULL) RETURNS TABLE (imie text, nazwisko text, id int, nazwa text, rodzaj text) LANGUAGE sql AS $$
     SELECT u.uzt_imie, u.uzt_nazwisko, u.uzt_id, u.uzt_login, o.rodzaj
     FROM sesje s
     CROSS JOIN LATERAL (VALUES ('sprzedawca', s.uzytkownik_id), ('otwierajacy', s.otwierajacy_id), ('zamykajacy', s.zamykajacy_id)) o (rodzaj, uzytkownik_id)
@@ -760,12 +761,12 @@ RETURNS void LANGUAGE sql AS $$
     FROM r, unnest(xpath('/*/elem', regexp_replace(xml_tekst, '^<\?xml[^>]*\?>', '')::xml)) e;
 $$;
 -- bilansotwarcianominaly / bilanszamkniecianominaly(@sesja, @rozliczeniaXML, @typ): the count replaces an earlier one of that type.
-CREATE FUNCTION bilansnominaly(sesja int, rozliczeniaxml text, typ int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION bilansnominaly(sesja int DEFAULT NULL, rozliczeniaxml text DEFAULT NULL, typ int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM rozliczenia_kasowe r WHERE r.sesja_id = sesja AND r.typ = bilansnominaly.typ;
     SELECT rozliczenie_z_xml(sesja, typ, rozliczeniaxml);
 $$;
 -- pobraniekasowenominaly(@sesja, @zlecajacy, @uwagi, @pobraniaXML[, @idKasy]): cash paid in or taken out.
-CREATE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, pobraniaxml text, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text DEFAULT NULL, pobraniaxml text DEFAULT NULL, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT rozliczenie_z_xml(sesja, 3, pobraniaxml, zlecajacy, uwagi, idkasy);
 $$;
 
@@ -787,14 +788,14 @@ RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "K
     JOIN formy_platnosci f ON f.id = b.forma_id
     GROUP BY f.id ORDER BY f.priorytet, f.id
 $$;
-CREATE FUNCTION bilanspoczatkowy(sesja int)
+CREATE FUNCTION bilanspoczatkowy(sesja int DEFAULT NULL)
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT * FROM bilans(sesja, '{poczatkowy}', '{1}') $$;
-CREATE FUNCTION bilanskoncowy(sesja int)
+CREATE FUNCTION bilanskoncowy(sesja int DEFAULT NULL)
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT * FROM bilans(sesja, '{koncowy}', '{1}') $$;
 -- bilansplatnosci(@sesja): the payments of the session's closed documents, one row per document type and form.
-CREATE FUNCTION bilansplatnosci(sesja int)
+CREATE FUNCTION bilansplatnosci(sesja int DEFAULT NULL)
 RETURNS TABLE ("Typ" int, "FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT d.dok_typ, f.id, f.nazwa, sum(p.kwota), f.waluta, round(sum(p.kwota * p.kurs), 2),
            (SELECT prm_walutaglowna FROM fst_parametry WHERE prm_id = 1)
@@ -802,19 +803,19 @@ RETURNS TABLE ("Typ" int, "FormaId" int, "FormaPl" text, "Kwota" numeric, "Walut
     WHERE d.dok_sesjaid = sesja AND d.dok_stan <> 0
     GROUP BY d.dok_typ, f.id ORDER BY d.dok_typ, f.priorytet, f.id
 $$;
-CREATE FUNCTION bilanspobran(sesja int)
+CREATE FUNCTION bilanspobran(sesja int DEFAULT NULL)
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT * FROM bilans(sesja, '{pobrania}', '{1}') $$;
 -- The difference: counted at closing less what should be there (opening + payments - taken out).
-CREATE FUNCTION bilansroznicowy(sesja int)
+CREATE FUNCTION bilansroznicowy(sesja int DEFAULT NULL)
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT * FROM bilans(sesja, '{koncowy,poczatkowy,platnosci,pobrania}', '{1,-1,-1,1}') $$;
 -- przewidywanystankasy(@idSesji): what should be in the till by payment form.
-CREATE FUNCTION przewidywanystankasy(idsesji int) RETURNS TABLE ("NazwaFormy" text, "KwotaPlatnosci" numeric, "Waluta" text) LANGUAGE sql AS $$
+CREATE FUNCTION przewidywanystankasy(idsesji int DEFAULT NULL) RETURNS TABLE ("NazwaFormy" text, "KwotaPlatnosci" numeric, "Waluta" text) LANGUAGE sql AS $$
     SELECT b."FormaPl", b."Kwota", b."Waluta" FROM bilans(idsesji, '{poczatkowy,platnosci,pobrania}', '{1,1,-1}') b
 $$;
 -- bilanssprzedazy(@sesja): the session's closed documents by type.
-CREATE FUNCTION bilanssprzedazy(sesja int)
+CREATE FUNCTION bilanssprzedazy(sesja int DEFAULT NULL)
 RETURNS TABLE (typ int, nazwa text, liczbadok int, wartosc numeric, waluta text, wartoscgl numeric, walutagl text) LANGUAGE sql AS $$
     SELECT d.dok_typ, CASE d.dok_typ WHEN 1 THEN 'Paragon' WHEN 2 THEN 'Zwrot' WHEN 3 THEN 'Faktura' WHEN 4 THEN 'Korekta'
                                      WHEN 5 THEN 'Faktura VAT detaliczna' WHEN 6 THEN 'Faktura uproszczona' END,
@@ -827,7 +828,8 @@ $$;
 -- Documents.
 -- stworznowydokumentsprzedazy(@dokumentId, @pracownikId, @sesjaId, @sklepId, [@idKasy], @programId):
 -- the document under the id that zwrocnoweid gave, being written (stan 0), a receipt until its type is set.
-CREATE FUNCTION stworznowydokumentsprzedazy(dokumentid int, pracownikid int, sesjaid int, sklepid int, programid int, idkasy int DEFAULT NULL)
+CREATE FUNCTION stworznowydokumentsprzedazy(dokumentid int DEFAULT NULL, pracownikid int DEFAULT NULL, sesjaid int DEFAULT NULL,
+    sklepid int DEFAULT NULL, programid int DEFAULT NULL, idkasy int DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     INSERT INTO dok__dokumenty (dok_id, dok_pracownikid, dok_sesjaid, dok_sklepid, dok_kasaid, dok_programid)
     VALUES (dokumentid, pracownikid, sesjaid, sklepid, idkasy, programid)
@@ -842,10 +844,12 @@ CREATE FUNCTION przelicz_dokument(dokument int) RETURNS void LANGUAGE sql AS $$
 $$;
 
 -- dodajpozycje(@pozycjaId, @towarId, @dokumentId, ...): one line of the document.
-CREATE FUNCTION dodajpozycje(pozycjaid int, towarid int, dokumentid int, symbolvat text, stawkavat numeric, lp int, typtwr int,
-    cenanpr numeric, cenabpr numeric, cenan numeric, cenab numeric, ilosc numeric, wartoscrabat numeric, wartoscn numeric,
-    wartoscb numeric, wartoscnpr numeric, wartoscbpr numeric, wartoscvat numeric, wartosc numeric, rabat numeric,
-    opis text DEFAULT NULL, korygujelp int DEFAULT NULL, korygujeid int DEFAULT NULL, fakturadetaliczna int DEFAULT 0)
+CREATE FUNCTION dodajpozycje(pozycjaid int DEFAULT NULL, towarid int DEFAULT NULL, dokumentid int DEFAULT NULL, symbolvat text DEFAULT NULL,
+    stawkavat numeric DEFAULT NULL, lp int DEFAULT NULL, typtwr int DEFAULT NULL, cenanpr numeric DEFAULT NULL, cenabpr numeric DEFAULT NULL,
+    cenan numeric DEFAULT NULL, cenab numeric DEFAULT NULL, ilosc numeric DEFAULT NULL, wartoscrabat numeric DEFAULT NULL,
+    wartoscn numeric DEFAULT NULL, wartoscb numeric DEFAULT NULL, wartoscnpr numeric DEFAULT NULL, wartoscbpr numeric DEFAULT NULL,
+    wartoscvat numeric DEFAULT NULL, wartosc numeric DEFAULT NULL, rabat numeric DEFAULT NULL, opis text DEFAULT NULL, korygujelp int DEFAULT NULL,
+    korygujeid int DEFAULT NULL, fakturadetaliczna int DEFAULT 0)
 RETURNS void LANGUAGE sql AS $$
     INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_typtowaru, poz_symbolvat, poz_stawkavat, poz_cenanettopr,
         poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto,
@@ -859,11 +863,11 @@ $$;
 
 -- usunpozycjezbazy(@id): removes a line; usunpozycjezwrotu(@dokumentId, @lp): removes the return's
 -- lines that correct line lp.
-CREATE FUNCTION usunpozycjezbazy(id int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION usunpozycjezbazy(id int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     WITH u AS (DELETE FROM dok_pozycje p WHERE p.poz_id = usunpozycjezbazy.id RETURNING p.poz_dokumentid)
     SELECT przelicz_dokument(poz_dokumentid) FROM u;
 $$;
-CREATE FUNCTION usunpozycjezwrotu(dokumentid int, lp int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION usunpozycjezwrotu(dokumentid int DEFAULT NULL, lp int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM dok_pozycje WHERE poz_dokumentid = dokumentid AND poz_korygujelp = lp;
     SELECT przelicz_dokument(dokumentid);
 $$;
@@ -872,7 +876,7 @@ $$;
 -- quantity not yet returned (returns are lines with poz_KorygujeId, their quantities negative; a void on the receipt itself
 -- corrects its line by poz_KorygujeLp alone), and only those with some left. Without @pokazKorygujace (015, balancing the lines) the lines that correct
 -- another line of the document are left out and their quantities count in the line that they correct.
-CREATE FUNCTION pozycjedokumentu(dokumentid int, dozwrotu boolean DEFAULT false, pokazkorygujace boolean DEFAULT true)
+CREATE FUNCTION pozycjedokumentu(dokumentid int DEFAULT NULL, dozwrotu boolean DEFAULT false, pokazkorygujace boolean DEFAULT true)
 RETURNS TABLE ("Lp" int, "Id" int, "TowarTyp" int, "TowarId" int, "TowarNazwa" text, "TowarNazwaFiskalna" text, "JednostkaMiary" text,
     "PoziomKwantyzacji" int, "SymbolVAT" text, "StawkaVAT" numeric, "VATNazwa" text, "kodKreskowy" text, "Ilosc" numeric,
     "WartoscRabat" numeric, "CenaNettoPR" numeric, "CenaBruttoPR" numeric, "CenaNetto" numeric, "CenaBrutto" numeric,
@@ -915,7 +919,7 @@ $$;
 
 -- platnoscidokumentu / platnoscidokumentu2(@dokumentId): the document's payments by form, with the
 -- form's voucher export, trade credit and the external form that it stands for.
-CREATE FUNCTION platnoscidokumentu(dokumentid int)
+CREATE FUNCTION platnoscidokumentu(dokumentid int DEFAULT NULL)
 RETURNS TABLE (id int, priorytet int, nazwa text, zdjecie bytea, typ int, waluta text, kurs numeric, kwota numeric,
     "Bon" int, "KredytForma" int, "KredytDni" int, "Powiazana" int, "PowiazanaTermin" int) LANGUAGE sql AS $$
     SELECT f.id, f.priorytet, f.nazwa, f.zdjecie, f.typ, f.waluta, max(p.kurs), sum(p.kwota), f.bon, f.kredytforma, f.kredytdni, f.powiazana, z.termin
@@ -927,8 +931,8 @@ $$;
 -- zmientypiodbiorcedokumentu(@dokumentId, @typ, [@kategoriaId], @czyUproszczona, @nrPelny OUTPUT,
 -- [@dokumentPowiazanyId], [@opis], [@kontrahentId]): type, buyer and description; the document gets
 -- the next number of its type in the year, shown as SYMBOL nr/year.
-CREATE FUNCTION zmientypiodbiorcedokumentu(dokumentid int, typ int, czyuproszczona int, kategoriaid int DEFAULT NULL,
-    dokumentpowiazanyid int DEFAULT NULL, opis text DEFAULT NULL, kontrahentid int DEFAULT NULL, OUT nrpelny text)
+CREATE FUNCTION zmientypiodbiorcedokumentu(dokumentid int DEFAULT NULL, typ int DEFAULT NULL, czyuproszczona int DEFAULT NULL,
+    kategoriaid int DEFAULT NULL, dokumentpowiazanyid int DEFAULT NULL, opis text DEFAULT NULL, kontrahentid int DEFAULT NULL, OUT nrpelny text)
 LANGUAGE plpgsql AS $$
 DECLARE
     nr int;
@@ -946,49 +950,52 @@ BEGIN
 END $$;
 
 -- aktualizujkontrahentadokumentu(@dokId, @khId).
-CREATE FUNCTION aktualizujkontrahentadokumentu(dokid int, khid int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION aktualizujkontrahentadokumentu(dokid int DEFAULT NULL, khid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_podmiotid = khid WHERE dok_id = dokid;
 $$;
 
 -- zmienstandokumentu(@dokumentId, @stan); zmienstanfiskalnydokumentu(@dokumentId, @stanFiskalny).
-CREATE FUNCTION zmienstandokumentu(dokumentid int, stan int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zmienstandokumentu(dokumentid int DEFAULT NULL, stan int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_stan = stan WHERE dok_id = dokumentid;
 $$;
-CREATE FUNCTION zmienstanfiskalnydokumentu(dokumentid int, stanfiskalny int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zmienstanfiskalnydokumentu(dokumentid int DEFAULT NULL, stanfiskalny int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_fiskalizacja = stanfiskalny WHERE dok_id = dokumentid;
 $$;
 
 -- podsumowaniedokumentu(@dokument, @netto, @brutto, @vat, @opWyd, @opPrzyj, @calkowita): the totals
 -- the till worked out; podsumowanievat(@dokument, @symbolVAT, @netto, @brutto, @vat): by VAT rate.
-CREATE FUNCTION podsumowaniedokumentu(dokument int, netto numeric, brutto numeric, vat numeric, opwyd numeric, opprzyj numeric, calkowita numeric)
+CREATE FUNCTION podsumowaniedokumentu(dokument int DEFAULT NULL, netto numeric DEFAULT NULL, brutto numeric DEFAULT NULL, vat numeric DEFAULT NULL,
+    opwyd numeric DEFAULT NULL, opprzyj numeric DEFAULT NULL, calkowita numeric DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_wartoscnetto = netto, dok_wartoscbrutto = brutto, dok_wartoscvat = vat, dok_opakowaniawydane = opwyd,
            dok_opakowaniaprzyjete = opprzyj, dok_wartosccalk = calkowita
     WHERE dok_id = dokument;
 $$;
-CREATE FUNCTION podsumowanievat(dokument int, symbolvat text, netto numeric, brutto numeric, vat numeric) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION podsumowanievat(dokument int DEFAULT NULL, symbolvat text DEFAULT NULL, netto numeric DEFAULT NULL, brutto numeric DEFAULT NULL,
+    vat numeric DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO dokumenty_vat VALUES (dokument, symbolvat, netto, brutto, vat)
     ON CONFLICT (dokument_id, symbol) DO UPDATE SET netto = excluded.netto, brutto = excluded.brutto, vat = excluded.vat;
 $$;
 
 -- zapisdanychzwrotu(@dokument, [@rodzajZwrotu, @imieNazwiskoZwrot,] @datSprzedazyZwrot);
 -- zapisidnabywcyparagonu(@dokument, @typNrIdent, @idNabywcy).
-CREATE FUNCTION zapisdanychzwrotu(dokument int, datsprzedazyzwrot timestamp, rodzajzwrotu int DEFAULT NULL, imienazwiskozwrot text DEFAULT NULL)
+CREATE FUNCTION zapisdanychzwrotu(dokument int DEFAULT NULL, datsprzedazyzwrot timestamp DEFAULT NULL, rodzajzwrotu int DEFAULT NULL,
+    imienazwiskozwrot text DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_datasprzedazyzwrot = datsprzedazyzwrot, dok_rodzajzwrotu = coalesce(rodzajzwrotu, dok_rodzajzwrotu),
            dok_imienazwiskoklienta = coalesce(imienazwiskozwrot, dok_imienazwiskoklienta)
     WHERE dok_id = dokument;
 $$;
-CREATE FUNCTION zapisidnabywcyparagonu(dokument int, typnrident int, idnabywcy text) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION zapisidnabywcyparagonu(dokument int DEFAULT NULL, typnrident int DEFAULT NULL, idnabywcy text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_typnridentnabywcy = typnrident, dok_nridentnabywcy = idnabywcy WHERE dok_id = dokument;
 $$;
 
 -- anulujdokumentsprzedazy(@dokumentId), anulujodzyskiwaniedokumentu(@dokId): a document still being
 -- written is dropped with its lines and payments.
-CREATE FUNCTION anulujdokumentsprzedazy(dokumentid int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION anulujdokumentsprzedazy(dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM dok__dokumenty WHERE dok_id = dokumentid AND dok_stan = 0;
 $$;
-CREATE FUNCTION anulujodzyskiwaniedokumentu(dokid int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION anulujodzyskiwaniedokumentu(dokid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT anulujdokumentsprzedazy(dokid);
 $$;
 
@@ -1062,26 +1069,26 @@ LANGUAGE sql AS $$
 $$;
 
 -- Goods of a category, of a filter; searches.
-CREATE FUNCTION pobierztowaryzkategorii(kategoriaid int) RETURNS TABLE (id int) LANGUAGE sql AS $$
+CREATE FUNCTION pobierztowaryzkategorii(kategoriaid int DEFAULT NULL) RETURNS TABLE (id int) LANGUAGE sql AS $$
     SELECT towar_id FROM kategorie_towary WHERE kategoria_id = kategoriaid ORDER BY towar_id
 $$;
-CREATE FUNCTION pobierztowaryzfiltra(filtrid int) RETURNS TABLE (id int) LANGUAGE sql AS $$
+CREATE FUNCTION pobierztowaryzfiltra(filtrid int DEFAULT NULL) RETURNS TABLE (id int) LANGUAGE sql AS $$
     SELECT t.twr_id FROM twr__towary t JOIN filtry_towarow f ON t.twr_nazwa ILIKE f.wzorzec WHERE f.filtrid = pobierztowaryzfiltra.filtrid ORDER BY t.twr_id
 $$;
-CREATE FUNCTION szukajtowarow(search text) RETURNS TABLE (id int) LANGUAGE sql AS $$
+CREATE FUNCTION szukajtowarow(search text DEFAULT NULL) RETURNS TABLE (id int) LANGUAGE sql AS $$
     SELECT t.twr_id FROM twr__towary t
     WHERE t.twr_nazwa ILIKE '%' || search || '%' OR t.twr_symbol ILIKE '%' || search || '%' OR t.twr_kod = search
        OR EXISTS (SELECT 1 FROM kody_kreskowe k WHERE k.towar_id = t.twr_id AND k.kod = search)
     ORDER BY t.twr_nazwa
 $$;
-CREATE FUNCTION szukajpodmiotow(search text) RETURNS TABLE (id int) LANGUAGE sql AS $$
+CREATE FUNCTION szukajpodmiotow(search text DEFAULT NULL) RETURNS TABLE (id int) LANGUAGE sql AS $$
     SELECT p.pdm_id FROM pdm__podmioty p
     WHERE p.pdm_nazwa ILIKE '%' || search || '%' OR p.pdm_akronim ILIKE '%' || search || '%' OR p.pdm_nip = search OR p.pdm_kodkarty = search
     ORDER BY p.pdm_nazwa
 $$;
 
 -- zdjecietowaru(@idtowaru): the picture of the goods.
-CREATE FUNCTION zdjecietowaru(idtowaru int) RETURNS TABLE (zdjecie bytea) LANGUAGE sql AS $$
+CREATE FUNCTION zdjecietowaru(idtowaru int DEFAULT NULL) RETURNS TABLE (zdjecie bytea) LANGUAGE sql AS $$
     SELECT twr_zdjecie FROM twr__towary WHERE twr_id = idtowaru
 $$;
 
@@ -1100,7 +1107,7 @@ BEGIN
                               'pos_stanowiskopos', stanowiskopos, 'pos_wzorzec', false))).*
     RETURNING pos_id INTO id;
 END $$;
-CREATE FUNCTION nazwazalogowanegostanowiska(sesjaid int) RETURNS TABLE (nazwa text) LANGUAGE sql AS $$
+CREATE FUNCTION nazwazalogowanegostanowiska(sesjaid int DEFAULT NULL) RETURNS TABLE (nazwa text) LANGUAGE sql AS $$
     SELECT coalesce(p.pos_nazwa, s.stanowisko) FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko WHERE s.id = sesjaid
 $$;
 
@@ -1110,7 +1117,7 @@ CREATE FUNCTION sp_stantowaru(towarid int DEFAULT NULL, OUT stan numeric(18, 3))
 $$;
 
 -- otwarcieszuflady(@sesja): the drawer was opened.
-CREATE FUNCTION otwarcieszuflady(sesja int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION otwarcieszuflady(sesja int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO otwarcia_szuflady (sesja_id) VALUES (sesja);
 $$;
 
@@ -1127,39 +1134,39 @@ $$;
 -- Is the till's copy current: czyaktualnycennik(@glowny, @dataPobrania, @odp OUTPUT),
 -- czyaktualnekursy(@data, @odp OUTPUT), 1 when nothing changed since; czyparagonpowiazanyzfdetaliczna(@paragonId,
 -- @odp OUTPUT), 1 when a retail invoice was made for the receipt.
-CREATE FUNCTION czyaktualnycennik(glowny int, datapobrania timestamp, OUT odp int) LANGUAGE sql AS $$
+CREATE FUNCTION czyaktualnycennik(glowny int DEFAULT NULL, datapobrania timestamp DEFAULT NULL, OUT odp int) LANGUAGE sql AS $$
     SELECT CASE WHEN (SELECT prm_cennikglowny FROM fst_parametry WHERE prm_id = 1) IS DISTINCT FROM glowny THEN 0
                 WHEN EXISTS (SELECT 1 FROM ceny c WHERE c.cennik_id = glowny AND c.zmieniony > datapobrania) THEN 0 ELSE 1 END
 $$;
-CREATE FUNCTION czyaktualnekursy(data timestamp, OUT odp int) LANGUAGE sql AS $$
+CREATE FUNCTION czyaktualnekursy(data timestamp DEFAULT NULL, OUT odp int) LANGUAGE sql AS $$
     SELECT CASE WHEN EXISTS (SELECT 1 FROM formy_platnosci f WHERE f.zmieniony > data) THEN 0 ELSE 1 END
 $$;
-CREATE FUNCTION czyparagonpowiazanyzfdetaliczna(paragonid int, OUT odp int) LANGUAGE sql AS $$
+CREATE FUNCTION czyparagonpowiazanyzfdetaliczna(paragonid int DEFAULT NULL, OUT odp int) LANGUAGE sql AS $$
     SELECT CASE WHEN EXISTS (SELECT 1 FROM dok__dokumenty d WHERE d.dok_paragondlafakturydetalicznej = paragonid) THEN 1 ELSE 0 END
 $$;
 
 -- ustawpolaczenie(@sesja): the connection that works for the session, as aktualizujspidpos.
-CREATE FUNCTION ustawpolaczenie(sesja int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION ustawpolaczenie(sesja int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT aktualizujspidpos(sesja);
 $$;
 
 -- zwrocnazwyzid(@typobiektu, @typZestawu, @idy): the names of the customer groups whose ids are listed.
-CREATE FUNCTION zwrocnazwyzid(typobiektu int, typzestawu int, idy text) RETURNS TABLE ("Id" int, "Nazwa" text) LANGUAGE sql AS $$
+CREATE FUNCTION zwrocnazwyzid(typobiektu int DEFAULT NULL, typzestawu int DEFAULT NULL, idy text DEFAULT NULL) RETURNS TABLE ("Id" int, "Nazwa" text) LANGUAGE sql AS $$
     SELECT g.id, g.nazwa FROM grupy_podmiotow g WHERE g.id::text = ANY (string_to_array(replace(idy, ' ', ''), ',')) ORDER BY g.id
 $$;
 
 -- zwroccenyprogramu(@programId): the programme's prices.
-CREATE FUNCTION zwroccenyprogramu(programid int) RETURNS TABLE (towarid int, cenabruttopr numeric, rabat numeric) LANGUAGE sql AS $$
+CREATE FUNCTION zwroccenyprogramu(programid int DEFAULT NULL) RETURNS TABLE (towarid int, cenabruttopr numeric, rabat numeric) LANGUAGE sql AS $$
     SELECT towar_id, cenabruttopr, rabat FROM ceny_programow WHERE program_id = programid ORDER BY towar_id
 $$;
 
 -- Customers: wstawpodmiot(..., @id OUTPUT) adds one with its address; zmienpodmiot and poprawpodmiot(@idPdm, ...) change one.
 -- SqlClient does not send a parameter whose value is null (an unset NIP, province...), so those default to NULL.
-CREATE FUNCTION wstawpodmiot(nazwa text, akronim text DEFAULT NULL, nip text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu text DEFAULT
-    NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, wojewodztwo int DEFAULT NULL, kodkarty text
-    DEFAULT NULL, program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL, www
-    text DEFAULT NULL, email text DEFAULT NULL, kredytkupiecki boolean DEFAULT NULL, czyuproszczony boolean DEFAULT NULL, symbol text
-    DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE FUNCTION wstawpodmiot(nazwa text DEFAULT NULL, akronim text DEFAULT NULL, nip text DEFAULT NULL, ulica text DEFAULT NULL,
+    nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, wojewodztwo int DEFAULT NULL,
+    kodkarty text DEFAULT NULL, program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL,
+    www text DEFAULT NULL, email text DEFAULT NULL, kredytkupiecki boolean DEFAULT NULL, czyuproszczony boolean DEFAULT NULL,
+    symbol text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_nrdomu, adr_nrlokalu, adr_kod, adr_miejscowosc, adr_wojewodztwoid, adr_telefon)
                VALUES (ulica, nrdomu, nrlokalu, kod, miejscowosc, wojewodztwo, telefon) RETURNING adr_id)
     INSERT INTO pdm__podmioty (pdm_nazwa, pdm_akronim, pdm_symbol, pdm_nip, pdm_kodkarty, pdm_program, pdm_detaliczny, pdm_pesel, pdm_www,
@@ -1168,10 +1175,10 @@ CREATE FUNCTION wstawpodmiot(nazwa text, akronim text DEFAULT NULL, nip text DEF
         coalesce(czyuproszczony, false), a.adr_id FROM a
     RETURNING pdm_id
 $$;
-CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text DEFAULT NULL, nip text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu
-    text DEFAULT NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, wojewodztwo int DEFAULT NULL,
-    program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL, kodkarty text
-    DEFAULT NULL, czyuproszczony boolean DEFAULT NULL, www text DEFAULT NULL, email text DEFAULT NULL, symbol text DEFAULT NULL,
+CREATE FUNCTION zmienpodmiot(idpdm int DEFAULT NULL, nazwa text DEFAULT NULL, akronim text DEFAULT NULL, nip text DEFAULT NULL,
+    ulica text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL,
+    wojewodztwo int DEFAULT NULL, program int DEFAULT NULL, detaliczny boolean DEFAULT NULL, pesel text DEFAULT NULL, telefon text DEFAULT NULL,
+    kodkarty text DEFAULT NULL, czyuproszczony boolean DEFAULT NULL, www text DEFAULT NULL, email text DEFAULT NULL, symbol text DEFAULT NULL,
     kredytkupiecki boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm__podmioty SET pdm_nazwa = nazwa, pdm_akronim = akronim, pdm_symbol = coalesce(symbol, pdm_symbol), pdm_nip = nip,
            pdm_kodkarty = kodkarty, pdm_program = program, pdm_detaliczny = coalesce(detaliczny, false), pdm_pesel = pesel, pdm_www = www,
@@ -1183,15 +1190,14 @@ CREATE FUNCTION zmienpodmiot(idpdm int, nazwa text, akronim text DEFAULT NULL, n
 $$;
 
 -- Schedules: dodajharmonogram(..., @id OUTPUT), poprawharmonogram(@id, ...), usunharmonogram(@id).
-CREATE FUNCTION dodajharmonogram(nazwa text, aktywne boolean DEFAULT true, cykliczny boolean DEFAULT false, razdziennie boolean DEFAULT false,
-    godzina timestamp DEFAULT NULL, godzinado timestamp DEFAULT NULL, interwal timestamp DEFAULT NULL, dnitygodnia int DEFAULT 127,
-    datapoczatek timestamp DEFAULT NULL, ostatniocykldata timestamp DEFAULT NULL, ostatniodata timestamp DEFAULT NULL,
-    paragony boolean DEFAULT false, faktury boolean DEFAULT false, fakturydetaliczne boolean DEFAULT false,
-    fakturyuproszczone boolean DEFAULT false, eksportzwrotow boolean DEFAULT false, stanymagazynowe boolean DEFAULT false,
-    kontrahenci boolean DEFAULT false, towary boolean DEFAULT false, slowniki boolean DEFAULT false, cenniki boolean DEFAULT false,
-    uzytkownicy boolean DEFAULT false, przyjecia boolean DEFAULT false, waluty boolean DEFAULT false, zwroty boolean DEFAULT false,
-    stanymagazynowezewn boolean DEFAULT false, inwentaryzacja boolean DEFAULT false, przesort boolean DEFAULT false,
-    danepodmiotu boolean DEFAULT false, dokumentykasowe boolean DEFAULT false, zlecajacy int DEFAULT NULL,
+CREATE FUNCTION dodajharmonogram(nazwa text DEFAULT NULL, aktywne boolean DEFAULT true, cykliczny boolean DEFAULT false,
+    razdziennie boolean DEFAULT false, godzina timestamp DEFAULT NULL, godzinado timestamp DEFAULT NULL, interwal timestamp DEFAULT NULL,
+    dnitygodnia int DEFAULT 127, datapoczatek timestamp DEFAULT NULL, ostatniocykldata timestamp DEFAULT NULL, ostatniodata timestamp DEFAULT NULL,
+    paragony boolean DEFAULT false, faktury boolean DEFAULT false, fakturydetaliczne boolean DEFAULT false, fakturyuproszczone boolean DEFAULT false,
+    eksportzwrotow boolean DEFAULT false, stanymagazynowe boolean DEFAULT false, kontrahenci boolean DEFAULT false, towary boolean DEFAULT false,
+    slowniki boolean DEFAULT false, cenniki boolean DEFAULT false, uzytkownicy boolean DEFAULT false, przyjecia boolean DEFAULT false,
+    waluty boolean DEFAULT false, zwroty boolean DEFAULT false, stanymagazynowezewn boolean DEFAULT false, inwentaryzacja boolean DEFAULT false,
+    przesort boolean DEFAULT false, danepodmiotu boolean DEFAULT false, dokumentykasowe boolean DEFAULT false, zlecajacy int DEFAULT NULL,
     zlecajacyhaslo text DEFAULT NULL, stanytowarow boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
     INSERT INTO harmonogramy (nazwa, aktywne, cykliczny, razdziennie, godzina, godzinado, interwal, dnitygodnia, datapoczatek, ostatniocykl,
         ostatnio, paragony, faktury, fakturydetaliczne, fakturyuproszczone, eksportzwrotow, stanymagazynowe, kontrahenci, towary, slowniki,
@@ -1207,17 +1213,16 @@ CREATE FUNCTION dodajharmonogram(nazwa text, aktywne boolean DEFAULT true, cykli
         coalesce(danepodmiotu, false), coalesce(dokumentykasowe, false), zlecajacy, zlecajacyhaslo, coalesce(stanytowarow, false))
     RETURNING id
 $$;
-CREATE FUNCTION poprawharmonogram(id int, nazwa text, aktywne boolean DEFAULT true, cykliczny boolean DEFAULT false,
-    statusostatnio int DEFAULT NULL, razdziennie boolean DEFAULT false,
-    godzina timestamp DEFAULT NULL, godzinado timestamp DEFAULT NULL, interwal timestamp DEFAULT NULL, dnitygodnia int DEFAULT 127,
-    datapoczatek timestamp DEFAULT NULL, ostatniocykldata timestamp DEFAULT NULL, ostatniodata timestamp DEFAULT NULL,
-    paragony boolean DEFAULT false, faktury boolean DEFAULT false, fakturydetaliczne boolean DEFAULT false,
+CREATE FUNCTION poprawharmonogram(id int DEFAULT NULL, nazwa text DEFAULT NULL, aktywne boolean DEFAULT true, cykliczny boolean DEFAULT false,
+    statusostatnio int DEFAULT NULL, razdziennie boolean DEFAULT false, godzina timestamp DEFAULT NULL, godzinado timestamp DEFAULT NULL,
+    interwal timestamp DEFAULT NULL, dnitygodnia int DEFAULT 127, datapoczatek timestamp DEFAULT NULL, ostatniocykldata timestamp DEFAULT NULL,
+    ostatniodata timestamp DEFAULT NULL, paragony boolean DEFAULT false, faktury boolean DEFAULT false, fakturydetaliczne boolean DEFAULT false,
     fakturyuproszczone boolean DEFAULT false, eksportzwrotow boolean DEFAULT false, stanymagazynowe boolean DEFAULT false,
     kontrahenci boolean DEFAULT false, towary boolean DEFAULT false, slowniki boolean DEFAULT false, cenniki boolean DEFAULT false,
     uzytkownicy boolean DEFAULT false, przyjecia boolean DEFAULT false, waluty boolean DEFAULT false, zwroty boolean DEFAULT false,
     stanymagazynowezewn boolean DEFAULT false, inwentaryzacja boolean DEFAULT false, przesort boolean DEFAULT false,
-    danepodmiotu boolean DEFAULT false, dokumentykasowe boolean DEFAULT false, zlecajacy int DEFAULT NULL,
-    zlecajacyhaslo text DEFAULT NULL, stanytowarow boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+    danepodmiotu boolean DEFAULT false, dokumentykasowe boolean DEFAULT false, zlecajacy int DEFAULT NULL, zlecajacyhaslo text DEFAULT NULL,
+    stanytowarow boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
     UPDATE harmonogramy h SET nazwa = poprawharmonogram.nazwa, aktywne = coalesce(poprawharmonogram.aktywne, true),
         cykliczny = coalesce(poprawharmonogram.cykliczny, false), statusostatnio = poprawharmonogram.statusostatnio,
         razdziennie = coalesce(poprawharmonogram.razdziennie, false), godzina = coalesce(poprawharmonogram.godzina, h.godzina),
@@ -1238,7 +1243,7 @@ CREATE FUNCTION poprawharmonogram(id int, nazwa text, aktywne boolean DEFAULT tr
         zlecajacyhaslo = poprawharmonogram.zlecajacyhaslo, stantowarow = coalesce(stanytowarow, false)
     WHERE h.id = poprawharmonogram.id;
 $$;
-CREATE FUNCTION usunharmonogram(id int) RETURNS void LANGUAGE sql AS $$
+CREATE FUNCTION usunharmonogram(id int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM harmonogramy h WHERE h.id = usunharmonogram.id;
 $$;
 

@@ -76,7 +76,7 @@ CREATE TABLE IF NOT EXISTS raporty_wpisy (
     czas timestamp NOT NULL DEFAULT LOCALTIMESTAMP
 );
 
-CREATE OR REPLACE FUNCTION dodajraport(data timestamp, zadanieid int DEFAULT NULL, zadanienazwa text DEFAULT NULL, status int DEFAULT 1,
+CREATE OR REPLACE FUNCTION dodajraport(data timestamp DEFAULT NULL, zadanieid int DEFAULT NULL, zadanienazwa text DEFAULT NULL, status int DEFAULT 1,
     info text DEFAULT NULL, khstatus int DEFAULT NULL, khinfo text DEFAULT NULL, twstatus int DEFAULT NULL, twinfo text DEFAULT NULL,
     cennikistatus int DEFAULT NULL, cennikiinfo text DEFAULT NULL, slownikistatus int DEFAULT NULL, slownikiinfo text DEFAULT NULL,
     uzytkownicystatus int DEFAULT NULL, uzytkownicyinfo text DEFAULT NULL, kursywalutstatus int DEFAULT NULL, kursywalutinfo text DEFAULT NULL,
@@ -102,18 +102,18 @@ CREATE OR REPLACE FUNCTION dodajraport(data timestamp, zadanieid int DEFAULT NUL
         dokumentykasowe, dokumentykasoweinfo, innestanymaginfo, innestanymagstatus)
     RETURNING id
 $$;
-CREATE OR REPLACE FUNCTION poprawraport(id int, data timestamp DEFAULT NULL, datazakonczenia timestamp DEFAULT NULL, zadanieid int DEFAULT NULL,
-    zadanienazwa text DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL, khstatus int DEFAULT NULL, khinfo text DEFAULT NULL,
-    twstatus int DEFAULT NULL, twinfo text DEFAULT NULL, cennikistatus int DEFAULT NULL, cennikiinfo text DEFAULT NULL,
+CREATE OR REPLACE FUNCTION poprawraport(id int DEFAULT NULL, data timestamp DEFAULT NULL, datazakonczenia timestamp DEFAULT NULL,
+    zadanieid int DEFAULT NULL, zadanienazwa text DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL, khstatus int DEFAULT NULL,
+    khinfo text DEFAULT NULL, twstatus int DEFAULT NULL, twinfo text DEFAULT NULL, cennikistatus int DEFAULT NULL, cennikiinfo text DEFAULT NULL,
     slownikistatus int DEFAULT NULL, slownikiinfo text DEFAULT NULL, uzytkownicystatus int DEFAULT NULL, uzytkownicyinfo text DEFAULT NULL,
     kursywalutstatus int DEFAULT NULL, kursywalutinfo text DEFAULT NULL, przyjeciastatus int DEFAULT NULL, przyjeciainfo text DEFAULT NULL,
     fakturystatus int DEFAULT NULL, fakturyinfo text DEFAULT NULL, fakturydetstatus int DEFAULT NULL, fakturydetinfo text DEFAULT NULL,
     fakturyuprstatus int DEFAULT NULL, fakturyuprinfo text DEFAULT NULL, paragonystatus int DEFAULT NULL, paragonyinfo text DEFAULT NULL,
     stanymagstatus int DEFAULT NULL, stanymaginfo text DEFAULT NULL, zwrotystatus int DEFAULT NULL, eksportzwrotowstatus int DEFAULT NULL,
     zwrotyinfo text DEFAULT NULL, eksportzwrotowinfo text DEFAULT NULL, zewnstanymagstatus int DEFAULT NULL, zewnstanymaginfo text DEFAULT NULL,
-    inwentaryzacjastatus int DEFAULT NULL, inwentaryzacjainfo text DEFAULT NULL, danepodmiotu int DEFAULT NULL,
-    danepodmiotuinfo text DEFAULT NULL, przesortstatus int DEFAULT NULL, przesortinfo text DEFAULT NULL, dokumentykasowe int DEFAULT NULL,
-    innestanymaginfo text DEFAULT NULL, innestanymagstatus int DEFAULT NULL, dokumentykasoweinfo text DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
+    inwentaryzacjastatus int DEFAULT NULL, inwentaryzacjainfo text DEFAULT NULL, danepodmiotu int DEFAULT NULL, danepodmiotuinfo text DEFAULT NULL,
+    przesortstatus int DEFAULT NULL, przesortinfo text DEFAULT NULL, dokumentykasowe int DEFAULT NULL, innestanymaginfo text DEFAULT NULL,
+    innestanymagstatus int DEFAULT NULL, dokumentykasoweinfo text DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
     UPDATE raporty_synchronizacji r SET data = coalesce(poprawraport.data, r.data), datazakonczenia = poprawraport.datazakonczenia,
         zadanieid = poprawraport.zadanieid, zadanienazwa = poprawraport.zadanienazwa, status = coalesce(poprawraport.status, r.status),
@@ -156,111 +156,124 @@ BEGIN
 END $$;
 -- raportwpis<kind>dodaj(@IdWystapienia, @Status, @Info, [@RodzajSync,] ..., @id OUTPUT) and
 -- raportwpis<kind>popraw(@id, the same).
-CREATE OR REPLACE FUNCTION raportwpiskhdodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symbolkh text DEFAULT NULL, akronimkh text DEFAULT NULL,
-    nazwakh text DEFAULT NULL, idkh int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiskhdodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    rodzajsync int DEFAULT NULL, symbolkh text DEFAULT NULL, akronimkh text DEFAULT NULL, nazwakh text DEFAULT NULL, idkh int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('kh', NULL, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symbolkh, 'Akronim', akronimkh, 'Nazwa', nazwakh, 'Id', idkh))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiskhpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symbolkh text DEFAULT NULL, akronimkh text DEFAULT NULL,
-    nazwakh text DEFAULT NULL, idkh int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiskhpopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    rodzajsync int DEFAULT NULL, symbolkh text DEFAULT NULL, akronimkh text DEFAULT NULL, nazwakh text DEFAULT NULL, idkh int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('kh', id, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symbolkh, 'Akronim', akronimkh, 'Nazwa', nazwakh, 'Id', idkh))
 $$;
-CREATE OR REPLACE FUNCTION raportwpistwdodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symboltw text DEFAULT NULL, nazwatw text DEFAULT NULL, idtw int DEFAULT NULL,
-    OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpistwdodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    rodzajsync int DEFAULT NULL, symboltw text DEFAULT NULL, nazwatw text DEFAULT NULL, idtw int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('tw', NULL, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symboltw, 'Nazwa', nazwatw, 'Id', idtw))
 $$;
-CREATE OR REPLACE FUNCTION raportwpistwpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, symboltw text DEFAULT NULL, nazwatw text DEFAULT NULL,
-    idtw int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpistwpopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    rodzajsync int DEFAULT NULL, symboltw text DEFAULT NULL, nazwatw text DEFAULT NULL, idtw int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('tw', id, idwystapienia, status, info, rodzajsync, jsonb_build_object('Symbol', symboltw, 'Nazwa', nazwatw, 'Id', idtw))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisuzdodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, uzimienazwisko text DEFAULT NULL, iduz int DEFAULT NULL,
-    OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisuzdodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    rodzajsync int DEFAULT NULL, uzimienazwisko text DEFAULT NULL, iduz int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('uz', NULL, idwystapienia, status, info, rodzajsync, jsonb_build_object('ImieNazwisko', uzimienazwisko, 'Id', iduz))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisuzpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, uzimienazwisko text DEFAULT NULL,
-    iduz int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisuzpopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    rodzajsync int DEFAULT NULL, uzimienazwisko text DEFAULT NULL, iduz int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('uz', id, idwystapienia, status, info, rodzajsync, jsonb_build_object('ImieNazwisko', uzimienazwisko, 'Id', iduz))
 $$;
 -- raportwpiswalutydodaj(@symbol, @nazwa, @kurs, @syncId): a currency whose rate was brought in.
-CREATE OR REPLACE FUNCTION raportwpiswalutydodaj(symbol text, nazwa text, kurs numeric, syncid int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiswalutydodaj(symbol text DEFAULT NULL, nazwa text DEFAULT NULL, kurs numeric DEFAULT NULL, syncid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('waluty', NULL, syncid, 3, NULL, NULL, jsonb_build_object('Symbol', symbol, 'Nazwa', nazwa, 'Kurs', kurs))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisinwentdodaj(idwystapienia int, status int, info text DEFAULT NULL, pwid int DEFAULT NULL, pwnumer text DEFAULT NULL, rwid int DEFAULT NULL, rwnumer text DEFAULT NULL,
-    przesort boolean DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisinwentdodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    pwid int DEFAULT NULL, pwnumer text DEFAULT NULL, rwid int DEFAULT NULL, rwnumer text DEFAULT NULL, przesort boolean DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('inwent', NULL, idwystapienia, status, info, NULL,
         jsonb_build_object('PWId', pwid, 'PWNumer', pwnumer, 'RWId', rwid, 'RWNumer', rwnumer, 'Przesort', przesort))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisinwentpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, pwid int DEFAULT NULL, pwnumer text DEFAULT NULL, rwid int DEFAULT NULL,
-    rwnumer text DEFAULT NULL, przesort boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisinwentpopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL,
+    info text DEFAULT NULL, pwid int DEFAULT NULL, pwnumer text DEFAULT NULL, rwid int DEFAULT NULL, rwnumer text DEFAULT NULL,
+    przesort boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('inwent', id, idwystapienia, status, info, NULL,
         jsonb_build_object('PWId', pwid, 'PWNumer', pwnumer, 'RWId', rwid, 'RWNumer', rwnumer, 'Przesort', przesort))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiskorektydodaj(idwystapienia int, status int, info text DEFAULT NULL, iddok int DEFAULT NULL, numerdok text DEFAULT NULL, kierunek int DEFAULT NULL,
-    OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiskorektydodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    iddok int DEFAULT NULL, numerdok text DEFAULT NULL, kierunek int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('korekty', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentId', iddok, 'Numer', numerdok, 'Kierunek', kierunek))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiskorektypopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, iddok int DEFAULT NULL, numerdok text DEFAULT NULL,
-    kierunek int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiskorektypopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL,
+    info text DEFAULT NULL, iddok int DEFAULT NULL, numerdok text DEFAULT NULL, kierunek int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('korekty', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentId', iddok, 'Numer', numerdok, 'Kierunek', kierunek))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisprzyjeciadodaj(idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, dokumentnumer text DEFAULT NULL,
-    zwrotnumer text DEFAULT NULL, dokumentfstid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisprzyjeciadodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    rodzajsync int DEFAULT NULL, dokumentnumer text DEFAULT NULL, zwrotnumer text DEFAULT NULL, dokumentfstid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('przyjecia', NULL, idwystapienia, status, info, rodzajsync,
         jsonb_build_object('DokumentNumer', dokumentnumer, 'ZwrotNumer', zwrotnumer, 'DokumentId', dokumentfstid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisprzyjeciapopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, rodzajsync int DEFAULT NULL, dokumentnumer text DEFAULT NULL,
-    zwrotnumer text DEFAULT NULL, dokumentfstid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisprzyjeciapopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL,
+    info text DEFAULT NULL, rodzajsync int DEFAULT NULL, dokumentnumer text DEFAULT NULL, zwrotnumer text DEFAULT NULL, dokumentfstid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('przyjecia', id, idwystapienia, status, info, rodzajsync,
         jsonb_build_object('DokumentNumer', dokumentnumer, 'ZwrotNumer', zwrotnumer, 'DokumentId', dokumentfstid))
 $$;
 -- Invoices (fs), simplified (fsu) and retail ones (fsd): the document's number and id.
-CREATE OR REPLACE FUNCTION raportwpisfsdodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsdodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('fs', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfspopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfspopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('fs', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsudodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsudodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('fsu', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsupopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsupopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('fsu', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsddodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsddodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('fsd', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpisfsdpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpisfsdpopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('fsd', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiswzdodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiswzdodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('wz', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiswzpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiswzpopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('wz', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer))
 $$;
 -- Receipts (pa): the document, its customer, date and whether it groups several receipts.
-CREATE OR REPLACE FUNCTION raportwpispadodaj(idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL,
-    kontrahentnazwa text DEFAULT NULL, kontrahentid int DEFAULT NULL, data timestamp DEFAULT NULL, zbiorczy boolean DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpispadodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, kontrahentnazwa text DEFAULT NULL, kontrahentid int DEFAULT NULL,
+    data timestamp DEFAULT NULL, zbiorczy boolean DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('pa', NULL, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid,
         'KontrahentNazwa', kontrahentnazwa, 'KontrahentId', kontrahentid, 'Data', data, 'Zbiorczy', zbiorczy))
 $$;
-CREATE OR REPLACE FUNCTION raportwpispapopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL,
-    kontrahentnazwa text DEFAULT NULL, kontrahentid int DEFAULT NULL, data timestamp DEFAULT NULL, zbiorczy boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpispapopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    dokumentnumer text DEFAULT NULL, dokumentid int DEFAULT NULL, kontrahentnazwa text DEFAULT NULL, kontrahentid int DEFAULT NULL,
+    data timestamp DEFAULT NULL, zbiorczy boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('pa', id, idwystapienia, status, info, NULL, jsonb_build_object('DokumentNumer', dokumentnumer, 'DokumentId', dokumentid,
         'KontrahentNazwa', kontrahentnazwa, 'KontrahentId', kontrahentid, 'Data', data, 'Zbiorczy', zbiorczy))
 $$;
 -- Price lists: added, removed or their percentage changed (@RodzajZmiany); a price changed.
-CREATE OR REPLACE FUNCTION raportwpiscennikdodaj(idwystapienia int, status int, info text DEFAULT NULL, cenniknazwa text DEFAULT NULL, cennikid int DEFAULT NULL,
-    staryprocent numeric DEFAULT NULL, nowyprocent numeric DEFAULT NULL, rodzajzmiany int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiscennikdodaj(idwystapienia int DEFAULT NULL, status int DEFAULT NULL, info text DEFAULT NULL,
+    cenniknazwa text DEFAULT NULL, cennikid int DEFAULT NULL, staryprocent numeric DEFAULT NULL, nowyprocent numeric DEFAULT NULL,
+    rodzajzmiany int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('cennik', NULL, idwystapienia, status, info, rodzajzmiany, jsonb_build_object('CennikNazwa', cenniknazwa,
         'CennikId', cennikid, 'StaryProcent', staryprocent, 'NowyProcent', nowyprocent))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiscennikpopraw(id int, idwystapienia int, status int, info text DEFAULT NULL, cenniknazwa text DEFAULT NULL, cennikid int DEFAULT NULL,
-    staryprocent numeric DEFAULT NULL, nowyprocent numeric DEFAULT NULL, rodzajzmiany int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiscennikpopraw(id int DEFAULT NULL, idwystapienia int DEFAULT NULL, status int DEFAULT NULL,
+    info text DEFAULT NULL, cenniknazwa text DEFAULT NULL, cennikid int DEFAULT NULL, staryprocent numeric DEFAULT NULL,
+    nowyprocent numeric DEFAULT NULL, rodzajzmiany int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT raport_wpis('cennik', id, idwystapienia, status, info, rodzajzmiany, jsonb_build_object('CennikNazwa', cenniknazwa,
         'CennikId', cennikid, 'StaryProcent', staryprocent, 'NowyProcent', nowyprocent))
 $$;
-CREATE OR REPLACE FUNCTION raportwpiszmianacenydodaj(idwystapienia int, cenniknazwa text, cennikid int, towarnazwa text, towarid int,
-    staracena numeric, nowacena numeric, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION raportwpiszmianacenydodaj(idwystapienia int DEFAULT NULL, cenniknazwa text DEFAULT NULL, cennikid int DEFAULT NULL,
+    towarnazwa text DEFAULT NULL, towarid int DEFAULT NULL, staracena numeric DEFAULT NULL, nowacena numeric DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT raport_wpis('zmianaceny', NULL, idwystapienia, 3, NULL, NULL, jsonb_build_object('CennikNazwa', cenniknazwa, 'CennikId', cennikid,
         'TowarNazwa', towarnazwa, 'TowarId', towarid, 'StaraCena', staracena, 'NowaCena', nowacena))
 $$;
@@ -389,17 +402,16 @@ ALTER TABLE ustawienia_synchronizacji
     ADD COLUMN IF NOT EXISTS kredytkupieckidni int NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS eksportrozliczen boolean NOT NULL DEFAULT false,
     ADD COLUMN IF NOT EXISTS eksportkpkwwystpo timestamp NOT NULL DEFAULT '2000-01-01',
     ADD COLUMN IF NOT EXISTS wylacznoscmagazynu boolean NOT NULL DEFAULT false, ADD COLUMN IF NOT EXISTS automatycznedokumenty int NOT NULL DEFAULT 0;
-CREATE OR REPLACE FUNCTION ustawsychroobiektowspecjalnych(typzestawupodmiotu int, paramzapytaniapodmiotu text DEFAULT '',
+CREATE OR REPLACE FUNCTION ustawsychroobiektowspecjalnych(typzestawupodmiotu int DEFAULT NULL, paramzapytaniapodmiotu text DEFAULT '',
     typzestawutowaru int DEFAULT 1, paramzapytaniatowaru text DEFAULT '', synchronizujzdjecia boolean DEFAULT false,
-    nazwazapytaniacennika text DEFAULT NULL, promocje boolean DEFAULT false, przyjeciapza boolean DEFAULT false,
-    przyjeciawza boolean DEFAULT false, pwrwwzawystawionepo timestamp DEFAULT NULL, przyjeciapzv boolean DEFAULT false,
-    przyjeciapz boolean DEFAULT false, importkpz int DEFAULT 0, przyjeciapw boolean DEFAULT false, przyjeciarw boolean DEFAULT false,
-    przyjeciamm boolean DEFAULT false, przyjeciacena int DEFAULT NULL, inwentaryzacjacena int DEFAULT NULL, paragonygrupuj boolean DEFAULT false,
-    grupowanieopcje int DEFAULT 0, fakturydetaliczne int DEFAULT 0, platnikkartacentrumaut int DEFAULT NULL, platnikbon int DEFAULT 0,
-    platboncentrumaut int DEFAULT NULL, sprzedazstanymag int DEFAULT 0, pwcena int DEFAULT NULL, magazyn int DEFAULT NULL,
-    usuwanieraportow int DEFAULT 0, kredytkupiecki int DEFAULT NULL, kredytkupieckitermin int DEFAULT 0, kredytkupieckidni int DEFAULT 0,
-    eksportrozliczen boolean DEFAULT false, eksportkpkwwystpo timestamp DEFAULT NULL, wylacznoscmagazynu boolean DEFAULT false,
-    automatycznedokumenty int DEFAULT 0) RETURNS void LANGUAGE plpgsql AS $$
+    nazwazapytaniacennika text DEFAULT NULL, promocje boolean DEFAULT false, przyjeciapza boolean DEFAULT false, przyjeciawza boolean DEFAULT false,
+    pwrwwzawystawionepo timestamp DEFAULT NULL, przyjeciapzv boolean DEFAULT false, przyjeciapz boolean DEFAULT false, importkpz int DEFAULT 0,
+    przyjeciapw boolean DEFAULT false, przyjeciarw boolean DEFAULT false, przyjeciamm boolean DEFAULT false, przyjeciacena int DEFAULT NULL,
+    inwentaryzacjacena int DEFAULT NULL, paragonygrupuj boolean DEFAULT false, grupowanieopcje int DEFAULT 0, fakturydetaliczne int DEFAULT 0,
+    platnikkartacentrumaut int DEFAULT NULL, platnikbon int DEFAULT 0, platboncentrumaut int DEFAULT NULL, sprzedazstanymag int DEFAULT 0,
+    pwcena int DEFAULT NULL, magazyn int DEFAULT NULL, usuwanieraportow int DEFAULT 0, kredytkupiecki int DEFAULT NULL,
+    kredytkupieckitermin int DEFAULT 0, kredytkupieckidni int DEFAULT 0, eksportrozliczen boolean DEFAULT false,
+    eksportkpkwwystpo timestamp DEFAULT NULL, wylacznoscmagazynu boolean DEFAULT false, automatycznedokumenty int DEFAULT 0) RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
     UPDATE ustawienia_synchronizacji s SET typzestawupodmiotu = coalesce($1, 1), podmiotparam = coalesce($2, ''),
         typzestawutowaru = coalesce($3, 1), towarparam = coalesce($4, ''), towarzdjecia = coalesce($5, false), cennik = $6,
@@ -443,8 +455,9 @@ ALTER TABLE rozliczenia_kasowe ADD COLUMN IF NOT EXISTS wyeksportowane boolean N
 -- The shop's company (the customer of its first shop) and its head office address:
 -- podmiotglownyaktualizuj(@nazwa, @akronim, @symbol, @NIP, @nrRachunku, @bank, @email, @www, @regon, @idZewn),
 -- adrescentraliaktualizuj(@telefon, @faks, @ulica, ..., @wojewodztwo 0 for none, @gmina, @skrytka, @powiat).
-CREATE OR REPLACE FUNCTION podmiotglownyaktualizuj(nazwa text, akronim text, symbol text, nip text, nrrachunku text, bank text,
-    email text, www text, regon text, idzewn int) RETURNS void LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION podmiotglownyaktualizuj(nazwa text DEFAULT NULL, akronim text DEFAULT NULL, symbol text DEFAULT NULL,
+    nip text DEFAULT NULL, nrrachunku text DEFAULT NULL, bank text DEFAULT NULL, email text DEFAULT NULL, www text DEFAULT NULL,
+    regon text DEFAULT NULL, idzewn int DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
 DECLARE p int := (SELECT skl_podmiotid FROM pdm_sklepy ORDER BY skl_id LIMIT 1);
 BEGIN
     IF p IS NULL THEN
@@ -455,8 +468,9 @@ BEGIN
         pdm_email = $7, pdm_www = $8, pdm_regon = $9, pdm_idzewn = $10
     WHERE pdm_id = p;
 END $$;
-CREATE OR REPLACE FUNCTION adrescentraliaktualizuj(telefon text, faks text, ulica text, nrdomu text, nrlokalu text, kod text, miejscowosc text,
-    poczta text, wojewodztwo int, gmina text, skrytka text, powiat text) RETURNS void LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION adrescentraliaktualizuj(telefon text DEFAULT NULL, faks text DEFAULT NULL, ulica text DEFAULT NULL,
+    nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, poczta text DEFAULT NULL,
+    wojewodztwo int DEFAULT NULL, gmina text DEFAULT NULL, skrytka text DEFAULT NULL, powiat text DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
 DECLARE p int := (SELECT skl_podmiotid FROM pdm_sklepy ORDER BY skl_id LIMIT 1);
         a int := (SELECT pdm_adresid FROM pdm__podmioty WHERE pdm_id = p);
 BEGIN
@@ -481,16 +495,16 @@ CREATE OR REPLACE FUNCTION adressklepuwstaw(ulica text DEFAULT NULL, nrdomu text
 $$;
 
 -- Users from the external system keep its ids; a new one comes in inactive (@status 0).
-CREATE OR REPLACE FUNCTION uzytkownicywstaw(id int, idzewn int, identyfikator text, imie text, nazwisko text, status boolean, haslo text,
-    haslofst text, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION uzytkownicywstaw(id int DEFAULT NULL, idzewn int DEFAULT NULL, identyfikator text DEFAULT NULL, imie text DEFAULT NULL,
+    nazwisko text DEFAULT NULL, status boolean DEFAULT NULL, haslo text DEFAULT NULL, haslofst text DEFAULT NULL, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO pdm_uzytkownicy (uzt_id, uzt_idzewn, uzt_identyfikator, uzt_login, uzt_imie, uzt_nazwisko, uzt_status, uzt_haslozewn,
         uzt_haslo, uzt_kasaid, uzt_rolaid)
     VALUES (id, idzewn, identyfikator, identyfikator, coalesce(imie, ''), coalesce(nazwisko, ''), status, haslo, coalesce(haslofst, ''), idkasy,
         (SELECT min(r.id) FROM role r));
     SELECT setval(pg_get_serial_sequence('pdm_uzytkownicy', 'uzt_id'), (SELECT max(uzt_id) FROM pdm_uzytkownicy));
 $$;
-CREATE OR REPLACE FUNCTION uzytkownicyaktualizacja(id int, identyfikator text, imie text, nazwisko text, status boolean, haslo text,
-    haslofst text, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION uzytkownicyaktualizacja(id int DEFAULT NULL, identyfikator text DEFAULT NULL, imie text DEFAULT NULL,
+    nazwisko text DEFAULT NULL, status boolean DEFAULT NULL, haslo text DEFAULT NULL, haslofst text DEFAULT NULL, idkasy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm_uzytkownicy SET uzt_identyfikator = $2, uzt_imie = coalesce($3, ''), uzt_nazwisko = coalesce($4, ''), uzt_status = $5,
         uzt_haslozewn = $6, uzt_haslo = coalesce($7, uzt_haslo), uzt_kasaid = $8, uzt_usuniety = false
     WHERE uzt_id = $1;
@@ -581,7 +595,8 @@ ON CONFLICT DO NOTHING;
 
 -- kontrahentgrupowywstaw(@nazwa, @symbol, @akronim, @program, @id OUTPUT): the customer that stands for
 -- a customer group (its programme is the group's id).
-CREATE OR REPLACE FUNCTION kontrahentgrupowywstaw(nazwa text, symbol text, akronim text, program int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION kontrahentgrupowywstaw(nazwa text DEFAULT NULL, symbol text DEFAULT NULL, akronim text DEFAULT NULL,
+    program int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     INSERT INTO pdm__podmioty (pdm_nazwa, pdm_symbol, pdm_akronim, pdm_program) VALUES (nazwa, symbol, akronim, program) RETURNING pdm_id
 $$;
 
@@ -608,10 +623,12 @@ $$;
 
 -- towarywstaw / towarywstaw1.20 and towaryaktualizuj / towaryaktualizuj1.20 (@id, @symbol, @typ, ...,
 -- @nrZmiany, or the picture @zdjecie and @miniatura in the 1.20 forms, which carry no change numbers).
-CREATE OR REPLACE FUNCTION towarywstaw(id int, symbol text, typ int, nazwa text, nazwafiskalna text, opis text, jednmiary text, kodkresk text,
-    plu text, dowazenia boolean, cenaotwarta boolean, stanmagsyszewn numeric, widoczny boolean, grupaid int, powiazany int, pkwiu text, kto int,
-    stawkavat int, oplata boolean, powiazanaoplata int, oplatapodlegavat boolean, nrzmiany int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
-    miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION towarywstaw(id int DEFAULT NULL, symbol text DEFAULT NULL, typ int DEFAULT NULL, nazwa text DEFAULT NULL,
+    nazwafiskalna text DEFAULT NULL, opis text DEFAULT NULL, jednmiary text DEFAULT NULL, kodkresk text DEFAULT NULL, plu text DEFAULT NULL,
+    dowazenia boolean DEFAULT NULL, cenaotwarta boolean DEFAULT NULL, stanmagsyszewn numeric DEFAULT NULL, widoczny boolean DEFAULT NULL,
+    grupaid int DEFAULT NULL, powiazany int DEFAULT NULL, pkwiu text DEFAULT NULL, kto int DEFAULT NULL, stawkavat int DEFAULT NULL,
+    oplata boolean DEFAULT NULL, powiazanaoplata int DEFAULT NULL, oplatapodlegavat boolean DEFAULT NULL, nrzmiany int DEFAULT NULL,
+    zdjecie bytea DEFAULT NULL, miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO twr__towary (twr_id, twr_symbol, twr_typ, twr_nazwa, twr_nazwafiskalna, twr_opis, twr_jednostka, twr_kod, twr_plu, twr_dowazenia,
         twr_cenaotwarta, twr_stanzewn, twr_aktywny, twr_grupaid, twr_opakowanieid, twr_pkwiu, twr_kto, twr_vatid, twr_oplatarecyklingowa,
         twr_oplataid, twr_oplatapodlegajacavat, twr_nrzmiany, twr_zdjecie, twr_miniatura, twr_zmieniony)
@@ -620,10 +637,12 @@ CREATE OR REPLACE FUNCTION towarywstaw(id int, symbol text, typ int, nazwa text,
         powiazanaoplata, coalesce(oplatapodlegavat, false), nullif(nrzmiany, -1), zdjecie, miniatura, LOCALTIMESTAMP);
     SELECT setval(pg_get_serial_sequence('twr__towary', 'twr_id'), (SELECT max(twr_id) FROM twr__towary));
 $$;
-CREATE OR REPLACE FUNCTION towaryaktualizuj(id int, symbol text, typ int, nazwa text, nazwafiskalna text, opis text, jednmiary text, kodkresk text,
-    stanmagsyszewn numeric, widoczny boolean, grupaid int, powiazany int, pkwiu text, plu text, dowazenia boolean, cenaotwarta boolean, kto int,
-    stawkavat int, oplata boolean, powiazanaoplata int, oplatapodlegavat boolean, nrzmiany int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
-    miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION towaryaktualizuj(id int DEFAULT NULL, symbol text DEFAULT NULL, typ int DEFAULT NULL, nazwa text DEFAULT NULL,
+    nazwafiskalna text DEFAULT NULL, opis text DEFAULT NULL, jednmiary text DEFAULT NULL, kodkresk text DEFAULT NULL,
+    stanmagsyszewn numeric DEFAULT NULL, widoczny boolean DEFAULT NULL, grupaid int DEFAULT NULL, powiazany int DEFAULT NULL, pkwiu text DEFAULT NULL,
+    plu text DEFAULT NULL, dowazenia boolean DEFAULT NULL, cenaotwarta boolean DEFAULT NULL, kto int DEFAULT NULL, stawkavat int DEFAULT NULL,
+    oplata boolean DEFAULT NULL, powiazanaoplata int DEFAULT NULL, oplatapodlegavat boolean DEFAULT NULL, nrzmiany int DEFAULT NULL,
+    zdjecie bytea DEFAULT NULL, miniatura bytea DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE twr__towary SET twr_symbol = $2, twr_typ = coalesce($3, twr_typ), twr_nazwa = $4, twr_nazwafiskalna = $5, twr_opis = $6,
         twr_jednostka = coalesce($7, twr_jednostka), twr_kod = $8, twr_stanzewn = $9, twr_aktywny = coalesce($10, true), twr_grupaid = $11,
         twr_opakowanieid = $12, twr_pkwiu = $13, twr_plu = $14, twr_dowazenia = coalesce($15, false), twr_cenaotwarta = coalesce($16, false),
@@ -633,7 +652,7 @@ CREATE OR REPLACE FUNCTION towaryaktualizuj(id int, symbol text, typ int, nazwa 
         twr_zmieniony = LOCALTIMESTAMP
     WHERE twr_id = $1;
 $$;
-CREATE OR REPLACE FUNCTION twcechawstaw(towarid int, xml text) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION twcechawstaw(towarid int DEFAULT NULL, xml text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM cechy_towaru WHERE towar_id = towarid;
     INSERT INTO cechy_towaru (towar_id, cecha_id) SELECT towarid, xml_atrybut(e, 'cecha')::int FROM xml_elementy(xml) e ON CONFLICT DO NOTHING;
 $$;
@@ -660,10 +679,13 @@ DO $$ BEGIN
         CREATE TRIGGER podmioty_zmienione BEFORE INSERT OR UPDATE ON pdm__podmioty FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
     END IF;
 END $$;
-CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text, poczta text,
-    powiat text, skrytka text, telefon text, wojewodztwo int, akronim text, aktywny boolean, bank text, rabat numeric, datawyd timestamp,
-    detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text, organwyd text, pesel text,
-    www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
+CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT NULL,
+    miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, poczta text DEFAULT NULL, powiat text DEFAULT NULL,
+    skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, akronim text DEFAULT NULL, aktywny boolean DEFAULT NULL,
+    bank text DEFAULT NULL, rabat numeric DEFAULT NULL, datawyd timestamp DEFAULT NULL, detaliczny boolean DEFAULT NULL, email text DEFAULT NULL,
+    nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy text DEFAULT NULL,
+    opis text DEFAULT NULL, organwyd text DEFAULT NULL, pesel text DEFAULT NULL, www text DEFAULT NULL, program int DEFAULT NULL,
+    regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
     centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text DEFAULT NULL,
     kodkarty text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_faks, adr_gmina, adr_kod, adr_miejscowosc, adr_nrdomu, adr_nrlokalu, adr_poczta,
@@ -680,12 +702,15 @@ CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text, faks text, gmina text, kod 
     FROM a
     RETURNING pdm_id
 $$;
-CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text,
-    poczta text, powiat text, skrytka text, telefon text, wojewodztwo int, aktywny boolean, rabat numeric, akronim text, bank text,
-    datawyd timestamp, detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text,
-    organwyd text, pesel text, www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL,
-    centrumkarty int DEFAULT NULL, centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false,
-    nrkarty text DEFAULT NULL, kodkarty text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT NULL,
+    miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, poczta text DEFAULT NULL, powiat text DEFAULT NULL,
+    skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, aktywny boolean DEFAULT NULL, rabat numeric DEFAULT NULL,
+    akronim text DEFAULT NULL, bank text DEFAULT NULL, datawyd timestamp DEFAULT NULL, detaliczny boolean DEFAULT NULL, email text DEFAULT NULL,
+    nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy text DEFAULT NULL,
+    opis text DEFAULT NULL, organwyd text DEFAULT NULL, pesel text DEFAULT NULL, www text DEFAULT NULL, program int DEFAULT NULL,
+    regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
+    centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text DEFAULT NULL,
+    kodkarty text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE adr__adresy SET adr_ulica = $1, adr_faks = $2, adr_gmina = $3, adr_kod = $4, adr_miejscowosc = $5, adr_nrdomu = $6, adr_nrlokalu = $7,
         adr_poczta = $8, adr_powiat = $9, adr_skrytka = $10, adr_telefon = $11, adr_wojewodztwoid = nullif($12, 0)
     WHERE adr_id IN (SELECT pdm_adresid FROM pdm__podmioty WHERE pdm_idzewn = $32);
@@ -697,7 +722,7 @@ CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text, faks text, gmina text,
         pdm_synchro = LOCALTIMESTAMP
     WHERE pdm_idzewn = $32;
 $$;
-CREATE OR REPLACE FUNCTION pdcechawstaw(podmiotid int, xml text) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION pdcechawstaw(podmiotid int DEFAULT NULL, xml text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM cechy_podmiotu WHERE podmiot_id = podmiotid;
     INSERT INTO cechy_podmiotu (podmiot_id, cecha_id) SELECT podmiotid, xml_atrybut(e, 'cecha')::int FROM xml_elementy(xml) e ON CONFLICT DO NOTHING;
 $$;
@@ -711,7 +736,7 @@ ALTER TABLE cenniki ADD COLUMN IF NOT EXISTS kto int;
 ALTER TABLE ceny ADD COLUMN IF NOT EXISTS rabat numeric(18, 4) NOT NULL DEFAULT 0;
 ALTER TABLE ceny ADD COLUMN IF NOT EXISTS zablokowana boolean NOT NULL DEFAULT false;
 -- cenywstaw(@cennik, @XML <Ceny><elem towarId="" netto="" brutto="" rabat=""/>...</Ceny>).
-CREATE OR REPLACE FUNCTION cenywstaw(cennik int, xml text) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION cenywstaw(cennik int DEFAULT NULL, xml text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO ceny (cennik_id, towar_id, netto, brutto, rabat)
     SELECT cennik, xml_atrybut(e, 'towarId')::int, xml_atrybut(e, 'netto')::numeric, xml_atrybut(e, 'brutto')::numeric,
         coalesce(xml_atrybut(e, 'rabat')::numeric, 0)
@@ -720,22 +745,22 @@ CREATE OR REPLACE FUNCTION cenywstaw(cennik int, xml text) RETURNS void LANGUAGE
         WHERE NOT ceny.zablokowana;
 $$;
 -- cennikaktualizacja(@cennik): the child lists of the price list follow its prices less their discount.
-CREATE OR REPLACE FUNCTION cennikaktualizacja(cennik int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION cennikaktualizacja(cennik int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO ceny (cennik_id, towar_id, netto, brutto, rabat)
     SELECT d.id, c.towar_id, round(c.netto * (100 - d.rabatprocentowy) / 100, 2), round(c.brutto * (100 - d.rabatprocentowy) / 100, 2), d.rabatprocentowy
     FROM cenniki d JOIN ceny c ON c.cennik_id = d.nadrzedny WHERE d.nadrzedny = cennik
     ON CONFLICT (cennik_id, towar_id) DO UPDATE SET netto = EXCLUDED.netto, brutto = EXCLUDED.brutto, rabat = EXCLUDED.rabat
         WHERE NOT ceny.zablokowana;
 $$;
-CREATE OR REPLACE FUNCTION cenniknadrzednywstaw(nazwa text, waluta text, kto int, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION cenniknadrzednywstaw(nazwa text DEFAULT NULL, waluta text DEFAULT NULL, kto int DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     INSERT INTO cenniki (nazwa, waluta, kto) VALUES (nazwa, coalesce(waluta, 'PLN'), kto) RETURNING id
 $$;
 -- cennikipodrzedneusun(@cennik): a child list goes with its prices; wyczysccennikipodrzedne(@idCennikaFst): all of a list's.
-CREATE OR REPLACE FUNCTION cennikipodrzedneusun(cennik int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION cennikipodrzedneusun(cennik int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM ceny WHERE cennik_id IN (SELECT id FROM cenniki WHERE id = cennik AND nadrzedny IS NOT NULL);
     DELETE FROM cenniki WHERE id = cennik AND nadrzedny IS NOT NULL;
 $$;
-CREATE OR REPLACE FUNCTION wyczysccennikipodrzedne(idcennikafst int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION wyczysccennikipodrzedne(idcennikafst int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM ceny WHERE cennik_id IN (SELECT id FROM cenniki WHERE nadrzedny = idcennikafst);
     DELETE FROM cenniki WHERE nadrzedny = idcennikafst;
 $$;
@@ -811,7 +836,8 @@ ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytforma int NOT NULL DE
 ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS kredytdni int NOT NULL DEFAULT 0;
 ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS powiazana int REFERENCES formy_platnosci_zewn;
 -- ustawdokumentyzsynchronizowane(@idZewn, @sync, @info, @numer, @XML <idy><dok id=""/>...</idy>).
-CREATE OR REPLACE FUNCTION ustawdokumentyzsynchronizowane(idzewn int, sync int, info text, numer text, xml text) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION ustawdokumentyzsynchronizowane(idzewn int DEFAULT NULL, sync int DEFAULT NULL, info text DEFAULT NULL,
+    numer text DEFAULT NULL, xml text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_idzewn = idzewn, dok_zsynchronizowany = sync, dok_syncinfo = info, dok_numerzewn = numer
     WHERE dok_id IN (SELECT (xpath('/dok/@id', e))[1]::text::int
                      FROM unnest(xpath('/idy/dok', regexp_replace(xml, '^<\?xml[^>]*\?>', '')::xml)) e);
@@ -819,9 +845,10 @@ $$;
 -- Returns and corrections brought in from the external system: wstawdokkorygujacy(..., @dokId
 -- OUTPUT) under a new id (zwrocnoweid), correcting the receipt it came from (@paragonIdZewn);
 -- dodajpozycjedokkoryg(..., @PozycjaID OUTPUT) its lines, @modyfikujStany: the stock comes back.
-CREATE OR REPLACE FUNCTION wstawdokkorygujacy(idzewn int, paragonidzewn int, pracownikid int, nr int, numerpelny text, typ int,
-    datawystawienia timestamp, waluta text, kto int, netto numeric, brutto numeric, vat numeric, opwyd numeric, opprzyj numeric,
-    calkowita numeric, cenniknb int DEFAULT NULL, OUT dokid int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION wstawdokkorygujacy(idzewn int DEFAULT NULL, paragonidzewn int DEFAULT NULL, pracownikid int DEFAULT NULL,
+    nr int DEFAULT NULL, numerpelny text DEFAULT NULL, typ int DEFAULT NULL, datawystawienia timestamp DEFAULT NULL, waluta text DEFAULT NULL,
+    kto int DEFAULT NULL, netto numeric DEFAULT NULL, brutto numeric DEFAULT NULL, vat numeric DEFAULT NULL, opwyd numeric DEFAULT NULL,
+    opprzyj numeric DEFAULT NULL, calkowita numeric DEFAULT NULL, cenniknb int DEFAULT NULL, OUT dokid int) LANGUAGE sql AS $$
     INSERT INTO dok__dokumenty (dok_id, dok_idzewn, dok_dokumentpowiazanyid, dok_pracownikid, dok_nr, dok_nrpelny, dok_typ, dok_stan,
         dok_datawyst, dok_waluta, dok_kto, dok_wartoscnetto, dok_wartoscbrutto, dok_wartoscvat, dok_opakowaniawydane, dok_opakowaniaprzyjete,
         dok_wartosccalk, dok_cenniknb, dok_zsynchronizowany)
@@ -831,10 +858,11 @@ CREATE OR REPLACE FUNCTION wstawdokkorygujacy(idzewn int, paragonidzewn int, pra
         coalesce(opwyd, 0), coalesce(opprzyj, 0), coalesce(calkowita, 0), cenniknb, 1)
     RETURNING dok_id
 $$;
-CREATE OR REPLACE FUNCTION dodajpozycjedokkoryg(dokumentid int, towarid int, vatid int, lp int, typtwr int, ilosc numeric, opis text,
-    cenanpr numeric, cenabpr numeric, cenan numeric, cenab numeric, wartoscrabat numeric, wartoscn numeric, wartoscb numeric,
-    wartoscnpr numeric, wartoscbpr numeric, wartoscvat numeric, wartosc numeric, modyfikujstany boolean DEFAULT false,
-    OUT pozycjaid int) LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION dodajpozycjedokkoryg(dokumentid int DEFAULT NULL, towarid int DEFAULT NULL, vatid int DEFAULT NULL, lp int DEFAULT NULL,
+    typtwr int DEFAULT NULL, ilosc numeric DEFAULT NULL, opis text DEFAULT NULL, cenanpr numeric DEFAULT NULL, cenabpr numeric DEFAULT NULL,
+    cenan numeric DEFAULT NULL, cenab numeric DEFAULT NULL, wartoscrabat numeric DEFAULT NULL, wartoscn numeric DEFAULT NULL,
+    wartoscb numeric DEFAULT NULL, wartoscnpr numeric DEFAULT NULL, wartoscbpr numeric DEFAULT NULL, wartoscvat numeric DEFAULT NULL,
+    wartosc numeric DEFAULT NULL, modyfikujstany boolean DEFAULT false, OUT pozycjaid int) LANGUAGE plpgsql AS $$
 BEGIN
     INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_typtowaru, poz_symbolvat, poz_stawkavat, poz_cenanettopr,
         poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr,
@@ -868,7 +896,7 @@ INSERT INTO numeracje (magazynowy, typ, nazwa, symbol) VALUES
 ON CONFLICT DO NOTHING;
 -- nowynumerdokmag(@typDok, @nr OUTPUT, @nrPelny OUTPUT, @roz OUTPUT): the next number of that warehouse
 -- document type, taken (the numbering goes on after it), as numeruj_dok_mag writes it.
-CREATE OR REPLACE FUNCTION nowynumerdokmag(typdok int, OUT nr int, OUT nrpelny text, OUT roz text) LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION nowynumerdokmag(typdok int DEFAULT NULL, OUT nr int, OUT nrpelny text, OUT roz text) LANGUAGE plpgsql AS $$
 BEGIN
     nr := (SELECT x.nr FROM nastepny_numer_mag(typdok, true) x);
     UPDATE numeracje n SET nowynumer = nowynumerdokmag.nr + 1 WHERE n.magazynowy AND n.typ = typdok
@@ -881,9 +909,9 @@ CREATE OR REPLACE FUNCTION zmiennumeracje(magazynowy boolean, typdok int, rozsze
     UPDATE numeracje n SET rozszerzenie = coalesce(zmiennumeracje.rozszerzenie, ''), nowynumer = coalesce(nowynr, n.nowynumer)
     WHERE n.magazynowy = zmiennumeracje.magazynowy AND n.typ = typdok;
 $$;
-CREATE OR REPLACE FUNCTION zmiennumeracjedoksprzedazy(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiennumeracjedoksprzedazy(typdok int DEFAULT NULL, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT zmiennumeracje(false, typdok, rozszerzenie, nowynr) $$;
-CREATE OR REPLACE FUNCTION zmiennumeracjedokmagazynowych(typdok int, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiennumeracjedokmagazynowych(typdok int DEFAULT NULL, rozszerzenie text DEFAULT '', nowynr int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     SELECT zmiennumeracje(true, typdok, rozszerzenie, nowynr) $$;
 
 
@@ -974,11 +1002,11 @@ CREATE OR REPLACE FUNCTION kierunek_dokumentu_mag(typ int) RETURNS int LANGUAGE 
 $$;
 -- wstawdokmagazynowy(..., @idKhZGt: @dostawcaId is the external system's id, @id OUTPUT,
 -- @idDostawcaForest OUTPUT).
-CREATE OR REPLACE FUNCTION wstawdokmagazynowy(typ int, datautworzenia timestamp, status int, wlasny boolean, idzewnetrzneprzychod int DEFAULT NULL,
-    numerprzychod text DEFAULT NULL, nrprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL, numerrozchod text DEFAULT NULL,
-    nrrozchod int DEFAULT NULL, idkategorii int DEFAULT NULL, utworzyl text DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
-    magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL, uwagi text DEFAULT NULL,
-    idkhzgt boolean DEFAULT false, OUT id int, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION wstawdokmagazynowy(typ int DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, status int DEFAULT NULL,
+    wlasny boolean DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, numerprzychod text DEFAULT NULL, nrprzychod int DEFAULT NULL,
+    idzewnetrznerozchod int DEFAULT NULL, numerrozchod text DEFAULT NULL, nrrozchod int DEFAULT NULL, idkategorii int DEFAULT NULL,
+    utworzyl text DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL, magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL,
+    datazatwierdzenia timestamp DEFAULT NULL, uwagi text DEFAULT NULL, idkhzgt boolean DEFAULT false, OUT id int, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
 BEGIN
     iddostawcaforest := CASE WHEN idkhzgt THEN (SELECT min(p.pdm_id) FROM pdm__podmioty p WHERE p.pdm_idzewn = dostawcaid) ELSE dostawcaid END;
     INSERT INTO dokumenty_magazynowe (typ, datautworzenia, status, wlasny, idzewnetrzneprzychod, numerprzychod, nrprzychod, idzewnetrznerozchod,
@@ -991,8 +1019,9 @@ END $$;
 -- dodajpozycjedokmag(@dokumentId, @towarId, @iloscSpodziewana, @iloscFaktyczna, @jednostkaMiary, @uwagi,
 -- @modyfikujStanyMagazynowe, @PozycjaID OUTPUT), from the synchroniser and the management logic alike:
 -- with the stock changed by the quantity, in or out by the document's type, when asked.
-CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int, towarid int, iloscspodziewana numeric, jednostkamiary text DEFAULT NULL,
-    iloscfaktyczna numeric DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT false, OUT pozycjaid int) LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION dodajpozycjedokmag(dokumentid int DEFAULT NULL, towarid int DEFAULT NULL, iloscspodziewana numeric DEFAULT NULL,
+    jednostkamiary text DEFAULT NULL, iloscfaktyczna numeric DEFAULT NULL, uwagi text DEFAULT NULL, modyfikujstanymagazynowe boolean DEFAULT false,
+    OUT pozycjaid int) LANGUAGE plpgsql AS $$
 BEGIN
     INSERT INTO dokumenty_magazynowe_pozycje (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi, modyfikujstany)
     VALUES (dokumentid, towarid, iloscspodziewana, iloscfaktyczna, jednostkamiary, uwagi, coalesce(modyfikujstanymagazynowe, false))
@@ -1007,11 +1036,11 @@ END $$;
 -- the shop; its lines are given again after it (the stock that the old lines moved is moved back). It
 -- gets the next number of its type for its incoming side (@czyNrPrzychod) and its outgoing side
 -- (@czyNrRozchod) where it has none, given back in @numerPrzychod and @numerRozchod.
-CREATE OR REPLACE FUNCTION poprawmag(id int, typ int, datautworzenia timestamp DEFAULT NULL, status int DEFAULT 0, wlasny boolean DEFAULT false,
-    pracownikid int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idkategorii int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
-    datazatwierdzenia timestamp DEFAULT NULL, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
-    magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, czynrprzychod boolean DEFAULT false,
-    czynrrozchod boolean DEFAULT false, OUT numerrozchod text, OUT numerprzychod text) LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION poprawmag(id int DEFAULT NULL, typ int DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, status int DEFAULT 0,
+    wlasny boolean DEFAULT false, pracownikid int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idkategorii int DEFAULT NULL,
+    idzewnetrznerozchod int DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL,
+    magazynzrodlowydocelowy int DEFAULT NULL, magazynsklep int DEFAULT NULL, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL,
+    czynrprzychod boolean DEFAULT false, czynrrozchod boolean DEFAULT false, OUT numerrozchod text, OUT numerprzychod text) LANGUAGE plpgsql AS $$
 BEGIN
     UPDATE twr__towary t SET twr_stan = t.twr_stan - p.ilosc
     FROM (SELECT p.towarid, sum(coalesce(p.iloscfaktyczna, p.iloscspodziewana, 0) * kierunek_dokumentu_mag(d.typ)) AS ilosc
@@ -1102,7 +1131,8 @@ CREATE TABLE IF NOT EXISTS promocje_kontrahenci (
 );
 -- aktualizujwstawnowepromocje(@IdPromocja, @cel, @czyTow, @czyGr): the goods (@czyTow) or customer,
 -- a group of them (@czyGr), joins the promotion.
-CREATE OR REPLACE FUNCTION aktualizujwstawnowepromocje(idpromocja int, cel int, czytow boolean, czygr boolean) RETURNS void LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION aktualizujwstawnowepromocje(idpromocja int DEFAULT NULL, cel int DEFAULT NULL, czytow boolean DEFAULT NULL,
+    czygr boolean DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
     IF czytow THEN
         INSERT INTO promocje_towary VALUES (idpromocja, cel, coalesce(czygr, false)) ON CONFLICT DO NOTHING;

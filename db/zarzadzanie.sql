@@ -31,7 +31,7 @@ CREATE OR REPLACE VIEW sys.master_files AS
 SELECT 1 AS database_id, 1 AS file_id, 'master'::text AS name, current_setting('data_directory') || '/master.mdf' AS physical_name;
 
 -- sp_ZwrocNoweID(@nazwaTabeli, @id OUTPUT): the next id for that table, from the same counters as zwrocnoweid.
-CREATE OR REPLACE FUNCTION sp_zwrocnoweid(nazwatabeli text, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sp_zwrocnoweid(nazwatabeli text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     SELECT zwrocnoweid(nazwatabeli)
 $$;
 
@@ -70,40 +70,44 @@ CREATE TABLE IF NOT EXISTS wdr_wydrukidomyslne (
     PRIMARY KEY (wdo_idstanowiska, wdo_idtypuwydruku)
 );
 
-CREATE OR REPLACE FUNCTION sp_dodajszablonwydruku(nazwaszablonu text, typszablonu int, daneszablonu bytea, systemowy boolean, OUT idszablonu int)
+CREATE OR REPLACE FUNCTION sp_dodajszablonwydruku(nazwaszablonu text DEFAULT NULL, typszablonu int DEFAULT NULL, daneszablonu bytea DEFAULT NULL,
+    systemowy boolean DEFAULT NULL, OUT idszablonu int)
 LANGUAGE sql AS $$
     WITH c AS (INSERT INTO ch__cache (ch_dane) VALUES (daneszablonu) RETURNING ch_id)
     INSERT INTO wdr_szablony (sz_nazwa, sz_idrodzajuszablonu, sz_systemowy, sz_cacheid)
     SELECT nazwaszablonu, typszablonu, coalesce(systemowy, false), ch_id FROM c
     RETURNING sz_id
 $$;
-CREATE OR REPLACE FUNCTION sp_zmienszablonwydruku(idszablonu int, nazwaszablonu text, typszablonu int, daneszablonu bytea, systemowy boolean)
+CREATE OR REPLACE FUNCTION sp_zmienszablonwydruku(idszablonu int DEFAULT NULL, nazwaszablonu text DEFAULT NULL, typszablonu int DEFAULT NULL,
+    daneszablonu bytea DEFAULT NULL, systemowy boolean DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     UPDATE ch__cache SET ch_dane = daneszablonu FROM wdr_szablony s WHERE s.sz_id = idszablonu AND ch_id = s.sz_cacheid;
     UPDATE wdr_szablony SET sz_nazwa = nazwaszablonu, sz_idrodzajuszablonu = typszablonu, sz_systemowy = coalesce(systemowy, false)
     WHERE sz_id = idszablonu;
 $$;
-CREATE OR REPLACE FUNCTION sp_usunszablonwydruku(idszablonu int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sp_usunszablonwydruku(idszablonu int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     WITH s AS (DELETE FROM wdr_szablony WHERE sz_id = idszablonu RETURNING sz_cacheid)
     DELETE FROM ch__cache WHERE ch_id IN (SELECT sz_cacheid FROM s);
 $$;
 
-CREATE OR REPLACE FUNCTION sp_dodajzrodlodanychwydruku(nazwa text, dane bytea, systemowe boolean, OUT idzrodladanych int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sp_dodajzrodlodanychwydruku(nazwa text DEFAULT NULL, dane bytea DEFAULT NULL, systemowe boolean DEFAULT NULL,
+    OUT idzrodladanych int) LANGUAGE sql AS $$
     WITH c AS (INSERT INTO ch__cache (ch_dane) VALUES (dane) RETURNING ch_id)
     INSERT INTO wdr_zrodladanych (zd_nazwa, zd_systemowe, zd_cacheid) SELECT nazwa, coalesce(systemowe, false), ch_id FROM c
     RETURNING zd_id
 $$;
-CREATE OR REPLACE FUNCTION sp_zmienzrodlodanychwydruku(idzrodladanych int, nazwa text, dane bytea, systemowe boolean) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sp_zmienzrodlodanychwydruku(idzrodladanych int DEFAULT NULL, nazwa text DEFAULT NULL, dane bytea DEFAULT NULL,
+    systemowe boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE ch__cache SET ch_dane = dane FROM wdr_zrodladanych z WHERE z.zd_id = idzrodladanych AND ch_id = z.zd_cacheid;
     UPDATE wdr_zrodladanych SET zd_nazwa = nazwa, zd_systemowe = coalesce(systemowe, false) WHERE zd_id = idzrodladanych;
 $$;
-CREATE OR REPLACE FUNCTION sp_usunzrodlodanychwydruku(idzrodladanych int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sp_usunzrodlodanychwydruku(idzrodladanych int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     WITH z AS (DELETE FROM wdr_zrodladanych WHERE zd_id = idzrodladanych RETURNING zd_cacheid)
     DELETE FROM ch__cache WHERE ch_id IN (SELECT zd_cacheid FROM z);
 $$;
 
 -- A workstation's printouts, wdr_Domyslny 1 for the default one of its type.
-CREATE OR REPLACE FUNCTION sp_zwrocwydrukistanowiska(idstanowiska int)
+CREATE OR REPLACE FUNCTION sp_zwrocwydrukistanowiska(idstanowiska int DEFAULT NULL)
 RETURNS TABLE (wdr_id int, wdr_nazwa text, wdr_drukarka text, wdr_idstanowiska int, wdr_idtypuwydruku int, wdr_idzrodladanych int,
                wdr_idszablonu int, wdr_liczbakopii int, wdr_systemowy boolean, wdr_domyslny int) LANGUAGE sql AS $$
     SELECT w.wdr_id, w.wdr_nazwa, w.wdr_drukarka, w.wdr_idstanowiska, w.wdr_idtypuwydruku, w.wdr_idzrodladanych, w.wdr_idszablonu,
@@ -113,8 +117,9 @@ RETURNS TABLE (wdr_id int, wdr_nazwa text, wdr_drukarka text, wdr_idstanowiska i
     WHERE w.wdr_idstanowiska = idstanowiska ORDER BY w.wdr_id
 $$;
 -- Adds the printout under the id from sp_ZwrocNoweID, or changes it; @czyDomyslny makes it the default of its type.
-CREATE OR REPLACE FUNCTION sp_dodajlubzamienwydruk(idwydruku int, drukarka text, idstanowiska int, idtypuwydruku int, idzrodladanych int,
-    idszablonu int, nazwawydruku text, liczbakopii int, czydomyslny boolean) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sp_dodajlubzamienwydruk(idwydruku int DEFAULT NULL, drukarka text DEFAULT NULL, idstanowiska int DEFAULT NULL,
+    idtypuwydruku int DEFAULT NULL, idzrodladanych int DEFAULT NULL, idszablonu int DEFAULT NULL, nazwawydruku text DEFAULT NULL,
+    liczbakopii int DEFAULT NULL, czydomyslny boolean DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO wdr__wydruki (wdr_id, wdr_nazwa, wdr_drukarka, wdr_idstanowiska, wdr_idtypuwydruku, wdr_idzrodladanych, wdr_idszablonu, wdr_liczbakopii)
     VALUES (idwydruku, nazwawydruku, coalesce(drukarka, ''), idstanowiska, idtypuwydruku, idzrodladanych, idszablonu, coalesce(liczbakopii, 1))
     ON CONFLICT (wdr_id) DO UPDATE SET wdr_nazwa = EXCLUDED.wdr_nazwa, wdr_drukarka = EXCLUDED.wdr_drukarka,
@@ -125,7 +130,7 @@ CREATE OR REPLACE FUNCTION sp_dodajlubzamienwydruk(idwydruku int, drukarka text,
     SELECT idstanowiska, idtypuwydruku, idwydruku WHERE coalesce(czydomyslny, false)
     ON CONFLICT (wdo_idstanowiska, wdo_idtypuwydruku) DO UPDATE SET wdo_idwydruku = EXCLUDED.wdo_idwydruku;
 $$;
-CREATE OR REPLACE FUNCTION sp_usunwydruk(idwydruku int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sp_usunwydruk(idwydruku int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM wdr__wydruki WHERE wdr_id = idwydruku;
 $$;
 -- sp_ZmienWydrukiGraficzneNa2013: each workstation's newest system printout of each type becomes its default.
@@ -137,7 +142,7 @@ CREATE OR REPLACE FUNCTION sp_zmienwydrukigraficznena2013() RETURNS void LANGUAG
 $$;
 
 -- sp_UstawHasloUzytkownikom(@haslo): every user gets that password (a new database).
-CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
+CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
 
 -- Users, roles and permissions (015 DbAPI.2, DbAPI_Wydruki). A user's own changes to his role's
 -- permissions (wlaczone: added or taken away), the external trade system's permissions of a user.
@@ -159,13 +164,14 @@ CREATE TABLE IF NOT EXISTS uzytkownicy_uprawnienia_sh (
 );
 
 -- czypoprawnedanelogowania(@id, @haslo, @wynik OUTPUT): 1 when the active user has that password (its MD5).
-CREATE OR REPLACE FUNCTION czypoprawnedanelogowania(id int, haslo text, OUT wynik int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION czypoprawnedanelogowania(id int DEFAULT NULL, haslo text DEFAULT NULL, OUT wynik int) LANGUAGE sql AS $$
     SELECT count(*)::int FROM pdm_uzytkownicy u
     WHERE u.uzt_id = czypoprawnedanelogowania.id AND u.uzt_status AND NOT u.uzt_usuniety AND u.uzt_haslo = czypoprawnedanelogowania.haslo
 $$;
-CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int, status boolean DEFAULT NULL, zdjecie bytea DEFAULT NULL, paramlogbilans boolean DEFAULT NULL, paramwylogbilans boolean DEFAULT NULL,
-    nazwasieciowa text DEFAULT NULL, pin text DEFAULT NULL, haslo text DEFAULT NULL, login text DEFAULT NULL, rolaid int DEFAULT NULL, kod text DEFAULT NULL, dokdomyslny int DEFAULT NULL, domyslnyuproszczony boolean DEFAULT NULL,
-    rabatmax numeric DEFAULT NULL, cenamax numeric DEFAULT NULL, dokmax int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int DEFAULT NULL, status boolean DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    paramlogbilans boolean DEFAULT NULL, paramwylogbilans boolean DEFAULT NULL, nazwasieciowa text DEFAULT NULL, pin text DEFAULT NULL,
+    haslo text DEFAULT NULL, login text DEFAULT NULL, rolaid int DEFAULT NULL, kod text DEFAULT NULL, dokdomyslny int DEFAULT NULL,
+    domyslnyuproszczony boolean DEFAULT NULL, rabatmax numeric DEFAULT NULL, cenamax numeric DEFAULT NULL, dokmax int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm_uzytkownicy SET uzt_status = coalesce(status, uzt_status), uzt_zdjecie = zdjecie,
         uzt_sesjalogbilans = coalesce(paramlogbilans, false), uzt_sesjawylogbilans = coalesce(paramwylogbilans, false),
         uzt_nazwasieciowa = nazwasieciowa, uzt_pin = pin, uzt_haslo = coalesce(haslo, uzt_haslo), uzt_login = coalesce(login, uzt_login),
@@ -176,42 +182,44 @@ CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int, status boolean
     DELETE FROM uzytkownicy_uprawnienia WHERE uzytkownik_id = uzytkownikid;
 $$;
 -- @wlacz 1: the user gets the permission beyond his role, 0: it is taken away from him.
-CREATE OR REPLACE FUNCTION zmienuprawnienieuzytkownika(uzytkownikid int, uprawnienieid int, wlacz boolean, zlecajacy int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmienuprawnienieuzytkownika(uzytkownikid int DEFAULT NULL, uprawnienieid int DEFAULT NULL, wlacz boolean DEFAULT NULL,
+    zlecajacy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO uzytkownicy_uprawnienia VALUES (uzytkownikid, uprawnienieid, wlacz, zlecajacy)
     ON CONFLICT (uzytkownik_id, uprawnienie_id) DO UPDATE SET wlaczone = EXCLUDED.wlaczone, zlecajacy_id = EXCLUDED.zlecajacy_id;
 $$;
 -- The permissions of the user's role: Wlaczone 1, or 0 when taken away from him.
-CREATE OR REPLACE FUNCTION uprawzroliuzytkownika(uzytkownikid int) RETURNS TABLE (id int, nazwa text, "Wlaczone" int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION uprawzroliuzytkownika(uzytkownikid int DEFAULT NULL) RETURNS TABLE (id int, nazwa text, "Wlaczone" int) LANGUAGE sql AS $$
     SELECT p.id, p.nazwa, CASE WHEN x.wlaczone = false THEN 0 ELSE 1 END
     FROM pdm_uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_rolaid JOIN uprawnienia p ON p.id = r.uprawnienie_id
     LEFT JOIN uzytkownicy_uprawnienia x ON x.uzytkownik_id = u.uzt_id AND x.uprawnienie_id = p.id
     WHERE u.uzt_id = uzytkownikid ORDER BY p.id
 $$;
-CREATE OR REPLACE FUNCTION dodatkoweuprawuzytkownika(uzytkownikid int) RETURNS TABLE (id int, nazwa text) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dodatkoweuprawuzytkownika(uzytkownikid int DEFAULT NULL) RETURNS TABLE (id int, nazwa text) LANGUAGE sql AS $$
     SELECT p.id, p.nazwa FROM uzytkownicy_uprawnienia x JOIN uprawnienia p ON p.id = x.uprawnienie_id
     WHERE x.uzytkownik_id = uzytkownikid AND x.wlaczone
       AND NOT EXISTS (SELECT 1 FROM pdm_uzytkownicy u JOIN role_uprawnienia r ON r.rola_id = u.uzt_rolaid WHERE u.uzt_id = uzytkownikid AND r.uprawnienie_id = p.id)
     ORDER BY p.id
 $$;
-CREATE OR REPLACE FUNCTION dodajrole(nazwa text, opis text, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dodajrole(nazwa text DEFAULT NULL, opis text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     INSERT INTO role (nazwa, opis) VALUES (nazwa, coalesce(opis, '')) RETURNING role.id
 $$;
-CREATE OR REPLACE FUNCTION usunrole(id int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usunrole(id int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm_uzytkownicy SET uzt_rolaid = NULL WHERE uzt_rolaid = usunrole.id;
     DELETE FROM role_uprawnienia WHERE rola_id = usunrole.id;
     DELETE FROM role r WHERE r.id = usunrole.id;
 $$;
-CREATE OR REPLACE FUNCTION usunuprawnieniaroli(id int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usunuprawnieniaroli(id int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM role_uprawnienia WHERE rola_id = usunuprawnieniaroli.id;
 $$;
 -- @wylacz 0 gives the role the permission, 1 takes it away.
-CREATE OR REPLACE FUNCTION zmienuprawnienieroli(idroli int, iduprawnienia int, wylacz boolean, opis text DEFAULT NULL, zlecajacy int DEFAULT NULL)
+CREATE OR REPLACE FUNCTION zmienuprawnienieroli(idroli int DEFAULT NULL, iduprawnienia int DEFAULT NULL, wylacz boolean DEFAULT NULL,
+    opis text DEFAULT NULL, zlecajacy int DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     DELETE FROM role_uprawnienia WHERE rola_id = idroli AND uprawnienie_id = iduprawnienia AND coalesce(wylacz, false);
     INSERT INTO role_uprawnienia SELECT idroli, iduprawnienia WHERE NOT coalesce(wylacz, false)
       AND EXISTS (SELECT 1 FROM uprawnienia WHERE id = iduprawnienia) ON CONFLICT DO NOTHING;
 $$;
-CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
+CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
 
 INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ('Forest', 'czypoprawnedanelogowania', 'czypoprawnedanelogowania', 2),
@@ -340,20 +348,20 @@ CREATE OR REPLACE FUNCTION ustawparametrygt(serwer text DEFAULT NULL, podmiot te
         rodzajsystemu = coalesce(ustawparametrygt.rodzajsystemu, g.rodzajsystemu)
     WHERE g.id = 1;
 $$;
-CREATE OR REPLACE FUNCTION edytujsklep(id int, nazwa text DEFAULT NULL, opis text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION edytujsklep(id int DEFAULT NULL, nazwa text DEFAULT NULL, opis text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm_sklepy SET skl_nazwa = coalesce(nazwa, skl_nazwa), skl_opis = opis WHERE skl_id = edytujsklep.id;
 $$;
-CREATE OR REPLACE FUNCTION edytujpodmiot(id int, nazwa text DEFAULT NULL, akronim text DEFAULT NULL, symbol text DEFAULT NULL, nip text DEFAULT NULL,
-    rachbank text DEFAULT NULL, bank text DEFAULT NULL, opis text DEFAULT NULL, email text DEFAULT NULL, detaliczny boolean DEFAULT NULL,
-    regon text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION edytujpodmiot(id int DEFAULT NULL, nazwa text DEFAULT NULL, akronim text DEFAULT NULL, symbol text DEFAULT NULL,
+    nip text DEFAULT NULL, rachbank text DEFAULT NULL, bank text DEFAULT NULL, opis text DEFAULT NULL, email text DEFAULT NULL,
+    detaliczny boolean DEFAULT NULL, regon text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm__podmioty SET pdm_nazwa = coalesce(nazwa, pdm_nazwa), pdm_akronim = coalesce(akronim, pdm_akronim), pdm_symbol = symbol,
         pdm_nip = nip, pdm_rachunekbankowy = rachbank, pdm_bank = bank, pdm_opis = opis, pdm_email = email,
         pdm_detaliczny = coalesce(detaliczny, pdm_detaliczny), pdm_regon = regon
     WHERE pdm_id = edytujpodmiot.id;
 $$;
-CREATE OR REPLACE FUNCTION edytujadres(id int, telefon text DEFAULT NULL, faks text DEFAULT NULL, ulica text DEFAULT NULL, nrdomu text DEFAULT NULL,
-    nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, poczta text DEFAULT NULL, gmina text DEFAULT NULL,
-    skrytka text DEFAULT NULL, powiat text DEFAULT NULL, wojewodztwo int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION edytujadres(id int DEFAULT NULL, telefon text DEFAULT NULL, faks text DEFAULT NULL, ulica text DEFAULT NULL,
+    nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, poczta text DEFAULT NULL,
+    gmina text DEFAULT NULL, skrytka text DEFAULT NULL, powiat text DEFAULT NULL, wojewodztwo int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE adr__adresy SET adr_telefon = telefon, adr_faks = faks, adr_ulica = ulica, adr_nrdomu = nrdomu, adr_nrlokalu = nrlokalu,
         adr_kod = kod, adr_miejscowosc = miejscowosc, adr_poczta = poczta, adr_gmina = gmina, adr_skrytka = skrytka, adr_powiat = powiat,
         adr_wojewodztwoid = wojewodztwo
@@ -375,13 +383,15 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ON CONFLICT DO NOTHING;
 
 -- Text printout templates (wzorce_tekstowe of forest.sql): one default of each type.
-CREATE OR REPLACE FUNCTION dodajwzorzectekstowy(nazwa text, typ int, tresc text, domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1, OUT id int)
+CREATE OR REPLACE FUNCTION dodajwzorzectekstowy(nazwa text DEFAULT NULL, typ int DEFAULT NULL, tresc text DEFAULT NULL,
+    domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1, OUT id int)
 LANGUAGE sql AS $$
     UPDATE wzorce_tekstowe SET domyslny = false WHERE wzorce_tekstowe.typ = dodajwzorzectekstowy.typ AND coalesce(dodajwzorzectekstowy.domyslny, false);
     INSERT INTO wzorce_tekstowe (nazwa, typ, tresc, domyslny, liczbakopii)
     VALUES (nazwa, typ, coalesce(tresc, ''), coalesce(domyslny, false), coalesce(liczbakopii, 1)) RETURNING wzorce_tekstowe.id;
 $$;
-CREATE OR REPLACE FUNCTION poprawwzorzectekstowy(id int, nazwa text, typ int, tresc text, domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1)
+CREATE OR REPLACE FUNCTION poprawwzorzectekstowy(id int DEFAULT NULL, nazwa text DEFAULT NULL, typ int DEFAULT NULL, tresc text DEFAULT NULL,
+    domyslny boolean DEFAULT false, liczbakopii int DEFAULT 1)
 RETURNS void LANGUAGE sql AS $$
     UPDATE wzorce_tekstowe SET domyslny = false
     WHERE wzorce_tekstowe.typ = poprawwzorzectekstowy.typ AND wzorce_tekstowe.id <> poprawwzorzectekstowy.id AND coalesce(poprawwzorzectekstowy.domyslny, false);
@@ -390,7 +400,7 @@ RETURNS void LANGUAGE sql AS $$
     WHERE w.id = poprawwzorzectekstowy.id;
 $$;
 -- A system template stays.
-CREATE OR REPLACE FUNCTION usunwzorzectekstowy(id int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usunwzorzectekstowy(id int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM wzorce_tekstowe w WHERE w.id = usunwzorzectekstowy.id AND NOT w.systemowy;
 $$;
 -- sp_ZmienWydrukiTekstoweNa2013: every workstation prints each document with the default text template of its
@@ -410,7 +420,7 @@ $$;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_efektywizualne boolean NOT NULL DEFAULT false;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_wyswtowaryzerowe boolean NOT NULL DEFAULT true;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_przenostekstfiltra int NOT NULL DEFAULT 0;
-CREATE OR REPLACE FUNCTION usunstanowisko(id int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usunstanowisko(id int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM ilosci_predefiniowane WHERE stanowisko_id = usunstanowisko.id;
     DELETE FROM pdm_stanowiska WHERE pos_id = usunstanowisko.id;
 $$;
@@ -443,32 +453,34 @@ CREATE TABLE IF NOT EXISTS cechy_towaru (towar_id int NOT NULL REFERENCES twr__t
 CREATE TABLE IF NOT EXISTS cechy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 CREATE TABLE IF NOT EXISTS cechy_podmiotu (podmiot_id int NOT NULL REFERENCES pdm__podmioty ON DELETE CASCADE, cecha_id int NOT NULL REFERENCES cechy_podmiotow, PRIMARY KEY (podmiot_id, cecha_id));
 
-CREATE OR REPLACE FUNCTION zmiendanejednostki(symbol text, nazwa text DEFAULT NULL, kwantyfikacja int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiendanejednostki(symbol text DEFAULT NULL, nazwa text DEFAULT NULL, kwantyfikacja int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     INSERT INTO jednostki_miary VALUES (symbol, coalesce(nazwa, symbol), coalesce(kwantyfikacja, 0))
     ON CONFLICT (symbol) DO UPDATE SET nazwa = EXCLUDED.nazwa, kwantyfikacja = EXCLUDED.kwantyfikacja;
 $$;
-CREATE OR REPLACE FUNCTION zmiendanewaluty(symbol text, nazwa text DEFAULT NULL, kurs numeric DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiendanewaluty(symbol text DEFAULT NULL, nazwa text DEFAULT NULL, kurs numeric DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     INSERT INTO waluty VALUES (symbol, coalesce(nazwa, symbol), kurs)
     ON CONFLICT (symbol) DO UPDATE SET nazwa = EXCLUDED.nazwa, kurs = EXCLUDED.kurs;
 $$;
-CREATE OR REPLACE FUNCTION nowydzial(nazwa text, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL, kolor int DEFAULT -1, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION nowydzial(nazwa text DEFAULT NULL, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL, kolor int DEFAULT -1, OUT id int) LANGUAGE sql AS $$
     INSERT INTO dzialy (nazwa, priorytet, zdjecie, kolor) VALUES (nazwa, coalesce(priorytet, 0), zdjecie, coalesce(kolor, -1)) RETURNING dzialy.id
 $$;
-CREATE OR REPLACE FUNCTION zmiendzial(id int, nazwa text, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL, kolor int DEFAULT -1) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiendzial(id int DEFAULT NULL, nazwa text DEFAULT NULL, priorytet int DEFAULT 0, zdjecie bytea DEFAULT NULL,
+    kolor int DEFAULT -1) RETURNS void LANGUAGE sql AS $$
     UPDATE dzialy d SET nazwa = zmiendzial.nazwa, priorytet = coalesce(zmiendzial.priorytet, 0), zdjecie = zmiendzial.zdjecie,
         kolor = coalesce(zmiendzial.kolor, -1) WHERE d.id = zmiendzial.id;
 $$;
 -- The department goes with its categories.
-CREATE OR REPLACE FUNCTION usundzial(dzialid int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usundzial(dzialid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM kategorie_towary WHERE kategoria_id IN (SELECT id FROM kategorie WHERE dzial_id = dzialid);
     DELETE FROM kategorie WHERE dzial_id = dzialid;
     DELETE FROM dzialy WHERE id = dzialid;
 $$;
-CREATE OR REPLACE FUNCTION dodajkategoriedodzialu(dzialid int, kategoriaid int, napasku boolean DEFAULT true, priorytet int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dodajkategoriedodzialu(dzialid int DEFAULT NULL, kategoriaid int DEFAULT NULL, napasku boolean DEFAULT true,
+    priorytet int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     UPDATE kategorie SET dzial_id = dzialid, widocznanapasku = coalesce(napasku, true), priorytet = coalesce(dodajkategoriedodzialu.priorytet, 0)
     WHERE id = kategoriaid;
 $$;
-CREATE OR REPLACE FUNCTION zerujkategoriedomyslne(kategoria int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zerujkategoriedomyslne(kategoria int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE kategorie SET domyslne = 0 WHERE id <> kategoria;
 $$;
 
@@ -512,17 +524,18 @@ CREATE OR REPLACE FUNCTION status_sesji(sesja int) RETURNS int LANGUAGE sql STAB
                 ELSE 2 END
     FROM sesje s WHERE s.id = sesja
 $$;
-CREATE OR REPLACE FUNCTION sprawdzstansesjisos(sesja int, OUT statussos int, OUT komunikat text) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION sprawdzstansesjisos(sesja int DEFAULT NULL, OUT statussos int, OUT komunikat text) LANGUAGE sql AS $$
     SELECT st, CASE st WHEN 1 THEN 'Sesja zakończona' WHEN 2 THEN 'Sesja aktywna' WHEN 3 THEN 'Sesja przerwana awarią'
                        WHEN 4 THEN 'Sesja otwarta, kasjer wylogowany' ELSE 'Nie ma takiej sesji' END
     FROM (SELECT status_sesji(sesja) AS st) x
 $$;
-CREATE OR REPLACE FUNCTION doplatydomanka(sesja int) RETURNS numeric LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION doplatydomanka(sesja int DEFAULT NULL) RETURNS numeric LANGUAGE sql AS $$
     SELECT sum(p.kwota * p.kurs) FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id
     WHERE r.sesja_id = doplatydomanka.sesja AND r.typ = 3 AND r.doplatamanko
 $$;
--- The management's cash collection (@doplataManko: it tops up a shortfall).
-CREATE OR REPLACE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, uwagi text, pobraniaxml text, doplatamanko boolean, idkasy int DEFAULT NULL)
+-- The management's cash collection (@doplataManko: it tops up a shortfall; @uwagi may be left out, so it stands last).
+CREATE OR REPLACE FUNCTION pobraniekasowenominaly(sesja int, zlecajacy int, pobraniaxml text, doplatamanko boolean, uwagi text DEFAULT NULL,
+    idkasy int DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     SELECT rozliczenie_z_xml(sesja, 3, pobraniaxml, zlecajacy, uwagi, idkasy);
     UPDATE rozliczenia_kasowe SET doplatamanko = coalesce(pobraniekasowenominaly.doplatamanko, false)
@@ -547,7 +560,7 @@ RETURNS TABLE (id int, operatorid int, imie text, nazwisko text, stanowiskoid in
                otwarcie timestamp, zamkniecie timestamp, statussos int, komunikat text, roznica numeric, doplata numeric) LANGUAGE sql AS $$
     SELECT * FROM listasesji(uzytkownik, stan, dataod, datado)
 $$;
-CREATE OR REPLACE FUNCTION zwrocdanesesji(sesja int)
+CREATE OR REPLACE FUNCTION zwrocdanesesji(sesja int DEFAULT NULL)
 RETURNS TABLE (id int, otwarcie timestamp, zamkniecie timestamp, logowanie timestamp, wylogowanie timestamp, stanowisko int,
                stanowiskonazwa text, stanowiskonazwasieciowa text, kasaid int) LANGUAGE sql AS $$
     SELECT s.id, s.otwarcie, s.zamkniecie,
@@ -556,10 +569,10 @@ RETURNS TABLE (id int, otwarcie timestamp, zamkniecie timestamp, logowanie times
     FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko
     WHERE s.id = zwrocdanesesji.sesja
 $$;
-CREATE OR REPLACE FUNCTION bilanszamknieciasos(sesja int)
+CREATE OR REPLACE FUNCTION bilanszamknieciasos(sesja int DEFAULT NULL)
 RETURNS TABLE ("FormaId" int, "FormaPl" text, "Kwota" numeric, "Waluta" text, "KwotaGl" numeric, "WalutaGl" text) LANGUAGE sql AS $$
     SELECT * FROM bilans(sesja, '{koncowy}', '{1}') $$;
-CREATE OR REPLACE FUNCTION pobraniakasowesesji(idsesji int)
+CREATE OR REPLACE FUNCTION pobraniakasowesesji(idsesji int DEFAULT NULL)
 RETURNS TABLE (forma text, kwota numeric, zlecajacy text, czas timestamp, uwagi text, kurs numeric) LANGUAGE sql AS $$
     SELECT f.nazwa, p.kwota, trim(coalesce(u.uzt_imie, '') || ' ' || coalesce(u.uzt_nazwisko, '')), r.czas, r.uwagi, p.kurs
     FROM rozliczenia_kasowe r JOIN rozliczenia_kasowe_pozycje p ON p.rozliczenie_id = r.id
@@ -577,28 +590,29 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ON CONFLICT DO NOTHING;
 
 -- Sales documents as the management reads and marks them (dok__Dokumenty of forest.sql).
-CREATE OR REPLACE FUNCTION ustawdokumentuniewazniony(id int, status int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION ustawdokumentuniewazniony(id int DEFAULT NULL, status int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_statusuniewaznienia = status WHERE dok_id = ustawdokumentuniewazniony.id;
 $$;
 -- dok_Fiskalizacja 1: fiscalised.
-CREATE OR REPLACE FUNCTION ustawzafiskalizowany(id int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION ustawzafiskalizowany(id int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_fiskalizacja = 1 WHERE dok_id = ustawzafiskalizowany.id;
 $$;
-CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowany(id int, sync int, info text DEFAULT NULL, numer text DEFAULT NULL, idzewn int DEFAULT NULL)
+CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowany(id int DEFAULT NULL, sync int DEFAULT NULL, info text DEFAULT NULL, numer text DEFAULT NULL,
+    idzewn int DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     UPDATE dok__dokumenty SET dok_zsynchronizowany = sync, dok_syncinfo = info, dok_nrpelny = coalesce(numer, dok_nrpelny),
         dok_idzewn = coalesce(idzewn, dok_idzewn)
     WHERE dok_id = ustawdokumentzsynchronizowany.id;
 $$;
 -- The returned costs of a return's lines: <Koszty><Pozycja id="" koszt=""/>...</Koszty>, -1 for none.
-CREATE OR REPLACE FUNCTION poprawzwrot(dokumentid int, kosztyxml text, status int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION poprawzwrot(dokumentid int DEFAULT NULL, kosztyxml text DEFAULT NULL, status int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dok_pozycje p SET poz_koszt = nullif(replace((xpath('/Pozycja/@koszt', e))[1]::text, ',', '.')::numeric, -1)
     FROM unnest(xpath('/Koszty/Pozycja', regexp_replace(kosztyxml, '^<\?xml[^>]*\?>', '')::xml)) e
     WHERE p.poz_dokumentid = dokumentid AND p.poz_id = (xpath('/Pozycja/@id', e))[1]::text::int;
     UPDATE dok__dokumenty SET dok_zsynchronizowany = status WHERE dok_id = dokumentid;
 $$;
 -- The retail invoice that a receipt was made into, 0 when none.
-CREATE OR REPLACE FUNCTION paragonzworcidpowiazanego(paragonid int, OUT odp int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION paragonzworcidpowiazanego(paragonid int DEFAULT NULL, OUT odp int) LANGUAGE sql AS $$
     SELECT coalesce((SELECT min(d.dok_id) FROM dok__dokumenty d WHERE d.dok_paragondlafakturydetalicznej = paragonid), 0)
 $$;
 -- Payment forms, their coin values, the external system's forms (a credit institution, a due
@@ -606,10 +620,10 @@ $$;
 ALTER TABLE formy_platnosci ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
 ALTER TABLE zestawy_platnosci ADD COLUMN IF NOT EXISTS priorytet int NOT NULL DEFAULT 0;
 
-CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
-    mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL, mozliwadlareszty boolean DEFAULT false,
-    bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL, bon int DEFAULT 0,
-    zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text DEFAULT NULL, skrot text DEFAULT NULL, typ int DEFAULT NULL, priorytet int DEFAULT 0,
+    opis text DEFAULT '', mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL, mozliwadlareszty boolean DEFAULT false,
+    bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL, bon int DEFAULT 0, zdjecie bytea DEFAULT NULL,
+    kredytforma int DEFAULT 0, kredytdni int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
     INSERT INTO formy_platnosci (nazwa, skrot, typ, priorytet, opis, mozliwaplatnosc, waluta, nazwawaluty, kurs, mozliwareszta,
         bilansotwarciawidoczna, bilanszamknieciawidoczna, powiazana, bon, zdjecie, kredytforma, kredytdni)
     SELECT dodajformeplatnosci.nazwa, skrot, typ, coalesce(priorytet, 0), coalesce(opis, ''), coalesce(mozliwadlaplatnosci, true),
@@ -620,10 +634,10 @@ CREATE OR REPLACE FUNCTION dodajformeplatnosci(nazwa text, skrot text, typ int, 
     RETURNING formy_platnosci.id
 $$;
 -- The form's coin values are given again after the change (dodajnominalformyplatnosci).
-CREATE OR REPLACE FUNCTION zmiendaneformyplatnosci(id int, nazwa text, skrot text, typ int, priorytet int DEFAULT 0, opis text DEFAULT '',
-    mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL, mozliwadlareszty boolean DEFAULT false,
-    bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL, bon int DEFAULT 0,
-    zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmiendaneformyplatnosci(id int DEFAULT NULL, nazwa text DEFAULT NULL, skrot text DEFAULT NULL, typ int DEFAULT NULL,
+    priorytet int DEFAULT 0, opis text DEFAULT '', mozliwadlaplatnosci boolean DEFAULT true, walutasymbol text DEFAULT NULL,
+    mozliwadlareszty boolean DEFAULT false, bowidoczna boolean DEFAULT true, bzwidoczna boolean DEFAULT true, powiazana int DEFAULT NULL,
+    bon int DEFAULT 0, zdjecie bytea DEFAULT NULL, kredytforma int DEFAULT 0, kredytdni int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     UPDATE formy_platnosci f SET nazwa = zmiendaneformyplatnosci.nazwa, skrot = zmiendaneformyplatnosci.skrot, typ = zmiendaneformyplatnosci.typ,
         priorytet = coalesce(zmiendaneformyplatnosci.priorytet, 0), opis = coalesce(zmiendaneformyplatnosci.opis, ''),
         mozliwaplatnosc = coalesce(mozliwadlaplatnosci, true), waluta = coalesce(walutasymbol, f.waluta),
@@ -636,23 +650,23 @@ CREATE OR REPLACE FUNCTION zmiendaneformyplatnosci(id int, nazwa text, skrot tex
     WHERE f.id = zmiendaneformyplatnosci.id;
     DELETE FROM nominaly WHERE forma_id = zmiendaneformyplatnosci.id;
 $$;
-CREATE OR REPLACE FUNCTION usunformeplatnosci(symbol int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usunformeplatnosci(symbol int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM nominaly WHERE forma_id = symbol;
     DELETE FROM zestawy_platnosci_formy WHERE formaplatnosci = symbol;
     UPDATE zestawy_platnosci SET reszta = NULLIF(reszta, symbol), dopelniana = NULLIF(dopelniana, symbol), wypelniana = NULLIF(wypelniana, symbol);
     DELETE FROM formy_platnosci WHERE id = symbol;
 $$;
-CREATE OR REPLACE FUNCTION dodajzestaw(nazwa text, skrot text, priorytet int DEFAULT 0, domyslnareszta int DEFAULT NULL,
-    domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0, widoczny boolean DEFAULT true,
-    OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION dodajzestaw(nazwa text DEFAULT NULL, skrot text DEFAULT NULL, priorytet int DEFAULT 0, domyslnareszta int DEFAULT NULL,
+    domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0, widoczny boolean DEFAULT true, OUT id int) LANGUAGE sql AS $$
     INSERT INTO zestawy_platnosci (nazwa, skrot, priorytet, reszta, dopelniana, wypelniana, walutareszty, widoczny)
     VALUES (nazwa, skrot, coalesce(priorytet, 0), domyslnareszta, domyslnadopelniana, domyslnawypelniana, coalesce(typwalutyreszty, 0),
             coalesce(widoczny, true))
     RETURNING zestawy_platnosci.id
 $$;
 -- The set's forms are given again after the change (dodajplatnoscdozestawu).
-CREATE OR REPLACE FUNCTION zmiendanezestawu(id int, nazwa text, skrot text, priorytet int DEFAULT 0, domyslnareszta int DEFAULT NULL,
-    domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0, widoczny boolean DEFAULT true)
+CREATE OR REPLACE FUNCTION zmiendanezestawu(id int DEFAULT NULL, nazwa text DEFAULT NULL, skrot text DEFAULT NULL, priorytet int DEFAULT 0,
+    domyslnareszta int DEFAULT NULL, domyslnadopelniana int DEFAULT NULL, domyslnawypelniana int DEFAULT NULL, typwalutyreszty int DEFAULT 0,
+    widoczny boolean DEFAULT true)
 RETURNS void LANGUAGE sql AS $$
     UPDATE zestawy_platnosci z SET nazwa = zmiendanezestawu.nazwa, skrot = zmiendanezestawu.skrot, priorytet = coalesce(zmiendanezestawu.priorytet, 0),
         reszta = domyslnareszta, dopelniana = domyslnadopelniana, wypelniana = domyslnawypelniana,
@@ -660,7 +674,7 @@ RETURNS void LANGUAGE sql AS $$
     WHERE z.id = zmiendanezestawu.id;
     DELETE FROM zestawy_platnosci_formy WHERE zestaw = zmiendanezestawu.id;
 $$;
-CREATE OR REPLACE FUNCTION usunzestaw(symbol int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usunzestaw(symbol int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM zestawy_platnosci_formy WHERE zestaw = symbol;
     DELETE FROM zestawy_platnosci WHERE id = symbol;
 $$;
@@ -805,7 +819,7 @@ LANGUAGE sql AS $$
       AND (detalicznosc IS NULL OR p.pdm_detaliczny = detalicznosc)
     ORDER BY p.pdm_nazwa, p.pdm_id
 $$;
-CREATE OR REPLACE FUNCTION ustawkodikarte(id int, karta text DEFAULT NULL, kod text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION ustawkodikarte(id int DEFAULT NULL, karta text DEFAULT NULL, kod text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm__podmioty SET pdm_nrkarty = karta, pdm_kodkarty = kod WHERE pdm_id = ustawkodikarte.id;
 $$;
 
@@ -884,10 +898,10 @@ CREATE TABLE IF NOT EXISTS drukarki_tekstowe (
     nlq boolean NOT NULL DEFAULT false, domyslna boolean NOT NULL DEFAULT false
 );
 
-CREATE OR REPLACE FUNCTION nowadrukarkafiskalna(nazwaurzadzenia text, adresserwisu text, nazwakonfiguracjifiskalnej text DEFAULT NULL,
-    domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false, dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL,
-    typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0, protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true,
-    stawkaoplatyrec text DEFAULT '', OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION nowadrukarkafiskalna(nazwaurzadzenia text DEFAULT NULL, adresserwisu text DEFAULT NULL,
+    nazwakonfiguracjifiskalnej text DEFAULT NULL, domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false,
+    dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL, typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0,
+    protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true, stawkaoplatyrec text DEFAULT '', OUT id int) LANGUAGE sql AS $$
     UPDATE drukarki_fiskalne SET domyslna = false WHERE coalesce(nowadrukarkafiskalna.domyslna, false);
     INSERT INTO drukarki_fiskalne (nazwaurzadzenia, adresserwisu, nazwakonfiguracjifiskalnej, domyslna, numersystemowy, linia1, linia2,
         typlinii1, typlinii2, protokol, drukujrabaty, stawkaoplatyrecyklingowej)
@@ -896,10 +910,10 @@ CREATE OR REPLACE FUNCTION nowadrukarkafiskalna(nazwaurzadzenia text, adresserwi
             coalesce(stawkaoplatyrec, ''))
     RETURNING iddrukarki
 $$;
-CREATE OR REPLACE FUNCTION poprawdrukarkefiskalna(id int, nazwaurzadzenia text, adresserwisu text, nazwakonfiguracjifiskalnej text DEFAULT NULL,
-    domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false, dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL,
-    typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0, protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true,
-    stawkaoplatyrec text DEFAULT '') RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION poprawdrukarkefiskalna(id int DEFAULT NULL, nazwaurzadzenia text DEFAULT NULL, adresserwisu text DEFAULT NULL,
+    nazwakonfiguracjifiskalnej text DEFAULT NULL, domyslna boolean DEFAULT false, drukujnrsys boolean DEFAULT false,
+    dodatkowalinia1 text DEFAULT NULL, dodatkowalinia2 text DEFAULT NULL, typlinii1 int DEFAULT 0, typlinii2 int DEFAULT 0,
+    protokol text DEFAULT NULL, drukujrabaty boolean DEFAULT true, stawkaoplatyrec text DEFAULT '') RETURNS void LANGUAGE sql AS $$
     UPDATE drukarki_fiskalne SET domyslna = false WHERE coalesce(poprawdrukarkefiskalna.domyslna, false) AND iddrukarki <> poprawdrukarkefiskalna.id;
     UPDATE drukarki_fiskalne d SET nazwaurzadzenia = poprawdrukarkefiskalna.nazwaurzadzenia, adresserwisu = poprawdrukarkefiskalna.adresserwisu,
         nazwakonfiguracjifiskalnej = poprawdrukarkefiskalna.nazwakonfiguracjifiskalnej, domyslna = coalesce(poprawdrukarkefiskalna.domyslna, false),
@@ -946,41 +960,43 @@ CREATE OR REPLACE FUNCTION nowyczytnikrs(nazwa text DEFAULT NULL, port text DEFA
     SELECT nowe_urzadzenie_rs(2, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych, koniecdanych,
                               NULL, false)
 $$;
-CREATE OR REPLACE FUNCTION wagapopraw(id int, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
-    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
-    koniecdanych int DEFAULT 0, komendawazenia text DEFAULT NULL, wysylaniesekwencyjne boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION wagapopraw(id int DEFAULT NULL, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL,
+    domyslna boolean DEFAULT false, bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600,
+    poczatekdanych int DEFAULT 0, koniecdanych int DEFAULT 0, komendawazenia text DEFAULT NULL, wysylaniesekwencyjne boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
     SELECT popraw_urzadzenie_rs(id, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych,
                                 koniecdanych, komendawazenia, wysylaniesekwencyjne)
 $$;
-CREATE OR REPLACE FUNCTION czytnikrspopraw(id int, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslna boolean DEFAULT false,
-    bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600, poczatekdanych int DEFAULT 0,
-    koniecdanych int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION czytnikrspopraw(id int DEFAULT NULL, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL,
+    domyslna boolean DEFAULT false, bitydanych int DEFAULT 8, bitystopu int DEFAULT 1, parzystosc int DEFAULT 0, predkosctransmisji int DEFAULT 9600,
+    poczatekdanych int DEFAULT 0, koniecdanych int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     SELECT popraw_urzadzenie_rs(id, nazwa, port, opis, domyslna, bitydanych, bitystopu, parzystosc, predkosctransmisji, poczatekdanych,
                                 koniecdanych, NULL, false)
 $$;
-CREATE OR REPLACE FUNCTION nowywyswietlacz(nazwa text, port text DEFAULT NULL, opis text DEFAULT NULL, domyslny boolean DEFAULT false, OUT id int)
+CREATE OR REPLACE FUNCTION nowywyswietlacz(nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL, domyslny boolean DEFAULT false,
+    OUT id int)
 LANGUAGE sql AS $$
     UPDATE wyswietlacze SET domyslny = false WHERE coalesce(nowywyswietlacz.domyslny, false);
     INSERT INTO wyswietlacze (nazwa, port, opis, domyslny) VALUES (nazwa, port, opis, coalesce(domyslny, false)) RETURNING wyswietlacze.id
 $$;
-CREATE OR REPLACE FUNCTION wyswietlaczpopraw(id int, nazwa text, port text DEFAULT NULL, opis text DEFAULT NULL, domyslny boolean DEFAULT false)
+CREATE OR REPLACE FUNCTION wyswietlaczpopraw(id int DEFAULT NULL, nazwa text DEFAULT NULL, port text DEFAULT NULL, opis text DEFAULT NULL,
+    domyslny boolean DEFAULT false)
 RETURNS void LANGUAGE sql AS $$
     UPDATE wyswietlacze w SET domyslny = false WHERE coalesce(wyswietlaczpopraw.domyslny, false) AND w.id <> wyswietlaczpopraw.id;
     UPDATE wyswietlacze w SET nazwa = wyswietlaczpopraw.nazwa, port = wyswietlaczpopraw.port, opis = wyswietlaczpopraw.opis,
         domyslny = coalesce(wyswietlaczpopraw.domyslny, false) WHERE w.id = wyswietlaczpopraw.id;
 $$;
-CREATE OR REPLACE FUNCTION nowadrukarkatekstowa(nazwa text, drukarka text DEFAULT NULL, stronakodowa text DEFAULT NULL, znakisterujace int DEFAULT NULL,
-    liczbawierszynastronie int DEFAULT 0, drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0, nlq int DEFAULT 0,
-    domyslna boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION nowadrukarkatekstowa(nazwa text DEFAULT NULL, drukarka text DEFAULT NULL, stronakodowa text DEFAULT NULL,
+    znakisterujace int DEFAULT NULL, liczbawierszynastronie int DEFAULT 0, drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0,
+    nlq int DEFAULT 0, domyslna boolean DEFAULT false, OUT id int) LANGUAGE sql AS $$
     UPDATE drukarki_tekstowe SET domyslna = false WHERE coalesce(nowadrukarkatekstowa.domyslna, false);
     INSERT INTO drukarki_tekstowe (nazwa, drukarka, stronakodowa, znakisterujace, liczbawierszynastronie, drukujnapisoryginalkopia, cpi, nlq, domyslna)
     VALUES (nazwa, drukarka, stronakodowa, znakisterujace, coalesce(liczbawierszynastronie, 0), coalesce(drukujnapisoryginalkopia, false),
             coalesce(cpi, 0), coalesce(nlq, 0) <> 0, coalesce(domyslna, false))
     RETURNING drukarki_tekstowe.id
 $$;
-CREATE OR REPLACE FUNCTION drukarkatekstowapopraw(id int, nazwa text, drukarka text DEFAULT NULL, stronakodowa text DEFAULT NULL,
-    znakisterujace int DEFAULT NULL, liczbawierszynastronie int DEFAULT 0, drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0,
-    nlq int DEFAULT 0, domyslna boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION drukarkatekstowapopraw(id int DEFAULT NULL, nazwa text DEFAULT NULL, drukarka text DEFAULT NULL,
+    stronakodowa text DEFAULT NULL, znakisterujace int DEFAULT NULL, liczbawierszynastronie int DEFAULT 0,
+    drukujnapisoryginalkopia boolean DEFAULT false, cpi int DEFAULT 0, nlq int DEFAULT 0, domyslna boolean DEFAULT false) RETURNS void LANGUAGE sql AS $$
     UPDATE drukarki_tekstowe d SET domyslna = false WHERE coalesce(drukarkatekstowapopraw.domyslna, false) AND d.id <> drukarkatekstowapopraw.id;
     UPDATE drukarki_tekstowe d SET nazwa = drukarkatekstowapopraw.nazwa, drukarka = drukarkatekstowapopraw.drukarka,
         stronakodowa = drukarkatekstowapopraw.stronakodowa, znakisterujace = drukarkatekstowapopraw.znakisterujace,
@@ -1043,19 +1059,19 @@ ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriaiw int;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriaiww int;
 ALTER TABLE pdm_stanowiska ADD COLUMN IF NOT EXISTS pos_kategoriapr int;
 
-CREATE OR REPLACE FUNCTION poprawstanowisko(posid int, nazwa text DEFAULT NULL, nazwasieciowa text DEFAULT NULL, dokdomyslny int DEFAULT NULL,
-    zwalnianieposesji boolean DEFAULT NULL, zwalnianiepowylog boolean DEFAULT NULL, waga int DEFAULT NULL, czytnikrs int DEFAULT NULL,
-    wyswietlacz int DEFAULT NULL, drukarkafisk int DEFAULT NULL, drukarkatekstowa int DEFAULT NULL, opis text DEFAULT NULL,
-    wzorzec boolean DEFAULT NULL, stanowiskopos boolean DEFAULT NULL, efektywizualne boolean DEFAULT NULL, ekrankliencki boolean DEFAULT NULL,
-    ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL, zakladkailosc boolean DEFAULT NULL,
-    zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL, odwroconeprzewijanie boolean DEFAULT NULL,
-    wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL, wzorzecfaktura int DEFAULT NULL, wzorzecparagon int DEFAULT NULL,
-    wzorzecpai int DEFAULT NULL, wzorzeczwrot int DEFAULT NULL, wzorzecfsd int DEFAULT NULL, wzorzecfsu int DEFAULT NULL,
-    pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL, wysokosc int DEFAULT NULL, domyslnakategoriafs int DEFAULT NULL,
-    domyslnakategoriapa int DEFAULT NULL, domyslnakategoriazw int DEFAULT NULL, domyslnakategoriafsd int DEFAULT NULL,
-    domyslnakategoriafsu int DEFAULT NULL, domyslnakategoriapz int DEFAULT NULL, domyslnakategoriawz int DEFAULT NULL,
-    domyslnakategoriamm int DEFAULT NULL, domyslnakategoriaiw int DEFAULT NULL, domyslnakategoriaiww int DEFAULT NULL,
-    domyslnakategoriapr int DEFAULT NULL, domyslnakasa int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL,
+CREATE OR REPLACE FUNCTION poprawstanowisko(posid int DEFAULT NULL, nazwa text DEFAULT NULL, nazwasieciowa text DEFAULT NULL,
+    dokdomyslny int DEFAULT NULL, zwalnianieposesji boolean DEFAULT NULL, zwalnianiepowylog boolean DEFAULT NULL, waga int DEFAULT NULL,
+    czytnikrs int DEFAULT NULL, wyswietlacz int DEFAULT NULL, drukarkafisk int DEFAULT NULL, drukarkatekstowa int DEFAULT NULL,
+    opis text DEFAULT NULL, wzorzec boolean DEFAULT NULL, stanowiskopos boolean DEFAULT NULL, efektywizualne boolean DEFAULT NULL,
+    ekrankliencki boolean DEFAULT NULL, ekrandotykowy boolean DEFAULT NULL, ekranpodstawowy int DEFAULT NULL, kursorukryty boolean DEFAULT NULL,
+    zakladkailosc boolean DEFAULT NULL, zakladkakod boolean DEFAULT NULL, zakladkarabat boolean DEFAULT NULL,
+    odwroconeprzewijanie boolean DEFAULT NULL, wracajdolistydotykowej int DEFAULT NULL, widokdomyslny int DEFAULT NULL,
+    wzorzecfaktura int DEFAULT NULL, wzorzecparagon int DEFAULT NULL, wzorzecpai int DEFAULT NULL, wzorzeczwrot int DEFAULT NULL,
+    wzorzecfsd int DEFAULT NULL, wzorzecfsu int DEFAULT NULL, pelenekran boolean DEFAULT NULL, szerokosc int DEFAULT NULL, wysokosc int DEFAULT NULL,
+    domyslnakategoriafs int DEFAULT NULL, domyslnakategoriapa int DEFAULT NULL, domyslnakategoriazw int DEFAULT NULL,
+    domyslnakategoriafsd int DEFAULT NULL, domyslnakategoriafsu int DEFAULT NULL, domyslnakategoriapz int DEFAULT NULL,
+    domyslnakategoriawz int DEFAULT NULL, domyslnakategoriamm int DEFAULT NULL, domyslnakategoriaiw int DEFAULT NULL,
+    domyslnakategoriaiww int DEFAULT NULL, domyslnakategoriapr int DEFAULT NULL, domyslnakasa int DEFAULT NULL, wyswtowaryzerowe boolean DEFAULT NULL,
     przenostekstfiltra int DEFAULT NULL, domyslnyfiltrtowarowy int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE pdm_stanowiska s SET pos_nazwa = coalesce(nazwa, s.pos_nazwa), pos_nazwasieciowa = coalesce(nazwasieciowa, s.pos_nazwasieciowa),
         pos_dokdomyslny = dokdomyslny, pos_zwalnianieposesji = zwalnianieposesji, pos_zwalnianiepowylogowaniu = zwalnianiepowylog,
@@ -1169,12 +1185,12 @@ ON CONFLICT DO NOTHING;
 -- (dokumenty_magazynowe, dokumenty_magazynowe_pozycje), the numbering of the sales and warehouse
 -- documents (numeracje, numeruj_dok_mag, nastepny_numer_mag, zmiennumeracje...) and poprawmag and dodajpozycjedokmag
 -- are the synchroniser's too, in synchronizacja.sql, loaded before this file.
-CREATE OR REPLACE FUNCTION nowydokmag(typ int, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL, idzewnetrznerozchod int DEFAULT NULL,
-    nrprzychod int DEFAULT NULL, nrrozprzychod text DEFAULT NULL, datautworzenia timestamp DEFAULT NULL, datazatwierdzenia timestamp DEFAULT NULL,
-    status int DEFAULT 0, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL, magazynzrodlowydocelowy int DEFAULT NULL,
-    magazynsklep int DEFAULT NULL, wlasny boolean DEFAULT true, dostawcaid int DEFAULT NULL, uwagi text DEFAULT NULL, pracownikid int DEFAULT NULL,
-    czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false, idkhzgt boolean DEFAULT false,
-    OUT id int, OUT numerprzychod text, OUT numerrozchod text, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION nowydokmag(typ int DEFAULT NULL, idkategorii int DEFAULT NULL, idzewnetrzneprzychod int DEFAULT NULL,
+    idzewnetrznerozchod int DEFAULT NULL, nrprzychod int DEFAULT NULL, nrrozprzychod text DEFAULT NULL, datautworzenia timestamp DEFAULT NULL,
+    datazatwierdzenia timestamp DEFAULT NULL, status int DEFAULT 0, utworzyl text DEFAULT NULL, zatwierdzil int DEFAULT NULL,
+    magazynzrodlowydocelowy int DEFAULT NULL, magazynsklep int DEFAULT NULL, wlasny boolean DEFAULT true, dostawcaid int DEFAULT NULL,
+    uwagi text DEFAULT NULL, pracownikid int DEFAULT NULL, czynrprzychod boolean DEFAULT true, czynrrozchod boolean DEFAULT false,
+    idkhzgt boolean DEFAULT false, OUT id int, OUT numerprzychod text, OUT numerrozchod text, OUT iddostawcaforest int) LANGUAGE plpgsql AS $$
 BEGIN
     INSERT INTO dokumenty_magazynowe (typ, idkategorii, idzewnetrzneprzychod, idzewnetrznerozchod, nrprzychod, nrrozprzychod, datautworzenia,
         datazatwierdzenia, status, utworzyl, zatwierdzil, magazynzrodlowydocelowy, magazynsklep, wlasny, dostawcaid, uwagi, pracownikid)
@@ -1238,29 +1254,32 @@ ALTER TABLE kategorie ADD COLUMN IF NOT EXISTS paramzapytania text;
 ALTER TABLE filtry_towarow ADD COLUMN IF NOT EXISTS typzapytania int NOT NULL DEFAULT 0;
 ALTER TABLE tryby_wyszukiwania DROP CONSTRAINT IF EXISTS tryby_wyszukiwania_rodzaj_check;
 ALTER TABLE tryby_wyszukiwania ADD CONSTRAINT tryby_wyszukiwania_rodzaj_check CHECK (rodzaj IN ('towary', 'podmioty', 'dokumenty', 'dokumentymag'));
-CREATE OR REPLACE FUNCTION nowakategoria(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
-    dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION nowakategoria(nazwa text DEFAULT NULL, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL,
+    zdjecie bytea DEFAULT NULL, dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0,
+    OUT id int) LANGUAGE sql AS $$
     INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
     VALUES (nazwa, coalesce(typzapytania, 0), paramzapytania, zdjecie, dzialid, coalesce(napasku, true), coalesce(priorytetkategorii, 0), coalesce(domyslna, 0))
     RETURNING kategorie.id
 $$;
-CREATE OR REPLACE FUNCTION zmienkategorie(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
-    dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmienkategorie(id int DEFAULT NULL, nazwa text DEFAULT NULL, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL,
+    zdjecie bytea DEFAULT NULL, dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     UPDATE kategorie k SET nazwa = zmienkategorie.nazwa, typzapytania = coalesce(zmienkategorie.typzapytania, 0),
         paramzapytania = zmienkategorie.paramzapytania, zdjecie = zmienkategorie.zdjecie, dzial_id = coalesce(dzialid, k.dzial_id),
         widocznanapasku = coalesce(napasku, true), priorytet = coalesce(priorytetkategorii, 0), domyslne = coalesce(domyslna, 0)
     WHERE k.id = zmienkategorie.id;
 $$;
-CREATE OR REPLACE FUNCTION usunkategorie(kategoriaid int) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION usunkategorie(kategoriaid int DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     DELETE FROM kategorie_towary WHERE kategoria_id = kategoriaid;
     DELETE FROM kategorie WHERE id = kategoriaid;
 $$;
-CREATE OR REPLACE FUNCTION nowyfiltr(nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL, OUT id int)
+CREATE OR REPLACE FUNCTION nowyfiltr(nazwa text DEFAULT NULL, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL,
+    zdjecie bytea DEFAULT NULL, OUT id int)
 LANGUAGE sql AS $$
     INSERT INTO filtry_towarow (nazwa, typzapytania, wzorzec, zdjecie) VALUES (nazwa, coalesce(typzapytania, 0), coalesce(paramzapytania, ''), zdjecie)
     RETURNING filtrid
 $$;
-CREATE OR REPLACE FUNCTION zmienfiltr(id int, nazwa text, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL)
+CREATE OR REPLACE FUNCTION zmienfiltr(id int DEFAULT NULL, nazwa text DEFAULT NULL, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL,
+    zdjecie bytea DEFAULT NULL)
 RETURNS void LANGUAGE sql AS $$
     UPDATE filtry_towarow SET nazwa = zmienfiltr.nazwa, typzapytania = coalesce(zmienfiltr.typzapytania, 0), wzorzec = coalesce(paramzapytania, ''),
         zdjecie = zmienfiltr.zdjecie WHERE filtrid = zmienfiltr.id;
@@ -1283,7 +1302,7 @@ CREATE TABLE IF NOT EXISTS ustawienia_inwentaryzatora (
     importaplikacja text NOT NULL DEFAULT '', importparametr text NOT NULL DEFAULT ''
 );
 INSERT INTO ustawienia_inwentaryzatora (id) VALUES (1) ON CONFLICT DO NOTHING;
-CREATE OR REPLACE FUNCTION zmienterminostrzezenia(id int, data timestamp, kreatorwykonany int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION zmienterminostrzezenia(id int DEFAULT NULL, data timestamp DEFAULT NULL, kreatorwykonany int DEFAULT 0) RETURNS void LANGUAGE sql AS $$
     INSERT INTO ustawienia_zarzadzania (id, terminostrzezenia, kreatorwykonany) VALUES (id, data, coalesce(kreatorwykonany, 0))
     ON CONFLICT (id) DO UPDATE SET terminostrzezenia = EXCLUDED.terminostrzezenia, kreatorwykonany = EXCLUDED.kreatorwykonany;
 $$;
@@ -1318,7 +1337,7 @@ RETURNS void LANGUAGE sql AS $$
     WHERE prm_id = 1;
 $$;
 -- The boss (the first user) gets a login and password.
-CREATE OR REPLACE FUNCTION zmienuzytkownikadomyslnego(login text, haslo text) RETURNS void LANGUAGE plpgsql AS $$
+CREATE OR REPLACE FUNCTION zmienuzytkownikadomyslnego(login text DEFAULT NULL, haslo text DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
     UPDATE pdm_uzytkownicy SET uzt_login = login, uzt_haslo = coalesce(haslo, '') WHERE uzt_id = (SELECT min(uzt_id) FROM pdm_uzytkownicy);
     IF NOT FOUND THEN
@@ -1403,8 +1422,8 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
 ON CONFLICT DO NOTHING;
 
 -- Warehouse documents marked by the synchronisation with the external system's ids.
-CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowanymag(id int, status int, idprzychod int DEFAULT NULL, idrozchod int DEFAULT NULL,
-    info text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION ustawdokumentzsynchronizowanymag(id int DEFAULT NULL, status int DEFAULT NULL, idprzychod int DEFAULT NULL,
+    idrozchod int DEFAULT NULL, info text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE dokumenty_magazynowe SET status = ustawdokumentzsynchronizowanymag.status, idzewnetrzneprzychod = idprzychod,
         idzewnetrznerozchod = idrozchod, syncinfo = info
     WHERE dokumenty_magazynowe.id = ustawdokumentzsynchronizowanymag.id;
@@ -1421,10 +1440,10 @@ ON CONFLICT DO NOTHING;
 -- prm_WalutaGlowna) and the search modes (the VAT rates come from the external system with the
 -- synchronised dictionaries; the search modes' tresc: the procedure that takes @search and gives the ids found).
 INSERT INTO waluty (symbol, nazwa, kurs) VALUES ('PLN', 'złoty polski', 1) ON CONFLICT DO NOTHING;
-CREATE OR REPLACE FUNCTION szukajdokumentow(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION szukajdokumentow(search text DEFAULT NULL) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
     SELECT d.dok_id FROM dok__dokumenty d WHERE d.dok_nrpelny ILIKE '%' || search || '%' ORDER BY d.dok_id
 $$;
-CREATE OR REPLACE FUNCTION szukajdokumentowmagazynowych(search text) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION szukajdokumentowmagazynowych(search text DEFAULT NULL) RETURNS TABLE ("Id" int) LANGUAGE sql AS $$
     SELECT d.id FROM dokumenty_magazynowe d
     WHERE d.numerprzychod ILIKE '%' || search || '%' OR d.numerrozchod ILIKE '%' || search || '%' ORDER BY d.id
 $$;

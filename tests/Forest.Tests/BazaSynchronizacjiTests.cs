@@ -37,6 +37,28 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void KontrahentBezWojewodztwaIRabatuWstawiony()
+        {
+            // As 018 F_wstawPodmioty sends a customer (behind its licence check): its voivodeship id and discount, null, go out
+            // from SqlClient as "default", that is, left out.
+            var k = Zapytanie("podmiotywstaw");
+            k.Parameters.AddWithValue("@akronim", "Bez województwa");
+            k.Parameters.AddWithValue("@nazwa", "Bez województwa i rabatu");
+            k.Parameters.AddWithValue("@wojewodztwo", (int?)null);
+            k.Parameters.Add("@rabat", SqlDbType.Decimal).Value = (decimal?)null;
+            k.Parameters.AddWithValue("@idZewn", 9481);
+            k.Parameters.Add("@id", SqlDbType.Int).Direction = ParameterDirection.Output;
+            try
+            {
+                k.ExecuteNonQuery();
+                var czytaj = new SqlCommand("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_id = @id", m_polaczenie);
+                czytaj.Parameters.AddWithValue("@id", k.Parameters["@id"].Value);
+                Assert.Equal("Bez województwa i rabatu", czytaj.ExecuteScalar());
+            }
+            finally { new SqlCommand("DELETE FROM pdm__podmioty WHERE pdm_idzewn = 9481", m_polaczenie).ExecuteNonQuery(); }
+        }
+
+        [Fact]
         public void RaportIWpisTowaruZapisaneIPoprawione()
         {
             var raport = Zapytanie("dodajraport");
