@@ -65,7 +65,9 @@ CREATE TABLE ustawienia_synchronizacji (id int PRIMARY KEY CHECK (id = 1), typze
     kredytkupieckidni int NOT NULL DEFAULT 0, eksportrozliczen boolean NOT NULL DEFAULT false,
     eksportkpkwwystpo timestamp NOT NULL DEFAULT '2000-01-01', wylacznoscmagazynu boolean NOT NULL DEFAULT false,
     automatycznedokumenty int NOT NULL DEFAULT 0);
-INSERT INTO ustawienia_synchronizacji (id) VALUES (1);
+-- The purchase prices start at 0, the external system's registration price, which the service sets
+-- in place of any id out of its range (SyncObsluga).
+INSERT INTO ustawienia_synchronizacji (id, przyjeciacena, inwentaryzacjacena, pwcena) VALUES (1, 0, 0, 0);
 CREATE TABLE grupy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 
 -- Provinces, addresses, customers, warehouses, the shop, tills.
@@ -161,7 +163,7 @@ CREATE TABLE pdm_uzytkownicy (
     uzt_dokumentymaks int NOT NULL DEFAULT 1,
     uzt_sesjalogbilans boolean NOT NULL DEFAULT false,
     uzt_sesjawylogbilans boolean NOT NULL DEFAULT false,
-    uzt_dokdomyslny int NOT NULL DEFAULT 0,
+    uzt_dokdomyslny int,                     -- NULL: none of his own (015 writes NULL for "Brak")
     uzt_domyslnydokuproszczony boolean NOT NULL DEFAULT false,
     uzt_kasaid int REFERENCES pdm_kasy
 );
@@ -539,8 +541,8 @@ CREATE TABLE identyfikatory (nazwa_tabeli text PRIMARY KEY, ostatnie_id int NOT 
 CREATE TABLE fst_parametry (
     prm_id int PRIMARY KEY CHECK (prm_id = 1),
     prm_demo int NOT NULL DEFAULT 0,
-    prm_portserwisufiskalizacji int,
-    prm_protokolserwisufiskalizacji text,
+    prm_portserwisufiskalizacji int NOT NULL DEFAULT 3542,       -- the fiscal service's port and protocol,
+    prm_protokolserwisufiskalizacji text NOT NULL DEFAULT 'tcp', -- as AdresSerwisuFiskalizacji defaults them
     prm_cennikglowny int REFERENCES cenniki,
     prm_interwaldialogu int NOT NULL DEFAULT 30,
     prm_typwydruku boolean NOT NULL DEFAULT true,
@@ -1105,7 +1107,7 @@ CREATE FUNCTION zdjecietowaru(idtowaru int) RETURNS TABLE (zdjecie bytea) LANGUA
 $$;
 
 -- Workstations: wstawstanowisko(@nazwa, @nazwaSieciowa, @stanowiskoPOS, @id OUTPUT), copying the
--- settings of the pattern workstation if there is one; nazwazalogowanegostanowiska(@sesjaId).
+-- settings and default printouts of the pattern workstation if there is one; nazwazalogowanegostanowiska(@sesjaId).
 CREATE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, stanowiskopos boolean, OUT id int) LANGUAGE plpgsql AS $$
 BEGIN
     IF NOT EXISTS (SELECT 1 FROM pdm_stanowiska w WHERE w.pos_wzorzec) THEN
@@ -1118,6 +1120,7 @@ BEGIN
         || jsonb_build_object('pos_id', nextval('pdm_stanowiska_pos_id_seq'), 'pos_nazwa', nazwa, 'pos_nazwasieciowa', nazwasieciowa,
                               'pos_stanowiskopos', stanowiskopos, 'pos_wzorzec', false))).*
     RETURNING pos_id INTO id;
+    PERFORM wydrukiwzorca(id);
 END $$;
 CREATE FUNCTION nazwazalogowanegostanowiska(sesjaid int) RETURNS TABLE (nazwa text) LANGUAGE sql AS $$
     SELECT coalesce(p.pos_nazwa, s.stanowisko) FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko WHERE s.id = sesjaid

@@ -796,10 +796,11 @@ END $$;
 -- Numbering of the sales documents (magazynowy false, by dok_Typ) and of the warehouse documents
 -- (magazynowy true, by DokumentMagazynowyEnum; typ 5: the PW that a stock-taking gives), one table
 -- for the synchroniser and the management logic (zarzadzanie.sql): the next number (at least
--- nowynumer), the extension after it, and whether the numbering restarts by warehouse or by month.
+-- nowynumer), the extension after it (1 to 3 characters, as 011 NumeracjaDokumentu takes it), and whether
+-- the numbering restarts by warehouse or by month.
 CREATE TABLE IF NOT EXISTS numeracje (
     magazynowy boolean NOT NULL, typ int NOT NULL, nazwa text NOT NULL, symbol text NOT NULL, nowynumer int,
-    rozszerzenie text NOT NULL DEFAULT '', lamaneprzezmagazyn boolean NOT NULL DEFAULT false, lamaneprzezmiesiac boolean NOT NULL DEFAULT false,
+    rozszerzenie text NOT NULL DEFAULT 'POS', lamaneprzezmagazyn boolean NOT NULL DEFAULT false, lamaneprzezmiesiac boolean NOT NULL DEFAULT false,
     PRIMARY KEY (magazynowy, typ)
 );
 INSERT INTO numeracje (magazynowy, typ, nazwa, symbol) VALUES

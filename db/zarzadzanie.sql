@@ -129,6 +129,47 @@ CREATE OR REPLACE FUNCTION sp_usunwydruk(idwydruku int) RETURNS void LANGUAGE sq
     DELETE FROM wdr__wydruki WHERE wdr_id = idwydruku;
 $$;
 
+-- The default graphic printout of each kind that the code prints (ManagerWydrukow.Drukuj takes the
+-- workstation's default of the kind): a system template per kind that prints the kind's name and the
+-- original/copy mark, over an empty data source, held by the pattern workstation (pos_Wzorzec), whose
+-- default printouts a new workstation gets copies of (wstawstanowisko, wydrukiwzorca).
+CREATE OR REPLACE FUNCTION wydrukiwzorca(posid int) RETURNS void LANGUAGE sql AS $$
+    WITH k AS (INSERT INTO wdr__wydruki (wdr_id, wdr_nazwa, wdr_drukarka, wdr_idstanowiska, wdr_idtypuwydruku, wdr_idzrodladanych, wdr_idszablonu, wdr_liczbakopii, wdr_systemowy)
+               SELECT zwrocnoweid('wdr__wydruki'), w.wdr_nazwa, w.wdr_drukarka, posid, w.wdr_idtypuwydruku, w.wdr_idzrodladanych, w.wdr_idszablonu, w.wdr_liczbakopii, w.wdr_systemowy
+               FROM wdr__wydruki w JOIN wdr_wydrukidomyslne d ON d.wdo_idwydruku = w.wdr_id JOIN pdm_stanowiska p ON p.pos_id = d.wdo_idstanowiska
+               WHERE p.pos_wzorzec AND p.pos_id <> posid
+               RETURNING wdr_id, wdr_idtypuwydruku)
+    INSERT INTO wdr_wydrukidomyslne (wdo_idstanowiska, wdo_idtypuwydruku, wdo_idwydruku) SELECT posid, k.wdr_idtypuwydruku, k.wdr_id FROM k;
+$$;
+DO $$
+BEGIN
+    IF EXISTS (SELECT 1 FROM pdm_stanowiska WHERE pos_wzorzec) THEN RETURN; END IF;
+    INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_wzorzec) VALUES ('Wzorzec stanowiska', '', false, true);
+    PERFORM sp_dodajzrodlodanychwydruku('Brak danych', convert_to('<p:data-set xmlns:p="http://www.insert.com.pl/PrintDataSource"><dane/></p:data-set>', 'UTF8'), true);
+    PERFORM sp_dodajszablonwydruku(k.nazwa, 1, convert_to('<XtraReport><Parameter Name="oryginalKopia"/><Text>' || k.nazwa || ' [oryginalKopia]</Text></XtraReport>', 'UTF8'), true)
+    FROM (VALUES
+(1, 'Faktura sprzedaży'), (2, 'Paragon'), (3, 'Paragon imienny'), (4, 'Otwarcie sprzedaży'),
+(5, 'Zamknięcie sprzedaży'), (6, 'Pobranie gotówki'), (7, 'Inwentaryzacja'), (8, 'MM'),
+(9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
+(13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
+(27, 'Faktura uproszczona'), (30, 'Bilans opakowań - raport rozszerzony'), (31, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
+(47, 'Wpłata i wypłata'), (48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
+(52, 'Rezerwacja'), (53, 'Stan otwarcia kasy'), (54, 'Zamówienie')) k (typ, nazwa) ORDER BY k.typ;
+    INSERT INTO wdr__wydruki (wdr_id, wdr_nazwa, wdr_idstanowiska, wdr_idtypuwydruku, wdr_idzrodladanych, wdr_idszablonu, wdr_systemowy)
+    SELECT zwrocnoweid('wdr__wydruki'), s.sz_nazwa, p.pos_id, k.typ, (SELECT max(zd_id) FROM wdr_zrodladanych), s.sz_id, true
+    FROM (VALUES
+(1, 'Faktura sprzedaży'), (2, 'Paragon'), (3, 'Paragon imienny'), (4, 'Otwarcie sprzedaży'),
+(5, 'Zamknięcie sprzedaży'), (6, 'Pobranie gotówki'), (7, 'Inwentaryzacja'), (8, 'MM'),
+(9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
+(13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
+(27, 'Faktura uproszczona'), (30, 'Bilans opakowań - raport rozszerzony'), (31, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
+(47, 'Wpłata i wypłata'), (48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
+(52, 'Rezerwacja'), (53, 'Stan otwarcia kasy'), (54, 'Zamówienie')) k (typ, nazwa)
+    JOIN wdr_szablony s ON s.sz_nazwa = k.nazwa AND s.sz_systemowy JOIN pdm_stanowiska p ON p.pos_wzorzec;
+    INSERT INTO wdr_wydrukidomyslne (wdo_idstanowiska, wdo_idtypuwydruku, wdo_idwydruku)
+    SELECT w.wdr_idstanowiska, w.wdr_idtypuwydruku, w.wdr_id FROM wdr__wydruki w JOIN pdm_stanowiska p ON p.pos_id = w.wdr_idstanowiska AND p.pos_wzorzec;
+END $$;
+
 -- sp_UstawHasloUzytkownikom(@haslo): every user gets that password (a new database).
 CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
 
@@ -162,7 +203,7 @@ CREATE OR REPLACE FUNCTION zmiendaneuzytkownika(uzytkownikid int, status boolean
     UPDATE pdm_uzytkownicy SET uzt_status = coalesce(status, uzt_status), uzt_zdjecie = zdjecie,
         uzt_sesjalogbilans = coalesce(paramlogbilans, false), uzt_sesjawylogbilans = coalesce(paramwylogbilans, false),
         uzt_nazwasieciowa = nazwasieciowa, uzt_pin = pin, uzt_haslo = coalesce(haslo, uzt_haslo), uzt_login = coalesce(login, uzt_login),
-        uzt_rolaid = rolaid, uzt_kod = kod, uzt_dokdomyslny = coalesce(dokdomyslny, 0),
+        uzt_rolaid = rolaid, uzt_kod = kod, uzt_dokdomyslny = dokdomyslny,
         uzt_domyslnydokuproszczony = coalesce(domyslnyuproszczony, false), uzt_rabatmax = coalesce(rabatmax, 0),
         uzt_cenamax = coalesce(cenamax, 0), uzt_dokumentymaks = coalesce(dokmax, 1)
     WHERE uzt_id = uzytkownikid;
@@ -1064,6 +1105,7 @@ BEGIN
         wzorzecparagon, wzorzecpai, wzorzeczwrot, wzorzecfsd, wzorzecfsu, pelenekran, szerokosc, wysokosc, domyslnakategoriafs,
         domyslnakategoriapa, domyslnakategoriazw, domyslnakategoriafsd, NULL, domyslnakategoriapz, domyslnakategoriawz, domyslnakategoriamm,
         domyslnakategoriaiw, domyslnakategoriaiww, domyslnakategoriapr, domyslnakasa, wyswtowaryzerowe, przenostekstfiltra, domyslnyfiltrtowarowy);
+    PERFORM wydrukiwzorca(id);
 END $$;
 -- Workstations with what they point at; @tylkoWolne: only those with no open session.
 CREATE OR REPLACE FUNCTION stanowiska_lista(wzorzec boolean, tylkowolne boolean)

@@ -62,7 +62,8 @@ namespace Forest.Tests
                     "@idZrodlaDanych", zrodlo, "@idSzablonu", szablon, "@nazwaWydruku", "Paragon", "@liczbaKopii", 2, "@czyDomyslny", true).ExecuteNonQuery();
                 using (var r = Procedura(c, t, "sp_ZwrocWydrukiStanowiska", "@idStanowiska", stanowisko).ExecuteReader())
                 {
-                    Assert.True(r.Read());
+                    // After the copies of the pattern workstation's printouts.
+                    while (r.Read() && (int)r["wdr_Id"] != wydruk) { }
                     Assert.Equal(wydruk, (int)r["wdr_Id"]);
                     Assert.Equal(1, (int)r["wdr_Domyslny"]);
                     Assert.Equal(2, (int)r["wdr_LiczbaKopii"]);

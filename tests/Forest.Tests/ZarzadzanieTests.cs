@@ -154,34 +154,6 @@ namespace Forest.Tests
         }
 
         [Fact]
-        public void NowaBazaZDanymiPrzykladowymiKierownikMaUprawnieniaAKasjerNie()
-        {
-            Forest.Common.Global.Inicjalizuj();
-            var baza = Baza();
-            baza.database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, true);
-            try
-            {
-                // The sample users (1 the manager, 2 the cashier) have the new database's empty password.
-                var kierownik = new SubiektSprintZarzadzanie(baza);
-                Assert.True(kierownik.Loguj(1, "", false));
-                Assert.True(kierownik.SprawdzUprawnienie(17, false));
-                var kasjer = new SubiektSprintZarzadzanie(baza);
-                Assert.True(kasjer.Loguj(2, "", false));
-                Assert.False(kasjer.SprawdzUprawnienie(17, false));
-            }
-            finally
-            {
-                SqlConnection.ClearAllPools();
-                using (var c = new SqlConnection(baza.ConnectionStringSerwer))
-                {
-                    c.Open();
-                    new SqlCommand("DROP DATABASE " + baza.database + " WITH (FORCE)", c).ExecuteNonQuery();
-                }
-            }
-        }
-
-        [Fact]
         public void DearchiwizacjaPodNowaNazwa()
         {
             var baza = Baza();
@@ -235,14 +207,15 @@ namespace Forest.Tests
                 "INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid, skl_adresid) SELECT 'Sklep', max(pdm_id), max(adr_id) FROM pdm__podmioty, adr__adresy");
         }
 
-        /// <summary>A database made as the program makes one (with its initial licence data), dropped after.</summary>
-        static void WNowejBazie(Action<DBUstawienia> akcja)
+        /// <summary>A database made as the program makes one (with its initial licence data), dropped after;
+        /// without sample data it gets the first shop as the set-up would leave it.</summary>
+        static void WNowejBazie(Action<DBUstawienia> akcja, bool danePrzykladowe = false)
         {
             Forest.Common.Global.Inicjalizuj();
             var baza = Baza();
             baza.database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, false);
-            try { Sklep(baza); akcja(baza); }
+            SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, danePrzykladowe);
+            try { if (!danePrzykladowe) Sklep(baza); akcja(baza); }
             finally
             {
                 SqlConnection.ClearAllPools();
@@ -252,6 +225,34 @@ namespace Forest.Tests
                     new SqlCommand("DROP DATABASE " + baza.database + " WITH (FORCE)", c).ExecuteNonQuery();
                 }
             }
+        }
+
+        [Fact]
+        public void NowaBazaZDanymiPrzykladowymiKierownikMaUprawnieniaAKasjerNie()
+        {
+            WNowejBazie(baza =>
+            {
+                // The sample users (1 the manager, 2 the cashier) have the new database's empty password.
+                var kierownik = new SubiektSprintZarzadzanie(baza);
+                Assert.True(kierownik.Loguj(1, "", false));
+                Assert.True(kierownik.SprawdzUprawnienie(17, false));
+                var kasjer = new SubiektSprintZarzadzanie(baza);
+                Assert.True(kasjer.Loguj(2, "", false));
+                Assert.False(kasjer.SprawdzUprawnienie(17, false));
+            }, true);
+        }
+
+        [Fact]
+        public void NowaBazaDrukujeDomyslnyWydrukGraficzny()
+        {
+            WNowejBazie(baza =>
+            {
+                string plik = DevExpress.XtraPrinting.PrintingSystem.PlikDrukarki("");
+                File.Delete(plik);
+                new SubiektSprintZarzadzanie(baza).WydrukiManager.DrukujBO(new Sesja { Bilans = new System.Collections.Generic.List<FormaPlatnosciBilans>() });
+                Assert.Equal("Otwarcie sprzedaży oryginał\n\f", File.ReadAllText(plik).Replace("\r\n", "\n"));
+                File.Delete(plik);
+            }, true);
         }
 
         [Fact]
@@ -438,7 +439,7 @@ namespace Forest.Tests
             wydruki.ZapiszZrodloDanych(new ZrodloDanych { Nazwa = "Z" + n, Dane = new byte[] { 4 } });
             wydruki.ZapiszWydruk(new WydrukInformacje { Stanowisko = stanowisko, Szablon = szablon, ZrodloDanych = wydruki.ZwrocZrodloDanychPoNazwie("Z" + n),
                 TypWydruku = wydruki.ZwrocTypyWydruku().First(), Drukarka = "Drukarka", Nazwa = "Wydruk " + n, LiczbaKopii = 2 });
-            var przypisany = wydruki.ZwrocInformacjeOWydrukachStanowiska(stanowisko.Id).Single();
+            var przypisany = wydruki.ZwrocInformacjeOWydrukachStanowiska(stanowisko.Id).Single(w => w.Nazwa == "Wydruk " + n);
             Assert.Equal(szablon.Id, przypisany.Szablon.Id);
             Assert.Equal(2, przypisany.LiczbaKopii);
         }
