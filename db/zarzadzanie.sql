@@ -1405,3 +1405,6 @@ UPDATE fst_parametry SET prm_portserwisufiskalizacji = coalesce(prm_portserwisuf
     prm_protokolserwisufiskalizacji = coalesce(prm_protokolserwisufiskalizacji, 'tcp') WHERE prm_id = 1;
 INSERT INTO kody_sterujace (nazwa, reseton, nlq, cpi17, cpi20)
 SELECT 'ESC/P', '27,64', '27,120,1', '15', '27,77' WHERE NOT EXISTS (SELECT 1 FROM kody_sterujace);
+-- The numbering's extension: 011 NumeracjaDokumentu takes 1 to 3 characters and the management reads
+-- every numbering through it, so a new database's numberings carry their document's symbol.
+UPDATE numeracje SET rozszerzenie = symbol WHERE rozszerzenie = '';

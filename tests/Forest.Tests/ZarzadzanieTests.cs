@@ -590,5 +590,19 @@ namespace Forest.Tests
             Assert.True(promocja.Nieaktywna);
             Assert.Equal(new[] { n }, slowniki.PobierzTowaryPromocji(false, id));
         }
+
+        [Fact]
+        public void NumeracjaNowejBazyZmieniona()
+        {
+            WNowejBazie(baza =>
+            {
+                var dokumenty = new SubiektSprintZarzadzanie(baza).DokumentyManager;
+                var paragon = dokumenty.ZwrocListeNumeracji().First(n => !n.Magazynowy && n.TypDokumentu == 1);
+                Assert.Throws<ArgumentException>(() => paragon.Rozszerzenie = "ABCD");
+                paragon.Rozszerzenie = "ab";
+                dokumenty.PoprawNumeracjeDokumentu(paragon);
+                Assert.Equal("AB", dokumenty.ZwrocListeNumeracji().First(n => !n.Magazynowy && n.TypDokumentu == 1).Rozszerzenie);
+            });
+        }
     }
 }
