@@ -335,6 +335,9 @@ ALTER TABLE ustawienia_synchronizacji
     ADD COLUMN IF NOT EXISTS kredytkupieckidni int NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS eksportrozliczen boolean NOT NULL DEFAULT false,
     ADD COLUMN IF NOT EXISTS eksportkpkwwystpo timestamp NOT NULL DEFAULT '2000-01-01',
     ADD COLUMN IF NOT EXISTS wylacznoscmagazynu boolean NOT NULL DEFAULT false, ADD COLUMN IF NOT EXISTS automatycznedokumenty int NOT NULL DEFAULT 0;
+-- The purchase price kinds start at 0, the recorded price that the service's start (SyncObsluga.Inicjalizuj) sets an unknown one to.
+ALTER TABLE ustawienia_synchronizacji ALTER COLUMN przyjeciacena SET DEFAULT 0, ALTER COLUMN inwentaryzacjacena SET DEFAULT 0, ALTER COLUMN pwcena SET DEFAULT 0;
+UPDATE ustawienia_synchronizacji SET przyjeciacena = coalesce(przyjeciacena, 0), inwentaryzacjacena = coalesce(inwentaryzacjacena, 0), pwcena = coalesce(pwcena, 0);
 CREATE OR REPLACE FUNCTION ustawsychroobiektowspecjalnych(typzestawupodmiotu int, paramzapytaniapodmiotu text DEFAULT '',
     typzestawutowaru int DEFAULT 1, paramzapytaniatowaru text DEFAULT '', synchronizujzdjecia boolean DEFAULT false,
     nazwazapytaniacennika text DEFAULT NULL, promocje boolean DEFAULT false, przyjeciapza boolean DEFAULT false,
@@ -605,10 +608,10 @@ DO $$ BEGIN
         CREATE TRIGGER podmioty_zmienione BEFORE INSERT OR UPDATE ON pdm__podmioty FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
     END IF;
 END $$;
-CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text, poczta text,
-    powiat text, skrytka text, telefon text, wojewodztwo int, akronim text, aktywny boolean, bank text, rabat numeric, datawyd timestamp,
-    detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text, organwyd text, pesel text,
-    www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
+CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, poczta text DEFAULT NULL,
+    powiat text DEFAULT NULL, skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, akronim text DEFAULT NULL, aktywny boolean DEFAULT NULL, bank text DEFAULT NULL, rabat numeric DEFAULT NULL, datawyd timestamp DEFAULT NULL,
+    detaliczny boolean DEFAULT NULL, email text DEFAULT NULL, nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy text DEFAULT NULL, opis text DEFAULT NULL, organwyd text DEFAULT NULL, pesel text DEFAULT NULL,
+    www text DEFAULT NULL, program int DEFAULT NULL, regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
     centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text DEFAULT NULL,
     kodkarty text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_faks, adr_gmina, adr_kod, adr_miejscowosc, adr_nrdomu, adr_nrlokalu, adr_poczta,
@@ -625,10 +628,10 @@ CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text, faks text, gmina text, kod 
     FROM a
     RETURNING pdm_id
 $$;
-CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text, faks text, gmina text, kod text, miejscowosc text, nrdomu text, nrlokalu text,
-    poczta text, powiat text, skrytka text, telefon text, wojewodztwo int, aktywny boolean, rabat numeric, akronim text, bank text,
-    datawyd timestamp, detaliczny boolean, email text, nazwa text, pracownik text, nip text, nrdowodu text, rachbankowy text, opis text,
-    organwyd text, pesel text, www text, program int, regon text, symbol text, idzewn int, zdjecie bytea DEFAULT NULL,
+CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL,
+    poczta text DEFAULT NULL, powiat text DEFAULT NULL, skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, aktywny boolean DEFAULT NULL, rabat numeric DEFAULT NULL, akronim text DEFAULT NULL, bank text DEFAULT NULL,
+    datawyd timestamp DEFAULT NULL, detaliczny boolean DEFAULT NULL, email text DEFAULT NULL, nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy text DEFAULT NULL, opis text DEFAULT NULL,
+    organwyd text DEFAULT NULL, pesel text DEFAULT NULL, www text DEFAULT NULL, program int DEFAULT NULL, regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
     centrumkarty int DEFAULT NULL, centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false,
     nrkarty text DEFAULT NULL, kodkarty text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE adr__adresy SET adr_ulica = $1, adr_faks = $2, adr_gmina = $3, adr_kod = $4, adr_miejscowosc = $5, adr_nrdomu = $6, adr_nrlokalu = $7,
