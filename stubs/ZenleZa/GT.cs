@@ -347,11 +347,17 @@ namespace ZenleZa
             var kontrahent = m_baza.Kontrahenci.FirstOrDefault(k => (int)k.Identyfikator == Convert.ToInt32(id));
             if (kontrahent != null)
                 return kontrahent;
-            string wiersz = (string)m_baza.Sql("SELECT coalesce(k.kh_symbol, '') || chr(9) || k.kh_akronim || chr(9) || k.kh_nazwa || chr(9) || coalesce(a.adr_nip, '') FROM kh__kontrahent k LEFT JOIN adr__ewid a ON a.adr_idobiektu = k.kh_id AND a.adr_typadresu = 1 WHERE k.kh_id = @p0", Convert.ToInt32(id));
+            // As the COM server gives them: empty text, not null.
+            string wiersz = (string)m_baza.Sql("SELECT concat_ws(chr(9), coalesce(k.kh_symbol, ''), k.kh_akronim, k.kh_nazwa, coalesce(k.kh_regon, ''), coalesce(k.kh_email, ''), "
+                + "coalesce(k.kh_www, ''), coalesce(k.kh_pesel, ''), coalesce(a.adr_nip, ''), coalesce(a.adr_ulica, ''), coalesce(a.adr_nrdomu, ''), coalesce(a.adr_nrlokalu, ''), "
+                + "coalesce(a.adr_kod, ''), coalesce(a.adr_miejscowosc, ''), k.kh_detaliczny::text) FROM kh__kontrahent k "
+                + "LEFT JOIN adr__ewid a ON a.adr_idobiektu = k.kh_id AND a.adr_typadresu = 1 WHERE k.kh_id = @p0", Convert.ToInt32(id));
             if (wiersz == null)
                 throw new COMException(string.Format("Nie znaleziono kontrahenta o identyfikatorze {0}.", id));
             var pola = wiersz.Split('\t');
-            kontrahent = new Kontrahent { BazaDanych = m_baza, Identyfikator = Convert.ToInt32(id), Symbol = pola[0], Nazwa = pola[1], NazwaPelna = pola[2], NIP = pola[3] };
+            kontrahent = new Kontrahent { BazaDanych = m_baza, Identyfikator = Convert.ToInt32(id), Symbol = pola[0], Nazwa = pola[1], NazwaPelna = pola[2],
+                REGON = pola[3], Email = pola[4], WWW = pola[5], WlascicielPesel = pola[6], NIP = pola[7], Ulica = pola[8], NrDomu = pola[9], NrLokalu = pola[10],
+                KodPocztowy = pola[11], Miejscowosc = pola[12], OdbiorcaDetaliczny = pola[13] == "true", Uwagi = "" };
             m_baza.Kontrahenci.Add(kontrahent);
             return kontrahent;
         }
