@@ -39,7 +39,7 @@ namespace Forest.Synchronizacja.Wspolne
         Ignorowana = NIE_DOTYCZY,
         Pominieto = NIE_DOTYCZY,
         brak = NIE_DOTYCZY,
-        Nieuruchomiona = NIE_ROZPOCZETE,
+        Nieuruchomiona = NIE_DOTYCZY,
         Nieokreslony = NIE_ROZPOCZETE,
         BrakStatusu = NIE_ROZPOCZETE,
         NieZarejestrowany = NIE_ROZPOCZETE,

@@ -40,8 +40,8 @@ namespace Forest.Tests
             var raport = new SyncRaport(z, SyncStatusEnum.Pracuje, Poniedzialek, "start");
             Assert.Equal("Noc", raport.ZadanieSynchronizacjiNazwa);
             Assert.Equal(SyncStatusEnum.Wykonywane, raport.Status);
-            Assert.Equal(SyncStatusEnum.Nieuruchomiona, raport.Towary);
-            Assert.Equal(SyncStatusEnum.Nieuruchomiona, raport.Kontrahenci);
+            Assert.Equal(SyncStatusEnum.Oczekuje, raport.Towary);
+            Assert.Equal(SyncStatusEnum.Oczekuje, raport.Kontrahenci);
             Assert.Equal(SyncStatusEnum.NIE_DOTYCZY, raport.Cenniki);
 
             var wpis = new SyncRaport_Towar_Wpis(raport.Id, 7, "TW-7", "Woda", SyncRaport_Towar_Wpis.TowarSyncEnum.Poprawiony, SyncStatusEnum.ZakonczonaBledem, "brak ceny");
