@@ -1,6 +1,7 @@
 // Stand-in for the nexo host's application contract (ZenleZa.Mox.Runtime, .UIFramework, .Product,
 // .Launcher): what a program that hosts the nexo runtime implements (IApplication) and the message
-// it is launched with. Only the members the synchroniser uses.
+// it is launched with. Only the members the synchroniser uses (not the WPF resources, which Mono
+// lacks: a class implementing a member of a WPF type does not load there).
 using System.ComponentModel;
 
 namespace ZenleZa.Mox.Runtime
@@ -23,7 +24,6 @@ namespace ZenleZa.Mox.Runtime
         IInjectionContainer InjectionContainer { get; set; }
         Launcher.LaunchMessage LaunchMessage { get; set; }
         Product.ProductId ProductId { get; }
-        System.Windows.ResourceDictionary Resources { get; }
         string Skin { get; set; }
         UIFramework.IWindowManager WindowManager { get; }
         string DefaultSkin { get; }

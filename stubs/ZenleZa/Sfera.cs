@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using InsERT.Moria.Sfera;
 
@@ -36,7 +37,7 @@ namespace ZenleZa.Mox.Runtime.Unity
                 if (!m_implementacje.TryGetValue(typeof(T), out typ))
                 {
                     typ = typeof(UnityAdapter).Assembly.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
-                        && typeof(T).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("InsERT.Moria"));
+                        && typeof(T).IsAssignableFrom(t) && typeof(ObiektSfery).IsAssignableFrom(t));
                     if (typ == null)
                         throw new InvalidOperationException("Brak obiektu " + typeof(T).Name + " w sferze");
                     m_implementacje[typeof(T)] = typ;
@@ -188,7 +189,8 @@ namespace InsERT.Moria.Sfera
 
     /// <summary>
     /// The stand-in's store: the databases of the trade system, by server and name, each a set
-    /// of entity lists. Tests fill it through Baza(...).Zapisz and read back what was written.
+    /// of entity lists. A database whose file a user has filled (PlikSfery) is read from it and
+    /// saved back to it; tests fill one through Baza(...).Zapisz and read back what was written.
     /// </summary>
     public static class MagazynSfery
     {
@@ -201,7 +203,11 @@ namespace InsERT.Moria.Sfera
                 string klucz = (serwer ?? "").Trim() + "|" + (baza ?? "").Trim();
                 BazaSfery wynik;
                 if (!m_bazy.TryGetValue(klucz, out wynik))
+                {
                     m_bazy[klucz] = wynik = new BazaSfery(baza);
+                    if (File.Exists(PlikSfery.Plik(baza)))
+                        wynik.Wczytaj(PlikSfery.Plik(baza));
+                }
                 return wynik;
             }
         }
@@ -217,6 +223,7 @@ namespace InsERT.Moria.Sfera
     {
         private readonly List<Encja> m_encje = new List<Encja>();
         private int m_ostatnieId;
+        private string m_plik;
 
         public BazaSfery(string nazwa)
         {
@@ -235,6 +242,28 @@ namespace InsERT.Moria.Sfera
                 return m_encje.OfType<T>().ToList();
         }
 
+        /// <summary>Takes the entities of the file (those without an id get the next free ids) and keeps it for saving.</summary>
+        public void Wczytaj(string plik)
+        {
+            Version wersja;
+            var encje = PlikSfery.Wczytaj(plik, out wersja);
+            lock (m_encje)
+            {
+                Wersja = wersja;
+                m_encje.AddRange(encje);
+                m_ostatnieId = encje.Select(e => e.Id).DefaultIfEmpty(0).Max();
+                foreach (var encja in encje.Where(e => e.Id == 0))
+                    encja.Id = ++m_ostatnieId;
+                m_plik = plik;
+            }
+        }
+
+        private void Zachowaj()
+        {
+            if (m_plik != null)
+                PlikSfery.Zapisz(m_plik, Wersja, m_encje);
+        }
+
         /// <summary>Adds the entity when it is new (an id of 0 gets the next free id).</summary>
         public T Zapisz<T>(T encja) where T : Encja
         {
@@ -246,6 +275,7 @@ namespace InsERT.Moria.Sfera
                     m_ostatnieId = Math.Max(m_ostatnieId, encja.Id);
                 if (!m_encje.Contains(encja))
                     m_encje.Add(encja);
+                Zachowaj();
                 return encja;
             }
         }
@@ -253,7 +283,11 @@ namespace InsERT.Moria.Sfera
         public bool Usun(Encja encja)
         {
             lock (m_encje)
-                return m_encje.Remove(encja);
+            {
+                bool usunieto = m_encje.Remove(encja);
+                Zachowaj();
+                return usunieto;
+            }
         }
     }
 }

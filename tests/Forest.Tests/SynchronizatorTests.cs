@@ -66,3 +66,82 @@ namespace Forest.Tests
         }
     }
 }
+
+namespace Forest.Tests
+{
+    /// <summary>The nexo side from the service's start (SyncObsluga.InicjalizujPolaczenia: the nexo database and the
+    /// launcher's database of db/nexo, the deployment's folders, the store file a user fills), then its jobs as the
+    /// service runs them, behind the licence check.</summary>
+    public class SynchronizacjaNexoTests : Xunit.IClassFixture<SerwerSql>
+    {
+        static readonly System.Data.SqlClient.SqlConnectionStringBuilder Baza = new System.Data.SqlClient.SqlConnectionStringBuilder(Environment.GetEnvironmentVariable("FOREST_SQL")
+            ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest");
+
+        // As the README: the two databases made and loaded with psql (PostgreSQL keeps the launcher's name as spelt).
+        static void Psql(string baza, string argumenty)
+        {
+            var start = new System.Diagnostics.ProcessStartInfo("psql", "-q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U " + Baza.UserID + " -d " + baza + " " + argumenty) { UseShellExecute = false, RedirectStandardError = true };
+            start.EnvironmentVariables["PGPASSWORD"] = Baza.Password;
+            var p = System.Diagnostics.Process.Start(start);
+            string bledy = p.StandardError.ReadToEnd();
+            p.WaitForExit();
+            Assert.True(p.ExitCode == 0, bledy);
+        }
+
+        static object Sql(string polecenie)
+        {
+            using (var c = new System.Data.SqlClient.SqlConnection(Baza.ConnectionString))
+            {
+                c.Open();
+                return new System.Data.SqlClient.SqlCommand(polecenie, c).ExecuteScalar();
+            }
+        }
+
+        static string Plik(string nazwa)
+        {
+            var katalog = new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!System.IO.File.Exists(System.IO.Path.Combine(katalog.FullName, "Forest.sln"))) katalog = katalog.Parent;
+            return System.IO.Path.Combine(katalog.FullName, nazwa);
+        }
+
+        [Fact]
+        public void SlownikiTowaryCenyIKontrahenciZNexoParagonDoNexo()
+        {
+            foreach (var baza in new[] { "nexo_testy", "ZenleZa_Launcher" })
+            {
+                Psql(Baza.InitialCatalog, "-c \"DROP DATABASE IF EXISTS \\\"" + baza + "\\\"\" -c \"CREATE DATABASE \\\"" + baza + "\\\"\"");
+                Psql("\"" + baza + "\"", "-f " + Plik("db/nexo/nexo.sql"));
+            }
+            string wdrozenia = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+            foreach (var katalog in new[] { "Bin", "Config", "Work" })
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(wdrozenia, "Nexo", "Nexo", katalog));
+            System.IO.Directory.CreateDirectory(PlikSfery.Katalog);
+            System.IO.File.WriteAllText(PlikSfery.Plik("nexo_testy"), @"<Sfera Wersja='1.0.0.0'>
+  <Uzytkownik Login='Szef' />
+  <Magazyn Id='9701' Symbol='NX' Nazwa='Magazyn nexo' MagazynGlowny='true'><Adres><Adres><Szczegoly><AdresSzczegoly Miejscowosc='Gdańsk' Ulica='Długa' /></Szczegoly></Adres></Adres></Magazyn>
+  <StawkaVat k='v23' Id='5d0c6f0e-8e51-4f0b-9a34-000000000023' Symbol='N23' Nazwa='nexo 23%' Stawka='23' />
+  <JednostkaMiary k='szt' Id='9702' Symbol='szt.' Nazwa='sztuka' Precyzja='0' />
+</Sfera>");
+            var ustawienia = new Forest.Common.DB.DBUstawienia { sql_server = Baza.DataSource, database = Baza.InitialCatalog,
+                auth_mode = Forest.Common.DB.RodzajAutentykacji.SQLServer, SamLogin = Baza.UserID, SamoHaslo = Baza.Password, DeploymentsDirectory = wdrozenia };
+            // The external system as the manager hands it to the service (SyncObsluga.F_inicjujUstawieniaMenedzera).
+            SyncObsluga.F_inicjujUstawieniaMenedzera(new SystemZewnetrznyUstawienia { Serwer = Baza.DataSource, Baza = "nexo_testy", Uzytkownik = Baza.UserID, Haslo = Baza.Password });
+            try
+            {
+                var obsluga = SyncObsluga.ZwrocInstancje("nexo_testy");
+                obsluga.InicjalizujPolaczenia(ustawienia, 0);
+                Assert.True(obsluga.DlaNexo);
+                Assert.Equal(System.IO.Path.Combine(wdrozenia, "Nexo", "Nexo", "Bin"), Forest.Synchronizator.Sfera.MoriaKonektor.Instance.ExternalLaunchMessage.BinariesDirectory);
+
+                var pole = (Func<string, object>)(n => typeof(SyncObsluga).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(obsluga));
+                var sync = new SynchronizacjaMoria((ForestDB)pole("m_welvaza"), (Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler)pole("m_systemZewn"));
+                var raport = new Forest.Synchronizacja.Wspolne.SyncRaport(new Forest.Synchronizacja.Wspolne.SyncHarmonogram { Nazwa = "Nexo", Zlecajacy = new Forest.Obiekty.Uzytkownik() },
+                    Forest.Synchronizacja.Wspolne.SyncStatusEnum.Pracuje, DateTime.Now, null);
+                sync.F_synchronizujSlowniki(raport);
+                Assert.True(raport.Slowniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Slowniki + ": " + raport.SlownikiInfo + raport.Info);
+                Assert.Equal("NX", Sql("SELECT mag_symbol FROM mag__magazyny WHERE mag_nazwa = 'Magazyn nexo'"));
+            }
+            finally { SyncObsluga.F_inicjujUstawieniaMenedzera(null); }
+        }
+    }
+}

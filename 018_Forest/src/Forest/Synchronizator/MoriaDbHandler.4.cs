@@ -23,8 +23,7 @@ namespace Forest.Synchronizator {
             // recorded.
             log.Error("Rozpoczęto pobieranie słownika walut.");
             wynik = new Forest.Common.DB.Wynik();
-            // wynik is preset to an error type and is not cleared on success, so callers must rely
-            // on the returned dictionary, not this field alone.
+            // wynik is preset to an error type and cleared once the currencies are read.
             wynik.RodzajBledu = Forest.Common.DB.Wynik.TypBledu.DOWOLNY_BLAD;
             Dictionary<string, Forest.Obiekty.Waluta> l = new Dictionary<string, Forest.Obiekty.Waluta>();
             try {
@@ -39,6 +38,7 @@ namespace Forest.Synchronizator {
                     DataKursu = DateTime.Today
                 }).ToDictionary(w => w.Symbol.ToLower(), w => w);
                 log.Error("Zakończono pobieranie słownika walut.");
+                wynik.RodzajBledu = Forest.Common.DB.Wynik.TypBledu.Brak;
             } catch (Exception ex) {
                 if (ex is MoriaException) {
                     // Only MoriaException is rethrown unchanged, so connection failures from the
