@@ -402,9 +402,6 @@ ALTER TABLE ustawienia_synchronizacji
     ADD COLUMN IF NOT EXISTS kredytkupieckidni int NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS eksportrozliczen boolean NOT NULL DEFAULT false,
     ADD COLUMN IF NOT EXISTS eksportkpkwwystpo timestamp NOT NULL DEFAULT '2000-01-01',
     ADD COLUMN IF NOT EXISTS wylacznoscmagazynu boolean NOT NULL DEFAULT false, ADD COLUMN IF NOT EXISTS automatycznedokumenty int NOT NULL DEFAULT 0;
--- The purchase price kinds start at 0, the recorded price that the service's start (SyncObsluga.Inicjalizuj) sets an unknown one to.
-ALTER TABLE ustawienia_synchronizacji ALTER COLUMN przyjeciacena SET DEFAULT 0, ALTER COLUMN inwentaryzacjacena SET DEFAULT 0, ALTER COLUMN pwcena SET DEFAULT 0;
-UPDATE ustawienia_synchronizacji SET przyjeciacena = coalesce(przyjeciacena, 0), inwentaryzacjacena = coalesce(inwentaryzacjacena, 0), pwcena = coalesce(pwcena, 0);
 CREATE OR REPLACE FUNCTION ustawsychroobiektowspecjalnych(typzestawupodmiotu int DEFAULT NULL, paramzapytaniapodmiotu text DEFAULT '',
     typzestawutowaru int DEFAULT 1, paramzapytaniatowaru text DEFAULT '', synchronizujzdjecia boolean DEFAULT false,
     nazwazapytaniacennika text DEFAULT NULL, promocje boolean DEFAULT false, przyjeciapza boolean DEFAULT false, przyjeciawza boolean DEFAULT false,
