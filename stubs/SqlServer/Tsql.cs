@@ -2,7 +2,7 @@
 // Only these: [brackets] (not [1], an array subscript), ISNULL, GETDATE(), COUNT (an int in T-SQL), CONVERT(type, x),
 // nvarchar, master..sysdatabases, master.sys.master_files, USE (in Sesja),
 // ::fn_listextendedproperty(...) (read from the table sys.extended_properties),
-// IF <condition> SELECT a ELSE SELECT b, and BEGIN TRY x END TRY BEGIN CATCH END CATCH (x runs, its error is
+// IF <condition> SELECT a ELSE SELECT b, IF <condition> INSERT ... VALUES (...), and BEGIN TRY x END TRY BEGIN CATCH END CATCH (x runs, its error is
 // ignored). The rest (YEAR, sys.objects, OBJECT_ID, ...) are
 // objects of the database (db/).
 using System.Text;
@@ -80,8 +80,12 @@ static class Tsql
             {
                 if (s[j] == '(') glebokosc++;
                 else if (s[j] == ')') glebokosc--;
-                else if (glebokosc == 0 && char.IsWhiteSpace(s[j]) && Regex.IsMatch(s.Substring(j), @"^\s+SELECT\s", Opcje)) break;
+                else if (glebokosc == 0 && char.IsWhiteSpace(s[j]) && Regex.IsMatch(s.Substring(j), @"^\s+(SELECT|INSERT)\s", Opcje)) break;
             }
+            // IF <condition> INSERT INTO t (...) VALUES (...): the row is inserted where the condition holds.
+            var wstaw = Regex.Match(s.Substring(j), @"^\s+INSERT\s+INTO\s+(.+?)\s+VALUES\s*\((.*)\)\s*;?\s*$", Opcje);
+            if (wstaw.Success)
+                return $"INSERT INTO {wstaw.Groups[1].Value} SELECT {wstaw.Groups[2].Value} WHERE {s.Substring(jesli.Length, j - jesli.Length)}";
             var galezie = Regex.Match(s.Substring(j), @"^\s+SELECT\s+(.+?)\s+ELSE\s+SELECT\s+(.+?)\s*;?\s*$", Opcje);
             if (galezie.Success)
             {
