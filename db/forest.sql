@@ -121,7 +121,8 @@ CREATE TABLE uprawnienia (
     opis text NOT NULL DEFAULT ''
 );
 -- The permission dictionary: the names that the till checks (F_czyJestUprawnienie compares them in lower
--- case) and the ids that the management logic checks (SprawdzUprawnienie; 17: controlling the sync service).
+-- case) and the ids that the management logic checks (SprawdzUprawnienie; 17: controlling the sync service;
+-- 92: issuing simplified invoices, which 015 grants and takes per role).
 INSERT INTO uprawnienia (id, nazwa, tytul) VALUES
 (1, 'sprzedaż', 'Sprzedaż'),
 (2, 'sprzedaż:rabat', 'Udzielanie rabatu'),
@@ -137,8 +138,9 @@ INSERT INTO uprawnienia (id, nazwa, tytul) VALUES
 (12, 'sprzedaz:raportdobowy', 'Raport dobowy'),
 (13, 'sesja:blokada:odblokowanie', 'Odblokowanie stanowiska'),
 (14, 'sesja:bilans:zatwierdzanie', 'Zatwierdzanie bilansu'),
-(17, 'synchronizacja:usluga', 'Kontrola usługi synchronizacji');
-SELECT setval('uprawnienia_id_seq', 17);
+(17, 'synchronizacja:usluga', 'Kontrola usługi synchronizacji'),
+(92, 'sprzedaż:fsu', 'Faktura uproszczona');
+SELECT setval('uprawnienia_id_seq', 92);
 CREATE TABLE role (id serial PRIMARY KEY, nazwa text NOT NULL UNIQUE);
 CREATE TABLE role_uprawnienia (
     rola_id int NOT NULL REFERENCES role,

@@ -243,6 +243,26 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void UprawnienieDoFakturUproszczonychNadaneRoliIOdebrane()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                Assert.True(z.Loguj(1, "", false));
+                var uprawnienia = z.ZwrocUprawnieniaDoFSu();
+                int kasjer = uprawnienia.First(u => u.Value.NazwaRoli == "Kasjer").Key;
+                Assert.False(uprawnienia[kasjer].CzyJestUprawnienie);
+                uprawnienia[kasjer].CzyJestUprawnienie = true;
+                z.ZapiszUprawnieniaFakturUproszczonych(uprawnienia);
+                z.ZapiszUprawnieniaFakturUproszczonych(uprawnienia); // granted again: no second row
+                Assert.True(z.ZwrocUprawnieniaDoFSu()[kasjer].CzyJestUprawnienie);
+                uprawnienia[kasjer].CzyJestUprawnienie = false;
+                z.ZapiszUprawnieniaFakturUproszczonych(uprawnienia);
+                Assert.False(z.ZwrocUprawnieniaDoFSu()[kasjer].CzyJestUprawnienie);
+            }, true);
+        }
+
+        [Fact]
         public void NowaBazaDrukujeDomyslnyWydrukGraficzny()
         {
             WNowejBazie(baza =>
