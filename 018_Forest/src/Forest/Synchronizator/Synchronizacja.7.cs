@@ -181,6 +181,9 @@ namespace Forest.Synchronizator
                     // customer normally has an external id by the time the lookup below runs.
                     F_aktualizujKontrahentow(null, out syncInfo);
                     F_eksportujKontrahentow(null, out syncInfo);
+                    // A sale without a customer (none kept with it) is the anonymous customer 1, as the batch export reads it.
+                    if (dokument.Kontrahent == null)
+                        dokument.Kontrahent = new Podmiot { Id = 1 };
                     // Id 1 is exempt from the external-id requirement throughout this method.
                     // Every other customer must have an IdZewn, or the export stops with a
                     // customer error.
