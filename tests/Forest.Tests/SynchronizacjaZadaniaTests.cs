@@ -34,10 +34,10 @@ namespace Forest.Tests
         }
 
         // As SyncObsluga.InicjalizujPolaczenia and Inicjalizuj join them.
-        static (Forest.Synchronizator.Synchronizacja sync, ForestDB forest, SyncDefinicja definicja, SyncRaport raport) Przygotuj(string zadanie)
+        internal static (Forest.Synchronizator.Synchronizacja sync, ForestDB forest, SyncDefinicja definicja, SyncRaport raport) Przygotuj(string zadanie, DBUstawienia baza = null)
         {
             Wynik wynik;
-            var forest = new ForestDB { Settings = Ustawienia() };
+            var forest = new ForestDB { Settings = baza ?? Ustawienia() };
             forest.Initialize(out wynik);
             var ustGT = forest.F_zwrocUstawieniaPolaczeniaSysZewn(out wynik);
             var gt = DostawcaConnectorow.ZwrocDBHandler(ustGT);
@@ -372,6 +372,104 @@ namespace Forest.Tests
 
             // The live log tells what happened.
             Assert.Contains("Dodano nowe zadanie: Zaplanowane", usluga.ZwrocWpisyLogu(0));
+        }
+    }
+
+    /// <summary>A shop database as a user makes it (ZalozNowaBazeDanych, no sample data), its external system in the
+    /// same database: a company, a customer, the boss and a warehouse; dropped at the end.</summary>
+    public sealed class NowaBazaSklepu : IDisposable
+    {
+        public readonly DBUstawienia Baza;
+        readonly SerwerSql m_serwer = new SerwerSql();
+
+        public NowaBazaSklepu()
+        {
+            var b = new SqlConnectionStringBuilder(Environment.GetEnvironmentVariable("FOREST_SQL")
+                ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest");
+            Baza = new DBUstawienia { sql_server = b.DataSource, database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10),
+                auth_mode = RodzajAutentykacji.SQLServer, SamLogin = b.UserID, SamoHaslo = b.Password };
+            Global.Inicjalizuj();
+            Forest.SOS.BusinessLogic.SubiektSprintZarzadzanie.ZalozNowaBazeDanych(Baza, false);
+            using (var c = new SqlConnection(Baza.ConnectionString))
+            {
+                c.Open();
+                var k = new SqlCommand("UPDATE parametry_gt SET haslo = @haslo, serwer = @serwer, podmiot = @baza WHERE id = 1; "
+                    + "INSERT INTO syszewn.podmiot_glowny (id, idzewn, symbol, akronim, nazwa, nip) VALUES (1, 7, 'FT', 'Firma', 'Firma Testowa', '5250000000'); "
+                    + "INSERT INTO kh__kontrahent (kh_id, kh_symbol, kh_akronim, kh_nazwa) VALUES (7, 'FT', 'Firma', 'Firma Testowa'), (8, 'KOWAL', 'Kowalski', 'Jan Kowalski'); "
+                    + "INSERT INTO pd_uzytkownik (uz_id, uz_identyfikator, uz_imie, uz_nazwisko, uz_login) VALUES (1, 'Szef', 'Jan', 'Szef', 'Szef'); "
+                    + "INSERT INTO syszewn.magazyny (id, symbol, nazwa, glowny) VALUES (1, 'MAG', 'Główny', true)", c);
+                k.Parameters.AddWithValue("@serwer", Baza.sql_server);
+                k.Parameters.AddWithValue("@baza", Baza.database);
+                k.Parameters.AddWithValue("@haslo", SzyfratorRSA.F_zakodujCiag(Baza.SamoHaslo));
+                k.ExecuteNonQuery();
+            }
+        }
+
+        public object Sql(string polecenie)
+        {
+            using (var c = new SqlConnection(Baza.ConnectionString))
+            {
+                c.Open();
+                return new SqlCommand(polecenie, c).ExecuteScalar();
+            }
+        }
+
+        public void Dispose()
+        {
+            SqlConnection.ClearAllPools();
+            using (var c = new SqlConnection(Baza.ConnectionStringSerwer))
+            {
+                c.Open();
+                new SqlCommand("DROP DATABASE " + Baza.database + " WITH (FORCE)", c).ExecuteNonQuery();
+            }
+            m_serwer.Dispose();
+        }
+    }
+
+    /// <summary>The service and its jobs on a database that a user makes, whose licence data is the new database's own.</summary>
+    public class SynchronizacjaNowejBazyTests : IClassFixture<NowaBazaSklepu>
+    {
+        readonly NowaBazaSklepu m_baza;
+        public SynchronizacjaNowejBazyTests(NowaBazaSklepu baza) { m_baza = baza; }
+
+        [Fact]
+        public void UslugaStartujeDaneSklepuIKontrahenci()
+        {
+            // The service's start: connections, the user for the service (T-SQL TRY/CATCH), dictionaries, the definition, users.
+            var obsluga = SyncObsluga.ZwrocInstancje(Guid.NewGuid().ToString());
+            obsluga.InicjalizujPolaczenia(m_baza.Baza, 0);
+            obsluga.Inicjalizuj(m_baza.Baza, false);
+            Assert.Contains("Usługa została uruchomiona.", Log.ZwrocWpisy(0));
+
+            // The shop's data on a database without its shop: the shop's row is made, its company keeps the external id.
+            var z = SynchronizacjaZadaniaTests.Przygotuj("Dane sklepu", m_baza.Baza);
+            z.sync.F_synchronizujDaneSklepu(z.definicja, z.raport);
+            Assert.True(z.raport.DanePodmiotu == SyncStatusEnum.Zakonczono, z.raport.DanePodmiotu + " " + z.raport.DanePodmiotuInfo);
+            Assert.Equal(7, m_baza.Sql("SELECT p.pdm_idzewn FROM pdm_sklepy s JOIN pdm__podmioty p ON p.pdm_id = s.skl_podmiotid"));
+            Assert.NotNull(z.forest.F_zwrocGuidSklepu());
+
+            // Customers come in, with what SqlClient leaves unsent (no province, no discount) as NULL.
+            z.sync.SynchronizujKontrahentow(z.definicja, z.raport);
+            Assert.True(z.raport.Kontrahenci == SyncStatusEnum.Zakonczono, z.raport.Kontrahenci + " " + z.raport.KontrahenciInfo);
+            Assert.Equal("Jan Kowalski", m_baza.Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 8"));
+        }
+
+        [Fact]
+        public void ZadanieJednegoObszaruKonczySiePoprawnie()
+        {
+            var obsluga = SyncObsluga.ZwrocInstancje(Guid.NewGuid().ToString());
+            obsluga.InicjalizujPolaczenia(m_baza.Baza, 0);
+            obsluga.Inicjalizuj(m_baza.Baza, false);
+            // The areas a task leaves out do not count against it.
+            int id = obsluga.DodajZadanie(new SyncHarmonogram { Nazwa = "Użytkownicy", Uzytkownicy = true, Zlecajacy = new Forest.Obiekty.Uzytkownik { Id = 1 } });
+            obsluga.UruchomRecznie(id, false);
+            SyncRaport raport = null;
+            for (int i = 0; i < 60 && (raport == null || raport.DataZakonczenia == null); i++)
+            {
+                System.Threading.Thread.Sleep(500);
+                raport = obsluga.ZwrocStanZadania(id);
+            }
+            Assert.Equal(SyncStatusEnum.Zakonczona, raport.Status);
         }
     }
 }
