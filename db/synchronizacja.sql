@@ -608,12 +608,16 @@ DO $$ BEGIN
         CREATE TRIGGER podmioty_zmienione BEFORE INSERT OR UPDATE ON pdm__podmioty FOR EACH ROW EXECUTE FUNCTION ustaw_zmieniony();
     END IF;
 END $$;
-CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, poczta text DEFAULT NULL,
-    powiat text DEFAULT NULL, skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, akronim text DEFAULT NULL, aktywny boolean DEFAULT NULL, bank text DEFAULT NULL, rabat numeric DEFAULT NULL, datawyd timestamp DEFAULT NULL,
-    detaliczny boolean DEFAULT NULL, email text DEFAULT NULL, nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy text DEFAULT NULL, opis text DEFAULT NULL, organwyd text DEFAULT NULL, pesel text DEFAULT NULL,
-    www text DEFAULT NULL, program int DEFAULT NULL, regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT NULL,
-    centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text DEFAULT NULL,
-    kodkarty text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
+-- SqlClient does not send a parameter whose value is null (no province, no discount...), so those default to NULL.
+CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT NULL,
+    miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, poczta text DEFAULT NULL, powiat text DEFAULT NULL,
+    skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, akronim text DEFAULT NULL, aktywny boolean DEFAULT
+    NULL, bank text DEFAULT NULL, rabat numeric DEFAULT NULL, datawyd timestamp DEFAULT NULL, detaliczny boolean DEFAULT NULL, email text
+    DEFAULT NULL, nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy text
+    DEFAULT NULL, opis text DEFAULT NULL, organwyd text DEFAULT NULL, pesel text DEFAULT NULL, www text DEFAULT NULL, program int DEFAULT
+    NULL, regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL, centrumkarty int DEFAULT
+    NULL, centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text DEFAULT
+    NULL, kodkarty text DEFAULT NULL, OUT id int) LANGUAGE sql AS $$
     WITH a AS (INSERT INTO adr__adresy (adr_ulica, adr_faks, adr_gmina, adr_kod, adr_miejscowosc, adr_nrdomu, adr_nrlokalu, adr_poczta,
                    adr_powiat, adr_skrytka, adr_telefon, adr_wojewodztwoid)
                VALUES (ulica, faks, gmina, kod, miejscowosc, nrdomu, nrlokalu, poczta, powiat, skrytka, telefon, nullif(wojewodztwo, 0))
@@ -628,12 +632,15 @@ CREATE OR REPLACE FUNCTION podmiotywstaw(ulica text DEFAULT NULL, faks text DEFA
     FROM a
     RETURNING pdm_id
 $$;
-CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT NULL, miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL,
-    poczta text DEFAULT NULL, powiat text DEFAULT NULL, skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, aktywny boolean DEFAULT NULL, rabat numeric DEFAULT NULL, akronim text DEFAULT NULL, bank text DEFAULT NULL,
-    datawyd timestamp DEFAULT NULL, detaliczny boolean DEFAULT NULL, email text DEFAULT NULL, nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy text DEFAULT NULL, opis text DEFAULT NULL,
-    organwyd text DEFAULT NULL, pesel text DEFAULT NULL, www text DEFAULT NULL, program int DEFAULT NULL, regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL,
-    centrumkarty int DEFAULT NULL, centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false,
-    nrkarty text DEFAULT NULL, kodkarty text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION podmiotyaktualizuj(ulica text DEFAULT NULL, faks text DEFAULT NULL, gmina text DEFAULT NULL, kod text DEFAULT
+    NULL, miejscowosc text DEFAULT NULL, nrdomu text DEFAULT NULL, nrlokalu text DEFAULT NULL, poczta text DEFAULT NULL, powiat text DEFAULT
+    NULL, skrytka text DEFAULT NULL, telefon text DEFAULT NULL, wojewodztwo int DEFAULT NULL, aktywny boolean DEFAULT NULL, rabat numeric
+    DEFAULT NULL, akronim text DEFAULT NULL, bank text DEFAULT NULL, datawyd timestamp DEFAULT NULL, detaliczny boolean DEFAULT NULL, email
+    text DEFAULT NULL, nazwa text DEFAULT NULL, pracownik text DEFAULT NULL, nip text DEFAULT NULL, nrdowodu text DEFAULT NULL, rachbankowy
+    text DEFAULT NULL, opis text DEFAULT NULL, organwyd text DEFAULT NULL, pesel text DEFAULT NULL, www text DEFAULT NULL, program int
+    DEFAULT NULL, regon text DEFAULT NULL, symbol text DEFAULT NULL, idzewn int DEFAULT NULL, zdjecie bytea DEFAULT NULL, centrumkarty int
+    DEFAULT NULL, centrumraty int DEFAULT NULL, kredytkupiecki boolean DEFAULT false, czyuproszczony boolean DEFAULT false, nrkarty text
+    DEFAULT NULL, kodkarty text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
     UPDATE adr__adresy SET adr_ulica = $1, adr_faks = $2, adr_gmina = $3, adr_kod = $4, adr_miejscowosc = $5, adr_nrdomu = $6, adr_nrlokalu = $7,
         adr_poczta = $8, adr_powiat = $9, adr_skrytka = $10, adr_telefon = $11, adr_wojewodztwoid = nullif($12, 0)
     WHERE adr_id IN (SELECT pdm_adresid FROM pdm__podmioty WHERE pdm_idzewn = $32);
