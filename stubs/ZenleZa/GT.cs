@@ -4,8 +4,8 @@
 // kh__Kontrahent and adr__Ewid, syszewn.stany, dok__Dokument and syszewn.dokumenty_pozycje), on the
 // server and database of the session, so what the synchroniser writes lands there and moves the
 // stock there; the open objects of a session (and cash documents, which have no table) are kept in
-// its store, one per server and database (MagazynGT). Values the COM server gives as VARIANTs are dynamic here, as the embedded interop
-// types made them. The Sprint licence part has no licences: it always refuses.
+// its store, one per server and database (MagazynGT). Values the COM server gives as VARIANTs are
+// dynamic here, as the embedded interop types made them. The Sprint licence part has no licences: it always refuses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
