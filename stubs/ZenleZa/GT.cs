@@ -5,7 +5,8 @@
 // server and database of the session, so what the synchroniser writes lands there and moves the
 // stock there; the open objects of a session (and cash documents, which have no table) are kept in
 // its store, one per server and database (MagazynGT). Values the COM server gives as VARIANTs are
-// dynamic here, as the embedded interop types made them. The Sprint licence part has no licences: it always refuses.
+// dynamic here, as the embedded interop types made them. The Sprint licence part has no licences:
+// it always refuses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
