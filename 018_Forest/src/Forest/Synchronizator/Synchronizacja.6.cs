@@ -384,7 +384,7 @@ namespace Forest.Synchronizator
                                 // The report entry gets the external id only when the customer has
                                 // one; otherwise the id it was created with stays.
                                 if (podm.IdZewn.HasValue)
-                                    raportKontrahentWpis.Id = podm.IdZewn.Value;
+                                    raportKontrahentWpis.PodmiotFstId = podm.IdZewn.Value;
 
                                 if(!czyPosiadaUprawnieniaDoKodyKontrahentow)
                                 {
@@ -697,7 +697,7 @@ namespace Forest.Synchronizator
 
                             if (raport != null)
                             {
-                                raportKontrahentWpis.Id = idPodm;
+                                raportKontrahentWpis.PodmiotFstId = idPodm;
                                 raportKontrahentWpis.Status = SyncStatusEnum.Success;
                             
                                 if ( !czyPosiadaUprawnieniaDoKodyKontrahentow)
