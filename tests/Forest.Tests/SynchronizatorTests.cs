@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Forest.Common.DB;
 using Forest.Synchronizator;
 using InsERT.Moria.ModelDanych;
@@ -90,7 +91,7 @@ namespace Forest.Tests
 
         static object Sql(string polecenie)
         {
-            using (var c = new System.Data.SqlClient.SqlConnection(Baza.ConnectionString))
+            using (var c = new System.Data.SqlClient.SqlConnection(new System.Data.SqlClient.SqlConnectionStringBuilder(Baza.ConnectionString) { InitialCatalog = "forest_nexo" }.ConnectionString))
             {
                 c.Open();
                 return new System.Data.SqlClient.SqlCommand(polecenie, c).ExecuteScalar();
@@ -107,10 +108,12 @@ namespace Forest.Tests
         [Fact]
         public void SlownikiTowaryCenyIKontrahenciZNexoParagonDoNexo()
         {
-            foreach (var baza in new[] { "nexo_testy", "ZenleZa_Launcher" })
+            // A shop database of its own (db/ loaded as for forest), the nexo database and the launcher's.
+            foreach (var baza in new[] { "forest_nexo", "nexo_testy", "ZenleZa_Launcher" })
             {
-                Psql(Baza.InitialCatalog, "-c \"DROP DATABASE IF EXISTS \\\"" + baza + "\\\"\" -c \"CREATE DATABASE \\\"" + baza + "\\\"\"");
-                Psql("\"" + baza + "\"", "-f " + Plik("db/nexo/nexo.sql"));
+                Psql(Baza.InitialCatalog, "-c \"DROP DATABASE IF EXISTS \\\"" + baza + "\\\" WITH (FORCE)\" -c \"CREATE DATABASE \\\"" + baza + "\\\"\"");
+                foreach (var plik in baza == "forest_nexo" ? System.IO.Directory.GetFiles(Plik("db"), "*.sql").OrderBy(p => p, StringComparer.Ordinal).ToArray() : new[] { Plik("db/nexo/nexo.sql") })
+                    Psql("\"" + baza + "\"", "-f " + plik);
             }
             string wdrozenia = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
             foreach (var katalog in new[] { "Bin", "Config", "Work" })
@@ -121,8 +124,11 @@ namespace Forest.Tests
   <Magazyn Id='9701' Symbol='NX' Nazwa='Magazyn nexo' MagazynGlowny='true'><Adres><Adres><Szczegoly><AdresSzczegoly Miejscowosc='Gdańsk' Ulica='Długa' /></Szczegoly></Adres></Adres></Magazyn>
   <StawkaVat k='v23' Id='5d0c6f0e-8e51-4f0b-9a34-000000000023' Symbol='N23' Nazwa='nexo 23%' Stawka='23' />
   <JednostkaMiary k='szt' Id='9702' Symbol='szt.' Nazwa='sztuka' Precyzja='0' />
+  <Asortyment Id='9711' Symbol='NX-KAWA' Nazwa='Kawa nexo' PKWiU='10.83' StawkaVatSprzedaz='#v23' PodstawowaJednostkaMiaryAsortymentu='#jk'>
+    <JednostkiMiar><JednostkaMiaryAsortymentu k='jk' JednostkaMiary='#szt' NazwaAsortymentuDlaUrzadzeniaFiskalnego='KAWA'><PodstawowyKodKreskowy><KodKreskowy Kod='5900000009711' /></PodstawowyKodKreskowy></JednostkaMiaryAsortymentu></JednostkiMiar>
+  </Asortyment>
 </Sfera>");
-            var ustawienia = new Forest.Common.DB.DBUstawienia { sql_server = Baza.DataSource, database = Baza.InitialCatalog,
+            var ustawienia = new Forest.Common.DB.DBUstawienia { sql_server = Baza.DataSource, database = "forest_nexo",
                 auth_mode = Forest.Common.DB.RodzajAutentykacji.SQLServer, SamLogin = Baza.UserID, SamoHaslo = Baza.Password, DeploymentsDirectory = wdrozenia };
             // The external system as the manager hands it to the service (SyncObsluga.F_inicjujUstawieniaMenedzera).
             SyncObsluga.F_inicjujUstawieniaMenedzera(new SystemZewnetrznyUstawienia { Serwer = Baza.DataSource, Baza = "nexo_testy", Uzytkownik = Baza.UserID, Haslo = Baza.Password });
@@ -140,6 +146,14 @@ namespace Forest.Tests
                 sync.F_synchronizujSlowniki(raport);
                 Assert.True(raport.Slowniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Slowniki + ": " + raport.SlownikiInfo + raport.Info);
                 Assert.Equal("NX", Sql("SELECT mag_symbol FROM mag__magazyny WHERE mag_nazwa = 'Magazyn nexo'"));
+
+                var definicja = new Forest.Synchronizacja.Wspolne.SyncDefinicja();
+                Forest.Common.DB.Wynik wynik;
+                ((ForestDB)pole("m_welvaza")).F_pobierzUstawieniaSynchro(definicja, out wynik);
+                raport.Id = ((ForestDB)pole("m_welvaza")).Synchronizacja_Raport_Dodaj(raport, out wynik);
+                sync.F_syncTowary(definicja, raport);
+                Assert.True(raport.Towary == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Towary + ": " + raport.TowaryInfo + raport.Info);
+                Assert.Equal("Kawa nexo", Sql("SELECT twr_nazwa FROM twr__towary WHERE twr_symbol = 'NX-KAWA'"));
             }
             finally { SyncObsluga.F_inicjujUstawieniaMenedzera(null); }
         }
