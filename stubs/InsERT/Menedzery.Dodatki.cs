@@ -286,7 +286,8 @@ namespace InsERT.Moria.Dokumenty.Logistyka
     public partial class PrzyjeciaZewnetrzne { public IPrzyjecieZewnetrzne Utworz(Konfiguracja k) { return Nowy(new DokumentPZ { Konfiguracja = k }); } }
     public partial class WydaniaMiedzymagazynowe { public IWydanieMiedzymagazynowe Utworz(Konfiguracja k) { return Nowy(new DokumentMMW { Konfiguracja = k }); } }
     public partial class PrzyjeciaMiedzymagazynowe { public IPrzyjecieMiedzymagazynowe Utworz(Konfiguracja k) { return Nowy(new DokumentMMP { Konfiguracja = k }); } }
-    public partial class DokumentySprzedazy { public IDokumentSprzedazy Utworz(Konfiguracja k) { return Nowy(new DokumentDS { Konfiguracja = k }); } }
+    // A new sales document starts issued and done (the trade system's default status).
+    public partial class DokumentySprzedazy { public IDokumentSprzedazy Utworz(Konfiguracja k) { return Nowy(new DokumentDS { Konfiguracja = k, StatusDokumentu = new InsERT.Moria.Sfera.StatusyDomyslne { Sfera = Sfera }.Sprzedaz_WydanoWykonano }); } }
     public partial class KorektyDokumentowSprzedazy { public IKorektaDokumentuSprzedazy Utworz(Konfiguracja k) { return Nowy(new DokumentKS { Konfiguracja = k }); } }
     public partial class KorektyPrzyjecZewnetrznych { public IKorektaPrzyjeciaZewnetrznego Utworz(Konfiguracja k) { return Nowy(new DokumentKPZ { Konfiguracja = k }); } }
 

@@ -120,9 +120,10 @@ namespace Forest.Tests
                 System.IO.Directory.CreateDirectory(System.IO.Path.Combine(wdrozenia, "Nexo", "Nexo", katalog));
             System.IO.Directory.CreateDirectory(PlikSfery.Katalog);
             System.IO.File.WriteAllText(PlikSfery.Plik("nexo_testy"), @"<Sfera Wersja='1.0.0.0'>
-  <Uzytkownik Login='Szef' />
+  <Uzytkownik Id='745a2355-ec3a-4706-9f62-f9bdec840c0e' Login='Szef' Sygnatura='SZ'><Osoba><Osoba Imie='Jan' Nazwisko='Szef' /></Osoba></Uzytkownik>
   <Magazyn Id='9701' Symbol='NX' Nazwa='Magazyn nexo' MagazynGlowny='true'><Adres><Adres><Szczegoly><AdresSzczegoly Miejscowosc='Gdańsk' Ulica='Długa' /></Szczegoly></Adres></Adres></Magazyn>
   <StawkaVat k='v23' Id='5d0c6f0e-8e51-4f0b-9a34-000000000023' Symbol='N23' Nazwa='nexo 23%' Stawka='23' />
+  <FormaPlatnosci Id='9703' Nazwa='Gotówka'><TypPlatnosci><TypPlatnosci Nazwa='Gotówka' Gotowkowy='true' Kasowy='true' Sprzedazy='true' /></TypPlatnosci></FormaPlatnosci>
   <JednostkaMiary k='szt' Id='9702' Symbol='szt.' Nazwa='sztuka' Precyzja='0' />
   <Asortyment Id='9711' Symbol='NX-KAWA' Nazwa='Kawa nexo' PKWiU='10.83' StawkaVatSprzedaz='#v23' PodstawowaJednostkaMiaryAsortymentu='#jk'>
     <JednostkiMiar><JednostkaMiaryAsortymentu k='jk' JednostkaMiary='#szt' NazwaAsortymentuDlaUrzadzeniaFiskalnego='KAWA'><PodstawowyKodKreskowy><KodKreskowy Kod='5900000009711' /></PodstawowyKodKreskowy></JednostkaMiaryAsortymentu></JednostkiMiar>
@@ -154,6 +155,24 @@ namespace Forest.Tests
                 sync.F_syncTowary(definicja, raport);
                 Assert.True(raport.Towary == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Towary + ": " + raport.TowaryInfo + raport.Info);
                 Assert.Equal("Kawa nexo", Sql("SELECT twr_nazwa FROM twr__towary WHERE twr_symbol = 'NX-KAWA'"));
+
+                // A receipt of the till for the shop's own company (no customer), one coffee paid in cash, goes to nexo.
+                sync.F_synchronizujUzytkownikow(raport);
+                Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa) VALUES (1, 'Sklep', 'Sklep Pod Lipą')");
+                Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) VALUES ('Sklep', 1)");
+                Sql("INSERT INTO formy_platnosci (id, nazwa, skrot, typ, priorytet) VALUES (9901, 'Gotówka', 'G', 0, 1)");
+                Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
+                    + "SELECT 9902, 1, 1, 1, 'PA 1', min(uzt_id), 1, 10, 12.30, 12.30 FROM pdm_uzytkownicy");
+                Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat) "
+                    + "SELECT 9902, 9902, 1, twr_id, 10, 12.30, 10, 12.30, 1, 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, 'N23' FROM twr__towary WHERE twr_symbol = 'NX-KAWA'");
+                Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (9902, 9901, 12.30)");
+                definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9701 };
+                definicja.EksportSprzedazy.GrupujParagony = false;
+                sync.SynchronizujParagony(definicja, raport);
+                Assert.True(raport.EksportParagonow == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.EksportParagonow + ": " + raport.EksportParagonowInfo);
+                Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9902"));
+                // The receipt is in the nexo store, saved to its file.
+                Assert.Contains("<DokumentDS ", System.IO.File.ReadAllText(PlikSfery.Plik("nexo_testy")));
             }
             finally { SyncObsluga.F_inicjujUstawieniaMenedzera(null); }
         }
