@@ -65,6 +65,7 @@ namespace Forest.Tests
             Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu = new ParametrySystemu { DomyslnyDokument = Dokument.TypDokumentuEnum.Paragon, ZapisOnLineSprzedazy = false };
             l.F_pobierzDaneSklepu(out w); Ok(w);
             l.F_pobierzDaneStanowiska(out w); Ok(w);
+            l.F_pobierzFormyPlatnosci(out w); Ok(w);
             l.F_zwrocDaneWojewodztw(out w); Ok(w);
             l.F_zwrocDanePromocji(out w); Ok(w);
             l.F_zwrocGrupyKontrahentow(out w); Ok(w);
@@ -108,10 +109,11 @@ namespace Forest.Tests
             int sesja = Kontekst.KontekstInstance.SesjaId;
             Assert.True(l.F_logujSieDoSesji(out w));
             Assert.Equal(sesja, Kontekst.KontekstInstance.SesjaId);
-            Assert.True(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+            // The open shift is found again (as at the next login after a restart) as the user's own, at this station.
+            Assert.Equal(Sesja.TypSesjiOtwartejEnum.SesjaUzytkownika, l.F_zwrocStanSesji(login, out w).TypSesjiOtwartej);
+            Assert.Equal(Kontekst.KontekstInstance.Stanowisko.StanowiskoId.ToString(), Sql("SELECT stanowisko FROM sesje WHERE id = @p0", sesja));
 
-            // Loading the payment forms fails on Mono (011 FormaPlatnosci); the cash form is built from its row.
-            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" } };
+            var gotowka = Kontekst.KontekstInstance.FormyPlatnosci.Find(f => f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Gotówka);
             Func<decimal, List<Nominal>> kwota = k => new List<Nominal> { new Nominal { FormaPlatnosci = gotowka, Mnoznik = 1, Kwota = k } };
             l.F_bilansOtwarciaNominaly(kwota(100m), out w); Ok(w);
             // A cash-in is a negative take-out, a pay-out a positive one.
@@ -125,6 +127,33 @@ namespace Forest.Tests
             l.F_wylogujZSesji(out w); Ok(w);
             l.F_zakonczSesje(out w); Ok(w);
             Assert.False(l.F_zwrocStanSesji(login, out w).SesjaOtwarta);
+        }
+
+        [Fact]
+        public void StanowiskoZWagaWyswietlaczemIDrukarkaTekstowaWczytujeIchUstawienia()
+        {
+            string login;
+            var l = Start(out login, "sprzedaż");
+            Wynik w;
+            int pos = Kontekst.KontekstInstance.Stanowisko.StanowiskoId;
+            Sql("INSERT INTO wagi (stanowisko_id, port, rodzaj, komendawazenia) VALUES (@p0, 'COM7', 1, 'W'); " +
+                "INSERT INTO wyswietlacze (nazwa, port) VALUES ('Wyświetlacz', 'COM8'); " +
+                "INSERT INTO kody_sterujace (nazwa, reseton) VALUES ('Epson', 'R'); " +
+                "INSERT INTO drukarki_tekstowe (nazwa, drukarka, stronakodowa, znakisterujace, liczbawierszynastronie) SELECT 'Tekstowa', 'lp', 'Strona kodowa Mazovia', max(id), 60 FROM kody_sterujace; " +
+                "UPDATE pdm_stanowiska SET pos_wyswietlaczid = (SELECT max(id) FROM wyswietlacze), pos_drukarkatekstowaid = (SELECT max(id) FROM drukarki_tekstowe) WHERE pos_id = @p0", pos);
+            try
+            {
+                l.F_pobierzDaneStanowiska(out w); Ok(w);
+                Assert.Equal("COM7", l.F_zwrocUstawieniaWagi(out w).Port); Ok(w);
+                Assert.Equal("COM8", l.F_zwrocUstawieniaWyswietlacza(out w).Port); Ok(w);
+                var drukarka = l.F_zwrocUstawieniaDrukarkiTekstowej(out w); Ok(w);
+                Assert.Equal(60, drukarka.LiczbaWierszyNaStronie);
+                Assert.Equal("R", drukarka.KodySterujace.ResetOn);
+            }
+            finally
+            {
+                Sql("UPDATE pdm_stanowiska SET pos_wyswietlaczid = NULL, pos_drukarkatekstowaid = NULL WHERE pos_id = @p0; DELETE FROM wagi WHERE stanowisko_id = @p0 AND rodzaj = 1", pos);
+            }
         }
 
         /// <summary>A cashier logged in to a new shift, and a new good (code kod, 4.00 gross at 23%) and customer (card "C" + kod).</summary>
@@ -191,7 +220,8 @@ namespace Forest.Tests
             db.F_zapiszPodsumowanieDokumentu(dok, out w); Ok(w);
             string numer;
             db.F_zapiszTypIOdbiorceIOpisDokumentu(dok.Id, dok.F_zwrocTypDokumentu(), dok.Powiazany, dok.Uwagi, dok.Kontrahent, null, dok.CzyUproszczona, out numer, out w); Ok(w);
-            var gotowka = new FormaPlatnosci { Id = (int)Sql("SELECT min(id) FROM formy_platnosci WHERE typ = 0"), Waluta = new Waluta { Kurs = 1, Symbol = "PLN" }, Kwota = 8m };
+            var gotowka = Kontekst.KontekstInstance.FormyPlatnosci.Find(f => f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Gotówka);
+            gotowka.Kwota = 8m;
             db.F_zapiszPlatnosci(dok.Id, new List<FormaPlatnosci> { gotowka }, out w); Ok(w);
             l.F_ustawDokumentNaZakonczony(dok, out w); Ok(w);
             Assert.Matches(@"^PA \d+/\d{4}$", numer);
@@ -359,7 +389,7 @@ namespace Forest.Tests
                 string kod;
                 var l = Zmiana(out kod);
                 var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFK", DrukujNumerSystemowy = true, AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35431") };
-                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, "DFK");
+                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, ustawienia);
                 Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
                 var wynik = l.F_inicjujFiskalizacje() + " " + l.F_otworzSzuflade() + " " + serwis.OtwarciaSzuflady("DFK");
                 // A receipt is printed whole when it is closed, the last document again on demand (the presenter's
@@ -374,19 +404,33 @@ namespace Forest.Tests
                 l.F_fiskalizujDokument(1, false);
                 Kontekst.KontekstInstance.OstatnioZapisanyDokument = paragon;
                 typeof(LogikaBiznesowa.LogikaBiznesowa).GetMethod("F_fiskalizujPoprzedniDokument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l, new object[] { 1, false });
-                return wynik + " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon")
+                wynik += " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon");
+                // On-line sale: each line goes to the printer as it is added, a voided line too, and closing the receipt ends it.
+                parametry.FiskalizacjaOnLineSprzedazy = true;
+                l.F_stworzNowyDokument();
+                var towar = l.F_zwrocTowarOKodzie(kod);
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
+                var p2 = l.F_stworzPozycje(towar, 1, -1, -1, null, null, "");
+                l.F_dodajPozycjeNaDokument(p2);
+                l.F_dodajPozycjeNaDokument(l.F_anulujPozycje(p2));
+                var online = Kontekst.KontekstInstance.BiezacyDokument;
+                Zapisz(l, online);
+                l.F_fiskalizujDokument(1, false);
+                var wydruk = System.IO.File.ReadAllText(Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.PlikWydrukow("DFK")).TrimEnd().Split(new[] { "\n\n" }, StringSplitOptions.None);
+                return wynik + " " + online.StanOtwarciaDokumentu + " " + serwis.Wydrukowane("DFK")[2].Equals(online.Id) + " " + wydruk[wydruk.Length - 1].Substring(20).Replace("\n", "|").Replace(online.Id.ToString(), "online")
                     + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
             }
         }
 
         [Fact]
-        public void SerwisFiskalizacjiSzufladaParagonPonownyWydrukIRaportDobowy()
+        public void SerwisFiskalizacjiSzufladaParagonPonownyWydrukSprzedazOnLineIRaportDobowy()
         {
             var domena = AppDomain.CreateDomain("Fiskalizacja", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
-                Assert.Equal("OK True 1 Fiskalny paragon,paragon True 1", f.Uruchom());
+                Assert.Equal("OK True 1 Fiskalny paragon,paragon Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 0.23%|Chleb 1 szt. x 4.00 = 4.00 0.23%|" +
+                    "STORNO Chleb 1 szt. x 4.00 = 4.00 0.23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
         }

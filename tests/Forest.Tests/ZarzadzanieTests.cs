@@ -207,14 +207,15 @@ namespace Forest.Tests
                 "INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid, skl_adresid) SELECT 'Sklep', max(pdm_id), max(adr_id) FROM pdm__podmioty, adr__adresy");
         }
 
-        /// <summary>A database made as the program makes one (with its initial licence data), dropped after.</summary>
-        static void WNowejBazie(Action<DBUstawienia> akcja)
+        /// <summary>A database made as the program makes one (with its initial licence data), dropped after;
+        /// without sample data it gets the first shop as the set-up would leave it.</summary>
+        static void WNowejBazie(Action<DBUstawienia> akcja, bool danePrzykladowe = false)
         {
             Forest.Common.Global.Inicjalizuj();
             var baza = Baza();
             baza.database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, false);
-            try { Sklep(baza); akcja(baza); }
+            SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, danePrzykladowe);
+            try { if (!danePrzykladowe) Sklep(baza); akcja(baza); }
             finally
             {
                 SqlConnection.ClearAllPools();
@@ -227,6 +228,54 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void NowaBazaZDanymiPrzykladowymiKierownikMaUprawnieniaAKasjerNie()
+        {
+            WNowejBazie(baza =>
+            {
+                // The sample users (1 the manager, 2 the cashier) have the new database's empty password.
+                var kierownik = new SubiektSprintZarzadzanie(baza);
+                Assert.True(kierownik.Loguj(1, "", false));
+                Assert.True(kierownik.SprawdzUprawnienie(17, false));
+                var kasjer = new SubiektSprintZarzadzanie(baza);
+                Assert.True(kasjer.Loguj(2, "", false));
+                Assert.False(kasjer.SprawdzUprawnienie(17, false));
+            }, true);
+        }
+
+        [Fact]
+        public void UprawnienieDoFakturUproszczonychNadaneRoliIOdebrane()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                Assert.True(z.Loguj(1, "", false));
+                var uprawnienia = z.ZwrocUprawnieniaDoFSu();
+                int kasjer = uprawnienia.First(u => u.Value.NazwaRoli == "Kasjer").Key;
+                Assert.False(uprawnienia[kasjer].CzyJestUprawnienie);
+                uprawnienia[kasjer].CzyJestUprawnienie = true;
+                z.ZapiszUprawnieniaFakturUproszczonych(uprawnienia);
+                z.ZapiszUprawnieniaFakturUproszczonych(uprawnienia); // granted again: no second row
+                Assert.True(z.ZwrocUprawnieniaDoFSu()[kasjer].CzyJestUprawnienie);
+                uprawnienia[kasjer].CzyJestUprawnienie = false;
+                z.ZapiszUprawnieniaFakturUproszczonych(uprawnienia);
+                Assert.False(z.ZwrocUprawnieniaDoFSu()[kasjer].CzyJestUprawnienie);
+            }, true);
+        }
+
+        [Fact]
+        public void NowaBazaDrukujeDomyslnyWydrukGraficzny()
+        {
+            WNowejBazie(baza =>
+            {
+                string plik = DevExpress.XtraPrinting.PrintingSystem.PlikDrukarki("");
+                File.Delete(plik);
+                new SubiektSprintZarzadzanie(baza).WydrukiManager.DrukujBO(new Sesja { Bilans = new System.Collections.Generic.List<FormaPlatnosciBilans>() });
+                Assert.Equal("Otwarcie sprzedaży oryginał\n\f", File.ReadAllText(plik).Replace("\r\n", "\n"));
+                File.Delete(plik);
+            }, true);
+        }
+
+        [Fact]
         public void UstawieniaPolaczeniaSystemuISklepuZapisaneAAktywacjaOdrzucona()
         {
             WNowejBazie(baza =>
@@ -235,11 +284,11 @@ namespace Forest.Tests
                 var u = z.ZwrocUstawieniaPolaczenia();
                 u.GTUstawienia.Serwer = baza.sql_server; u.GTUstawienia.Baza = baza.database; u.GTUstawienia.Uzytkownik = baza.SamLogin; u.GTUstawienia.Haslo = baza.SamoHaslo;
                 u.SyncUstawienia.Port = 4321;
-                // The shop database is no external system's database: the facade refuses it and saves nothing; past that check:
-                Assert.Contains("nie jest prawidłową bazą", Assert.Throws<Exception>(() => z.ZapiszUstawieniaPolaczenia(u)).Message);
-                var dbapi = new SOSDataProvider.DbAPI(baza);
-                dbapi.ZapiszPatametryPolaczenia_Sync(u.SyncUstawienia);
+                // The external system's tables stand in the shop database, marked as that system's database: both are saved.
+                z.ZapiszUstawieniaPolaczenia(u);
                 Assert.Equal(4321, z.ZwrocUstawieniaPolaczenia().SyncUstawienia.Port);
+                Assert.Equal(baza.SamoHaslo, z.ZwrocUstawieniaPolaczenia().GTUstawienia.Haslo);
+                var dbapi = new SOSDataProvider.DbAPI(baza);
 
                 var p = dbapi.ZwrocUstawieniaSystemu();
                 p.OkresFakturyDetaliczne = 30;
@@ -410,9 +459,171 @@ namespace Forest.Tests
             wydruki.ZapiszZrodloDanych(new ZrodloDanych { Nazwa = "Z" + n, Dane = new byte[] { 4 } });
             wydruki.ZapiszWydruk(new WydrukInformacje { Stanowisko = stanowisko, Szablon = szablon, ZrodloDanych = wydruki.ZwrocZrodloDanychPoNazwie("Z" + n),
                 TypWydruku = wydruki.ZwrocTypyWydruku().First(), Drukarka = "Drukarka", Nazwa = "Wydruk " + n, LiczbaKopii = 2 });
-            var przypisany = wydruki.ZwrocInformacjeOWydrukachStanowiska(stanowisko.Id).Single();
+            var przypisany = wydruki.ZwrocInformacjeOWydrukachStanowiska(stanowisko.Id).Single(w => w.Nazwa == "Wydruk " + n);
             Assert.Equal(szablon.Id, przypisany.Szablon.Id);
             Assert.Equal(2, przypisany.LiczbaKopii);
+        }
+
+        [Fact]
+        public void KonwersjaBazyZaczynaOdKopiiZapasowej()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                string kopia = baza.database + "_kopia_20411";
+                try
+                {
+                    z.KonwertujBaze(20411, 20411);
+                    Assert.Equal(1, Convert.ToInt32(Sql(baza, "SELECT count(*) FROM sys.sysdatabases WHERE name = @p0", kopia)));
+                    var b = Baza();
+                    b.database = kopia;
+                    Assert.Equal("2.04.11", new SubiektSprintZarzadzanie(b).ZwrocWersjeBazy());
+                }
+                finally
+                {
+                    SqlConnection.ClearAllPools();
+                    Sql(baza, "SELECT 1"); // the copy is dropped from another database
+                    using (var c = new SqlConnection(Baza().ConnectionStringSerwer))
+                    {
+                        c.Open();
+                        new SqlCommand("DROP DATABASE IF EXISTS " + kopia + " WITH (FORCE)", c).ExecuteNonQuery();
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void CennikGlownyZapisanyWUstawieniachSystemu()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var dbapi = new SOSDataProvider.DbAPI(baza);
+                var cennik = z.Slowniki.ZwrocListeCennikow(false, false).First();
+                var p = dbapi.ZwrocUstawieniaSystemu();
+                p.BiezacyCennik = cennik;
+                z.ZapiszUstawieniaSystemu(p);
+                Assert.Equal(cennik.Id, dbapi.ZwrocUstawieniaSystemu().BiezacyCennikId);
+            });
+        }
+
+        [Fact]
+        public void KategoriaTowarowSprawdzonaZapisanaINaLiscie()
+        {
+            var slowniki = new SubiektSprintZarzadzanie(Baza()).Slowniki;
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int towar = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid) " +
+                "SELECT @p0, @p0, 1, max(id) FROM stawki_vat; SELECT max(twr_id) FROM twr__towary WHERE twr_symbol = @p0", n);
+            var kategoria = new Kategoria(Kategoria.TypKategoriiEnum.Kategoria) { Nazwa = "K" + n, Typ = Kategoria.UstawieniaZbioruEnum.WYBRANE, Towary = new System.Collections.Generic.List<Towar>() };
+            Assert.Contains("co najmniej jeden towar", Assert.Throws<Exception>(() => slowniki.DodajKategorie(kategoria)).Message);
+            kategoria.Towary.Add(new Towar { Id = towar });
+            kategoria.Id = slowniki.DodajKategorie(kategoria);
+            var zapisana = slowniki.ZwrocListeKategorii(false, Kategoria.TypKategoriiEnum.Kategoria).Single(k => k.Id == kategoria.Id);
+            Assert.Equal(Kategoria.UstawieniaZbioruEnum.WYBRANE, zapisana.Typ);
+            Assert.Equal(new[] { towar }, zapisana.Towary.Select(t => t.Id.Value));
+        }
+
+        [Fact]
+        public void OpcjeSerwisuFiskalizacjiIArchiwizacjiNowejBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var opcje = z.ZwrocOpcjePolaczeniaZSerwisemFiskalizacji();
+                Assert.Equal("tcp", opcje.Protokol);
+                opcje.Port = 4567;
+                z.ZapiszOpcjePolaczeniaZSerwisemFiskalizacji(opcje);
+                Assert.Equal(4567, z.ZwrocOpcjePolaczeniaZSerwisemFiskalizacji().Port);
+
+                var p = z.ZwrocParametryArchiwizacji();
+                p.ZabezpieczenieArchiwumHaslem = true;
+                p.HasloArchiwum = "";
+                Assert.Contains("nie może być puste", Assert.Throws<Exception>(() => z.PoprawParametryArchiwizacji(p)).Message);
+                p.HasloArchiwum = "tajne";
+                z.PoprawParametryArchiwizacji(p);
+                Assert.Equal("tajne", z.ZwrocParametryArchiwizacji().HasloArchiwum);
+            });
+        }
+
+        [Fact]
+        public void DomyslnyDokumentFakturaUproszczonaWracaZBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var d = z.ZwrocDomyslneTypyDokumentow();
+                d.DokumentGlobalny = TypDokumentuPustyEnum.FakturaUproszczona;
+                z.ZapiszDomyslneDokumenty(d);
+                Assert.Equal(TypDokumentuPustyEnum.FakturaUproszczona, z.ZwrocDomyslneTypyDokumentow().DokumentGlobalny);
+            });
+        }
+
+        [Fact]
+        public void FormaPlatnosciDodanaIKredytBezDniOdrzucony()
+        {
+            WNowejBazie(baza =>
+            {
+                var slowniki = new SubiektSprintZarzadzanie(baza).Slowniki;
+                var pln = slowniki.ZwrocListeWalut().First();
+                Assert.Contains("większa od 0", Assert.Throws<Exception>(() => slowniki.DodajFormePlatnosci(new FormaPlatnosci { Nazwa = "Kredyt", Skrot = "K",
+                    Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Kredyt, KredytForma = FormaPlatnosci.KredytKupieckiEnum.LICZBA_DNI, TerminDni = 0, Waluta = pln })).Message);
+                int id = slowniki.DodajFormePlatnosci(new FormaPlatnosci { Nazwa = "Bon", Skrot = "B", Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Bon, Waluta = pln });
+                Assert.Contains(slowniki.ZwrocListeFormPlatnosci(false), f => f.Id == id && f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Bon);
+            });
+        }
+
+        [Fact]
+        public void DrukarkiFiskalnaITekstowaDodaneDoNowejBazy()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                var urzadzenia = z.UrzadzeniaManager;
+                var fiskalna = new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "Posnet", NazwaKonfiguracjiFiskalnej = "Kasa 1", AdresSerwisu = new AdresSerwisuFiskalizacji { AdresSieciowyKomputera = "127.0.0.1" } };
+                Assert.Contains("Nazwa komputera", Assert.Throws<Exception>(() => urzadzenia.DrukarkiFiskalne_Dodaj(new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "X", NazwaKonfiguracjiFiskalnej = "X" })).Message);
+                fiskalna.Id = urzadzenia.DrukarkiFiskalne_Dodaj(fiskalna);
+                Assert.Contains(urzadzenia.DrukarkiFiskalne_ZwrocListe(), d => d.Id == fiskalna.Id && d.NazwaKonfiguracjiFiskalnej == "Kasa 1");
+                var tekstowa = new DrukarkaTekstowaUstawienia { Nazwa = "Igła", Drukarka = "Igła", StronaKodowa = StronaKodowa.Slownik.Keys.First(), KodySterujace = z.Slowniki.ZwrocZnakiSterujace().First() };
+                int id = urzadzenia.DrukarkiTekstowe_Dodaj(tekstowa);
+                Assert.Contains(new SubiektSprintZarzadzanie(baza).UrzadzeniaManager.DrukarkiTekstowe_ZwrocListe(), d => d.Id == id && d.KodySterujace.ResetOn == "27,64");
+            });
+        }
+
+        [Fact]
+        public void RejestracjaOnlineOdrzucona()
+        {
+            var aktywacja = new SubiektSprintZarzadzanie(Baza()).AktywacjaManager;
+            using (new Forest.Licencje.Rejestracja.SerwerRejestracji())
+                Assert.Equal(Forest.Licencje.StatusOdpowiedziSerweraLicencji.ERROR, aktywacja.RejestrujOnline("L-1",
+                    new global::SOSBusinessLogic.AktywacjaManager.BiznesoweDaneRejestracji { NazwaFirmy = "Sklep", Nip = "1234563218" }).Status);
+        }
+
+        [Fact]
+        public void PromocjaWylaczonaZJejTowarami()
+        {
+            var slowniki = new SubiektSprintZarzadzanie(Baza()).Slowniki;
+            string n = Guid.NewGuid().ToString("N").Substring(0, 12);
+            int id = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid) SELECT @p0, @p0, 1, max(id) FROM stawki_vat; " +
+                "INSERT INTO promocje (id, nazwa, rabat) SELECT coalesce(max(id), 0) + 1, @p0, 10 FROM promocje; " +
+                "INSERT INTO promocje_towary (idpromocja, idtowar, czygrupa) SELECT max(p.id), max(t.twr_id), false FROM promocje p, twr__towary t WHERE t.twr_symbol = @p0; SELECT max(id) FROM promocje", n);
+            slowniki.ZmienPromocje(id, true);
+            var promocja = slowniki.ZwrocPromocje().Single(p => p.Id == id);
+            Assert.True(promocja.Nieaktywna);
+            Assert.Equal(new[] { n }, slowniki.PobierzTowaryPromocji(false, id));
+        }
+
+        [Fact]
+        public void NumeracjaNowejBazyZmieniona()
+        {
+            WNowejBazie(baza =>
+            {
+                var dokumenty = new SubiektSprintZarzadzanie(baza).DokumentyManager;
+                var paragon = dokumenty.ZwrocListeNumeracji().First(n => !n.Magazynowy && n.TypDokumentu == 1);
+                Assert.Throws<ArgumentException>(() => paragon.Rozszerzenie = "ABCD");
+                paragon.Rozszerzenie = "ab";
+                dokumenty.PoprawNumeracjeDokumentu(paragon);
+                Assert.Equal("AB", dokumenty.ZwrocListeNumeracji().First(n => !n.Magazynowy && n.TypDokumentu == 1).Rozszerzenie);
+            });
         }
     }
 }
