@@ -1,4 +1,4 @@
-#region Imports
+﻿#region Imports
 
 using System;
 using System.Collections;
@@ -98,9 +98,12 @@ namespace Synchronizator.Kontroler.Logika
 							// F_KontrolujUsluge finds the service again.
 							if (m_serviceController == null)
 							{
-								// Without a service control manager (Mono) a manager attached over remoting stays attached.
+								// Without a service control manager (Mono) a manager attached over remoting stays attached
+								// while the service answers; a failed call drops it below.
 								if (m_syncObject == null)
 									m_status = StatusEnum.odłączony;
+								else
+									m_syncObject.DzialaWModeluCentralnym();
 							}
 							else
 							{
