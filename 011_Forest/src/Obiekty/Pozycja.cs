@@ -45,11 +45,11 @@ namespace Forest.Obiekty
             KorektaKwotowa = Zwrot,
             Towar = Sprzedaz,
             Wydanie = Sprzedaz,
+            Zakup = Sprzedaz,
+            ZakupDetaliczny = FSd,
             // Kinds that the code names besides the ones above.
             Platnosc = 4,
             Suma = 5,
-            Zakup = 6,
-            ZakupDetaliczny = 7,
         }
         public enum TypRodzajDokumentu
         {

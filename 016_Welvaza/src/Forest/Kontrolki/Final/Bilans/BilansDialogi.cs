@@ -17,6 +17,8 @@ namespace Forest.Kontrolki.Final.Bilans
         private readonly List<KeyValuePair<FormaPlatnosci, TextBox>> m_kwoty = new List<KeyValuePair<FormaPlatnosci, TextBox>>();
         private List<Uzytkownik> m_uprawnieni = new List<Uzytkownik>();
         private Uzytkownik m_zatwierdzajacy;
+        // The amount field that typed characters go to (clicked, or reached with Tab); -1: the approver's panel.
+        private int m_biezacaKwota = -1;
         protected FlowLayoutPanel c_formy;
         protected TextBox c_uwagi;
 
@@ -54,6 +56,8 @@ namespace Forest.Kontrolki.Final.Bilans
                 Panel wiersz = new Panel { Size = new Size(580, 32) };
                 wiersz.Controls.Add(new Label { Text = forma.Nazwa, Location = new Point(4, 6), Size = new Size(250, 24) });
                 TextBox kwota = new TextBox { Location = new Point(260, 2), Size = new Size(160, 28), Text = "0" };
+                int numer = m_kwoty.Count;
+                kwota.MouseDown += (s, e) => m_biezacaKwota = numer;
                 wiersz.Controls.Add(kwota);
                 c_formy.Controls.Add(wiersz);
                 m_kwoty.Add(new KeyValuePair<FormaPlatnosci, TextBox>(forma, kwota));
@@ -85,6 +89,21 @@ namespace Forest.Kontrolki.Final.Bilans
                 if (para.Key.Nazwa == nazwaFormy) para.Value.Text = kwota.ToString(CultureInfo.CurrentCulture);
         }
 
+        public override void F_obsluzZnakSpecjalnyDown(Keys e)
+        {
+            if (e == Keys.Tab) m_biezacaKwota = m_biezacaKwota + 1 < m_kwoty.Count ? m_biezacaKwota + 1 : -1;
+            else if (m_biezacaKwota >= 0 && (e == Keys.Enter || e == Keys.Return)) m_biezacaKwota = -1;
+            else base.F_obsluzZnakSpecjalnyDown(e);
+        }
+
+        public override void F_obsluzZnakZwykly(char znak)
+        {
+            if (m_biezacaKwota < 0) { base.F_obsluzZnakZwykly(znak); return; }
+            TextBox pole = m_kwoty[m_biezacaKwota].Value;
+            if (znak == '\b') pole.Text = pole.Text.Substring(0, Math.Max(0, pole.Text.Length - 1));
+            else if (!char.IsControl(znak)) pole.Text = (pole.Text == "0" ? "" : pole.Text) + znak;
+        }
+
         protected override void F_obsluzLogowanie()
         {
             Uzytkownik uzytkownik = m_panel == null ? null : m_panel.F_czyDaneLogowaniaPoprawne();
@@ -103,6 +122,7 @@ namespace Forest.Kontrolki.Final.Bilans
         public override void F_resetuj()
         {
             base.F_resetuj();
+            m_biezacaKwota = -1;
             c_uwagi.Text = String.Empty;
             foreach (KeyValuePair<FormaPlatnosci, TextBox> para in m_kwoty) para.Value.Text = "0";
         }
