@@ -69,6 +69,12 @@ namespace Forest.Kontrolki.Final
             return przycisk;
         }
 
+        /// <summary>Backspace comes from the presenter as the key's release (Presenter_KeyPress).</summary>
+        public override void F_obsluzZnakSpecjalnyUp(Keys e)
+        {
+            if (e == Keys.Back) F_obsluzZnakZwykly('\b');
+        }
+
         public override void F_obsluzZnakSpecjalnyDown(Keys e)
         {
             if (c_przyciski.Controls.Count == 0) return;

@@ -201,7 +201,7 @@ namespace Forest.Kontrolki.Final.Sprzedaz
             string wynik = Kontekst.IPresenter.F_wprowadzZKlawiaturyEkranowej("Rabat na dokument [%]", "0", 2, false, this, false);
             decimal rabat;
             if (wynik != null && decimal.TryParse(wynik, NumberStyles.Number, CultureInfo.CurrentCulture, out rabat))
-                Kontekst.IPresenter.F_wprowadzRabatNaDokument(rabat, true);
+                Kontekst.IPresenter.F_wprowadzRabatNaDokument(rabat / 100, true);
         }
 
         private void F_przelaczDokument()

@@ -65,7 +65,7 @@ namespace Forest.Kontrolki.Final.Logowanie.Panele
                 m_biezacePole = (m_biezacePole + 1) % m_pola.Count;
         }
 
-        public void F_obsluzZnakSpecjalnyUp(Keys e) { }
+        public void F_obsluzZnakSpecjalnyUp(Keys e) { if (e == Keys.Back) F_obsluzZnakZwykly('\b'); }
         public void F_obsluzKolkoMyszy(int delta) { }
 
         public void F_obsluzZnakZwykly(char znak)
