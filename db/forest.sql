@@ -65,7 +65,9 @@ CREATE TABLE ustawienia_synchronizacji (id int PRIMARY KEY CHECK (id = 1), typze
     kredytkupieckidni int NOT NULL DEFAULT 0, eksportrozliczen boolean NOT NULL DEFAULT false,
     eksportkpkwwystpo timestamp NOT NULL DEFAULT '2000-01-01', wylacznoscmagazynu boolean NOT NULL DEFAULT false,
     automatycznedokumenty int NOT NULL DEFAULT 0);
-INSERT INTO ustawienia_synchronizacji (id) VALUES (1);
+-- The purchase prices start at 0, the external system's registration price, which the service sets
+-- in place of any id out of its range (SyncObsluga).
+INSERT INTO ustawienia_synchronizacji (id, przyjeciacena, inwentaryzacjacena, pwcena) VALUES (1, 0, 0, 0);
 CREATE TABLE grupy_podmiotow (id serial PRIMARY KEY, nazwa text NOT NULL);
 
 -- Provinces, addresses, customers, warehouses, the shop, tills.
@@ -118,6 +120,25 @@ CREATE TABLE uprawnienia (
     tytul text NOT NULL,
     opis text NOT NULL DEFAULT ''
 );
+-- The permission dictionary: the names that the till checks (F_czyJestUprawnienie compares them in lower
+-- case) and the ids that the management logic checks (SprawdzUprawnienie; 17: controlling the sync service).
+INSERT INTO uprawnienia (id, nazwa, tytul) VALUES
+(1, 'sprzedaż', 'Sprzedaż'),
+(2, 'sprzedaż:rabat', 'Udzielanie rabatu'),
+(3, 'sprzedaż:zmianaCeny', 'Zmiana ceny'),
+(4, 'sprzedaż:stan:ujemny', 'Sprzedaż poniżej stanu'),
+(5, 'sprzedaz:paragon:rabatNaKoniec', 'Rabat na koniec paragonu'),
+(6, 'sprzedaż:paragon:AnulowanieDokumentu', 'Anulowanie dokumentu'),
+(7, 'sprzedaż:otwieranieSzuflady', 'Otwieranie szuflady'),
+(8, 'sprzedaż:fsd', 'Faktura detaliczna'),
+(9, 'sprzedaż:zwrot:1', 'Zwrot'),
+(10, 'sprzedaż:nowyKlientZCennikiem', 'Nowy klient z cennikiem'),
+(11, 'sprzedaż:pobranie', 'Pobranie z kasy'),
+(12, 'sprzedaz:raportdobowy', 'Raport dobowy'),
+(13, 'sesja:blokada:odblokowanie', 'Odblokowanie stanowiska'),
+(14, 'sesja:bilans:zatwierdzanie', 'Zatwierdzanie bilansu'),
+(17, 'synchronizacja:usluga', 'Kontrola usługi synchronizacji');
+SELECT setval('uprawnienia_id_seq', 17);
 CREATE TABLE role (id serial PRIMARY KEY, nazwa text NOT NULL UNIQUE);
 CREATE TABLE role_uprawnienia (
     rola_id int NOT NULL REFERENCES role,
@@ -142,7 +163,7 @@ CREATE TABLE pdm_uzytkownicy (
     uzt_dokumentymaks int NOT NULL DEFAULT 1,
     uzt_sesjalogbilans boolean NOT NULL DEFAULT false,
     uzt_sesjawylogbilans boolean NOT NULL DEFAULT false,
-    uzt_dokdomyslny int NOT NULL DEFAULT 0,
+    uzt_dokdomyslny int,                     -- NULL: none of his own (015 writes NULL for "Brak")
     uzt_domyslnydokuproszczony boolean NOT NULL DEFAULT false,
     uzt_kasaid int REFERENCES pdm_kasy
 );
@@ -520,8 +541,8 @@ CREATE TABLE identyfikatory (nazwa_tabeli text PRIMARY KEY, ostatnie_id int NOT 
 CREATE TABLE fst_parametry (
     prm_id int PRIMARY KEY CHECK (prm_id = 1),
     prm_demo int NOT NULL DEFAULT 0,
-    prm_portserwisufiskalizacji int,
-    prm_protokolserwisufiskalizacji text,
+    prm_portserwisufiskalizacji int NOT NULL DEFAULT 3542,       -- the fiscal service's port and protocol,
+    prm_protokolserwisufiskalizacji text NOT NULL DEFAULT 'tcp', -- as AdresSerwisuFiskalizacji defaults them
     prm_cennikglowny int REFERENCES cenniki,
     prm_interwaldialogu int NOT NULL DEFAULT 30,
     prm_typwydruku boolean NOT NULL DEFAULT true,
@@ -1087,7 +1108,7 @@ CREATE FUNCTION zdjecietowaru(idtowaru int) RETURNS TABLE (zdjecie bytea) LANGUA
 $$;
 
 -- Workstations: wstawstanowisko(@nazwa, @nazwaSieciowa, @stanowiskoPOS, @id OUTPUT), copying the
--- settings of the pattern workstation if there is one; nazwazalogowanegostanowiska(@sesjaId).
+-- settings and default printouts of the pattern workstation if there is one; nazwazalogowanegostanowiska(@sesjaId).
 CREATE FUNCTION wstawstanowisko(nazwa text, nazwasieciowa text, stanowiskopos boolean, OUT id int) LANGUAGE plpgsql AS $$
 BEGIN
     IF NOT EXISTS (SELECT 1 FROM pdm_stanowiska w WHERE w.pos_wzorzec) THEN
@@ -1100,6 +1121,7 @@ BEGIN
         || jsonb_build_object('pos_id', nextval('pdm_stanowiska_pos_id_seq'), 'pos_nazwa', nazwa, 'pos_nazwasieciowa', nazwasieciowa,
                               'pos_stanowiskopos', stanowiskopos, 'pos_wzorzec', false))).*
     RETURNING pos_id INTO id;
+    PERFORM wydrukiwzorca(id);
 END $$;
 CREATE FUNCTION nazwazalogowanegostanowiska(sesjaid int) RETURNS TABLE (nazwa text) LANGUAGE sql AS $$
     SELECT coalesce(p.pos_nazwa, s.stanowisko) FROM sesje s LEFT JOIN pdm_stanowiska p ON p.pos_id::text = s.stanowisko WHERE s.id = sesjaid
