@@ -159,8 +159,8 @@ BEGIN
 (5, 'Zamknięcie sprzedaży'), (6, 'Pobranie gotówki'), (7, 'Inwentaryzacja'), (8, 'MM'),
 (9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
 (13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
-(27, 'Faktura uproszczona'), (30, 'Bilans opakowań - raport rozszerzony'), (31, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
-(47, 'Wpłata i wypłata'), (48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
+(27, 'Faktura uproszczona'), (28, 'Bilans opakowań - raport rozszerzony'), (29, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
+(48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
 (52, 'Rezerwacja'), (53, 'Stan otwarcia kasy'), (54, 'Zamówienie')) k (typ, nazwa) ORDER BY k.typ;
     INSERT INTO wdr__wydruki (wdr_id, wdr_nazwa, wdr_idstanowiska, wdr_idtypuwydruku, wdr_idzrodladanych, wdr_idszablonu, wdr_systemowy)
     SELECT zwrocnoweid('wdr__wydruki'), s.sz_nazwa, p.pos_id, k.typ, (SELECT max(zd_id) FROM wdr_zrodladanych), s.sz_id, true
@@ -169,8 +169,8 @@ BEGIN
 (5, 'Zamknięcie sprzedaży'), (6, 'Pobranie gotówki'), (7, 'Inwentaryzacja'), (8, 'MM'),
 (9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
 (13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
-(27, 'Faktura uproszczona'), (30, 'Bilans opakowań - raport rozszerzony'), (31, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
-(47, 'Wpłata i wypłata'), (48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
+(27, 'Faktura uproszczona'), (28, 'Bilans opakowań - raport rozszerzony'), (29, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
+(48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
 (52, 'Rezerwacja'), (53, 'Stan otwarcia kasy'), (54, 'Zamówienie')) k (typ, nazwa)
     JOIN wdr_szablony s ON s.sz_nazwa = k.nazwa AND s.sz_systemowy JOIN pdm_stanowiska p ON p.pos_wzorzec;
     INSERT INTO wdr_wydrukidomyslne (wdo_idstanowiska, wdo_idtypuwydruku, wdo_idwydruku)
@@ -1480,13 +1480,7 @@ SELECT r, n, t FROM (VALUES ('towary', 'Nazwa, symbol lub kod', 'szukajtowarow')
     ('dokumenty', 'Numer dokumentu', 'szukajdokumentow'), ('dokumentymag', 'Numer dokumentu', 'szukajdokumentowmagazynowych')) v (r, n, t)
 WHERE NOT EXISTS (SELECT 1 FROM tryby_wyszukiwania w WHERE w.rodzaj = v.r);
 
--- A fresh database's fiscal service connection (tcp on 3542, as 011 AdresSerwisuFiskalizacji addresses the
--- service when nothing else is set) and the text printers' control code set of the ESC/P printers
--- (reset ESC @, near letter quality ESC x 1, 17 cpi SI, 20 cpi ESC M), which the management picks from.
-UPDATE fst_parametry SET prm_portserwisufiskalizacji = coalesce(prm_portserwisufiskalizacji, 3542),
-    prm_protokolserwisufiskalizacji = coalesce(prm_protokolserwisufiskalizacji, 'tcp') WHERE prm_id = 1;
+-- The text printers' control code set of the ESC/P printers (reset ESC @, near letter quality ESC x 1,
+-- 17 cpi SI, 20 cpi ESC M), which the management picks from.
 INSERT INTO kody_sterujace (nazwa, reseton, nlq, cpi17, cpi20)
 SELECT 'ESC/P', '27,64', '27,120,1', '15', '27,77' WHERE NOT EXISTS (SELECT 1 FROM kody_sterujace);
--- The numbering's extension: 011 NumeracjaDokumentu takes 1 to 3 characters and the management reads
--- every numbering through it, so a new database's numberings carry their document's symbol.
-UPDATE numeracje SET rozszerzenie = symbol WHERE rozszerzenie = '';
