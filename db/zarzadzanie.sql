@@ -1484,3 +1484,41 @@ WHERE NOT EXISTS (SELECT 1 FROM tryby_wyszukiwania w WHERE w.rodzaj = v.r);
 -- 17 cpi SI, 20 cpi ESC M), which the management picks from.
 INSERT INTO kody_sterujace (nazwa, reseton, nlq, cpi17, cpi20)
 SELECT 'ESC/P', '27,64', '27,120,1', '15', '27,77' WHERE NOT EXISTS (SELECT 1 FROM kody_sterujace);
+
+-- The default printouts that carry figures: the opening (4) and closing (5) balance of a session and the
+-- receipt (2), each its layout (the DevExpress stand-in's: [table.column] of a data table, a Detail per
+-- row of its DataMember) over a data source filled from what 014 WydrukiManager hands them.
+DO $$
+DECLARE
+    bilans text := '<p:collection src=''%1$s'' name=''x''><%2$s><nazwa><p:collectionElement collection=''x'' src=''Nazwa''/></nazwa>'
+        || '<wartosc><p:collectionElement collection=''x'' src=''Wartosc''/></wartosc><wartoscgl><p:collectionElement collection=''x'' src=''WartoscWalutaSystemowa''/></wartoscgl></%2$s></p:collection>';
+    sesja text := '<sesja><id><p:element src=''daneSesji.Id''/></id><sklep><p:element src=''sklep.NazwaSklepu''/></sklep><data><p:element src=''data''/></data></sesja>';
+    wiersz text := '<Detail DataMember="%1$s">  [nazwa] [wartosc] [wartoscgl]</Detail>';
+    k record;
+BEGIN
+    IF EXISTS (SELECT 1 FROM wdr_zrodladanych WHERE zd_nazwa = 'Bilans zamknięcia') THEN RETURN; END IF;
+    FOR k IN SELECT * FROM (VALUES
+        (4, 'Otwarcie sprzedaży', 'Bilans otwarcia', sesja || format(bilans, 'pozycjeOtwarcia', 'otwarcie'),
+         '<Text>Sesja [sesja.id], [sesja.sklep], [sesja.data]</Text><Text>Otwarcie:</Text>' || format(wiersz, 'otwarcie')),
+        (5, 'Zamknięcie sprzedaży', 'Bilans zamknięcia', sesja || format(bilans, 'otwarcie', 'otwarcie') || format(bilans, 'dokumenty', 'dokumenty')
+            || format(bilans, 'pobrania', 'pobrania') || format(bilans, 'podliczenie', 'podliczenie') || format(bilans, 'platnosci', 'platnosci') || format(bilans, 'roznica', 'roznica'),
+         '<Text>Sesja [sesja.id], [sesja.sklep], [sesja.data]</Text><Text>Otwarcie:</Text>' || format(wiersz, 'otwarcie') || '<Text>Dokumenty:</Text>' || format(wiersz, 'dokumenty')
+            || '<Text>Pobrania:</Text>' || format(wiersz, 'pobrania') || '<Text>Razem:</Text>' || format(wiersz, 'podliczenie')
+            || '<Text>Płatności:</Text>' || format(wiersz, 'platnosci') || '<Text>Różnica:</Text>' || format(wiersz, 'roznica')),
+        (2, 'Paragon', 'Dokument sprzedaży',
+         '<dokument><numer><p:element src=''dokument.NumerPelny''/></numer><sklep><p:element src=''sklep.NazwaSklepu''/></sklep>'
+            || '<suma><p:element src=''dokument.SumaBrutto''/></suma><wystawil><p:element src=''wystawiajacy''/></wystawil></dokument>'
+            || '<p:collection src=''dokument.Pozycje'' name=''p''><pozycja><nazwa><p:collectionElement collection=''p'' src=''Towar.Nazwa''/></nazwa>'
+            || '<ilosc><p:collectionElement collection=''p'' src=''Ilosc''/></ilosc><cena><p:collectionElement collection=''p'' src=''CenaBrutto''/></cena>'
+            || '<wartosc><p:collectionElement collection=''p'' src=''WartoscBrutto''/></wartosc></pozycja></p:collection>',
+         '<Text>[dokument.numer], [dokument.sklep]</Text><Detail DataMember="pozycja">  [nazwa] [ilosc] x [cena] = [wartosc]</Detail>'
+            || '<Text>Razem: [dokument.suma]</Text><Text>Wystawił: [dokument.wystawil]</Text>')) v (typ, szablon, zrodlo, dane, uklad)
+    LOOP
+        UPDATE wdr__wydruki w SET wdr_idzrodladanych = sp_dodajzrodlodanychwydruku(k.zrodlo,
+            convert_to('<p:data-set xmlns:p="http://www.insert.com.pl/PrintDataSource"><dane>' || k.dane || '</dane></p:data-set>', 'UTF8'), true)
+        FROM pdm_stanowiska p WHERE p.pos_id = w.wdr_idstanowiska AND p.pos_wzorzec AND w.wdr_idtypuwydruku = k.typ;
+        PERFORM sp_zmienszablonwydruku(s.sz_id, s.sz_nazwa, s.sz_idrodzajuszablonu,
+            convert_to('<XtraReport><Parameter Name="oryginalKopia"/><Text>' || k.szablon || ' [oryginalKopia]</Text>' || k.uklad || '</XtraReport>', 'UTF8'), true)
+        FROM wdr_szablony s WHERE s.sz_nazwa = k.szablon AND s.sz_systemowy;
+    END LOOP;
+END $$;

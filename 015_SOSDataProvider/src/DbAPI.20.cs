@@ -776,8 +776,9 @@ namespace SOSDataProvider
         }
 
         /// <summary>
-        /// Finds the settings of the workstation this program runs on. Only till (POS) workstations
-        /// are considered, and the first match is returned. Returns null when none matches.
+        /// Finds the settings of the workstation this program runs on. Only management (SOS)
+        /// workstations are considered (Stanowisko_ZwrocBiezace_POS finds the till's), and the first
+        /// match is returned. Returns null when none matches.
         /// </summary>
         public StanowiskoUstawienia Stanowisko_ZwrocBiezace()
         {

@@ -98,7 +98,8 @@ namespace Forest.Stubs.SerwerFiskalizacji
         public void ProgramujNaglowek(string nazwaUrzadzenia, IEnumerable<string> linieNaglowka, string nazwaStanowiska) => throw new NotSupportedException();
         public bool PrzywrocPoBledzie(string nazwaUrzadzenia, string nazwaStanowiska) => throw new NotSupportedException();
         public WynikPrzywracaniaPoBledzie PrzywrocPoBledzieEnum(string nazwaUrzadzenia, string nazwaStanowiska) => throw new NotSupportedException();
-        public bool TestujSerwer() => throw new NotSupportedException();
+        /// <summary>The service answers while it runs (an unreachable one fails the remoting call).</summary>
+        public bool TestujSerwer() => true;
         public void WyczyscKolejkeUrzadzenia(string nazwaUrzadzenia) => throw new NotSupportedException();
         public void WznowPetleUrzadzen() => throw new NotSupportedException();
         public bool TokenRezerwacjiUzywany(int tokenRezerwacji) => throw new NotSupportedException();

@@ -250,7 +250,7 @@ namespace Forest.Tests
                 string plik = DevExpress.XtraPrinting.PrintingSystem.PlikDrukarki("");
                 File.Delete(plik);
                 new SubiektSprintZarzadzanie(baza).WydrukiManager.DrukujBO(new Sesja { Bilans = new System.Collections.Generic.List<FormaPlatnosciBilans>() });
-                Assert.Equal("Otwarcie sprzedaży oryginał\n\f", File.ReadAllText(plik).Replace("\r\n", "\n"));
+                Assert.StartsWith("Otwarcie sprzedaży oryginał\n", File.ReadAllText(plik).Replace("\r\n", "\n"));
                 File.Delete(plik);
             }, true);
         }
@@ -604,6 +604,93 @@ namespace Forest.Tests
                 dokumenty.PoprawNumeracjeDokumentu(paragon);
                 Assert.Equal("AB", dokumenty.ZwrocListeNumeracji().First(n => !n.Magazynowy && n.TypDokumentu == 1).Rozszerzenie);
             });
+        }
+
+        /// <summary>A receipt of two loaves of bread by the sample manager (id 1) in a database with sample data.</summary>
+        static int Paragon(DBUstawienia baza)
+        {
+            int id = Convert.ToInt32(Sql(baza, "INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny, dok_pracownikid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartoscvat, dok_wartosccalk) " +
+                "SELECT id, 1, 1, 'PA 1/2026', 1, 8.57, 9.00, 0.43, 9.00 FROM sp_ZwrocNoweID('dok__Dokumenty') RETURNING dok_id"));
+            Sql(baza, "INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_symbolvat, poz_stawkavat, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, " +
+                "poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc) SELECT x.id, @p0, 1, t.twr_id, '5', 5, 4.29, 4.50, 4.29, 4.50, 2, " +
+                "0, 8.57, 9.00, 8.57, 9.00, 0.43, 9.00 FROM sp_ZwrocNoweID('dok_Pozycje') x, twr__towary t WHERE t.twr_symbol = 'CHLEB'", id);
+            return id;
+        }
+
+        static string Wydruk(Action drukuj)
+        {
+            string plik = DevExpress.XtraPrinting.PrintingSystem.PlikDrukarki("");
+            File.Delete(plik);
+            drukuj();
+            string tekst = File.ReadAllText(plik).Replace("\r\n", "\n");
+            File.Delete(plik);
+            return tekst;
+        }
+
+        [Fact]
+        public void BilansOtwarciaIZamknieciaSesjiWydrukowaneZKwotami()
+        {
+            WNowejBazie(baza =>
+            {
+                var z = new SubiektSprintZarzadzanie(baza);
+                Assert.True(z.Loguj(1, "", false));
+                string host = System.Net.Dns.GetHostEntry("localhost").HostName;
+                var stanowisko = new StanowiskoUstawienia { Nazwa = "Kasa", NazwaSieciowa = host };
+                stanowisko.Id = z.UrzadzeniaManager.Stanowisko_Dodaj(stanowisko);
+                var gotowka = z.Slowniki.ZwrocListeFormPlatnosci(false).First(f => f.Typ == FormaPlatnosci.FormaPlatnosciTypEnum.Gotowka);
+                // The cash counted as a total, with no denominations chosen.
+                gotowka.Rozbicie = new System.Collections.Generic.List<FormaPlatnosci.NominalIlosc>();
+                gotowka.Kwota = 100m;
+                int sesja = z.SesjeManager.NowaSesja(z.ZalogowanyUzytkownik, stanowisko, new System.Collections.Generic.List<FormaPlatnosci> { gotowka });
+                Assert.Contains("Otwarcie:\n  Gotówka 100", Wydruk(() => z.WydrukBilansu(sesja, false)));
+                gotowka.Kwota = 80m;
+                z.SesjeManager.ZakonczSesje(sesja, new System.Collections.Generic.List<FormaPlatnosci> { gotowka });
+                string bz = Wydruk(() => z.WydrukBilansu(sesja, true));
+                Assert.StartsWith("Zamknięcie sprzedaży oryginał\nSesja " + sesja + ", Sklep Demo", bz);
+                Assert.Contains("Płatności:\n  Gotówka 80", bz);
+            }, true);
+        }
+
+        /// <summary>Runs in an application domain of its own: the fiscal service stand-in's name is one per domain.</summary>
+        public class FiskalizacjaParagonu : MarshalByRefObject
+        {
+            public string Uruchom(string nazwaBazy, int id)
+            {
+                Forest.Common.Global.Inicjalizuj();
+                var baza = Baza();
+                baza.database = nazwaBazy;
+                var z = new SubiektSprintZarzadzanie(baza);
+                Assert.True(z.Loguj(1, "", false));
+                var fiskalna = new DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFZ", NazwaKonfiguracjiFiskalnej = "DFZ", AdresSerwisu = AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35438") };
+                fiskalna.Id = z.UrzadzeniaManager.DrukarkiFiskalne_Dodaj(fiskalna);
+                // The management's own workstation on this computer, which the facade made on its start.
+                var stanowisko = z.BiezaceStanowisko;
+                stanowisko.DrukarkaFiskalna = fiskalna;
+                z.UrzadzeniaManager.Stanowisko_Zapisz(stanowisko);
+                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(fiskalna.AdresSerwisu, "DFZ");
+                var paragon = z.DokumentyManager.ZwrocDokument(id);
+                z.DokumentyManager.UzupelnijDane(paragon, false);
+                z.DokumentyManager.Fiskalizuj(paragon);
+                return serwis.Wydrukowane("DFZ").Count + " " + z.DokumentyManager.ZwrocDokument(id).StanFiskalizacji + "\n"
+                    + Wydruk(() => z.WydrukiManager.DrukujDokumentSprzedazy(paragon));
+            }
+        }
+
+        [Fact]
+        public void ParagonZafiskalizowanyIWydrukowanyZPozycjami()
+        {
+            WNowejBazie(baza =>
+            {
+                int id = Paragon(baza);
+                var domena = AppDomain.CreateDomain("FiskalizacjaParagonu", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    var f = (FiskalizacjaParagonu)domena.CreateInstanceAndUnwrap(typeof(FiskalizacjaParagonu).Assembly.FullName, typeof(FiskalizacjaParagonu).FullName);
+                    Assert.Equal("1 Zafiskalizowany\nParagon oryginał\nPA 1/2026, Sklep Demo\n  Chleb wiejski 2.0000 x 4.50 = 9.00\nRazem: 9.00\nWystawił: Anna Kowalska\n\f",
+                        f.Uruchom(baza.database, id));
+                }
+                finally { AppDomain.Unload(domena); }
+            }, true);
         }
     }
 }

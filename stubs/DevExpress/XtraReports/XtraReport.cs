@@ -1,12 +1,14 @@
 // Stand-in for DevExpress.XtraReports.UI (the report engine). A layout here is a small XML file:
-//   <XtraReport DataMember="table"><Parameter Name="p" /><Text>header [p]</Text><Detail>[column] ...</Detail></XtraReport>
-// CreateDocument writes each Text line with [parameter] filled, then the Detail line once per row
-// of the data source's table with [column] filled; Print sends that text to the printer.
+//   <XtraReport DataMember="table"><Parameter Name="p" /><Text>header [p] [table.column]</Text><Detail>[column] ...</Detail></XtraReport>
+// CreateDocument writes, in the layout's order, each Text line with [parameter] (or [table.column]: the
+// table's first row) filled, and each Detail line once per row of its table (its own DataMember, else
+// the report's) with [column] filled; Print sends that text to the printer.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -72,26 +74,31 @@ namespace DevExpress.XtraReports.UI
         {
             BeforeReportPrint();
             StringBuilder tekst = new StringBuilder();
-            foreach (XmlElement t in m_uklad.DocumentElement.SelectNodes("Text"))
-                tekst.AppendLine(Regex.Replace(t.InnerText, @"\[(\w+)\]", m => Convert.ToString(Parameters[m.Groups[1].Value]?.Value)));
-            XmlNode szczegoly = m_uklad.DocumentElement.SelectSingleNode("Detail");
-            DataTable tabela = ZwrocTabele();
-            if (szczegoly != null && tabela != null)
+            foreach (XmlElement e in m_uklad.DocumentElement.ChildNodes.OfType<XmlElement>())
             {
-                foreach (DataRow wiersz in tabela.Rows)
-                    tekst.AppendLine(Regex.Replace(szczegoly.InnerText, @"\[(\w+)\]",
-                        m => tabela.Columns.Contains(m.Groups[1].Value) ? Convert.ToString(wiersz[m.Groups[1].Value]) : m.Value));
+                if (e.Name == "Text")
+                    tekst.AppendLine(Regex.Replace(e.InnerText, @"\[(\w+)(?:\.(\w+))?\]", m => m.Groups[2].Success
+                        ? Convert.ToString(ZwrocTabele(m.Groups[1].Value)?.Rows.Cast<DataRow>().FirstOrDefault()?[m.Groups[2].Value])
+                        : Convert.ToString(Parameters[m.Groups[1].Value]?.Value)));
+                else if (e.Name == "Detail")
+                {
+                    DataTable tabela = ZwrocTabele(e.HasAttribute("DataMember") ? e.GetAttribute("DataMember") : DataMember);
+                    if (tabela == null) continue;
+                    foreach (DataRow wiersz in tabela.Rows)
+                        tekst.AppendLine(Regex.Replace(e.InnerText, @"\[(\w+)\]",
+                            m => tabela.Columns.Contains(m.Groups[1].Value) ? Convert.ToString(wiersz[m.Groups[1].Value]) : m.Value));
+                }
             }
             PrintingSystem.Document.Tekst = tekst.ToString();
         }
 
-        private DataTable ZwrocTabele()
+        private DataTable ZwrocTabele(string nazwa)
         {
             DataSet ds = DataSource as DataSet;
             if (ds == null)
                 return DataSource as DataTable;
-            if (!string.IsNullOrEmpty(DataMember))
-                return ds.Tables[DataMember];
+            if (!string.IsNullOrEmpty(nazwa))
+                return ds.Tables.Contains(nazwa) ? ds.Tables[nazwa] : null;
             return ds.Tables.Count > 0 ? ds.Tables[0] : null;
         }
 

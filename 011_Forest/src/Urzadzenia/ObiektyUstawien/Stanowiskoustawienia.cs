@@ -32,7 +32,7 @@ namespace Forest.Urzadzenia.ObiektyUstawien
             Drukarnia = SOS,
             PO = POS,
             StanowiskoPos = POS,
-            WagaTowarowa = POS,
+            WagaTowarowa = SOS,
         }
         private int m_Id;
         private string m_Nazwa;
