@@ -160,8 +160,7 @@ BEGIN
 (9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
 (13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
 (27, 'Faktura uproszczona'), (28, 'Bilans opakowań - raport rozszerzony'), (29, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
-(48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
-(52, 'Rezerwacja'), (53, 'Stan otwarcia kasy'), (54, 'Zamówienie')) k (typ, nazwa) ORDER BY k.typ;
+(52, 'Rezerwacja'), (54, 'Zamówienie')) k (typ, nazwa) ORDER BY k.typ;
     INSERT INTO wdr__wydruki (wdr_id, wdr_nazwa, wdr_idstanowiska, wdr_idtypuwydruku, wdr_idzrodladanych, wdr_idszablonu, wdr_systemowy)
     SELECT zwrocnoweid('wdr__wydruki'), s.sz_nazwa, p.pos_id, k.typ, (SELECT max(zd_id) FROM wdr_zrodladanych), s.sz_id, true
     FROM (VALUES
@@ -170,8 +169,7 @@ BEGIN
 (9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
 (13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
 (27, 'Faktura uproszczona'), (28, 'Bilans opakowań - raport rozszerzony'), (29, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
-(48, 'Duplikat paragonu'), (49, 'Paragon niefiskalny'), (51, 'Raport kasy'),
-(52, 'Rezerwacja'), (53, 'Stan otwarcia kasy'), (54, 'Zamówienie')) k (typ, nazwa)
+(52, 'Rezerwacja'), (54, 'Zamówienie')) k (typ, nazwa)
     JOIN wdr_szablony s ON s.sz_nazwa = k.nazwa AND s.sz_systemowy JOIN pdm_stanowiska p ON p.pos_wzorzec;
     INSERT INTO wdr_wydrukidomyslne (wdo_idstanowiska, wdo_idtypuwydruku, wdo_idwydruku)
     SELECT w.wdr_idstanowiska, w.wdr_idtypuwydruku, w.wdr_id FROM wdr__wydruki w JOIN pdm_stanowiska p ON p.pos_id = w.wdr_idstanowiska AND p.pos_wzorzec;

@@ -82,12 +82,12 @@ namespace Forest.Obiekty
         DowodSprzedazyParagon = Paragon,
         Faktura = FakturaSprzedazy,
         KasaWplataWyplata = PobranieGotowki,
-        ParagonFiskalnyDuplikat = 48,
-        ParagonNiefiskalny = 49,
+        ParagonFiskalnyDuplikat = Paragon,
+        ParagonNiefiskalny = Paragon,
         PobraniaKasa = PobranieGotowki,
-        RaportKasyKoncowy = 51,
+        RaportKasyKoncowy = ZamkniecieSprzedazy,
         Rezerwacja = 52,
-        StanOtwarciaKasy = 53,
+        StanOtwarciaKasy = OtwarcieSprzedazy,
         Zamowienie = 54,
     }
 }
