@@ -687,7 +687,7 @@ namespace Forest.Tests
                 var stanowisko = z.BiezaceStanowisko;
                 stanowisko.DrukarkaFiskalna = fiskalna;
                 z.UrzadzeniaManager.Stanowisko_Zapisz(stanowisko);
-                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(fiskalna.AdresSerwisu, "DFZ");
+                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(fiskalna.AdresSerwisu, fiskalna);
                 var paragon = z.DokumentyManager.ZwrocDokument(id);
                 z.DokumentyManager.UzupelnijDane(paragon, false);
                 z.DokumentyManager.Fiskalizuj(paragon);
