@@ -1183,8 +1183,9 @@ ON CONFLICT DO NOTHING;
 -- 11/2 PZ aprowizacja, 11/3 PZ with VAT, 12 dependent PW, 13 dependent RW, 35 RW; sales corrections
 -- and returns: dok_Typ 4 and 2.
 -- The markers of the external system's database, which SQLServerBrowser.SprawdzPoprawnoscWersjiBazySystemuZewnetrznego
--- reads (fn_listextendedproperty): inspdm, a database of that system, and its version wer (at least 1.2000).
-INSERT INTO sys.extended_properties VALUES ('inspdm', ''), ('wer', '1.2000') ON CONFLICT DO NOTHING;
+-- reads (fn_listextendedproperty): inspdm, a database of that system, and its version wer (at least 1.2000;
+-- 1.4800, the version of the GT stand-in, stubs/ZenleZa).
+INSERT INTO sys.extended_properties VALUES ('inspdm', ''), ('wer', '1.4800') ON CONFLICT DO NOTHING;
 CREATE SCHEMA IF NOT EXISTS syszewn;
 CREATE TABLE IF NOT EXISTS syszewn.parametry (id int PRIMARY KEY CHECK (id = 1), wersja text NOT NULL DEFAULT '1.0',
     kontrahencifsu int NOT NULL DEFAULT 0, kontrolanip int NOT NULL DEFAULT 0, wymusrozszerzenie boolean NOT NULL DEFAULT false);
