@@ -58,8 +58,6 @@ namespace Forest.Obiekty
             Przelew,
             // The same values under the other names that the code uses.
             Gotowka = Gotówka,
-            KartaCredit = Karta,
-            KartaDebit = Karta,
             PL_GOTOWKA = Gotówka,
             PL_KARTA = Karta,
             PL_PRZELEW = Przelew,
@@ -68,6 +66,8 @@ namespace Forest.Obiekty
             rata = Kredyt,
             // Kinds that the code names besides the ones above.
             Przelewy24 = 6,
+            KartaCredit = 7,
+            KartaDebit = 8,
         }
         /// <summary>
         /// Eksport sprzedaży BON.

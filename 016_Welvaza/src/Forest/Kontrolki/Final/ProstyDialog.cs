@@ -69,14 +69,10 @@ namespace Forest.Kontrolki.Final
             return przycisk;
         }
 
-        /// <summary>Backspace comes from the presenter as the key's release (Presenter_KeyPress).</summary>
-        public override void F_obsluzZnakSpecjalnyUp(Keys e)
-        {
-            if (e == Keys.Back) F_obsluzZnakZwykly('\b');
-        }
-
         public override void F_obsluzZnakSpecjalnyDown(Keys e)
         {
+            // Backspace edits the dialog's text as a character would.
+            if (e == Keys.Back) { F_obsluzZnakZwykly('\b'); return; }
             if (c_przyciski.Controls.Count == 0) return;
             if (e == Keys.Enter || e == Keys.Return)
                 ((Button)c_przyciski.Controls[0]).PerformClick();

@@ -93,6 +93,7 @@ namespace Forest.Kontrolki.Final.Bilans
         {
             if (e == Keys.Tab) m_biezacaKwota = m_biezacaKwota + 1 < m_kwoty.Count ? m_biezacaKwota + 1 : -1;
             else if (m_biezacaKwota >= 0 && (e == Keys.Enter || e == Keys.Return)) m_biezacaKwota = -1;
+            else if (m_biezacaKwota >= 0 && e == Keys.Back) F_obsluzZnakZwykly('\b');
             else base.F_obsluzZnakSpecjalnyDown(e);
         }
 

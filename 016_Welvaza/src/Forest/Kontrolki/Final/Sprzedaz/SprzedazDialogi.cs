@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
@@ -218,8 +219,9 @@ namespace Forest.Kontrolki.Final.Sprzedaz
         private bool F_wybierzKlienta(bool zUproszczonymi)
         {
             Podmiot podmiot = WyborDialog.F_wybierz("Wybierz klienta", Kontekst.IPresenter.F_DBzwrocKlientow(zUproszczonymi)) as Podmiot;
+            // The chosen customer becomes the current one; the presenter puts it on the document (F_zmienKontrahenta edits a customer's data).
             if (podmiot != null)
-                Kontekst.IPresenter.F_zmienKontrahenta(podmiot);
+                Kontekst.KontekstInstance.BiezacyKlient = podmiot;
             F_odswiez();
             return Kontekst.KontekstInstance.BiezacyKlient != null;
         }
@@ -296,8 +298,18 @@ namespace Forest.Kontrolki.Final.Sprzedaz
         {
             FormaPlatnosci platnosc = (FormaPlatnosci)forma.UtworzKopie();
             platnosc.Kwota = kwota;
-            Kontekst.KontekstInstance.BiezacyDokument.FormyPlatnosci.Add(platnosc);
+            Dokument dokument = Kontekst.KontekstInstance.BiezacyDokument;
+            dokument.FormyPlatnosci.Add(platnosc);
+            // A part payment leaves the rest to pay in another form; the document is closed once it is paid.
+            decimal reszta = dokument.WartoscCalkowita - dokument.FormyPlatnosci.Sum(f => f.Kwota);
+            if (reszta > 0) { c_kwota.Text = reszta.ToString("0.00", CultureInfo.CurrentCulture); return StanZafiskalizowaniaDokumentuEnum.Brak; }
             StanZafiskalizowaniaDokumentuEnum stan = Kontekst.IPresenter.F_zakonczWprowadzaniePlatnosci();
+            // A closed document has left the open ones: the sale goes on with a new one, or with the last open one (as after cancelling).
+            if (!Kontekst.KontekstInstance.Dokumenty.ContainsKey(dokument.GuidDokumentu))
+            {
+                if (Kontekst.KontekstInstance.Dokumenty.Count == 0) Kontekst.IPresenter.F_rozpocznijNowyDokument();
+                else Kontekst.IPresenter.F_przelaczBiezacyDokumentLp(Kontekst.KontekstInstance.Dokumenty.Count - 1);
+            }
             F_przelaczPanelNaSprzedaz();
             F_odswiez();
             return stan;
@@ -305,14 +317,21 @@ namespace Forest.Kontrolki.Final.Sprzedaz
 
         public override void F_obsluzZnakZwykly(char znak)
         {
-            if (znak == '\r') F_zatwierdzKod();
-            else if (znak == '\b') { if (c_kod.Text.Length > 0) c_kod.Text = c_kod.Text.Substring(0, c_kod.Text.Length - 1); }
-            else if (!char.IsControl(znak)) c_kod.Text += znak;
+            // While paying, the keys enter the amount.
+            TextBox pole = c_platnosc.Visible ? c_kwota : c_kod;
+            // ...and a payment form's shortcut letter (Skrot) chooses that form.
+            FormaPlatnosci forma = c_platnosc.Visible ? c_formaPlatnosci.Items.OfType<FormaPlatnosci>().FirstOrDefault(f => string.Equals(f.Skrot, znak.ToString(), StringComparison.OrdinalIgnoreCase)) : null;
+            if (forma != null) c_formaPlatnosci.SelectedItem = forma;
+            else if (znak == '\r') { if (c_platnosc.Visible) F_zaplac(); else F_zatwierdzKod(); }
+            else if (znak == '\b') { if (pole.Text.Length > 0) pole.Text = pole.Text.Substring(0, pole.Text.Length - 1); }
+            else if (!char.IsControl(znak)) pole.Text += znak;
         }
 
         public override void F_obsluzZnakSpecjalnyDown(Keys e)
         {
-            if (e == Keys.Enter || e == Keys.Return) F_zatwierdzKod();
+            if (e == Keys.Back) F_obsluzZnakZwykly('\b');
+            else if ((e == Keys.Enter || e == Keys.Return) && c_platnosc.Visible) F_zaplac();
+            else if (e == Keys.Enter || e == Keys.Return) F_zatwierdzKod();
             else if (e == Keys.Escape && c_platnosc.Visible) F_przelaczPanelNaSprzedaz();
         }
     }

@@ -63,9 +63,11 @@ namespace Forest.Kontrolki.Final.Logowanie.Panele
                 F_zglosLogowanie();
             else if (e == Keys.Tab && m_pola.Count > 0)
                 m_biezacePole = (m_biezacePole + 1) % m_pola.Count;
+            else if (e == Keys.Back)
+                F_obsluzZnakZwykly('\b');
         }
 
-        public void F_obsluzZnakSpecjalnyUp(Keys e) { if (e == Keys.Back) F_obsluzZnakZwykly('\b'); }
+        public void F_obsluzZnakSpecjalnyUp(Keys e) { }
         public void F_obsluzKolkoMyszy(int delta) { }
 
         public void F_obsluzZnakZwykly(char znak)
