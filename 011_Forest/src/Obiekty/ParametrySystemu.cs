@@ -528,10 +528,10 @@ namespace Forest.Obiekty
             [EnumName("stosuj korzystniejszy")]
             StosujKorzystniejszy,
             // Kinds that the code names besides the ones above.
-            PriorytetKlientaZRabatemDwaLata = 4,
-            PriorytetPromocji = 5,
-            SumujKlientZRabatemDwaLata = 6,
-            SumujMaxKlientZRabatemDwaLata = 7,
+            PriorytetKlientaZRabatemDwaLata = StosujKontrahenta,
+            PriorytetPromocji = StosujPromocje,
+            SumujKlientZRabatemDwaLata = Kumuluj,
+            SumujMaxKlientZRabatemDwaLata = StosujKorzystniejszy,
         }
 
         /// <summary>

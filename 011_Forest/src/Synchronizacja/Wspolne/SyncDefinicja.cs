@@ -1241,7 +1241,7 @@ namespace Forest.Synchronizacja.Wspolne
 				[EnumName("Grupuj wg kasy i wystawiającego")]
 				USER = 2,
 				// Kinds that the code names besides the ones above.
-				GrupujPoKasie = 3,
+				GrupujPoKasie = KASA,
 				GrupujPoKasieIPoSamochodzie = 4,
 }
 			#endregion
