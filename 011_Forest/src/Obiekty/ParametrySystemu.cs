@@ -312,13 +312,13 @@ namespace Forest.Obiekty
             // The same values under the other names that the code uses.
             TAK = Tak,
             // Kinds that the code names besides the ones above.
-            GdyFakturaDetaliczna = 3,
-            NaSTMiSTF = 4,
+            GdyFakturaDetaliczna = OdbiorcyDetaliczni,
+            NaSTMiSTF = Tak,
             TYLKO_DO_DETALICZNEGO = OdbiorcyDetaliczni,
             TylkoIndywidualne = 6,
             TylkoSTF = 7,
             ZAKAZ = Nie,
-            ZawszeVAT = 9,
+            ZawszeVAT = Tak,
         }
 
         /// <summary>
