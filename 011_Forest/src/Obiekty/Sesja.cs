@@ -368,9 +368,9 @@ namespace Forest.Obiekty
             Ukradziona,
             BledneStanowisko,
             // Kinds that the code names besides the ones above.
-            OtwartaTepraz = 5,
-            OtwartaWczesniej = 6,
-            SesjaUzytkownika = 7,
+            OtwartaTepraz = Poprawna,
+            OtwartaWczesniej = Poprawna,
+            SesjaUzytkownika = Poprawna,
             SesjaWielouzytkownika = 8,
             UzytkownikPracujeZnadSesja = 9,
             ZakonczonoOstatniaZmiane = 10,
