@@ -121,7 +121,8 @@ CREATE TABLE uprawnienia (
     opis text NOT NULL DEFAULT ''
 );
 -- The permission dictionary: the names that the till checks (F_czyJestUprawnienie compares them in lower
--- case) and the ids that the management logic checks (SprawdzUprawnienie; 17: controlling the sync service).
+-- case) and the ids that the management logic checks (SprawdzUprawnienie; 17: controlling the sync service;
+-- 92: issuing simplified invoices, which 015 grants and takes per role).
 INSERT INTO uprawnienia (id, nazwa, tytul) VALUES
 (1, 'sprzedaż', 'Sprzedaż'),
 (2, 'sprzedaż:rabat', 'Udzielanie rabatu'),
@@ -137,8 +138,9 @@ INSERT INTO uprawnienia (id, nazwa, tytul) VALUES
 (12, 'sprzedaz:raportdobowy', 'Raport dobowy'),
 (13, 'sesja:blokada:odblokowanie', 'Odblokowanie stanowiska'),
 (14, 'sesja:bilans:zatwierdzanie', 'Zatwierdzanie bilansu'),
-(17, 'synchronizacja:usluga', 'Kontrola usługi synchronizacji');
-SELECT setval('uprawnienia_id_seq', 17);
+(17, 'synchronizacja:usluga', 'Kontrola usługi synchronizacji'),
+(92, 'sprzedaż:fsu', 'Faktura uproszczona');
+SELECT setval('uprawnienia_id_seq', 92);
 CREATE TABLE role (id serial PRIMARY KEY, nazwa text NOT NULL UNIQUE);
 CREATE TABLE role_uprawnienia (
     rola_id int NOT NULL REFERENCES role,
@@ -699,7 +701,7 @@ LANGUAGE sql AS $$
 $$;
 
 -- logujdosesji(@stanowisko, @login, @czas, @sesja OUTPUT): the user's open session, its open break
--- ended; a new session when there is none.
+-- ended; a new session when there is none; the session is at the station where the user logs in.
 CREATE FUNCTION logujdosesji(stanowisko int DEFAULT NULL, login text DEFAULT NULL, czas timestamp DEFAULT NULL, OUT sesja int) LANGUAGE plpgsql AS $$
 BEGIN
     SELECT s.id INTO sesja FROM sesje s JOIN pdm_uzytkownicy u ON u.uzt_id = s.uzytkownik_id
@@ -709,6 +711,7 @@ BEGIN
     ELSE
         UPDATE sesje_przerwy SET powrot = coalesce(czas, LOCALTIMESTAMP) WHERE sesja_id = sesja AND powrot IS NULL;
     END IF;
+    UPDATE sesje SET stanowisko = logujdosesji.stanowisko::text WHERE id = sesja;
 END $$;
 
 -- wylogujzsesji(@czas, @sesja): the cashier leaves; the session stays open with a break.

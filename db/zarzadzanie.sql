@@ -1294,9 +1294,8 @@ ALTER TABLE kategorie ADD COLUMN IF NOT EXISTS paramzapytania text;
 ALTER TABLE filtry_towarow ADD COLUMN IF NOT EXISTS typzapytania int NOT NULL DEFAULT 0;
 ALTER TABLE tryby_wyszukiwania DROP CONSTRAINT IF EXISTS tryby_wyszukiwania_rodzaj_check;
 ALTER TABLE tryby_wyszukiwania ADD CONSTRAINT tryby_wyszukiwania_rodzaj_check CHECK (rodzaj IN ('towary', 'podmioty', 'dokumenty', 'dokumentymag'));
-CREATE OR REPLACE FUNCTION nowakategoria(nazwa text DEFAULT NULL, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL,
-    zdjecie bytea DEFAULT NULL, dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0,
-    OUT id int) LANGUAGE sql AS $$
+CREATE OR REPLACE FUNCTION nowakategoria(nazwa text DEFAULT NULL, typzapytania int DEFAULT 0, paramzapytania text DEFAULT NULL, zdjecie bytea DEFAULT NULL,
+    dzialid int DEFAULT NULL, napasku boolean DEFAULT true, priorytetkategorii int DEFAULT 0, domyslna int DEFAULT 0, OUT id int) LANGUAGE sql AS $$
     WITH k AS (INSERT INTO kategorie (nazwa, typzapytania, paramzapytania, zdjecie, dzial_id, widocznanapasku, priorytet, domyslne)
     VALUES (nazwa, coalesce(typzapytania, 0), paramzapytania, zdjecie, dzialid, coalesce(napasku, true), coalesce(priorytetkategorii, 0), coalesce(domyslna, 0))
     RETURNING kategorie.id),

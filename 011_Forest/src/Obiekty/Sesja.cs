@@ -368,9 +368,9 @@ namespace Forest.Obiekty
             Ukradziona,
             BledneStanowisko,
             // Kinds that the code names besides the ones above.
-            OtwartaTepraz = Poprawna,
-            OtwartaWczesniej = Poprawna,
-            SesjaUzytkownika = Poprawna,
+            OtwartaTepraz = SesjaUzytkownika,
+            OtwartaWczesniej = SesjaUzytkownika,
+            SesjaUzytkownika = 7,
             SesjaWielouzytkownika = 8,
             UzytkownikPracujeZnadSesja = 9,
             ZakonczonoOstatniaZmiane = 10,
