@@ -86,10 +86,9 @@ namespace Forest.Tests
             finally { KontekstKontrolera.BiezacySklep = poprzedni; }
         }
 
-        /// <summary>Run now, its state and stop, through the manager attached to the service's object published in-process
-        /// (as SynchronizacjaZadaniaTests publishes it) at the address and port of the manager's service settings. Attaching
-        /// and starting/stopping the Windows service go through ServiceController, which Mono lacks: F_KontrolujUsluge's
-        /// result (the remoting object, status uruchomiony) is set as it sets them.</summary>
+        /// <summary>Attaching, run now, its state and stop, through the manager attached to the service's object published
+        /// in-process (as SynchronizacjaZadaniaTests publishes it) at the address and port of the manager's service settings.
+        /// Starting/stopping the Windows service goes through ServiceController, which Mono lacks.</summary>
         [Fact]
         public void ZadanieUruchomioneTerazIPrzerwanePrzezRemoting()
         {
@@ -126,11 +125,10 @@ namespace Forest.Tests
             KontekstKontrolera.SynchronizatorUstawienia = new Forest.Common.DB.SyncUstawienia { Adres = "127.0.0.1", Port = int.Parse(kanal.ChannelName.Substring(kanal.ChannelName.IndexOf('-') + 1)) };
             try
             {
+                // Attached as the window attaches it at its start: no service control manager on Mono, the service's object answers.
                 var usluga = new KontrolerUslugi();
-                var pole = (Func<string, System.Reflection.FieldInfo>)(n => typeof(KontrolerUslugi).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance));
-                var u = KontekstKontrolera.SynchronizatorUstawienia;
-                pole("m_syncObject").SetValue(usluga, Activator.GetObject(typeof(ISynchronizator), String.Format("tcp://{0}:{1}/Synchronizator", u.Adres, u.Port)));
-                pole("m_status").SetValue(usluga, KontrolerUslugi.StatusEnum.uruchomiony);
+                usluga.F_KontrolujUsluge(KontekstKontrolera.SynchronizatorUstawienia, false);
+                Assert.Equal(KontrolerUslugi.StatusEnum.uruchomiony, usluga.Status);
 
                 int zlecajacy;
                 using (var c = new SqlConnection(Environment.GetEnvironmentVariable("FOREST_SQL") ?? "Data Source=127.0.0.1,14330;Initial Catalog=forest;User ID=forest;Password=forest"))
