@@ -106,7 +106,7 @@ namespace Forest.Tests
         }
 
         [Fact]
-        public void SlownikiTowaryCenyIKontrahenciZNexoParagonDoNexo()
+        public void SlownikiTowaryCenyIUzytkownicyZNexoParagonDoNexo()
         {
             // A shop database of its own (db/ loaded as for forest), the nexo database and the launcher's.
             foreach (var baza in new[] { "forest_nexo", "nexo_testy", "ZenleZa_Launcher" })
@@ -125,7 +125,11 @@ namespace Forest.Tests
   <StawkaVat k='v23' Id='5d0c6f0e-8e51-4f0b-9a34-000000000023' Symbol='N23' Nazwa='nexo 23%' Stawka='23' />
   <FormaPlatnosci Id='9703' Nazwa='Gotówka'><TypPlatnosci><TypPlatnosci Nazwa='Gotówka' Gotowkowy='true' Kasowy='true' Sprzedazy='true' /></TypPlatnosci></FormaPlatnosci>
   <JednostkaMiary k='szt' Id='9702' Symbol='szt.' Nazwa='sztuka' Precyzja='0' />
-  <Asortyment Id='9711' Symbol='NX-KAWA' Nazwa='Kawa nexo' PKWiU='10.83' StawkaVatSprzedaz='#v23' PodstawowaJednostkaMiaryAsortymentu='#jk'>
+  <PoziomCen k='detal' Nazwa='Detaliczna' PrzeznaczonyDlaSubiektaSprint='true' Waluta='#pln'>
+    <Cenniki><Cennik PoziomCen='#detal' Bazowy='true'><PozycjeCennika><PozycjaCennika Asortyment='#kawa' CenaNetto='10' CenaBrutto='12.30' /></PozycjeCennika></Cennik></Cenniki>
+  </PoziomCen>
+  <Waluta k='pln' Symbol='PLN' Nazwa='złoty' />
+  <Asortyment k='kawa' Id='9711' Symbol='NX-KAWA' Nazwa='Kawa nexo' PKWiU='10.83' StawkaVatSprzedaz='#v23' PodstawowaJednostkaMiaryAsortymentu='#jk'>
     <JednostkiMiar><JednostkaMiaryAsortymentu k='jk' JednostkaMiary='#szt' NazwaAsortymentuDlaUrzadzeniaFiskalnego='KAWA'><PodstawowyKodKreskowy><KodKreskowy Kod='5900000009711' /></PodstawowyKodKreskowy></JednostkaMiaryAsortymentu></JednostkiMiar>
   </Asortyment>
 </Sfera>");
@@ -148,6 +152,8 @@ namespace Forest.Tests
                 Assert.True(raport.Slowniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Slowniki + ": " + raport.SlownikiInfo + raport.Info);
                 Assert.Equal("NX", Sql("SELECT mag_symbol FROM mag__magazyny WHERE mag_nazwa = 'Magazyn nexo'"));
 
+                // The shop's main price list follows the first nexo price level (set in the sync parameters).
+                Sql("UPDATE ustawienia_synchronizacji SET cennik = 'Cennik1' WHERE id = 1");
                 var definicja = new Forest.Synchronizacja.Wspolne.SyncDefinicja();
                 Forest.Common.DB.Wynik wynik;
                 ((ForestDB)pole("m_welvaza")).F_pobierzUstawieniaSynchro(definicja, out wynik);
@@ -155,6 +161,9 @@ namespace Forest.Tests
                 sync.F_syncTowary(definicja, raport);
                 Assert.True(raport.Towary == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Towary + ": " + raport.TowaryInfo + raport.Info);
                 Assert.Equal("Kawa nexo", Sql("SELECT twr_nazwa FROM twr__towary WHERE twr_symbol = 'NX-KAWA'"));
+                sync.F_synchronizujCenniki(definicja, raport);
+                Assert.True(raport.Cenniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Cenniki + ": " + raport.CennikiInfo);
+                Assert.Equal(12.30m, Sql("SELECT c.brutto FROM ceny c JOIN twr__towary t ON t.twr_id = c.towar_id WHERE t.twr_symbol = 'NX-KAWA'"));
 
                 // A receipt of the till for the shop's own company (no customer), one coffee paid in cash, goes to nexo.
                 sync.F_synchronizujUzytkownikow(raport);
