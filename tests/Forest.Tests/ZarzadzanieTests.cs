@@ -514,6 +514,8 @@ namespace Forest.Tests
             string n = Guid.NewGuid().ToString("N").Substring(0, 12);
             int towar = (int)Sql("INSERT INTO stawki_vat (symbol, nazwa, stawka) VALUES (@p0, @p0, 23); INSERT INTO twr__towary (twr_symbol, twr_nazwa, twr_typ, twr_vatid) " +
                 "SELECT @p0, @p0, 1, max(id) FROM stawki_vat; SELECT max(twr_id) FROM twr__towary WHERE twr_symbol = @p0", n);
+            // The screen offers each way of defining the goods once.
+            Assert.Equal(4, System.ComponentModel.TypeDescriptor.GetConverter(typeof(Kategoria.UstawieniaZbioruEnum)).GetStandardValues().Count);
             var kategoria = new Kategoria(Kategoria.TypKategoriiEnum.Kategoria) { Nazwa = "K" + n, Typ = Kategoria.UstawieniaZbioruEnum.WYBRANE, Towary = new System.Collections.Generic.List<Towar>() };
             Assert.Contains("co najmniej jeden towar", Assert.Throws<Exception>(() => slowniki.DodajKategorie(kategoria)).Message);
             kategoria.Towary.Add(new Towar { Id = towar });

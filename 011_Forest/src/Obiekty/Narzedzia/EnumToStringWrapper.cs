@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.ComponentModel;
 
@@ -144,7 +145,8 @@ namespace Forest.Obiekty.Narzedzia
 
         public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            return new TypeConverter.StandardValuesCollection(Enum.GetValues(typeof(T)));
+            // A value named twice (a kind under another name) is offered once.
+            return new TypeConverter.StandardValuesCollection(Enum.GetValues(typeof(T)).Cast<object>().Distinct().ToArray());
         }
     }
 }
