@@ -14,6 +14,9 @@ namespace Forest.Kontrolki.Final.Sprzedaz
         {
             NazwaWartosci = "Ilość";
             IloscCyfrPoPrzecinku = 3;
+            // The mass read from the station's scale (the presenter sets it as the current quantity) fills the field.
+            c_przyciski.Controls.SetChildIndex(F_dodajPrzycisk("Waga", () => Kontekst.IPresenter.F_wyslijZadanieOdczytuMasy()), 1);
+            Kontekst.KontekstInstance.KontekstZmianaIlosci += ilosc => { if (Visible) BiezacaWartosc = ilosc.ToString(CultureInfo.CurrentCulture); };
         }
 
         public decimal? WprowadzonaIlosc
