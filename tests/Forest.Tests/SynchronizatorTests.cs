@@ -106,15 +106,13 @@ namespace Forest.Tests
         }
 
         [Fact]
-        public void SlownikiTowaryCenyIUzytkownicyZNexoParagonDoNexo()
+        public void SklepSlownikiTowaryCenyKontrahenciIUzytkownicyZNexoParagonDoNexo()
         {
-            // A shop database of its own (db/ loaded as for forest), the nexo database and the launcher's.
+            // The nexo database and the launcher's; a shop as the management logic makes a new one (without sample data).
             foreach (var baza in new[] { "forest_nexo", "nexo_testy", "ZenleZa_Launcher" })
-            {
-                Psql(Baza.InitialCatalog, "-c \"DROP DATABASE IF EXISTS \\\"" + baza + "\\\" WITH (FORCE)\" -c \"CREATE DATABASE \\\"" + baza + "\\\"\"");
-                foreach (var plik in baza == "forest_nexo" ? System.IO.Directory.GetFiles(Plik("db"), "*.sql").OrderBy(p => p, StringComparer.Ordinal).ToArray() : new[] { Plik("db/nexo/nexo.sql") })
-                    Psql("\"" + baza + "\"", "-f " + plik);
-            }
+                Psql(Baza.InitialCatalog, "-c \"DROP DATABASE IF EXISTS \\\"" + baza + "\\\" WITH (FORCE)\"" + (baza == "forest_nexo" ? "" : " -c \"CREATE DATABASE \\\"" + baza + "\\\"\""));
+            foreach (var baza in new[] { "nexo_testy", "ZenleZa_Launcher" })
+                Psql("\"" + baza + "\"", "-f " + Plik("db/nexo/nexo.sql"));
             string wdrozenia = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
             foreach (var katalog in new[] { "Bin", "Config", "Work" })
                 System.IO.Directory.CreateDirectory(System.IO.Path.Combine(wdrozenia, "Nexo", "Nexo", katalog));
@@ -122,6 +120,10 @@ namespace Forest.Tests
             System.IO.File.WriteAllText(PlikSfery.Plik("nexo_testy"), @"<Sfera Wersja='1.0.0.0'>
   <Uzytkownik Id='745a2355-ec3a-4706-9f62-f9bdec840c0e' Login='Szef' Sygnatura='SZ'><Osoba><Osoba Imie='Jan' Nazwisko='Szef' /></Osoba></Uzytkownik>
   <Magazyn Id='9701' Symbol='NX' Nazwa='Magazyn nexo' MagazynGlowny='true'><Adres><Adres><Szczegoly><AdresSzczegoly Miejscowosc='Gdańsk' Ulica='Długa' /></Szczegoly></Adres></Adres></Magazyn>
+  <PodmiotMojaFirma Id='9720' NazwaSkrocona='Sklep' NIP='5250000001'><Sygnatura><Sygnatura PelnaSygnatura='SKLEP' /></Sygnatura><Firma><Firma Nazwa='Sklep Pod Lipą' REGON='190000000' /></Firma>
+    <AdresPodstawowy><AdresPodmiotu><Szczegoly><AdresSzczegoly Miejscowosc='Gdańsk' Ulica='Długa' NrDomu='1' KodPocztowy='80-001' /></Szczegoly></AdresPodmiotu></AdresPodstawowy></PodmiotMojaFirma>
+  <Podmiot Id='9721' NazwaSkrocona='Kowalski' NIP='5250000002'><Sygnatura><Sygnatura PelnaSygnatura='KOWALSKI' /></Sygnatura><Firma><Firma Nazwa='Hurtownia Kowalski' REGON='190000001' /></Firma>
+    <AdresPodstawowy><AdresPodmiotu><Szczegoly><AdresSzczegoly Miejscowosc='Sopot' Ulica='Morska' NrDomu='2' KodPocztowy='81-001' /></Szczegoly></AdresPodmiotu></AdresPodstawowy></Podmiot>
   <StawkaVat k='v23' Id='5d0c6f0e-8e51-4f0b-9a34-000000000023' Symbol='N23' Nazwa='nexo 23%' Stawka='23' />
   <FormaPlatnosci Id='9703' Nazwa='Gotówka'><TypPlatnosci><TypPlatnosci Nazwa='Gotówka' Gotowkowy='true' Kasowy='true' Sprzedazy='true' /></TypPlatnosci></FormaPlatnosci>
   <JednostkaMiary k='szt' Id='9702' Symbol='szt.' Nazwa='sztuka' Precyzja='0' />
@@ -135,6 +137,8 @@ namespace Forest.Tests
 </Sfera>");
             var ustawienia = new Forest.Common.DB.DBUstawienia { sql_server = Baza.DataSource, database = "forest_nexo",
                 auth_mode = Forest.Common.DB.RodzajAutentykacji.SQLServer, SamLogin = Baza.UserID, SamoHaslo = Baza.Password, DeploymentsDirectory = wdrozenia };
+            Forest.Common.Global.Inicjalizuj();
+            Forest.SOS.BusinessLogic.SubiektSprintZarzadzanie.ZalozNowaBazeDanych(ustawienia, false);
             // The external system as the manager hands it to the service (SyncObsluga.F_inicjujUstawieniaMenedzera).
             SyncObsluga.F_inicjujUstawieniaMenedzera(new SystemZewnetrznyUstawienia { Serwer = Baza.DataSource, Baza = "nexo_testy", Uzytkownik = Baza.UserID, Haslo = Baza.Password });
             try
@@ -165,13 +169,18 @@ namespace Forest.Tests
                 Assert.True(raport.Cenniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Cenniki + ": " + raport.CennikiInfo);
                 Assert.Equal(12.30m, Sql("SELECT c.brutto FROM ceny c JOIN twr__towary t ON t.twr_id = c.towar_id WHERE t.twr_symbol = 'NX-KAWA'"));
 
+                // The shop's own company and a customer come from nexo.
+                sync.F_synchronizujDaneSklepu(definicja, raport);
+                Assert.Equal(9720, Sql("SELECT p.pdm_idzewn FROM pdm_sklepy s JOIN pdm__podmioty p ON p.pdm_id = s.skl_podmiotid"));
+                sync.SynchronizujKontrahentow(definicja, raport);
+                Assert.True(raport.Kontrahenci == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Kontrahenci + ": " + raport.KontrahenciInfo);
+                Assert.Equal("Hurtownia Kowalski", Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9721"));
+
                 // A receipt of the till for the shop's own company (no customer), one coffee paid in cash, goes to nexo.
                 sync.F_synchronizujUzytkownikow(raport);
-                Sql("INSERT INTO pdm__podmioty (pdm_id, pdm_akronim, pdm_nazwa) VALUES (1, 'Sklep', 'Sklep Pod Lipą')");
-                Sql("INSERT INTO pdm_sklepy (skl_nazwa, skl_podmiotid) VALUES ('Sklep', 1)");
                 Sql("INSERT INTO formy_platnosci (id, nazwa, skrot, typ, priorytet) VALUES (9901, 'Gotówka', 'G', 0, 1)");
                 Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
-                    + "SELECT 9902, 1, 1, 1, 'PA 1', min(uzt_id), 1, 10, 12.30, 12.30 FROM pdm_uzytkownicy");
+                    + "SELECT 9902, 1, 1, 1, 'PA 1', min(uzt_id), (SELECT skl_podmiotid FROM pdm_sklepy), 10, 12.30, 12.30 FROM pdm_uzytkownicy");
                 Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat) "
                     + "SELECT 9902, 9902, 1, twr_id, 10, 12.30, 10, 12.30, 1, 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, 'N23' FROM twr__towary WHERE twr_symbol = 'NX-KAWA'");
                 Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (9902, 9901, 12.30)");
