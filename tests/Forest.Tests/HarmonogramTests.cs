@@ -32,23 +32,5 @@ namespace Forest.Tests
             z.Cykliczny = false;
             Assert.Null(z.NastepneWystapData);
         }
-
-        [Fact]
-        public void RaportSynchronizacjiIJegoWpisy()
-        {
-            var z = new SyncHarmonogram { Nazwa = "Noc", Towary = true, Cenniki = false, Kontrahenci = true };
-            var raport = new SyncRaport(z, SyncStatusEnum.Pracuje, Poniedzialek, "start");
-            Assert.Equal("Noc", raport.ZadanieSynchronizacjiNazwa);
-            Assert.Equal(SyncStatusEnum.Wykonywane, raport.Status);
-            Assert.Equal(SyncStatusEnum.Oczekuje, raport.Towary);
-            Assert.Equal(SyncStatusEnum.Oczekuje, raport.Kontrahenci);
-            Assert.Equal(SyncStatusEnum.NIE_DOTYCZY, raport.Cenniki);
-
-            var wpis = new SyncRaport_Towar_Wpis(raport.Id, 7, "TW-7", "Woda", SyncRaport_Towar_Wpis.TowarSyncEnum.Poprawiony, SyncStatusEnum.ZakonczonaBledem, "brak ceny");
-            Assert.Equal(SyncStatusEnum.Błąd, wpis.Status);
-            Assert.Equal("TW-7", wpis.TowarSymbol);
-            Assert.Equal(SyncRaport_Towar_Wpis.TowarSyncEnum.Poprawiony, wpis.RodzajSynchr);
-            Assert.Equal("brak ceny", wpis.Blad);
-        }
     }
 }

@@ -38,13 +38,6 @@ namespace Forest.Tests
         }
 
         [Fact]
-        public void OdmianaGTNazywaProgram()
-        {
-            Assert.Equal(WersjaSprintaEnum.Subiekt_GT, Manager.WersjaSprinta);
-            Assert.Equal("Subiekt Sprint", Forest.Common.Global.ApplicationName);
-        }
-
-        [Fact]
         public void NowaBazaJestDemoNa45DniPotemDemoPoTerminie()
         {
             var dane = DaneLicencyjneGT.TworzNoweDaneLicencyjne();

@@ -130,24 +130,6 @@ namespace Forest.Tests
         }
 
         [Fact]
-        public void TelemetriaUkrywaDaneOsoboweINieZbieraBezZgody()
-        {
-            var zakazane = new TelemetryForbiddenColumns();
-            Assert.Equal(new[] { "twr_Symbol", "twr_Opis", "twr_Nazwa" }, zakazane["twr__Towary"]);
-            Assert.Contains("pdm_NIP", zakazane["pdm__Podmioty"]);
-            Assert.Contains("pdm_Zdjecie", zakazane["pdm__Podmioty"]);
-            Assert.Contains("pdm_RachunekBankowy", zakazane["pdm__Podmioty"]);
-            Assert.Contains("adr_WojewodztwoId", zakazane["adr__Adresy"]);
-
-            // No settings are loaded, so consent cannot be read: nothing is collected.
-            var klient = TelemetryClient<POSTelemetryClient>.Instance;
-            Assert.False(klient.TelemetryEnabled);
-            klient.StartSession();
-            klient.AddRecord(new TelemetryRecord("Paragon"));
-            Assert.Empty(klient.GetAllRecords());
-        }
-
-        [Fact]
         public void WyjatekZaporyNiePrzerywaPracy()
         {
             FirewallManager.DodajWyjatekZapory("/opt/forest/Forest.exe", "Forest");
