@@ -416,6 +416,8 @@ namespace Forest.Presenter.Base
             F_DBpobierzDaneWojewodztw();
             F_DBpobierzDanePromocji();
             F_DBpobierzGrupyKontrahentow();
+            // The customers, which the receipt lists for a return or a retail invoice take their buyers from.
+            F_DBzwrocKlientow(false);
 
             F_pokazPostepLadowania(50, "pobieranie danych towarów");
             
