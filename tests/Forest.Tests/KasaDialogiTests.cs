@@ -84,6 +84,31 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void KwotaBilansuWpisywanaWPoleFormyPlatnosciACyfryPoEnterIdaDoPaneluLogowania()
+        {
+            var formy = Kontekst.KontekstInstance.FormyPlatnosci;
+            Kontekst.KontekstInstance.FormyPlatnosci = new List<FormaPlatnosci> { new FormaPlatnosci { Id = 1, Nazwa = "Gotówka" }, new FormaPlatnosci { Id = 2, Nazwa = "Karta" } };
+            var panel = new PanelTestowy();
+            try
+            {
+                using (var bilans = new BilansOtwarciaDialog())
+                {
+                    bilans.F_ustawRodzajLogowania(panel, new List<Uzytkownik>());
+                    bilans.F_inicjuj();
+                    // Tab reaches the first amount field, the keys edit it (backspace included), Enter goes back to the approver's panel.
+                    bilans.F_obsluzZnakSpecjalnyDown(Keys.Tab);
+                    foreach (char z in "2050") bilans.F_obsluzZnakZwykly(z);
+                    bilans.F_obsluzZnakSpecjalnyDown(Keys.Back);
+                    bilans.F_obsluzZnakSpecjalnyDown(Keys.Enter);
+                    bilans.F_obsluzZnakSpecjalnyDown(Keys.Enter);
+                    Assert.Equal(new[] { 205m, 0m }, bilans.F_zwrocNominaly().ConvertAll(n => n.Kwota));
+                    Assert.Equal(1, panel.BledyLogowania);
+                }
+            }
+            finally { Kontekst.KontekstInstance.FormyPlatnosci = formy; }
+        }
+
+        [Fact]
         public void BilansNieJestZatwierdzanyPrzezNieuprawnionego()
         {
             var panel = new PanelTestowy { Rozpoznany = new Uzytkownik { Id = 3, Login = "obcy" } };
