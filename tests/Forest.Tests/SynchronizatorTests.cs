@@ -139,60 +139,64 @@ namespace Forest.Tests
                 auth_mode = Forest.Common.DB.RodzajAutentykacji.SQLServer, SamLogin = Baza.UserID, SamoHaslo = Baza.Password, DeploymentsDirectory = wdrozenia };
             Forest.Common.Global.Inicjalizuj();
             Forest.SOS.BusinessLogic.SubiektSprintZarzadzanie.ZalozNowaBazeDanych(ustawienia, false);
-            // The external system as the manager hands it to the service (SyncObsluga.F_inicjujUstawieniaMenedzera).
-            SyncObsluga.F_inicjujUstawieniaMenedzera(new SystemZewnetrznyUstawienia { Serwer = Baza.DataSource, Baza = "nexo_testy", Uzytkownik = Baza.UserID, Haslo = Baza.Password });
-            try
+            // The external system of the shop: the nexo database, its password encrypted as the management logic stores it.
+            using (var c = new System.Data.SqlClient.SqlConnection(new System.Data.SqlClient.SqlConnectionStringBuilder(Baza.ConnectionString) { InitialCatalog = "forest_nexo" }.ConnectionString))
             {
-                var obsluga = SyncObsluga.ZwrocInstancje("nexo_testy");
-                obsluga.InicjalizujPolaczenia(ustawienia, 0);
-                Assert.True(obsluga.DlaNexo);
-                Assert.Equal(System.IO.Path.Combine(wdrozenia, "Nexo", "Nexo", "Bin"), Forest.Synchronizator.Sfera.MoriaKonektor.Instance.ExternalLaunchMessage.BinariesDirectory);
-
-                var pole = (Func<string, object>)(n => typeof(SyncObsluga).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(obsluga));
-                var sync = new SynchronizacjaMoria((ForestDB)pole("m_welvaza"), (Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler)pole("m_systemZewn"));
-                var raport = new Forest.Synchronizacja.Wspolne.SyncRaport(new Forest.Synchronizacja.Wspolne.SyncHarmonogram { Nazwa = "Nexo", Zlecajacy = new Forest.Obiekty.Uzytkownik() },
-                    Forest.Synchronizacja.Wspolne.SyncStatusEnum.Pracuje, DateTime.Now, null);
-                sync.F_synchronizujSlowniki(raport);
-                Assert.True(raport.Slowniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Slowniki + ": " + raport.SlownikiInfo + raport.Info);
-                Assert.Equal("NX", Sql("SELECT mag_symbol FROM mag__magazyny WHERE mag_nazwa = 'Magazyn nexo'"));
-
-                // The shop's main price list follows the first nexo price level (set in the sync parameters).
-                Sql("UPDATE ustawienia_synchronizacji SET cennik = 'Cennik1' WHERE id = 1");
-                var definicja = new Forest.Synchronizacja.Wspolne.SyncDefinicja();
-                Forest.Common.DB.Wynik wynik;
-                ((ForestDB)pole("m_welvaza")).F_pobierzUstawieniaSynchro(definicja, out wynik);
-                raport.Id = ((ForestDB)pole("m_welvaza")).Synchronizacja_Raport_Dodaj(raport, out wynik);
-                sync.F_syncTowary(definicja, raport);
-                Assert.True(raport.Towary == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Towary + ": " + raport.TowaryInfo + raport.Info);
-                Assert.Equal("Kawa nexo", Sql("SELECT twr_nazwa FROM twr__towary WHERE twr_symbol = 'NX-KAWA'"));
-                sync.F_synchronizujCenniki(definicja, raport);
-                Assert.True(raport.Cenniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Cenniki + ": " + raport.CennikiInfo);
-                Assert.Equal(12.30m, Sql("SELECT c.brutto FROM ceny c JOIN twr__towary t ON t.twr_id = c.towar_id WHERE t.twr_symbol = 'NX-KAWA'"));
-
-                // The shop's own company and a customer come from nexo.
-                sync.F_synchronizujDaneSklepu(definicja, raport);
-                Assert.Equal(9720, Sql("SELECT p.pdm_idzewn FROM pdm_sklepy s JOIN pdm__podmioty p ON p.pdm_id = s.skl_podmiotid"));
-                sync.SynchronizujKontrahentow(definicja, raport);
-                Assert.True(raport.Kontrahenci == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Kontrahenci + ": " + raport.KontrahenciInfo);
-                Assert.Equal("Hurtownia Kowalski", Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9721"));
-
-                // A receipt of the till for the shop's own company (no customer), one coffee paid in cash, goes to nexo.
-                sync.F_synchronizujUzytkownikow(raport);
-                Sql("INSERT INTO formy_platnosci (id, nazwa, skrot, typ, priorytet) VALUES (9901, 'Gotówka', 'G', 0, 1)");
-                Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
-                    + "SELECT 9902, 1, 1, 1, 'PA 1', min(uzt_id), (SELECT skl_podmiotid FROM pdm_sklepy), 10, 12.30, 12.30 FROM pdm_uzytkownicy");
-                Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat) "
-                    + "SELECT 9902, 9902, 1, twr_id, 10, 12.30, 10, 12.30, 1, 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, 'N23' FROM twr__towary WHERE twr_symbol = 'NX-KAWA'");
-                Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (9902, 9901, 12.30)");
-                definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9701 };
-                definicja.EksportSprzedazy.GrupujParagony = false;
-                sync.SynchronizujParagony(definicja, raport);
-                Assert.True(raport.EksportParagonow == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.EksportParagonow + ": " + raport.EksportParagonowInfo);
-                Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9902"));
-                // The receipt is in the nexo store, saved to its file.
-                Assert.Contains("<DokumentDS ", System.IO.File.ReadAllText(PlikSfery.Plik("nexo_testy")));
+                c.Open();
+                var k = new System.Data.SqlClient.SqlCommand("UPDATE parametry_gt SET serwer = @serwer, podmiot = 'nexo_testy', uzytkownik = @uzytkownik, haslo = @haslo WHERE id = 1", c);
+                k.Parameters.AddWithValue("@serwer", Baza.DataSource);
+                k.Parameters.AddWithValue("@uzytkownik", Baza.UserID);
+                k.Parameters.AddWithValue("@haslo", Forest.Common.SzyfratorRSA.F_zakodujCiag(Baza.Password));
+                Assert.Equal(1, k.ExecuteNonQuery());
             }
-            finally { SyncObsluga.F_inicjujUstawieniaMenedzera(null); }
+            var obsluga = SyncObsluga.ZwrocInstancje("nexo_testy");
+            obsluga.InicjalizujPolaczenia(ustawienia, 0);
+            Assert.True(obsluga.DlaNexo);
+            Assert.Equal(System.IO.Path.Combine(wdrozenia, "Nexo", "Nexo", "Bin"), Forest.Synchronizator.Sfera.MoriaKonektor.Instance.ExternalLaunchMessage.BinariesDirectory);
+
+            var pole = (Func<string, object>)(n => typeof(SyncObsluga).GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(obsluga));
+            var sync = new SynchronizacjaMoria((ForestDB)pole("m_welvaza"), (Forest.Synchronizator.Interfejsy.ISystemZewnetrznyDbHandler)pole("m_systemZewn"));
+            var raport = new Forest.Synchronizacja.Wspolne.SyncRaport(new Forest.Synchronizacja.Wspolne.SyncHarmonogram { Nazwa = "Nexo", Zlecajacy = new Forest.Obiekty.Uzytkownik() },
+                Forest.Synchronizacja.Wspolne.SyncStatusEnum.Pracuje, DateTime.Now, null);
+            sync.F_synchronizujSlowniki(raport);
+            Assert.True(raport.Slowniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Slowniki + ": " + raport.SlownikiInfo + raport.Info);
+            Assert.Equal("NX", Sql("SELECT mag_symbol FROM mag__magazyny WHERE mag_nazwa = 'Magazyn nexo'"));
+
+            // The shop's main price list follows the first nexo price level (set in the sync parameters).
+            Sql("UPDATE ustawienia_synchronizacji SET cennik = 'Cennik1' WHERE id = 1");
+            var definicja = new Forest.Synchronizacja.Wspolne.SyncDefinicja();
+            Forest.Common.DB.Wynik wynik;
+            ((ForestDB)pole("m_welvaza")).F_pobierzUstawieniaSynchro(definicja, out wynik);
+            raport.Id = ((ForestDB)pole("m_welvaza")).Synchronizacja_Raport_Dodaj(raport, out wynik);
+            sync.F_syncTowary(definicja, raport);
+            Assert.True(raport.Towary == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Towary + ": " + raport.TowaryInfo + raport.Info);
+            Assert.Equal("Kawa nexo", Sql("SELECT twr_nazwa FROM twr__towary WHERE twr_symbol = 'NX-KAWA'"));
+            sync.F_synchronizujCenniki(definicja, raport);
+            Assert.True(raport.Cenniki == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Cenniki + ": " + raport.CennikiInfo);
+            Assert.Equal(12.30m, Sql("SELECT c.brutto FROM ceny c JOIN twr__towary t ON t.twr_id = c.towar_id WHERE t.twr_symbol = 'NX-KAWA'"));
+
+            // The shop's own company and a customer come from nexo.
+            sync.F_synchronizujDaneSklepu(definicja, raport);
+            Assert.Equal(9720, Sql("SELECT p.pdm_idzewn FROM pdm_sklepy s JOIN pdm__podmioty p ON p.pdm_id = s.skl_podmiotid"));
+            sync.SynchronizujKontrahentow(definicja, raport);
+            Assert.True(raport.Kontrahenci == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Kontrahenci + ": " + raport.KontrahenciInfo);
+            Assert.Equal("Hurtownia Kowalski", Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9721"));
+
+            // A receipt of the till for the shop's own company (no customer), one coffee paid in cash, goes to nexo.
+            sync.F_synchronizujUzytkownikow(raport);
+            Sql("INSERT INTO formy_platnosci (id, nazwa, skrot, typ, priorytet) VALUES (9981, 'Gotówka', 'G', 0, 1)");
+            Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
+                + "SELECT 9982, 1, 1, 1, 'PA 1', min(uzt_id), (SELECT skl_podmiotid FROM pdm_sklepy), 10, 12.30, 12.30 FROM pdm_uzytkownicy");
+            Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat) "
+                + "SELECT 9982, 9982, 1, twr_id, 10, 12.30, 10, 12.30, 1, 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, 'N23' FROM twr__towary WHERE twr_symbol = 'NX-KAWA'");
+            Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (9982, 9981, 12.30)");
+            definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9701 };
+            definicja.EksportSprzedazy.GrupujParagony = false;
+            sync.SynchronizujParagony(definicja, raport);
+            Assert.True(raport.EksportParagonow == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.EksportParagonow + ": " + raport.EksportParagonowInfo);
+            Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9982"));
+            // The receipt is in the nexo store, saved to its file.
+            Assert.Contains("<DokumentDS ", System.IO.File.ReadAllText(PlikSfery.Plik("nexo_testy")));
         }
     }
 }
