@@ -312,13 +312,13 @@ namespace Forest.Obiekty
             // The same values under the other names that the code uses.
             TAK = Tak,
             // Kinds that the code names besides the ones above.
-            GdyFakturaDetaliczna = 3,
-            NaSTMiSTF = 4,
+            GdyFakturaDetaliczna = OdbiorcyDetaliczni,
+            NaSTMiSTF = Tak,
             TYLKO_DO_DETALICZNEGO = OdbiorcyDetaliczni,
             TylkoIndywidualne = 6,
             TylkoSTF = 7,
             ZAKAZ = Nie,
-            ZawszeVAT = 9,
+            ZawszeVAT = Tak,
         }
 
         /// <summary>
@@ -528,10 +528,10 @@ namespace Forest.Obiekty
             [EnumName("stosuj korzystniejszy")]
             StosujKorzystniejszy,
             // Kinds that the code names besides the ones above.
-            PriorytetKlientaZRabatemDwaLata = 4,
-            PriorytetPromocji = 5,
-            SumujKlientZRabatemDwaLata = 6,
-            SumujMaxKlientZRabatemDwaLata = 7,
+            PriorytetKlientaZRabatemDwaLata = StosujKontrahenta,
+            PriorytetPromocji = StosujPromocje,
+            SumujKlientZRabatemDwaLata = Kumuluj,
+            SumujMaxKlientZRabatemDwaLata = StosujKorzystniejszy,
         }
 
         /// <summary>

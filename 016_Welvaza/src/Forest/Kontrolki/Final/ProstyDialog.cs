@@ -71,6 +71,8 @@ namespace Forest.Kontrolki.Final
 
         public override void F_obsluzZnakSpecjalnyDown(Keys e)
         {
+            // Backspace edits the dialog's text as a character would.
+            if (e == Keys.Back) { F_obsluzZnakZwykly('\b'); return; }
             if (c_przyciski.Controls.Count == 0) return;
             if (e == Keys.Enter || e == Keys.Return)
                 ((Button)c_przyciski.Controls[0]).PerformClick();
