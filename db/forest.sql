@@ -1281,7 +1281,7 @@ INSERT INTO zapytania_sql (zestaw, nazwa, tresc, typ) VALUES
  'DELETE FROM dok__Dokumenty d WHERE d.dok_Stan = 0 AND NOT EXISTS (SELECT 1 FROM dok_Pozycje p WHERE p.poz_DokumentId = d.dok_Id)', 1),
 ('Forest', 'parametrysprzedazy', 'SELECT * FROM v_ParametrySprzedazy', 1),
 ('Forest', 'zwrocdanesklepu', 'SELECT * FROM v_DaneSklepu ORDER BY "SklepId" LIMIT 1', 1),
-('Forest', 'zwrocdanestanowiska', 'SELECT * FROM v_StanowiskaSklep WHERE SieciowaPOS = @nazwaSieciowa AND StanowiskoPOS', 1),
+('Forest', 'zwrocdanestanowiska', 'SELECT * FROM v_StanowiskaSklep WHERE SieciowaPOS = @nazwaSieciowa AND StanowiskoPOS ORDER BY id', 1),
 ('Forest', 'danewojewodztw', 'SELECT woj_Id AS Id, woj_Nazwa AS Nazwa FROM sl_Wojewodztwa ORDER BY woj_Id', 1),
 ('Forest', 'magazynglowny', 'SELECT mag_Id AS Id, mag_Symbol AS Symbol, mag_Nazwa AS Nazwa, mag_Opis AS Opis, mag_Glowny AS Glowny FROM mag__Magazyny WHERE mag_Glowny', 1),
 ('Forest', 'danemagazynow',
