@@ -138,6 +138,7 @@ INSERT INTO uprawnienia (id, nazwa, tytul) VALUES
 (12, 'sprzedaz:raportdobowy', 'Raport dobowy'),
 (13, 'sesja:blokada:odblokowanie', 'Odblokowanie stanowiska'),
 (14, 'sesja:bilans:zatwierdzanie', 'Zatwierdzanie bilansu'),
+(15, 'pos.przewidywany.stan.kasy', 'Przewidywany stan kasy'),
 (17, 'synchronizacja:usluga', 'Kontrola usługi synchronizacji'),
 (92, 'sprzedaż:fsu', 'Faktura uproszczona');
 SELECT setval('uprawnienia_id_seq', 92);
