@@ -603,8 +603,8 @@ namespace Forest.Obiekty
             [EnumName("sesje pełne w Sprzedaży")]
             Luzny,
             // The same modes under the other names that the code uses.
-            OsobnaSessjaDlaKazdegoPracownika = Luzny,
-            OsobnaSessjaDlaKazdegoPracownikaZLicznikamiKasowymi = SOS,
+            OsobnaSessjaDlaKazdegoPracownika = SOS,
+            OsobnaSessjaDlaKazdegoPracownikaZLicznikamiKasowymi = Luzny,
             WszyscyPracownicyNaJednejSesji = Niewidoczny,
             Niezdefiniowany = Niewidoczny,
             Wymuszony = SOS,
