@@ -141,6 +141,7 @@ namespace Forest.Kontrolki.Final.Inne
         public AboutDialog()
         {
             c_tytul.Text = "Informacje o programie";
+            F_dodajPrzycisk("Zgłoś błąd", () => Forest.Obiekty.Kontekst.IPresenter.F_raportujBlad());
             F_dodajPrzycisk("OK", F_zamknijDialog);
         }
 
