@@ -108,6 +108,41 @@ namespace Forest.Tests
             finally { Kontekst.KontekstInstance.FormyPlatnosci = formy; }
         }
 
+        /// <summary>The till's form as the dialogs see it (Kontekst.IPresenter): records the members called.</summary>
+        class ZapisujacyPresenter : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public readonly List<string> Wywolania = new List<string>();
+            public ZapisujacyPresenter() : base(typeof(IPresenterInterface)) { }
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage m)
+            {
+                Wywolania.Add(((System.Runtime.Remoting.Messaging.IMethodCallMessage)m).MethodName);
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, null, (System.Runtime.Remoting.Messaging.IMethodCallMessage)m);
+            }
+        }
+
+        static IEnumerable<Control> Kontrolki(Control c)
+        {
+            foreach (Control k in c.Controls) { yield return k; foreach (Control d in Kontrolki(k)) yield return d; }
+        }
+
+        [Fact]
+        public void InformacjeOProgramieZglaszajaBladRaportemBledow()
+        {
+            var presenter = new ZapisujacyPresenter();
+            var poprzedni = Kontekst.IPresenter;
+            Kontekst.IPresenter = (IPresenterInterface)presenter.GetTransparentProxy();
+            try
+            {
+                using (var about = new AboutDialog())
+                {
+                    Button zglos = (Button)new List<Control>(Kontrolki(about)).Find(k => k is Button && k.Text == "Zgłoś błąd");
+                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(zglos, new object[] { EventArgs.Empty });
+                    Assert.Equal(new[] { "F_raportujBlad" }, presenter.Wywolania);
+                }
+            }
+            finally { Kontekst.IPresenter = poprzedni; }
+        }
+
         [Fact]
         public void BilansNieJestZatwierdzanyPrzezNieuprawnionego()
         {

@@ -121,6 +121,9 @@ namespace Forest.Tests
             l.F_wprowadzRozliczenieKasowe(kwota(10m), Kontekst.KontekstInstance.BiezacyPracownik, "wypłata", out w); Ok(w);
             Assert.Contains("120.00", l.F_zwrocPrzewidywanyStanKasy(sesja, out w)); Ok(w);
 
+            // The shop's mode for shifts kept at the till (Luzny) is the one whose closing asks for the balance and ends the shift
+            // (Presenter.F_zakonczSesje), not the one whose shifts the back office closes (the till opens the drawer and leaves it open).
+            Assert.NotEqual(ParametrySystemu.TrybPracyZmianowejEnum.OsobnaSessjaDlaKazdegoPracownika, ParametrySystemu.TrybPracyZmianowejEnum.Luzny);
             l.F_bilansZamknieciaNominaly(kwota(120m), out w); Ok(w);
             var koniec = l.F_zwrocBilansKoncowy(out w); Ok(w);
             Assert.Equal(120m, Assert.Single(koniec).KwotaWGlownej);
