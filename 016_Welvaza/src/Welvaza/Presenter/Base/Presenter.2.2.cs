@@ -261,7 +261,7 @@ namespace Forest.Presenter.Base
             else
             {
                 if (zamienka) dialog.Visible = true;
-                else dialog.Show(this);
+                else { dialog.Show(this); dialog.BringToFront(); }
                 Kontekst_PrzejmijFocus();
             }
 
