@@ -106,7 +106,7 @@ namespace Forest.Tests
         }
 
         [Fact]
-        public void SklepSlownikiTowaryCenyIKontrahenciZNexo()
+        public void SklepSlownikiTowaryCenyKontrahenciIUzytkownicyZNexoParagonDoNexo()
         {
             // The nexo database and the launcher's; a shop as the management logic makes a new one (without sample data).
             foreach (var baza in new[] { "forest_nexo", "nexo_testy", "ZenleZa_Launcher" })
@@ -182,6 +182,21 @@ namespace Forest.Tests
             Assert.True(raport.Kontrahenci == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.Kontrahenci + ": " + raport.KontrahenciInfo);
             Assert.Equal("Hurtownia Kowalski", Sql("SELECT pdm_nazwa FROM pdm__podmioty WHERE pdm_idzewn = 9721"));
 
+            // A receipt of the till for the shop's own company (no customer), one coffee paid in cash, goes to nexo.
+            sync.F_synchronizujUzytkownikow(raport);
+            Sql("INSERT INTO formy_platnosci (id, nazwa, skrot, typ, priorytet) VALUES (9981, 'Gotówka', 'G', 0, 1)");
+            Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
+                + "SELECT 9982, 1, 1, 1, 'PA 1', min(uzt_id), (SELECT skl_podmiotid FROM pdm_sklepy), 10, 12.30, 12.30 FROM pdm_uzytkownicy");
+            Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat) "
+                + "SELECT 9982, 9982, 1, twr_id, 10, 12.30, 10, 12.30, 1, 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, 'N23' FROM twr__towary WHERE twr_symbol = 'NX-KAWA'");
+            Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (9982, 9981, 12.30)");
+            definicja.Magazyn = new Forest.Obiekty.Magazyn { Id = 9701 };
+            definicja.EksportSprzedazy.GrupujParagony = false;
+            sync.SynchronizujParagony(definicja, raport);
+            Assert.True(raport.EksportParagonow == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.EksportParagonow + ": " + raport.EksportParagonowInfo);
+            Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9982"));
+            // The receipt is in the nexo store, saved to its file.
+            Assert.Contains("<DokumentDS ", System.IO.File.ReadAllText(PlikSfery.Plik("nexo_testy")));
         }
     }
 }
