@@ -2101,12 +2101,15 @@ namespace Forest.LogikaBiznesowa
         {
             m_kolejkaDB.F_resetuj();
             m_kolejkaDB.F_przyjmijDokument(dokument);
+            if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy)
+                m_kolejkaDB.F_zapisujPozycjeDoBazy();
         }
 
         public void F_przywrocPozycjeNaDokument(Pozycja pozycja)
         {
             pozycja.PozycjaPrzywracana = true;
-            KontekstInstance.BiezacyDokument.StanZapisu = Dokument.StanZapisuDokumentuEnum.Nowy;
+            if (KontekstInstance.BiezacyDokument.StanZapisu == Dokument.StanZapisuDokumentuEnum.Niezapisany)
+                KontekstInstance.BiezacyDokument.StanZapisu = Dokument.StanZapisuDokumentuEnum.Nowy;
             pozycja.Stan = Pozycja.StanPozycjiEnum.Nowa;
             m_kolejkaDB.F_dodajPozycje(pozycja);
         }
