@@ -381,6 +381,35 @@ namespace Forest.Tests
             Assert.Equal(4m, Sql("SELECT dok_wartoscbrutto FROM dok__dokumenty WHERE dok_id = @p0", odzyskany.Id));
         }
 
+        [Fact]
+        public void PrzelaczenieZZapisemOnLineIZamkniecieDokumentuPrzywroconego()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = true;
+            try
+            {
+                // Sales saved on-line: each document's writer saves its header and lines as they come (Nowy dok. starts the second).
+                var towar = l.F_zwrocTowarOKodzie(kod);
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
+                var pierwszy = Kontekst.KontekstInstance.BiezacyDokument;
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => pierwszy.Pozycje.TrueForAll(p => p.StanZapisu == Pozycja.StanZapisuPozycjiEnum.Zapisana), 10000));
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 1, -1, -1, null, null, ""));
+
+                // Back to the first (Presenter.F_przelaczBiezacyDokument), then closed as Płatność closes it (zapiszPlatnosci).
+                Kontekst.KontekstInstance.BiezacyDokument = pierwszy;
+                l.F_przywrocDokument(pierwszy);
+                foreach (var p in pierwszy.Pozycje) l.F_przywrocPozycjeNaDokument(p);
+                Wynik w = null;
+                Assert.True(System.Threading.Tasks.Task.Run(() => l.F_zapiszDokument(out w)).Wait(15000), "zapiszPlatnosci hangs");
+                Ok(w);
+                Assert.Equal("8.00 1", Sql("SELECT dok_wartoscbrutto || ' ' || (SELECT count(*) FROM dok_pozycje WHERE poz_dokumentid = dok_id) FROM dok__dokumenty WHERE dok_id = @p0", pierwszy.Id));
+            }
+            finally { Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = false; }
+        }
+
         /// <summary>Runs in an application domain of its own: the stand-in's service name is one per domain, and the devices test publishes it too.</summary>
         public class Fiskalizacja : MarshalByRefObject
         {
