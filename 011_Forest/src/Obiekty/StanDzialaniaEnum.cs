@@ -62,8 +62,8 @@ namespace Forest.Obiekty
         WystawianieFakturyDetalicznej = Detaliczna,
         WystawianieZwrotu = Zwrot,
         Wyswietlanie = Blad,
-        ZakupZkarty = 55,
-        ZakupZrecznie = 56,
+        ZakupZkarty = Sprzedaz,
+        ZakupZrecznie = Sprzedaz,
         ZwrotDialog = Zwrot,
     }
 }
