@@ -2303,7 +2303,8 @@ namespace Forest.LogikaBiznesowa
                 Dokument dokument = KontekstInstance.BiezacyDokument;
 
                 if (!(Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy && 
-                    KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.Korekta)
+                    KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.Korekta &&
+                    KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.FakturaWewnetrzna && KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.FakturaDetaliczna)
                     || KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.PrzyjecieMagazynowe)
                     m_kolejkaDB.F_zapisujPozycjeDoBazy();
 
