@@ -331,6 +331,25 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void ZwrotZZapisemOnLineZamykaSie()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            var paragon = Paragon(l, kod);
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = true;
+            try
+            {
+                // The return's writer is stopped for its lines (F_wlaczUstawieniaDlaZwrotuIDetalicznej); Zatwierdź closes it (zapiszPlatnosci).
+                var zwrot = Korekta(l, paragon, Dokument.TypDokumentuEnum.FakturaWewnetrzna, Pozycja.TypPozycjiEnum.Zwrot);
+                Wynik w = null;
+                Assert.True(System.Threading.Tasks.Task.Run(() => l.F_zapiszDokument(out w)).Wait(15000), "zapiszPlatnosci hangs");
+                Ok(w);
+                Assert.Matches(@"^ZW \d+/\d{4} 1$", (string)Sql("SELECT dok_nrpelny || ' ' || (SELECT count(*) FROM dok_pozycje WHERE poz_dokumentid = dok_id) FROM dok__dokumenty WHERE dok_id = @p0", zwrot.Id));
+            }
+            finally { Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = false; }
+        }
+
+        [Fact]
         public void FakturaDetalicznaDoParagonu()
         {
             string kod;
