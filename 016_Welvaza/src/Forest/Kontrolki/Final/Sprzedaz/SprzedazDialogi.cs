@@ -385,6 +385,8 @@ namespace Forest.Kontrolki.Final.Sprzedaz
         public void F_ustawParagon(Dokument paragon)
         {
             Kontekst.KontekstInstance.DokumentZwracany = paragon;
+            Kontekst.KontekstInstance.BiezacyDokument.Powiazany = paragon;
+            Kontekst.KontekstInstance.BiezacyDokument.Kontrahent = paragon.Kontrahent;
             c_komunikat.Text = paragon.ToString();
             c_pozycjeParagonu.Items.Clear();
             foreach (Pozycja pozycja in Kontekst.IPresenter.F_DBzwrocPozycjeDokumentu(paragon))
