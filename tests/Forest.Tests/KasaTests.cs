@@ -334,6 +334,25 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void ZwrotZZapisemOnLineZamykaSie()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            var paragon = Paragon(l, kod);
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = true;
+            try
+            {
+                // The return's writer is stopped for its lines (F_wlaczUstawieniaDlaZwrotuIDetalicznej); Zatwierdź closes it (zapiszPlatnosci).
+                var zwrot = Korekta(l, paragon, Dokument.TypDokumentuEnum.FakturaWewnetrzna, Pozycja.TypPozycjiEnum.Zwrot);
+                Wynik w = null;
+                Assert.True(System.Threading.Tasks.Task.Run(() => l.F_zapiszDokument(out w)).Wait(15000), "zapiszPlatnosci hangs");
+                Ok(w);
+                Assert.Matches(@"^ZW \d+/\d{4} 1$", (string)Sql("SELECT dok_nrpelny || ' ' || (SELECT count(*) FROM dok_pozycje WHERE poz_dokumentid = dok_id) FROM dok__dokumenty WHERE dok_id = @p0", zwrot.Id));
+            }
+            finally { Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = false; }
+        }
+
+        [Fact]
         public void FakturaDetalicznaDoParagonu()
         {
             string kod;
@@ -382,6 +401,35 @@ namespace Forest.Tests
             Zapisz(l, odzyskany);
             Assert.Equal(0, Sql("SELECT count(*) FROM dok__dokumenty WHERE dok_id = @p0", drugi.Id));
             Assert.Equal(4m, Sql("SELECT dok_wartoscbrutto FROM dok__dokumenty WHERE dok_id = @p0", odzyskany.Id));
+        }
+
+        [Fact]
+        public void PrzelaczenieZZapisemOnLineIZamkniecieDokumentuPrzywroconego()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = true;
+            try
+            {
+                // Sales saved on-line: each document's writer saves its header and lines as they come (Nowy dok. starts the second).
+                var towar = l.F_zwrocTowarOKodzie(kod);
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
+                var pierwszy = Kontekst.KontekstInstance.BiezacyDokument;
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => pierwszy.Pozycje.TrueForAll(p => p.StanZapisu == Pozycja.StanZapisuPozycjiEnum.Zapisana), 10000));
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 1, -1, -1, null, null, ""));
+
+                // Back to the first (Presenter.F_przelaczBiezacyDokument), then closed as Płatność closes it (zapiszPlatnosci).
+                Kontekst.KontekstInstance.BiezacyDokument = pierwszy;
+                l.F_przywrocDokument(pierwszy);
+                foreach (var p in pierwszy.Pozycje) l.F_przywrocPozycjeNaDokument(p);
+                Wynik w = null;
+                Assert.True(System.Threading.Tasks.Task.Run(() => l.F_zapiszDokument(out w)).Wait(15000), "zapiszPlatnosci hangs");
+                Ok(w);
+                Assert.Equal("8.00 1", Sql("SELECT dok_wartoscbrutto || ' ' || (SELECT count(*) FROM dok_pozycje WHERE poz_dokumentid = dok_id) FROM dok__dokumenty WHERE dok_id = @p0", pierwszy.Id));
+            }
+            finally { Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = false; }
         }
 
         /// <summary>Runs in an application domain of its own: the stand-in's service name is one per domain, and the devices test publishes it too.</summary>
