@@ -402,11 +402,16 @@ namespace Forest.Tests
             var z = new SubiektSprintZarzadzanie(Baza());
             string n = Guid.NewGuid().ToString("N").Substring(0, 12);
             int id = (int)Sql("INSERT INTO pdm__podmioty (pdm_akronim, pdm_nazwa) VALUES (@p0, @p0); SELECT max(pdm_id) FROM pdm__podmioty", n);
-            var kontrahenci = z.KontrahenciManager;
-            kontrahenci.UstawKodOrazKarte(id, "K" + n, "C" + n);
-            var p = kontrahenci.ZwrocListeKontrahentow(z.Slowniki.ZwrocListeTrybowWyszukiwaniaKontrahentow().First(), new GrupaKontrahenta(-1, ""), new CechaKontrahenta(-1, ""), null, null, null, n, true).Single();
-            Assert.Equal(id, p.Id);
-            Assert.Equal("C" + n, p.KodKarty);
+            try
+            {
+                var kontrahenci = z.KontrahenciManager;
+                kontrahenci.UstawKodOrazKarte(id, "K" + n, "C" + n);
+                var p = kontrahenci.ZwrocListeKontrahentow(z.Slowniki.ZwrocListeTrybowWyszukiwaniaKontrahentow().First(), new GrupaKontrahenta(-1, ""), new CechaKontrahenta(-1, ""), null, null, null, n, true).Single();
+                Assert.Equal(id, p.Id);
+                Assert.Equal("C" + n, p.KodKarty);
+            }
+            // A customer added at the shop waits to go out to the external system: the sync tests on this database would send it.
+            finally { Sql("DELETE FROM pdm__podmioty WHERE pdm_id = @p0", id); }
         }
 
         [Fact]
