@@ -158,23 +158,19 @@ BEGIN
     IF EXISTS (SELECT 1 FROM pdm_stanowiska WHERE pos_wzorzec) THEN RETURN; END IF;
     INSERT INTO pdm_stanowiska (pos_nazwa, pos_nazwasieciowa, pos_stanowiskopos, pos_wzorzec) VALUES ('Wzorzec stanowiska', '', false, true);
     PERFORM sp_dodajzrodlodanychwydruku('Brak danych', convert_to('<p:data-set xmlns:p="http://www.insert.com.pl/PrintDataSource"><dane/></p:data-set>', 'UTF8'), true);
-    PERFORM sp_dodajszablonwydruku(k.nazwa, 1, convert_to('<XtraReport><Parameter Name="oryginalKopia"/><Text>' || k.nazwa || ' [oryginalKopia]</Text></XtraReport>', 'UTF8'), true)
-    FROM (VALUES
+    CREATE TEMP TABLE rodzaje_wydrukow (typ int, nazwa text) ON COMMIT DROP;
+    INSERT INTO rodzaje_wydrukow VALUES
 (1, 'Faktura sprzedaży'), (2, 'Paragon'), (3, 'Paragon imienny'), (4, 'Otwarcie sprzedaży'),
 (5, 'Zamknięcie sprzedaży'), (6, 'Pobranie gotówki'), (7, 'Inwentaryzacja'), (8, 'MM'),
 (9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
 (13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
 (27, 'Faktura uproszczona'), (28, 'Bilans opakowań - raport rozszerzony'), (29, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
-(52, 'Rezerwacja'), (54, 'Zamówienie')) k (typ, nazwa) ORDER BY k.typ;
+(52, 'Rezerwacja'), (54, 'Zamówienie');
+    PERFORM sp_dodajszablonwydruku(k.nazwa, 1, convert_to('<XtraReport><Parameter Name="oryginalKopia"/><Text>' || k.nazwa || ' [oryginalKopia]</Text></XtraReport>', 'UTF8'), true)
+    FROM rodzaje_wydrukow k ORDER BY k.typ;
     INSERT INTO wdr__wydruki (wdr_id, wdr_nazwa, wdr_idstanowiska, wdr_idtypuwydruku, wdr_idzrodladanych, wdr_idszablonu, wdr_systemowy)
     SELECT zwrocnoweid('wdr__wydruki'), s.sz_nazwa, p.pos_id, k.typ, (SELECT max(zd_id) FROM wdr_zrodladanych), s.sz_id, true
-    FROM (VALUES
-(1, 'Faktura sprzedaży'), (2, 'Paragon'), (3, 'Paragon imienny'), (4, 'Otwarcie sprzedaży'),
-(5, 'Zamknięcie sprzedaży'), (6, 'Pobranie gotówki'), (7, 'Inwentaryzacja'), (8, 'MM'),
-(9, 'PZ'), (10, 'Inwentaryzacja wewnętrzna'), (11, 'Zwrot do magazynu'), (12, 'Zwrot do dostawcy'),
-(13, 'Przyjęcie zewnętrzne automatyczne'), (14, 'Przyjęcie zewnętrzne VAT'), (15, 'Przesort'), (26, 'Faktura detaliczna'),
-(27, 'Faktura uproszczona'), (28, 'Bilans opakowań - raport rozszerzony'), (29, 'Bilans opakowań - raport uproszczony'), (34, 'Dokument informacyjny'),
-(52, 'Rezerwacja'), (54, 'Zamówienie')) k (typ, nazwa)
+    FROM rodzaje_wydrukow k
     JOIN wdr_szablony s ON s.sz_nazwa = k.nazwa AND s.sz_systemowy JOIN pdm_stanowiska p ON p.pos_wzorzec;
     INSERT INTO wdr_wydrukidomyslne (wdo_idstanowiska, wdo_idtypuwydruku, wdo_idwydruku)
     SELECT w.wdr_idstanowiska, w.wdr_idtypuwydruku, w.wdr_id FROM wdr__wydruki w JOIN pdm_stanowiska p ON p.pos_id = w.wdr_idstanowiska AND p.pos_wzorzec;
