@@ -134,23 +134,7 @@ namespace Forest.Tests
         [Fact]
         public void NowaBazaZeSkryptow()
         {
-            Forest.Common.Global.Inicjalizuj();
-            var baza = Baza();
-            baza.database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, false);
-            try
-            {
-                Assert.Equal("2.04.11", new SubiektSprintZarzadzanie(baza).ZwrocWersjeBazy());
-            }
-            finally
-            {
-                SqlConnection.ClearAllPools();
-                using (var c = new SqlConnection(baza.ConnectionStringSerwer))
-                {
-                    c.Open();
-                    new SqlCommand("DROP DATABASE " + baza.database + " WITH (FORCE)", c).ExecuteNonQuery();
-                }
-            }
+            WNowejBazie(baza => Assert.Equal("2.04.11", new SubiektSprintZarzadzanie(baza).ZwrocWersjeBazy()));
         }
 
         [Fact]
