@@ -1738,5 +1738,11 @@ namespace Forest.Obiekty
             return poczOpisu == null ? string.Format("{0} {1}{2}{3}", TypSlownieMultidokumenty, LicznikMultiDokumentow, Environment.NewLine, wartoscCalkowita) : string.Format("{0}{1}{2}", poczOpisu, Environment.NewLine, wartoscCalkowita);
         }
 
+        // The till's lists of documents (a receipt to return or to invoice) show a document by its number, date and value.
+        public override string ToString()
+        {
+            return string.Format("{0}  {1:yyyy-MM-dd HH:mm}  {2}", NumerPelny, DataOtwarcia, Przeliczenia.F_zwrocSformatowanaKwote(WartoscCalkowita));
+        }
+
     }
 }
