@@ -19,7 +19,7 @@ namespace Forest.Fiskalizacja.Wspolne.StawkiVAT
     }
 
     /// <summary>
-    /// A rate in percent.
+    /// A rate as the till keeps it, a fraction (0.23 for 23%).
     /// </summary>
     [Serializable]
     public class ProcentowaStawkaVAT : AbstrakcyjnaStawkaVAT
@@ -33,7 +33,7 @@ namespace Forest.Fiskalizacja.Wspolne.StawkiVAT
 
         public override string ToString()
         {
-            return Procent.ToString("0.##") + "%";
+            return Procent.ToString("0.##%");
         }
     }
 
