@@ -477,7 +477,8 @@ namespace Forest.Obiekty
             PelnaIStara = 4,
             Stara = Uproszczona,
             WgProgramu = 6,
-            WgProgramu2 = 7,
+            // The till applies the promotion definitions (the discount strategy) in it; Definiowalna is the mode that imports them.
+            WgProgramu2 = Definiowalna,
         }
 
         /// <summary>

@@ -56,11 +56,13 @@ SELECT 'ODB1', 'Hurtownia Lech', 'Hurtownia Lech s.c.', '5260001246', '2001', ma
 INSERT INTO pdm__podmioty (pdm_symbol, pdm_akronim, pdm_nazwa, pdm_kodkarty, pdm_adresid, pdm_detaliczny, pdm_rabat)
 SELECT 'ODB2', 'Jan Nowak', 'Jan Nowak', '2002', max(adr_id), true, 5 FROM adr__adresy;
 
--- A promotion: 10% off dairy for everyone, through the year.
+-- A promotion: 10% off dairy for everyone, through the year; cennikid holds its price lists as bits (1 << id), as the synchroniser writes it.
 INSERT INTO promocje (id, nazwa, rabat, od, "do", czydowgrkh, cennikid, cenniknazwa)
-SELECT 1, 'Tydzień nabiału', 10, date_trunc('year', LOCALTIMESTAMP), date_trunc('year', LOCALTIMESTAMP) + interval '1 year' - interval '1 second', true, c.id, c.nazwa
+SELECT 1, 'Tydzień nabiału', 10, date_trunc('year', LOCALTIMESTAMP), date_trunc('year', LOCALTIMESTAMP) + interval '1 year' - interval '1 second', true, 1 << c.id, c.nazwa
 FROM cenniki c JOIN fst_parametry p ON p.prm_cennikglowny = c.id;
 INSERT INTO promocje_towary (idpromocja, idtowar, czygrupa) SELECT 1, id, true FROM grupy_towarow WHERE nazwa = 'Nabiał';
+-- The shop handles promotions as definitions like this one (Definiowalna).
+UPDATE fst_parametry SET prm_obslugapromocji = 1 WHERE prm_id = 1;
 
 -- Roles and users: the manager holds every permission, the cashier sells.
 INSERT INTO role (nazwa, opis) VALUES ('Kierownik', 'Wszystkie uprawnienia'), ('Kasjer', 'Sprzedaż');
