@@ -234,6 +234,13 @@ namespace Forest.Tests
             // A return: the day's receipts, then the receipt's lines left to return (the voided line nets out).
             var paragon = l.F_ZwrocListeParagonow(DateTime.Today, out w).Find(d => d.Id == dok.Id); Ok(w);
             Assert.Equal("Jan Nowak", paragon.Kontrahent.Nazwa);
+            using (var wybor = new Forest.Kontrolki.Final.Inne.WyborDialog())
+            {
+                // The return's list of receipts (Paragon) shows each by its number.
+                wybor.F_ustawDane("Wybierz paragon", new[] { paragon });
+                var lista = (System.Windows.Forms.ListBox)typeof(Forest.Kontrolki.Final.Inne.WyborDialog).GetField("c_lista", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wybor);
+                Assert.StartsWith(numer + " ", lista.GetItemText(lista.Items[0]));
+            }
             var doZwrotu = l.F_zwrocPozycjeDokumentu(paragon, out w); Ok(w);
             Assert.Equal(2m, Assert.Single(doZwrotu, p => p.Ilosc != 0).Ilosc);
 
@@ -404,6 +411,40 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void PromocjaDanychPrzykladowychObnizaCenyNabialu()
+        {
+            // A shop made with sample data (ZalozNowaBazeDanych): the till reads its parameters and promotion and sells dairy 10% off.
+            Forest.Common.Global.Inicjalizuj();
+            var b = new SqlConnectionStringBuilder(Environment.GetEnvironmentVariable("FOREST_SQL") ?? "Data Source=127.0.0.1,14330;User ID=forest;Password=forest");
+            var baza = new DBUstawienia { sql_server = b.DataSource, database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10), auth_mode = RodzajAutentykacji.mixed, SamLogin = b.UserID, SamoHaslo = b.Password };
+            Forest.SOS.BusinessLogic.SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, true);
+            var ustawienia = Forest.Ustawienia.Ustawienia.UstawieniaInstance;
+            string poprzednia = ustawienia.ConnectionString;
+            var parametry = ustawienia.ParametrySystemu;
+            try
+            {
+                ustawienia.ConnectionString = baza.ConnectionString;
+                var l = new LogikaBiznesowa.LogikaBiznesowa();
+                Wynik w;
+                l.F_pobierzZapytaniaSQL(out w); Ok(w);
+                l.F_pobierzParametrySystemu(out w); Ok(w);
+                l.F_pobierzDaneStanowiska(out w); Ok(w);
+                l.F_zwrocDanePromocji(out w); Ok(w);
+                l.F_pobierzTowaryZBiezacymiCenami(true, out w); Ok(w);
+                l.F_stworzNowyDokument();
+                Assert.Equal(7.19m, l.F_stworzPozycje(l.F_zwrocTowarOKodzie("5900000000031"), 1, -1, -1, null, null, "").CenaBrutto);
+                Assert.Equal(4.50m, l.F_stworzPozycje(l.F_zwrocTowarOKodzie("5900000000017"), 1, -1, -1, null, null, "").CenaBrutto);
+            }
+            finally
+            {
+                ustawienia.ConnectionString = poprzednia;
+                ustawienia.ParametrySystemu = parametry;
+                SqlConnection.ClearAllPools();
+                using (var c = new SqlConnection(baza.ConnectionStringSerwer)) { c.Open(); new SqlCommand("DROP DATABASE " + baza.database + " WITH (FORCE)", c).ExecuteNonQuery(); }
+            }
+        }
+
+        [Fact]
         public void PrzelaczenieZZapisemOnLineIZamkniecieDokumentuPrzywroconego()
         {
             string kod;
@@ -480,8 +521,8 @@ namespace Forest.Tests
             try
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
-                Assert.Equal("OK True 1 Fiskalny paragon,paragon Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 0.23%|Chleb 1 szt. x 4.00 = 4.00 0.23%|" +
-                    "STORNO Chleb 1 szt. x 4.00 = 4.00 0.23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online True 1", f.Uruchom());
+                Assert.Equal("OK True 1 Fiskalny paragon,paragon Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 23%|Chleb 1 szt. x 4.00 = 4.00 23%|" +
+                    "STORNO Chleb 1 szt. x 4.00 = 4.00 23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
         }
