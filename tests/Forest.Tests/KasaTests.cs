@@ -241,6 +241,12 @@ namespace Forest.Tests
                 var lista = (System.Windows.Forms.ListBox)typeof(Forest.Kontrolki.Final.Inne.WyborDialog).GetField("c_lista", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wybor);
                 Assert.StartsWith(numer + " ", lista.GetItemText(lista.Items[0]));
             }
+            using (var zwrotDialog = new Forest.Kontrolki.Final.Sprzedaz.ZwrotDialog())
+            {
+                // The return dialog's strip (the chosen receipt) holds a line of its font inside its padding: Mono draws no part line.
+                var komunikat = (System.Windows.Forms.Label)typeof(Forest.Kontrolki.Final.ProstyDialog).GetField("c_komunikat", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(zwrotDialog);
+                Assert.InRange(komunikat.Font.Height, 1, komunikat.Height - komunikat.Padding.Vertical);
+            }
             var doZwrotu = l.F_zwrocPozycjeDokumentu(paragon, out w); Ok(w);
             Assert.Equal(2m, Assert.Single(doZwrotu, p => p.Ilosc != 0).Ilosc);
 

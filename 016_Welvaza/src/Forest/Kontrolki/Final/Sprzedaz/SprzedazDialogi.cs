@@ -349,7 +349,7 @@ namespace Forest.Kontrolki.Final.Sprzedaz
         {
             c_ramka.Size = new Size(700, 520);
             c_komunikat.Dock = DockStyle.Top;
-            c_komunikat.Height = 30;
+            c_komunikat.Height = 36;
             c_pozycjeParagonu = new CheckedListBox { Dock = DockStyle.Fill, Font = new Font("Tahoma", 11), CheckOnClick = true };
             c_formaPlatnosci = new ComboBox { Dock = DockStyle.Bottom, DropDownStyle = ComboBoxStyle.DropDownList };
             c_ramka.Controls.Add(c_pozycjeParagonu);
