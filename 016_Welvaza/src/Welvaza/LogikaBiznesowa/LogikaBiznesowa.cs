@@ -441,7 +441,9 @@ namespace Forest.LogikaBiznesowa
         }
         private void F_fiskalizujPozycje(Pozycja pozycja)
         {
-            if (pozycja.TypPozycji == Pozycja.TypPozycjiEnum.Suma || pozycja.TypPozycji == Pozycja.TypPozycjiEnum.Platnosc)
+            // Return and retail-invoice lines have no fiscal form (F_zwrocPozycjeWPostaciFiskalnej): they open no fiscal receipt.
+            if (pozycja.TypPozycji == Pozycja.TypPozycjiEnum.Suma || pozycja.TypPozycji == Pozycja.TypPozycjiEnum.Platnosc
+                || pozycja.TypPozycji == Pozycja.TypPozycjiEnum.Zwrot || pozycja.TypPozycji == Pozycja.TypPozycjiEnum.FSd)
                 return;
             if (pozycja.Towar.StanowiOplateRecyklingowa
                 && Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.OplatyDodatkowe == ParametrySystemu.ObslugaOplatDodatkowych.PrzekazuWraziePlatnosci)
@@ -672,7 +674,9 @@ namespace Forest.LogikaBiznesowa
             {
                 KontekstInstance.BiezacyDokument.StanOtwarciaDokumentu = Dokument.StanOtwarciaDokumentuEnum.Fiskalny;
 
-                if (KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.Korekta || KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.PrzyjecieMagazynowe)
+                // Returns and retail invoices, like corrections, are not registered fiscally (Dokument.StanFiskalizacji: NieDotyczy).
+                if (KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.Korekta || KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.PrzyjecieMagazynowe
+                    || KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.Zwrot || KontekstInstance.BiezacyDokument.Typ == Dokument.TypDokumentuEnum.FakturaDetaliczna)
                 {
                     StanFiskalizacjiClass stan = new StanFiskalizacjiClass(StanFiskalizacjiClass.StanFiskalizacjiEnum.NieDotyczy);
                     F_ustawStanFiskalizacji(stan);
