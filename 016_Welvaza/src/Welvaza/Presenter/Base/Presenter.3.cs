@@ -101,8 +101,9 @@ namespace Forest.Presenter.Base
 
                 // Refuses to open a document once the number of open documents reaches the
                 // cashier's limit. With a limit of 3 and 3 open documents, k87 is shown and
-                // nothing is created.
-                if ( !( Kontekst.KontekstInstance.Dokumenty.Count < Kontekst.KontekstInstance.BiezacyPracownik.MaksymalnaIloscDokumentow  ) )
+                // nothing is created. The cashier's limit holds with Multidokumenty on (which
+                // excludes on-line fiscalisation and saving, k81); without it one document is open.
+                if ( !( Kontekst.KontekstInstance.Dokumenty.Count < (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.MultiDokumenty ? Kontekst.KontekstInstance.BiezacyPracownik.MaksymalnaIloscDokumentow : 1) ) )
                 {
                     F_wyswietlDialogBledu(TypBleduEnum.Informacja, Komunikaty.k87);
                     return;
