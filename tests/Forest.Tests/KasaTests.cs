@@ -468,8 +468,13 @@ namespace Forest.Tests
                 Zapisz(l, online);
                 l.F_fiskalizujDokument(1, false);
                 var wydruk = System.IO.File.ReadAllText(Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.PlikWydrukow("DFK")).TrimEnd().Split(new[] { "\n\n" }, StringSplitOptions.None);
+                // A return, line by line too, is not registered fiscally: the printer prints its receipt and nothing for the return.
+                var doZwrotu = Paragon(l, kod);
+                l.F_fiskalizujDokument(1, false);
+                Zapisz(l, Korekta(l, doZwrotu, Dokument.TypDokumentuEnum.FakturaWewnetrzna, Pozycja.TypPozycjiEnum.Zwrot));
+                l.F_fiskalizujDokument(1, false);
                 return wynik + " " + online.StanOtwarciaDokumentu + " " + serwis.Wydrukowane("DFK")[2].Equals(online.Id) + " " + wydruk[wydruk.Length - 1].Substring(20).Replace("\n", "|").Replace(online.Id.ToString(), "online")
-                    + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
+                    + " " + serwis.Wydrukowane("DFK").Count + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
             }
         }
 
@@ -481,7 +486,7 @@ namespace Forest.Tests
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
                 Assert.Equal("OK True 1 Fiskalny paragon,paragon Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 0.23%|Chleb 1 szt. x 4.00 = 4.00 0.23%|" +
-                    "STORNO Chleb 1 szt. x 4.00 = 4.00 0.23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online True 1", f.Uruchom());
+                    "STORNO Chleb 1 szt. x 4.00 = 4.00 0.23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online 4 True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
         }
