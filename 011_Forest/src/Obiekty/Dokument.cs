@@ -902,7 +902,7 @@ namespace Forest.Obiekty
             [global::Forest.Obiekty.Narzedzia.EnumName("Faktura uproszczona")]
             FakturaUproszczona = 6,
             // The same values under the other names that the code uses.
-            Detaliczny = FakturaDetaliczna,
+            Detaliczny = Paragon,
             FD = FakturaDetaliczna,
             FS = Faktura,
             FSD = FakturaDetaliczna,
