@@ -502,7 +502,8 @@ namespace Forest.Tests
                 l.F_fiskalizujDokument(1, false);
                 Kontekst.KontekstInstance.OstatnioZapisanyDokument = paragon;
                 typeof(LogikaBiznesowa.LogikaBiznesowa).GetMethod("F_fiskalizujPoprzedniDokument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l, new object[] { 1, false });
-                wynik += " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon");
+                // The presenter stores such a receipt as fiscalised (F_DBustawDokumentNaZafiskalizowany: Detaliczny and VatDetaliczny).
+                wynik += " " + paragon.StanOtwarciaDokumentu + " " + string.Join(",", serwis.Wydrukowane("DFK")).Replace(paragon.Id.ToString(), "paragon") + " " + (paragon.Typ == Dokument.TypDokumentuEnum.Detaliczny);
                 // On-line sale: each line goes to the printer as it is added, a voided line too, and closing the receipt ends it.
                 parametry.FiskalizacjaOnLineSprzedazy = true;
                 l.F_stworzNowyDokument();
@@ -520,7 +521,7 @@ namespace Forest.Tests
                 l.F_fiskalizujDokument(1, false);
                 Zapisz(l, Korekta(l, doZwrotu, Dokument.TypDokumentuEnum.FakturaWewnetrzna, Pozycja.TypPozycjiEnum.Zwrot));
                 l.F_fiskalizujDokument(1, false);
-                return wynik + " " + online.StanOtwarciaDokumentu + " " + serwis.Wydrukowane("DFK")[2].Equals(online.Id) + " " + wydruk[wydruk.Length - 1].Substring(20).Replace("\n", "|").Replace(online.Id.ToString(), "online")
+                return wynik + " " + online.StanOtwarciaDokumentu + " " + serwis.Wydrukowane("DFK")[2].Equals(online.Id) + " " + wydruk[wydruk.Length - 1].Substring(20).Replace("\n", "|").Replace("y " + online.Id, "y online")
                     + " " + serwis.Wydrukowane("DFK").Count + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
             }
         }
@@ -532,7 +533,7 @@ namespace Forest.Tests
             try
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
-                Assert.Equal("OK True 1 Fiskalny paragon,paragon Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 23%|Chleb 1 szt. x 4.00 = 4.00 23%|" +
+                Assert.Equal("OK True 1 Fiskalny paragon,paragon True Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 23%|Chleb 1 szt. x 4.00 = 4.00 23%|" +
                     "STORNO Chleb 1 szt. x 4.00 = 4.00 23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online 4 True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
