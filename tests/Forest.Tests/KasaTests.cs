@@ -385,6 +385,8 @@ namespace Forest.Tests
             string kod;
             var l = Zmiana(out kod);
             Wynik w;
+            // Several open documents: Multidokumenty, with sales saved and fiscalised off-line (k81).
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.MultiDokumenty = true;
             var towar = l.F_zwrocTowarOKodzie(kod);
             l.F_stworzNowyDokument();
             l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 2, -1, -1, null, null, ""));
