@@ -63,6 +63,19 @@ namespace Forest.Kontrolki.Final.Logowanie
 
         protected abstract void F_obsluzLogowanie();
 
+        /// <summary>
+        /// The balances are shown without ShowDialog and again at the next shift: closing hides the window
+        /// (and tells the presenter, as a close does) instead of disposing it.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (Modal || e.Cancel || e.CloseReason != CloseReason.UserClosing) return;
+            e.Cancel = true;
+            Hide();
+            OnFormClosed(new FormClosedEventArgs(e.CloseReason));
+        }
+
         public override void F_obsluzZnakSpecjalnyDown(Keys e)
         {
             if (e == Keys.Escape) base.F_obsluzZnakSpecjalnyDown(e);

@@ -160,13 +160,14 @@ namespace Forest.Kontrolki.Final.Logowanie.Panele
     {
         private TextBox c_login;
         private TextBox c_haslo;
-        private ComboBox c_lista;
+        private ListBox c_lista;
 
         public LogowanieUzytkownik()
         {
             c_login = F_dodajPole("Użytkownik:", false);
             c_haslo = F_dodajPole("Hasło:", true);
-            c_lista = new ComboBox { Location = new Point(170, 98), Size = new Size(320, 28), DropDownStyle = ComboBoxStyle.DropDownList };
+            // A list always shown: the till takes the focus back on every mouse release, which closes a drop-down at once.
+            c_lista = new ListBox { Location = new Point(170, 98), Size = new Size(320, 100) };
             c_lista.SelectedIndexChanged += (s, e) =>
             {
                 Uzytkownik wybrany = c_lista.SelectedItem as Uzytkownik;
