@@ -144,6 +144,34 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void BilansZatwierdzonyZamykaSieIPokazujeZnowuPrzyNastepnejZmianie()
+        {
+            var szef = new Uzytkownik { Id = 1, Login = "szef" };
+            var presenter = new ZapisujacyPresenter();
+            var poprzedni = Kontekst.IPresenter;
+            Kontekst.IPresenter = (IPresenterInterface)presenter.GetTransparentProxy();
+            try
+            {
+                using (var bilans = new BilansOtwarciaDialog())
+                {
+                    int zamkniecia = 0;
+                    bilans.Closing += d => zamkniecia++;
+                    bilans.F_ustawRodzajLogowania(new PanelTestowy { Rozpoznany = szef }, new List<Uzytkownik> { szef });
+                    // The presenter shows it without ShowDialog (F_wyswietlBilans), at each new shift of the run.
+                    for (int i = 1; i <= 2; i++)
+                    {
+                        bilans.Show();
+                        bilans.F_wprowadzKodZCzytnika("1");
+                        Assert.Equal(i, zamkniecia);
+                        Assert.False(bilans.Visible);
+                    }
+                    Assert.Equal(4, presenter.Wywolania.FindAll(w => w.StartsWith("F_wprowadzBilansPoczatkowy") || w.StartsWith("F_zakonczBilansPoczatkowy")).Count);
+                }
+            }
+            finally { Kontekst.IPresenter = poprzedni; }
+        }
+
+        [Fact]
         public void BilansNieJestZatwierdzanyPrzezNieuprawnionego()
         {
             var panel = new PanelTestowy { Rozpoznany = new Uzytkownik { Id = 3, Login = "obcy" } };
