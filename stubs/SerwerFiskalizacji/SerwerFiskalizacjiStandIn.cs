@@ -30,6 +30,8 @@ namespace Forest.Stubs.SerwerFiskalizacji
             public StanFiskalizacjiClass.StanFiskalizacjiEnum Stan = StanFiskalizacjiClass.StanFiskalizacjiEnum.Fiskalizowanie;
             public DokumentFiskalny Dokument;
             public int IdParagonu;
+            /// <summary>The reservation that a line-by-line document was begun under (0: printed whole).</summary>
+            public int Rezerwacja;
             public readonly List<string> Linie = new List<string>();
             public decimal Suma;
         }
@@ -103,7 +105,12 @@ namespace Forest.Stubs.SerwerFiskalizacji
         public StanFiskalizacjiClass SprawdzStanZadania(int idZadania)
         {
             lock (m_zadania)
+            {
+                // A line-by-line document whose reservation the station has released: the printer is no longer the station's.
+                if (m_zadania.ContainsKey(idZadania) && m_zadania[idZadania].Rezerwacja > 0 && !m_rezerwacje.ContainsValue(m_zadania[idZadania].Rezerwacja))
+                    return StanFiskalizacjiClass.UrzadzenieNiedostepne;
                 return new StanFiskalizacjiClass(m_zadania.ContainsKey(idZadania) ? m_zadania[idZadania].Stan : StanFiskalizacjiClass.StanFiskalizacjiEnum.NieDotyczy);
+            }
         }
         public bool ZadanieUzywane(int idZadania)
         {
@@ -195,7 +202,7 @@ namespace Forest.Stubs.SerwerFiskalizacji
             {
                 var rezerwacja = m_rezerwacje.Where(r => r.Value == tokenRezerwacji).Select(r => r.Key).FirstOrDefault();
                 if (rezerwacja == null) return -1;
-                Nowe(rezerwacja, idParagonu, dodatkoweLinie);
+                Nowe(rezerwacja, idParagonu, dodatkoweLinie).Rezerwacja = tokenRezerwacji;
                 return m_ostatnieZadanie;
             }
         }
