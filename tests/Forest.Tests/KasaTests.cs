@@ -468,6 +468,12 @@ namespace Forest.Tests
                 Zapisz(l, online);
                 l.F_fiskalizujDokument(1, false);
                 var wydruk = System.IO.File.ReadAllText(Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.PlikWydrukow("DFK")).TrimEnd().Split(new[] { "\n\n" }, StringSplitOptions.None);
+                // An on-line receipt cancelled (Ctrl+X), then the drawer: the till takes the printer again.
+                Wynik w;
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(towar, 1, -1, -1, null, null, ""));
+                l.F_anulujBiezacyDokument(out w);
+                wynik += " " + System.Threading.Tasks.Task.Run(() => l.F_otworzSzuflade()).Wait(15000) + " " + serwis.OtwarciaSzuflady("DFK");
                 return wynik + " " + online.StanOtwarciaDokumentu + " " + serwis.Wydrukowane("DFK")[2].Equals(online.Id) + " " + wydruk[wydruk.Length - 1].Substring(20).Replace("\n", "|").Replace(online.Id.ToString(), "online")
                     + " " + l.F_wykonajRaportDobowy() + " " + serwis.RaportyDobowe("DFK");
             }
@@ -480,7 +486,7 @@ namespace Forest.Tests
             try
             {
                 var f = (Fiskalizacja)domena.CreateInstanceAndUnwrap(typeof(Fiskalizacja).Assembly.FullName, typeof(Fiskalizacja).FullName);
-                Assert.Equal("OK True 1 Fiskalny paragon,paragon Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 0.23%|Chleb 1 szt. x 4.00 = 4.00 0.23%|" +
+                Assert.Equal("OK True 1 Fiskalny paragon,paragon True 2 Fiskalny True PARAGON FISKALNY|Chleb 2 szt. x 4.00 = 8.00 0.23%|Chleb 1 szt. x 4.00 = 4.00 0.23%|" +
                     "STORNO Chleb 1 szt. x 4.00 = 4.00 0.23%|SUMA PLN 8.00|WPŁATA 8.00 RESZTA 0.00|Nr systemowy online True 1", f.Uruchom());
             }
             finally { AppDomain.Unload(domena); }
