@@ -211,6 +211,8 @@ namespace Forest.Presenter.Base
         private void F_przejdzDoLogowania()
         {
             Kontekst.KontekstInstance.BiezacyPracownik = null;
+            // Only empty documents are left when a cashier leaves (F_czyDokumentyZakonczone); the next login starts its own.
+            Kontekst.KontekstInstance.Dokumenty.Clear();
             if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania == Obiekty.ParametrySystemu.LogowanieTypEnum.Windows)
             {
                 if (m_ponowneLogowanieDoAplikacji == false)
