@@ -168,7 +168,7 @@ namespace Forest.Kontrolki.Final.Logowanie.Panele
             c_haslo = F_dodajPole("Hasło:", true);
             // A list always shown: the till takes the focus back on every mouse release, which closes a drop-down at once.
             c_lista = new ListBox { Location = new Point(170, 98), Size = new Size(320, 100) };
-            c_lista.SelectedIndexChanged += (s, e) =>
+            c_lista.Click += (s, e) =>
             {
                 Uzytkownik wybrany = c_lista.SelectedItem as Uzytkownik;
                 if (wybrany != null) { c_login.Text = wybrany.Login; m_biezacePole = 1; }
