@@ -148,7 +148,7 @@ namespace Forest.Kontrolki.Final.Sprzedaz
                 c_pozycje.Items.Add(wiersz);
             }
             if (c_pozycje.Items.Count > 0) c_pozycje.Items[c_pozycje.Items.Count - 1].Selected = true;
-            c_typDokumentu.Text = dokument.Typ.ToString();
+            c_typDokumentu.Text = dokument.TypSlownie;
             c_klient.Text = Kontekst.KontekstInstance.BiezacyKlient == null ? String.Empty : "Klient: " + Kontekst.KontekstInstance.BiezacyKlient;
             c_suma.Text = "Razem: " + dokument.WartoscCalkowita.ToString("0.00");
         }
@@ -209,8 +209,9 @@ namespace Forest.Kontrolki.Final.Sprzedaz
         {
             string wynik = Kontekst.IPresenter.F_wprowadzZKlawiaturyEkranowej("Numer otwartego dokumentu", "1", 0, false, this, false);
             int lp;
+            // The cashier counts the open documents from 1; the presenter from 0.
             if (wynik != null && int.TryParse(wynik, out lp))
-                Kontekst.IPresenter.F_przelaczBiezacyDokumentLp(lp);
+                Kontekst.IPresenter.F_przelaczBiezacyDokumentLp(lp - 1);
         }
 
         /// <summary>
