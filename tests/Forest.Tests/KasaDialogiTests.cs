@@ -51,6 +51,10 @@ namespace Forest.Tests
             Wpisz(ilosc, "-1.2345\r");
             Assert.Equal("1" + sep + "234", ilosc.Rezultat);
             Assert.Equal(1.234m, ilosc.WprowadzonaIlosc);
+            // Shown again, the quantity left in the field is replaced by the first digit typed.
+            ilosc.F_resetuj();
+            Wpisz(ilosc, "3\r");
+            Assert.Equal(3m, ilosc.WprowadzonaIlosc);
 
             cena.BiezacaWartosc = "";
             cena.F_resetuj();

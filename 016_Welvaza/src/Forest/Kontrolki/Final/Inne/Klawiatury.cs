@@ -14,6 +14,7 @@ namespace Forest.Kontrolki.Final.Inne
     {
         protected TextBox c_wartosc;
         protected string m_rezultat;
+        private bool m_podpowiedz;
         private List<global::Obiekty.InterfejsyKontrolek.PoleKlawiaturyEkranowej> m_pola;
 
         public KlawiaturaAlfanumeryczna() : this("1234567890QWERTYUIOPASDFGHJKLZXCVBNM-.,@ ")
@@ -81,6 +82,7 @@ namespace Forest.Kontrolki.Final.Inne
         {
             if (znak == '\b')
             {
+                m_podpowiedz = false;
                 if (c_wartosc.Text.Length > 0) c_wartosc.Text = c_wartosc.Text.Substring(0, c_wartosc.Text.Length - 1);
             }
             else if (znak == '\r')
@@ -90,8 +92,12 @@ namespace Forest.Kontrolki.Final.Inne
                 m_rezultat = null;
                 F_zamknijDialog();
             }
-            else if (!char.IsControl(znak) && F_czyZnakDozwolony(c_wartosc.Text, znak))
-                c_wartosc.Text += znak;
+            else if (!char.IsControl(znak) && F_czyZnakDozwolony(m_podpowiedz ? String.Empty : c_wartosc.Text, znak))
+            {
+                // The value shown when the dialog opens is a suggestion that Enter accepts and the first character typed replaces.
+                c_wartosc.Text = (m_podpowiedz ? String.Empty : c_wartosc.Text) + znak;
+                m_podpowiedz = false;
+            }
         }
 
         protected virtual bool F_czyZnakDozwolony(string tekst, char znak)
@@ -110,6 +116,7 @@ namespace Forest.Kontrolki.Final.Inne
         public override void F_resetuj()
         {
             m_rezultat = null;
+            m_podpowiedz = true;
         }
     }
 

@@ -26,6 +26,7 @@ namespace Forest.Kontrolki.Final.Sprzedaz
         protected Panel c_platnosc;
         protected ComboBox c_formaPlatnosci;
         protected TextBox c_kwota;
+        private bool m_kwotaPodpowiedz;
         protected FlowLayoutPanel c_przyciski;
         private bool m_podpieto;
 
@@ -268,6 +269,7 @@ namespace Forest.Kontrolki.Final.Sprzedaz
             m_kontekst = KontekstEnum.Platnosc;
             Dokument dokument = Kontekst.KontekstInstance.BiezacyDokument;
             c_kwota.Text = dokument == null ? "0" : dokument.WartoscCalkowita.ToString("0.00", CultureInfo.CurrentCulture);
+            m_kwotaPodpowiedz = true;
             c_platnosc.Visible = true;
         }
 
@@ -302,7 +304,7 @@ namespace Forest.Kontrolki.Final.Sprzedaz
             dokument.FormyPlatnosci.Add(platnosc);
             // A part payment leaves the rest to pay in another form; the document is closed once it is paid.
             decimal reszta = dokument.WartoscCalkowita - dokument.FormyPlatnosci.Sum(f => f.Kwota);
-            if (reszta > 0) { c_kwota.Text = reszta.ToString("0.00", CultureInfo.CurrentCulture); return StanZafiskalizowaniaDokumentuEnum.Brak; }
+            if (reszta > 0) { c_kwota.Text = reszta.ToString("0.00", CultureInfo.CurrentCulture); m_kwotaPodpowiedz = true; return StanZafiskalizowaniaDokumentuEnum.Brak; }
             StanZafiskalizowaniaDokumentuEnum stan = Kontekst.IPresenter.F_zakonczWprowadzaniePlatnosci();
             // A closed document has left the open ones: the sale goes on with a new one, or with the last open one (as after cancelling).
             if (!Kontekst.KontekstInstance.Dokumenty.ContainsKey(dokument.GuidDokumentu))
@@ -323,8 +325,9 @@ namespace Forest.Kontrolki.Final.Sprzedaz
             FormaPlatnosci forma = c_platnosc.Visible ? c_formaPlatnosci.Items.OfType<FormaPlatnosci>().FirstOrDefault(f => string.Equals(f.Skrot, znak.ToString(), StringComparison.OrdinalIgnoreCase)) : null;
             if (forma != null) c_formaPlatnosci.SelectedItem = forma;
             else if (znak == '\r') { if (c_platnosc.Visible) F_zaplac(); else F_zatwierdzKod(); }
-            else if (znak == '\b') { if (pole.Text.Length > 0) pole.Text = pole.Text.Substring(0, pole.Text.Length - 1); }
-            else if (!char.IsControl(znak)) pole.Text += znak;
+            else if (znak == '\b') { m_kwotaPodpowiedz = false; if (pole.Text.Length > 0) pole.Text = pole.Text.Substring(0, pole.Text.Length - 1); }
+            // The amount to pay (or the rest) is a suggestion that Enter accepts and the first character typed replaces.
+            else if (!char.IsControl(znak)) { pole.Text = (pole == c_kwota && m_kwotaPodpowiedz ? String.Empty : pole.Text) + znak; m_kwotaPodpowiedz = false; }
         }
 
         public override void F_obsluzZnakSpecjalnyDown(Keys e)
