@@ -422,34 +422,31 @@ namespace Forest.Tests
         public void PromocjaDanychPrzykladowychObnizaCenyNabialu()
         {
             // A shop made with sample data (ZalozNowaBazeDanych): the till reads its parameters and promotion and sells dairy 10% off.
-            Forest.Common.Global.Inicjalizuj();
-            var b = new SqlConnectionStringBuilder(Environment.GetEnvironmentVariable("FOREST_SQL") ?? "Data Source=127.0.0.1,14330;User ID=forest;Password=forest");
-            var baza = new DBUstawienia { sql_server = b.DataSource, database = "forest_" + Guid.NewGuid().ToString("N").Substring(0, 10), auth_mode = RodzajAutentykacji.mixed, SamLogin = b.UserID, SamoHaslo = b.Password };
-            Forest.SOS.BusinessLogic.SubiektSprintZarzadzanie.ZalozNowaBazeDanych(baza, true);
-            var ustawienia = Forest.Ustawienia.Ustawienia.UstawieniaInstance;
-            string poprzednia = ustawienia.ConnectionString;
-            var parametry = ustawienia.ParametrySystemu;
-            try
+            ZarzadzanieTests.WNowejBazie(baza =>
             {
-                ustawienia.ConnectionString = baza.ConnectionString;
-                var l = new LogikaBiznesowa.LogikaBiznesowa();
-                Wynik w;
-                l.F_pobierzZapytaniaSQL(out w); Ok(w);
-                l.F_pobierzParametrySystemu(out w); Ok(w);
-                l.F_pobierzDaneStanowiska(out w); Ok(w);
-                l.F_zwrocDanePromocji(out w); Ok(w);
-                l.F_pobierzTowaryZBiezacymiCenami(true, out w); Ok(w);
-                l.F_stworzNowyDokument();
-                Assert.Equal(7.19m, l.F_stworzPozycje(l.F_zwrocTowarOKodzie("5900000000031"), 1, -1, -1, null, null, "").CenaBrutto);
-                Assert.Equal(4.50m, l.F_stworzPozycje(l.F_zwrocTowarOKodzie("5900000000017"), 1, -1, -1, null, null, "").CenaBrutto);
-            }
-            finally
-            {
-                ustawienia.ConnectionString = poprzednia;
-                ustawienia.ParametrySystemu = parametry;
-                SqlConnection.ClearAllPools();
-                using (var c = new SqlConnection(baza.ConnectionStringSerwer)) { c.Open(); new SqlCommand("DROP DATABASE " + baza.database + " WITH (FORCE)", c).ExecuteNonQuery(); }
-            }
+                var ustawienia = Forest.Ustawienia.Ustawienia.UstawieniaInstance;
+                string poprzednia = ustawienia.ConnectionString;
+                var parametry = ustawienia.ParametrySystemu;
+                try
+                {
+                    ustawienia.ConnectionString = baza.ConnectionString;
+                    var l = new LogikaBiznesowa.LogikaBiznesowa();
+                    Wynik w;
+                    l.F_pobierzZapytaniaSQL(out w); Ok(w);
+                    l.F_pobierzParametrySystemu(out w); Ok(w);
+                    l.F_pobierzDaneStanowiska(out w); Ok(w);
+                    l.F_zwrocDanePromocji(out w); Ok(w);
+                    l.F_pobierzTowaryZBiezacymiCenami(true, out w); Ok(w);
+                    l.F_stworzNowyDokument();
+                    Assert.Equal(7.19m, l.F_stworzPozycje(l.F_zwrocTowarOKodzie("5900000000031"), 1, -1, -1, null, null, "").CenaBrutto);
+                    Assert.Equal(4.50m, l.F_stworzPozycje(l.F_zwrocTowarOKodzie("5900000000017"), 1, -1, -1, null, null, "").CenaBrutto);
+                }
+                finally
+                {
+                    ustawienia.ConnectionString = poprzednia;
+                    ustawienia.ParametrySystemu = parametry;
+                }
+            }, true);
         }
 
         [Fact]

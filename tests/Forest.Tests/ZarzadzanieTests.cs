@@ -193,7 +193,7 @@ namespace Forest.Tests
 
         /// <summary>A database made as the program makes one (with its initial licence data), dropped after;
         /// without sample data it gets the first shop as the set-up would leave it.</summary>
-        static void WNowejBazie(Action<DBUstawienia> akcja, bool danePrzykladowe = false)
+        internal static void WNowejBazie(Action<DBUstawienia> akcja, bool danePrzykladowe = false)
         {
             Forest.Common.Global.Inicjalizuj();
             var baza = Baza();
