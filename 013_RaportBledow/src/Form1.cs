@@ -165,6 +165,8 @@ namespace RaportBledow {
 				} else {
 					MessageBox.Show( typOkna == TypOknaEnum.Blad ? "Nie powiodło się wysłanie raportu. Prosimy spróbować jeszcze raz." : "Nie powiodło się wysłanie sugestii. Prosimy spróbować jeszcze raz." );
 				}
+				// The form was disabled for the send; a disabled form ignores Close().
+				Enabled = true;
 				Close();
 			}
 		#endregion

@@ -34,9 +34,8 @@ namespace Forest.Tests
                             komunikaty++;
                             komunikat.Close();
                         }
-                        // Answered: the form stays open after a refusal, and under Mono also after sending
-                        // (Mono ignores Close on the form, which is disabled while sending).
-                        if (otwarte.Count == 0 && komunikaty > 0)
+                        // Answered: the form stays open (enabled) after a refusal; after sending it closes itself.
+                        if (otwarte.Count == 0 && komunikaty > 0 && okno.Enabled)
                             Application.ExitThread();
                     };
                     okno.Shown += (s, e) =>
