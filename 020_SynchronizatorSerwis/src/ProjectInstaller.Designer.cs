@@ -41,7 +41,7 @@ namespace Synchronizator.Serwis
             // serviceInstaller1
             // 
             this.serviceInstaller1.DisplayName = "Nordvale Szybka Sprzedaż Serwer komunikacji";
-            this.serviceInstaller1.ServiceName = "Brightwood Synchronizacja";
+            this.serviceInstaller1.ServiceName = Forest.Common.Global.SERVICENAME;
             this.serviceInstaller1.AfterUninstall += new System.Configuration.Install.InstallEventHandler(this.serviceInstaller1_AfterUninstall);
             this.serviceInstaller1.AfterInstall += new System.Configuration.Install.InstallEventHandler(this.serviceInstaller1_AfterInstall);
             // 

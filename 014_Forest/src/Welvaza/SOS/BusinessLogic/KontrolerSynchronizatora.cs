@@ -185,7 +185,7 @@ namespace Forest.SOS.BusinessLogic
                     // Services are matched by the exact ServiceName, which is case sensitive here.
                     // If several entries matched, the last one would win.
                     foreach (ServiceController S in listaUslug)
-                    { if (S.ServiceName.Equals("WelvaZa Synchronizacja"))
+                    { if (S.ServiceName.Equals(Global.SERVICENAME))
                         m_serviceController = S;
                     }
 
@@ -361,7 +361,7 @@ namespace Forest.SOS.BusinessLogic
                       ServiceController[] listaUslug = ServiceController.GetServices(usluga.Adres);
 
                     foreach (ServiceController S in listaUslug)
-                    { if (S.ServiceName.Equals("WelvaZa Synchronizacja"))
+                    { if (S.ServiceName.Equals(Global.SERVICENAME))
                         kontrolerUslugi = S;
                     }
 
@@ -454,7 +454,7 @@ namespace Forest.SOS.BusinessLogic
                       listaUslug = ServiceController.GetServices(usluga.Adres);
 
                     foreach (ServiceController S in listaUslug)
-                    { if (S.ServiceName.Equals("WelvaZa Synchronizacja"))
+                    { if (S.ServiceName.Equals(Global.SERVICENAME))
                         welvaZaSyncDomainaction = true;
                     }
 
