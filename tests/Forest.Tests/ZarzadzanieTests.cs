@@ -659,6 +659,7 @@ namespace Forest.Tests
                 string bz = Wydruk(() => z.WydrukBilansu(sesja, true));
                 Assert.StartsWith("Zamknięcie sprzedaży oryginał\nSesja " + sesja + ", Sklep Demo", bz);
                 Assert.Contains("Płatności:\n  Gotówka 80", bz);
+                Assert.Contains("Różnica:\n  Gotówka -20.00", bz);
             }, true);
         }
 

@@ -351,7 +351,7 @@ namespace Forest.Obiekty
             Awaria,
             Otwarta,
             // Kinds that the code names besides the ones above.
-            SesjaGotowaRoznicowa = 5,
+            SesjaGotowaRoznicowa = Zakończona,
         }
         /// <summary>
         /// State of a session as the session list (@stan) takes it.
