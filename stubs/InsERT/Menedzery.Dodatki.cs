@@ -36,12 +36,27 @@ namespace ZenleZa.Mox.ObiektyBiznesowe
 
         public bool WymagaPrzeliczenia
         {
-            get { return Dane.Wartosc.BruttoPoRabacie != Dane.Pozycje.Sum(p => p.Wartosc.BruttoPoRabacie); }
+            get { return Dane.Wartosc.BruttoPoRabacie != Dane.Pozycje.Sum(p => WartoscPozycji(p).BruttoPoRabacie) || Dane.Wartosc.NettoPoRabacie != Dane.Pozycje.Sum(p => WartoscPozycji(p).NettoPoRabacie); }
         }
 
-        /// <summary>The document's totals are the sums of its positions.</summary>
+        /// <summary>
+        /// A position's value from its price after discount and its quantity (a correction's from the change of
+        /// its quantity); the net value from the net price where it is given, else the gross value less the VAT
+        /// in it at the position's rate.
+        /// </summary>
+        private static Wartosci WartoscPozycji(PozycjaDokumentu p)
+        {
+            decimal ilosc = p is PozycjaKorekty korekta ? korekta.IloscRoznica : p.Ilosc, stawka = p.StawkaVat != null ? p.StawkaVat.Stawka : 0m;
+            decimal brutto = Math.Round(p.Cena.BruttoPoRabacie * ilosc, 2);
+            decimal netto = p.Cena.NettoPoRabacie != 0m ? Math.Round(p.Cena.NettoPoRabacie * ilosc, 2) : brutto - Math.Round(brutto * stawka / (100m + stawka), 2);
+            return new Wartosci { NettoPoRabacie = netto, BruttoPoRabacie = brutto, VatPoRabacie = brutto - netto };
+        }
+
+        /// <summary>Each position's value from its price, and the document's totals the sums of its positions.</summary>
         public void Przelicz()
         {
+            foreach (var p in Dane.Pozycje)
+                p.Wartosc = WartoscPozycji(p);
             Dane.Wartosc.NettoPoRabacie = Dane.Pozycje.Sum(p => p.Wartosc.NettoPoRabacie);
             Dane.Wartosc.BruttoPoRabacie = Dane.Pozycje.Sum(p => p.Wartosc.BruttoPoRabacie);
             Dane.Wartosc.VatPoRabacie = Dane.Wartosc.BruttoPoRabacie - Dane.Wartosc.NettoPoRabacie;
@@ -73,7 +88,7 @@ namespace ZenleZa.Mox.ObiektyBiznesowe
 
         public override bool Zapisz()
         {
-            if (Dane.Pozycje.Any(p => p.Wartosc.BruttoPoRabacie != 0) && WymagaPrzeliczenia)
+            if (WymagaPrzeliczenia)
                 Przelicz();
             bool nowy = Dane.Id == 0;
             if (!base.Zapisz())

@@ -94,14 +94,14 @@ namespace ZenleZa
             }
         }
 
-        /// <summary>A good of tw__Towar: symbol, name, unit; null when there is none.</summary>
-        internal Tuple<string, string, string> Towar(int id)
+        /// <summary>A good of tw__Towar: symbol, name, unit, its VAT rate (percent); null when there is none.</summary>
+        internal Tuple<string, string, string, decimal> Towar(int id)
         {
-            string wiersz = (string)Sql("SELECT tw_symbol || chr(9) || tw_nazwa || chr(9) || tw_jednostka FROM tw__towar WHERE tw_id = @p0", id);
+            string wiersz = (string)Sql("SELECT tw_symbol || chr(9) || tw_nazwa || chr(9) || tw_jednostka || chr(9) || coalesce((SELECT procent FROM syszewn.stawki_vat WHERE id = tw_vat), 0) FROM tw__towar WHERE tw_id = @p0", id);
             if (wiersz == null)
                 return null;
             var pola = wiersz.Split('\t');
-            return Tuple.Create(pola[0], pola[1], pola[2]);
+            return Tuple.Create(pola[0], pola[1], pola[2], decimal.Parse(pola[3], System.Globalization.CultureInfo.InvariantCulture));
         }
 
         internal decimal Stan(int towar, int magazyn)
@@ -389,7 +389,25 @@ namespace ZenleZa
         public dynamic CenaBruttoPoRabacie { get; set; } = 0m;
         public dynamic CenaMagazynowa { get; set; }
         public dynamic RabatProcent { get; set; } = 0m;
+        internal decimal VatProcent { get; set; }
         public void Usun() { Wlasciciel.Usun(this); }
+
+        internal decimal CenaBrutto { get { return Convert.ToDecimal(CenaBruttoPoRabacie ?? 0m); } }
+        internal decimal WartoscBrutto { get { return Math.Round(CenaBrutto * Convert.ToDecimal(IloscJm ?? 0m), 2); } }
+        /// <summary>The net price where it is given; where only the gross one is, the gross price less the VAT in it at the good's rate.</summary>
+        internal decimal CenaNetto
+        {
+            get { decimal netto = Convert.ToDecimal(CenaNettoPoRabacie ?? 0m); return netto != 0m ? netto : Math.Round(CenaBrutto * 100m / (100m + VatProcent), 2); }
+        }
+        /// <summary>The net value from the net price where it is given; else the gross value less the VAT in it.</summary>
+        internal decimal WartoscNetto
+        {
+            get
+            {
+                decimal netto = Convert.ToDecimal(CenaNettoPoRabacie ?? 0m);
+                return netto != 0m ? Math.Round(netto * Convert.ToDecimal(IloscJm ?? 0m), 2) : WartoscBrutto - Math.Round(WartoscBrutto * VatProcent / (100m + VatProcent), 2);
+            }
+        }
     }
 
     public class SuPozycje : KolekcjaGT<SuPozycja>
@@ -398,14 +416,14 @@ namespace ZenleZa
         private readonly SuDokument m_dokument;
         public SuPozycje(SuDokument dokument) : base(new List<SuPozycja>()) { m_dokument = dokument; }
 
-        /// <summary>A position of the good with the given id, with its name and unit from the database.</summary>
+        /// <summary>A position of the good with the given id or symbol, with its name, unit and VAT rate from the database.</summary>
         public dynamic Dodaj(object idTowaru)
         {
-            int towarId = Convert.ToInt32(idTowaru);
+            int towarId = Convert.ToInt32((idTowaru is string ? m_dokument.BazaDanych.Sql("SELECT tw_id FROM tw__towar WHERE tw_symbol = @p0", idTowaru) : idTowaru) ?? 0);
             var towar = m_dokument.BazaDanych.Towar(towarId);
             if (towar == null)
-                throw new COMException(string.Format("Nie znaleziono towaru o identyfikatorze {0}.", towarId));
-            var pozycja = new SuPozycja { Wlasciciel = this, Id = ++m_dokument.BazaDanych.OstatnieId, TowarId = towarId, TowarNazwa = towar.Item2, Jm = towar.Item3, IloscJm = 0m };
+                throw new COMException(string.Format("Nie znaleziono towaru o identyfikatorze {0}.", idTowaru));
+            var pozycja = new SuPozycja { Wlasciciel = this, Id = ++m_dokument.BazaDanych.OstatnieId, TowarId = towarId, TowarNazwa = towar.Item2, Jm = towar.Item3, IloscJm = 0m, VatProcent = towar.Item4 };
             Elementy.Add(pozycja);
             return pozycja;
         }
@@ -425,15 +443,18 @@ namespace ZenleZa
 
     /// <summary>
     /// A trade or warehouse document of the GT system. Zapisz adds a new one (giving it its id and
-    /// number) and moves the stock of a warehouse document; the goods lacking for an issue are
-    /// listed in PozycjeBrakujace and block the save.
+    /// number) or writes an added one's values and positions again, and, confirmed (StatusDokumentu
+    /// 1, a new document's default), moves the stock by what its positions changed since its last
+    /// save; the goods lacking for an issue are listed in PozycjeBrakujace and block the save with
+    /// the shortage's error code. Unconfirmed (0) it has no stock effect and its save checks none.
     /// </summary>
     public class SuDokument : ObiektCOM
     {
         static SuDokument() { ExtensibleClassFactory.RegisterObjectCreationCallback(ObiektyCOM.Nieznany); }
         internal BazaGT BazaDanych { get; set; }
         internal Subiekt Sesja { get; set; }
-        private bool m_stanyZapisane;
+        /// <summary>What the document's last save took from or gave to the stock, by good.</summary>
+        private Dictionary<int, decimal> m_skutek = new Dictionary<int, decimal>();
 
         public SuDokument() { Pozycje = new SuPozycje(this); }
 
@@ -460,7 +481,7 @@ namespace ZenleZa
         public dynamic PoziomCenyId { get; set; } = 0;
         public dynamic MagazynNadawczyId { get; set; }
         public dynamic MagazynOdbiorczyId { get; set; }
-        public dynamic StatusDokumentu { get; set; } = 0;
+        public dynamic StatusDokumentu { get; set; } = 1;
         public dynamic StatusFiskalny { get; set; }
         public dynamic WalutaSymbol { get; set; }
         public dynamic LiczonyOdCenNetto { get; set; } = false;
@@ -504,8 +525,8 @@ namespace ZenleZa
             decimal netto = 0m, brutto = 0m;
             foreach (var p in Pozycje.Wszystkie)
             {
-                netto += Convert.ToDecimal(p.CenaNettoPoRabacie ?? 0m) * Convert.ToDecimal(p.IloscJm ?? 0m);
-                brutto += Convert.ToDecimal(p.CenaBruttoPoRabacie ?? 0m) * Convert.ToDecimal(p.IloscJm ?? 0m);
+                netto += p.WartoscNetto;
+                brutto += p.WartoscBrutto;
             }
             WartoscNetto = netto;
             WartoscBrutto = brutto;
@@ -538,19 +559,23 @@ namespace ZenleZa
         {
             if (AutoPrzeliczanie)
                 Przelicz();
-            if (Rozchodowy && !m_stanyZapisane)
+            var skutek = (Rozchodowy || Przychodowy) && (int)StatusDokumentu == 1
+                ? Pozycje.Wszystkie.GroupBy(p => (int)p.TowarId).ToDictionary(g => g.Key, g => g.Sum(p => Convert.ToDecimal((object)p.IloscJm ?? 0m)))
+                : new Dictionary<int, decimal>();
+            if (Rozchodowy)
             {
                 var braki = new List<SuBrak>();
-                foreach (var grupa in Pozycje.Wszystkie.GroupBy(p => (int)p.TowarId))
+                foreach (var towar in skutek)
                 {
-                    decimal stan = BazaDanych.Stan(grupa.Key, Magazyn);
-                    decimal potrzeba = grupa.Sum(p => Convert.ToDecimal((object)p.IloscJm ?? 0m));
-                    if (potrzeba > stan)
-                        braki.Add(new SuBrak { TowarSymbol = BazaDanych.Towar(grupa.Key).Item1, Jm = BazaDanych.Towar(grupa.Key).Item3, Brak = potrzeba - stan });
+                    decimal zapisane;
+                    m_skutek.TryGetValue(towar.Key, out zapisane);
+                    decimal brak = towar.Value - zapisane - BazaDanych.Stan(towar.Key, Magazyn);
+                    if (brak > 0)
+                        braki.Add(new SuBrak { TowarSymbol = BazaDanych.Towar(towar.Key).Item1, Jm = BazaDanych.Towar(towar.Key).Item3, Brak = brak });
                 }
                 PozycjeBrakujace = new KolekcjaGT<SuBrak>(braki);
                 if (braki.Count > 0)
-                    throw new COMException("Brak towarów na magazynie.");
+                    throw new COMException("Brak towarów na magazynie.", -2147217568);
             }
             if (Identyfikator == null)
             {
@@ -562,26 +587,30 @@ namespace ZenleZa
                 BazaDanych.Sql("INSERT INTO dok__dokument (dok_id, dok_typ, dok_podtyp, dok_nr, dok_nrpelny, dok_datawyst, dok_magid, dok_kontrahent, dok_uwagi, dok_netto, dok_brutto) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10)",
                     (int)Identyfikator, Typ, Podtyp, (int)Numer, (string)NumerPelny, DataWystawienia is DateTime ? (DateTime)DataWystawienia : DateTime.Today, Magazyn,
                     KontrahentId == null ? null : (object)Convert.ToInt32(KontrahentId), (string)Uwagi, Convert.ToDecimal(WartoscNetto ?? 0m), Convert.ToDecimal(WartoscBrutto ?? 0m));
-                int lp = 0;
-                foreach (var p in Pozycje.Wszystkie)
-                {
-                    decimal ilosc = Convert.ToDecimal(p.IloscJm ?? 0m), netto = Convert.ToDecimal(p.CenaNettoPoRabacie ?? 0m), brutto = Convert.ToDecimal(p.CenaBruttoPoRabacie ?? 0m);
-                    BazaDanych.Sql("INSERT INTO syszewn.dokumenty_pozycje (dokument, lp, towar, ilosc, cenanetto, cenabrutto, wartnetto, wartbrutto, jednostka) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)",
-                        (int)Identyfikator, ++lp, (int)p.TowarId, ilosc, netto, brutto, ilosc * netto, ilosc * brutto, (string)p.Jm ?? "szt.");
-                }
                 BazaDanych.Dokumenty.Add(this);
             }
-            if ((Rozchodowy || Przychodowy) && !m_stanyZapisane)
+            else
+                BazaDanych.Sql("UPDATE dok__dokument SET dok_netto = @p1, dok_brutto = @p2 WHERE dok_id = @p0", (int)Identyfikator, Convert.ToDecimal(WartoscNetto ?? 0m), Convert.ToDecimal(WartoscBrutto ?? 0m));
+            BazaDanych.Sql("DELETE FROM syszewn.dokumenty_pozycje WHERE dokument = @p0", (int)Identyfikator);
+            int lp = 0;
+            foreach (var p in Pozycje.Wszystkie)
             {
-                foreach (var p in Pozycje.Wszystkie)
-                {
-                    decimal ilosc = Convert.ToDecimal(p.IloscJm ?? 0m);
-                    BazaDanych.ZmienStan((int)p.TowarId, Magazyn, Rozchodowy ? -ilosc : ilosc);
-                    if (Rodzaj == "MM" && MagazynOdbiorczyId != null)
-                        BazaDanych.ZmienStan((int)p.TowarId, (int)MagazynOdbiorczyId, ilosc);
-                }
-                m_stanyZapisane = true;
+                decimal ilosc = Convert.ToDecimal(p.IloscJm ?? 0m);
+                BazaDanych.Sql("INSERT INTO syszewn.dokumenty_pozycje (dokument, lp, towar, ilosc, cenanetto, cenabrutto, wartnetto, wartbrutto, jednostka) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)",
+                    (int)Identyfikator, ++lp, (int)p.TowarId, ilosc, p.CenaNetto, p.CenaBrutto, p.WartoscNetto, p.WartoscBrutto, (string)p.Jm ?? "szt.");
             }
+            foreach (int towar in skutek.Keys.Union(m_skutek.Keys).ToList())
+            {
+                decimal teraz, zapisane;
+                skutek.TryGetValue(towar, out teraz);
+                m_skutek.TryGetValue(towar, out zapisane);
+                if (teraz == zapisane)
+                    continue;
+                BazaDanych.ZmienStan(towar, Magazyn, Rozchodowy ? zapisane - teraz : teraz - zapisane);
+                if (Rodzaj == "MM" && MagazynOdbiorczyId != null)
+                    BazaDanych.ZmienStan(towar, (int)MagazynOdbiorczyId, teraz - zapisane);
+            }
+            m_skutek = skutek;
         }
 
         public void Zamknij() { Zamkniety = true; }

@@ -141,18 +141,21 @@ namespace Forest.Tests
             Sql("DELETE FROM dok__dokumenty WHERE dok_id IN (9903, 9902)");
             var z = PrzygotujDokumenty("Paragony i zwroty", 9203);
             z.definicja.EksportSprzedazy.GrupujParagony = false;
-            // A receipt without a customer goes out as PA and takes the good from the external system's warehouse.
-            DokumentSprzedazy(9902, 1, null, 9203, 1);
+            // A receipt without a customer for 7 of the 5 in stock goes out as PA; without automatic PW the external
+            // system refuses it for the shortage, and the code saves it unconfirmed, without its stock effect.
+            DokumentSprzedazy(9902, 1, null, 9203, 7);
             z.sync.SynchronizujParagony(z.definicja, z.raport);
             Assert.True(z.raport.EksportParagonow == SyncStatusEnum.Wykonany, z.raport.EksportParagonowInfo);
-            Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9902"));
-            Assert.Equal(4m, Stan(9203));
+            Assert.Equal("1 Wycofano skutek magazynowy.", Sql("SELECT dok_zsynchronizowany || ' ' || dok_syncinfo FROM dok__dokumenty WHERE dok_id = 9902"));
+            Assert.Equal(5m, Stan(9203));
+            // 7 at 12.30 gross, 23% VAT: 86.10 gross, 70.00 net.
+            Assert.Equal(70m, Sql("SELECT dok_netto FROM dok__dokument WHERE dok_id = (SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9902)"));
             // Its return, stored with a negative quantity, goes out as ZW and brings the good back.
             DokumentSprzedazy(9903, 2, null, 9203, -1, 9902);
             z.sync.SynchronizujZwroty(z.definicja, z.raport);
             Assert.True(z.raport.EksportZwrotow == SyncStatusEnum.OK, z.raport.EksportZwrotowInfo);
             Assert.StartsWith("ZW", (string)Sql("SELECT dok_nrpelny FROM dok__dokument WHERE dok_id = (SELECT dok_idzewn FROM dok__dokumenty WHERE dok_id = 9903)"));
-            Assert.Equal(5m, Stan(9203));
+            Assert.Equal(6m, Stan(9203));
         }
 
         [Fact]

@@ -195,8 +195,9 @@ namespace Forest.Tests
             sync.SynchronizujParagony(definicja, raport);
             Assert.True(raport.EksportParagonow == Forest.Synchronizacja.Wspolne.SyncStatusEnum.Wykonany, raport.EksportParagonow + ": " + raport.EksportParagonowInfo);
             Assert.Equal(1, Sql("SELECT dok_zsynchronizowany FROM dok__dokumenty WHERE dok_id = 9982"));
-            // The receipt is in the nexo store, saved to its file.
-            Assert.Contains("<DokumentDS ", System.IO.File.ReadAllText(PlikSfery.Plik("nexo_testy")));
+            // The receipt is in the nexo store, saved to its file, with its totals from its line (12.30 gross at 23%).
+            string dokument = System.IO.File.ReadAllText(PlikSfery.Plik("nexo_testy")).Split(new[] { "<DokumentDS " }, StringSplitOptions.None)[1];
+            Assert.Contains("NettoPoRabacie=\"10.00\" BruttoPoRabacie=\"12.30\"", dokument.Substring(0, dokument.IndexOf("<Pozycje>")));
         }
     }
 }
