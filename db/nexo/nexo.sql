@@ -2,8 +2,8 @@
 -- synchroniser's nexo start reads them (SQLServerBrowser.RodzajSystemuZewnetrznego, 006
 -- ExternalWorkflow.GetLaunchMessage); the trade system's own data stand in the store file of
 -- stubs/ZenleZa/SferaPlik.cs. Load into both, as their owner (names as PostgreSQL keeps them):
---   psql -h 127.0.0.1 -U forest -d forest -c 'CREATE DATABASE nexo' -c 'CREATE DATABASE "ZenleZa_Launcher"'
---   psql -v ON_ERROR_STOP=1 -h 127.0.0.1 -U forest -d nexo -f db/nexo/nexo.sql   (and -d ZenleZa_Launcher)
+--   PGPASSWORD=forest psql -h 127.0.0.1 -U forest -d forest -c 'CREATE DATABASE nexo' -c 'CREATE DATABASE "ZenleZa_Launcher"'
+--   PGPASSWORD=forest psql -v ON_ERROR_STOP=1 -h 127.0.0.1 -U forest -d nexo -f db/nexo/nexo.sql   (and -d ZenleZa_Launcher)
 -- The deployment that the manifest names needs its folders <deployments>/Nexo/Nexo/{Bin,Config,Work}.
 
 -- The server's catalogue (sys.tables, sys.schemas, the database's extended properties).
