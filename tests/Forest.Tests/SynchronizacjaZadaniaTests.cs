@@ -297,6 +297,13 @@ namespace Forest.Tests
             Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny) VALUES (9701, 1, 1, 'PA 9701') ON CONFLICT DO NOTHING");
             var z = Przygotuj("Pojedynczy");
             var dokument = new Forest.Obiekty.Dokument { Id = 9701, NumerPelny = "PA 9701", Typ = Forest.Obiekty.Dokument.TypDokumentuEnum.Paragon };
+            dokument.FormyPlatnosci.Add(new Forest.Obiekty.FormaPlatnosci());
+            // The management logic sends it to the service over remoting, which serialises it with BinaryFormatter.
+            var f = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var strumien = new System.IO.MemoryStream();
+            f.Serialize(strumien, dokument);
+            strumien.Position = 0;
+            dokument = (Forest.Obiekty.Dokument)f.Deserialize(strumien);
             string odpowiedz = z.sync.SynchronizujPojedynczy(z.definicja, new Forest.Obiekty.Uzytkownik(), dokument);
             Assert.Contains("fst__Forest", odpowiedz);
         }

@@ -143,6 +143,7 @@ namespace Forest.Obiekty
         /// <summary>
         /// Jeden nominał wraz z ilością.
         /// </summary>
+        [Serializable]
         public class NominalIlosc
         {
             decimal nominal;
