@@ -116,11 +116,15 @@ namespace Forest.Tests
         class ZapisujacyPresenter : System.Runtime.Remoting.Proxies.RealProxy
         {
             public readonly List<string> Wywolania = new List<string>();
+            public readonly List<object[]> Argumenty = new List<object[]>();
             public ZapisujacyPresenter() : base(typeof(IPresenterInterface)) { }
             public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage m)
             {
                 Wywolania.Add(((System.Runtime.Remoting.Messaging.IMethodCallMessage)m).MethodName);
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, null, (System.Runtime.Remoting.Messaging.IMethodCallMessage)m);
+                Argumenty.Add(((System.Runtime.Remoting.Messaging.IMethodCallMessage)m).Args);
+                // A value returned is the type's default (a state enum: 0).
+                Type typ = ((System.Reflection.MethodInfo)((System.Runtime.Remoting.Messaging.IMethodCallMessage)m).MethodBase).ReturnType;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(typ.IsValueType && typ != typeof(void) ? Activator.CreateInstance(typ) : null, null, 0, null, (System.Runtime.Remoting.Messaging.IMethodCallMessage)m);
             }
         }
 
@@ -142,6 +146,56 @@ namespace Forest.Tests
                     Button zglos = (Button)new List<Control>(Kontrolki(about)).Find(k => k is Button && k.Text == "Zgłoś błąd");
                     typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(zglos, new object[] { EventArgs.Empty });
                     Assert.Equal(new[] { "F_raportujBlad" }, presenter.Wywolania);
+                }
+            }
+            finally { Kontekst.IPresenter = poprzedni; }
+        }
+
+        [Fact]
+        public void NadplataZapisujeReszteJakoUjemnaPlatnoscWFormieReszty()
+        {
+            var presenter = new ZapisujacyPresenter();
+            var poprzedni = Kontekst.IPresenter;
+            var reszty = Kontekst.KontekstInstance.DomyslnaFormaReszty;
+            var biezacy = Kontekst.KontekstInstance.BiezacyDokument;
+            Kontekst.IPresenter = (IPresenterInterface)presenter.GetTransparentProxy();
+            try
+            {
+                var gotowka = new FormaPlatnosci { Id = 1, Nazwa = "Gotówka", Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Gotowka, Waluta = new Waluta("PLN", null, 1) };
+                Kontekst.KontekstInstance.DomyslnaFormaReszty = gotowka;
+                using (var sprzedaz = new SprzedazDialog())
+                {
+                    // 20 handed over for 16.89: the change, 3.11, is a negative payment in the change form; an exact split adds none.
+                    var dokument = new Dokument { WartoscCalkowita = 16.89m };
+                    Kontekst.KontekstInstance.BiezacyDokument = dokument;
+                    sprzedaz.F_zaplac(gotowka, 20m);
+                    Assert.Equal(new[] { 20m, -3.11m }, dokument.FormyPlatnosci.ConvertAll(f => f.Kwota));
+                    Assert.Equal(20m, dokument.SumaWplat);
+                    dokument = new Dokument { WartoscCalkowita = 4.5m };
+                    Kontekst.KontekstInstance.BiezacyDokument = dokument;
+                    sprzedaz.F_zaplac(gotowka, 2m);
+                    sprzedaz.F_zaplac(new FormaPlatnosci { Id = 2, Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Karta }, 2.5m);
+                    Assert.Equal(new[] { 2m, 2.5m }, dokument.FormyPlatnosci.ConvertAll(f => f.Kwota));
+                }
+            }
+            finally { Kontekst.IPresenter = poprzedni; Kontekst.KontekstInstance.DomyslnaFormaReszty = reszty; Kontekst.KontekstInstance.BiezacyDokument = biezacy; }
+        }
+
+        [Fact]
+        public void ZamknijProgramNaLogowaniuZamykaKaseBezSprawdzaniaZmiany()
+        {
+            var presenter = new ZapisujacyPresenter();
+            var poprzedni = Kontekst.IPresenter;
+            Kontekst.IPresenter = (IPresenterInterface)presenter.GetTransparentProxy();
+            try
+            {
+                using (var logowanie = new LogowanieDialog())
+                {
+                    Button zamknij = (Button)new List<Control>(Kontrolki(logowanie)).Find(k => k is Button && k.Text == "Zamknij program");
+                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(zamknij, new object[] { EventArgs.Empty });
+                    // No one is logged in: the till closes at once, past the checks for leaving a shift.
+                    Assert.Equal(new[] { "F_zamknijAplikacje" }, presenter.Wywolania);
+                    Assert.Equal(new object[] { false }, presenter.Argumenty[0]);
                 }
             }
             finally { Kontekst.IPresenter = poprzedni; }

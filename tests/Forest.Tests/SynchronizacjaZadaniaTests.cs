@@ -159,6 +159,36 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void ParagonBezStanuZAutomatycznymPWNazywaTowarWRaporcie()
+        {
+            Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9905");
+            var z = PrzygotujDokumenty("Paragony z PW", 9206);
+            z.definicja.EksportSprzedazy.GrupujParagony = false;
+            // The good has no stock row in the warehouse, so the preliminary PW passes it over and the receipt's save
+            // lists it as lacking; with automatic PW on (fst_parametry, as CzyGenerowacPW reads it) a PW brings it in.
+            Sql("DELETE FROM syszewn.stany WHERE magazyn = 9101 AND towar = 9206");
+            Sql("UPDATE fst_parametry SET prm_pwautomatyczne = true WHERE prm_id = 1");
+            try
+            {
+                DokumentSprzedazy(9905, 1, null, 9206, 2);
+                z.sync.SynchronizujParagony(z.definicja, z.raport);
+            }
+            finally
+            {
+                Sql("UPDATE fst_parametry SET prm_pwautomatyczne = false WHERE prm_id = 1");
+            }
+            Assert.True(z.raport.EksportParagonow == SyncStatusEnum.Wykonany, z.raport.EksportParagonowInfo);
+            // The receipt's report line names the good by the symbol that the PW holds it under.
+            var info = (string)Sql("SELECT info FROM raporty_wpisy WHERE rodzaj = 'pa' AND raport_id = " + z.raport.Id);
+            Assert.Contains("\r\n- T-9206: 2", info);
+            Assert.Equal(info, Sql("SELECT dok_syncinfo FROM dok__dokumenty WHERE dok_id = 9905"));
+            // That PW is in the external system, with the 2 lacking.
+            var pw = Sql("SELECT d.dok_nrpelny FROM dok__dokument d JOIN syszewn.dokumenty_pozycje p ON p.dokument = d.dok_id JOIN tw__towar t ON t.tw_id = p.towar "
+                + "WHERE d.dok_nrpelny LIKE 'PW %' AND t.tw_symbol = 'T-9206' AND p.ilosc = 2 ORDER BY d.dok_id DESC LIMIT 1");
+            Assert.StartsWith("Utworzono PW o numerze " + pw + " na brakujący towar.", info);
+        }
+
+        [Fact]
         public void FakturaTrafiaDoSystemuZewnetrznego()
         {
             Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9904");

@@ -220,7 +220,7 @@ namespace Forest.Presenter.Base
                 else
                     Shell.ExitWindowsEx(Shell.EWX_LOGOFF, 1);
             }
-            else F_wyswietlDialog(c_logowanieDialog, StanDzialaniaEnum.Niezdefioniowany, true, null, false);
+            else F_wyswietlDialog(c_logowanieDialog, StanDzialaniaEnum.Logowanie, true, null, false);
 
             if (ZmianaDanychNaPaneluSprzedazy != null) ZmianaDanychNaPaneluSprzedazy();
         }

@@ -1006,7 +1006,7 @@ namespace Forest.Synchronizator.Sfera
                                 {
                                     DodajPozycjeDoPW( poz.Towar.Symbol, poz.Ilosc, poz.JednostkaMiary.Jednostka );
                                     nieDodane.Append( "\r\n" );
-                                    nieDodane.Append( String.Format( "- {0}: {1} {2}", poz.Towar.Id, poz.Ilosc, poz.JednostkaMiary ) );
+                                    nieDodane.Append( String.Format( "- {0}: {1} {2}", poz.Towar.Symbol, poz.Ilosc, poz.JednostkaMiary ) );
                                 }
                                 info = nieDodane.ToString();
                                 if ( m_PW != null )

@@ -112,7 +112,7 @@ namespace Forest.Kontrolki.Final.Logowanie
         {
             c_tytul.Text = "Logowanie";
             F_dodajPrzycisk("Zaloguj", F_obsluzLogowanie);
-            F_dodajPrzycisk("Zamknij program", () => Kontekst.IPresenter.F_zamknijAplikacje(true));
+            F_dodajPrzycisk("Zamknij program", () => Kontekst.IPresenter.F_zamknijAplikacje(false));
         }
 
         protected override void F_obsluzLogowanie()

@@ -306,6 +306,8 @@ namespace Forest.Kontrolki.Final.Sprzedaz
             // A part payment leaves the rest to pay in another form; the document is closed once it is paid.
             decimal reszta = dokument.WartoscCalkowita - dokument.FormyPlatnosci.Sum(f => f.Kwota);
             if (reszta > 0) { c_kwota.Text = reszta.ToString("0.00", CultureInfo.CurrentCulture); m_kwotaPodpowiedz = true; return StanZafiskalizowaniaDokumentuEnum.Brak; }
+            // What was handed over above the total is given back as change: a negative payment in the till's change form.
+            if (reszta < 0) { FormaPlatnosci formaReszty = (FormaPlatnosci)Kontekst.KontekstInstance.DomyslnaFormaReszty.UtworzKopie(); formaReszty.Kwota = reszta; dokument.FormyPlatnosci.Add(formaReszty); }
             StanZafiskalizowaniaDokumentuEnum stan = Kontekst.IPresenter.F_zakonczWprowadzaniePlatnosci();
             // A closed document has left the open ones: the sale goes on with a new one, or with the last open one (as after cancelling).
             if (!Kontekst.KontekstInstance.Dokumenty.ContainsKey(dokument.GuidDokumentu))
