@@ -120,17 +120,25 @@ namespace Forest.Tests
             public ZapisujacyPresenter() : base(typeof(IPresenterInterface)) { }
             public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage m)
             {
-                Wywolania.Add(((System.Runtime.Remoting.Messaging.IMethodCallMessage)m).MethodName);
-                Argumenty.Add(((System.Runtime.Remoting.Messaging.IMethodCallMessage)m).Args);
+                var wywolanie = (System.Runtime.Remoting.Messaging.IMethodCallMessage)m;
+                Wywolania.Add(wywolanie.MethodName);
+                Argumenty.Add(wywolanie.Args);
                 // A value returned is the type's default (a state enum: 0).
-                Type typ = ((System.Reflection.MethodInfo)((System.Runtime.Remoting.Messaging.IMethodCallMessage)m).MethodBase).ReturnType;
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(typ.IsValueType && typ != typeof(void) ? Activator.CreateInstance(typ) : null, null, 0, null, (System.Runtime.Remoting.Messaging.IMethodCallMessage)m);
+                Type typ = ((System.Reflection.MethodInfo)wywolanie.MethodBase).ReturnType;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(typ.IsValueType && typ != typeof(void) ? Activator.CreateInstance(typ) : null, null, 0, null, wywolanie);
             }
         }
 
         static IEnumerable<Control> Kontrolki(Control c)
         {
             foreach (Control k in c.Controls) { yield return k; foreach (Control d in Kontrolki(k)) yield return d; }
+        }
+
+        /// <summary>Clicks the window's button of this text, as a user does (the window is not shown, so through OnClick).</summary>
+        static void Kliknij(Control okno, string tekst)
+        {
+            Button przycisk = (Button)new List<Control>(Kontrolki(okno)).Find(k => k is Button && k.Text == tekst);
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(przycisk, new object[] { EventArgs.Empty });
         }
 
         [Fact]
@@ -143,8 +151,7 @@ namespace Forest.Tests
             {
                 using (var about = new AboutDialog())
                 {
-                    Button zglos = (Button)new List<Control>(Kontrolki(about)).Find(k => k is Button && k.Text == "Zgłoś błąd");
-                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(zglos, new object[] { EventArgs.Empty });
+                    Kliknij(about, "Zgłoś błąd");
                     Assert.Equal(new[] { "F_raportujBlad" }, presenter.Wywolania);
                 }
             }
@@ -191,8 +198,7 @@ namespace Forest.Tests
             {
                 using (var logowanie = new LogowanieDialog())
                 {
-                    Button zamknij = (Button)new List<Control>(Kontrolki(logowanie)).Find(k => k is Button && k.Text == "Zamknij program");
-                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(zamknij, new object[] { EventArgs.Empty });
+                    Kliknij(logowanie, "Zamknij program");
                     // No one is logged in: the till closes at once, past the checks for leaving a shift.
                     Assert.Equal(new[] { "F_zamknijAplikacje" }, presenter.Wywolania);
                     Assert.Equal(new object[] { false }, presenter.Argumenty[0]);
