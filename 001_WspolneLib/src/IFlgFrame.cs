@@ -12,7 +12,7 @@ namespace WspolneLib
     public interface IFlgFrame : IFlgWnd
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
-        void GetWindow([Out, ComAliasName("WspolneLib.wireHWND")] IntPtr phwnd);
+        void GetWindow([Out, ComAliasName("WspolneLib.wireHWND")] out IntPtr phwnd);
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         void ContextSensitiveHelp([In] int fEnterMode);
