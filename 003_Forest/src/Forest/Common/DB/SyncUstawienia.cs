@@ -252,7 +252,7 @@ namespace Forest.Common.DB
 		public object UtworzKopie()
 		{
 			SyncUstawienia srv = new SyncUstawienia();
-			srv.Adres = m_Adres;
+			if (m_Adres != null) srv.Adres = m_Adres;
 			srv.Port = m_port;
 			srv.Uzytkownik = m_uzytkownik;
 			srv.Domena = m_domena;
