@@ -177,12 +177,18 @@ namespace Forest.Common
             {
                 var xmlser = new XmlSerializer(typeof(UstawieniaDodatkowe));
 
-                // File.Create truncates the existing file. A failure partway through can leave it
-                // incomplete, and the error is swallowed silently.
-                using (var fiz = File.Create(string.Format("{0}UstawieniaDodatkowe.xml", Global.CommonApplicationDataDirectory)))
+                // The data is written to a temporary file first and then swapped in, so a failure
+                // partway through leaves the existing file intact. Errors reach the caller.
+                var sciezka = string.Format("{0}UstawieniaDodatkowe.xml", Global.CommonApplicationDataDirectory);
+                var tymczasowy = sciezka + ".tmp";
+                using (var fiz = File.Create(tymczasowy))
                     xmlser.Serialize(fiz, m_domyslne);
+                if (File.Exists(sciezka))
+                    File.Replace(tymczasowy, sciezka, null);
+                else
+                    File.Move(tymczasowy, sciezka);
             }
-            catch { }
+            catch { throw; }
         }
     }
 
