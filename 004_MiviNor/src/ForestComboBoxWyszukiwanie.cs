@@ -93,7 +93,7 @@ namespace MiviNor
             c_tloListy.Visible = false;
             
             // Shrinks the control to the picture, so the closed box takes no extra room.
-            this.Height = c_obrazPierwszego.Zdjecie.Height;
+            this.Height = c_obrazPierwszego.Height;
 
         }
 
