@@ -109,7 +109,7 @@ namespace MiviNor
                 if (kolumny.Contains(pi.Name))
                 {
                     listaKolumn.Add(pi.Name);
-                    dataTable.Columns.Add(pi.Name, pi.PropertyType);
+                    dataTable.Columns.Add(pi.Name, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType);
                 }
             }
             // The flag stops the hidden column from being added again on later calls.
