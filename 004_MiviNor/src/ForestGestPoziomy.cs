@@ -26,6 +26,7 @@ namespace MiviNor
         Point m_punktZaczepienia;
         bool m_wlaczony;
         int m_progPokazaniaZdjecia = 10;
+        Point m_polozenieZdjecia;
 
         ForestPictureBox c_pictureBox = new ForestPictureBox();
         object m_obiektGestu;
@@ -119,6 +120,7 @@ namespace MiviNor
                         punkt.Y += kontrolka.Location.Y;
                         kontrolka = kontrolka.Parent;
                     }
+                    m_polozenieZdjecia = punkt;
                     kontrolka.Controls.Add(c_pictureBox);
                     c_pictureBox.Location = punkt;                    
                 }
@@ -142,6 +144,7 @@ namespace MiviNor
         {
             c_pictureBox.Zdjecie = null;
             c_pictureBox.Visible = false;
+            m_zdjecieKontrolki = null;
         }
 
         void F_pokazBitmape()
@@ -152,6 +155,7 @@ namespace MiviNor
             m_zdjecieKontrolki = Funkcje.F_zwrocZdjecieWybranejKontrolki(m_kontrolkaDoZdjecia);
             c_pictureBox.Size = m_zdjecieKontrolki.Size;            
             c_pictureBox.Zdjecie = m_zdjecieKontrolki;
+            c_pictureBox.Location = m_polozenieZdjecia;
             c_pictureBox.Visible = true;
             c_pictureBox.BringToFront();
         }
