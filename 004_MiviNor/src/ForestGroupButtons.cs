@@ -574,6 +574,8 @@ namespace MiviNor
         public void F_usunWszystkieElementy()
         {
             m_zdjecia.Clear();
+            m_koloryPrzyciskow = null;
+            m_koloryPrzyciskowNajechane = null;
             // Setting the count to 0 does not rebuild anything, so the old buttons stay on screen
             // until the next F_dodajElement call rebuilds them.
             IloscPrzyciskow = 0;
@@ -735,7 +737,7 @@ namespace MiviNor
                 przyk.KolorTla1 = m_wybranyKolorTla1;
                 przyk.KolorTla2 = m_wybranyKolorTla2;
             }
-            else
+            else if (m_przyciski.IndexOf(m_zaznaczonyPrzycisk) < m_koloryPrzyciskow.Length)
             {
                 // With per-button colours, the selected button keeps its own colour as the first
                 // gradient stop, with a second stop derived from it using 20s. F_odswiez uses 30s
