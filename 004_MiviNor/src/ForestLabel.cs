@@ -385,9 +385,12 @@ namespace MiviNor
 				}
 				else
 				{
-					// Masked text is replaced by the ellipsis version of the plain Text here, so
-					// the mask is lost when truncation applies.
-					text = F_zwrocSkroconyTekst();
+					// Plain text is replaced by its ellipsis version here; masked text keeps its
+					// mask.
+					if (!m_maskujTekst)
+					{
+						text = F_zwrocSkroconyTekst();
+					}
 				}
 				if (m_wyrownanieTekstu == WyrownanieTekstuEnum.Lewo)
 				{
@@ -456,6 +459,9 @@ namespace MiviNor
 			// Only the plain text size is returned; the matrix built above has no effect on the
 			// measurement.
 			var rozmiar = g.MeasureString(m_text, this.Font);
+			mx.Dispose();
+			g.Dispose();
+			control.Dispose();
 			return rozmiar;
 		}
 
@@ -494,6 +500,7 @@ namespace MiviNor
 				if (element.Contains("\r\n"))
 				{
 					int pozycja = element.IndexOf("\r\n");
+					bufor += element.Substring(0, pozycja);
 					if (element.Length > 2)
 					{
 						element = element.Substring(pozycja + 2, element.Length - pozycja - 2);
