@@ -357,6 +357,7 @@ namespace MiviNor
             // runs.
             if (ileWierszyMoze < 0)
             {
+                ResumeLayout();
                 return;
             }
             for (int i = 0; i < ileWierszyMoze; i++)
