@@ -488,7 +488,10 @@ namespace MiviNor
             int ileWierszy = (wysokoscKontrolki/m_wysokoscWiersza)*ileWKolumnie - m_wiersze.Count;
 
             if (ileWierszy < 0)
+            {
+                ResumeLayout();
                 return;
+            }
 
             for (int i = 0; i < ileWierszy; i++)
             {
@@ -1480,9 +1483,17 @@ namespace MiviNor
         /// <param name="naPoczatek">Informacja czy obiekt ma być dodany na początek.</param>
         public void F_dodajObiekt(IIdentyfikowalny obiekt, bool naPoczatek)
         {
-            // The object goes to the front of both lists.
-            m_filtrowaneObiekty.Insert(0, obiekt);
-            m_wszystkieObiekty.Insert(0, obiekt);
+            // The object goes to the front of both lists, or to the end when naPoczatek is false.
+            if (naPoczatek)
+            {
+                m_filtrowaneObiekty.Insert(0, obiekt);
+                m_wszystkieObiekty.Insert(0, obiekt);
+            }
+            else
+            {
+                m_filtrowaneObiekty.Add(obiekt);
+                m_wszystkieObiekty.Add(obiekt);
+            }
 
             F_inicjujKontrolki();
 
@@ -1607,7 +1618,8 @@ namespace MiviNor
                 // place while the objects move under it.
                 int indeks = m_wiersze.IndexOf(m_biezacyWiersz);
                 
-                wiersz_ZaznaczonoWiersz(m_wiersze[indeks]);
+                if (indeks >= 0)
+                    wiersz_ZaznaczonoWiersz(m_wiersze[indeks]);
             }
             else
             {
@@ -1615,7 +1627,8 @@ namespace MiviNor
 
                 int indeks1 = m_wiersze.IndexOf(m_biezacyWiersz);
 
-                wiersz_ZaznaczonoWiersz(m_wiersze[indeks1]);
+                if (indeks1 >= 0)
+                    wiersz_ZaznaczonoWiersz(m_wiersze[indeks1]);
             }
         }
 
