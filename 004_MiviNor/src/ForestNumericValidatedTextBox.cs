@@ -356,6 +356,7 @@ namespace MiviNor
         public ForestNumericValidatedTextBox()
         {
             InitializeComponent();
+            m_kopiaKoloruTekstu = c_etykieta.TekstKolor;
             this.TabStop = false;
             c_etykieta.Multiline = false;
             AutoSize = false;
@@ -449,11 +450,11 @@ namespace MiviNor
                     {
                         if (m_liczba.Ujemna)
                         {
-                            return "-0," + m_liczba.CzescUlamkowa;
+                            return "-0" + Liczba.Separator + m_liczba.CzescUlamkowa;
                         }
                         else
                         {
-                            return "0," + m_liczba.CzescUlamkowa;
+                            return "0" + Liczba.Separator + m_liczba.CzescUlamkowa;
                         }
                     }
                     else
@@ -471,10 +472,10 @@ namespace MiviNor
                 else
                 {
                     String k = m_wartosc.ToString();
-                    // The value is re-emitted with a trailing comma while the fraction is being
+                    // The value is re-emitted with a trailing separator while the fraction is being
                     // started, so a following digit lands after the separator.
-                    if (m_text.Length > 0 && m_text[m_text.Length - 1] == ',') //gdy wprowadzana część ułamkowa
-                        k += ",";
+                    if (m_text.Length > 0 && m_text[m_text.Length - 1] == Liczba.Separator[0]) //gdy wprowadzana część ułamkowa
+                        k += Liczba.Separator;
                     return k;
                 }
             }
@@ -541,7 +542,7 @@ namespace MiviNor
                     }
 
                     // An amount that cannot be made from Nominaly is painted red. The colour is
-                    // restored from m_kopiaKoloruTekstu, which is set only through TekstKolor.
+                    // restored from m_kopiaKoloruTekstu, which the constructor and TekstKolor set.
                     if (F_czyKwotaPoprawna(m_wartosc))
                     {
                         c_etykieta.TekstKolor = m_kopiaKoloruTekstu;
@@ -845,6 +846,7 @@ namespace MiviNor
         {
             m_zegar.Enabled = false;
             m_zegar.Dispose();
+            Dispose();
         }
 
         private StanEnum m_stan;
@@ -1020,6 +1022,11 @@ namespace MiviNor
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                m_zegar.Enabled = false;
+                m_zegar.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
