@@ -175,8 +175,14 @@ namespace MiviNor
             set
             {
                 m_plynnePrzejscie = value;
-                // Each time this is set to true a new timer is created and subscribed. Earlier
-                // timers are not stopped or disposed.
+                // Each time this is set to true a new timer is created and subscribed. The earlier
+                // timer is unsubscribed and disposed first.
+                if (m_zegarPlynnosci != null)
+                {
+                    m_zegarPlynnosci.Tick -= M_zegarPlynnosci_Tick;
+                    m_zegarPlynnosci.Dispose();
+                    m_zegarPlynnosci = null;
+                }
                 if(m_plynnePrzejscie)
                 {
                     m_zegarPlynnosci = new Timer();
@@ -189,6 +195,7 @@ namespace MiviNor
         {
             if(!m_rysowanieWlaczone)
             {
+                ((Timer)sender).Enabled = false;
                 return;
             }
             bool czyDalej = false;
@@ -206,10 +213,11 @@ namespace MiviNor
                 
             }
             // The fade is finished once the old image has reached 0 and the new one 1. The timer
-            // keeps running, but its ticks return early.
+            // is stopped until the next image is set.
             if (!czyDalej) 
             {
                 m_rysowanieWlaczone = false;
+                ((Timer)sender).Enabled = false;
                 return;
             }
             this.Invalidate(false);
@@ -285,6 +293,17 @@ namespace MiviNor
         {
             base.OnResize(e);
             this.Invalidate(false);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_zegarPlynnosci != null)
+            {
+                m_zegarPlynnosci.Tick -= M_zegarPlynnosci_Tick;
+                m_zegarPlynnosci.Dispose();
+                m_zegarPlynnosci = null;
+            }
+            base.Dispose(disposing);
         }
 
     }
