@@ -285,10 +285,12 @@ namespace MiviNor
 
         void System.IDisposable.Dispose()
         {
-            if (m_zegarPlynnosci == null)
-                return;
-            m_zegarPlynnosci.Enabled = true;
-            m_zegarPlynnosci.Dispose();
+            if (m_zegarPlynnosci != null)
+            {
+                m_zegarPlynnosci.Enabled = true;
+                m_zegarPlynnosci.Dispose();
+            }
+            base.Dispose();
         }
     }
 }
