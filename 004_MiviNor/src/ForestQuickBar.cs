@@ -35,6 +35,7 @@ namespace MiviNor
         }
         
         private bool m_usunZakladkiPrzykladowe = true;
+        private int m_szerokoscMaksymalna = -1;
         private Font m_czcionka = new Font("Tahoma", 13.8f, FontStyle.Regular, GraphicsUnit.Point, (byte)238);
         /// <summary>
         /// Font, colours, shadow and alignment are copied into each button when it is added, so
@@ -178,7 +179,8 @@ namespace MiviNor
         public bool F_czyZmiesciSieKolejnyElement(string nazwa, Image bitmap)
         {
             int szer = F_szerokoscNowegoElementu(nazwa, bitmap);
-            if (F_aktualnaSzerokoscElementow() + szer <= this.Width)
+            int limit = m_szerokoscMaksymalna >= 0 ? m_szerokoscMaksymalna : this.Width;
+            if (F_aktualnaSzerokoscElementow() + szer <= limit)
             {
                 return true;
             }
@@ -212,6 +214,7 @@ namespace MiviNor
             {
                 this.flowLayoutPanel1.Controls.Clear();
                 m_usunZakladkiPrzykladowe = false;
+                m_szerokoscMaksymalna = this.Width;
             }
 
             if (!F_czyZmiesciSieKolejnyElement(nazwa, bitmap))
