@@ -34,9 +34,8 @@ namespace MiviNor
         protected override void OnFontChanged(EventArgs e)
         {
             c_etykieta.Font = Font;
-            // Passes null; the override ignores its argument, so only the caption position is
-            // recomputed.
-            OnResize(null);
+            // Recomputes the caption position and runs the base resize handling.
+            OnResize(EventArgs.Empty);
         }
 
         [EditorBrowsable(EditorBrowsableState.Always)]
@@ -169,6 +168,7 @@ namespace MiviNor
             // Caption sits 5 pixels right of the circle and is centred vertically; with the
             // default height of 36 and a font height of 26 the top is 5.
             c_etykieta.Location = new Point(c_kolko.Width + 5, (Height - c_etykieta.Font.Height) / 2);
+            base.OnResize(e);
         }
 
         protected override void OnClick(EventArgs e)
