@@ -375,10 +375,11 @@ namespace MiviNor
                 string kawalek = tab[i];
                 if (kawalek.Contains("\r\n") == true)
                 {
-                    // Only the text after the first line break is kept, so the word before it is
-                    // dropped, and an empty line is added after the flushed line.
+                    // The text before the first line break ends the current line, the text after
+                    // it starts the next one, and an empty line is added after the flushed line.
                     int j = kawalek.IndexOf("\r\n");
-                    if (kawalek.Length > 2)
+                    skladanyTekst += kawalek.Substring(0, j);
+                    if (kawalek.Length >= 2)
                     {
                         kawalek = kawalek.Substring(j + 2, kawalek.Length - j - 2);
                     }
