@@ -40,7 +40,7 @@ namespace MiviNor
                 c_nazwa.Text = m_element.Nazwa;
                 // Shows the name and value joined by one space, replacing the name set on the line
                 // above.
-                c_nazwa.Text = m_element.Nazwa + " " + m_element.Wartosc.ToString();
+                c_nazwa.Text = m_element.Nazwa + " " + m_element.Wartosc?.ToString();
                 c_opis.Text = m_element.Opis;
                 c_zdjecie.Image = m_element.Zdjecie;
             }
