@@ -630,6 +630,12 @@ namespace MiviNor
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                m_zegar.Enabled = false;
+                m_zegar.Tick -= new EventHandler(m_zegar_Tick);
+                m_zegar.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
