@@ -570,15 +570,16 @@ namespace MiviNor
                 Height = Font.Height * 2;
 
                 g.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
-                // This transform remains set on g for everything painted after it in this call,
-                // including the text and caret.
+                // This transform applies only to the reflection and is reset right after it is
+                // drawn.
                 Matrix m = new Matrix(1F, 0.01F, 1F, 1F, 1F, 1F);
                 SizeF size = F_zwrocRozmiarOdbicia();
                 m.Translate(-Font.Height / 1.1f, size.Height + Font.Height / 3);
                 m.Scale(1, -0.6f);
                 g.Transform = m;
                 LinearGradientBrush gradient = new LinearGradientBrush(ClientRectangle, Color.Gray, Color.Black, 90.0F);
-                g.DrawString(m_text, Font, gradient, new Rectangle(0, 0, Width, Height));
+                g.DrawString(m_maskujTekst ? F_zwrocZamaskowany() : m_text, Font, gradient, new Rectangle(0, 0, Width, Height));
+                g.ResetTransform();
 
                 gradient.Dispose();
                 m.Dispose();
@@ -785,7 +786,11 @@ namespace MiviNor
 
             Matrix m = new Matrix(1F, 0, 1F, 1F, 1F, 1F);
             m.Scale(1, -0.6f);
-            return g.MeasureString(m_text, Font);
+            SizeF rozmiar = g.MeasureString(m_text, Font);
+            m.Dispose();
+            g.Dispose();
+            test.Dispose();
+            return rozmiar;
         }
 
         int m_maxLinii = 10;
@@ -817,13 +822,13 @@ namespace MiviNor
         }
         /// <summary>
         /// Words are split on spaces and joined while the width fits. A word that contains CRLF
-        /// closes the current line and adds an empty line; only the text after the first CRLF is
-        /// kept. Each line keeps a trailing space.
+        /// closes the current line, ending it with the text before the first CRLF, and adds an
+        /// empty line; the text after the first CRLF continues. Each line keeps a trailing space.
         /// </summary>
         private List<string> F_zwrocLinie()
         {
             List<string> napisy = new List<string>();
-            string[] words = Text.Split(new char[] { ' ' });
+            string[] words = (m_maskujTekst ? F_zwrocZamaskowany() : Text).Split(new char[] { ' ' });
             string line = string.Empty;
             for (int a = 0; a < words.Length; a++)
             {
@@ -833,6 +838,7 @@ namespace MiviNor
                 if (word.Contains("\r\n"))
                 {
                     int a1 = word.IndexOf("\r\n");
+                    line = line + word.Substring(0, a1);
                     if (word.Length > 2)
                     {
                         word = word.Substring(a1 + 2, word.Length - a1 - 2);
@@ -868,10 +874,11 @@ namespace MiviNor
         /// </summary>
         private string F_zwrocSkroconyTekst()
         {
-            for (int a = Text.Length; a > 0; a--)
+            string zrodlo = m_maskujTekst ? F_zwrocZamaskowany() : Text;
+            for (int a = zrodlo.Length; a > 0; a--)
             {
                 string napis;
-                napis = Text.Substring(0, a);
+                napis = zrodlo.Substring(0, a);
                 napis += "...";
 
                 if (F_zwrocSzerokoscTekstu(napis) <= Width)
@@ -879,7 +886,7 @@ namespace MiviNor
                     return napis;
                 }
             }
-            return Text;
+            return zrodlo;
         }
 
         bool m_mozliwePoprawianie;
