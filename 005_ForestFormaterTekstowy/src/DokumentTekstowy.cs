@@ -142,7 +142,7 @@ namespace Forest.FormaterTekstowy
                 // Checks whether the rest of the content fits between the page header and the page
                 // footer. E.g. page 60, headers 8, footer 4, remaining 40: 40 < 48, so it is the
                 // last content page.
-                if (contentGraphics.Wysokosc - contentOffset < maxHeight - accumulatedHeight - pageFooterGraphics.Wysokosc)
+                if (contentOffset >= contentGraphics.Wysokosc || contentGraphics.Wysokosc - contentOffset < maxHeight - accumulatedHeight - pageFooterGraphics.Wysokosc)
                 {
                     var thePartOfContent = contentGraphics.F_Fragment(contentOffset, contentGraphics.Wysokosc - contentOffset);
                     int heightOfPrintedPart = PrintSection(thePartOfContent, accumulatedHeight, pageRuler); 
@@ -151,9 +151,10 @@ namespace Forest.FormaterTekstowy
                     contentOffset += heightOfPrintedPart;
 
                     // Document footer goes on this page only if it fits together with the page
-                    // footer; otherwise the page footer is put at the page bottom and the loop
+                    // footer, or if this page holds only the page header, so a new page would give
+                    // no more room; otherwise the page footer is put at the page bottom and the loop
                     // starts a new page, where the remaining content is empty.
-                    if (maxHeight - accumulatedHeight > pageFooterGraphics.Wysokosc + documentFooterGraphics.Wysokosc)
+                    if ((heightOfPrintedPart == 0 && accumulatedHeight == pageHeaderGraphics.Wysokosc) || maxHeight - accumulatedHeight > pageFooterGraphics.Wysokosc + documentFooterGraphics.Wysokosc)
                     {
                         accumulatedHeight += PrintSection(pageFooterGraphics,  accumulatedHeight, pageRuler);
                         PrintSection(documentFooterGraphics, accumulatedHeight, pageRuler);
@@ -169,8 +170,8 @@ namespace Forest.FormaterTekstowy
                 else
                 {
                     // Takes exactly as many content lines as fit above the footer; if headers and
-                    // footer leave no room this is zero and contentOffset never advances.
-                    var thePartOfContent = contentGraphics.F_Fragment(contentOffset, maxHeight - pageFooterGraphics.Wysokosc - accumulatedHeight);
+                    // footer leave no room, one line is still taken so contentOffset advances.
+                    var thePartOfContent = contentGraphics.F_Fragment(contentOffset, Math.Max(1, maxHeight - pageFooterGraphics.Wysokosc - accumulatedHeight));
                     contentOffset += thePartOfContent.Wysokosc;
                     accumulatedHeight += PrintSection(thePartOfContent, accumulatedHeight, pageRuler); 
                     PrintSection(pageFooterGraphics, accumulatedHeight, pageRuler);
