@@ -21,6 +21,7 @@ namespace Forest.FormaterTekstowy
             // The array is indexed [row, column], while F_DodajKomponent takes (x = column, y =
             // row); keep that order when indexing.
             components = new IKontenerKomponentowTekstowych[liczbaWierszy, liczbaKolumn];
+            kolumnaZmieniajacaRozmiar = liczbaKolumn - 1;
         }
 
         /// <summary>
@@ -197,10 +198,9 @@ namespace Forest.FormaterTekstowy
                     // When a row is wider than allowed, only the resizable column shrinks: its
                     // allowed width is maxWidth minus the other columns. E.g. maxWidth 60, row 80
                     // with the resizable cell 30 wide: fixed part 50, limit 10.
-                    if (colLeft > maxWidth)
+                    if (colLeft > maxWidth && components[wiersz, this.kolumnaZmieniajacaRozmiar] != null)
                     {
-                        // This cell must exist in every row that can overflow; an empty cell here
-                        // is null.
+                        // An empty cell here is null, so such a row is left as it is.
                         IKomponentTekstowy kolumnaZmieniajacaRozmiar = components[wiersz, this.kolumnaZmieniajacaRozmiar];
                         int stala = colLeft - kolumnaZmieniajacaRozmiar.Szerokosc;
                         int maks = maxWidth - stala;
