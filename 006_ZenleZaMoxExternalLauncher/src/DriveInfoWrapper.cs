@@ -34,7 +34,7 @@ namespace ZenleZa.Mox.ExternalLauncher
                 var expectedRoot = Path.GetPathRoot(Path.GetFullPath(_directory));
 
                 // Returns null when no drive name matches the root, for example for a UNC share
-                // root, so callers of Value can then get a NullReferenceException.
+                // root, so callers of Value must handle a null drive.
                 return DriveInfo.GetDrives().FirstOrDefault(i => string.Equals(i.Name, expectedRoot, System.StringComparison.OrdinalIgnoreCase));
             }
             catch (UnauthorizedAccessException e)
@@ -50,7 +50,7 @@ namespace ZenleZa.Mox.ExternalLauncher
             {
                 try
                 {
-                    return _drive.Value.DriveFormat;
+                    return _drive.Value?.DriveFormat ?? string.Empty;
                 }
                 catch (UnauthorizedAccessException e)
                 {
@@ -67,7 +67,7 @@ namespace ZenleZa.Mox.ExternalLauncher
             {
                 try
                 {
-                    return _drive.Value.DriveType;
+                    return _drive.Value?.DriveType ?? DriveType.Unknown;
                 }
                 catch (UnauthorizedAccessException e)
                 {
