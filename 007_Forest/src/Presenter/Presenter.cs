@@ -37,9 +37,9 @@ namespace Forest.Presenter
         {
             add
             {
-                // Subscribing through this event stores the handler in the static s_notify, so
+                // Subscribing through this event adds the handler to the static s_notify, so
                 // Notuj reaches it.
-                s_notify = value;
+                s_notify += value;
             }
             remove
             {
