@@ -615,7 +615,7 @@ namespace Forest.Obiekty
                         if (PowiazanaKarta != null)
                         {
                             if (PowiazanaKarta != -1 || fp.FormaPlatnosciZewn != null)
-                                if (PowiazanaKarta != fp.FormaPlatnosciZewn.Id)
+                                if (PowiazanaKarta != (fp.FormaPlatnosciZewn == null ? -1 : fp.FormaPlatnosciZewn.Id))
                                     if (rzucWyjatek)
                                         throw new Exception("Dokument ma przypisane formy płatności kartą powiązane z różnymi formami płatności z Systemu Handlowego");
                         }
@@ -636,7 +636,7 @@ namespace Forest.Obiekty
                             if (PowiazanaRaty != null)
                             {
                                 if (PowiazanaRaty != -1 || fp.FormaPlatnosciZewn != null)
-                                    if (PowiazanaRaty != fp.FormaPlatnosciZewn.Id)
+                                    if (PowiazanaRaty != (fp.FormaPlatnosciZewn == null ? -1 : fp.FormaPlatnosciZewn.Id))
                                         if (rzucWyjatek)
                                             throw new Exception("Dokument ma przypisane formy płatności bonem lub kredytem powiązane z różnymi formami płatności z Systemu Handlowego");
                             }
@@ -1570,8 +1570,8 @@ namespace Forest.Obiekty
             WartoscCalkowita = -WartoscCalkowita;
             // SumaBrutto reads back rounded to 2 places, so flipping stores the rounded value.
             SumaBrutto = -SumaBrutto;
-            SumaBruttoBruttoPrzedRabatem = SumaBruttoBruttoPrzedRabatem;
-            SumaBruttoNettoPrzedRabatem = SumaBruttoNettoPrzedRabatem;
+            SumaBruttoBruttoPrzedRabatem = -SumaBruttoBruttoPrzedRabatem;
+            SumaBruttoNettoPrzedRabatem = -SumaBruttoNettoPrzedRabatem;
             SumaNetto = -SumaNetto;
             SumaRabatu = -SumaRabatu;
             WartoscOpakowanPrzyjetych = -WartoscOpakowanPrzyjetych;
