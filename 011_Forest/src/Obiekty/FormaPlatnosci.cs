@@ -794,13 +794,17 @@ namespace Forest.Obiekty
             {
                 kopia.Nominaly.Add(nominal);
             }
-            kopia.NominalyZaplacone = this.m_nominalyZaplacone;
+            kopia.NominalyZaplacone = new SortedDictionary<decimal, Int32>(this.m_nominalyZaplacone);
             kopia.Priorytet = this.m_priorytet;
             kopia.RodzajWypelniania = this.m_rodzajWypelniania;
             kopia.m_skrot = this.m_skrot;
-            // Typ is set last because its setter clears FormaPlatnosciZewn and refreshes the
-            // property visibility.
+            // Typ is set before FormaPlatnosciZewn because its setter clears FormaPlatnosciZewn and
+            // refreshes the property visibility.
             kopia.Typ = this.Typ;
+            kopia.BonEnum = this.m_bonEnum;
+            kopia.KredytForma = this.m_kredytForma;
+            kopia.TerminDni = this.m_dni;
+            kopia.FormaPlatnosciZewn = this.m_formaPlatnosciZewn;
 
             if (this.m_zdjecie != null)
                 kopia.Zdjecie = (Image)this.m_zdjecie.Clone();
@@ -1021,9 +1025,9 @@ namespace Forest.Obiekty
                 BilansZamknieciaWidoczna = this.m_bilansZamknieciaWidoczna,
                 Zdjecie = this.m_zdjecie,
                 Waluta = this.Waluta,
-                FormaPlatnosciZewn = this.FormaPlatnosciZewn,
                 BonEnum = this.BonEnum,
                 Typ = this.m_formaPlatnosciTyp,
+                FormaPlatnosciZewn = this.FormaPlatnosciZewn,
                 KredytForma = this.m_kredytForma,
                 TerminDni = this.m_dni
             };
