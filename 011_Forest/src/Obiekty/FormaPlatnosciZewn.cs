@@ -54,10 +54,12 @@ namespace Forest.Obiekty
             {
                 return false;
             }
-            // Instytucja must be set on both sides, because a null Instytucja throws here. Every
+            // A null Instytucja matches only another null Instytucja. Every
             // field takes part, whereas CompareTo uses Id alone.
             if (   a.Id == b.Id
-                && a.Instytucja.Id == b.Instytucja.Id
+                && ((object)a.Instytucja == null
+                    ? (object)b.Instytucja == null
+                    : (object)b.Instytucja != null && a.Instytucja.Id == b.Instytucja.Id)
                 && a.Nazwa == b.Nazwa
                 && a.Termin == b.Termin
                 && a.Typ == b.Typ)
