@@ -31,10 +31,11 @@ namespace Obiekty
                     // its own bytes and leaves the position at the end.
                     MemoryStream memoryStream = new MemoryStream(buffer, true);
                     memoryStream.Write(buffer, 0, buffer.Length);
-                    obraz = new Bitmap(memoryStream);
+                    using (Bitmap wczytany = new Bitmap(memoryStream))
+                        obraz = new Bitmap(wczytany);
                     memoryStream.Close();
-                    // The stream is closed before the Bitmap is returned, while GDI+ may still
-                    // read the image from it.
+                    // The stream is closed only after the image has been copied into a Bitmap
+                    // that does not depend on it.
                     return obraz;
                     }
                 catch (Exception exception)
