@@ -105,7 +105,7 @@ namespace Forest.Obiekty
 
         public string NazwaTypu
         {
-            get { return "grupatowaru"; }
+            get { return "grupakontrahenta"; }
         }
 
         #endregion
