@@ -66,7 +66,7 @@ namespace Forest.Obiekty {
         /// values may come from data-bound tables.
         /// </summary>
         public override bool Equals(object obj) {
-            if (obj == null || obj == DBNull.Value)
+            if (obj == null || obj == DBNull.Value || !(obj is KategoriaDokumentu))
                 return false;
 
             return m_id == ((KategoriaDokumentu)obj).Id;
