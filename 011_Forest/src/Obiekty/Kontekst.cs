@@ -125,9 +125,8 @@ namespace Forest.Obiekty
     {
       set 
       {
-        // The old value is dereferenced without a null check. Once null has been assigned, the
-        // next assignment throws here before the field is updated.
-        System.Console.WriteLine("Ustawianie stanu z: " + m_stanFiskalizacji.StanFiskalizacji.ToString() + " na: " + (value != null ? value.StanFiskalizacji.ToString() : string.Empty));
+        // Either value may be null, so both are checked before logging.
+        System.Console.WriteLine("Ustawianie stanu z: " + (m_stanFiskalizacji != null ? m_stanFiskalizacji.StanFiskalizacji.ToString() : string.Empty) + " na: " + (value != null ? value.StanFiskalizacji.ToString() : string.Empty));
         m_stanFiskalizacji = value; 
       }
       get { return m_stanFiskalizacji; }
@@ -207,13 +206,18 @@ namespace Forest.Obiekty
 
     private Dokument m_biezacyDokument;
     /// <summary>
-    /// Handlers are attached to each document assigned here and are never detached from the
-    /// previous one. Assigning the same document twice subscribes twice, so each of its events is
-    /// forwarded twice.
+    /// Handlers are attached to each document assigned here and detached from the previous one,
+    /// so only the current document's events are forwarded, and each only once.
     /// </summary>
     public Dokument BiezacyDokument
     {
       set {
+        if (m_biezacyDokument != null)
+        {
+          m_biezacyDokument.ZmianaDokumentPowiazany -= new Dokument.PresenterDokumentPowiazanyZmianaDelegat(m_biezacyDokument_ZmianaDokumentPowiazany);
+          m_biezacyDokument.ZmianaTypuDokumentu -= new Dokument.ZmianaTypuDokumentuDelegat(m_biezacyDokument_ZmianaTypuDokumentu);
+          m_biezacyDokument.ZmianaUwagDokumentu -= new Dokument.ZmianaUwagDokumentuDelegat(m_biezacyDokument_ZmianaUwagDokumentu);
+        }
         m_biezacyDokument = value;
         if (m_biezacyDokument != null)
         {
@@ -281,9 +285,8 @@ namespace Forest.Obiekty
       Dokument.TypDokumentuEnum poprzedniTyp = m_typDokumentu;
       m_typDokumentu = typ;
       bool tempBool = m_dokumentUproszczony;
-      // Reads through the singleton rather than the sending document, so it assumes the sender is
-      // the current BiezacyDokument.
-      m_dokumentUproszczony = KontekstInstance.BiezacyDokument.CzyUproszczona;
+      // Reads this instance's current document, which is the only one subscribed to this handler.
+      m_dokumentUproszczony = m_biezacyDokument != null ? m_biezacyDokument.CzyUproszczona : tempBool;
       if (m_typDokumentu != poprzedniTyp || m_dokumentUproszczony != tempBool)
       {
         if (KontekstZmianaTypuDokumentu != null)
