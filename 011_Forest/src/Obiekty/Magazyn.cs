@@ -147,7 +147,7 @@ namespace Forest.Obiekty
         {
             // Only Id is compared here, while == also compares Nazwa, Opis, Symbol and Glowny, so
             // two objects can be Equals yet unequal by ==. Null and DBNull.Value give false.
-            return obj != null && obj != DBNull.Value && this.m_id == ((Magazyn)obj).Id;
+            return obj is Magazyn && this.m_id == ((Magazyn)obj).Id;
         }
     }
 }
