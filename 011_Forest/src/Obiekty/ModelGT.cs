@@ -117,6 +117,7 @@ namespace Forest.Obiekty
 
 		[DefaultValue(null)]
 		[DisplayName("Connection string")]
+		[PasswordPropertyText(true)]
 		[ReadOnly(true)]
 		[Description("Connection String do połączenia z bazą danych GT")]
         [TypeConverter]
