@@ -160,8 +160,8 @@ namespace Forest.Obiekty
 
         /// <summary>
         /// Initializer order matters: TypDokumentu and Magazynowy are set before NumerBiezacy so
-        /// its check sees the copied type. Rozszerzenie goes through its setter, so a null
-        /// extension makes copying throw. The two Lamane flags are not copied.
+        /// its check sees the copied type. The extension field is copied directly, so a null
+        /// extension is copied as null. The two Lamane flags are not copied.
         /// </summary>
         public object UtworzKopie()
         {
@@ -172,7 +172,7 @@ namespace Forest.Obiekty
                 NazwaTypuDokumentu= m_nazwaTypuDokumentu ,
                 NumerBiezacy= m_numerBiezacy ,                
                 StaryNumer= m_staryNumer ,
-                Rozszerzenie= m_rozszerzenie 
+                m_rozszerzenie= m_rozszerzenie 
             };
         }
 
