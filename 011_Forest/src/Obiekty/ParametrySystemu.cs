@@ -1679,9 +1679,33 @@ namespace Forest.Obiekty
                 },
                 m_drukujFakturyFiskalnie = this.m_drukujFakturyFiskalnie,
                 m_wydrukFakturyZOpakowaniami = this.m_wydrukFakturyZOpakowaniami,
+                m_domyslnyDokumentUproszczony = this.m_domyslnyDokumentUproszczony,
+                m_multiDokumenty = this.m_multiDokumenty,
+                m_kontrolaNIP = this.m_kontrolaNIP,
+                m_fiskalizujFaktury = this.m_fiskalizujFaktury,
+                m_strategiaRabatowania = this.m_strategiaRabatowania,
+                m_kontrolaStanowMagazynowych = this.m_kontrolaStanowMagazynowych,
+                m_okresZwroty = this.m_okresZwroty,
+                m_okresFakturyDetaliczne = this.m_okresFakturyDetaliczne,
+                m_fiskalizujParagony = this.m_fiskalizujParagony,
+                m_powiazane = this.m_powiazane,
+                m_mozliwoscGraficznegoWydrukuParagonu = this.m_mozliwoscGraficznegoWydrukuParagonu,
+                m_mozliwoscGraficznegoWydrukuFaktury = this.m_mozliwoscGraficznegoWydrukuFaktury,
+                m_mozliwoscTekstowegoWydrukuParagonu = this.m_mozliwoscTekstowegoWydrukuParagonu,
+                m_mozliwoscTekstowegoWydrukuFaktury = this.m_mozliwoscTekstowegoWydrukuFaktury,
+                m_zezwalajNaZwrotDoFSd = this.m_zezwalajNaZwrotDoFSd,
+                m_kontrahenciFSu = this.m_kontrahenciFSu,
+                m_zezwalajNaZWDoPaNiefiskalnego = this.m_zezwalajNaZWDoPaNiefiskalnego,
+                m_zezwalajNaFSDDoPaNiefiskalnego = this.m_zezwalajNaFSDDoPaNiefiskalnego,
+                m_dodajPozDoFakturyDetal = this.m_dodajPozDoFakturyDetal,
+                m_domyslnyRabatKwotowy = this.m_domyslnyRabatKwotowy,
+                m_stosowaniePromocji = this.m_stosowaniePromocji,
+                m_wydrukStornoFiskalizacjaOffline = this.m_wydrukStornoFiskalizacjaOffline,
                 TypParametrow = this.typParametrow,
                 DodatkoweKodyKreskowe = this.DodatkoweKodyKreskowe,
                 ObslugaPromocji = this.ObslugaPromocji,
+                // Set after ObslugaPromocji, so copying a stored value does not run the setter's check.
+                m_rodzajSystemuZewn = this.m_rodzajSystemuZewn,
                 OplatyDodatkowe = this.OplatyDodatkowe
             };
         }
@@ -1730,6 +1754,29 @@ namespace Forest.Obiekty
             this.m_fiskalizujIdNabywcy.FiskalizujIdNabywcyPAi = temp.m_fiskalizujIdNabywcy.FiskalizujIdNabywcyPAi;
             this.m_drukujFakturyFiskalnie = temp.m_drukujFakturyFiskalnie;
             this.m_wydrukFakturyZOpakowaniami = temp.m_wydrukFakturyZOpakowaniami;
+            this.m_obslugaOplatDodatkowych = temp.m_obslugaOplatDodatkowych;
+            this.m_domyslnyDokumentUproszczony = temp.m_domyslnyDokumentUproszczony;
+            this.m_multiDokumenty = temp.m_multiDokumenty;
+            this.m_kontrolaNIP = temp.m_kontrolaNIP;
+            this.m_fiskalizujFaktury = temp.m_fiskalizujFaktury;
+            this.m_strategiaRabatowania = temp.m_strategiaRabatowania;
+            this.m_kontrolaStanowMagazynowych = temp.m_kontrolaStanowMagazynowych;
+            this.m_okresZwroty = temp.m_okresZwroty;
+            this.m_okresFakturyDetaliczne = temp.m_okresFakturyDetaliczne;
+            this.m_fiskalizujParagony = temp.m_fiskalizujParagony;
+            this.m_powiazane = temp.m_powiazane;
+            this.m_mozliwoscGraficznegoWydrukuParagonu = temp.m_mozliwoscGraficznegoWydrukuParagonu;
+            this.m_mozliwoscGraficznegoWydrukuFaktury = temp.m_mozliwoscGraficznegoWydrukuFaktury;
+            this.m_mozliwoscTekstowegoWydrukuParagonu = temp.m_mozliwoscTekstowegoWydrukuParagonu;
+            this.m_mozliwoscTekstowegoWydrukuFaktury = temp.m_mozliwoscTekstowegoWydrukuFaktury;
+            this.m_zezwalajNaZwrotDoFSd = temp.m_zezwalajNaZwrotDoFSd;
+            this.m_kontrahenciFSu = temp.m_kontrahenciFSu;
+            this.m_zezwalajNaZWDoPaNiefiskalnego = temp.m_zezwalajNaZWDoPaNiefiskalnego;
+            this.m_zezwalajNaFSDDoPaNiefiskalnego = temp.m_zezwalajNaFSDDoPaNiefiskalnego;
+            this.m_dodajPozDoFakturyDetal = temp.m_dodajPozDoFakturyDetal;
+            this.m_domyslnyRabatKwotowy = temp.m_domyslnyRabatKwotowy;
+            this.m_stosowaniePromocji = temp.m_stosowaniePromocji;
+            this.m_wydrukStornoFiskalizacjaOffline = temp.m_wydrukStornoFiskalizacjaOffline;
             this.m_dodatkoweKody = temp.DodatkoweKodyKreskowe;
             // Written to the field, so the RodzajSystemuZewn check in the ObslugaPromocji setter
             // is not applied when a copy is loaded.
