@@ -663,7 +663,7 @@ namespace Forest.Obiekty
                             if (Miesiac != -1 && !czyBitZapalony(Miesiac, dataDoPorownania.Month))
                                 return (false);
                             //sprawdzamy czy w dobrym miesiacu cyklu jest ta data
-                            while (i.Month != dataDoPorownania.Month)
+                            while (i.Month != dataDoPorownania.Month || i.Year != dataDoPorownania.Year)
                             {
                                 if (i > dataDoPorownania.Date)
                                     return (false);
