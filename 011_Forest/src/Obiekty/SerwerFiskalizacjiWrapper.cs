@@ -6,7 +6,8 @@ namespace Forest.Obiekty
 {
     /// <summary>
     /// Client-side proxy for the remote fiscal server: every call is looked up by name and
-    /// parameter types and retried through WywolajRpcZPonowieniem.
+    /// parameter types through WywolajRpcZPonowieniem. Fiscal commands are tried once; the other
+    /// calls are retried.
     /// </summary>
     public class SerwerFiskalizacjiWrapper : ISerwerFiskalizacji
     {
@@ -40,40 +41,40 @@ namespace Forest.Obiekty
         {
             // The explicit type list selects this overload of FiskalizujOffline; passing a
             // different list would call another overload or find none.
-            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", LiczbaProbWywolania,
+            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", 0,
                 new Type[] { typeof(IEnumerable<PozycjaOfflineDokumentuFiskalnego>), typeof(string), typeof(string) },
                 listaPozycji, nazwaUrzadzenia, nazwaStanowiska);
         }
 
         public int FiskalizujOffline(IEnumerable<PozycjaOfflineDokumentuFiskalnego> listaPozycji, string nazwaUrzadzenia, string nazwaStanowiska, int idParagonu)
         {
-            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", LiczbaProbWywolania,
+            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", 0,
                 new Type[] { typeof(IEnumerable<PozycjaOfflineDokumentuFiskalnego>), typeof(string), typeof(string), typeof(int) },
                 listaPozycji, nazwaUrzadzenia, nazwaStanowiska, idParagonu);
         }
 
         public int FiskalizujOffline(IEnumerable<PozycjaOfflineDokumentuFiskalnego> listaPozycji, string nazwaUrzadzenia, string nazwaStanowiska, int idParagonu, decimal wplaconaKwota)
         {
-            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", LiczbaProbWywolania,
+            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", 0,
                 new Type[] { typeof(IEnumerable<PozycjaOfflineDokumentuFiskalnego>), typeof(string), typeof(string), typeof(int), typeof(decimal) },
                 listaPozycji, nazwaUrzadzenia, nazwaStanowiska, idParagonu, wplaconaKwota);
         }
 
         public int FiskalizujOffline(IEnumerable<PozycjaOfflineDokumentuFiskalnego> listaPozycji, string nazwaUrzadzenia, string nazwaStanowiska, int idParagonu, decimal wplaconaKwota, DokumentFiskalny dokument)
         {
-            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", LiczbaProbWywolania,
+            return WywolajRpcZPonowieniem<int>(serwer, "FiskalizujOffline", 0,
                 new Type[] { typeof(IEnumerable<PozycjaOfflineDokumentuFiskalnego>), typeof(string), typeof(string), typeof(int), typeof(decimal), typeof(DokumentFiskalny) },
                 listaPozycji, nazwaUrzadzenia, nazwaStanowiska, idParagonu, wplaconaKwota, dokument);
         }
 
         public int RozpocznijFiskalizacje(int tokenRezerwacji, int idParagonu)
         {
-            return WywolajRpcZPonowieniem<int>(serwer, "RozpocznijFiskalizacje", LiczbaProbWywolania, args_IntInt, tokenRezerwacji, idParagonu);
+            return WywolajRpcZPonowieniem<int>(serwer, "RozpocznijFiskalizacje", 0, args_IntInt, tokenRezerwacji, idParagonu);
         }
 
         public int RozpocznijFiskalizacje(int tokenRezerwacji, int idParagonu, DokumentFiskalny dodatkoweLinie)
         {
-            return WywolajRpcZPonowieniem<int>(serwer, "RozpocznijFiskalizacje", LiczbaProbWywolania,
+            return WywolajRpcZPonowieniem<int>(serwer, "RozpocznijFiskalizacje", 0,
                 new Type[] { typeof(int), typeof(int), typeof(DokumentFiskalny) },
                 tokenRezerwacji, idParagonu, dodatkoweLinie);
         }
@@ -87,14 +88,14 @@ namespace Forest.Obiekty
             OpakowanieDokumentFiskalny opakowanieDokumentFiskalny = pozycja as OpakowanieDokumentFiskalny;
 
             if (towarDokumentFiskalny != null)
-                WywolajRpcZPonowieniem<object>(serwer, "FiskalizujPozycje", LiczbaProbWywolania, args_PozycjaInt, towarDokumentFiskalny, idZadania);
+                WywolajRpcZPonowieniem<object>(serwer, "FiskalizujPozycje", 0, args_PozycjaInt, towarDokumentFiskalny, idZadania);
             else if (opakowanieDokumentFiskalny != null)
-                WywolajRpcZPonowieniem<object>(serwer, "FiskalizujPozycje", LiczbaProbWywolania, args_PozycjaInt, opakowanieDokumentFiskalny, idZadania);
+                WywolajRpcZPonowieniem<object>(serwer, "FiskalizujPozycje", 0, args_PozycjaInt, opakowanieDokumentFiskalny, idZadania);
         }
 
         public void StornoPozycji(IElementDokumentFiskalny pozycjaDokumentuFiskalnego, int idZadaniaOnline)
         {
-            WywolajRpcZPonowieniem<object>(serwer, "StornoPozycji", LiczbaProbWywolania, args_PozycjaInt, pozycjaDokumentuFiskalnego, idZadaniaOnline);
+            WywolajRpcZPonowieniem<object>(serwer, "StornoPozycji", 0, args_PozycjaInt, pozycjaDokumentuFiskalnego, idZadaniaOnline);
         }
 
         public void AnulujFiskalizacje(int idZadania)
@@ -104,24 +105,24 @@ namespace Forest.Obiekty
 
         public void ZakonczFiskalizacje(int idZadania)
         {
-            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", LiczbaProbWywolania, args_Int, idZadania);
+            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", 0, args_Int, idZadania);
         }
 
         public void ZakonczFiskalizacje(int idZadania, int idParagonu)
         {
-            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", LiczbaProbWywolania, args_IntInt, idZadania, idParagonu);
+            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", 0, args_IntInt, idZadania, idParagonu);
         }
 
         public void ZakonczFiskalizacje(int idZadania, int idParagonu, decimal wplaconaKwota)
         {
-            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", LiczbaProbWywolania,
+            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", 0,
                 new Type[] { typeof(int), typeof(int), typeof(decimal) },
                 idZadania, idParagonu, wplaconaKwota);
         }
 
         public void ZakonczFiskalizacje(int idZadania, int idParagonu, decimal wplaconaKwota, NumerIdentNabywcyFiskalizacja nrIdNabywcy)
         {
-            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", LiczbaProbWywolania,
+            WywolajRpcZPonowieniem<object>(serwer, "ZakonczFiskalizacje", 0,
                 new Type[] { typeof(int), typeof(int), typeof(decimal), typeof(NumerIdentNabywcyFiskalizacja) },
                 idZadania, idParagonu, wplaconaKwota, nrIdNabywcy);
         }
@@ -143,7 +144,7 @@ namespace Forest.Obiekty
 
         public int WykonajRaportDobowy(string nazwaUrzadzenia, string nazwaStanowiska)
         {
-            return WywolajRpcZPonowieniem<int>(serwer, "WykonajRaportDobowy", LiczbaProbWywolania, args_StringString, nazwaUrzadzenia, nazwaStanowiska);
+            return WywolajRpcZPonowieniem<int>(serwer, "WykonajRaportDobowy", 0, args_StringString, nazwaUrzadzenia, nazwaStanowiska);
         }
 
         public IList<ZadanieFiskalizacjiInfo> PobierzInformacjeOZadaniachFiskalizacji()
@@ -252,8 +253,8 @@ namespace Forest.Obiekty
                         // failures one to five sleep and retry, the sixth is rethrown.
                         if (++liczbaProb_ <= liczbaProb)
                         {
-                            // Retrying repeats the whole remote call, so a command that reached
-                            // the device before the failure may run again.
+                            // Retrying repeats the whole remote call, so fiscal commands, which
+                            // must not run twice, pass no retries.
                             System.Threading.Thread.Sleep(1000);
                         }
                         else
