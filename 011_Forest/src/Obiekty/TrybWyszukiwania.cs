@@ -74,7 +74,9 @@ namespace Forest.Obiekty
         /// </summary>
         public int F_zwrocId()
         {
-            return m_proceduraDB.GetHashCode();
+            // Search modes are loaded with a procedure and no Id, so the procedure tells them apart;
+            // filters carry an Id and no procedure.
+            return m_proceduraDB != null ? m_proceduraDB.GetHashCode() : m_id;
         }
 
         /// <summary>
