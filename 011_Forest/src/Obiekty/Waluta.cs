@@ -147,16 +147,15 @@ namespace Forest.Obiekty
 
         #region Metody
         /// <summary>
-        /// Goes through the validating setters, so a source with a rate of 0 throws. This is the
-        /// case for one made by the parameterless constructor with no rate set, and also for a null
-        /// or badly sized symbol or name.
+        /// The rate is copied directly; the symbol and name go through the validating setters, so a
+        /// null or badly sized symbol or name throws.
         /// </summary>
         public Waluta ZwrocKopie()
         {
 
             Waluta nowaWaluta = new Waluta();
             nowaWaluta.DataKursu = this.m_dataKursu;
-            nowaWaluta.Kurs = this.m_kurs;
+            nowaWaluta.m_kurs = this.m_kurs;
             nowaWaluta.Nazwa = this.m_nazwa;
             nowaWaluta.Symbol = this.m_symbol;
 
@@ -177,15 +176,15 @@ namespace Forest.Obiekty
         #region CICM
 
         /// <summary>
-        /// The rate date is not copied here, unlike in ZwrocKopie. The setters run, so the same
-        /// rate, name and symbol checks apply.
+        /// The rate date is not copied here, unlike in ZwrocKopie. The rate is copied directly; the
+        /// name and symbol setters run, so their checks apply.
         /// </summary>
         public object UtworzKopie()
         {
             var waluta = new Waluta();
             waluta.Symbol = this.m_symbol;
             waluta.Nazwa = this.m_nazwa;
-            waluta.Kurs = this.m_kurs;
+            waluta.m_kurs = this.m_kurs;
 
             return waluta;
         }
