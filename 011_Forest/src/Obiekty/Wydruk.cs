@@ -583,8 +583,7 @@ namespace Forest.Obiekty
         {
         }
         /// <summary>
-        /// The list of payment methods passed in is not stored, so FormyPlatnosci stays empty after
-        /// this constructor.
+        /// The first ten payment methods of the list passed in fill the slots in order.
         /// </summary>
         public KonfiguracjaZestawuTMP(String nazwa, List<FormaPlatnosci> formy, String skrot,
                                       WalutaWydawanejResztyEnum walutaWydawanejReszty,
@@ -597,6 +596,21 @@ namespace Forest.Obiekty
             this.m_idAutoWypelnianej = idAutoWypelnianej;
             this.m_idAutoDopelnianej = idAutoDopelnianej;
             this.m_domyslnaReszta = domyslnaReszta;
+            if (formy != null)
+            {
+                FormaPlatnosci[] f = new FormaPlatnosci[10];
+                for (int i = 0; i < formy.Count && i < f.Length; i++) { f[i] = formy[i]; }
+                this.m_formaPlatnosci0 = f[0];
+                this.m_formaPlatnosci1 = f[1];
+                this.m_formaPlatnosci2 = f[2];
+                this.m_formaPlatnosci3 = f[3];
+                this.m_formaPlatnosci4 = f[4];
+                this.m_formaPlatnosci5 = f[5];
+                this.m_formaPlatnosci6 = f[6];
+                this.m_formaPlatnosci7 = f[7];
+                this.m_formaPlatnosci8 = f[8];
+                this.m_formaPlatnosci9 = f[9];
+            }
         }
         #endregion
     }
