@@ -88,7 +88,7 @@ namespace Forest.Synchronizacja.Wspolne
 		/// </summary>
 		public bool ZmienionoMagazyn()
 		{
-			return m_staryMagazyn != null && !m_magazyn.Equals(m_staryMagazyn);
+			return m_staryMagazyn != null && !m_staryMagazyn.Equals(m_magazyn);
 		}
 
 		UstawieniaSprzedazy m_sprzedaz;
@@ -414,6 +414,14 @@ namespace Forest.Synchronizacja.Wspolne
 
 			result.m_wylacznoscMagazynu = m_wylacznoscMagazynu;
 			result.m_przyjecia.AutomatyczneZatwierdzanieDokumentow = m_przyjecia.AutomatyczneZatwierdzanieDokumentow;
+			result.m_sprzedaz.KredytKupieckiTermin = m_sprzedaz.KredytKupieckiTermin;
+			result.m_sprzedaz.KredytKupieckiForma = m_sprzedaz.KredytKupieckiForma;
+			result.m_sprzedaz.KredytKupieckiDni = m_sprzedaz.KredytKupieckiDni;
+			result.m_sprzedaz.GenerujAutomatyczniePW = m_sprzedaz.GenerujAutomatyczniePW;
+			result.m_tw.Zdjecia = m_tw.Zdjecia;
+			result.m_dokumentyKasowe.DataPoczatkowaDokumentyKasowe = m_dokumentyKasowe.DataPoczatkowaDokumentyKasowe;
+			result.m_UsuwajRaportyCzas = m_UsuwajRaportyCzas;
+			result.m_kontroler = m_kontroler;
 			return result;
 		}
 		public void WczytajKopie(object kopia)
@@ -465,6 +473,14 @@ namespace Forest.Synchronizacja.Wspolne
 
             m_wylacznoscMagazynu = memento.m_wylacznoscMagazynu;
 			m_przyjecia.AutomatyczneZatwierdzanieDokumentow = memento.m_przyjecia.AutomatyczneZatwierdzanieDokumentow;
+			m_sprzedaz.KredytKupieckiTermin = memento.m_sprzedaz.KredytKupieckiTermin;
+			m_sprzedaz.KredytKupieckiForma = memento.m_sprzedaz.KredytKupieckiForma;
+			m_sprzedaz.KredytKupieckiDni = memento.m_sprzedaz.KredytKupieckiDni;
+			m_sprzedaz.GenerujAutomatyczniePW = memento.m_sprzedaz.GenerujAutomatyczniePW;
+			m_tw.Zdjecia = memento.m_tw.Zdjecia;
+			m_dokumentyKasowe.DataPoczatkowaDokumentyKasowe = memento.m_dokumentyKasowe.DataPoczatkowaDokumentyKasowe;
+			m_UsuwajRaportyCzas = memento.m_UsuwajRaportyCzas;
+			m_kontroler = memento.m_kontroler;
         }
 
 		/// <summary>
