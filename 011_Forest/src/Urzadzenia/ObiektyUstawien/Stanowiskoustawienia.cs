@@ -1313,6 +1313,9 @@ WzorzecZwrot= value.WzorzecZwrot;
                     WidocznaZakladkaIlosc = m_widocznaZakladkaIlosc,
                     WidocznaZakladkaRabat = m_widocznaZakladkaRabat,
                     WidokDomyslny = m_widokDomyslny,
+                    OdwroconyKierunekPrzejaniaListy = m_odwroconyKierunekPrzejaniaListy,
+                    WracajDoListyDotykowej = m_wracajDoListyDotykowej,
+                    RozpocznijPraceZPanelemDotykowym = m_rozpocznijPraceZPanelemDotykowym,
                                         
                     PelenEkran = m_pelenEkran,
                     Szerokosc = m_szerokosc,
@@ -1359,6 +1362,10 @@ WzorzecZwrot= value.WzorzecZwrot;
             m_widocznaZakladkaIlosc = prot.m_widocznaZakladkaIlosc;
             m_widocznaZakladkaKod = prot.m_widocznaZakladkaKod;
             m_widokDomyslny = prot.WidokDomyslny;
+            m_widocznaZakladkaRabat = prot.m_widocznaZakladkaRabat;
+            m_odwroconyKierunekPrzejaniaListy = prot.m_odwroconyKierunekPrzejaniaListy;
+            m_wracajDoListyDotykowej = prot.m_wracajDoListyDotykowej;
+            m_rozpocznijPraceZPanelemDotykowym = prot.m_rozpocznijPraceZPanelemDotykowym;
 
 
             m_pelenEkran = prot.PelenEkran;
