@@ -73,11 +73,13 @@ namespace Forest.Obiekty {
             // the loop is skipped and no words precede the currency.
             for (int pow = (int)Math.Log((double)liczba, 1000); pow > 0 && tysiace > 0; pow--) {
                 int czast = (int)Math.Pow(1000, pow);
-                // A group of zero (e.g. 1000000) still adds its words and the many-form group
+                // A group of zero (e.g. the thousands in 1000500) adds no words and no group
                 // name.
                 int ile = tysiace / czast;
-                l.Add(Od0Do1000(ile));
-                l.Add(Rzad(pow, ile));
+                if (ile > 0) {
+                    l.Add(Od0Do1000(ile));
+                    l.Add(Rzad(pow, ile));
+                }
                 tysiace %= czast;
             }
             if (tysiace > 0) {
