@@ -128,8 +128,10 @@ namespace Forest.ParserRaportow.Parsery {
 				}
 			}
 
+			IDataReader dataReader = null;
 			dbConnection.Open();
-			IDataReader dataReader = dbCommand.ExecuteReader();
+			try {
+			dataReader = dbCommand.ExecuteReader();
 			StringBuilder resultStringBuilder = new StringBuilder();
 
 			dataReadersDictionary[name] = dataReader;
@@ -172,6 +174,14 @@ namespace Forest.ParserRaportow.Parsery {
 			dbConnection.Close();
 
 			return resultStringBuilder.ToString();
+			}
+			finally {
+				dataReadersDictionary.Remove(name);
+				if (dataReader != null) {
+					dataReader.Close();
+				}
+				dbConnection.Close();
+			}
 		}
 
 		private string HandleSqlScalarQuery(XmlNode node) {
