@@ -28,7 +28,10 @@ namespace Forest.ParserRaportow.Parsery {
 			if (wezelXml.NodeType == XmlNodeType.Text ||
 				wezelXml.NodeType == XmlNodeType.Comment ||
 				wezelXml.NodeType == XmlNodeType.Whitespace ||
-				wezelXml.NodeType == XmlNodeType.XmlDeclaration) {
+				wezelXml.NodeType == XmlNodeType.XmlDeclaration ||
+				wezelXml.NodeType == XmlNodeType.CDATA ||
+				wezelXml.NodeType == XmlNodeType.ProcessingInstruction ||
+				wezelXml.NodeType == XmlNodeType.DocumentType) {
 				return wezelXml.OuterXml;
 			}
 
