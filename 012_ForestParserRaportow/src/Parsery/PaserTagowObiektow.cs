@@ -89,8 +89,9 @@ namespace Forest.ParserRaportow.Parsery {
 				catch (ParsingException) {
 					throw new ParsingException(string.Format("No such property as {0}", src));
 				}
-
-				contextQueue = oldContext;
+				finally {
+					contextQueue = oldContext;
+				}
 			}
 
 			if (collectionItemValue == null) {
@@ -217,8 +218,12 @@ namespace Forest.ParserRaportow.Parsery {
 				catch (ParsingException) {
 					throw new ParsingException(string.Format("No such property as {0}", src));
 				}
+				finally {
+					contextQueue = oldContext;
+				}
 			}
 			else {
+				contextQueue = oldContext;
 				throw new ParsingException(string.Format("No such object as {0}", name));
 			}
 
