@@ -75,7 +75,7 @@ namespace Forest.ParserRaportow {
 		}
 
 		public string F_ParsujDokument(string dokumentXml) {
-			using (Stream dokument = new MemoryStream(Encoding.Default.GetBytes(dokumentXml))) {
+			using (Stream dokument = new MemoryStream(Encoding.UTF8.GetBytes(dokumentXml))) {
 				return F_ParsujDokument(dokument);
 			}
 		}
