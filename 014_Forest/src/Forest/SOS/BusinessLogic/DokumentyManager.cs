@@ -297,11 +297,11 @@ namespace Forest.SOS.BusinessLogic
                     }
 
                     // Paging is applied only when both bounds are given. It skips pierwszyWiersz -
-                    // 1 items and then takes ostatniWiersz items; for example 1 and 20 return the
+                    // 1 items and then takes items up to row ostatniWiersz; for example 1 and 20 return the
                     // first 20 matches. The paged list replaces the cached selection.
                     if (pierwszyWiersz != null && ostatniWiersz != null)
                     {
-                        m_WybraneMag = m_WybraneMag.Skip(pierwszyWiersz.Value - 1).Take(ostatniWiersz.Value).ToList();
+                        m_WybraneMag = m_WybraneMag.Skip(pierwszyWiersz.Value - 1).Take(ostatniWiersz.Value - pierwszyWiersz.Value + 1).ToList();
                     }
                 }
 
@@ -955,7 +955,7 @@ string kluczWyszukiwania, StatusUniewaznieniaFiltr? statusUniewaznienia, RodzajZ
 
                     if (pierwszyWiersz != null && ostatniWiersz != null)
                     {
-                        m_Wybrane = m_Wybrane.Skip(pierwszyWiersz.Value - 1).Take(ostatniWiersz.Value).ToList();
+                        m_Wybrane = m_Wybrane.Skip(pierwszyWiersz.Value - 1).Take(ostatniWiersz.Value - pierwszyWiersz.Value + 1).ToList();
                     }
                 }
 
