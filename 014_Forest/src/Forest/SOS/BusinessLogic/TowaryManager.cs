@@ -128,6 +128,11 @@ namespace Forest.SOS.BusinessLogic
 					}
 				}
 			}
+			catch
+			{
+				m_Wybrane = null;
+				throw;
+			}
 			finally
 			{
 				m_trybWyszukiwania = trybWyszukiwania;
