@@ -70,6 +70,11 @@ namespace Forest.SOS.BusinessLogic
 
                 return m_Wybrane;
             }
+            catch
+            {
+                m_Wybrane = null;
+                throw;
+            }
             finally
             {
                 m_trybWyszukiwania = trybWyszukiwania;
