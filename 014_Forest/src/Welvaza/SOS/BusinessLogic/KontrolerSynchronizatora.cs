@@ -514,7 +514,7 @@ namespace Forest.SOS.BusinessLogic
             string plikBlad = string.Empty;
 
             // region parametry procesu uruchamiającego
-            string msgUruchomieniaProcesu = string.Format("start {0} {1} {2} {3} {4} {5} {6}",
+            string msgUruchomieniaProcesu = string.Format("start \"{0}\" \"{1}\" \"{2}\" \"{3}\" \"{4}\" \"{5}\" \"{6}\"",
                                                           m_syncUst.Adres,
                                                           m_syncUst.Port,
                                                           m_syncUst.Zaawansowane,
