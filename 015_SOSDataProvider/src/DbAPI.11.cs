@@ -198,7 +198,7 @@ namespace SOSDataProvider
 					EksportFakturUproszczonychInfo = GetString(dr["FakturyUprInfo"]),
 					DokumentyKasowe = dr["DokumentyKasowe"] == DBNull.Value ? 0 : (SyncStatusEnum)dr["DokumentyKasowe"],
 					DokumentyKasoweInfo = GetString(dr["DokumentyKasoweInfo"]),
-					InneStanyMag = (SyncStatusEnum)dr["InneStanyMagazynowe"],
+					InneStanyMag = dr["InneStanyMagazynowe"] == DBNull.Value ? 0 : (SyncStatusEnum)dr["InneStanyMagazynowe"],
 					InneStanyMagInfo = GetString(dr["InneStanyMagazynoweInfo"])
 				};
 				dr.Close();
