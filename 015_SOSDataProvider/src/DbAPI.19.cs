@@ -39,9 +39,9 @@ namespace SOSDataProvider
                 polecenie.Parameters.Add("@typZestawuTowaru",SqlDbType.Int).Value = (int)definicja.Towary.Tryb;
                 polecenie.Parameters.Add("@synchronizujZdjecia", SqlDbType.Bit).Value = definicja.Towary.Zdjecia;
                 polecenie.Parameters.Add("@paramZapytaniaTowaru",SqlDbType.NVarChar).Value = definicja.Towary.Parametr; 
-                // A missing main price list sends a null name. Lines 53 to 65 handle missing
-                // reference objects the same way, sending null ids.
-                polecenie.Parameters.Add("@nazwaZapytaniaCennika",SqlDbType.NVarChar,100).Value = definicja.Cenniki.PoziomGlowny == null ? null : definicja.Cenniki.PoziomGlowny.NazwaGT;
+                // A missing main price list sends a database NULL name. Lines 53 to 65 handle missing
+                // reference objects the same way, sending database NULL ids.
+                polecenie.Parameters.Add("@nazwaZapytaniaCennika",SqlDbType.NVarChar,100).Value = definicja.Cenniki.PoziomGlowny == null ? (object)DBNull.Value : definicja.Cenniki.PoziomGlowny.NazwaGT;
                 polecenie.Parameters.Add("@promocje",SqlDbType.Bit).Value = definicja.Cenniki.CennikiPromocyjne;                                                                 
                 polecenie.Parameters.Add("@przyjeciaPZa", SqlDbType.Bit).Value = definicja.Przyjecia.PZa;
                 polecenie.Parameters.Add("@przyjeciaWZa", SqlDbType.Bit).Value = definicja.Przyjecia.WZa;
@@ -54,21 +54,21 @@ namespace SOSDataProvider
                 polecenie.Parameters.Add("@przyjeciaRW",SqlDbType.Bit).Value = definicja.Przyjecia.RW;
                 // The name has no "@" prefix; SqlClient accepts names with or without it.
                 polecenie.Parameters.Add("przyjeciaMM",SqlDbType.Bit).Value = definicja.Przyjecia.MM;
-                polecenie.Parameters.Add("@przyjeciaCena",SqlDbType.Int).Value = definicja.Przyjecia.CenaPZ == null ? (int?)null : definicja.Przyjecia.CenaPZ.Id;
-                polecenie.Parameters.Add("@inwentaryzacjaCena",SqlDbType.Int).Value = definicja.InwentaryzacjaCena == null ? (int?)null : definicja.InwentaryzacjaCena.Id;
+                polecenie.Parameters.Add("@przyjeciaCena",SqlDbType.Int).Value = definicja.Przyjecia.CenaPZ == null ? (object)DBNull.Value : definicja.Przyjecia.CenaPZ.Id;
+                polecenie.Parameters.Add("@inwentaryzacjaCena",SqlDbType.Int).Value = definicja.InwentaryzacjaCena == null ? (object)DBNull.Value : definicja.InwentaryzacjaCena.Id;
                 polecenie.Parameters.Add("@paragonyGrupuj",SqlDbType.Int).Value = definicja.EksportSprzedazy.GrupujParagony;
                 polecenie.Parameters.Add("@grupowanieOpcje",SqlDbType.Int).Value = (int)definicja.EksportSprzedazy.OpcjeGrupowania;
                 polecenie.Parameters.Add("@fakturyDetaliczne",SqlDbType.Int).Value = definicja.EksportSprzedazy.FakturaDetaliczna;
-                polecenie.Parameters.Add("@platnikKartaCentrumAut",SqlDbType.Int).Value = definicja.EksportSprzedazy.CentrumAutoryzacjiKarta == null ? (int?)null : definicja.EksportSprzedazy.CentrumAutoryzacjiKarta.Id;
+                polecenie.Parameters.Add("@platnikKartaCentrumAut",SqlDbType.Int).Value = definicja.EksportSprzedazy.CentrumAutoryzacjiKarta == null ? (object)DBNull.Value : definicja.EksportSprzedazy.CentrumAutoryzacjiKarta.Id;
                 polecenie.Parameters.Add("@platnikBon",SqlDbType.Int).Value = (int)definicja.EksportSprzedazy.Bon;
-                polecenie.Parameters.Add("@platBonCentrumAut", SqlDbType.Int).Value = definicja.EksportSprzedazy.CentrumRatalneBON == null ? (int?)null : definicja.EksportSprzedazy.CentrumRatalneBON.Id;
+                polecenie.Parameters.Add("@platBonCentrumAut", SqlDbType.Int).Value = definicja.EksportSprzedazy.CentrumRatalneBON == null ? (object)DBNull.Value : definicja.EksportSprzedazy.CentrumRatalneBON.Id;
                 // Sales-driven stock levels are always written as 0, whatever the definition
                 // holds.
                 polecenie.Parameters.Add("@sprzedazStanyMag",SqlDbType.Int).Value = 0;
-                polecenie.Parameters.Add("@PwCena",SqlDbType.Int).Value = definicja.EksportSprzedazy.CenaPW == null ? (int?)null : definicja.EksportSprzedazy.CenaPW.Id;
-                polecenie.Parameters.Add("@magazyn",SqlDbType.Int).Value = definicja.Magazyn == null ? (int?)null : definicja.Magazyn.Id;
+                polecenie.Parameters.Add("@PwCena",SqlDbType.Int).Value = definicja.EksportSprzedazy.CenaPW == null ? (object)DBNull.Value : definicja.EksportSprzedazy.CenaPW.Id;
+                polecenie.Parameters.Add("@magazyn",SqlDbType.Int).Value = definicja.Magazyn == null ? (object)DBNull.Value : definicja.Magazyn.Id;
                 polecenie.Parameters.Add("@usuwanieRaportow", SqlDbType.Int).Value = definicja.UsuwajRaportyCzas;
-                polecenie.Parameters.Add("@kredytKupiecki",SqlDbType.Int).Value = definicja.EksportSprzedazy.KredytKupieckiForma == null ? (int?)null : definicja.EksportSprzedazy.KredytKupieckiForma.Id;
+                polecenie.Parameters.Add("@kredytKupiecki",SqlDbType.Int).Value = definicja.EksportSprzedazy.KredytKupieckiForma == null ? (object)DBNull.Value : definicja.EksportSprzedazy.KredytKupieckiForma.Id;
                 polecenie.Parameters.Add("@kredytKupieckiTermin",SqlDbType.Int).Value = definicja.EksportSprzedazy.KredytKupieckiTermin;
                 polecenie.Parameters.Add("@kredytKupieckiDni",SqlDbType.Int).Value = definicja.EksportSprzedazy.KredytKupieckiDni;
                 polecenie.Parameters.Add("@eksportRozliczen",SqlDbType.Bit).Value = definicja.DokumentyKasowe.EksportRozliczenKasowych;
@@ -565,9 +565,9 @@ namespace SOSDataProvider
 
                             // ParamZapytania holds comma-separated product ids for a TylkoLista
                             // set. Each id must parse as an int and must exist in the full product
-                            // dictionary. An empty string, or an id missing from w, throws and
-                            // aborts the whole listing.
-                            string[] lista = p[kate.Id].Split(new char[] { ',' });
+                            // dictionary. An empty string gives an empty list; an id missing from w
+                            // throws and aborts the whole listing.
+                            string[] lista = p[kate.Id].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                             kate.Towary = new List<Towar>();
                             foreach (string l in lista)
                             {
