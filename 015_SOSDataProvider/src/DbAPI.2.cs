@@ -534,9 +534,9 @@ namespace SOSDataProvider
                 cmd.Parameters.Add("@pin", System.Data.SqlDbType.NVarChar, 30).Value = p.Pin;
                 cmd.Parameters.Add("@haslo", System.Data.SqlDbType.NVarChar, 30).Value = p.Haslo;
                 cmd.Parameters.Add("@login", System.Data.SqlDbType.NVarChar, 20).Value = p.Login;
-                cmd.Parameters.Add("@rolaId", System.Data.SqlDbType.Int).Value = p.Rola == null ? null : (int?)p.Rola.Id;
+                cmd.Parameters.Add("@rolaId", System.Data.SqlDbType.Int).Value = p.Rola == null ? (object)System.DBNull.Value : p.Rola.Id;
                 cmd.Parameters.Add("@kod", System.Data.SqlDbType.NVarChar, 20).Value = p.Kod;
-                cmd.Parameters.Add("@dokDomyslny", System.Data.SqlDbType.Int).Value = p.DokumentDomyslny == null ? null : (int?)(int)p.DokumentDomyslny;
+                cmd.Parameters.Add("@dokDomyslny", System.Data.SqlDbType.Int).Value = p.DokumentDomyslny == null ? (object)System.DBNull.Value : (int)p.DokumentDomyslny;
                 cmd.Parameters.Add("@domyslnyUproszczony", System.Data.SqlDbType.Bit).Value = p.DomyslnyUproszczony;                
                 cmd.Parameters.Add("@rabatMax", System.Data.SqlDbType.Decimal).Value = p.RabatMaksymalnyProcent;
                 cmd.Parameters.Add("@cenaMax", System.Data.SqlDbType.Decimal).Value = p.CenaMaksymalnyProcent;
@@ -646,7 +646,7 @@ namespace SOSDataProvider
                 else
                     u.DokumentDomyslny = null;
                 bool dDomyslny = false;
-                if (reader.GetSchemaTable().Columns.Contains("DomyslnyUproszczony"))
+                if (reader.GetSchemaTable().Select("ColumnName = 'DomyslnyUproszczony'").Length > 0)
                 {
                     dDomyslny = (bool)reader["DomyslnyUproszczony"];
                 }
