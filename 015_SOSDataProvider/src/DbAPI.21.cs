@@ -535,13 +535,25 @@ namespace SOSDataProvider
         {
             NumerWersji numerWersji = NumerWersji.PobierzNumerWersjiBazy(numerWersjiBazy);
 
-            // Versions are compared by removing the dots and parsing what is left, so segment
-            // widths count. For example, "1.10" gives 110 and "1.9" gives 19, which puts 1.10
-            // ahead. But "2.0" gives 20, which is less than "1.9.5" at 195.
-            int wersjaBiezaca = int.Parse(ZwrocWersjeBazy().Replace(".", ""));
-            int wersjaBaza = int.Parse(numerWersji.WersjaBazy.Replace(".", ""));
+            // Versions are compared segment by segment as numbers, so "1.10" is ahead of "1.9"
+            // and "2.0" is ahead of "1.9.5". Missing segments count as zero.
+            return PorownajWersje(ZwrocWersjeBazy(), numerWersji.WersjaBazy) >= 0;
+        }
 
-            return wersjaBiezaca >= wersjaBaza;
+        private static int PorownajWersje(string wersjaA, string wersjaB)
+        {
+            string[] segmentyA = wersjaA.Split('.');
+            string[] segmentyB = wersjaB.Split('.');
+            for (int i = 0; i < Math.Max(segmentyA.Length, segmentyB.Length); i++)
+            {
+                int a = i < segmentyA.Length ? int.Parse(segmentyA[i]) : 0;
+                int b = i < segmentyB.Length ? int.Parse(segmentyB[i]) : 0;
+                if (a != b)
+                {
+                    return a.CompareTo(b);
+                }
+            }
+            return 0;
         }
 
         #region Paragon - SprzedazRow
