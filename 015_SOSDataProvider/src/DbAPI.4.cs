@@ -334,24 +334,24 @@ namespace SOSDataProvider
                 // Each prefix and suffix is sent as a single char. The parameter sizes here and
                 // below must stay in step with the column widths in the database.
                 SqlParameter parametr = komenda.Parameters.Add("@prefiksKlienta", System.Data.SqlDbType.Char, 1);
-                // A null Prefix or Sufix leaves the parameter value null, which ADO.NET does not
-                // send as SQL NULL; DBNull.Value would be needed for that.
-                parametr.Value = ust.Klient.Prefix;
+                // A null Prefix or Sufix is sent as DBNull.Value, so ADO.NET passes it on as
+                // SQL NULL.
+                parametr.Value = (object)ust.Klient.Prefix ?? DBNull.Value;
 
                 parametr = komenda.Parameters.Add("@sufiksKlienta", System.Data.SqlDbType.Char, 1);
-                parametr.Value = ust.Klient.Sufix;
+                parametr.Value = (object)ust.Klient.Sufix ?? DBNull.Value;
 
                 parametr = komenda.Parameters.Add("@prefiksUzytkownika", System.Data.SqlDbType.Char, 1);
-                parametr.Value = ust.Uzytkownik.Prefix;
+                parametr.Value = (object)ust.Uzytkownik.Prefix ?? DBNull.Value;
 
                 parametr = komenda.Parameters.Add("@sufiksUzytkownika", System.Data.SqlDbType.Char, 1);
-                parametr.Value = ust.Uzytkownik.Sufix;
+                parametr.Value = (object)ust.Uzytkownik.Sufix ?? DBNull.Value;
 
                 parametr = komenda.Parameters.Add("@prefiksTowaru", System.Data.SqlDbType.Char, 1);
-                parametr.Value = ust.Towar.Prefix;
+                parametr.Value = (object)ust.Towar.Prefix ?? DBNull.Value;
 
                 parametr = komenda.Parameters.Add("@sufiksTowaru", System.Data.SqlDbType.Char, 1);
-                parametr.Value = ust.Towar.Sufix;
+                parametr.Value = (object)ust.Towar.Sufix ?? DBNull.Value;
 
                 komenda.ExecuteNonQuery();
                 return;
