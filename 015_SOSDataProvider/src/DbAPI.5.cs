@@ -102,7 +102,7 @@ namespace SOSDataProvider
                 cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(zapytanie).TypZapytania;
                 // When no current price list is chosen, the id passed is null instead of
                 // dereferencing a missing object.
-                cmd.Parameters.Add("@cennik", SqlDbType.Int).Value = ust.BiezacyCennik != null ? (int?)ust.BiezacyCennik.Id : null;
+                cmd.Parameters.Add("@cennik", SqlDbType.Int).Value = ust.BiezacyCennik != null ? (object)ust.BiezacyCennik.Id : DBNull.Value;
                 cmd.ExecuteNonQuery();
 
                 // Preset quantities are replaced rather than merged: the whole set is deleted here
@@ -380,9 +380,9 @@ namespace SOSDataProvider
                 cmd.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(zapytanie).TypZapytania;
 
                 // A category id of -1 means no category and is sent as null.
-                cmd.Parameters.Add("@idKategorii", SqlDbType.Int).Value = dok.Kategoria.Id != -1 ? (int?)dok.Kategoria.Id : null;
-                cmd.Parameters.Add("@idZewnetrznePrzychod", SqlDbType.Int).Value = dok.IdZewnetrznePrzychod;
-                cmd.Parameters.Add("@idZewnetrzneRozchod", SqlDbType.Int).Value = dok.IdZewnetrzneRozchod;
+                cmd.Parameters.Add("@idKategorii", SqlDbType.Int).Value = dok.Kategoria.Id != -1 ? (object)dok.Kategoria.Id : DBNull.Value;
+                cmd.Parameters.Add("@idZewnetrznePrzychod", SqlDbType.Int).Value = (object)dok.IdZewnetrznePrzychod ?? DBNull.Value;
+                cmd.Parameters.Add("@idZewnetrzneRozchod", SqlDbType.Int).Value = (object)dok.IdZewnetrzneRozchod ?? DBNull.Value;
                 // Document numbers are produced by the query and returned through these output
                 // parameters.
                 cmd.Parameters.Add("@numerPrzychod", SqlDbType.NVarChar, 64).Direction = ParameterDirection.Output;
@@ -391,7 +391,7 @@ namespace SOSDataProvider
                 cmd.Parameters.Add("@nrRozPrzychod", SqlDbType.NVarChar, 3);
                 cmd.Parameters.Add("@typ", SqlDbType.Int).Value = (int)dok.Typ;
                 cmd.Parameters.Add("@dataUtworzenia", SqlDbType.DateTime).Value = dok.DataUtworzenia;
-                cmd.Parameters.Add("@dataZatwierdzenia", SqlDbType.DateTime).Value = dok.DataZatwierdzenia;
+                cmd.Parameters.Add("@dataZatwierdzenia", SqlDbType.DateTime).Value = (object)dok.DataZatwierdzenia ?? DBNull.Value;
                 cmd.Parameters.Add("@status", SqlDbType.Int).Value = (int)dok.Status;
                 cmd.Parameters.Add("@utworzyl", SqlDbType.NVarChar, 100).Value = dok.Utworzyl.ImieNazwisko;
 
