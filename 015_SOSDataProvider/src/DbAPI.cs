@@ -218,6 +218,10 @@ namespace SOSDataProvider
                                 // so the DROP that follows is not blocked. The database is then
                                 // brought back online because the drop has to run against an
                                 // online database for its files to be deleted as well.
+                                conn.Close();
+                                conn.Dispose();
+                                conn = new SqlConnection(m_baza.ConnectionStringSerwer);
+                                conn.Open();
                                 SqlCommand cmd = new SqlCommand("ALTER DATABASE " + NazwaObiektuSql(m_baza.database) + " SET OFFLINE WITH ROLLBACK IMMEDIATE", conn);
                                 cmd.CommandTimeout = UstawieniaDodatkowe.Instancja.LongCommandTimeout;
                                 cmd.ExecuteNonQuery();
