@@ -33,7 +33,7 @@ namespace SOSDataProvider
                 comm.Parameters.Add("@id", SqlDbType.Int).Value = dok.Id;
                 comm.Parameters.Add("@idZewnetrznePrzychod", SqlDbType.Int).Value = dok.IdZewnetrznePrzychod;
                 // A category id of -1 is sent as NULL rather than as the number -1.
-                comm.Parameters.Add("@idKategorii", SqlDbType.Int).Value = dok.Kategoria.Id == -1 ? (int?)null : dok.Kategoria.Id;
+                comm.Parameters.Add("@idKategorii", SqlDbType.Int).Value = dok.Kategoria.Id == -1 ? (object)DBNull.Value : dok.Kategoria.Id;
                 comm.Parameters.Add("@idZewnetrzneRozchod", SqlDbType.Int).Value = dok.IdZewnetrzneRozchod;
                 // Output parameters: the query fills in the issue and receipt numbers it
                 // generates, at most 30 characters each.
