@@ -697,9 +697,9 @@ namespace SOSDataProvider
                 // "12.50". It also turns any comma in an attribute value into a dot.
                 xmlArray.Replace(',', '.');
 
-                // The XML is capped at 4000 characters. A settlement with many entries produces a
-                // longer string than this parameter declares.
-                cmd.Parameters.Add("@pobraniaXML", System.Data.SqlDbType.NVarChar, 4000);
+                // The XML is passed with no length cap, so a settlement with many entries is sent
+                // whole.
+                cmd.Parameters.Add("@pobraniaXML", System.Data.SqlDbType.NVarChar, -1);
                 cmd.Parameters["@pobraniaXML"].Value = xmlArray.ToString();
 
                 cmd.ExecuteNonQuery();
