@@ -542,7 +542,7 @@ namespace Forest.BazaDanych
                 komenda.Parameters.Add("@odp", SqlDbType.Int);
                 komenda.Parameters["@odp"].Direction = System.Data.ParameterDirection.Output;
                 komenda.ExecuteNonQuery();
-                // A NULL @odp throws here and is not caught by this method.
+                // A NULL @odp throws here. The general catch below reports that as BladSQL.
                 int aktualne = (int)komenda.Parameters["@odp"].Value;
                 if (aktualne == 1) return true;
                 else return false;
@@ -556,6 +556,13 @@ namespace Forest.BazaDanych
             catch (SqlException ex)
             {
                 wynik = F_ustawDaneBledu(ex, zapytanieSQL);
+                return false;
+            }
+            catch (Exception ex)
+            {
+                wynik.Komunikat = ex.Message;
+                wynik.RodzajBledu = Wynik.TypBledu.BladSQL;
+                wynik.ZapytanieSQL = zapytanieSQL;
                 return false;
             }
         }
