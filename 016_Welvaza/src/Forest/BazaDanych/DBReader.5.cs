@@ -26,6 +26,7 @@ namespace Forest.BazaDanych
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BezBledu;
             string zapytanieSQL = string.Empty;
+            SqlTransaction transakcja = null;
             try
             {
                 SqlConnection sql = F_zwrocSqlConnection(TypSqlConnectionEnum.Dokument);
@@ -34,7 +35,7 @@ namespace Forest.BazaDanych
 
                 // All VAT rows are written in one transaction. Commit runs only after every row
                 // succeeds, so a SqlException on any row skips the commit.
-                SqlTransaction transakcja = sql.BeginTransaction();
+                transakcja = sql.BeginTransaction();
                 foreach (Dokument.WartoscStawkiVat wartoscVat in dokument.WartosciStawekVat)
                 {
                     // Rates with an empty symbol are skipped. If every rate is skipped, or the
@@ -74,6 +75,11 @@ namespace Forest.BazaDanych
             {
                 wynik = F_ustawDaneBledu(ex, zapytanieSQL);
             }
+            finally
+            {
+                if (transakcja != null)
+                    transakcja.Dispose();
+            }
         }
 
         /// <summary>
@@ -84,6 +90,7 @@ namespace Forest.BazaDanych
         /// <param name="wynik"></param>
         public void F_zapiszPlatnosci(SortedDictionary<FormaPlatnosci, decimal> wplaty, int dokumentId, out Wynik wynik)
         {
+            SqlTransaction transakcja = null;
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.BezBledu;
             string zapytanieSQL = string.Empty;
@@ -96,7 +103,7 @@ namespace Forest.BazaDanych
 
                 // Every payment form of the document goes through one transaction and commits
                 // together.
-                SqlTransaction transakcja = sql.BeginTransaction();
+                transakcja = sql.BeginTransaction();
                 // Keys are visited in the order set by the SortedDictionary comparer for
                 // FormaPlatnosci, with one procedure call per payment form.
                 foreach (FormaPlatnosci forma in wplaty.Keys)
@@ -129,6 +136,11 @@ namespace Forest.BazaDanych
             catch (SqlException ex)
             {
                 wynik = F_ustawDaneBledu(ex, zapytanieSQL);
+            }
+            finally
+            {
+                if (transakcja != null)
+                    transakcja.Dispose();
             }
         }
 
@@ -587,7 +599,7 @@ namespace Forest.BazaDanych
             catch (SqlException ex)
             {
                 // obslugaZapytanie holds whichever query was running when the error was raised.
-                wynik = F_ustawDaneBledu(ex, obslugaZapytanie.Tresc);
+                wynik = F_ustawDaneBledu(ex, obslugaZapytanie != null ? obslugaZapytanie.Tresc : string.Empty);
                 return new List<TowarUproszczony>();
             }
             finally
