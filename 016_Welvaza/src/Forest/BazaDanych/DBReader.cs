@@ -185,9 +185,9 @@ namespace Forest.BazaDanych
 
                 if (istnieje > 0)
                 {
-                    // The UPDATE here names its table directly, while the existence check and the
-                    // INSERT use the table name the object returns.
-                    sql = "UPDATE twr_TowaryWdr SET " + ZwrocParametryUpdate(obiekt, parametry) + " WHERE " + nazwaKolumnID + " = " + numerWiersza;
+                    // The UPDATE, like the existence check and the INSERT, uses the table name
+                    // the object returns.
+                    sql = "UPDATE " + numerTabeli + " SET " + ZwrocParametryUpdate(obiekt, parametry) + " WHERE " + nazwaKolumnID + " = " + numerWiersza;
                 
                     sqlCommand = new SqlCommand(sql, sqlConn);
                     sqlCommand.Parameters.AddRange(parametry.ToArray());
