@@ -30,9 +30,9 @@ namespace Forest
         private static event NotifyCallback s_notify;
         public event NotifyCallback Notify
         {
-            // Each subscription replaces the previous one, so only the last handler is called and
-            // it is shared by all instances through the static field.
-            add { s_notify = value; }
+            // Each subscription is added to the list of handlers, which is
+            // shared by all instances through the static field.
+            add { s_notify += value; }
             remove { Console.WriteLine("TODO : Notify remove."); }
         }
 
