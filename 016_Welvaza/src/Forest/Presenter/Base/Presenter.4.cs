@@ -174,13 +174,15 @@ namespace Forest.Presenter.Base
                             {
                                 int dokumentFiskalnyId = (int)argumenty[0];
                                 bool pozwolOtworzycSzuflade = (bool)argumenty[1];
-                                // Same handling as the case above, except that
-                                // InvalidOperationException is not caught here and would escape
-                                // the thread.
+                                // Same handling as the case above.
                                 wynik.RodzajBledu = Wynik.TypBledu.BezBledu;
                                 try
                                 {
                                     m_logikaBiznesowa.F_fiskalizujPoprzedniDokument(dokumentFiskalnyId, pozwolOtworzycSzuflade);
+                                }
+                                catch (InvalidOperationException e)
+                                {
+                                    m_pobieranieDanychInfo[funkcja].Rezultat[0] = e;
                                 }
                                 catch (ArgumentException e)
                                 {
