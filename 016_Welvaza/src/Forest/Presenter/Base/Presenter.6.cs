@@ -405,7 +405,8 @@ namespace Forest.Presenter.Base
 
                 // Requires c_aktywnyDialog to be set; OnShown assigns this form to it, so the main
                 // form itself is the fallback.
-                c_aktywnyDialog.Owner = this;
+                if (c_aktywnyDialog != this)
+                    c_aktywnyDialog.Owner = this;
                 // Setting TopMost to true and then back to false brings the dialog above other
                 // windows once without leaving it permanently on top.
                 c_aktywnyDialog.TopMost = true;
