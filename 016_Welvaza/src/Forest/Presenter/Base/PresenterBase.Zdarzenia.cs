@@ -210,7 +210,7 @@ namespace Forest.Presenter.Base
             // The client's discount, stored as a percentage, is applied as a fraction, e.g. 15
             // becomes 0.15. Invoices and bill-receipts never take the client discount, and a null
             // discount clears the document discount.
-            if ((klient != null) && (klient.Rabat != null) && (Kontekst.KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.Faktura) && ((Kontekst.KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.RachunkoParagon)))
+            if ((klient != null) && (klient.Rabat != null) && (Kontekst.KontekstInstance.BiezacyDokument != null) && (Kontekst.KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.Faktura) && ((Kontekst.KontekstInstance.BiezacyDokument.Typ != Dokument.TypDokumentuEnum.RachunkoParagon)))
             {
                 decimal rabatKlienta = (decimal)klient.Rabat / 100;
                 F_wprowadzRabatNaDokument(rabatKlienta, false);
