@@ -289,10 +289,14 @@ namespace Forest.BazaDanych
                 sqlCommand.CommandType = System.Data.CommandType.StoredProcedure;
                 sqlCommand.Parameters.AddWithValue( "@sesja", sesjaId );
                 dr = sqlCommand.ExecuteReader();
-                // The result of Read() is not checked. If no session matches sesjaId, the cast on
-                // the next column access throws InvalidOperationException, which is not caught
-                // here.
-                dr.Read();
+                // If no session matches sesjaId, null is returned with the error in wynik.
+                if ( !dr.Read() )
+                {
+                    wynik.RodzajBledu = Wynik.TypBledu.BladSQL;
+                    wynik.Komunikat = "Brak sesji o Id " + sesjaId + ".";
+                    wynik.ZapytanieSQL = zapytanie;
+                    return null;
+                }
                 Logger.F_loguj( "Zaczynam pobieranie... Szczegóły sesji - Etap 2" );
                 Obiekty.Sesja sesja = new Obiekty.Sesja();
                 sesja.Id = ( Int32 ) dr["Id"];
@@ -601,7 +605,13 @@ namespace Forest.BazaDanych
                 sqlCommand.CommandType = System.Data.CommandType.StoredProcedure;
                 sqlCommand.Parameters.AddWithValue( "@sesja", sesjaId );
                 dr = sqlCommand.ExecuteReader();
-                dr.Read();
+                if ( !dr.Read() )
+                {
+                    wynik.RodzajBledu = Wynik.TypBledu.BladSQL;
+                    wynik.Komunikat = "Brak sesji o Id " + sesjaId + ".";
+                    wynik.ZapytanieSQL = zapytanie;
+                    return null;
+                }
                 Logger.F_loguj( "Zaczynam pobieranie... Szczegóły częściowe sesji - Etap 2" );
                 Obiekty.Sesja sesja = new Obiekty.Sesja();
                 // Unlike the full load, a NULL Id becomes 0 here. Otwarcie is still cast directly
