@@ -251,9 +251,8 @@ namespace Forest.BazaDanych
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@dokumentId", dokumentId);
                 cmd.Parameters.AddWithValue("@typ", typDokumentu);
-                // A null category is passed to AddWithValue as a CLR null rather than
-                // DBNull.Value.
-                cmd.Parameters.AddWithValue("@kategoriaId", kategoriaDokumentu);
+                // A null category is passed to AddWithValue as DBNull.Value.
+                cmd.Parameters.AddWithValue("@kategoriaId", kategoriaDokumentu.HasValue ? (object)kategoriaDokumentu.Value : DBNull.Value);
                 cmd.Parameters.AddWithValue("@czyUproszczona", czyUproszczona ? 1 : 0);
                 cmd.Parameters.Add("@nrPelny", SqlDbType.NVarChar, 64);
                 cmd.Parameters["@nrPelny"].Direction = ParameterDirection.Output;
@@ -614,10 +613,13 @@ namespace Forest.BazaDanych
                 // stream from its start.
                 MemoryStream ms = new MemoryStream(b, true);
                 ms.Write(b, 0, b.Length);
-                // GDI+ expects the source stream to stay open for the bitmap's lifetime, so
-                // closing it right after construction can cause failures when the image is later
-                // drawn or saved.
-                Bitmap bmp = new Bitmap(ms);
+                // GDI+ expects the source stream to stay open for the bitmap's lifetime, so the
+                // decoded image is copied into an independent bitmap before the stream is closed.
+                Bitmap bmp;
+                using (Bitmap zrodlo = new Bitmap(ms))
+                {
+                    bmp = new Bitmap(zrodlo);
+                }
                 ms.Close();
                 ms.Dispose();
                 return bmp;
