@@ -433,9 +433,11 @@ namespace Forest.BazaDanych
                 command.Parameters.Add(parameter);
 
                 command.ExecuteNonQuery();
-                // A NULL output, such as an unknown product, gives an empty string here, and
-                // decimal.Parse then throws FormatException, which is not caught.
-                return decimal.Parse(command.Parameters["@stan"].Value.ToString());
+                // A NULL output, such as an unknown product, is read as zero stock.
+                object stan = command.Parameters["@stan"].Value;
+                if (stan == null || stan == DBNull.Value)
+                    return decimal.Zero;
+                return decimal.Parse(stan.ToString());
             }
             catch (BrakZapytaniaException brzapEx)
             {
