@@ -135,8 +135,11 @@ namespace Forest.LogikaBiznesowa
         /// </summary>
         public void F_dodajPozycje(Pozycja pozycja)
         {
-            m_iloscPozycjiDoFiskalizacji++;
-            m_pozycje.Add(pozycja);
+            lock (rootSync)
+            {
+                m_iloscPozycjiDoFiskalizacji++;
+                m_pozycje.Add(pozycja);
+            }
         }
 
         /// <summary>
@@ -144,8 +147,12 @@ namespace Forest.LogikaBiznesowa
         /// </summary>
         public void F_usunPozycje(Pozycja pozycja)
         {
-            m_iloscPozycjiDoFiskalizacji--;
-            m_pozycje.Remove(pozycja);
+            lock (rootSync)
+            {
+                m_iloscPozycjiDoFiskalizacji--;
+                if (m_pozycje.Remove(pozycja) && pozycja != null && pozycja.StanZapisu != Pozycja.StanZapisuPozycjiEnum.NiezapisanaPozycja)
+                    m_iloscPozycjiZafiskalizowanych--;
+            }
         }
 
         /// <summary>
@@ -213,7 +220,7 @@ namespace Forest.LogikaBiznesowa
             while (true)
             {
                 // Without a timeout TryEnter does not wait; when another thread holds rootSync
-                // this spins without sleeping until the lock frees.
+                // this sleeps briefly and tries again.
                 while (System.Threading.Monitor.TryEnter(rootSync))
                 {
                     try
@@ -270,9 +277,8 @@ namespace Forest.LogikaBiznesowa
 
                                 int iloscPozycji = m_pozycje.Count;
                                 // Counter and list size are compared to skip the scan when nothing
-                                // is new. The two can differ even when nothing is pending, for
-                                // example after a line is removed from the list following its
-                                // save.
+                                // is new. Removing a saved line from the list also takes it off
+                                // the counter, so the two stay in step.
                                 if (m_iloscPozycjiZafiskalizowanych != iloscPozycji)
                                 {
                                     if (Kontekst.TrybDebug)
@@ -324,15 +330,17 @@ namespace Forest.LogikaBiznesowa
                                 // inserts always come before removals.
                                 if (wszystkiePozycjeZafiskalizowane)
                                 {
-                                    // Walks backwards through the list. The result of the delete
-                                    // is not checked: the line is set to Zapisana even if the
-                                    // delete failed, so it will not be deleted again.
+                                    // Walks backwards through the list. A line is set to Zapisana
+                                    // only after its delete succeeds; on failure the walk stops
+                                    // and the next pass tries again.
                                     for (int i = m_pozycje.Count - 1; i >= 0; i--)
                                     {
                                         Pozycja pozycja = m_pozycje[i];
                                         if (pozycja != null && pozycja.StanZapisu == Pozycja.StanZapisuPozycjiEnum.ZaznaczonaDoUsuniecia)
                                         {
                                             F_usunPozycjeZBazy(pozycja, out wynik);
+                                            if (!F_czyWynikPoprawny(wynik))
+                                                break;
                                             pozycja.StanZapisu = Pozycja.StanZapisuPozycjiEnum.Zapisana;
                                         }
                                     }
@@ -474,7 +482,6 @@ namespace Forest.LogikaBiznesowa
                             }
                         }
 
-                        Thread.Sleep(100);
                         break;
                     }
                     finally
@@ -484,6 +491,7 @@ namespace Forest.LogikaBiznesowa
 
 
                 }
+                Thread.Sleep(100);
 
 
             }
