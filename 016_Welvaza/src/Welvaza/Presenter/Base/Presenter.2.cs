@@ -414,7 +414,7 @@ namespace Forest.Presenter.Base
             // The requested discount is added to any end discount already granted, so calling this
             // again accumulates. This relies on the re-buy below starting from each position's
             // database discount only.
-            rabat  += biezacyDokument.UdzielonyRabatKoncowy;
+            rabat  = (rabat ?? 0m) + biezacyDokument.UdzielonyRabatKoncowy;
 
             // This takes the database discount of the first position that can be removed and would
             // go over the cashier's limit together with the document discount. It is converted to
@@ -532,7 +532,7 @@ namespace Forest.Presenter.Base
                     foreach( Pozycja p in newRabatPoz )
                     {
                         decimal rabatTowaru = p.RabatBazodanowy;
-                        decimal nowyRabat = rabatTowaru + (decimal)rabat;
+                        decimal nowyRabat = rabatTowaru + (opakowania.Contains(p) || recykling.Contains(p) ? 0m : (decimal)rabat);
                         if (Przeliczenia.F_wyliczCeneBruttoRabat(p.CenaWprowadzonaPrzezUzytkownika ?? p.CenaBruttoPR, nowyRabat) == 0m)
                         {
                             // If the discount would bring the price to zero, it is lowered so the
