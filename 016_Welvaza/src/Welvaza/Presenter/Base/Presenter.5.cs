@@ -318,9 +318,10 @@ namespace Forest.Presenter.Base
             if (!F_DBpolaczZBaza())
             {
                 // When the connection fails, the user defines a new one. That call runs the whole
-                // start-up itself, and this run then continues.
+                // start-up itself, so this run stops here.
                 F_wyswietlDialogBledu(TypBleduEnum.Blad, Komunikaty.k42); //nie można połączyć się z bazą, zresetuj parametry połączenia
                 F_definiujNowePolaczenie();
+                return;
             }
             string wersjaBazyDocelowa = NumerWersji.Aktualna.WersjaBazy;
             string wersjaBazyDanych = F_DBzwrocWersjeBazy();
