@@ -248,7 +248,10 @@ namespace Forest.Presenter.Base
             if (CzyMoznaOdzyskac())
                 F_wyswietlDialog(c_dialogPrzywracania, true, null, true);
             else
+            {
                 F_usunPunktPrzywracania(Kontekst.KontekstInstance.BiezacyPracownik);
+                F_podepnijZdarzenia();
+            }
         }
 
         private void c_dialogPrzywracania_AnulujOdzyskiwanie()
@@ -419,6 +422,7 @@ namespace Forest.Presenter.Base
                     string uwagi = wartoscElementu;
                     wartoscElementu = xmlTextReader.ReadElementString("KontrahentId");
                     int kontrahentId = int.Parse(wartoscElementu);
+                    Podmiot kontrahentDokumentu = null;
                     // -1 is what F_serializujDane writes when the document has no customer, so no
                     // customer is set.
                     if (kontrahentId != -1)
@@ -427,13 +431,12 @@ namespace Forest.Presenter.Base
                         {
                             if (kontrahent.Id == kontrahentId)
                             {
-                                Kontekst.KontekstInstance.BiezacyDokument.Kontrahent = kontrahent;
-                                Kontekst.KontekstInstance.BiezacyKlient = kontrahent;
+                                kontrahentDokumentu = kontrahent;
                             }
                         }
                     }
                     wartoscElementu = xmlTextReader.ReadElementString("CzyUproszczony");
-                    Kontekst.KontekstInstance.BiezacyDokument.CzyUproszczona = bool.Parse(wartoscElementu);
+                    bool czyUproszczona = bool.Parse(wartoscElementu);
                     wartoscElementu = xmlTextReader.ReadElementString("DokumentId");
                     int idDokumentu = int.Parse(wartoscElementu);
 
@@ -446,6 +449,12 @@ namespace Forest.Presenter.Base
                     // receipts, two new documents are started.
                     if (i != 0)
                         F_rozpocznijNowyDokumentZPrzywracania();
+                    if (kontrahentDokumentu != null)
+                    {
+                        Kontekst.KontekstInstance.BiezacyDokument.Kontrahent = kontrahentDokumentu;
+                        Kontekst.KontekstInstance.BiezacyKlient = kontrahentDokumentu;
+                    }
+                    Kontekst.KontekstInstance.BiezacyDokument.CzyUproszczona = czyUproszczona;
                     Kontekst.KontekstInstance.BiezacyDokument.Typ = (Dokument.TypDokumentuEnum)intTyp;
                     Kontekst.KontekstInstance.BiezacyDokument.Uwagi = uwagi;
                     Kontekst.KontekstInstance.BiezacyDokumentRabat = rabat;
