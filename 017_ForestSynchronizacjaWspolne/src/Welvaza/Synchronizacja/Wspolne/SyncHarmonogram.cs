@@ -755,7 +755,7 @@ namespace Forest.Synchronizacja.Wspolne
             SyncHarmonogram kopia = new SyncHarmonogram();
             kopia.Id = m_id;
             kopia.Aktywny = m_aktywny;
-            kopia.Cykl = m_cykl;
+            kopia.Cykl = m_cykl != null ? new Cykl() : null;
             if (m_cykl != null)
             {
                 kopia.Cykl.DniTygodnia = m_cykl.DniTygodnia;
