@@ -39,7 +39,7 @@ namespace Forest.Synchronizator
 
                 // With no main price level, the query name is sent as null. The other optional
                 // objects below likewise send a null id when they are absent.
-                cmd.Parameters.Add( "@nazwaZapytaniaCennika", SqlDbType.NVarChar, 100 ).Value = definicja.Cenniki.PoziomGlowny != null ? definicja.Cenniki.PoziomGlowny.NazwaGT : null;
+                cmd.Parameters.Add( "@nazwaZapytaniaCennika", SqlDbType.NVarChar, 100 ).Value = definicja.Cenniki.PoziomGlowny != null ? (object)definicja.Cenniki.PoziomGlowny.NazwaGT : DBNull.Value;
                 cmd.Parameters.Add("@promocje", SqlDbType.Bit).Value = definicja.Cenniki.CennikiPromocyjne;
                 
                 cmd.Parameters.Add( "@przyjeciaPZa", SqlDbType.Bit ).Value = definicja.Przyjecia.PZa;
@@ -53,21 +53,21 @@ namespace Forest.Synchronizator
                 cmd.Parameters.Add( "@przyjeciaPW", SqlDbType.Bit ).Value = definicja.Przyjecia.PW;
                 cmd.Parameters.Add( "@przyjeciaRW", SqlDbType.Bit ).Value = definicja.Przyjecia.RW;
                 cmd.Parameters.Add("przyjeciaMM", SqlDbType.Bit).Value = definicja.Przyjecia.MM;
-                cmd.Parameters.Add( "@przyjeciaCena", SqlDbType.Int ).Value = definicja.Przyjecia.CenaPZ == null ? (int?)null : definicja.Przyjecia.CenaPZ.Id;
-                cmd.Parameters.Add( "@inwentaryzacjaCena", SqlDbType.Int ).Value = definicja.InwentaryzacjaCena == null ? (int?)null : definicja.InwentaryzacjaCena.Id;
+                cmd.Parameters.Add( "@przyjeciaCena", SqlDbType.Int ).Value = definicja.Przyjecia.CenaPZ == null ? (object)DBNull.Value : definicja.Przyjecia.CenaPZ.Id;
+                cmd.Parameters.Add( "@inwentaryzacjaCena", SqlDbType.Int ).Value = definicja.InwentaryzacjaCena == null ? (object)DBNull.Value : definicja.InwentaryzacjaCena.Id;
 
                 cmd.Parameters.Add( "@paragonyGrupuj", SqlDbType.Int ).Value = definicja.EksportSprzedazy.GrupujParagony;
                 cmd.Parameters.Add( "@grupowanieOpcje", SqlDbType.Int ).Value = (int)definicja.EksportSprzedazy.OpcjeGrupowania;
                 cmd.Parameters.Add( "@fakturyDetaliczne", SqlDbType.Int ).Value = definicja.EksportSprzedazy.FakturaDetaliczna;
-                cmd.Parameters.Add( "@platnikKartaCentrumAut", SqlDbType.Int ).Value = definicja.EksportSprzedazy.CentrumAutoryzacjiKarta != null ? definicja.EksportSprzedazy.CentrumAutoryzacjiKarta.Id : (int?)null;
+                cmd.Parameters.Add( "@platnikKartaCentrumAut", SqlDbType.Int ).Value = definicja.EksportSprzedazy.CentrumAutoryzacjiKarta != null ? definicja.EksportSprzedazy.CentrumAutoryzacjiKarta.Id : (object)DBNull.Value;
                 cmd.Parameters.Add( "@platnikBon", SqlDbType.Int ).Value = (int)definicja.EksportSprzedazy.Bon;
-                cmd.Parameters.Add( "@platBonCentrumAut", SqlDbType.Int ).Value = definicja.EksportSprzedazy.CentrumRatalneBON != null ? definicja.EksportSprzedazy.CentrumRatalneBON.Id : (int?)null;
+                cmd.Parameters.Add( "@platBonCentrumAut", SqlDbType.Int ).Value = definicja.EksportSprzedazy.CentrumRatalneBON != null ? definicja.EksportSprzedazy.CentrumRatalneBON.Id : (object)DBNull.Value;
                 // Always stored as 0, independent of the definition.
                 cmd.Parameters.Add( "@sprzedazStanyMag", SqlDbType.Int ).Value = 0;
-                cmd.Parameters.Add("@PwCena", SqlDbType.Int).Value = definicja.EksportSprzedazy.CenaPW == null ? (int?) null : definicja.EksportSprzedazy.CenaPW.Id;
-                cmd.Parameters.Add( "@magazyn", SqlDbType.Int ).Value = definicja.Magazyn == null ? (int?)null : definicja.Magazyn.Id;
+                cmd.Parameters.Add("@PwCena", SqlDbType.Int).Value = definicja.EksportSprzedazy.CenaPW == null ? (object)DBNull.Value : definicja.EksportSprzedazy.CenaPW.Id;
+                cmd.Parameters.Add( "@magazyn", SqlDbType.Int ).Value = definicja.Magazyn == null ? (object)DBNull.Value : definicja.Magazyn.Id;
                 cmd.Parameters.Add( "@usuwanieRaportow", SqlDbType.Int ).Value = definicja.UsuwajRaportyCzas;
-                cmd.Parameters.Add( "@kredytKupiecki", SqlDbType.Int ).Value = definicja.EksportSprzedazy.KredytKupieckiForma != null ? definicja.EksportSprzedazy.KredytKupieckiForma.Id : (int?)null;
+                cmd.Parameters.Add( "@kredytKupiecki", SqlDbType.Int ).Value = definicja.EksportSprzedazy.KredytKupieckiForma != null ? definicja.EksportSprzedazy.KredytKupieckiForma.Id : (object)DBNull.Value;
                 cmd.Parameters.Add( "@kredytKupieckiTermin", SqlDbType.Int ).Value = definicja.EksportSprzedazy.KredytKupieckiTermin;
                 cmd.Parameters.Add( "@kredytKupieckiDni", SqlDbType.Int ).Value = definicja.EksportSprzedazy.KredytKupieckiDni;
                 cmd.Parameters.Add( "@eksportRozliczen", SqlDbType.Bit ).Value = definicja.DokumentyKasowe.EksportRozliczenKasowych;
@@ -97,9 +97,10 @@ namespace Forest.Synchronizator
                 wynik = new Wynik();
                 wynik.RodzajBledu = Wynik.TypBledu.BRAK_BLEDU;
                 string zaPyt = string.Empty;
+                SqlConnection con = null;
                 try
                 {
-                    SqlConnection con = new SqlConnection( settings.ConnectionString );
+                    con = new SqlConnection( settings.ConnectionString );
                     con.Open();
                     zaPyt = "dodajraport";
                     SqlCommand cmd = new SqlCommand( m_zapytaniaHandler.F_zwrocZapytanie( zaPyt ).Tresc, con );
@@ -179,6 +180,11 @@ namespace Forest.Synchronizator
                 {
                     wynik = F_ustawDaneBledu( sqlE, zaPyt );
                     return -1;
+                }
+                finally
+                {
+                    if ( con != null )
+                        con.Close();
                 }
             }
         }
