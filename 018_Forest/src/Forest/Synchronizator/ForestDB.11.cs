@@ -134,6 +134,7 @@ namespace Forest.Synchronizator
                 command.ExecuteNonQuery();
                 // The close is reached only when the query returns normally.
                 sqlConn.Close();
+                wynik = new Wynik();
             }
             catch (BrakZapytaniaException e)
             {
@@ -185,6 +186,7 @@ namespace Forest.Synchronizator
 
                 command.ExecuteNonQuery();
                 sqlConn.Close();
+                wynik = new Wynik();
             }
             catch (BrakZapytaniaException e)
             {
@@ -492,6 +494,7 @@ namespace Forest.Synchronizator
 
                 command.ExecuteNonQuery();
                 sqlConn.Close();
+                wynik = new Wynik();
             }
             catch (BrakZapytaniaException e)
             {
