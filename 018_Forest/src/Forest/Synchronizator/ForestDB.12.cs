@@ -306,9 +306,9 @@ namespace Forest.Synchronizator
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.Brak;
             String nazwaZapytania = string.Empty;
+            SqlConnection conn = new SqlConnection(settings.ConnectionString);
             try
             {
-                SqlConnection conn = new SqlConnection(settings.ConnectionString);
                 conn.Open();
                 // The name is set before the lookup so the SqlException handler can report which
                 // query failed. If Open throws first, the handler gets the name as it was before
@@ -341,6 +341,10 @@ namespace Forest.Synchronizator
             {
                 wynik = F_ustawDaneBledu(s, nazwaZapytania);
             }
+            finally
+            {
+                conn.Close();
+            }
 
         }
         /// <summary>
@@ -352,9 +356,9 @@ namespace Forest.Synchronizator
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.Brak;
             String nazwaZapytania = string.Empty;
+            SqlConnection conn = new SqlConnection(settings.ConnectionString);
             try
             {
-                SqlConnection conn = new SqlConnection(settings.ConnectionString);
                 conn.Open();
                 nazwaZapytania = "raportwpiswzpopraw";
 
@@ -380,6 +384,10 @@ namespace Forest.Synchronizator
             catch (SqlException s)
             {
                 wynik = F_ustawDaneBledu(s, nazwaZapytania);
+            }
+            finally
+            {
+                conn.Close();
             }
 
         }
@@ -476,9 +484,9 @@ namespace Forest.Synchronizator
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.Brak;
             String nazwaZapytania = string.Empty;
+            SqlConnection conn = new SqlConnection(settings.ConnectionString);
             try
             {
-                SqlConnection conn = new SqlConnection(settings.ConnectionString);
                 conn.Open();
                 nazwaZapytania = "raportwpiscennikdodaj";
 
@@ -513,6 +521,10 @@ namespace Forest.Synchronizator
             {
                 wynik = F_ustawDaneBledu(s, nazwaZapytania);
             }
+            finally
+            {
+                conn.Close();
+            }
 
         }
 
@@ -521,9 +533,9 @@ namespace Forest.Synchronizator
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.Brak;
             String nazwaZapytania = string.Empty;
+            SqlConnection conn = new SqlConnection(settings.ConnectionString);
             try
             {
-                SqlConnection conn = new SqlConnection(settings.ConnectionString);
                 conn.Open();
                 nazwaZapytania = "raportwpiszmianacenydodaj";
 
@@ -555,6 +567,10 @@ namespace Forest.Synchronizator
             {
                 wynik = F_ustawDaneBledu(s, nazwaZapytania);
             }
+            finally
+            {
+                conn.Close();
+            }
 
         }
         /// <summary>
@@ -565,9 +581,9 @@ namespace Forest.Synchronizator
             wynik = new Wynik();
             wynik.RodzajBledu = Wynik.TypBledu.Brak;
             String nazwaZapytania = string.Empty;
+            SqlConnection conn = new SqlConnection(settings.ConnectionString);
             try
             {
-                SqlConnection conn = new SqlConnection(settings.ConnectionString);
                 conn.Open();
                 nazwaZapytania = "raportwpiscennikpopraw";
 
@@ -599,6 +615,10 @@ namespace Forest.Synchronizator
             catch (SqlException s)
             {
                 wynik = F_ustawDaneBledu(s, nazwaZapytania);
+            }
+            finally
+            {
+                conn.Close();
             }
 
         }
