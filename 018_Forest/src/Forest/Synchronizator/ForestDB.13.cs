@@ -343,7 +343,7 @@ namespace Forest.Synchronizator
 				SqlCommand command = new SqlCommand(m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc, connection);
 				command.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
 				command.CommandTimeout = UstawieniaDodatkowe.Instancja.CommandTimeout;
-				command.Parameters.Add("@idZewn", SqlDbType.Int).Value = idZewn;
+				command.Parameters.Add("@idZewn", SqlDbType.Int).Value = idZewn.HasValue ? (object)idZewn.Value : DBNull.Value;
 				command.Parameters.Add("@sync", SqlDbType.Int).Value = sync;
 				command.Parameters.Add("@info", SqlDbType.NVarChar, 255).Value = info;
 				command.Parameters.Add("@numer", SqlDbType.NVarChar, 30).Value = numerPelny;
