@@ -814,9 +814,9 @@ namespace Forest.Synchronizator
                 command.Parameters.Add("@id", SqlDbType.Int).Value = dok.Id;
                 command.Parameters.Add("@idZewnetrznePrzychod", SqlDbType.Int).Value = dok.IdZewnetrznePrzychod;
 
-                // An Id of -1 means "no category" and is written as DBNull. The (int?) cast is
+                // An Id of -1 means "no category" and is written as DBNull. The (object) cast is
                 // needed so both branches of the conditional share one type.
-                command.Parameters.Add("@idKategorii", SqlDbType.Int).Value = dok.Kategoria.Id != -1 ? dok.Kategoria.Id : (int?)null;
+                command.Parameters.Add("@idKategorii", SqlDbType.Int).Value = dok.Kategoria.Id != -1 ? (object)dok.Kategoria.Id : DBNull.Value;
                 command.Parameters.Add("@idZewnetrzneRozchod", SqlDbType.Int).Value = dok.IdZewnetrzneRozchod;
 
                 command.Parameters.Add("@numerRozchod", SqlDbType.NVarChar, 30).Direction = ParameterDirection.Output;
