@@ -89,7 +89,7 @@ namespace Forest.Synchronizator
                         sqlCmd.Parameters.AddWithValue("@akronim", pd.Akronim);
                         sqlCmd.Parameters.AddWithValue("@aktywny", pd.Aktywny);
                         sqlCmd.Parameters.AddWithValue("@bank", pd.Bank);
-                        sqlCmd.Parameters.Add("@rabat", SqlDbType.Decimal).Value = pd.Rabat != null ? pd.Rabat : (Decimal?)null;
+                        sqlCmd.Parameters.Add("@rabat", SqlDbType.Decimal).Value = pd.Rabat != null ? (object)pd.Rabat : DBNull.Value;
                         // A missing date is sent as a DateTime-typed DBNull, because AddWithValue
                         // cannot infer a SQL type from a null value.
                         if (pd.DataWydania == null)
@@ -265,7 +265,7 @@ namespace Forest.Synchronizator
                         sqlCmd.Parameters.AddWithValue("@telefon", pd.Adres.Telefon);
                         sqlCmd.Parameters.AddWithValue("@wojewodztwo", pd.Adres.Wojewodztwo.Id);
                         sqlCmd.Parameters.AddWithValue("@aktywny", pd.Aktywny);
-                        sqlCmd.Parameters.Add("@rabat", SqlDbType.Decimal).Value = pd.Rabat != null ? pd.Rabat : (Decimal?)null;
+                        sqlCmd.Parameters.Add("@rabat", SqlDbType.Decimal).Value = pd.Rabat != null ? (object)pd.Rabat : DBNull.Value;
                         sqlCmd.Parameters.AddWithValue("@akronim", pd.Akronim);
                         sqlCmd.Parameters.AddWithValue("@bank", pd.Bank);
                         if (pd.DataWydania == null)
@@ -626,8 +626,8 @@ namespace Forest.Synchronizator
             #region pobieranie Image
             try
             {
-                // The stream is closed in the finally right after decoding, before the image is
-                // used below.
+                // The stream is closed in the finally only when decoding fails; a decoded image
+                // keeps reading from it.
                 ms = new System.IO.MemoryStream((byte[])obiekt, true);
                 ms.Seek(0, System.IO.SeekOrigin.Begin);
                 image = Image.FromStream(ms);
@@ -639,7 +639,7 @@ namespace Forest.Synchronizator
             }
             finally
             {
-                if (ms != null)
+                if (ms != null && image == null)
                     ms.Close();
             }
             #endregion
