@@ -314,7 +314,7 @@ namespace Forest.Synchronizator
                     // As in the insert path, the full image is used as the thumbnail when scaling
                     // returns null.
                     cmd.Parameters.Add("@miniatura", SqlDbType.Image).Value = miniatura == null ? (byte[])zdjecie : miniatura;
-                    cmd.Parameters.Add("@zdjecieIdZewn", SqlDbType.Int).Value = zdjecieIdZewn;
+                    cmd.Parameters.Add("@zdjecieIdZewn", SqlDbType.Int).Value = zdjecieIdZewn.HasValue ? (object)zdjecieIdZewn.Value : DBNull.Value;
                 }
 
                 cmd.ExecuteNonQuery();
