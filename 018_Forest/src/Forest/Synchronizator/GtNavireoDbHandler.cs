@@ -2369,23 +2369,33 @@ namespace Forest.Synchronizator
             // This method has no catch, so a missing query or a SQL error propagates. Repeated
             // product ids make Add throw.
             SqlConnection connection = new SqlConnection(_settings.ConnectionString);
-            connection.Open();
-
-            string nazwa = "stanytowarowdlapw";
-            SqlCommand command = new SqlCommand(m_zapytaniaHandler.F_zwrocZapytanie(nazwa).Tresc, connection);
-            // The warehouse id is sent as a string parameter.
-            command.Parameters.AddWithValue("@magazyn", magazyn.ToString());
-
-            SqlDataReader reader = command.ExecuteReader();
-            // A SortedDictionary keeps the stock levels ordered by product id.
-            SortedDictionary<int, decimal> stanyMagazynowe = new SortedDictionary<int, decimal>();
-            while (reader.Read())
+            try
             {
-                decimal stan = decimal.Parse(reader["stan"].ToString());
-                int towarId = int.Parse(reader["towarid"].ToString());
-                stanyMagazynowe.Add(towarId, stan);
+                connection.Open();
+
+                string nazwa = "stanytowarowdlapw";
+                SqlCommand command = new SqlCommand(m_zapytaniaHandler.F_zwrocZapytanie(nazwa).Tresc, connection);
+                // The warehouse id is sent as a string parameter.
+                command.Parameters.AddWithValue("@magazyn", magazyn.ToString());
+
+                using (SqlDataReader reader = command.ExecuteReader())
+                {
+                    // A SortedDictionary keeps the stock levels ordered by product id.
+                    SortedDictionary<int, decimal> stanyMagazynowe = new SortedDictionary<int, decimal>();
+                    while (reader.Read())
+                    {
+                        decimal stan = decimal.Parse(reader["stan"].ToString());
+                        int towarId = int.Parse(reader["towarid"].ToString());
+                        stanyMagazynowe.Add(towarId, stan);
+                    }
+                    return stanyMagazynowe;
+                }
             }
-            return stanyMagazynowe;
+            finally
+            {
+                connection.Close();
+                connection.Dispose();
+            }
         }
 
         /// <summary>
@@ -2696,6 +2706,11 @@ namespace Forest.Synchronizator
                 // combined list in the order of the warehouses.
                 foreach (Magazyn magazyn in magazyny)
                 {
+                    if (connection != null)
+                    {
+                        connection.Close();
+                        connection.Dispose();
+                    }
                     connection = new SqlConnection(_settings.ConnectionString);
                     connection.Open();
                     zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwa).Tresc;
