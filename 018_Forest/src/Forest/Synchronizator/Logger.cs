@@ -53,9 +53,9 @@ namespace Forest.Synchronizator
 
         private static void F_dodajDoZrodla(string informacja, bool fileOK)
         {
-            // Passing the length limit appends nothing, so str keeps growing.
+            // Passing the length limit cuts the oldest entries from the end of str.
             if (m_wyswietlacz.Text.Length > m_maxZnakow) 
-                str.Append(String.Empty);
+                str.Length = Math.Min(str.Length, m_maxZnakow);
 
             if(m_zapisNaEkran)
             {
