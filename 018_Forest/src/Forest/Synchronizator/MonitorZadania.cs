@@ -402,42 +402,76 @@ namespace Forest.Synchronizator
             // body runs at a time. TryEnter is tried first so that the wait can be detected, shown
             // in the report and timed. The blocking Enter follows only when another job holds the
             // lock.
-            if (!Monitor.TryEnter(m_synchronizacjaAktywnaLock))
+            bool blokadaUzyskana = false;
+            try
             {
-                var czasStartu = DateTime.Now;
-                poprzednieZadanie = nazwaBiezacegoZadania;
-                m_raport.Info = "Trwa oczekiwanie na zakończenie zadania " + nazwaBiezacegoZadania;
-
-                Monitor.Enter(m_synchronizacjaAktywnaLock);
-
-                m_raport.Info = String.Empty;
-                czekaniePrzedWykonaniem = DateTime.Now - czasStartu;
-            }
-
-
-            // A semaphore kept in the database covers jobs from other services on the network,
-            // which the in-process lock cannot see.
-            var czyTrwaSynchronizacjaZInnejUslugi = m_forest.F_czySemaforSynchronizacjiUstawiony();
-            if (czyTrwaSynchronizacjaZInnejUslugi)
-            {
-                var czasStartu = DateTime.Now;
-                m_raport.Info = "Trwa oczekiwanie na zakończenie zadań synchronizacji z innych usług w sieci.";
-
-                // The database flag is polled every 20 ms for at most 120 seconds. After that the
-                // job goes ahead and sets the semaphore itself, whether or not the flag was
-                // cleared.
-                while (czyTrwaSynchronizacjaZInnejUslugi && DateTime.Now < czasStartu.AddSeconds(120))
+                if (!Monitor.TryEnter(m_synchronizacjaAktywnaLock))
                 {
-                    System.Threading.Thread.Sleep(20);
-                    czyTrwaSynchronizacjaZInnejUslugi = m_forest.F_czySemaforSynchronizacjiUstawiony();
+                    var czasStartu = DateTime.Now;
+                    poprzednieZadanie = nazwaBiezacegoZadania;
+                    m_raport.Info = "Trwa oczekiwanie na zakończenie zadania " + nazwaBiezacegoZadania;
+
+                    Monitor.Enter(m_synchronizacjaAktywnaLock);
+
+                    m_raport.Info = String.Empty;
+                    czekaniePrzedWykonaniem = DateTime.Now - czasStartu;
+                }
+                blokadaUzyskana = true;
+
+
+                // A semaphore kept in the database covers jobs from other services on the network,
+                // which the in-process lock cannot see.
+                var czyTrwaSynchronizacjaZInnejUslugi = m_forest.F_czySemaforSynchronizacjiUstawiony();
+                if (czyTrwaSynchronizacjaZInnejUslugi)
+                {
+                    var czasStartu = DateTime.Now;
+                    m_raport.Info = "Trwa oczekiwanie na zakończenie zadań synchronizacji z innych usług w sieci.";
+
+                    // The database flag is polled every 20 ms for at most 120 seconds. After that the
+                    // job goes ahead and sets the semaphore itself, whether or not the flag was
+                    // cleared.
+                    while (czyTrwaSynchronizacjaZInnejUslugi && DateTime.Now < czasStartu.AddSeconds(120))
+                    {
+                        System.Threading.Thread.Sleep(20);
+                        czyTrwaSynchronizacjaZInnejUslugi = m_forest.F_czySemaforSynchronizacjiUstawiony();
+                    }
+
+                    m_raport.Info = String.Empty;
+                    // The semaphore wait is added to any earlier wait for the in-process lock. For
+                    // example, 40 s on the lock plus 90 s here gives 130 s.
+                    czekaniePrzedWykonaniem = czekaniePrzedWykonaniem > TimeSpan.MinValue ? czekaniePrzedWykonaniem + (DateTime.Now - czasStartu) : DateTime.Now - czasStartu;
+                }
+                m_forest.F_ustawSemaforSynchronizacji();
+            }
+            catch (Exception err)
+            {
+                string txtErr = String.Format("Zadanie {0} nie zostało uruchomione: {1}.", m_zadanie.Nazwa, err.Message);
+                log.Error(txtErr, err);
+                Log.Dopisz(txtErr);
+
+                m_raport.Status = err is ThreadInterruptedException ? SyncStatusEnum.ZatrzymanaReczineBlad : SyncStatusEnum.ZakonczonaBledem;
+                m_raport.Info = err.Message;
+                m_zadanie.StatusOstatnio = m_raport.Status;
+                try
+                {
+                    m_forest.Synchronizacja_Raport_Popraw(m_raport);
+                    Wynik wynikZadania;
+                    m_forest.Synchronizacja_Zadanie_Modyfikuj(m_zadanie, out wynikZadania);
+                }
+                catch (Exception)
+                { }
+
+                lock (m_lockObject)
+                {
+                    m_jestWykonywane = false;
                 }
 
-                m_raport.Info = String.Empty;
-                // The semaphore wait is added to any earlier wait for the in-process lock. For
-                // example, 40 s on the lock plus 90 s here gives 130 s.
-                czekaniePrzedWykonaniem = czekaniePrzedWykonaniem > TimeSpan.MinValue ? czekaniePrzedWykonaniem + (DateTime.Now - czasStartu) : DateTime.Now - czasStartu;
+                if (blokadaUzyskana)
+                {
+                    Monitor.Exit(m_synchronizacjaAktywnaLock);
+                }
+                return;
             }
-            m_forest.F_ustawSemaforSynchronizacji();
             #endregion
             // The name is set only after both waits, so a job still waiting reads the name of the
             // job that actually holds the lock.
