@@ -531,12 +531,12 @@ namespace Forest.Synchronizator
 
               object result = cmd.ExecuteScalar();
 
-              if (result is Int32)
+              if (result is Int32 || result is bool)
               {
-                // A stored value of 1 maps to NieKontrolujNIP. Any other Int32 maps to
-                // BlokadaDodawaniaKontrahenta. A result that is not an Int32, including null or
-                // DBNull, keeps the default NieKontrolujNIP.
-                parametrKontroliNip = (Int32)result == 1 ? TypKontroliNIP.NieKontrolujNIP : TypKontroliNIP.BlokadaDodawaniaKontrahenta;
+                // A stored value of 1 (or true) maps to BlokadaDodawaniaKontrahenta. Any other value
+                // maps to NieKontrolujNIP. A result that is neither an Int32 nor a bool, including
+                // null or DBNull, keeps the default NieKontrolujNIP.
+                parametrKontroliNip = Convert.ToInt32(result) == 1 ? TypKontroliNIP.BlokadaDodawaniaKontrahenta : TypKontroliNIP.NieKontrolujNIP;
               }
               else
               {
