@@ -279,10 +279,12 @@ namespace Forest.Synchronizator.Sfera
                 catch (COMException ex)
                 {
                     log.Error("Błąd przy zamykaniu PW automatycznego", new COMException(TlumaczCOMException(ex), ex.ErrorCode));
+                    throw new Exception(string.Format("Nie udało się zamknąć przyjęcia automatycznego. {0}", TlumaczCOMException(ex)));
                 }
                 catch (Exception ex)
                 {
                     log.Error("Błąd przy zamykaniu PW automatycznego", ex);
+                    throw new Exception("Nie udało się zamknąć przyjęcia automatycznego: " + ex.Message);
                 }
                 finally
                 {
