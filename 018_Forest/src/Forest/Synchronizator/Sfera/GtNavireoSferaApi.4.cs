@@ -107,9 +107,9 @@ namespace Forest.Synchronizator.Sfera
                         }
                         else
                         {
-                            // A new primary phone is added only when the stripped old number
-                            // differs from the Forest number.
-                            if (telefonSpecialny.CompareTo(kontrahentForest.Adres.Telefon) != 0)
+                            // A new primary phone is added when the stripped old number differs
+                            // from the Forest number, or when a primary phone was removed above.
+                            if (telefonSpecialny.CompareTo(kontrahentForest.Adres.Telefon) != 0 || telefonSpecialny.Length > 0)
                             {
 
                                 ZenleZa.KhTelefon telefon = (ZenleZa.KhTelefon)telefony2.Dodaj("");
