@@ -843,12 +843,27 @@ namespace Forest.Synchronizator.Sfera
                         string msg = string.Empty;
                         Forest.Obiekty.NumeracjaDokumentu autoPwNum = null;
                         OtworzPW(definicja, dokument.DataOtwarcia.Date, ref msg, out autoPwNum);
-                        foreach (var kvp in pozycjePwDict)
+                        try
                         {
-                            PozycjaDokumentu pozycjaSprzedaz = kvp.Key;
-                            decimal ilosc = kvp.Value;
+                            foreach (var kvp in pozycjePwDict)
+                            {
+                                PozycjaDokumentu pozycjaSprzedaz = kvp.Key;
+                                decimal ilosc = kvp.Value;
 
-                            DodajPozycjeDoPW(pozycjaSprzedaz.AsortymentAktualny.Symbol, ilosc, pozycjaSprzedaz.AsortymentAktualny.PodstawowaJednostkaMiaryAsortymentu.JednostkaMiary.Symbol);
+                                DodajPozycjeDoPW(pozycjaSprzedaz.AsortymentAktualny.Symbol, ilosc, pozycjaSprzedaz.AsortymentAktualny.PodstawowaJednostkaMiaryAsortymentu.JednostkaMiary.Symbol);
+                            }
+                        }
+                        catch
+                        {
+                            m_autoPwForest = null;
+                            if (m_autoPwMoria != null)
+                            {
+                                int autoPwId = m_autoPwMoria.Dane.Id;
+                                m_autoPwMoria.Dispose();
+                                m_autoPwMoria = null;
+                                UsunDokument(autoPwId);
+                            }
+                            throw;
                         }
 
                         ZamknijPW(definicja);
@@ -1238,10 +1253,9 @@ namespace Forest.Synchronizator.Sfera
                                 }
                                 foreach (DokumentMagazynowyPozycja dokMagPoz in dokument.Pozycje)
                                 {
-                                    // An internal receipt casts its quantity to int, so 2.7
-                                    // becomes 2. An issue uses the rejected quantity, and null
-                                    // skips the line.
-                                    decimal? ilosc = dokument.Typ == DokumentMagazynowyEnum.PrzyjecieWewnetrzne ? (decimal?)((int)dokMagPoz.Ilosc) : dokMagPoz.IloscOdrzucona;
+                                    // An internal receipt uses its full quantity. An issue uses
+                                    // the rejected quantity, and null skips the line.
+                                    decimal? ilosc = dokument.Typ == DokumentMagazynowyEnum.PrzyjecieWewnetrzne ? (decimal?)dokMagPoz.Ilosc : dokMagPoz.IloscOdrzucona;
 
                                     if (ilosc.HasValue)
                                     {
@@ -1258,7 +1272,7 @@ namespace Forest.Synchronizator.Sfera
                                 if (SprawdzIPobierzBrakujaceStanyMagazynowe(dokument, magazynId, ref info))
                                 {
                                     encjaDokument.StatusDokumentu = dokument.Typ == DokumentMagazynowyEnum.WydanieWewnetrzne
-                                        ? statusyDokumentowManager.DaneDomyslne.PrzyjecieMiedzymagazynowe_Odlozone
+                                        ? statusyDokumentowManager.DaneDomyslne.WydanieMiedzymagazynowe_Odlozone
                                         : statusyDokumentowManager.DaneDomyslne.WydanieMiedzymagazynowe_Odlozone;
                                 }
                             }
@@ -1405,9 +1419,8 @@ namespace Forest.Synchronizator.Sfera
                     if (dokument.Zatwierdzil != null)
                     {
                         wystawilMoria = ZnajdzUzytkownika(dokument.Zatwierdzil.Id, uzytkownicyManager);
-                        // ZnajdzUzytkownika can return null. The code reads Osoba from the result
-                        // without a check.
-                        encjaDokument.WystawilaOsoba = wystawilMoria.Osoba;
+                        // ZnajdzUzytkownika can return null, in which case no person is set.
+                        encjaDokument.WystawilaOsoba = wystawilMoria != null ? wystawilMoria.Osoba : null;
                     }
                 }
                 else
@@ -1443,7 +1456,7 @@ namespace Forest.Synchronizator.Sfera
                     if (dokument.Zatwierdzil != null)
                     {
                         wystawilMoria = ZnajdzUzytkownika(dokument.Zatwierdzil.Id, uzytkownicyManager);
-                        encjaDokument.OdebralaOsoba = wystawilMoria.Osoba;
+                        encjaDokument.OdebralaOsoba = wystawilMoria != null ? wystawilMoria.Osoba : null;
                     }
                 }
 
