@@ -137,7 +137,7 @@ namespace Forest.Synchronizator
                             
                             // Dodawanie wpisu do raportu synchronizacji
                             SyncRaport_PA_Wpis wpis = new SyncRaport_PA_Wpis(raport.Id, default(int?), null,
-                                (int?)dok.DokumentDoZapisu.Kontrahent?.Id, dok.DokumentDoZapisu.Kontrahent.Nazwa, dok.DokumentDoZapisu.DataOtwarcia.Date,
+                                (int?)dok.DokumentDoZapisu.Kontrahent?.Id, dok.DokumentDoZapisu.Kontrahent?.Nazwa, dok.DokumentDoZapisu.DataOtwarcia.Date,
                                 true, SyncStatusEnum.SynchronizujeSie, null);
 
                             Uchwyt uR2 = Czasomierz.RozpocznijPomiar("Raport");
@@ -297,6 +297,7 @@ namespace Forest.Synchronizator
                                 // Nie udało się zablokować dokumentu - dokument jest już ręcznie synchronizowany równolegle
                                 wpis.Status = SyncStatusEnum.Zablokowana;
                                 wpis.Uwagi = "Jeden ze zgrupowanych dokumentów jest właśnie synchronizowany ręcznie.";
+                                m_ForestDB.SyncRaport_PA_PoprawWpis(wpis);
                             }
                         }
                     }
@@ -451,6 +452,7 @@ namespace Forest.Synchronizator
                                 // Nie udało się zablokować dokumentu - dokument jest już ręcznie synchronizowany równolegle
                                 wpis.Status = SyncStatusEnum.Zablokowana;
                                 wpis.Uwagi = "Dokument jest właśnie synchronizowany.";
+                                m_ForestDB.SyncRaport_PA_PoprawWpis(wpis);
                             }
                         }
                     }
