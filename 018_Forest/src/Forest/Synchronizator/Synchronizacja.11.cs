@@ -507,8 +507,7 @@ namespace Forest.Synchronizator
                 }
 
                 // Numbering extensions are forced in the trading system before any document is
-                // written. For sales documents, failure stops the save. For warehouse documents,
-                // see the return below.
+                // written. For sales and warehouse documents, failure stops the save.
                 m_SystemZewnDB.F_wymusRozszerzenieNrDokumentow(out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.Sukces)
                 {
@@ -595,9 +594,8 @@ namespace Forest.Synchronizator
             if (wynik.RodzajBledu != Wynik.TypBledu.Sukces)
             {
                 log.Error("wymuszanie typu numerowania: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
-                // Returns without throwing and with info empty, so SynchronizujPrzyjecia marks the
-                // receipt as ready even though nothing was written. Only the log records it.
-                return;
+                // Stops the save, so the caller marks the receipt as an error.
+                throw new Exception("Błąd przy wymuszaniu dla Subiekta rozszerzenia dla numeracji dokumentu. Przerwano.");
             }
 
             m_sfera.WystawDokMagazynowy(definicja, dok, miejsc_Wystawienia, magazyn, licencjaPLUS, out info);
