@@ -675,6 +675,7 @@ namespace Forest.Synchronizator
             {
                 if (listaMagazynowForest.ContainsKey(magazyn.Key))
                 {
+                    var czyPosowySysZewn = magazyn.Value.CzyPosowy;
                     // A warehouse counts as changed when the objects differ or when the address
                     // differs. The address is checked on its own, so an address change still
                     // triggers an update even if the object comparison does not cover the address.
@@ -699,7 +700,7 @@ namespace Forest.Synchronizator
                     // This is checked apart from the change test, so a warehouse that is otherwise
                     // unchanged still has its flag queued for reset in the external system
                     // whenever POS says true and the external side says false.
-                    if (listaMagazynowForest[magazyn.Key].CzyPosowy == true && magazyn.Value.CzyPosowy == false)
+                    if (listaMagazynowForest[magazyn.Key].CzyPosowy == true && czyPosowySysZewn == false)
                     {
                         listaIdDoAktualizaci.Add(magazyn.Key);
                     }
