@@ -207,7 +207,8 @@ namespace Forest.Synchronizator
             listaDoAktualizacji = new List<PoziomCen>();
             foreach (KeyValuePair<string, PoziomCen> kvp in listaPozCenSysZewn)
             {
-                if (kvp.Value != listaPozCenForest[kvp.Key])
+                PoziomCen poziomForest;
+                if (listaPozCenForest.TryGetValue(kvp.Key, out poziomForest) && kvp.Value != poziomForest)
                 {
                     listaDoAktualizacji.Add(kvp.Value);
                 }
