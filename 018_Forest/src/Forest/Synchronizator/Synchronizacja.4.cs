@@ -190,7 +190,6 @@ namespace Forest.Synchronizator
                         raport.TowaryInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - Błędy podczas blokowania towarów. ";
                         bladowe = true;
                     }
-                    listaDoZablokowania.Clear();
                 }
                 GC.Collect();
                 //==============================================================
@@ -209,7 +208,7 @@ namespace Forest.Synchronizator
                     return;
                 }
                 //==============================================================
-                raport.TowaryInfo = "aktualizowanie kodów kreskowych...";
+                raport.TowaryInfo += "aktualizowanie kodów kreskowych...";
                 List<Tuple<string, int, decimal>> slownikKodowSysZewn = m_SystemZewnDB.F_pobierzDaneKodow(out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.Ok)
                 {
@@ -267,6 +266,7 @@ namespace Forest.Synchronizator
                     while (towaryKodyForest.Contains(tow.Id.Value))
                         towaryKodyForest.Remove(tow.Id.Value);
                 }
+                listaDoZablokowania.Clear();
                 foreach (int towarDoUsuniecia in towaryPrzypisaneCechaForest)
                 {
                     if (slownikCechSysZewn.ContainsKey(towarDoUsuniecia))
@@ -326,7 +326,7 @@ namespace Forest.Synchronizator
                     bladowe = true;
                 }
                 //===========================================================
-                raport.TowaryInfo = "";
+                raport.TowaryInfo = raport.TowaryInfo.Replace("aktualizowanie kodów kreskowych...", "");
                 //===========================================================
                 if (raport != null)
                 {
