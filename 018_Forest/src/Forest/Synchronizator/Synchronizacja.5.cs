@@ -482,9 +482,14 @@ namespace Forest.Synchronizator
                 // the first batch is approved, because they depend on warehouse transfers.
                 var filtrWM = kreator ? d_doc.Values.Where(d => d.Typ != DokumentMagazynowyEnum.MZ) : d_doc.Values;
                 List<DokumentMagazynowy> docMagazynowe = new List<DokumentMagazynowy>(filtrWM);
-                // wynik from this insert is checked only at the end of the method, after
-                // auto-approval, unless auto-approval overwrites it first.
+                // wynik from this insert is checked right away, before approval or the second
+                // insert.
                 m_ForestDB.F_wstawDokumentyMagazynowe(docMagazynowe, (int)magId, raport, definicja, out wynik);
+                if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
+                {
+                    log.Error("wstawianie dok magazynowych: " + wynik.Komunikat + " " + wynik.ZapytanieSQL);
+                    throw new Exception(wynik.Komunikat + " - błędy podczas wstawiania dokumentów mag.");
+                }
 
                 if (kreator)//Wczytanie oddzielnie dokumentów MM ze wzglądu na przemieszczenia magazynowe
                 {
