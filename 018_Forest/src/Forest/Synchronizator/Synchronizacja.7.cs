@@ -33,11 +33,11 @@ namespace Forest.Synchronizator
         private bool ZablokujDokument(Dokument d)
         {
             // The single-document slot and the batch list are two separate claims guarded by the
-            // same lock object. A single document is refused only if the current batch list holds
-            // its id.
+            // same lock object. A single document is refused if the current batch list or the
+            // single-document slot holds its id.
             lock (m_dokumentyLock)
             {
-                if (m_synchronizowaneDokumenty == null || !m_synchronizowaneDokumenty.Contains(d.Id))
+                if (m_synchronizowanyDokument != d.Id && (m_synchronizowaneDokumenty == null || !m_synchronizowaneDokumenty.Contains(d.Id)))
                 {
                     // Only one single-document slot exists. A second manual export of another
                     // document overwrites it, and ZwolnijDokument then clears it for both.
@@ -108,20 +108,24 @@ namespace Forest.Synchronizator
             Thread t = new Thread(() =>
             {
                 #region sprawdzenie czy dokument nie jest w tej chwili synchronizowany + blokada
+                bool zablokowany = false;
                 try
                 {
                     // The lock is taken before the "already synchronized" check, so two manual
                     // exports of the same document cannot both pass it. The lock is released in
-                    // the finally below only when this check passes; on refusal the worker returns
-                    // before the try that holds that finally.
+                    // the finally below when this check passes, and in the catch here when the
+                    // check refuses the document after the lock was taken.
                     if (!ZablokujDokument(dokument))
                         throw new Exception("Dokument jest właśnie synchronizowany.");
+                    zablokowany = true;
 
                     if (!m_ForestDB.NieJestZsynchronizowany(dokument.Id))
                         throw new Exception("Dokument jest już zsynchronizowany.");
                 }
                 catch (System.Exception e)
                 {
+                    if (zablokowany)
+                        ZwolnijDokument();
                     odpowiedzSerwera = e.Message;
                     sync.Set();
                     return;
@@ -272,6 +276,7 @@ namespace Forest.Synchronizator
                         raport.Info = "Dokument wystawiony na nieaktywnego kontrahenta - należy przywrócić aktywność kontrahenta w Systemie sprzedaży.";
                         this.m_ForestDB.Synchronizacja_UstawDokumentyZsynchronizowane(dokument.Id, dokument.IdZewn, dokument.NumerPelny, 2, raport.Info);
                         raport.Status = SyncStatusEnum.zablokowany;
+                        odpowiedzSerwera = raport.Info;
                         return;
                     }
 
