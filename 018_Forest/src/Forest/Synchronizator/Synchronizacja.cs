@@ -291,12 +291,14 @@ namespace Forest.Synchronizator
             {
                 // An interrupt or abort marks the run as interrupted and is rethrown. The finally
                 // block still saves the report and logs out before the thread unwinds.
-                raport.EksportFaktur = SyncStatusEnum.Przerwane;
+                raport.DokumentyKasowe = SyncStatusEnum.Przerwane;
+                wszystkoOk = false;
                 throw;
             }
             catch (ThreadAbortException)
             {
-                raport.EksportFaktur = SyncStatusEnum.Przerwane;
+                raport.DokumentyKasowe = SyncStatusEnum.Przerwane;
+                wszystkoOk = false;
                 throw;
             }
             catch (COMException wyjatekCOM)
