@@ -429,8 +429,10 @@ namespace Forest.Synchronizator
                             log.Error(String.Format("pobieranie promocji systemu zewnętrznego: {0} {1}", wynik.Komunikat, wynik.ZapytanieSQL));
                             raport.CennikiInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + "- błędy podczas pobierania promocji z systemu zewnętrznego.";
                             wynikFlagaCeny = false;
-                            // These early returns leave the report status as it was when they
-                            // happen, since the final status update below is skipped.
+                            // These early returns set and save the error status themselves,
+                            // since the final status update below is skipped.
+                            raport.Cenniki = SyncStatusEnum.Blad;
+                            m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                             return;
                         }
 
@@ -441,6 +443,8 @@ namespace Forest.Synchronizator
                             log.Error(String.Format("pobieranie promocji systemu zewnętrznego: {0} {1}", wynik.Komunikat, wynik.ZapytanieSQL));
                             raport.CennikiInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + "- błędy podczas podmieniania id kontrahentów.";
                             wynikFlagaCeny = false;
+                            raport.Cenniki = SyncStatusEnum.Blad;
+                            m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                             return;
                         }
 
@@ -451,6 +455,8 @@ namespace Forest.Synchronizator
                             log.Error(String.Format("pobieranie promocji systemu zewnętrznego: {0} {1}", wynik.Komunikat, wynik.ZapytanieSQL));
                             raport.CennikiInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + "- błędy podczas podmieniania id cenników.";
                             wynikFlagaCeny = false;
+                            raport.Cenniki = SyncStatusEnum.Blad;
+                            m_ForestDB.Synchronizacja_Raport_Popraw(raport);
                             return;
                         }
 
