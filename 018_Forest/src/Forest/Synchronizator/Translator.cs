@@ -1458,10 +1458,9 @@ namespace Forest.Synchronizator
                     poz.KorygujeLp = int.Parse(dane["KorygujeLp"].ToString());
                     poz.Opis = dane["Opis"].ToString();
 
-                    // poz.Ilosc has not been set yet in this iteration, so this product uses the
-                    // Pozycja default quantity, not the quantity read above. Setting Ilosc first
-                    // would change the before-discount values and the discount.
-                    poz.WartoscBruttoPrzedRabatem = Decimal.Round(poz.CenaBrutto * poz.Ilosc, 2, MidpointRounding.AwayFromZero);
+                    // poz.Ilosc has not been set yet in this iteration, so the product uses the
+                    // quantity read above.
+                    poz.WartoscBruttoPrzedRabatem = Decimal.Round(poz.CenaBrutto * ilosc, 2, MidpointRounding.AwayFromZero);
                     // Assumes ProcentVAt holds a fraction: 0.23 gives a net of 123.00 / 1.23 =
                     // 100.00. A stored percent such as 23 would divide by 24.
                     poz.WartoscNettoPrzedRabatem = Decimal.Round(poz.WartoscBruttoPrzedRabatem / (1 + vat), 2,MidpointRounding.AwayFromZero);
