@@ -82,10 +82,10 @@ namespace Forest.Synchronizator
                 }
             }
 
-            // Runs even when the stock loop failed, and the out parameter is reassigned here, so
-            // the caller only ever sees the outcome of stamping the dates. A failure while writing
-            // stock levels can be reported as success if the date step passes.
-            wstawDateStanyInnychMagazynow(magazyny, out wynik);
+            // Runs only when the stock loop reported no error, so such an error reaches the
+            // caller. Otherwise the out parameter carries the outcome of stamping the dates.
+            if (wynik.RodzajBledu == Wynik.TypBledu.BrakBledu)
+                wstawDateStanyInnychMagazynow(magazyny, out wynik);
         }
         #region Stany innych magazynów można wstawic lub update'owac
 
@@ -154,10 +154,11 @@ namespace Forest.Synchronizator
                 }
             }
 
-            // The date step replaces wynik, so an error recorded by the update loop above is
-            // overwritten by the result of this call. Every warehouse in magazyny gets a new date
+            // The date step runs only when the update loop above reported no error, so such an
+            // error is kept in wynik. Every warehouse in magazyny gets a new date
             // even if some of its rows failed.
-            wstawDateStanyInnychMagazynow(magazyny, out wynik);
+            if (wynik.RodzajBledu == Wynik.TypBledu.BrakBledu)
+                wstawDateStanyInnychMagazynow(magazyny, out wynik);
         }
         #endregion
 
@@ -709,8 +710,8 @@ namespace Forest.Synchronizator
                 m_cmd.Parameters.AddWithValue("@kod", adres.Kod);
                 m_cmd.Parameters.AddWithValue("@miejscowosc", adres.Miejscowosc);
                 m_cmd.Parameters.AddWithValue("@poczta", adres.Poczta);
-                // A province with no Id is stored as 0 here. F_wstawAdresSklepu passes the
-                // nullable Id as it is instead.
+                // A province with no Id is stored as 0 here. F_wstawAdresSklepu passes a
+                // missing Id as NULL instead.
                 m_cmd.Parameters.AddWithValue("@wojewodztwo", adres.Wojewodztwo.Id.HasValue ? adres.Wojewodztwo.Id.Value : 0);
                 m_cmd.Parameters.AddWithValue("@gmina", adres.Gmina);
                 m_cmd.Parameters.AddWithValue("@skrytka", adres.Skrytka);
@@ -781,7 +782,7 @@ namespace Forest.Synchronizator
                 m_cmd.Parameters.AddWithValue("@kod", adres.Kod);
                 m_cmd.Parameters.AddWithValue("@miejscowosc", adres.Miejscowosc);
                 m_cmd.Parameters.AddWithValue("@poczta", adres.Poczta);
-                m_cmd.Parameters.AddWithValue("@wojewodztwo", adres.Wojewodztwo.Id);
+                m_cmd.Parameters.AddWithValue("@wojewodztwo", (object)adres.Wojewodztwo.Id ?? DBNull.Value);
                 m_cmd.Parameters.AddWithValue("@gmina", adres.Gmina);
                 m_cmd.Parameters.AddWithValue("@skrytka", adres.Skrytka);
                 m_cmd.Parameters.AddWithValue("@powiat", adres.Powiat);
