@@ -183,6 +183,9 @@ namespace Forest.SOS.Presentation
 
                     if (DodanoElement != null) DodanoElement(this, new ParametryEventAgrs(m_obiekt, m_mode));
 
+                    m_nowy = false;
+                    m_kopia = m_obiekt.UtworzKopie();
+
                     m_bylaZmiana = false;
 
                     btZapisz.KolorFont = Color.White;
@@ -356,11 +359,13 @@ namespace Forest.SOS.Presentation
                 if (attrib.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(attrib).Equals(false))
                 {
                     // Values are set directly on the object, so the grid raises no
-                    // PropertyValueChanged and the unsaved-change highlight is not switched on
-                    // here.
+                    // PropertyValueChanged; the unsaved-change highlight is switched on below.
                     p.SetValue(m_obiekt, wartosc, null);
                 }
             }
+            m_bylaZmiana = true;
+            btZapisz.KolorFont = Color.Salmon;
+            btAnuluj.KolorFont = Color.Salmon;
             propertyGrid.Refresh();
         }
 
