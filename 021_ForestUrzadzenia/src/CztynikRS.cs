@@ -44,25 +44,34 @@ namespace Forest.Urzadzenia
 			// handler waiting.
 			char znak = (char)m_port.ReadChar();
 
+			// An LF that followed the previous code's CR is skipped.
+			if (((int)znak) == 10)
+			{
+				if (m_port.BytesToRead == 0)
+				{
+					return;
+				}
+				znak = (char)m_port.ReadChar();
+			}
+
 			while (((int)znak) != 13)
 			{
 				sb.Append(znak);
 				znak = (char)m_port.ReadChar();
 			}
 
-			// Bytes after the CR, such as a trailing LF, are dropped so they do not start the next
-			// code.
-			while (m_port.BytesToRead > 0)
-			{
-				m_port.ReadByte();
-			}
-			
 			String odczyt = sb.ToString();
 
 			// Raised on the serial port's worker thread, not the UI thread.
 			if (OdczytanoTowar != null)
 			{
 				OdczytanoTowar(odczyt);
+			}
+
+			// Bytes after the CR, such as a trailing LF or the next code, are handled in turn.
+			if (m_port.BytesToRead > 0)
+			{
+				m_port_DataReceived(sender, e);
 			}
 		}
 
