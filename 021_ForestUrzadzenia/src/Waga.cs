@@ -63,7 +63,8 @@ namespace Forest.Urzadzenia
 				return;
 			}
 
-			// With both bounds -1, every digit, dot and comma is kept and the rest dropped; "ST,
+			// With both bounds -1, every digit, dot and comma is kept, the rest dropped and separators
+			// at either end trimmed; "ST,
 			// 1.250kg" gives "1,250".
 			if (m_ustawienia.PoczatekDanych == -1 && m_ustawienia.KoniecDanych == -1)
 			{
@@ -76,6 +77,8 @@ namespace Forest.Urzadzenia
 						tekstObrobiony += znak;
 					}
 				}
+
+				tekstObrobiony = tekstObrobiony.Trim('.', ',');
 
 				// Dot becomes comma so TryParse accepts it under a comma-decimal culture.
 				tekstObrobiony = tekstObrobiony.Replace('.', ',');
@@ -93,6 +96,11 @@ namespace Forest.Urzadzenia
 			{
 				// Bounds are a start index and an exclusive end; start 2, end 8 on "  01.500kg"
 				// takes "01.500", giving "01,5".
+				if (tekstZwazonyTowar.Length < m_ustawienia.PoczatekDanych)
+				{
+					return;
+				}
+
 				int dlugoscZwazonegoTekstu = m_ustawienia.KoniecDanych - m_ustawienia.PoczatekDanych;
 
 				// Shortens the take when the frame ends before KoniecDanych, so Substring does not
@@ -108,9 +116,12 @@ namespace Forest.Urzadzenia
 
 				tekstZwazonyTowar = tekstZwazonyTowar.Replace('.', ',');
 
-				// Trailing zeros go only after the comma swap; a whole number without a decimal
-				// part like "100" becomes "1".
-				tekstZwazonyTowar = tekstZwazonyTowar.TrimEnd('0');
+				// Trailing zeros go only after the comma swap and only with a decimal part; a whole
+				// number like "100" stays "100".
+				if (tekstZwazonyTowar.Contains(","))
+				{
+					tekstZwazonyTowar = tekstZwazonyTowar.TrimEnd('0');
+				}
 			}
 
 			if (poprawnieZwazono)
