@@ -58,6 +58,9 @@ namespace EdytorRaportow
     /// </summary>
     IWindowsFormsEditorService edSvc;
 
+    //czy uzytkownik wybral szablon z listy
+    bool wybrano;
+
     //ustawienie trybu edytora na DropDown
     public override UITypeEditorEditStyle GetEditStyle(System.ComponentModel.ITypeDescriptorContext context)
     {
@@ -75,6 +78,8 @@ namespace EdytorRaportow
       lb.DataSource = SOS.Forms.EdytorWydrukow.ManagerRaportow.ZwrocGraficzneSzablonyWydruku();
       lb.DisplayMember = "Nazwa";
       lb.SelectionMode = SelectionMode.One;
+      lb.SelectedIndex = -1;
+      wybrano = false;
       // Closing on the first selection change makes one click commit the choice.
       lb.SelectedIndexChanged += new EventHandler(this.listBox_SelectedIndexChanged);
 
@@ -83,6 +88,8 @@ namespace EdytorRaportow
 
       //odczytaj szablon podraportu
       Forest.Obiekty.SzablonWydruku szablonPodraportu = (Forest.Obiekty.SzablonWydruku)lb.SelectedItem;
+      if (!wybrano || szablonPodraportu == null)
+        return value;
       SOS.Forms.EdytorWydrukow.Podraport podraport = SOS.Forms.EdytorWydrukow.ManagerRaportow.ZwrocPodraport(szablonPodraportu);
 
       CustomSubReportControl csrc = ((CustomSubReportControl)context.Instance);
@@ -93,6 +100,7 @@ namespace EdytorRaportow
 
     private void listBox_SelectedIndexChanged(object sender, EventArgs e)
     {
+      wybrano = true;
       edSvc.CloseDropDown();
     }
 
