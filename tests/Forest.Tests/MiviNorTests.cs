@@ -248,7 +248,8 @@ namespace Forest.Tests
                 lista.F_obsluzZnakZwykly('b');
                 lista.F_obsluzZnakSpecjalny(Keys.Enter);
                 Assert.False(lista.Rozwiniety);
-                Assert.Equal(30, lista.Height);
+                // Closed, the control is as high as its picture box (48), not as the row's bitmap.
+                Assert.Equal(48, lista.Height);
 
                 lista.F_rozwin();
                 lista.F_obsluzZnakSpecjalny(Keys.PageUp);
