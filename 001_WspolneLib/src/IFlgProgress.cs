@@ -47,7 +47,7 @@ namespace WspolneLib
         void Beep(uint u);
 
         [MethodImpl(MethodImplOptions.InternalCall)]
-        void GetSafeHwnd([Out, ComAliasName("WspolneLib.wireHWND")] IntPtr hWnd);
+        void GetSafeHwnd([Out, ComAliasName("WspolneLib.wireHWND")] out IntPtr hWnd);
 
         /// <summary>
         /// bSuccess is an integer flag: zero means failure and any nonzero value means success.

@@ -245,7 +245,7 @@ namespace WspolneLib
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IFlgWnd
     {
-        void GetWindow([Out, ComAliasName("WspolneLib.wireHWND")] IntPtr phwnd);
+        void GetWindow([Out, ComAliasName("WspolneLib.wireHWND")] out IntPtr phwnd);
         void ContextSensitiveHelp([In] int fEnterMode);
     }
 
