@@ -1328,9 +1328,18 @@ namespace MiviNor
 
         public void F_dodajObiekt(IIdentyfikowalny obiekt, bool naPoczatek)
         {
-            // The object is put at the start of both lists.
-            m_filtrowaneObiekty.Insert(0, obiekt);
-            m_wszystkieObiekty.Insert(0, obiekt);
+            // The object is put at the start of both lists, or at the end when naPoczatek is
+            // false.
+            if (naPoczatek)
+            {
+                m_filtrowaneObiekty.Insert(0, obiekt);
+                m_wszystkieObiekty.Insert(0, obiekt);
+            }
+            else
+            {
+                m_filtrowaneObiekty.Add(obiekt);
+                m_wszystkieObiekty.Add(obiekt);
+            }
             F_inicjujKontrolki();
             if (ZmianaIlosciWierszy != null)
             {
@@ -1435,7 +1444,8 @@ namespace MiviNor
                         Strona--;
                         F_scroll(0);
                         int index = m_wiersze.IndexOf(m_biezacyWiersz);
-                        wiersz_ZaznaczonoWiersz(m_wiersze[index]);
+                        if (index >= 0)
+                            wiersz_ZaznaczonoWiersz(m_wiersze[index]);
                     }
                 }
                 else
@@ -1443,7 +1453,8 @@ namespace MiviNor
                     Strona--;
                     F_scroll(indeks);
                     int index = m_wiersze.IndexOf(m_biezacyWiersz);
-                    wiersz_ZaznaczonoWiersz(m_wiersze[index]);
+                    if (index >= 0)
+                        wiersz_ZaznaczonoWiersz(m_wiersze[index]);
                 }
 
             }
@@ -1459,7 +1470,8 @@ namespace MiviNor
                     {
                         F_scroll(0);
                         int i = m_wiersze.IndexOf(m_biezacyWiersz);
-                        wiersz_ZaznaczonoWiersz(m_wiersze[i]);
+                        if (i >= 0)
+                            wiersz_ZaznaczonoWiersz(m_wiersze[i]);
                     }
                     else
                     {
@@ -1470,7 +1482,8 @@ namespace MiviNor
                 {
                     F_scroll(indeks);
                     int i = m_wiersze.IndexOf(m_biezacyWiersz);
-                    wiersz_ZaznaczonoWiersz(m_wiersze[i]);
+                    if (i >= 0)
+                        wiersz_ZaznaczonoWiersz(m_wiersze[i]);
                 }
             }
         }
