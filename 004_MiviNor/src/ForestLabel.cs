@@ -291,7 +291,8 @@ namespace MiviNor
 				mx.Scale(1, -0.6f);
 				g.Transform = mx;
 				System.Drawing.Drawing2D.LinearGradientBrush gradientBrush = new System.Drawing.Drawing2D.LinearGradientBrush(this.ClientRectangle, System.Drawing.Color.Gray, System.Drawing.Color.Black, 90.0F);
-				g.DrawString(m_text, this.Font, gradientBrush, new System.Drawing.Rectangle(0, 0, this.Width, Height));
+				g.DrawString(m_maskujTekst ? F_zwrocZamaskowany() : m_text, this.Font, gradientBrush, new System.Drawing.Rectangle(0, 0, this.Width, Height));
+				g.ResetTransform();
 				gradientBrush.Dispose();
 				mx.Dispose();
 			}
@@ -492,7 +493,7 @@ namespace MiviNor
 
 			// Words are split on single spaces only; a word holding a CRLF closes the current line
 			// and adds an empty line, and the part after the break continues the next line.
-			var linie = Text.Split(' ');
+			var linie = (m_maskujTekst ? F_zwrocZamaskowany() : Text).Split(' ');
 			var bufor = string.Empty;
 			for (int i = 0; i < linie.Length; i++)
 			{
