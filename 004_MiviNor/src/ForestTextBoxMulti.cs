@@ -949,6 +949,12 @@ namespace MiviNor
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                m_zegar.Enabled = false;
+                m_zegar.Tick -= new EventHandler(m_zegar_Tick);
+                m_zegar.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
