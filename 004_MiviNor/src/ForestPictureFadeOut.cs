@@ -157,7 +157,7 @@ namespace MiviNor
         private bool m_plynnePrzejscie;
         /// <summary>
         /// Each time true is assigned, a new timer is created and subscribed; the earlier one is
-        /// not stopped or disposed here.
+        /// disposed first.
         /// </summary>
         public bool PlynnePrzejscie
         {
@@ -170,6 +170,8 @@ namespace MiviNor
                 m_plynnePrzejscie = value;
                 if (m_plynnePrzejscie)
                 {
+                    if (m_zegarPlynnosci != null)
+                        m_zegarPlynnosci.Dispose();
                     m_zegarPlynnosci = new Timer();
                     m_zegarPlynnosci.Interval = 30;
                     m_zegarPlynnosci.Tick += new EventHandler(m_zegarPlynnosci_Tick);
