@@ -142,6 +142,23 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void GrupaPrzyciskowWybieraPrzyciskBezWlasnegoKoloru()
+        {
+            using (var forma = new Form())
+            {
+                var grupa = new ForestGroupButtons { Width = 200 };
+                forma.Controls.Add(grupa);
+                var wybrane = new List<int>();
+                grupa.WybranoPrzycisk += i => wybrane.Add(i);
+                // Only the first button brings its own colour; the second is added without one.
+                grupa.F_dodajElement("Gotówka", "G", Color.Red, Color.Orange, null);
+                grupa.F_dodajElement("Karta", "K");
+                grupa.F_wybierzOpcje(1);
+                Assert.Equal(new[] { 1 }, wybrane);
+            }
+        }
+
+        [Fact]
         public void KlawiaturaNumerycznaWysylaZnakiIKlawisze()
         {
             WKulturze("pl-PL", () =>
