@@ -176,6 +176,25 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void ListaDotykowaCofaStroneBezZaznaczonegoWiersza()
+        {
+            using (var forma = new Form { ClientSize = new Size(600, 700) })
+            {
+                var lista = new ForestListaDotyk { Size = new Size(480, 400) };
+                forma.Controls.Add(lista);
+                forma.Show();
+                lista.F_ustawKlaseWiersza(typeof(ForestTaskDialogWiersz));
+                lista.F_dodajObiekty(new List<IIdentyfikowalny>(Platnosci(8)));
+                Assert.InRange(Pole<List<ForestWierszListy>>(lista, "m_wiersze").Count, 1, 7);
+                // No row is selected after adding; a page on and a page back keep it so.
+                Assert.Null(lista.F_zwrocBiezacyObiekt());
+                lista.F_obsluzZnakSpecjalnyDown(Keys.Next);
+                lista.F_obsluzZnakSpecjalnyDown(Keys.Prior);
+                Assert.Null(lista.F_zwrocBiezacyObiekt());
+            }
+        }
+
+        [Fact]
         public void ListaDotykowaPrzewijaGestemPalca()
         {
             using (var forma = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(0, 0), ClientSize = new Size(600, 700) })
