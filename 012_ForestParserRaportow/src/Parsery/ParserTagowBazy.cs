@@ -219,8 +219,13 @@ namespace Forest.ParserRaportow.Parsery {
 			}
 
 			dbConnection.Open();
-			object value = dbCommand.ExecuteScalar();
-			dbConnection.Close();
+			object value;
+			try {
+				value = dbCommand.ExecuteScalar();
+			}
+			finally {
+				dbConnection.Close();
+			}
 
 			string format = (node.Attributes["format"] != null ? node.Attributes["format"].Value : "{0}");
 			string result;
