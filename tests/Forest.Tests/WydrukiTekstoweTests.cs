@@ -51,6 +51,17 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void StopkaDokumentuWyzszaNizStronaKonczyWydruk()
+        {
+            var rysowanie = System.Threading.Tasks.Task.Run(() => Rysuj("<document xmlns='" + Tf + "' width='10' height='4'>" +
+                "<pageHeader><label>H</label></pageHeader><content><label>aa</label></content>" +
+                "<pageFooter><label>F</label></pageFooter>" +
+                "<documentFooter><label maxWidth='2'>xx yy zz</label></documentFooter></document>"));
+            Assert.True(rysowanie.Wait(10000));
+            Assert.EndsWith("H|F|xx|yy|zz", rysowanie.Result.Replace("\r\n", "|"));
+        }
+
+        [Fact]
         public void UkladWierszyIKolumnPrzycinaKolumneZmieniajacaRozmiar()
         {
             string s = Rysuj("<document xmlns='" + Tf + "' width='12' height='9'><content>" +
@@ -109,6 +120,15 @@ namespace Forest.Tests
                 "<p:element src='r.Kolor'/>|<p:element src='brak.Numer'/>|<p:element src='p.Brak'/>|" +
                 "<p:sqlQuery name='q' query='SELECT 1'/>|<p:property name='y' type='int' value='x'/></a></p:data-set>");
             Assert.Equal("<a>[0042]FV 1zielony||||</a>", wynik);
+        }
+
+        [Fact]
+        public void BrakujacyLubPustyElementSciezkiNieZmieniaKolejnychZnacznikow()
+        {
+            var silnik = SilnikParsujacy.F_ZwrocDomyslnySilnikParsujacy(new Dictionary<string, object> { ["p"] = new Paragon { Numer = "FV 1" } });
+            string wynik = silnik.F_ParsujDokument("<p:data-set xmlns:p='" + Pds + "'><a>" +
+                "<p:element src='brak.Numer'/>|<p:context src='p'><p:element src='Pozycje.Count'/>|<p:element src='Numer'/></p:context></a></p:data-set>");
+            Assert.Equal("<a>||FV 1</a>", wynik);
         }
     }
 }
