@@ -91,6 +91,21 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void WagaPomijaRamkeKrotszaNizPoczatekDanych()
+        {
+            using (var urzadzenie = new PortSzeregowyPty())
+            using (var waga = new Waga(new WagaUstawienia { Port = urzadzenie.Port, PredkoscTransmisji = 9600, IloscBitowDanych = 8, IloscBitowStopu = StopBits.One, PoczatekDanych = 5, KoniecDanych = 10 }))
+            {
+                bool zwazono = false;
+                waga.ZwazonoTowar += m => zwazono = true;
+                Assert.True(waga.F_otworzPort());
+                urzadzenie.F_Wyslij("12\r\n");
+                DaneOdebrane(waga);
+                Assert.False(zwazono);
+            }
+        }
+
+        [Fact]
         public void CzytnikKodowIWagaOdczytujaDaneZUrzadzen()
         {
             using (var urzadzenie = new PortSzeregowyPty())
