@@ -450,6 +450,23 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void PlatnoscKartaPowiazanaIKartaBezPowiazaniaSieSumuje()
+        {
+            // Paid with a card linked to the trade system's form, then with one not linked; the text printout
+            // recalculates the payments first (Presenter.F_wydrukujTekstowoBiezacyDokument: WyliczPlatnosci(false, false)).
+            var pln = new Waluta("PLN", "złoty", 1m);
+            var dok = new Dokument(Dokument.TypDokumentuEnum.Paragon) { Waluta = pln };
+            var powiazana = new FormaPlatnosci { Waluta = pln, Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Karta };
+            powiazana.FormaPlatnosciZewn = new FormaPlatnosciZewn { Id = 7, Nazwa = "Terminal" };
+            powiazana.Kwota = 5m;
+            dok.FormyPlatnosci.Add(powiazana);
+            dok.FormyPlatnosci.Add(new FormaPlatnosci { Waluta = pln, Typ = FormaPlatnosci.FormaPlatnosciTypEnum.Karta, Kwota = 3m });
+            dok.WyliczPlatnosci(false, false);
+            Assert.Equal(8m, dok.Karta);
+            Assert.Equal(7, dok.PowiazanaKarta);
+        }
+
+        [Fact]
         public void PrzelaczenieZZapisemOnLineIZamkniecieDokumentuPrzywroconego()
         {
             string kod;
