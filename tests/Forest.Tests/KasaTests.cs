@@ -467,6 +467,14 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void KwotaSlownieBezPustejGrupyTysiecy()
+        {
+            // The amount in words on the invoice (Dokument.SumaBruttoSlownie): an empty thousands group adds no words.
+            var dok = new Dokument(Dokument.TypDokumentuEnum.FakturaSprzedazy) { SumaBrutto = 1000003.45m };
+            Assert.Equal("jeden milion trzy PLN 45/100", dok.SumaBruttoSlownie);
+        }
+
+        [Fact]
         public void PrzelaczenieZZapisemOnLineIZamkniecieDokumentuPrzywroconego()
         {
             string kod;
