@@ -168,12 +168,12 @@ namespace Forest.Obiekty
             return this.RabatPromocji != promocja.RabatPromocji;
         }
         /// <summary>
-        /// Any non-null object that is not a Cennik throws InvalidCastException. GetHashCode is not
-        /// overridden, so these objects do not key hash collections by id.
+        /// Any object that is not a Cennik gives false. GetHashCode is not overridden, so these
+        /// objects do not key hash collections by id.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return obj != null && obj != DBNull.Value && m_id == ((Cennik)obj).m_id;
+            return obj is Cennik && m_id == ((Cennik)obj).m_id;
         }
 
         #region IIdentyfikowalny Members

@@ -183,11 +183,11 @@ namespace Forest.Obiekty
 
         /// <summary>
         /// Equality rests only on Id, so two departments with the same Id are equal whatever their
-        /// names. A non-Dzial argument other than null or DBNull throws InvalidCastException.
+        /// names. Any argument that is not a Dzial gives false.
         /// </summary>
         public override bool Equals(object obj)
         {
-            if (obj == null || obj == DBNull.Value)
+            if (obj == null || obj == DBNull.Value || !(obj is Dzial))
                 return false;
             return m_id == ((Dzial)obj).Id;
         }
