@@ -475,6 +475,24 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void PromocjaCoPiecMiesiecyNieObejmujeMiesiacaPozaCyklem()
+        {
+            // A promotion every 5 months from January 2024 (Jan, Jun, Nov 2024, Apr, Sep 2025...) is not in force in June 2025.
+            var ustawienia = Forest.Ustawienia.Ustawienia.UstawieniaInstance;
+            var parametry = ustawienia.ParametrySystemu;
+            try
+            {
+                ustawienia.ParametrySystemu = new ParametrySystemu();
+                var promocja = new Promocja { CzyDowolnaGrTw = true, CzyDowolnaGrKh = true, OgraniczonaCzasowo = true, Interwal = 3, CoIle = 5,
+                    DataOd = new DateTime(2024, 1, 15), Miesiac = -1, DzienMiesiaca = -1, CalyDzien = true };
+                var dok = new Dokument(Dokument.TypDokumentuEnum.Paragon);
+                Assert.True(promocja.CzyObejmuje(new Towar(), dok, new DateTime(2024, 6, 20)));
+                Assert.False(promocja.CzyObejmuje(new Towar(), dok, new DateTime(2025, 6, 20)));
+            }
+            finally { ustawienia.ParametrySystemu = parametry; }
+        }
+
+        [Fact]
         public void PrzelaczenieZZapisemOnLineIZamkniecieDokumentuPrzywroconego()
         {
             string kod;
