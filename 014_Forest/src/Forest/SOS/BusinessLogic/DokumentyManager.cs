@@ -307,6 +307,11 @@ namespace Forest.SOS.BusinessLogic
 
                 return m_WybraneMag;
             }
+            catch
+            {
+                m_WybraneMag = null;
+                throw;
+            }
             finally
             {
                 m_trybWyszukiwaniaMag = trybWyszukiwania;
@@ -960,6 +965,11 @@ string kluczWyszukiwania, StatusUniewaznieniaFiltr? statusUniewaznienia, RodzajZ
                 }
 
                 return m_Wybrane;
+            }
+            catch
+            {
+                m_Wybrane = null;
+                throw;
             }
             finally
             {
