@@ -586,7 +586,7 @@ namespace Forest.SOS.BusinessLogic
 
             // region parametry procesu zatrzymującego
 
-            string msgZatrzymaniaProcesu = string.Format("stop {0} {1} {2} {3} {4} {5}",
+            string msgZatrzymaniaProcesu = string.Format("stop \"{0}\" \"{1}\" \"{2}\" \"{3}\" \"{4}\" \"{5}\"",
                                                          m_syncUst.Adres,
                                                          m_syncUst.Zaawansowane,
                                                          plikOut,
