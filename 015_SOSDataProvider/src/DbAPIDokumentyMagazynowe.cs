@@ -31,17 +31,17 @@ namespace SOSDataProvider
                 comm.Transaction = transaction;
                 comm.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).TypZapytania;
                 comm.Parameters.Add("@id", SqlDbType.Int).Value = dok.Id;
-                comm.Parameters.Add("@idZewnetrznePrzychod", SqlDbType.Int).Value = dok.IdZewnetrznePrzychod;
+                comm.Parameters.Add("@idZewnetrznePrzychod", SqlDbType.Int).Value = (object)dok.IdZewnetrznePrzychod ?? DBNull.Value;
                 // A category id of -1 is sent as NULL rather than as the number -1.
                 comm.Parameters.Add("@idKategorii", SqlDbType.Int).Value = dok.Kategoria.Id == -1 ? (object)DBNull.Value : dok.Kategoria.Id;
-                comm.Parameters.Add("@idZewnetrzneRozchod", SqlDbType.Int).Value = dok.IdZewnetrzneRozchod;
+                comm.Parameters.Add("@idZewnetrzneRozchod", SqlDbType.Int).Value = (object)dok.IdZewnetrzneRozchod ?? DBNull.Value;
                 // Output parameters: the query fills in the issue and receipt numbers it
                 // generates, at most 30 characters each.
                 comm.Parameters.Add("@numerRozchod", SqlDbType.NVarChar, 30).Direction = ParameterDirection.Output;
                 comm.Parameters.Add("@numerPrzychod", SqlDbType.NVarChar, 30).Direction = ParameterDirection.Output;
                 comm.Parameters.Add("@typ", SqlDbType.Int).Value = (int)dok.Typ;
                 comm.Parameters.Add("@dataUtworzenia", SqlDbType.DateTime).Value = dok.DataUtworzenia;
-                comm.Parameters.Add("@dataZatwierdzenia", SqlDbType.DateTime).Value = dok.DataZatwierdzenia;
+                comm.Parameters.Add("@dataZatwierdzenia", SqlDbType.DateTime).Value = (object)dok.DataZatwierdzenia ?? DBNull.Value;
                 comm.Parameters.Add("@status", SqlDbType.Int).Value = (int)dok.Status;
                 comm.Parameters.Add("@utworzyl", SqlDbType.NVarChar, 100).Value = dok.Utworzyl.ImieNazwisko;
                 // The approver, warehouse and supplier parameters are added only when the object
