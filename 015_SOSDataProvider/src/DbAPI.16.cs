@@ -119,9 +119,8 @@ namespace SOSDataProvider
                     // else in the text, including inside attribute values.
                     strRozliczenia.Replace(',', '.');
 
-                    // The XML is sent as NVarChar(4000), so a long breakdown must fit within 4000
-                    // characters.
-                    sc.Parameters.Add("@rozliczeniaXML", SqlDbType.NVarChar, 4000);
+                    // The XML is sent with no length cap, so a long breakdown is sent whole.
+                    sc.Parameters.Add("@rozliczeniaXML", SqlDbType.NVarChar, -1);
                     sc.Parameters["@rozliczeniaXML"].Value = strRozliczenia.ToString();
                     sc.Parameters.Add("@typ", SqlDbType.Int);
                     sc.Parameters["@typ"].Value = (int)RozliczeniaType.OtwarciaSesji;
@@ -312,9 +311,8 @@ namespace SOSDataProvider
                     // else in the text, including inside attribute values.
                     strRozliczenia.Replace(',', '.');
 
-                    // The XML is sent as NVarChar(4000), so a long breakdown must fit within 4000
-                    // characters.
-                    sc.Parameters.Add("@rozliczeniaXML", SqlDbType.NVarChar, 4000);
+                    // The XML is sent with no length cap, so a long breakdown is sent whole.
+                    sc.Parameters.Add("@rozliczeniaXML", SqlDbType.NVarChar, -1);
                     sc.Parameters["@rozliczeniaXML"].Value = strRozliczenia.ToString();
                     sc.Parameters.Add("@typ", SqlDbType.Int);
                     sc.Parameters["@typ"].Value = (int)RozliczeniaType.ZamkniecieSesji;
