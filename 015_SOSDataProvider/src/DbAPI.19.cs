@@ -298,8 +298,10 @@ namespace SOSDataProvider
                     k.Nazwa = r["Nazwa"].ToString();
                     k.WidocznaNaPasku = (bool)r["WidocznaNaPasku"];
                     // Each category is attached to its department through DzialId. A category
-                    // whose department was not returned by the first query throws
-                    // KeyNotFoundException.
+                    // with no department is left out; one whose department was not returned by
+                    // the first query throws KeyNotFoundException.
+                    if (r["DzialId"] == DBNull.Value)
+                        continue;
                     l[(int)r["DzialId"]].Kategorie.Add(k);
                 }
                 r.Close();
