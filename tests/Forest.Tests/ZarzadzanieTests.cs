@@ -107,6 +107,17 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void PelneLogowanieCzytaDomyslnyDokumentUproszczony()
+        {
+            var baza = Baza();
+            int id = NowyUzytkownik(baza, "tajne");
+            Sql("UPDATE pdm_Uzytkownicy SET uzt_DomyslnyDokUproszczony = true WHERE uzt_Id = @p0", id);
+            var z = new SubiektSprintZarzadzanie(baza);
+            Assert.True(z.Loguj(id, "tajne", false));
+            Assert.True(z.ZalogowanyUzytkownik.DomyslnyUproszczony);
+        }
+
+        [Fact]
         public void StanowiskoDodaneJestNaLiscie()
         {
             var urzadzenia = new SubiektSprintZarzadzanie(Baza()).UrzadzeniaManager;
@@ -315,6 +326,19 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void DokumentySprzedazyStronaOdWierszaDoWiersza()
+        {
+            var z = Zalogowany();
+            string n = "PA " + Guid.NewGuid().ToString("N").Substring(0, 8) + "/";
+            for (int i = 1; i <= 4; i++)
+                Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny, dok_pracownikid) SELECT id, 1, 1, @p0, @p1 FROM sp_ZwrocNoweID('dok__Dokumenty')", n + i, z.ZalogowanyUzytkownik.Id);
+            var tryb = z.Slowniki.ZwrocListeTrybowWyszukiwaniaDokumentowSprzedazy().First();
+            // Rows 2 to 3 of the four found, newest first.
+            var strona = z.DokumentyManager.ZwrocListeDokumentowSprzedazy(tryb, null, false, false, null, null, null, null, n, null, null, true, 2, 3);
+            Assert.Equal(new[] { n + 3, n + 2 }, strona.Select(d => d.NumerPelny));
+        }
+
+        [Fact]
         public void SesjaOtwartaIZamknietaZBilansemOpakowan()
         {
             var z = Zalogowany();
@@ -408,6 +432,18 @@ namespace Forest.Tests
             slowniki.UsunDzial(dzial);
             Assert.DoesNotContain(slowniki.ZwrocListeDzialow(true), d => d.Id == dzial.Id);
             Assert.NotEmpty(slowniki.ZwrocListeCennikow(false, false));
+        }
+
+        [Fact]
+        public void DzialyCzytaneObokKategoriiBezDzialu()
+        {
+            var slowniki = new SubiektSprintZarzadzanie(Baza()).Slowniki;
+            string n = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Sql("INSERT INTO kategorie (nazwa) VALUES (@p0)", "K" + n);
+            var dzial = new Dzial { Nazwa = "D" + n };
+            dzial.Id = slowniki.DodajDzial(dzial);
+            try { Assert.Contains(slowniki.ZwrocListeDzialow(true), d => d.Id == dzial.Id); }
+            finally { slowniki.UsunDzial(dzial); }
         }
 
         [Fact]
