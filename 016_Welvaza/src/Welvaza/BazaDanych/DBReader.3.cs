@@ -641,7 +641,12 @@ namespace Forest.BazaDanych
                     byte[] b = (byte[])obiekt;
                     ms = new MemoryStream(b, true);
                     ms.Write(b, 0, b.Length);
-                    Bitmap bmp = new Bitmap(ms);
+                    // Copied into an independent bitmap, as above, before the stream is closed.
+                    Bitmap bmp;
+                    using (Bitmap zrodlo = new Bitmap(ms))
+                    {
+                        bmp = new Bitmap(zrodlo);
+                    }
                     ms.Close();
 
                     return bmp;
