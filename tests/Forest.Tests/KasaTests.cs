@@ -521,6 +521,42 @@ namespace Forest.Tests
             finally { Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = false; }
         }
 
+        [Fact]
+        public void ZapisOnLineCzekajacyNaZapisPozycjiDostajeOdpowiedz()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = true;
+            try
+            {
+                // An on-line receipt with its lines saved: the end discount (Presenter.F_wprowadzRabat) asks the idle writer
+                // whether all is saved, and is answered at once each time.
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(l.F_zwrocTowarOKodzie(kod), 2, -1, -1, null, null, ""));
+                var dok = Kontekst.KontekstInstance.BiezacyDokument;
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => dok.Pozycje.TrueForAll(p => p.StanZapisu == Pozycja.StanZapisuPozycjiEnum.Zapisana), 10000));
+                for (int i = 0; i < 5; i++)
+                    Assert.True(l.F_czyWszystkiePozycjeZapisane(), "answer " + i);
+            }
+            finally
+            {
+                l.F_wlaczUstawieniaDlaZwrotuIDetalicznej();
+                Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.ZapisOnLineSprzedazy = false;
+            }
+        }
+
+        [Fact]
+        public void StanTowaruBezWierszaWBazieToZero()
+        {
+            string kod;
+            var l = Zmiana(out kod);
+            Wynik w;
+            // A good the shop database no longer holds (still in the till's buffer): its fresh stock
+            // (Presenter.F_DBzwrocStanTowaruOId) reads as none.
+            Assert.Equal(0m, l.F_zwrocAktualnyStanTowaruOId(int.MaxValue, out w));
+            Ok(w);
+        }
+
         /// <summary>Runs in an application domain of its own: the stand-in's service name is one per domain, and the devices test publishes it too.</summary>
         public class Fiskalizacja : MarshalByRefObject
         {
