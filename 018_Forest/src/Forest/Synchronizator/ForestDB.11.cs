@@ -118,9 +118,10 @@ namespace Forest.Synchronizator
             wynik.RodzajBledu = Wynik.TypBledu.Blad;
 
             string nazwaZapytania = string.Empty;
+            SqlConnection sqlConn = null;
             try
             {
-                SqlConnection sqlConn = new SqlConnection(this.settings.ConnectionString);
+                sqlConn = new SqlConnection(this.settings.ConnectionString);
                 sqlConn.Open();
 
                 nazwaZapytania = "raportustawprzerwane";
@@ -132,7 +133,6 @@ namespace Forest.Synchronizator
 
 
                 command.ExecuteNonQuery();
-                // The close is reached only when the query returns normally.
                 sqlConn.Close();
                 wynik = new Wynik();
             }
@@ -146,6 +146,11 @@ namespace Forest.Synchronizator
                 // For SQL errors the query name goes with the exception, so the result shows which
                 // stored query failed.
                 wynik = this.F_ustawDaneBledu(e, nazwaZapytania);
+            }
+            finally
+            {
+                if (sqlConn != null)
+                    sqlConn.Close();
             }
         }
 
@@ -164,9 +169,10 @@ namespace Forest.Synchronizator
             wynik.RodzajBledu = Wynik.TypBledu.Blad;
 
             string nazwaZapytania = string.Empty;
+            SqlConnection sqlConn = null;
             try
             {
-                SqlConnection sqlConn = new SqlConnection(this.settings.ConnectionString);
+                sqlConn = new SqlConnection(this.settings.ConnectionString);
                 sqlConn.Open();
 
                 nazwaZapytania = "zmiennumeracjedokmagazynowych";
@@ -195,6 +201,11 @@ namespace Forest.Synchronizator
             catch (SqlException e)
             {
                 wynik = this.F_ustawDaneBledu(e, nazwaZapytania);
+            }
+            finally
+            {
+                if (sqlConn != null)
+                    sqlConn.Close();
             }
         }
 
@@ -472,9 +483,10 @@ namespace Forest.Synchronizator
             wynik.RodzajBledu = Wynik.TypBledu.Blad;
 
             string nazwaZapytania = string.Empty;
+            SqlConnection sqlConn = null;
             try
             {
-                SqlConnection sqlConn = new SqlConnection(this.settings.ConnectionString);
+                sqlConn = new SqlConnection(this.settings.ConnectionString);
                 sqlConn.Open();
 
                 nazwaZapytania = "raportwpiswalutydodaj";
@@ -503,6 +515,11 @@ namespace Forest.Synchronizator
             catch (SqlException e)
             {
                 wynik = this.F_ustawDaneBledu(e, nazwaZapytania);
+            }
+            finally
+            {
+                if (sqlConn != null)
+                    sqlConn.Close();
             }
         }
         #endregion

@@ -42,9 +42,10 @@ namespace Forest.Synchronizator
 
             string zapytanie = string.Empty;
 
+            SqlConnection con = null;
             try
             {
-                SqlConnection con = new SqlConnection(settings.ConnectionString);
+                con = new SqlConnection(settings.ConnectionString);
                 con.Open();
 
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie("harmonogramy").Tresc;
@@ -201,6 +202,11 @@ namespace Forest.Synchronizator
                 wynik = F_ustawDaneBledu(ex, zapytanie);
                 return new List<SyncHarmonogram>();
             }
+            finally
+            {
+                if (con != null)
+                    con.Close();
+            }
         }
 
         /// <returns>ID nowego zadania</returns>
@@ -224,9 +230,10 @@ namespace Forest.Synchronizator
                     throw new Exception(logInfo);
                 }
             }
+            SqlConnection con = null;
             try
             {
-                SqlConnection con = new SqlConnection(settings.ConnectionString);
+                con = new SqlConnection(settings.ConnectionString);
                 con.Open();
                                 
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie("dodajharmonogram").Tresc;
@@ -351,6 +358,11 @@ namespace Forest.Synchronizator
                 wynik = F_ustawDaneBledu(ex, zapytanie);
                 return -1;
             }
+            finally
+            {
+                if (con != null)
+                    con.Close();
+            }
         }
 
         public void Synchronizacja_Zadanie_Modyfikuj(SyncHarmonogram zadanie, out Wynik wynik)
@@ -372,9 +384,10 @@ namespace Forest.Synchronizator
             }
 
             string zapytanie = string.Empty;
+            SqlConnection con = null;
             try
             {
-                SqlConnection con = new SqlConnection(settings.ConnectionString);
+                con = new SqlConnection(settings.ConnectionString);
                 con.Open();
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie("poprawharmonogram").Tresc;
                 SqlCommand cmd = new SqlCommand(zapytanie, con);
@@ -474,6 +487,11 @@ namespace Forest.Synchronizator
 
                 wynik = F_ustawDaneBledu(ex, zapytanie);
             }
+            finally
+            {
+                if (con != null)
+                    con.Close();
+            }
         }
 
         public void Synchronizacja_Zadanie_Usun(int zadanieId, out Wynik wynik)
@@ -494,9 +512,10 @@ namespace Forest.Synchronizator
             }
 
             string zapytanie = string.Empty;
+            SqlConnection con = null;
             try
             {
-                SqlConnection con = new SqlConnection(settings.ConnectionString);
+                con = new SqlConnection(settings.ConnectionString);
                 con.Open();
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie("usunharmonogram").Tresc;
                 SqlCommand cmd = new SqlCommand(zapytanie, con);
@@ -515,6 +534,11 @@ namespace Forest.Synchronizator
             catch (SqlException ex)
             {
                 wynik = F_ustawDaneBledu(ex, zapytanie);
+            }
+            finally
+            {
+                if (con != null)
+                    con.Close();
             }
         }
 
