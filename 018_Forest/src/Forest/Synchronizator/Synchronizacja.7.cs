@@ -503,8 +503,8 @@ namespace Forest.Synchronizator
                             wpis.Status = SyncStatusEnum.oczekujacy;
                             wpis.Uwagi = "Dokument jest właśnie synchronizowany.";
                             // The continue skips the finally of the inner try, so this entry's
-                            // status is never saved through SyncRaport_FSD_PoprawWpis and
-                            // main_faktura is not stopped.
+                            // status is saved here and main_faktura is not stopped.
+                            m_ForestDB.SyncRaport_FSD_PoprawWpis(wpis);
                             continue;
                         }
 
