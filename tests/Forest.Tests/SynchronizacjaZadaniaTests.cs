@@ -189,6 +189,29 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void ParagonEksportowanyRecznieZapisujeWpisJakoZablokowany()
+        {
+            Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9906");
+            var z = PrzygotujDokumenty("Paragon eksportowany ręcznie", 9207);
+            z.definicja.EksportSprzedazy.GrupujParagony = false;
+            DokumentSprzedazy(9906, 1, null, 9207, 1);
+            // A manual export of the same receipt holds it (the single-document claim) while the job runs.
+            var reczny = typeof(Forest.Synchronizator.Synchronizacja).GetField("m_synchronizowanyDokument", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            reczny.SetValue(null, (int?)9906);
+            try
+            {
+                z.sync.SynchronizujParagony(z.definicja, z.raport);
+            }
+            finally
+            {
+                reczny.SetValue(null, null);
+                Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9906");
+            }
+            // The job skips it, and its report line says so instead of staying "in progress".
+            Assert.Equal("4 Dokument jest właśnie synchronizowany.", Sql("SELECT status || ' ' || info FROM raporty_wpisy WHERE rodzaj = 'pa' AND raport_id = " + z.raport.Id));
+        }
+
+        [Fact]
         public void FakturaTrafiaDoSystemuZewnetrznego()
         {
             Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9904");
