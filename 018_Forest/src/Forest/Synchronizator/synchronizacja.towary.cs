@@ -275,14 +275,15 @@ namespace Forest.Synchronizator
                     string error = "";
                     int i = 0;
                     int count = m_listaIdTwZdjecia.Count;
+                    string infoPrzedZdjeciami = raport.TowaryInfo;
                     // Photos are handled one item at a time. Only the last error message is kept,
                     // because error is overwritten rather than appended.
                     foreach (int toWarIdZewn in m_listaIdTwZdjecia)
                     {
                         i++;
-                        // This overwrites the report info with a progress counter, so earlier
-                        // error text is replaced while photos run; line 267 then clears it.
-                        raport.TowaryInfo = raport.TowaryInfo = "aktualizacja zdjęć: " + i.ToString() + " z " + count.ToString();
+                        // The progress counter follows the report info gathered so far, and the
+                        // info is put back after the loop.
+                        raport.TowaryInfo = infoPrzedZdjeciami + "aktualizacja zdjęć: " + i.ToString() + " z " + count.ToString();
                         object datZdjecie = m_SystemZewnDB.F_pobierzZdjecieTowaru(toWarIdZewn, out wynik);
                         if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
                         {
@@ -301,7 +302,7 @@ namespace Forest.Synchronizator
                             }
                         }
                     }
-                    raport.TowaryInfo = "";
+                    raport.TowaryInfo = infoPrzedZdjeciami;
                     if (!blad)
                     {
                         log.Error("aktualizacja zdjec: " + error);
@@ -324,7 +325,7 @@ namespace Forest.Synchronizator
                     }
                     return;
                 }
-                raport.TowaryInfo ="aktualizowanie kodów kreskowych...";
+                raport.TowaryInfo += "aktualizowanie kodów kreskowych...";
                 List<Tuple<string, int, decimal>> m_listaKodowSys = m_SystemZewnDB.F_pobierzDaneKodow(out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
                 {
@@ -435,9 +436,8 @@ namespace Forest.Synchronizator
                     raport.TowaryInfo += wynik.Komunikat + " " + wynik.ZapytanieSQL + " - błędy podczas wstawiania kodów. ";
                     bladSynchro = true;
                 }
-                // Clearing the info here discards the code and feature error texts gathered so
-                // far; only the failure flag keeps them in the final status.
-                raport.TowaryInfo = "";
+                // Only the progress text is taken out here; the error texts gathered so far stay.
+                raport.TowaryInfo = raport.TowaryInfo.Replace("aktualizowanie kodów kreskowych...", "");
                 m_ForestDB.F_aktualizujKody(m_listaAktualKod, paramKodyDod, out wynik);
                 if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
                 {
