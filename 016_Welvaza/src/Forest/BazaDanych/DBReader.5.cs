@@ -451,6 +451,9 @@ namespace Forest.BazaDanych
                     kategoria.Domyslna = (Kategoria.DomyslnaKategoria)reader["Domyslne"];
 
                     //dopasuj kategorie do dzialow
+                    // A category with no department is dropped.
+                    if (reader["DzialId"] == DBNull.Value)
+                        continue;
                     int dzialId = int.Parse(reader["DzialId"].ToString());
                     // A category is attached to every department with a matching id, in row order.
                     // A category whose DzialId matches no loaded department is dropped.
