@@ -26,8 +26,8 @@ namespace Forest.Synchronizator
         private Bitmap F_konwertujNaObraz(Object obiekt)
         {
             // Only byte[] input is converted; anything else, DBNull included, gives null. The
-            // stream is closed after FromStream, while GDI+ requires the stream to stay open for
-            // the Bitmap's lifetime.
+            // stream stays open for the Bitmap's lifetime, as GDI+ requires; it is closed only
+            // when decoding fails.
             if (obiekt.GetType() == typeof(byte[]))
             {
                 MemoryStream strumien = null;
@@ -39,12 +39,9 @@ namespace Forest.Synchronizator
                 catch (Exception ex)
                 {
                     log.Error("konwertuj na obraz ", ex);
-                    return null;
-                }
-                finally
-                {
                     if (strumien != null)
                         strumien.Close();
+                    return null;
                 }
             }
             else
@@ -62,11 +59,9 @@ namespace Forest.Synchronizator
 
                     Image returnImage;
 
-                    // The stream is closed after loading, while GDI+ needs it open for the image's
-                    // lifetime. A non-byte[] input or a decode failure gives null.
+                    // The stream stays open, as GDI+ needs it for the image's lifetime. A non-byte[]
+                    // input or a decode failure gives null.
                     returnImage = Image.FromStream(USTREAM);
-
-                    USTREAM.Close();
 
                     return returnImage;
                 }
