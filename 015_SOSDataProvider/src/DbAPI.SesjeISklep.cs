@@ -78,17 +78,17 @@ namespace SOSDataProvider
                         if (elem.Kwota > 0)
                         {
                             bool zapisano = false;
-                            foreach (var noniof in elem.Rozbicie)
+                            foreach (var nominal in elem.Rozbicie)
                             {
                                 // One element is written per denomination with a positive count,
                                 // carrying the denomination and its amount. A null or zero count
                                 // is skipped.
-                                if (noniof.Ilosc.HasValue && noniof.Ilosc > 0)
+                                if (nominal.Ilosc.HasValue && nominal.Ilosc > 0)
                                 {
                                     writer.WriteStartElement("elem");
                                     writer.WriteAttributeString("forma", elem.Id.ToString());
-                                    writer.WriteAttributeString("nominal", noniof.Nominal.ToString());
-                                    writer.WriteAttributeString("kwota", noniof.Kwota.ToString());
+                                    writer.WriteAttributeString("nominal", nominal.Nominal.ToString());
+                                    writer.WriteAttributeString("kwota", nominal.Kwota.ToString());
                                     writer.WriteAttributeString("kurs", elem.Waluta.Kurs.ToString());
                                     writer.WriteEndElement();
                                     zapisano = true;
@@ -270,17 +270,17 @@ namespace SOSDataProvider
                         if (elem.Kwota > 0)
                         {
                             bool zapisano = false;
-                            foreach (var noniof in elem.Rozbicie)
+                            foreach (var nominal in elem.Rozbicie)
                             {
                                 // One element is written per denomination with a positive count,
                                 // carrying the denomination and its amount. A null or zero count
                                 // is skipped.
-                                if (noniof.Ilosc.HasValue && noniof.Ilosc > 0)
+                                if (nominal.Ilosc.HasValue && nominal.Ilosc > 0)
                                 {
                                     writer.WriteStartElement("elem");
                                     writer.WriteAttributeString("forma", elem.Id.ToString());
-                                    writer.WriteAttributeString("nominal", noniof.Nominal.ToString());
-                                    writer.WriteAttributeString("kwota", noniof.Kwota.ToString());
+                                    writer.WriteAttributeString("nominal", nominal.Nominal.ToString());
+                                    writer.WriteAttributeString("kwota", nominal.Kwota.ToString());
                                     writer.WriteAttributeString("kurs", elem.Waluta.Kurs.ToString());
                                     writer.WriteEndElement();
                                     zapisano = true;

@@ -96,9 +96,9 @@ namespace Forest.Tests
                 "<label top='5'><p:element src='Dokument.Numer'/></label></content></document>";
 
             var silnik = SilnikParsujacy.F_ZwrocDomyslnySilnikParsujacy(parametry);
-            var sisDoc = new XmlDocument();
-            sisDoc.LoadXml(silnik.F_ParsujDokument(wzorzec));
-            var doc = DokumentTekstowy.F_LadujZWezlaXML(sisDoc.DocumentElement);
+            var xmlDoc = new XmlDocument();
+            xmlDoc.LoadXml(silnik.F_ParsujDokument(wzorzec));
+            var doc = DokumentTekstowy.F_LadujZWezlaXML(xmlDoc.DocumentElement);
             var g = new GrafikaTekstowa2();
             doc.F_Rysuj(g);
 

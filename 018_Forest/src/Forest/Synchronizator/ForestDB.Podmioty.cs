@@ -594,8 +594,8 @@ namespace Forest.Synchronizator
             }
 
             // Drawn size after scaling. For 400x200 at 0.2 this is 80x40, which fills the bitmap.
-            int destra = (int)(sourceWidth * nPercent);
-            int destya = (int)(sourceHeight * nPercent);
+            int drawWidth = (int)(sourceWidth * nPercent);
+            int drawHeight = (int)(sourceHeight * nPercent);
 
             Bitmap bmPhoto = new Bitmap(destWidth, destHeight,
                           System.Drawing.Imaging.PixelFormat.Format24bppRgb);
@@ -607,7 +607,7 @@ namespace Forest.Synchronizator
             grPhoto.InterpolationMode =
                 System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             grPhoto.DrawImage(imgPhoto,
-                new Rectangle(destX, destY, destra, destya),
+                new Rectangle(destX, destY, drawWidth, drawHeight),
                 new Rectangle(sourceX, sourceY, sourceWidth, sourceHeight),
                 GraphicsUnit.Pixel);
 
@@ -692,8 +692,8 @@ namespace Forest.Synchronizator
                 destY = System.Convert.ToInt16((destHeight - (sourceHeight * nPercent)) / 2);
             }
 
-            int destra = (int)(sourceWidth * nPercent);
-            int destya = (int)(sourceHeight * nPercent);
+            int drawWidth = (int)(sourceWidth * nPercent);
+            int drawHeight = (int)(sourceHeight * nPercent);
 
             Bitmap bmPhoto = new Bitmap(destWidth, destHeight,
                           System.Drawing.Imaging.PixelFormat.Format24bppRgb);
@@ -705,7 +705,7 @@ namespace Forest.Synchronizator
             grPhoto.InterpolationMode =
                 System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             grPhoto.DrawImage(image,
-                new Rectangle(destX, destY, destra, destya),
+                new Rectangle(destX, destY, drawWidth, drawHeight),
                 new Rectangle(sourceX, sourceY, sourceWidth, sourceHeight),
                 GraphicsUnit.Pixel);
             #endregion

@@ -34,14 +34,14 @@ namespace Forest.Synchronizator
                 UnityAdapter aw = MoriaKonektor.Instance.PolaczZeSfera(_settings, null, null);
                 if (def.PZ || def.PZa || def.PZv)
                 {
-                    var kdzes = from d in aw.GetObject<IPrzyjeciaZewnetrzne>().Dane.Wszystkie() select d as InsERT.Moria.ModelDanych.DokumentMagazynowy;
+                    var przyjeciaZewnetrzne = from d in aw.GetObject<IPrzyjeciaZewnetrzne>().Dane.Wszystkie() select d as InsERT.Moria.ModelDanych.DokumentMagazynowy;
                     var dkorekty = from d in aw.GetObject<IKorektyPrzyjecZewnetrznych>().Dane.Wszystkie() select d as InsERT.Moria.ModelDanych.DokumentMagazynowy;
                     // Only documents of this warehouse pass. "PZ" and "PV" documents not created
                     // from a trade document are gated by the PZ and PZv flags. Documents created
                     // from a trade document are taken only when their linked document is a DZ or
                     // KDZ, when PZa is set and when they were entered on or after
                     // PWRWWZaWystawionePo, whatever their symbol.
-                    var zroDoKsiegowania = kdzes.Concat(dkorekty).Where(dok => dok.MagazynId == magazyn && (
+                    var zroDoKsiegowania = przyjeciaZewnetrzne.Concat(dkorekty).Where(dok => dok.MagazynId == magazyn && (
                                                                                 (dok.Konfiguracja.Symbol == "PZ"
                                                                                    && !dok.PowstalZHandlowego && def.PZ)
                                                                                  || (dok.Konfiguracja.Symbol == "PV"

@@ -357,11 +357,11 @@ namespace Forest.Synchronizator
         var asortyment = MoriaKonektor.Instance.PolaczZeSfera(_settings).GetObject<IAsortymenty>();
         // The first product with the given Id is used. If there is none, the method returns null
         // and wynik still reports no error.
-        var konswmoiaOdpowiednieDzialania = asortyment.Dane.Wszystkie().FirstOrDefault(asort => asort.Id == id);
+        var towarMoria = asortyment.Dane.Wszystkie().FirstOrDefault(asort => asort.Id == id);
 
-        if (konswmoiaOdpowiednieDzialania != null)
+        if (towarMoria != null)
         {
-          var fotografie = asortyment.Znajdz(konswmoiaOdpowiednieDzialania).MediaDokumenty();
+          var fotografie = asortyment.Znajdz(towarMoria).MediaDokumenty();
 
           if (fotografie != null)
           {

@@ -28,7 +28,7 @@ namespace Forest.Synchronizator
         public override Dictionary<string, JednostkaMiary> F_pobierzDaneJednostek(out Wynik wynik)
         {
             log.Error("Rozpoczęto pobieranie słownika jednostek miar.");
-            Dictionary<string, JednostkaMiary> praczaKonta = new Dictionary<string, JednostkaMiary>();
+            Dictionary<string, JednostkaMiary> jednostki = new Dictionary<string, JednostkaMiary>();
             wynik = new Wynik();
             // The result defaults to a report, so a call that completes still hands back a
             // RAPORT-type result with no error data.
@@ -44,7 +44,7 @@ namespace Forest.Synchronizator
                 // Units without a precision, or with a negative one, are left out. Keys are
                 // lower-cased symbols, so two symbols differing only by case throw on ToDictionary
                 // and the whole dictionary is reported as an error.
-                praczaKonta = dane.Wszystkie()
+                jednostki = dane.Wszystkie()
                     .Where(jm => jm.Precyzja.HasValue && jm.Precyzja.Value >= 0)
                     .Select(jm => new JednostkaMiary { Jednostka = jm.Symbol, Nazwa = jm.Nazwa, PoziomKwantyfikacji = jm.Precyzja.Value })
                     .ToDictionary(jm => jm.Jednostka.ToLower(), jm => jm);
@@ -55,7 +55,7 @@ namespace Forest.Synchronizator
                 return null; // patrz - input.F_ustawDaneBledu
             }
 
-            return praczaKonta;
+            return jednostki;
         }
 
         public override Dictionary<int, Kasa> F_pobierzDaneKas(out Wynik wynik)

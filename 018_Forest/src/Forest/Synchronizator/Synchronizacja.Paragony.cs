@@ -241,10 +241,10 @@ namespace Forest.Synchronizator
                                         wpis.Uwagi = "Wystąpił błąd. Kontrahent, na którego został wystawiony dokument, nie istnieje w systemie handlowym. Kontrahent został odznaczony i przy następnym zadaniu synchronizacji kontrahentów (lub dokumentów) zostanie wyeksportowany do systemu handlowego.";
                                         Dictionary<int, int?> kontr = new Dictionary<int, int?>();
                                         kontr.Add(dok.DokumentDoZapisu.Kontrahent.Id, null);
-                                        Wynik foresArgh;
-                                        m_ForestDB.F_aktualizujIdZewn("IdZewnPodmiotowAktualizuj", kontr, out foresArgh);
-                                        if (foresArgh.RodzajBledu != Wynik.TypBledu.Brak)
-                                            wpis.Uwagi += "błąd podczas zmiany id zewnętrznego kontrahenta usuniętego w SGT" + foresArgh.Komunikat + " " + foresArgh.ZapytanieSQL;
+                                        Wynik wynikIdZewn;
+                                        m_ForestDB.F_aktualizujIdZewn("IdZewnPodmiotowAktualizuj", kontr, out wynikIdZewn);
+                                        if (wynikIdZewn.RodzajBledu != Wynik.TypBledu.Brak)
+                                            wpis.Uwagi += "błąd podczas zmiany id zewnętrznego kontrahenta usuniętego w SGT" + wynikIdZewn.Komunikat + " " + wynikIdZewn.ZapytanieSQL;
                                     }
                                     else
                                     {
@@ -400,10 +400,10 @@ namespace Forest.Synchronizator
                                         wpis.Uwagi = "Wystąpił błąd. Kontrahent, na którego został wystawiony dokument, nie istnieje w systemie handlowym. Kontrahent został odznaczony i przy następnym zadaniu synchronizacji kontrahentów (lub dokumentów) zostanie wyeksportowany do systemu handlowego.";
                                         Dictionary<int, int?> kontr = new Dictionary<int, int?>();
                                         kontr.Add(dok.Kontrahent.Id, null);
-                                        Wynik foresArgh;
-                                        m_ForestDB.F_aktualizujIdZewn("IdZewnPodmiotowAktualizuj", kontr, out foresArgh);
-                                        if (foresArgh.RodzajBledu != Wynik.TypBledu.Brak)
-                                            wpis.Uwagi += "błąd podczas zmiany id zewnętrznego kontrahenta usuniętego w SGT" + foresArgh.Komunikat + " " + foresArgh.ZapytanieSQL;
+                                        Wynik wynikIdZewn;
+                                        m_ForestDB.F_aktualizujIdZewn("IdZewnPodmiotowAktualizuj", kontr, out wynikIdZewn);
+                                        if (wynikIdZewn.RodzajBledu != Wynik.TypBledu.Brak)
+                                            wpis.Uwagi += "błąd podczas zmiany id zewnętrznego kontrahenta usuniętego w SGT" + wynikIdZewn.Komunikat + " " + wynikIdZewn.ZapytanieSQL;
                                     }
                                     else
                                     {

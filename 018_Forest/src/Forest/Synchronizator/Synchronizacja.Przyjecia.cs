@@ -70,18 +70,18 @@ namespace Forest.Synchronizator
                     //pobranie przyjec
                     List<DokumentMagazynowy> przyjecia = m_ForestDB.ZwrocListePrzyjecDoSynchronizacji();
 
-                    List<int> idaktkhs = null;
+                    List<int> idAktywnychKh = null;
 
-                    // If the list of active contractors cannot be read, idaktkhs stays null and
+                    // If the list of active contractors cannot be read, idAktywnychKh stays null and
                     // the inactive-supplier check below is skipped for every document instead of
                     // failing the pass.
                     try
                     {
-                        idaktkhs = m_SystemZewnDB.F_pobierzIdAktywnychKh();
+                        idAktywnychKh = m_SystemZewnDB.F_pobierzIdAktywnychKh();
                     }
                     catch (Exception)
                     {
-                        idaktkhs = null;
+                        idAktywnychKh = null;
                     }
 
                     bool bledy = false;
@@ -104,14 +104,14 @@ namespace Forest.Synchronizator
                         {
                             raport.PrzyjecieTowaruInfo = string.Format("{0} z {1}", i++, przyjecia.Count);
 
-                            if (idaktkhs != null)
+                            if (idAktywnychKh != null)
                             {
                                 if (p.Dostawca != null)
                                 {
                                     // Assumes a supplier always has IdZewn. If IdZewn is null,
                                     // .Value throws and the document falls into the general catch
                                     // as an error.
-                                    if (!idaktkhs.Contains(p.Dostawca.IdZewn.Value))
+                                    if (!idAktywnychKh.Contains(p.Dostawca.IdZewn.Value))
                                     {
                                         // A supplier that is missing from the active list but
                                         // still exists in the trading system is inactive. The
@@ -362,9 +362,9 @@ namespace Forest.Synchronizator
 
         public void F_zapiszDoGT(SyncDefinicja definicja, Dokument dok, int magazyn, out string info)
         {
-            // krapLock keeps sales-document exports one at a time, because the document's payments
+            // eksportDokumentuLock keeps sales-document exports one at a time, because the document's payments
             // and links are changed in place here.
-            lock (krapLock)
+            lock (eksportDokumentuLock)
             {
                 // Payments are recalculated first, because the card, instalment and credit checks
                 // below read the values this call produces.

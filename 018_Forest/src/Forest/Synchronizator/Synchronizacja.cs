@@ -32,7 +32,7 @@ namespace Forest.Synchronizator
         private static int? m_synchronizowanyDokument;
         private static StatusLicencjiEnum stanLicencji;
         private object m_lockObject = new object();
-        private object krapLock = new object();
+        private object eksportDokumentuLock = new object();
         public Synchronizacja()
         {
             m_SferaZalogowana = false;

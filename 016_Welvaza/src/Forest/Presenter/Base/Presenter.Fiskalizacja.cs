@@ -76,18 +76,18 @@ namespace Forest.Presenter.Base
                         }
                         else
                         {
-                            WynikPrzywracaniaPoBledzie wynikParogramowania = F_FSKnaprawPoBledzie();
+                            WynikPrzywracaniaPoBledzie wynikNaprawy = F_FSKnaprawPoBledzie();
                             // Exact equality, not a flag test: this branch runs only when the
                             // repair returns nothing but PonowWydrukODicsonaIZgumowania. The
                             // dialog result stays whatever it was, so the loop ends after the
                             // message.
-                            if (wynikParogramowania ==
+                            if (wynikNaprawy ==
                                 WynikPrzywracaniaPoBledzie.PonowWydrukODicsonaIZgumowania)
                             {
                                 F_wyswietlDialogBledu(TypBleduEnum.Blad, Komunikaty.k67 + " " + Environment.NewLine + stan.Komunikat);
                                 czyNaprawialiBledy = true;
                             }
-                            else if ((wynikParogramowania & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
+                            else if ((wynikNaprawy & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
                                      WynikPrzywracaniaPoBledzie.FirmwareWgrany)
                             {
 
@@ -145,14 +145,14 @@ namespace Forest.Presenter.Base
                         }
                         else
                         {
-                            WynikPrzywracaniaPoBledzie wynikParogramowania = F_FSKnaprawPoBledzie();
-                            if (wynikParogramowania ==
+                            WynikPrzywracaniaPoBledzie wynikNaprawy = F_FSKnaprawPoBledzie();
+                            if (wynikNaprawy ==
                                 WynikPrzywracaniaPoBledzie.PonowWydrukODicsonaIZgumowania)
                             {
                                 F_wyswietlDialogBledu(TypBleduEnum.Blad, Komunikaty.k67 + " " + Environment.NewLine + stan.Komunikat);
                                 czyNaprawialiB = true;
                             }
-                            else if ((wynikParogramowania & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
+                            else if ((wynikNaprawy & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
                                      WynikPrzywracaniaPoBledzie.FirmwareWgrany)
                             {
                                 Kontekst.KontekstInstance.StanFiskalizacji = new StanFiskalizacjiKlasa { StanFiskalizacji = StanFiskalizacjiKlasa.StanFiskalizacjiEnum.Ok };
@@ -192,14 +192,14 @@ namespace Forest.Presenter.Base
                         }
                         else
                         {
-                            WynikPrzywracaniaPoBledzie wynikParogramowania = F_FSKnaprawPoBledzie();
-                            if (wynikParogramowania ==
+                            WynikPrzywracaniaPoBledzie wynikNaprawy = F_FSKnaprawPoBledzie();
+                            if (wynikNaprawy ==
                                 WynikPrzywracaniaPoBledzie.PonowWydrukODicsonaIZgumowania)
                             {
                                 F_wyswietlDialogBledu(TypBleduEnum.Blad, Komunikaty.k67 + " " + Environment.NewLine + stan.Komunikat);
                                 czyNaprawialiBledy9 = true;
                             }
-                            else if ((wynikParogramowania & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
+                            else if ((wynikNaprawy & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
                                      WynikPrzywracaniaPoBledzie.FirmwareWgrany)
                             {
                                 Kontekst.KontekstInstance.StanFiskalizacji = new StanFiskalizacjiKlasa { StanFiskalizacji = StanFiskalizacjiKlasa.StanFiskalizacjiEnum.Ok };
@@ -249,8 +249,8 @@ namespace Forest.Presenter.Base
                             // fiscal reprint, rather than the firmware flag, is what restores the
                             // Ok state.
                             F_FSKraportDobowy();
-                            WynikPrzywracaniaPoBledzie wynikParogramowania = F_FSKnaprawPoBledzie();
-                            if (wynikParogramowania ==
+                            WynikPrzywracaniaPoBledzie wynikNaprawy = F_FSKnaprawPoBledzie();
+                            if (wynikNaprawy ==
                                 WynikPrzywracaniaPoBledzie.PonowWydrukODicsonaIZgumowania)
                             {
                                 F_wyswietlDialogBledu(TypBleduEnum.Blad, Komunikaty.k67 + " " + Environment.NewLine + stan.Komunikat);
@@ -297,14 +297,14 @@ namespace Forest.Presenter.Base
                         }
                         else
                         {
-                            WynikPrzywracaniaPoBledzie wynikParogramowania = F_FSKnaprawPoBledzie();
-                            if (wynikParogramowania ==
+                            WynikPrzywracaniaPoBledzie wynikNaprawy = F_FSKnaprawPoBledzie();
+                            if (wynikNaprawy ==
                                 WynikPrzywracaniaPoBledzie.PonowWydrukODicsonaIZgumowania)
                             {
                                 F_wyswietlDialogBledu(TypBleduEnum.Blad, Komunikaty.k67 + " " + Environment.NewLine + stan.Komunikat);
                                 czyNaprawialiB7 = true;
                             }
-                            else if ((wynikParogramowania & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
+                            else if ((wynikNaprawy & WynikPrzywracaniaPoBledzie.FirmwareWgrany) ==
                                      WynikPrzywracaniaPoBledzie.FirmwareWgrany)
                             {
                                 Kontekst.KontekstInstance.StanFiskalizacji = new StanFiskalizacjiKlasa { StanFiskalizacji = StanFiskalizacjiKlasa.StanFiskalizacjiEnum.Ok };
@@ -668,18 +668,18 @@ namespace Forest.Presenter.Base
             }
             else
             {
-                var borderTD = Kontekst.KontekstInstance.BiezacyDokument;
+                var dokument = Kontekst.KontekstInstance.BiezacyDokument;
                 TypWzorcaTekstowegoEnum typWzorca;
                 // Template choice: an invoice uses the simplified or the full template. Receipts
                 // and WRDA receipts use their own. Any other type uses NonPragonzn when a
                 // contractor is set and Pragonzn when not.
-                if (borderTD.Typ == Dokument.TypDokumentuEnum.Faktura)
-                    typWzorca = borderTD.CzyUproszczona ? TypWzorcaTekstowegoEnum.FakturaUproszczona : TypWzorcaTekstowegoEnum.Faktura;
-                else if (borderTD.Typ == Dokument.TypDokumentuEnum.Paragon)
+                if (dokument.Typ == Dokument.TypDokumentuEnum.Faktura)
+                    typWzorca = dokument.CzyUproszczona ? TypWzorcaTekstowegoEnum.FakturaUproszczona : TypWzorcaTekstowegoEnum.Faktura;
+                else if (dokument.Typ == Dokument.TypDokumentuEnum.Paragon)
                     typWzorca = TypWzorcaTekstowegoEnum.Paragon;
-                else if (borderTD.Typ == Dokument.TypDokumentuEnum.ParagonWRDA)
+                else if (dokument.Typ == Dokument.TypDokumentuEnum.ParagonWRDA)
                     typWzorca = TypWzorcaTekstowegoEnum.ParagonWRDA;
-                else if (borderTD.Kontrahent != null)
+                else if (dokument.Kontrahent != null)
                     typWzorca = TypWzorcaTekstowegoEnum.NonPragonzn;
                 else
                     typWzorca = TypWzorcaTekstowegoEnum.Pragonzn;
@@ -701,9 +701,9 @@ namespace Forest.Presenter.Base
                     // The current document is set to the main currency and its payments are
                     // recalculated before the print data is built, so printing changes the sale
                     // itself.
-                    borderTD.Waluta = Kontekst.KontekstInstance.WalutaGlowna;
-                    borderTD.WyliczPlatnosci(false, false);
-                    var dane = m_wzorzecHandler.F_budujDaneDokumentu(typWzorca, borderTD, sklep, walutaGlowna, pracownik);
+                    dokument.Waluta = Kontekst.KontekstInstance.WalutaGlowna;
+                    dokument.WyliczPlatnosci(false, false);
+                    var dane = m_wzorzecHandler.F_budujDaneDokumentu(typWzorca, dokument, sklep, walutaGlowna, pracownik);
 
                     var informacjaDoWydruku = m_wzorzecHandler.F_preparujWydruk(wzorzec, Urzadzenia.Urzadzenia.DrukarkaTekstowa.Ustawienia, dane);
                     // The text printer object is created on first use and reused afterwards,

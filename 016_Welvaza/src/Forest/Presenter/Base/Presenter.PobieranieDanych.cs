@@ -599,7 +599,7 @@ namespace Forest.Presenter.Base
             if (Kontekst.TrybDebug) Logger.F_loguj("Zaczynam pobieranie... " + funkcja.ToString());
             // The overload with the extra bool does the real work. This wrapper only closes the
             // progress dialog if it was shown, and logs in debug mode.
-            var odpRetz = F_zwrocDane(funkcja, argumenty, interwalBezwladnosci, true);
+            var odpowiedz = F_zwrocDane(funkcja, argumenty, interwalBezwladnosci, true);
             if (m_dialogPobieraniaWyswietlony)
             {
                 // The flag is cleared before the dialog closes, so a later call does not close it
@@ -608,7 +608,7 @@ namespace Forest.Presenter.Base
                 c_pobieranieDialog.F_zamknijDialog();
             }
             if (Kontekst.TrybDebug) Logger.F_loguj("Zakończono pobieranie " + funkcja.ToString());
-            return odpRetz;
+            return odpowiedz;
         }
 
     }

@@ -157,18 +157,18 @@ namespace Forest.Presenter.Base
         /// </summary>
         private bool F_wyswietlDialog(ForestDialog dialog,bool pelnyEkran,Nullable<Point> lokalizacja,bool modalny)
         {
-            bool zamienka = false;
-            // zamienka means the dialog is already on top of the stack, so it is made visible
+            bool dialogNaWierzchu = false;
+            // dialogNaWierzchu means the dialog is already on top of the stack, so it is made visible
             // again instead of shown anew.
             if (m_dialogi.Count > 0)
             {
                 if (dialog == m_dialogi[m_dialogi.Count - 1])
                 {
-                    zamienka = true;
+                    dialogNaWierzchu = true;
                 }
             }
              
-            if (zamienka && modalny) return false;
+            if (dialogNaWierzchu && modalny) return false;
 
             if (dialog.DialogAktualnieWyswietlony)
             {
@@ -239,7 +239,7 @@ namespace Forest.Presenter.Base
             F_oddajFocus();
 
             //f. pokazujemy wszystkie kontrolki dialogu!
-            if (zamienka)dialog.Opacity = 1;
+            if (dialogNaWierzchu)dialog.Opacity = 1;
             else
             {
                 // A new dialog is prepared hidden and at zero opacity before it is shown.
@@ -260,7 +260,7 @@ namespace Forest.Presenter.Base
             }
             else
             {
-                if (zamienka) dialog.Visible = true;
+                if (dialogNaWierzchu) dialog.Visible = true;
                 else { dialog.Show(this); dialog.BringToFront(); }
                 Kontekst_PrzejmijFocus();
             }

@@ -521,8 +521,8 @@ namespace Forest.Presenter.Base
 						NumberFormatInfo nfi = new NumberFormatInfo();
 						nfi.NumberDecimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 						nfi.NumberDecimalDigits = 2;
-						string tekstecze = 0.ToString("N", nfi);
-						parametry["reszta"] = tekstecze;
+						string resztaZero = 0.ToString("N", nfi);
+						parametry["reszta"] = resztaZero;
 					}
 					break;
             }
@@ -531,12 +531,12 @@ namespace Forest.Presenter.Base
 			// display. Invalid XML from a template throws here.
 			var silnik = SilnikParsujacy.F_ZwrocDomyslnySilnikParsujacy(parametry);
 
-			var traszczek = silnik.F_ParsujDokument( wzorzecString );
+			var sparsowanyWzorzec = silnik.F_ParsujDokument( wzorzecString );
 
-			var sisDoc = new XmlDocument();
-			sisDoc.LoadXml(traszczek);
+			var xmlDoc = new XmlDocument();
+			xmlDoc.LoadXml(sparsowanyWzorzec);
 
-			var doc = DokumentTekstowy.F_LadujZWezlaXML(sisDoc.DocumentElement);
+			var doc = DokumentTekstowy.F_LadujZWezlaXML(xmlDoc.DocumentElement);
 
             var buffer2 = new GrafikaTekstowa2();
             doc.F_Rysuj(buffer2);
@@ -640,10 +640,10 @@ namespace Forest.Presenter.Base
             // is forced to count as a letter, so KeyPress does not drop it as a special key.
             if (e.KeyCode == Keys.V && Kontekst.WcisnietyControl)
             {
-                string tekcik = Clipboard.GetText();
-                if (tekcik != null)
+                string tekstSchowka = Clipboard.GetText();
+                if (tekstSchowka != null)
                 {
-                    foreach (char znak in tekcik)
+                    foreach (char znak in tekstSchowka)
                     {
                         m_typZnaku = TypZnakuEnum.Litera;
                         Presenter_KeyPress(this, new KeyPressEventArgs(znak));

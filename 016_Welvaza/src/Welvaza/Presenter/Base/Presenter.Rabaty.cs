@@ -169,14 +169,14 @@ namespace Forest.Presenter.Base
 
                     List<ForestTaskDialogElement> elementy = new List<ForestTaskDialogElement>();
 
-                    ForestTaskDialogElement elementRownowagi3 = new ForestTaskDialogElement(iloscZaokraglona, "Wpisz ilość zaokrągloną:", String.Empty, Properties.Resources.ilosc_zaookraglona);
-                    elementy.Add(elementRownowagi3);
+                    ForestTaskDialogElement elementIloscZaokraglona = new ForestTaskDialogElement(iloscZaokraglona, "Wpisz ilość zaokrągloną:", String.Empty, Properties.Resources.ilosc_zaookraglona);
+                    elementy.Add(elementIloscZaokraglona);
 
-                    ForestTaskDialogElement elementRownowagi2 = new ForestTaskDialogElement(iloscObcieta, "Wpisz ilość obciętą:", String.Empty, Properties.Resources.ilosc_przycieta);
-                    elementy.Add(elementRownowagi2);
+                    ForestTaskDialogElement elementIloscObcieta = new ForestTaskDialogElement(iloscObcieta, "Wpisz ilość obciętą:", String.Empty, Properties.Resources.ilosc_przycieta);
+                    elementy.Add(elementIloscObcieta);
 
-                    ForestTaskDialogElement elementRownowagi1 = new ForestTaskDialogElement(ilosc, "Wpisz ilość wprowadzoną (pomimo ustawień):", String.Empty, Properties.Resources.ilosc_oryginalna);
-                    elementy.Add(elementRownowagi1);
+                    ForestTaskDialogElement elementIloscWprowadzona = new ForestTaskDialogElement(ilosc, "Wpisz ilość wprowadzoną (pomimo ustawień):", String.Empty, Properties.Resources.ilosc_oryginalna);
+                    elementy.Add(elementIloscWprowadzona);
 
                     Image zrzutKontrolki = F_zwrocZdjecieKontrolki(c_aktywnyDialog, true);
                     zrzutKontrolki = MiviNor.Funkcje.F_wyszarzObraz(zrzutKontrolki);
@@ -330,8 +330,8 @@ namespace Forest.Presenter.Base
             // or zero-value document. The discount is rounded to whole percent before the
             // reachable total is found. For example, 99.99 reduced to 80.00 gives 0.20 and a total
             // of 79.99.
-            decimal rabatOwastaosny = Decimal.Round((wartoscDokumentu - zadanaKwotaKoncowa)/wartoscDokumentu, 2);
-            var koncowaPreCent = wartoscDokumentu - Decimal.Round(wartoscDokumentu * rabatOwastaosny, 2);
+            decimal rabatUlamkowy = Decimal.Round((wartoscDokumentu - zadanaKwotaKoncowa)/wartoscDokumentu, 2);
+            var koncowaPreCent = wartoscDokumentu - Decimal.Round(wartoscDokumentu * rabatUlamkowy, 2);
             koncowaPreCent = Decimal.Round(koncowaPreCent, 2);
             return koncowaPreCent;
         }
