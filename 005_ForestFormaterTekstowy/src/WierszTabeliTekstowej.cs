@@ -37,7 +37,7 @@ namespace Forest.FormaterTekstowy
 
             // Cell settings are merged in order table, column, row, so the row overrides column
             // and table.
-            IUstawieniaKomorkiTabeliTekstowej mneme = tabela.UstawieniaKomorki;
+            IUstawieniaKomorkiTabeliTekstowej ustawieniaTabeli = tabela.UstawieniaKomorki;
 
             XPathNodeIterator komorkaNodesIterator = navigator.SelectChildren("cell", tabela.XmlNamespaceURI);
             while (komorkaNodesIterator.MoveNext())
@@ -46,7 +46,7 @@ namespace Forest.FormaterTekstowy
                 IUstawieniaKomorkiTabeliTekstowej wKolumnie = tabela.Kolumny[kolumnaNumer].UstawieniaKomorki;
 
                 // łączenie ustawien tabeli z wierszem w kolumnie
-                IUstawieniaKomorkiTabeliTekstowej ustawienia = mneme.Polacz(wKolumnie);
+                IUstawieniaKomorkiTabeliTekstowej ustawienia = ustawieniaTabeli.Polacz(wKolumnie);
 
                 // łączenie z ustawieniami wiersza
                 ustawienia = ustawienia.Polacz(ustawieniaKomorkiWiersza);
