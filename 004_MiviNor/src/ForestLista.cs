@@ -836,17 +836,17 @@ namespace MiviNor
             }
             else
             {
-                int indekss = m_wiersze.IndexOf(m_biezacyWiersz);
+                int indeksBiezacego = m_wiersze.IndexOf(m_biezacyWiersz);
                 // At the top row, a target of 0 or less pages back. Any other target at the top
                 // row scrolls so it becomes the first row. With no current row shown, the view
                 // scrolls without selecting.
-                if (indekss == 0 && nowyIndeks <= 0)
+                if (indeksBiezacego == 0 && nowyIndeks <= 0)
                 {
                     F_poprzedniaStrona();
                 }
-                else if (indekss > 0)
+                else if (indeksBiezacego > 0)
                 {
-                    int indeksKasowany = indekss - ilosc;
+                    int indeksKasowany = indeksBiezacego - ilosc;
                     if (indeksKasowany < 0)
                     {
                         indeksKasowany = 0;
@@ -857,9 +857,9 @@ namespace MiviNor
                 else
                 {
                     F_scroll(nowyIndeks);
-                    if (indekss >= 0)
+                    if (indeksBiezacego >= 0)
                     {
-                        wiersz_ZaznaczonoWiersz(m_wiersze[indekss], wywolajZdarzenie, aktywujWiersz);
+                        wiersz_ZaznaczonoWiersz(m_wiersze[indeksBiezacego], wywolajZdarzenie, aktywujWiersz);
                     }
                 }
             }
