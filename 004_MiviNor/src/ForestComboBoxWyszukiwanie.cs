@@ -498,15 +498,15 @@ namespace MiviNor
                 zpowrotem = true;
             m_znak = znak.ToString();
             ForestComboBoxWiersz wiersz_listy;
-            bool juzNale = false;
+            bool czyWierszBylOdwiedzony = false;
             foreach (Control kontrolkaListy in m_wiersze)
             {
-                juzNale = false;
+                czyWierszBylOdwiedzony = false;
                 wiersz_listy = (ForestComboBoxWiersz)kontrolkaListy;
                 if (zpowrotem)
                 {
                     if (m_wierszeOdwiedzoneDlaZnaku.Contains(wiersz_listy))
-                        juzNale = true;
+                        czyWierszBylOdwiedzony = true;
                 }
                 else
                 {
@@ -514,7 +514,7 @@ namespace MiviNor
                 }
                 // Case-insensitive prefix match. This only highlights the row; Enter or Tab
                 // commits it. Once every match has been shown, the same letter does nothing more.
-                if ((wiersz_listy.Opis.StartsWith(m_znak, StringComparison.OrdinalIgnoreCase)) && !juzNale)
+                if ((wiersz_listy.Opis.StartsWith(m_znak, StringComparison.OrdinalIgnoreCase)) && !czyWierszBylOdwiedzony)
                 {
                     m_wierszeOdwiedzoneDlaZnaku.Add(wiersz_listy);
                     F_ustawWierszPodswietlony(wiersz_listy);
