@@ -194,12 +194,12 @@ namespace MiviNor
                 // handlers, so it can never become the selection.
                 if(nazwa==String.Empty)
                 {
-                    ForestButton naprzyk=new ForestButton();
-                    naprzyk.RamkaGrubosc = 0;
-                    naprzyk.KatRysowania = 0;
-                    naprzyk.Enabled = false;
-                    this.Controls.Add(naprzyk);
-                    m_przyciski.Add(naprzyk);
+                    ForestButton separator=new ForestButton();
+                    separator.RamkaGrubosc = 0;
+                    separator.KatRysowania = 0;
+                    separator.Enabled = false;
+                    this.Controls.Add(separator);
+                    m_przyciski.Add(separator);
                 }
                 else
                 {
