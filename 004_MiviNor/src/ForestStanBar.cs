@@ -191,18 +191,18 @@ namespace MiviNor
             
             // The second gradient colour swaps red and green and lightens them by 40, capped at
             // 255.
-            int rListy = k.G + 40;
-            if (rListy > 255)
+            int zielonyGradientu2 = k.G + 40;
+            if (zielonyGradientu2 > 255)
             {
-                rListy = 255;
+                zielonyGradientu2 = 255;
             }
-            int gListy = k.R + 40;
-            if (gListy > 255)
+            int czerwonyGradientu2 = k.R + 40;
+            if (czerwonyGradientu2 > 255)
             {
-                gListy = 255;
+                czerwonyGradientu2 = 255;
             }
-            int listyBG = 80;
-            Color kolorGradient2 = Color.FromArgb(gListy, rListy, listyBG);
+            int niebieskiGradientu2 = 80;
+            Color kolorGradient2 = Color.FromArgb(czerwonyGradientu2, zielonyGradientu2, niebieskiGradientu2);
             LinearGradientBrush g = new LinearGradientBrush(new Rectangle(0, 0, Width, Height-10), k, kolorGradient2, LinearGradientMode.Horizontal);
 
             prog = prog * 360;
