@@ -551,7 +551,7 @@ namespace MiviNor
       if (this.m_cien > 0)
       {
         rectangle.Inflate(-1, -1);
-        var num = this.m_zaokraglenie;
+        var zapamietaneZaokraglenie = this.m_zaokraglenie;
         // Rounding is raised to 1 only while the shadow path is built, then restored below.
         if (this.m_zaokraglenie == 0)
         {
@@ -571,7 +571,7 @@ namespace MiviNor
           linearGradientBrush.Dispose();
         }
 
-        this.m_zaokraglenie = num;
+        this.m_zaokraglenie = zapamietaneZaokraglenie;
       }
 
       if (this.m_zaokraglenie == 0)
@@ -629,26 +629,26 @@ namespace MiviNor
       if (this.m_obrazKlawiaturyEnum != ObrazKlawiaturyEnum.Brak && KontrolkiUstawienia.InterfejsDotykowy)
       {
         bg.Graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-        var num2 = 5;
-        var num3 = 31;
-        var num4 = 31;
+        var margines = 5;
+        var szerokoscIkony = 31;
+        var wysokoscIkony = 31;
         // Icon is 31x31 with a 5 pixel margin; on a panel shorter than 36 the height becomes
         // Height - 10 and the width is scaled from Height - 5.
-        if (num4 + num2 > Height)
+        if (wysokoscIkony + margines > Height)
         {
-          num3 = Funkcje.F_zwrocWyskalowanyRozmiar(new Size(num3, num4), Height - 5, false).Width;
-          num4 = Height - 10;
+          szerokoscIkony = Funkcje.F_zwrocWyskalowanyRozmiar(new Size(szerokoscIkony, wysokoscIkony), Height - 5, false).Width;
+          wysokoscIkony = Height - 10;
         }
 
         if (this.m_obrazKlawiaturyEnum == ObrazKlawiaturyEnum.Lewo)
         {
-          var rect4 = new Rectangle(num2, num2, num3, num4);
+          var rect4 = new Rectangle(margines, margines, szerokoscIkony, wysokoscIkony);
           var image = Resources.klawiatura_ekranowa2;
           bg.Graphics.DrawImage(image, rect4);
         }
         else
         {
-          var rect5 = new Rectangle(this.Width - num2 - num3, num2, num3, num4);
+          var rect5 = new Rectangle(this.Width - margines - szerokoscIkony, margines, szerokoscIkony, wysokoscIkony);
           var image2 = Resources.klawiatura_ekranowa2;
           bg.Graphics.DrawImage(image2, rect5);
         }

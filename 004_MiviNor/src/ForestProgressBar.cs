@@ -191,15 +191,15 @@ namespace MiviNor
       graphics.FillRectangle(new SolidBrush(this.m_kolorTlo), 0, 0, Width, Height);
       // Filled width in pixels; example: value 50, maximum 100, width 200 gives 100. Maximum 0
       // gives infinity or NaN before the cast.
-      var num = (int)(this.m_wartosc / (float)this.m_maximum * Width);
+      var szerokoscWypelnienia = (int)(this.m_wartosc / (float)this.m_maximum * Width);
       if (this.m_rodzajPaska == RodzajPaskaEnum.Liniowy)
       {
-        if (num <= 0)
+        if (szerokoscWypelnienia <= 0)
         {
           return;
         }
 
-        var rectangle = new Rectangle(0, 0, num, Height);
+        var rectangle = new Rectangle(0, 0, szerokoscWypelnienia, Height);
         var linearGradientBrush = new LinearGradientBrush(rectangle, this.m_kolor1, this.m_kolor2, (float)this.m_katRysowania);
         graphics.FillRectangle(linearGradientBrush, rectangle);
         linearGradientBrush.Dispose();
@@ -219,24 +219,24 @@ namespace MiviNor
 
         // In floating mode the value sets where the highlight starts, not how much is filled; its
         // height is fixed at 75 and its centre is brightest through the bell shape.
-        var linearGradientBrush = new LinearGradientBrush(new Rectangle(num, 0, this.m_dlugoscSegmentu, 75), this.m_kolor1, this.m_kolor2, LinearGradientMode.Horizontal);
+        var linearGradientBrush = new LinearGradientBrush(new Rectangle(szerokoscWypelnienia, 0, this.m_dlugoscSegmentu, 75), this.m_kolor1, this.m_kolor2, LinearGradientMode.Horizontal);
         linearGradientBrush.SetSigmaBellShape(0.5f, 0.5f);
-        e.Graphics.FillRectangle(linearGradientBrush, new Rectangle(num, 0, this.m_dlugoscSegmentu, 75));
+        e.Graphics.FillRectangle(linearGradientBrush, new Rectangle(szerokoscWypelnienia, 0, this.m_dlugoscSegmentu, 75));
 
         linearGradientBrush.Dispose();
       }
       else
       {
-        if (num <= 0)
+        if (szerokoscWypelnienia <= 0)
         {
           return;
         }
 
         // Only whole segments are drawn; example: width 100 with segment 8 and gap 2 gives 10
         // segments, and 9 pixels would give none.
-        var num2 = num / (this.m_szerokoscSegmentu + this.m_odstepMiedzySegmentami);
+        var iloscSegmentow = szerokoscWypelnienia / (this.m_szerokoscSegmentu + this.m_odstepMiedzySegmentami);
         LinearGradientBrush linearGradientBrush = null;
-        for (var i = 0; i < num2; i++)
+        for (var i = 0; i < iloscSegmentow; i++)
         {
           var rectangle = new Rectangle(i * (this.m_szerokoscSegmentu + this.m_odstepMiedzySegmentami), 0, this.m_szerokoscSegmentu, Height);
           // A brush is created per segment but only the last one is disposed here.
