@@ -199,14 +199,14 @@ namespace ZenleZa.Mox.ExternalLauncher
             var enums = new IEnumerator<PackageContentItem>[packagesArray.Length];
             try
             {
-                // atEnds[i] is true while enumerator i still has a current item.
-                var atEnds = new bool[packagesArray.Length];
+                // hasCurrent[i] is true while enumerator i still has a current item.
+                var hasCurrent = new bool[packagesArray.Length];
                 for (var i = 0; i < packagesArray.Length; i++)
                 {
                     // Each package's items are sorted by NameComparer so the loop can merge all
                     // packages by name and treat an equal name as one path.
                     var enumerator = packagesArray[i].Item2.OrderBy(c => c, PackageContentItem.NameComparer).GetEnumerator();
-                    atEnds[i] = enumerator.MoveNext();
+                    hasCurrent[i] = enumerator.MoveNext();
                     enums[i] = enumerator;
                 }
 
@@ -220,7 +220,7 @@ namespace ZenleZa.Mox.ExternalLauncher
                     // in the array wins.
                     for (var i = packagesArray.Length - 1; i >= 0; i--)
                     {
-                        if (atEnds[i])
+                        if (hasCurrent[i])
                         {
                             var candidate = enums[i].Current;
                             if (least == null)
@@ -287,7 +287,7 @@ namespace ZenleZa.Mox.ExternalLauncher
                     // Every package that supplied the tied name moves forward, so that name is
                     // emitted only once.
                     foreach (var index in leasts)
-                        atEnds[index] = enums[index].MoveNext();
+                        hasCurrent[index] = enums[index].MoveNext();
                 }
             }
             finally
