@@ -80,7 +80,7 @@ namespace MiviNor
 
                 if (!this.DesignMode)
                 {
-                    cp.ExStyle |= (int)WS_EX_COMPOSITED;
+                    cp.ExStyle |= WS_EX_COMPOSITED;
                 }
 
                 return cp;

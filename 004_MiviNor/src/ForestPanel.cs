@@ -477,11 +477,11 @@ namespace MiviNor
       LinearGradientBrush linearGradientBrush = null;
       if (this.m_podswietlony)
       {
-        linearGradientBrush = new LinearGradientBrush(obszar, this.m_podswietlonyKolor1, this.m_podswietlonyKolor2, (float)this.m_katRysowania);
+        linearGradientBrush = new LinearGradientBrush(obszar, this.m_podswietlonyKolor1, this.m_podswietlonyKolor2, this.m_katRysowania);
       }
       else
       {
-        linearGradientBrush = new LinearGradientBrush(obszar, this.m_kolor1, this.m_kolor2, (float)this.m_katRysowania);
+        linearGradientBrush = new LinearGradientBrush(obszar, this.m_kolor1, this.m_kolor2, this.m_katRysowania);
       }
 
       return linearGradientBrush;

@@ -431,7 +431,7 @@ namespace MiviNor
             {
                 if (m_wartosci[i].Equals(wartosc))
                 {
-                    ForestButton przycisk = (ForestButton)m_przyciski[i];
+                    ForestButton przycisk = m_przyciski[i];
                     this.flowLayoutPanel1.Controls.Remove(przycisk);
                     m_przyciski.RemoveAt(i);
                     m_wartosci.RemoveAt(i);

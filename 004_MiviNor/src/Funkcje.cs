@@ -286,7 +286,7 @@ namespace MiviNor
         /// <returns>Bitmapa wybranej kontrolki</returns>
         public static Bitmap F_zwrocZdjecieKontrolki(Control kontrolka)
         {
-            Control control = (Control)kontrolka;
+            Control control = kontrolka;
             Bitmap windowBitmap;
 
             using (Graphics g1 = control.CreateGraphics())

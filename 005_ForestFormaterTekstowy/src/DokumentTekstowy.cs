@@ -232,7 +232,7 @@ namespace Forest.FormaterTekstowy
             int wysokosc = int.Parse(navigator.SelectSingleNode("@height").Value);
 
             XPathNavigator sekwprzednavigator = navigator.SelectSingleNode("@escBefore");
-            string sekwprzed = (sekwprzednavigator != null) ? (string)sekwprzednavigator.Value : null;
+            string sekwprzed = (sekwprzednavigator != null) ? sekwprzednavigator.Value : null;
 
             XPathNavigator sekwponavigator = navigator.SelectSingleNode("@escAfter");
             string seqwpo = (sekwponavigator != null) ? sekwponavigator.Value : null;
