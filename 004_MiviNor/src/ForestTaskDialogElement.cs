@@ -98,8 +98,7 @@ namespace MiviNor
         public int CompareTo(object obj)
         {
             ForestTaskDialogElement f = (ForestTaskDialogElement)obj;
-            int t = this.F_zwrocId().CompareTo(f.F_zwrocId());
-            return t;
+            return this.F_zwrocId().CompareTo(f.F_zwrocId());
         }
     }
 }
