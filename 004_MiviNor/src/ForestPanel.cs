@@ -643,14 +643,12 @@ namespace MiviNor
         if (this.m_obrazKlawiaturyEnum == ObrazKlawiaturyEnum.Lewo)
         {
           var rect4 = new Rectangle(margines, margines, szerokoscIkony, wysokoscIkony);
-          var image = Resources.klawiatura_ekranowa2;
-          bg.Graphics.DrawImage(image, rect4);
+          bg.Graphics.DrawImage(Resources.klawiatura_ekranowa2, rect4);
         }
         else
         {
           var rect5 = new Rectangle(this.Width - margines - szerokoscIkony, margines, szerokoscIkony, wysokoscIkony);
-          var image2 = Resources.klawiatura_ekranowa2;
-          bg.Graphics.DrawImage(image2, rect5);
+          bg.Graphics.DrawImage(Resources.klawiatura_ekranowa2, rect5);
         }
       }
 
