@@ -592,8 +592,8 @@ namespace Forest.Obiekty
             // descriptor. The change therefore applies to every Uzytkownik shown afterwards, not
             // to one object. The field's name comes from PolaAtrybutow.
             BrowsableAttribute pokazId = (BrowsableAttribute)System.ComponentModel.TypeDescriptor.GetProperties(typeof(Uzytkownik))["Id"].Attributes[typeof(BrowsableAttribute)];
-            FieldInfo pokazLol = pokazId.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
-            pokazLol.SetValue(pokazId, pokaz);
+            FieldInfo poleBrowsable = pokazId.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.Browsable, BindingFlags.NonPublic | BindingFlags.Instance);
+            poleBrowsable.SetValue(pokazId, pokaz);
         }
 
         /// <summary>

@@ -56,8 +56,8 @@ namespace Forest.Obiekty
             // descriptor. The change affects every Waluta shown afterwards, not only this
             // instance.
             System.ComponentModel.ReadOnlyAttribute symbolReadonly = (System.ComponentModel.ReadOnlyAttribute)System.ComponentModel.TypeDescriptor.GetProperties(GetType())["Symbol"].Attributes[typeof(System.ComponentModel.ReadOnlyAttribute)];
-            System.Reflection.FieldInfo istner = symbolReadonly.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            istner.SetValue(symbolReadonly, tak);    
+            System.Reflection.FieldInfo poleIsReadOnly = symbolReadonly.GetType().GetField(global::Forest.Obiekty.Narzedzia.PolaAtrybutow.IsReadOnly, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            poleIsReadOnly.SetValue(symbolReadonly, tak);    
         }
 
         public Waluta()

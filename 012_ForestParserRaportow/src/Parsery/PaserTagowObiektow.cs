@@ -243,9 +243,9 @@ namespace Forest.ParserRaportow.Parsery {
 					result = propertyInfo.GetValue(result, null);
 				}
 				else {
-					IRozszerzalny rob = result as IRozszerzalny;
-					if (rob != null && rob.PolaWlasne.ContainsKey(property)) {
-						result = rob.PolaWlasne[property];
+					IRozszerzalny rozszerzalny = result as IRozszerzalny;
+					if (rozszerzalny != null && rozszerzalny.PolaWlasne.ContainsKey(property)) {
+						result = rozszerzalny.PolaWlasne[property];
 					}
 					else {
 						throw new ParsingException();

@@ -161,8 +161,8 @@ namespace Forest.Common
 
                 // The directory is joined by plain concatenation, so
                 // CommonApplicationDataDirectory must end with a separator.
-                using (var fiz = File.OpenRead(string.Format("{0}UstawieniaDodatkowe.xml", Global.CommonApplicationDataDirectory)))
-                    m_domyslne = (UstawieniaDodatkowe)xmlser.Deserialize(fiz);
+                using (var strumien = File.OpenRead(string.Format("{0}UstawieniaDodatkowe.xml", Global.CommonApplicationDataDirectory)))
+                    m_domyslne = (UstawieniaDodatkowe)xmlser.Deserialize(strumien);
             }
             catch { }
         }
@@ -181,8 +181,8 @@ namespace Forest.Common
                 // partway through leaves the existing file intact. Errors reach the caller.
                 var sciezka = string.Format("{0}UstawieniaDodatkowe.xml", Global.CommonApplicationDataDirectory);
                 var tymczasowy = sciezka + ".tmp";
-                using (var fiz = File.Create(tymczasowy))
-                    xmlser.Serialize(fiz, m_domyslne);
+                using (var strumien = File.Create(tymczasowy))
+                    xmlser.Serialize(strumien, m_domyslne);
                 if (File.Exists(sciezka))
                     File.Replace(tymczasowy, sciezka, null);
                 else

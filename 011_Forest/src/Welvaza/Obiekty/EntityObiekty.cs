@@ -72,15 +72,15 @@ namespace Forest.Obiekty {
             // index, e.g. 2500000 gives 2 (millions). For zero the log is negative infinity, so
             // the loop is skipped and no words precede the currency.
             for (int pow = (int)Math.Log((double)liczba, 1000); pow > 0 && tysiace > 0; pow--) {
-                int czast = (int)Math.Pow(1000, pow);
+                int wartoscRzedu = (int)Math.Pow(1000, pow);
                 // A group of zero (e.g. the thousands in 1000500) adds no words and no group
                 // name.
-                int ile = tysiace / czast;
+                int ile = tysiace / wartoscRzedu;
                 if (ile > 0) {
                     l.Add(Od0Do1000(ile));
                     l.Add(Rzad(pow, ile));
                 }
-                tysiace %= czast;
+                tysiace %= wartoscRzedu;
             }
             if (tysiace > 0) {
                 l.Add(Od0Do1000(tysiace));

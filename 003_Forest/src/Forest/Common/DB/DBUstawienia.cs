@@ -32,11 +32,11 @@ namespace Forest.Common.DB
                 XMLReader temp = new XMLReader(false);
                 // The split result is discarded; the line has no effect on the settings.
                 Application.ProductVersion.Split(new char[] { '.' });
-                string vivi = $"{Global.CommonApplicationDataDirectory}Konfiguracja_startowa.xml";
+                string sciezkaPlikuStartowego = $"{Global.CommonApplicationDataDirectory}Konfiguracja_startowa.xml";
                 // Only the startup section of the XML is kept; its source path is recorded so the
                 // settings know which file they came from.
-                m_Domyslne = ForestXML.ReadFromXML(vivi).startup;
-                m_Domyslne.m_plik = vivi;
+                m_Domyslne = ForestXML.ReadFromXML(sciezkaPlikuStartowego).startup;
+                m_Domyslne.m_plik = sciezkaPlikuStartowego;
                 // Marking the data as coming from the startup file makes the connection strings
                 // use the short command timeout instead of the connection timeout.
                 m_Domyslne.DaneZPlikuStartowego = true;
