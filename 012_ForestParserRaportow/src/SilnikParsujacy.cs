@@ -98,13 +98,10 @@ namespace Forest.ParserRaportow {
 			StringBuilder resultStringBuilder = new StringBuilder();
 
 			foreach (XmlNode node in xmlDocument.ChildNodes) {
-				string processedNode = F_ParsujWezelXml(node);
-				resultStringBuilder.Append(processedNode);
+				resultStringBuilder.Append(F_ParsujWezelXml(node));
 			}
 
-			string result = resultStringBuilder.ToString();
-
-			return result;
+			return resultStringBuilder.ToString();
 		}
 
 		public string F_ParsujWezelXml(XmlNode wezelXml) {

@@ -152,8 +152,7 @@ namespace Forest.ParserRaportow.Parsery {
 						continue;
 					}
 
-					string processedZNode = parsingEngine.F_ParsujWezelXml(childNode);
-					resultStringBuilder.Append(processedZNode);
+					resultStringBuilder.Append(parsingEngine.F_ParsujWezelXml(childNode));
 				}
 				
 				++rowCounter;

@@ -47,8 +47,7 @@ namespace Forest.ParserRaportow.Parsery {
 			// przechodzimy wszystkie dzieci, parsujemy je, dopisujemy do bufora
 			if (wezelXml.HasChildNodes) {
 				foreach (XmlNode childNode in wezelXml.ChildNodes) {
-					string processedNode = parsingEngine.F_ParsujWezelXml(childNode);
-					resultStringBuilder.Append(processedNode);
+					resultStringBuilder.Append(parsingEngine.F_ParsujWezelXml(childNode));
 				}
 			}
 

@@ -165,8 +165,7 @@ namespace Forest.ParserRaportow.Parsery {
 
 			StringBuilder resultStringBuilder = new StringBuilder();
 			foreach (XmlNode childNode in node.ChildNodes) {
-				string processedNode = parsingEngine.F_ParsujWezelXml(childNode);
-				resultStringBuilder.Append(processedNode);
+				resultStringBuilder.Append(parsingEngine.F_ParsujWezelXml(childNode));
 			}
 
 			contextQueue = oldContext;

@@ -580,8 +580,7 @@ namespace Forest.Common
                 // 10.5, and "9.00.5000" becomes 9.00. The invariant culture makes '.' parse on any
                 // locale. A null result throws.
                 var v1 = version.Split('.').Take(2);
-                var numer = decimal.Parse(string.Join(".",v1), CultureInfo.InvariantCulture);
-                return numer;
+                return decimal.Parse(string.Join(".",v1), CultureInfo.InvariantCulture);
             }
 
         }
