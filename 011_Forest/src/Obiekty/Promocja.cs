@@ -718,7 +718,7 @@ namespace Forest.Obiekty
                         TimeSpan t = dataDoPorownania.TimeOfDay;
                         // Only the time of day from DataOd and DataDo counts here. Both must be
                         // set.
-                        if (!czyDobraGodzina((TimeSpan) t, ((DateTime) DataOd).TimeOfDay, ((DateTime) DataDo).TimeOfDay))
+                        if (!czyDobraGodzina(t, ((DateTime) DataOd).TimeOfDay, ((DateTime) DataDo).TimeOfDay))
                             return (false);
                     }
                 }
