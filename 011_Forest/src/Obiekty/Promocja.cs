@@ -579,7 +579,7 @@ namespace Forest.Obiekty
 
             // The setting chooses which time is checked: 0 uses the time the line was created, and
             // anything else uses the time the document was opened.
-            if ((int) Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.StosowaniePromocji == 0)
+            if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.StosowaniePromocji == ParametrySystemu.StosowaniePromocjiEnum.PobierajZPozycji)
                 dataDoPorownania = dataStworzeniaPozycji;
             else
                 dataDoPorownania = dok.DataOtwarcia;
