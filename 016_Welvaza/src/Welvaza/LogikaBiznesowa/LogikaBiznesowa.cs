@@ -1579,7 +1579,7 @@ namespace Forest.LogikaBiznesowa
             KontekstInstance.FormyPlatnosci = formyPlatnosci;
             List<KonfiguracjaZestawu> zestawyPlatnosci = m_dbReader.F_zwrocKonfiguracjePlatnosci(out wynik);
 
-            SortedDictionary<int, List<int>> pozialy = m_dbReader.F_zwrocPlatnosciZestawow(out wynik);
+            SortedDictionary<int, List<int>> platnosciZestawow = m_dbReader.F_zwrocPlatnosciZestawow(out wynik);
             foreach (KonfiguracjaZestawu kzp in zestawyPlatnosci)
             {
                 kzp.FormyPlatnosci = new List<FormaPlatnosci>();
@@ -1595,9 +1595,9 @@ namespace Forest.LogikaBiznesowa
                 {
                     kzp.DomyslnaReszta = F_zwrocFormePlatnosciOId(formyPlatnosci, kzp.DomyslnaReszta.Id);
                 }
-                if (pozialy.ContainsKey(kzp.Id))
+                if (platnosciZestawow.ContainsKey(kzp.Id))
                 {
-                    List<int> platnosciDlaKonfiguracji = pozialy[kzp.Id];
+                    List<int> platnosciDlaKonfiguracji = platnosciZestawow[kzp.Id];
                     foreach (int pid in platnosciDlaKonfiguracji)
                     {
                         FormaPlatnosci fp = F_zwrocFormePlatnosciOId(formyPlatnosci, pid);
