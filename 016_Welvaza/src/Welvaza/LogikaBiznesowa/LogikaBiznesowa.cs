@@ -1486,9 +1486,9 @@ namespace Forest.LogikaBiznesowa
 
             int fsd = -1;
             if (KontekstInstance.Stanowisko.WzorzecWydrukuTekstowegoFSD != null) fsd = (int)KontekstInstance.Stanowisko.WzorzecWydrukuTekstowegoFSD;
-            int przyjecieSp = -1;
-            if (KontekstInstance.Stanowisko.WzorzecWydrukuTekstowegoFSU != null) przyjecieSp = (int)KontekstInstance.Stanowisko.WzorzecWydrukuTekstowegoFSU;
-            return m_dbReader.F_ZwrocListeWzorcowTekstowych(paragon, faktura, paragonImienny, dokumentKorygujacy, fsd, przyjecieSp, out wynik);
+            int fsu = -1;
+            if (KontekstInstance.Stanowisko.WzorzecWydrukuTekstowegoFSU != null) fsu = (int)KontekstInstance.Stanowisko.WzorzecWydrukuTekstowegoFSU;
+            return m_dbReader.F_ZwrocListeWzorcowTekstowych(paragon, faktura, paragonImienny, dokumentKorygujacy, fsd, fsu, out wynik);
         }
 
         public void F_pobierzDaneStanowiska(out Wynik wynik)
