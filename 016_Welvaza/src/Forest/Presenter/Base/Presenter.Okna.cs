@@ -533,7 +533,7 @@ namespace Forest.Presenter.Base
             IPanelLogowania dologowanieLogGlownego = null;
             IPanelLogowania dologowanieBilOtwarcia = null;
             IPanelLogowania dologowanieBilZamkniecia = null;
-            IPanelLogowania logowanieGlownePust = null;
+            IPanelLogowania logowanieGlowne = null;
             IPanelLogowania logowanieBlokada = null;
             IPanelLogowania pobranieDodatnie = null;
             IPanelLogowania pobranieUjemne = null;
@@ -574,9 +574,9 @@ namespace Forest.Presenter.Base
                         return;
                     }
 
-                    logowanieGlownePust = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieWindows();
+                    logowanieGlowne = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieWindows();
                     logowanieBlokada = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieWindows();
-                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlownePust);
+                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlowne);
                     c_blokadaDialog.F_ustawRodzajLogowania(logowanieBlokada);
                     break;
 
@@ -604,9 +604,9 @@ namespace Forest.Presenter.Base
                         return;
                     }
 
-                    logowanieGlownePust = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKod();
+                    logowanieGlowne = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKod();
                     logowanieBlokada = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKod();
-                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlownePust);
+                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlowne);
                     c_blokadaDialog.F_ustawRodzajLogowania(logowanieBlokada);
                     break;
 
@@ -632,9 +632,9 @@ namespace Forest.Presenter.Base
                         return;
                     }
 
-                    logowanieGlownePust = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKodPin();
+                    logowanieGlowne = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKodPin();
                     logowanieBlokada = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieKodPin();
-                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlownePust);
+                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlowne);
                     c_blokadaDialog.F_ustawRodzajLogowania(logowanieBlokada);
                     break;
 
@@ -660,12 +660,12 @@ namespace Forest.Presenter.Base
                         return;
                     }
 
-                    logowanieGlownePust = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieUzytkownik();
+                    logowanieGlowne = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieUzytkownik();
                     logowanieBlokada = new Forest.Kontrolki.Final.Logowanie.Panele.LogowanieUzytkownik();
 
                     // przyjmowanie listy użytkowników do obu okien logowania
                     listaLogGlownego = F_DBzwrocListeUzytkownikow(null, false);
-                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlownePust);
+                    c_logowanieDialog.F_ustawRodzajLogowania(logowanieGlowne);
                     c_logowanieDialog.F_przyjmijPracownikow(listaLogGlownego);
 
                     c_blokadaDialog.F_ustawRodzajLogowania(logowanieBlokada);
@@ -715,7 +715,7 @@ namespace Forest.Presenter.Base
             }
 
             // A missing panel only raises a message box; setup continues with null panels.
-            if (dologowanieBilOtwarcia == null || logowanieGlownePust==null)
+            if (dologowanieBilOtwarcia == null || logowanieGlowne==null)
                 MessageBox.Show("nie ma jescze takich logowana");
             // przyjmuję listę użytkowników do okien logowania
             listaLogGlownego = F_DBzwrocListeUzytkownikow(null, false);
