@@ -370,10 +370,10 @@ namespace Forest.Presenter.Base
             // Returns true only if at least one saved document is neither a sales order nor a
             // reservation. An empty file with IloscDokumentow 0 yields false, and the caller then
             // deletes the file.
-            bool czyMozVrocic = listaTypowDokumentow.Any(typ => typ != Dokument.TypDokumentuEnum.ZamowienieSprzedazy
+            bool czyMoznaOdzyskac = listaTypowDokumentow.Any(typ => typ != Dokument.TypDokumentuEnum.ZamowienieSprzedazy
                 && typ != Dokument.TypDokumentuEnum.Rezerwacja);
 
-            return czyMozVrocic;
+            return czyMoznaOdzyskac;
         }
         private void c_dialogPrzywracania_OdzyskujDane()
         {
