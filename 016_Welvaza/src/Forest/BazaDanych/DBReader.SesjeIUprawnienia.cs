@@ -711,7 +711,7 @@ namespace Forest.BazaDanych
                     forma.Nazwa = sqlReader["nazwa"].ToString();
                     // The picture column is handed to F_konwertujNaObraz and the result is cast to
                     // Image. Anything that is not an Image makes the cast throw.
-                    forma.Zdjecie = (Image)F_konwertujNaObraz(sqlReader["zdjecie"]);
+                    forma.Zdjecie = F_konwertujNaObraz(sqlReader["zdjecie"]);
                     // decimal.Parse uses the current culture, so the text from ToString and the
                     // parse share the same decimal separator.
                     decimal kwota = decimal.Parse(sqlReader["kwota"].ToString());

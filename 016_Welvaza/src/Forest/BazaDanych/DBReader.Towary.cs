@@ -362,7 +362,7 @@ namespace Forest.BazaDanych
 
                     // The image is set after the filter is added to the list. The list holds the
                     // same object, so the image still appears there.
-                    tryb.Zdjecie = (Image)F_konwertujNaObraz(reader["zdjecie"]);
+                    tryb.Zdjecie = F_konwertujNaObraz(reader["zdjecie"]);
                 }
                 return trybyWyszukiwania;
             }
@@ -417,7 +417,7 @@ namespace Forest.BazaDanych
                     dzial.Nazwa = reader["nazwaDzialu"].ToString();
 
                     dzial.Priorytet = int.Parse(reader["priorytet"].ToString());
-                    dzial.Zdjecie = (Image)F_konwertujNaObraz(reader["zdjecie"]);
+                    dzial.Zdjecie = F_konwertujNaObraz(reader["zdjecie"]);
                     // The colour is stored as a signed ARGB integer. For example, -16777216
                     // (0xFF000000) gives opaque black.
                     Color kolor = Color.FromArgb(int.Parse(reader["kolor"].ToString()));
@@ -444,7 +444,7 @@ namespace Forest.BazaDanych
                     kategoria.WidocznaNaPasku = bool.Parse(reader["widocznanapasku"].ToString());
                     kategoria.Id = int.Parse(reader["kategoriaid"].ToString());
                     kategoria.Nazwa = reader["nazwa"].ToString();
-                    kategoria.Zdjecie = (Image)F_konwertujNaObraz(reader["zdjecie"]);
+                    kategoria.Zdjecie = F_konwertujNaObraz(reader["zdjecie"]);
                     // These are direct casts, not parses. The columns must come back as int, and a
                     // NULL or another numeric type throws InvalidCastException.
                     kategoria.Priorytet = (int)reader["PriorytetKategoria"];
