@@ -382,8 +382,7 @@ namespace Forest.BazaDanych
                 // returned.
                 command.Parameters["@idtowaru"].Value = id;
 
-                Bitmap images = F_konwertujNaObraz(command.ExecuteScalar());
-                return images;
+                return F_konwertujNaObraz(command.ExecuteScalar());
             }
             catch (BrakZapytaniaException brzapEx)
             {

@@ -1383,8 +1383,7 @@ namespace Forest.LogikaBiznesowa
 
         public string F_zwrocWersjeBazy(out Wynik w)
         {
-            string wersja = m_dbReader.F_zwrocWersjeBazy(out w);
-            return wersja;
+            return m_dbReader.F_zwrocWersjeBazy(out w);
         }
 
         
@@ -2219,8 +2218,7 @@ namespace Forest.LogikaBiznesowa
 
         public bool F_czyFormyPlatnosciAktualne(out Wynik wynik)
         {
-            bool wynikFlag = m_dbReader.F_czyFormyPlatnosciAktualne(m_dataPobraniaFormPlatnosci, out wynik);
-            return wynikFlag;
+            return m_dbReader.F_czyFormyPlatnosciAktualne(m_dataPobraniaFormPlatnosci, out wynik);
         }
 
 
@@ -2265,8 +2263,7 @@ namespace Forest.LogikaBiznesowa
 
         public Sesja F_zwrocStanSesji(string login, out Wynik wynik)
         {
-            Sesja ss = m_dbReader.F_zwrocStanSesji(login, KontekstInstance.Stanowisko.StanowiskoId, out wynik);
-            return ss;
+            return m_dbReader.F_zwrocStanSesji(login, KontekstInstance.Stanowisko.StanowiskoId, out wynik);
         }
 
         public void F_naprawSesje(out Wynik wynik)

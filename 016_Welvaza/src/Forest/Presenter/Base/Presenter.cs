@@ -140,8 +140,7 @@ namespace Forest.Presenter.Base
              // Shown modally; Rezultat is read only after the dialog closes.
              F_wyswietlDialog(m_klawiaturaAlfanumeryczna, true);
 
-             string wynik = m_klawiaturaAlfanumeryczna.Rezultat;
-             return wynik;
+             return m_klawiaturaAlfanumeryczna.Rezultat;
          }
 
         /// <summary>
@@ -202,8 +201,7 @@ namespace Forest.Presenter.Base
                 m_klawiaturaNumeryczna.WyswietlajZero = wyswietlajZero;
                 F_wyswietlDialog(m_klawiaturaNumeryczna, true);
 
-                string wynik = m_klawiaturaNumeryczna.Rezultat;
-                return wynik;
+                return m_klawiaturaNumeryczna.Rezultat;
             }
 
         public string F_wprowadzZKlawiaturyEkranowej(
@@ -228,8 +226,7 @@ namespace Forest.Presenter.Base
             m_klawiaturaNumeryczna.KontrolkaKontekstowa = kontekst;
             F_wyswietlDialog(m_klawiaturaNumeryczna, true);
 
-            string wynik = m_klawiaturaNumeryczna.Rezultat;
-            return wynik;
+            return m_klawiaturaNumeryczna.Rezultat;
         }
 
         /// <summary>

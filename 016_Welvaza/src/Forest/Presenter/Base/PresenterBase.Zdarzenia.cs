@@ -540,8 +540,7 @@ namespace Forest.Presenter.Base
         /// <returns>Obiekt kodu kreskowego.</returns>
         public KodKreskowy F_zwrocKodKreskowy(string kod)
         {
-            KodKreskowy kodKreskowy = new KodKreskowy(kod);
-            return kodKreskowy;
+            return new KodKreskowy(kod);
         }
 
         private void F_sprawdzStatusDrukarki()
