@@ -243,11 +243,11 @@ namespace Forest.Synchronizator
                         // break. A warehouse with no stored row is still added.
                         foreach ( var dane in zadanie.KontenerMagazynow )
                         {
-                            foreach ( var setdane in listaMagIDBool )
+                            foreach ( var zapisanyMagazyn in listaMagIDBool )
                             {
-                                if ( dane.Id == setdane.Item1 )
+                                if ( dane.Id == zapisanyMagazyn.Item1 )
                                 {
-                                    dane.Synchro = setdane.Item2;
+                                    dane.Synchro = zapisanyMagazyn.Item2;
                                     break;
                                 }
                             }

@@ -85,7 +85,7 @@ namespace Forest.Synchronizator
 
                     u1.Zakoncz();
 
-                    var celzwolnienia = new List<int>();
+                    var idDoZablokowania = new List<int>();
 
                     foreach (Dokument dok in dokumenty)
                     {
@@ -102,11 +102,11 @@ namespace Forest.Synchronizator
                         m_ForestDB.SyncRaport_Korekty_NowyWpis(wpis);
                         u6.Zakoncz();
 
-                        celzwolnienia.Clear();
-                        celzwolnienia.Add(dok.Id);
+                        idDoZablokowania.Clear();
+                        idDoZablokowania.Add(dok.Id);
                         // The list holds only the current document, so each document is locked on
                         // its own and a document locked by another run is skipped, not waited for.
-                        if (ZablokujDokumenty(celzwolnienia))
+                        if (ZablokujDokumenty(idDoZablokowania))
                         {
                             try
                             {

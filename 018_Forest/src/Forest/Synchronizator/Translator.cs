@@ -1422,14 +1422,14 @@ namespace Forest.Synchronizator
                 {
                     // Typ is kept as a number because the value 16 marks a recycling fee item, and
                     // F_przetlumaczTypTowaruGT maps it to the default product type.
-                    int recyklingo = int.Parse(dane["Typ"].ToString());
+                    int typTowaru = int.Parse(dane["Typ"].ToString());
                     poz = new Pozycja();
                     poz.Lp = int.Parse(dane["Lp"].ToString());
                     poz.Towar = new Forest.Obiekty.Towar();
                     poz.Towar.Id = int.Parse(dane["Towar"].ToString());
 
-                    poz.Towar.Typ = F_przetlumaczTypTowaruGT(recyklingo);
-                    poz.Towar.StanowiOplateRecyklingowa = recyklingo == 16;
+                    poz.Towar.Typ = F_przetlumaczTypTowaruGT(typTowaru);
+                    poz.Towar.StanowiOplateRecyklingowa = typTowaru == 16;
                     poz.Towar.OplataPodlegajacaVat = poz.Towar.StanowiOplateRecyklingowa;
 
                     //korekta -> ujemne ilości

@@ -974,12 +974,12 @@ namespace Forest.Synchronizator.Sfera
                                 // tworzenie PW dla brakujacych pozycji
                                 Czasomierz.RozpocznijPomiar( "Generowanie PW" );
                                 string nrKsiage = "";
-                                NumeracjaDokumentu nkn = new NumeracjaDokumentu();
+                                NumeracjaDokumentu numeracjaPW = new NumeracjaDokumentu();
 
                                 // One PW is kept open across documents for the same date. A
                                 // document from another date closes the PW and opens a new one.
                                 if ( m_PW == null )
-                                    OtworzPW( definicja, dokument.DataOtwarcia.Date, ref nrKsiage, out nkn );
+                                    OtworzPW( definicja, dokument.DataOtwarcia.Date, ref nrKsiage, out numeracjaPW );
                                 else
                                 {
                                     if ( ( ( DateTime ) m_PW.DataWystawienia ).Equals( dokument.DataOtwarcia.Date ) == false )
@@ -987,17 +987,17 @@ namespace Forest.Synchronizator.Sfera
                                         using ( Czasomierz.RozpocznijPomiar( "Zamykanie i otwieranie nowego PW" ) )
                                         {
                                             ZamknijPW( definicja );
-                                            OtworzPW( definicja, dokument.DataOtwarcia.Date, ref nrKsiage, out nkn );
+                                            OtworzPW( definicja, dokument.DataOtwarcia.Date, ref nrKsiage, out numeracjaPW );
                                         }
                                     }
                                 }
 
                                 // If a new PW was opened with book numbering, the PW counter is
                                 // advanced past the number it used.
-                                if ( !string.IsNullOrEmpty( nrKsiage ) && nkn.NumerBiezacy != null )
+                                if ( !string.IsNullOrEmpty( nrKsiage ) && numeracjaPW.NumerBiezacy != null )
                                 {
                                     Wynik w = new Wynik();
-                                    m_forestDB.F_ZmienNumeracjePW(( int ) nkn.NumerBiezacy + 1, nkn.Rozszerzenie, out w );
+                                    m_forestDB.F_ZmienNumeracjePW(( int ) numeracjaPW.NumerBiezacy + 1, numeracjaPW.Rozszerzenie, out w );
                                 }
 
                                 StringBuilder nieDodane = new StringBuilder();

@@ -343,15 +343,15 @@ namespace Forest.Synchronizator.Sfera
                         // finds its match through KorygujeLp. With no linked document the
                         // dictionary is empty and every line goes to the else branch.
                         Tuple<decimal, PozycjaDokumentu> tup = pozycjeDoKorekty.ContainsKey(pozForest.KorygujeLp) ? pozycjeDoKorekty[pozForest.KorygujeLp] : null;
-                        PozycjaDokumentu pozku = tup != null ? tup.Item2 : null;
+                        PozycjaDokumentu pozycjaKorygowana = tup != null ? tup.Item2 : null;
                         PozycjaKorekty poz = null;
 
-                        if (pozku != null)
+                        if (pozycjaKorygowana != null)
                         {
                             // The second argument is the quantity after correction. The remaining
                             // quantity minus the returned quantity gives what stays on the line,
                             // e.g. 2 left and 1 returned gives 1.
-                            poz = Korekta.Pozycje.Dodaj(pozku, tup.Item1 - pozForest.Ilosc);
+                            poz = Korekta.Pozycje.Dodaj(pozycjaKorygowana, tup.Item1 - pozForest.Ilosc);
                         }
                         else
                         {
