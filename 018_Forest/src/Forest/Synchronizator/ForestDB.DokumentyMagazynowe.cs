@@ -264,7 +264,7 @@ namespace Forest.Synchronizator
                             // A correction with any negative line goes through the import setting;
                             // with no definition given, the setting defaults to NieImportuj.
                             Boolean sprawdzPozycje = dokument.Pozycje.Any(poz => poz.Ilosc < 0);
-                            var korektyPZ = (definicja != null) ? (SyncDefinicja.UstawieniaPrzyjec.ImportKorektPZ)definicja.Przyjecia.ImportKorektPrzyjeciaZewnetrznego : SyncDefinicja.UstawieniaPrzyjec.ImportKorektPZ.NieImportuj;
+                            var korektyPZ = (definicja != null) ? definicja.Przyjecia.ImportKorektPrzyjeciaZewnetrznego : SyncDefinicja.UstawieniaPrzyjec.ImportKorektPZ.NieImportuj;
                             if (sprawdzPozycje)
                             {
                                 switch (korektyPZ)

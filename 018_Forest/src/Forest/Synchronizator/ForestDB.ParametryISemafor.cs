@@ -897,7 +897,7 @@ namespace Forest.Synchronizator
                     // recycling fee, and only on a document that is not a draft.
                     command.Parameters["@modyfikujStanyMagazynowe"].Value = pozycja.Towar.Typ != Towar.TypTowaru.USLUGA
                         && pozycja.Towar.StanowiOplateRecyklingowa == false
-                        && (DokumentMagazynowy.SyncStatusEnum)dok.Status != DokumentMagazynowy.SyncStatusEnum.Roboczy;
+                        && dok.Status != DokumentMagazynowy.SyncStatusEnum.Roboczy;
                     command.Parameters["@towarId"].Value = pozycja.TowarId;
                     command.Parameters["@iloscSpodziewana"].Value = pozycja.Ilosc;
                     command.Parameters["@iloscFaktyczna"].Value = pozycja.IloscFaktyczna;

@@ -308,7 +308,7 @@ namespace Forest.Synchronizator
                 cmd.Parameters.Add("@Uzytkownicy", SqlDbType.Bit).Value = zadanie.Uzytkownicy;
                 cmd.Parameters.Add("@Przyjecia", SqlDbType.Bit).Value = zadanie.PrzyjeciaTowaru;
                 // Waluty is always written as 0; there is no job property behind it.
-                cmd.Parameters.Add("@Waluty", SqlDbType.Bit).Value = ((int)0);
+                cmd.Parameters.Add("@Waluty", SqlDbType.Bit).Value = 0;
                 cmd.Parameters.Add("@Zwroty", SqlDbType.Bit).Value = zadanie.Zwroty;
                 cmd.Parameters.Add("@StanyMagazynoweZewn", SqlDbType.Bit).Value = zadanie.StanyMagazynowe;
                 cmd.Parameters.Add("@Inwentaryzacja", SqlDbType.Bit).Value = zadanie.Inwentaryzacja;
@@ -456,7 +456,7 @@ namespace Forest.Synchronizator
                 cmd.Parameters.Add("@Cenniki", SqlDbType.Bit).Value = zadanie.Cenniki;
                 cmd.Parameters.Add("@Uzytkownicy", SqlDbType.Bit).Value = zadanie.Uzytkownicy;
                 cmd.Parameters.Add("@Przyjecia", SqlDbType.Bit).Value = zadanie.PrzyjeciaTowaru;
-                cmd.Parameters.Add("@Waluty", SqlDbType.Bit).Value = ((int)0);
+                cmd.Parameters.Add("@Waluty", SqlDbType.Bit).Value = 0;
                 cmd.Parameters.Add("@Zwroty", SqlDbType.Bit).Value = zadanie.Zwroty;
                 cmd.Parameters.Add("@StanyMagazynoweZewn", SqlDbType.Bit).Value = zadanie.StanyMagazynowe;
                 cmd.Parameters.Add("@Inwentaryzacja", SqlDbType.Bit).Value = zadanie.Inwentaryzacja;

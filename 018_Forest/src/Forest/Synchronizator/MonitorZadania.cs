@@ -268,7 +268,7 @@ namespace Forest.Synchronizator
                     }
                 }
 
-                m_zadanie.Cykl.OstatnioCyklData = (System.DateTime?)m_zadanie.NastepneWystapData;
+                m_zadanie.Cykl.OstatnioCyklData = m_zadanie.NastepneWystapData;
             }
 
             // The advanced cycle date is saved once, after all missed occurrences are skipped. A

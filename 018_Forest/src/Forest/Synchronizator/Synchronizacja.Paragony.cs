@@ -137,7 +137,7 @@ namespace Forest.Synchronizator
                             
                             // Dodawanie wpisu do raportu synchronizacji
                             SyncRaport_PA_Wpis wpis = new SyncRaport_PA_Wpis(raport.Id, default(int?), null,
-                                (int?)dok.DokumentDoZapisu.Kontrahent?.Id, dok.DokumentDoZapisu.Kontrahent?.Nazwa, dok.DokumentDoZapisu.DataOtwarcia.Date,
+                                dok.DokumentDoZapisu.Kontrahent?.Id, dok.DokumentDoZapisu.Kontrahent?.Nazwa, dok.DokumentDoZapisu.DataOtwarcia.Date,
                                 true, SyncStatusEnum.SynchronizujeSie, null);
 
                             Uchwyt uR2 = Czasomierz.RozpocznijPomiar("Raport");

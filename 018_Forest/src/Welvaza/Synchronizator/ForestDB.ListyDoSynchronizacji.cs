@@ -92,7 +92,7 @@ namespace Forest.Synchronizator
 
                     // The nullable read only decides whether an approver exists. After that the
                     // column is known to be non-null and is read again as a plain int.
-                    int? lzatw = (int?)(dr["ZatwierdzilId"] == DBNull.Value ? (int?)null : (int?)dr["ZatwierdzilId"]);
+                    int? lzatw = dr["ZatwierdzilId"] == DBNull.Value ? (int?)null : (int?)dr["ZatwierdzilId"];
                     if (lzatw.HasValue)
                     {
                         Uzytkownik zatw = new Uzytkownik();
@@ -111,7 +111,7 @@ namespace Forest.Synchronizator
                     // The related warehouse, supplier and source/target warehouse objects are
                     // built only when their id is present. Otherwise the property is set to null
                     // on purpose, so callers must check for null.
-                    int? b = (int?)(dr["MagazynSklepId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynSklepId"]);
+                    int? b = dr["MagazynSklepId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynSklepId"];
                     if (b.HasValue)
                     {
                         doc.MagazynSklep = new Magazyn();
@@ -124,7 +124,7 @@ namespace Forest.Synchronizator
                         doc.MagazynSklep = null;
                     }
 
-                    int? did = (int?)(dr["DostawcaId"] == DBNull.Value ? (int?)null : (int?)dr["DostawcaId"]);
+                    int? did = dr["DostawcaId"] == DBNull.Value ? (int?)null : (int?)dr["DostawcaId"];
                     if (did.HasValue)
                     {
                         doc.Dostawca = new Podmiot();
@@ -140,7 +140,7 @@ namespace Forest.Synchronizator
                         doc.Dostawca = null;
                     }
 
-                    int? mid = (int?)(dr["MagazynZrodlowyDocelowyId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynZrodlowyDocelowyId"]);
+                    int? mid = dr["MagazynZrodlowyDocelowyId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynZrodlowyDocelowyId"];
                     if (mid.HasValue)
                     {
                         doc.MagazynZrodlowyDocelowy = new Magazyn();
@@ -210,7 +210,7 @@ namespace Forest.Synchronizator
                         // IloscFaktyczna. A null actual quantity means it has not been entered
                         // yet, which is different from a count of zero.
                         pozycja.Ilosc = (decimal)dr["IloscSpodziewana"];
-                        pozycja.IloscFaktyczna = (decimal?)(dr["IloscFaktyczna"] == DBNull.Value ? (decimal?)null : (decimal?)dr["IloscFaktyczna"]);
+                        pozycja.IloscFaktyczna = dr["IloscFaktyczna"] == DBNull.Value ? (decimal?)null : (decimal?)dr["IloscFaktyczna"];
                         pozycja.Uwagi = dr["Uwagi"].ToString();
 
                         doc.Pozycje.Add(pozycja);
@@ -299,7 +299,7 @@ namespace Forest.Synchronizator
                     doc.Utworzyl = utw;
                     doc.Status = (DokumentMagazynowy.SyncStatusEnum)dr["Status"];
 
-                    int? lzatw = (int?)(dr["ZatwierdzilId"] == DBNull.Value ? (int?)null : (int?)dr["ZatwierdzilId"]);
+                    int? lzatw = dr["ZatwierdzilId"] == DBNull.Value ? (int?)null : (int?)dr["ZatwierdzilId"];
                     if (lzatw.HasValue)
                     {
                         Uzytkownik zatw = new Uzytkownik();
@@ -315,7 +315,7 @@ namespace Forest.Synchronizator
 
                     doc.Wlasny = (bool)dr["Wlasny"];
 
-                    int? b = (int?)(dr["MagazynSklepId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynSklepId"]);
+                    int? b = dr["MagazynSklepId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynSklepId"];
                     if (b.HasValue)
                     {
                         doc.MagazynSklep = new Magazyn();
@@ -328,7 +328,7 @@ namespace Forest.Synchronizator
                         doc.MagazynSklep = null;
                     }
 
-                    int? did = (int?)(dr["DostawcaId"] == DBNull.Value ? (int?)null : (int?)dr["DostawcaId"]);
+                    int? did = dr["DostawcaId"] == DBNull.Value ? (int?)null : (int?)dr["DostawcaId"];
                     if (did.HasValue)
                     {
                         doc.Dostawca = new Podmiot();
@@ -341,7 +341,7 @@ namespace Forest.Synchronizator
                         doc.Dostawca = null;
                     }
 
-                    int? mid = (int?)(dr["MagazynZrodlowyDocelowyId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynZrodlowyDocelowyId"]);
+                    int? mid = dr["MagazynZrodlowyDocelowyId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynZrodlowyDocelowyId"];
                     if (mid.HasValue)
                     {
                         doc.MagazynZrodlowyDocelowy = new Magazyn();
@@ -399,7 +399,7 @@ namespace Forest.Synchronizator
                         // For re-sorts the quantities go to IloscWgKomputera (book quantity) and
                         // IloscWMagazynie (counted quantity), not to Ilosc and IloscFaktyczna.
                         pozycja.IloscWgKomputera = (decimal)dr["IloscSpodziewana"];
-                        pozycja.IloscWMagazynie = (decimal?)(dr["IloscFaktyczna"] == DBNull.Value ? (decimal?)null : (decimal?)dr["IloscFaktyczna"]);
+                        pozycja.IloscWMagazynie = dr["IloscFaktyczna"] == DBNull.Value ? (decimal?)null : (decimal?)dr["IloscFaktyczna"];
                         pozycja.Uwagi = dr["Uwagi"].ToString();
 
                         doc.Pozycje.Add(pozycja);
@@ -484,7 +484,7 @@ namespace Forest.Synchronizator
                     doc.Utworzyl = utw;
                     doc.Status = (DokumentMagazynowy.SyncStatusEnum)dr["Status"];
 
-                    int? lzatw = (int?)(dr["ZatwierdzilId"] == DBNull.Value ? (int?)null : (int?)dr["ZatwierdzilId"]);
+                    int? lzatw = dr["ZatwierdzilId"] == DBNull.Value ? (int?)null : (int?)dr["ZatwierdzilId"];
                     if (lzatw.HasValue)
                     {
                         Uzytkownik zatw = new Uzytkownik();
@@ -500,7 +500,7 @@ namespace Forest.Synchronizator
 
                     doc.Wlasny = (bool)dr["Wlasny"];
 
-                    int? b = (int?)(dr["MagazynSklepId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynSklepId"]);
+                    int? b = dr["MagazynSklepId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynSklepId"];
                     if (b.HasValue)
                     {
                         doc.MagazynSklep = new Magazyn();
@@ -513,7 +513,7 @@ namespace Forest.Synchronizator
                         doc.MagazynSklep = null;
                     }
 
-                    int? did = (int?)(dr["DostawcaId"] == DBNull.Value ? (int?)null : (int?)dr["DostawcaId"]);
+                    int? did = dr["DostawcaId"] == DBNull.Value ? (int?)null : (int?)dr["DostawcaId"];
                     if (did.HasValue)
                     {
                         doc.Dostawca = new Podmiot();
@@ -526,7 +526,7 @@ namespace Forest.Synchronizator
                         doc.Dostawca = null;
                     }
 
-                    int? mid = (int?)(dr["MagazynZrodlowyDocelowyId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynZrodlowyDocelowyId"]);
+                    int? mid = dr["MagazynZrodlowyDocelowyId"] == DBNull.Value ? (int?)null : (int?)dr["MagazynZrodlowyDocelowyId"];
                     if (mid.HasValue)
                     {
                         doc.MagazynZrodlowyDocelowy = new Magazyn();
@@ -584,7 +584,7 @@ namespace Forest.Synchronizator
                         // Expected stock is required here. A null counted quantity marks an item
                         // that has not been counted yet.
                         pozycja.IloscWgKomputera = (decimal)dr["IloscSpodziewana"];
-                        pozycja.IloscWMagazynie = (decimal?)(dr["IloscFaktyczna"] == DBNull.Value ? (decimal?)null : (decimal?)dr["IloscFaktyczna"]);
+                        pozycja.IloscWMagazynie = dr["IloscFaktyczna"] == DBNull.Value ? (decimal?)null : (decimal?)dr["IloscFaktyczna"];
                         pozycja.Uwagi = dr["Uwagi"].ToString();
 
                         doc.Pozycje.Add(pozycja);

@@ -28,7 +28,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 // Each tuple is (product id, warehouse id, quantity). Item2 goes to @idMagazynu
@@ -106,7 +106,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 // Same tuple layout as in the insert method: Item1 is the product and Item2 the
@@ -172,7 +172,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 // An empty magazyny list opens and closes a connection and writes nothing. A
@@ -241,7 +241,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 // Only the product and warehouse ids are sent. The quantity in Item3 is ignored
@@ -301,7 +301,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 foreach (Forest.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
@@ -425,7 +425,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 foreach (Forest.Obiekty.Uzytkownik uzytkownik in listaUzytkownikow)
@@ -545,7 +545,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 // This method prepares one command for all users and only resets its parameters on
@@ -633,7 +633,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
@@ -692,7 +692,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
@@ -757,7 +757,7 @@ namespace Forest.Synchronizator
 
             try
             {
-                m_connection = new SqlConnection((String)settings.ConnectionString);
+                m_connection = new SqlConnection(settings.ConnectionString);
                 m_connection.Open();
 
                 zapytanie = m_zapytaniaHandler.F_zwrocZapytanie(nazwaZapytania).Tresc;
