@@ -268,7 +268,7 @@ namespace Forest.Synchronizator
         public void F_aktualizujZdjecie(int id, Object zdjecie, int? zdjecieIdZewn, SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
-            wynik.RodzajBledu = (Wynik.TypBledu)0;
+            wynik.RodzajBledu = Wynik.TypBledu.BezBledu;
 
             SqlConnection conn = null;
             string sql = null;
@@ -292,7 +292,7 @@ namespace Forest.Synchronizator
                 {
                     // Photo updates have no symbol in the report. The name is built from the
                     // product id instead.
-                    towarWpis = new SyncRaport_Towar_Wpis(raport.Id, id, "", "Zdjęcie towaru o id " + id, (SyncRaport_Towar_Wpis.TowarSyncEnum)1, (SyncStatusEnum)2, null);
+                    towarWpis = new SyncRaport_Towar_Wpis(raport.Id, id, "", "Zdjęcie towaru o id " + id, SyncRaport_Towar_Wpis.TowarSyncEnum.Poprawiony, SyncStatusEnum.Wykonywane, null);
                     SyncRaport_Towar_NowyWpis(towarWpis);
                 }
                 #endregion
@@ -322,7 +322,7 @@ namespace Forest.Synchronizator
                 #region Raportowanie
                 if (raport != null)
                 {
-                    towarWpis.Status = (SyncStatusEnum)3;
+                    towarWpis.Status = SyncStatusEnum.OK;
                     SyncRaport_Towar_PoprawWpis(towarWpis);
                 }
                 #endregion
@@ -601,7 +601,7 @@ namespace Forest.Synchronizator
         public void F_zablokujTowary(List<Towar> listaTowarow, SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
-            wynik.RodzajBledu = (Wynik.TypBledu)0;
+            wynik.RodzajBledu = Wynik.TypBledu.BezBledu;
 
             SqlConnection conn = null;
             string sql = null;
@@ -633,7 +633,7 @@ namespace Forest.Synchronizator
                     #region Raportowanie
                     // The entry is created before the try, so the catch can mark it failed even
                     // when registering it is what threw.
-                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, (SyncRaport_Towar_Wpis.TowarSyncEnum)2, (SyncStatusEnum)2, null);
+                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towar.Id, towar.Symbol, towar.Nazwa, SyncRaport_Towar_Wpis.TowarSyncEnum.Zablokowany, SyncStatusEnum.Wykonywane, null);
                     #endregion
                     try
                     {
@@ -651,7 +651,7 @@ namespace Forest.Synchronizator
                         cmd.ExecuteNonQuery();
 
                         #region Raportowanie
-                        towarWpis.Status = (SyncStatusEnum)3;
+                        towarWpis.Status = SyncStatusEnum.OK;
                         SyncRaport_Towar_PoprawWpis(towarWpis);
                         #endregion
                     }
@@ -660,7 +660,7 @@ namespace Forest.Synchronizator
                     {
                         log.Error("blokowanie towarow - towar " + towar.Symbol, ex);
                         #region Raportowanie
-                        towarWpis.Status = (SyncStatusEnum)4;
+                        towarWpis.Status = SyncStatusEnum.Blad;
                         towarWpis.Blad = ex.Message;
                         SyncRaport_Towar_PoprawWpis(towarWpis);
                         // wynik ends up holding the last product's error, if there was one.
@@ -714,7 +714,7 @@ namespace Forest.Synchronizator
         public void F_zablokujTowary(List<int> listaTowarow, bool blokada, SyncRaport raport, out Wynik wynik)
         {
             wynik = new Wynik();
-            wynik.RodzajBledu = (Wynik.TypBledu)0;
+            wynik.RodzajBledu = Wynik.TypBledu.BezBledu;
 
             SqlConnection conn = null;
             string sql = null;
@@ -742,7 +742,7 @@ namespace Forest.Synchronizator
                 {
                     aktualnyTowar += 1;
                     #region Raportowanie
-                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towarId, "", "zmiana aktywności towaru o id " + towarId, (SyncRaport_Towar_Wpis.TowarSyncEnum)2, (SyncStatusEnum)2, null);
+                    SyncRaport_Towar_Wpis towarWpis = new SyncRaport_Towar_Wpis(raport.Id, towarId, "", "zmiana aktywności towaru o id " + towarId, SyncRaport_Towar_Wpis.TowarSyncEnum.Zablokowany, SyncStatusEnum.Wykonywane, null);
                     #endregion
                     try
                     {
@@ -768,7 +768,7 @@ namespace Forest.Synchronizator
                         cmd.ExecuteNonQuery();
 
                         #region Raportowanie
-                        towarWpis.Status = (SyncStatusEnum)3;
+                        towarWpis.Status = SyncStatusEnum.OK;
                         SyncRaport_Towar_PoprawWpis(towarWpis);
                         #endregion
                     }
@@ -777,7 +777,7 @@ namespace Forest.Synchronizator
                     {
                         log.Error("blokowanie towarow - towar o id " + towarId.ToString(), ex);
                         #region Raportowanie
-                        towarWpis.Status = (SyncStatusEnum)4;
+                        towarWpis.Status = SyncStatusEnum.Blad;
                         towarWpis.Blad = ex.Message;
                         SyncRaport_Towar_PoprawWpis(towarWpis);
                         // Per-product failures do not stop the loop. Only the last one is kept in
@@ -838,7 +838,7 @@ namespace Forest.Synchronizator
         public void F_przypiszCechyTowarom(Dictionary<int, List<int>> slownikTowarCecha, out Wynik wynik)
         {
             wynik = new Wynik();
-            wynik.RodzajBledu = (Wynik.TypBledu)0;
+            wynik.RodzajBledu = Wynik.TypBledu.BezBledu;
             SqlConnection conn = null;
             string sql = null;
 
