@@ -44,18 +44,18 @@ namespace Forest.Synchronizator
     {
       // The list holds the Ids of every record returned by Wszystkie().
       List<int> listaKhIdAktywnych = new List<int>();
-      log.Error((object)"Rozpoczęto pobieranie identyfikatorów aktywnych kontrahentów.");
+      log.Error("Rozpoczęto pobieranie identyfikatorów aktywnych kontrahentów.");
       try
       {
         listaKhIdAktywnych = new List<int>((IEnumerable<int>) (from pdm in MoriaKonektor.Instance.PolaczZeSfera(this._settings).GetObject<IPodmioty>().Dane.Wszystkie()
                                                                 select pdm.Id));
-        log.Error((object) "Zakończono pobieranie identyfikatorów aktywnych kontrahentów.");
+        log.Error("Zakończono pobieranie identyfikatorów aktywnych kontrahentów.");
       }
       catch (Exception ex)
       {
-        log.Error((object) "Pobieranie identyfikatorów aktywnych kontrahentów:", ex);
+        log.Error("Pobieranie identyfikatorów aktywnych kontrahentów:", ex);
         // On any error the caller gets null instead of a list.
-        return (List<int>) null;
+        return null;
       }
       return listaKhIdAktywnych;
     }
@@ -98,7 +98,7 @@ namespace Forest.Synchronizator
 
       wynik = new Wynik();
       wynik.RodzajBledu = Wynik.TypBledu.Brak;
-      log.Error((object)"Rozpoczęto pobieranie korekt i zwrotów.");
+      log.Error("Rozpoczęto pobieranie korekt i zwrotów.");
       Dictionary<int, Dokument> konektorKorekty = new Dictionary<int, Dokument>();
       try
       {
@@ -149,13 +149,13 @@ namespace Forest.Synchronizator
           // and returns null.
           konektorKorekty.Add(korektaForest.IdZewn, korektaForest);
         }
-        log.Error((object) "Zakończono pobieranie korekt i zwrotów.");
+        log.Error("Zakończono pobieranie korekt i zwrotów.");
       }
       catch (Exception ex)
       {
         wynik = this.F_ustawDaneBledu(ex, "Pobieranie korekt i zwrotów:");
         // On any error the caller gets null, with the error details in wynik.
-        return (Dictionary<int, Dokument>) null;
+        return null;
       }
       return konektorKorekty;
     }
@@ -168,7 +168,7 @@ namespace Forest.Synchronizator
     /// <returns>Lista pozycji.</returns>
     public override List<DokumentMagazynowyPozycja> F_pobierzPozycjeDokMagazynowych(int dokId, out Wynik wynik)
     {
-      log.Error((object)string.Format("Rozpoczęto pobieranie pozycji dokumentu magazynowego o Id: {0}", (object)dokId));
+      log.Error(string.Format("Rozpoczęto pobieranie pozycji dokumentu magazynowego o Id: {0}", dokId));
 
       wynik = new Wynik();
       wynik.RodzajBledu = Wynik.TypBledu.Brak;
@@ -214,14 +214,14 @@ namespace Forest.Synchronizator
         {
           // A document that is not found gives an empty list, not null, and wynik still reports no
           // error.
-          log.Error((object)"Nie znaleziono dokumentu o podanym Id.");
+          log.Error("Nie znaleziono dokumentu o podanym Id.");
         }
-        log.Error((object) "Zakończono pobieranie pozycji dokumentu magazynowego.");
+        log.Error("Zakończono pobieranie pozycji dokumentu magazynowego.");
       }
       catch (Exception ex)
       {
         wynik = this.F_ustawDaneBledu(ex, "Pobieranie pozycji dokumentu magazynowego:");
-        return (List<DokumentMagazynowyPozycja>) null;
+        return null;
       }
       return listaPozycji;
     }
@@ -236,7 +236,7 @@ namespace Forest.Synchronizator
     /// <returns>Lista pozycji.</returns>
     public override List<Pozycja> F_pobierzPozycjeDokumentu(int dokId, Dokument.TypDokumentuEnum typDok, bool brutto, out Wynik wynik)
     {
-      log.Error((object)string.Format("Rozpoczęto pobieranie pozycji dokumentu Id: {0}", (object)dokId));
+      log.Error(string.Format("Rozpoczęto pobieranie pozycji dokumentu Id: {0}", dokId));
 
       wynik = new Wynik();
       wynik.RodzajBledu = Wynik.TypBledu.Brak;
@@ -277,18 +277,18 @@ namespace Forest.Synchronizator
 
             listaPozycji.Add(pozycja);
           }
-        log.Error((object) "Zakończono pobieranie pozycji dokumentu.");
+        log.Error("Zakończono pobieranie pozycji dokumentu.");
         }
         else
         {
           // A document that is not found gives an empty list, and wynik still reports no error.
-          log.Error((object) "Nie znaleziono dokumentu o podanym Id.");
+          log.Error("Nie znaleziono dokumentu o podanym Id.");
         }
       }
       catch (Exception ex)
       {
         wynik = this.F_ustawDaneBledu(ex, "Pobieranie pozycji dokumentu:");
-        return (List<Pozycja>) null;
+        return null;
       }
       return listaPozycji;
     }
@@ -301,7 +301,7 @@ namespace Forest.Synchronizator
     /// <returns>Słownik stanów</returns>
     public override Dictionary<int, decimal> F_pobierzStanyMagazynowe(int magazyn, out Wynik wynik)
     {
-      log.Error((object)"Rozpoczęto pobieranie stanów magazynowych systemu zewnętrznego.");
+      log.Error("Rozpoczęto pobieranie stanów magazynowych systemu zewnętrznego.");
 
       wynik = new Wynik();
       wynik.RodzajBledu = Wynik.TypBledu.Brak;
@@ -329,12 +329,12 @@ namespace Forest.Synchronizator
           }
         }
 
-        log.Error((object) "Zakończono pobieranie stanów magazynowych systemu zewnętrznego.");
+        log.Error("Zakończono pobieranie stanów magazynowych systemu zewnętrznego.");
       }
       catch (Exception ex)
       {
         wynik = this.F_ustawDaneBledu(ex, "Pobieranie stanów magazynowych systemu zewnętrznego:");
-        return (Dictionary<int, decimal>) null;
+        return null;
       }
       return faStany;
     }
@@ -375,14 +375,14 @@ namespace Forest.Synchronizator
         }
         else
         {
-          log.Error(string.Format("Nie znaleziono towaru o id {0}", (object)id));
+          log.Error(string.Format("Nie znaleziono towaru o id {0}", id));
         }
       }
       catch (Exception ex)
       {
-        string naglowek = string.Format("Pobieranie zdjęcia towaru o Id {0}:", (object)id);
+        string naglowek = string.Format("Pobieranie zdjęcia towaru o Id {0}:", id);
         wynik = this.F_ustawDaneBledu(ex, naglowek);
-        return (object) null;
+        return null;
       }
       return towarInfo;
     }
@@ -406,7 +406,7 @@ namespace Forest.Synchronizator
       }
       catch (Exception ex)
       {
-        log.Error(string.Format("Wystąpił błąd podczas pobierania symbolu podmiotu o podanynm NIPie {0}.", (object)NIP), ex);
+        log.Error(string.Format("Wystąpił błąd podczas pobierania symbolu podmiotu o podanynm NIPie {0}.", NIP), ex);
       }
 
       // An empty string means the customer was not found or the lookup failed. The caller cannot
@@ -427,7 +427,7 @@ namespace Forest.Synchronizator
       }
       catch (Exception ex)
       {
-        log.Error((object)"Błąd przy pobieraniu informacji na temat wersji bazy systemu Subiekt nexo.", ex);
+        log.Error("Błąd przy pobieraniu informacji na temat wersji bazy systemu Subiekt nexo.", ex);
       }
       // A missing version, or one that is all zeros, is reported as 0. This is the same value used
       // when the lookup throws.
@@ -486,7 +486,7 @@ namespace Forest.Synchronizator
     {
       // The external system has no such setting, so this always returns NieUzytywac and reports no
       // error.
-      log.Error((object)"InsERT Nexo nie posiada parametru sterującego dodawaniem kontrahentów z FSu");
+      log.Error("InsERT Nexo nie posiada parametru sterującego dodawaniem kontrahentów z FSu");
       
       w = new Wynik();
       w.RodzajBledu = Wynik.TypBledu.Brak;
@@ -513,7 +513,7 @@ namespace Forest.Synchronizator
     /// <returns></returns>
     public override TypKontroliNIP KontrolaNIP(out Wynik w)
     {
-      log.Error((object) "Rozpoczęto pobieranie parametru kontroli NIP.");
+      log.Error("Rozpoczęto pobieranie parametru kontroli NIP.");
       TypKontroliNIP parametrKontroliNip = TypKontroliNIP.NieKontrolujNIP;
       w = new Wynik();
       w.RodzajBledu = Wynik.TypBledu.Brak;
@@ -540,12 +540,12 @@ namespace Forest.Synchronizator
               }
               else
               {
-                log.Error((object) "Nie udało się poprawnie pobrać parametru kontroli NIP.");
+                log.Error("Nie udało się poprawnie pobrać parametru kontroli NIP.");
               }
             }
           }
         }
-        log.Error((object) "Zakończono pobieranie parametru kontroli NIP.");
+        log.Error("Zakończono pobieranie parametru kontroli NIP.");
       }
       catch (Exception ex)
       {
@@ -564,7 +564,7 @@ namespace Forest.Synchronizator
     /// <returns></returns>
     public override bool KredytKupieckiDostepny(int khId)
     {
-      log.Error((object) string.Format("Pobieranie informacji o dostępności kredytu kupieckiego dla kontrahenta o Id: {0}", (object) khId));
+      log.Error(string.Format("Pobieranie informacji o dostępności kredytu kupieckiego dla kontrahenta o Id: {0}", khId));
       
       bool kredytKupieckiDostepny = false;
       try
@@ -575,11 +575,11 @@ namespace Forest.Synchronizator
         if (kh != null)
           kredytKupieckiDostepny = kh.DomyslnaFormaOdroczona() != null;
         else
-          log.Error((object) "Nie znaleziono kontrahenta o podanym Id.");
+          log.Error("Nie znaleziono kontrahenta o podanym Id.");
       }
       catch (Exception ex)
       {
-        log.Error((object) "Nie udało się sprawdzić dostępności kredytu kupieckiego dla kontrahenta.", ex);
+        log.Error("Nie udało się sprawdzić dostępności kredytu kupieckiego dla kontrahenta.", ex);
       }
       // A missing customer or an error both give false. The only record of the error is the log.
       return kredytKupieckiDostepny;
