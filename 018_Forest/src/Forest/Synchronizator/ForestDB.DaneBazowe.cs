@@ -417,8 +417,7 @@ namespace Forest.Synchronizator
                 zapytanie.CommandType = m_zapytaniaHandler.F_zwrocZapytanie(calezapytanie).TypZapytania;
                 zapytanie.CommandTimeout = Forest.Common.UstawieniaDodatkowe.Instancja.CommandTimeout;
                 odczyt = zapytanie.ExecuteReader();
-                var res = m_translator.F_przetlumaczKursy(odczyt);
-                return res;
+                return m_translator.F_przetlumaczKursy(odczyt);
             }
             catch (BrakZapytaniaException ex1)
             {
