@@ -724,7 +724,7 @@ namespace SOSDataProvider
         /// </summary>
         private static void SprobujPolaczyc(DBUstawienia baza)
         {
-            int flug = 0;
+            int numerProby = 0;
             SqlConnection conn = null;
             try
             {
@@ -733,17 +733,17 @@ namespace SOSDataProvider
                     try
                     {
                         //sprawdzamy czy mozliwe jest polaczenie z botowaną bazą
-                        if (flug == 0)
+                        if (numerProby == 0)
                         {
                             FireSetUpMessage("Trwa próba połaczenia z nową bazą danych. Może to zająć pare sekund.");
-                            flug = 1;
+                            numerProby = 1;
                         }
                         else
                         {
                             // After the first message, each retry reports only its attempt
                             // counter.
-                            FireSetUpMessage(flug.ToString());
-                            flug++;
+                            FireSetUpMessage(numerProby.ToString());
+                            numerProby++;
 
                         }
                        conn = new SqlConnection(baza.ConnectionString);

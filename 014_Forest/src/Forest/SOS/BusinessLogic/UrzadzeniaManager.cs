@@ -275,11 +275,11 @@ namespace Forest.SOS.BusinessLogic
 					break;
 				}
 			}
-			foreach (DrukarkaTekstowaUstawienia df in drukarkiTxt)
+			foreach (DrukarkaTekstowaUstawienia drukarkaTxt in drukarkiTxt)
 			{
-				if (df.Domyslna)
+				if (drukarkaTxt.Domyslna)
 				{
-					s.DrukarkaTekstowa = df;
+					s.DrukarkaTekstowa = drukarkaTxt;
 					break;
 				}
 			}

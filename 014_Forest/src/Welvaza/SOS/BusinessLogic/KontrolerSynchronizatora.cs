@@ -448,14 +448,14 @@ namespace Forest.SOS.BusinessLogic
                   // Po czym utwórz kontroler usługi                     
 
                   ServiceController[] listaUslug = null;
-                  bool welvaZaSyncDomainaction=false;
+                  bool uslugaZnaleziona=false;
                   try
                   { 
                       listaUslug = ServiceController.GetServices(usluga.Adres);
 
                     foreach (ServiceController S in listaUslug)
                     { if (S.ServiceName.Equals(Global.SERVICENAME))
-                        welvaZaSyncDomainaction = true;
+                        uslugaZnaleziona = true;
                     }
 
                   }// try
@@ -477,7 +477,7 @@ namespace Forest.SOS.BusinessLogic
 
                   // tyle wystarczy – usługa jest na liście – działa
 
-                  if (!welvaZaSyncDomainaction)
+                  if (!uslugaZnaleziona)
                   { string msg = string.Format("Nie znaleziono usługi {0} na komputerze {1}.",
                                                 "InsERT Szybka Sprzedaż Serwer komunikacji",
                                                   usluga.Adres);

@@ -624,18 +624,18 @@ namespace Synchronizator.Kontroler.Logika
 						}
 						try
 						{
-							ServiceController[] solokontroler =
+							ServiceController[] kontroleryUslug =
 							ServiceController.GetServices(usluga.Adres);
 							// The last service with the matching name wins. All the other
 							// controllers are disposed so their handles are released.
-							foreach (ServiceController sc in solokontroler)
+							foreach (ServiceController sc in kontroleryUslug)
 							{
 								if (sc.ServiceName.Equals(SERVICENAME))
 								{
 									m_serviceController = sc;
 								}
 							}
-							foreach (ServiceController sc in solokontroler)
+							foreach (ServiceController sc in kontroleryUslug)
 							{
 								if (!object.ReferenceEquals(sc, m_serviceController))
 									sc.Dispose();

@@ -35,20 +35,20 @@ namespace Forest.SOS.Presentation
             // unchanged.
             if (svc != null)
             {
-                global::SOS.Forms.LogowanieWindowsDialog cimg = new global::SOS.Forms.LogowanieWindowsDialog();
+                global::SOS.Forms.LogowanieWindowsDialog dialogLogowania = new global::SOS.Forms.LogowanieWindowsDialog();
                 // context.Instance must be a SyncUstawienia; any other owner throws
                 // InvalidCastException here.
                 SyncUstawienia us = (SyncUstawienia)context.Instance;
-                cimg.Login = us.Uzytkownik;
-                cimg.Domena = us.Domena;
-                if (svc.ShowDialog(cimg) == DialogResult.OK)
+                dialogLogowania.Login = us.Uzytkownik;
+                dialogLogowania.Domena = us.Domena;
+                if (svc.ShowDialog(dialogLogowania) == DialogResult.OK)
                 {
-                    us.Uzytkownik = cimg.Login;
-                    us.Domena = cimg.Domena;
+                    us.Uzytkownik = dialogLogowania.Login;
+                    us.Domena = dialogLogowania.Domena;
                     // The password is never prefilled and is set only after OK. The login becomes
                     // the property's displayed value.
-                    us.Haslo = cimg.Haslo;              
-                    return cimg.Login;
+                    us.Haslo = dialogLogowania.Haslo;              
+                    return dialogLogowania.Login;
                 }
                 else
                     return value;
