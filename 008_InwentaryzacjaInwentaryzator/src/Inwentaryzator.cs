@@ -203,9 +203,7 @@ namespace Inwentaryzacja.Inwentaryzator
                 writer.Flush();
 
                 // zaimportuj jako XML
-                XmlReader xr = XmlReader.Create(new StringReader(writer.ToString()));
-
-                return xr;
+                return XmlReader.Create(new StringReader(writer.ToString()));
             }
             catch (Exception ex)
             {

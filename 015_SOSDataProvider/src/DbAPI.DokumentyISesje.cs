@@ -650,8 +650,7 @@ namespace SOSDataProvider
                 s.Parameters.AddWithValue("@sesja", sesjaId);
                 var result=s.ExecuteScalar();
                 // A NULL or non-decimal result gives a top-up of zero instead of a cast error.
-                var doplata=result is decimal ? (decimal)result : Decimal.Zero;
-                wynik.DoplataDoManka=doplata;
+                wynik.DoplataDoManka=result is decimal ? (decimal)result : Decimal.Zero;
 
                 return wynik;
             }

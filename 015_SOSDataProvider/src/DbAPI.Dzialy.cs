@@ -678,8 +678,7 @@ namespace SOSDataProvider
             if (s.Length > len)
             {
                 s = s.Substring(0, len);
-                string s2 = s.Substring(0, s.LastIndexOf(','));
-                return s2;
+                return s.Substring(0, s.LastIndexOf(','));
             }
             else
                 return s;

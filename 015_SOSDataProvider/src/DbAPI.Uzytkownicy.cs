@@ -763,8 +763,7 @@ namespace SOSDataProvider
 
                 id = (int)cmd.ExecuteScalar();
                 
-                Uzytkownik u = ZwrocDaneUzytkownika(id);
-                return u;
+                return ZwrocDaneUzytkownika(id);
             }
 
             #region -> Obsługa wyjątków

@@ -147,8 +147,7 @@ namespace SOSDataProvider
             {
                 // The full warehouse list is fetched anew for every job, so each job holds its own
                 // list returned by this call.
-                var kontenerMagazynow = ZwrocListeMagazynow(false);
-                zadanie.KontenerMagazynow = kontenerMagazynow;
+                zadanie.KontenerMagazynow = ZwrocListeMagazynow(false);
 
                 string Zapytanie = string.Empty;
                 SqlConnection cn = null;

@@ -343,8 +343,7 @@ namespace Synchronizator.Kontroler.Logika
 				{
 					if (m_status == StatusEnum.uruchomiony)
 					{
-						String wpisy = m_syncObject.ZwrocWpisyLogu(m_tiki);
-						return wpisy;
+						return m_syncObject.ZwrocWpisyLogu(m_tiki);
 					}
 					return null;
 				}

@@ -152,8 +152,7 @@ namespace Synchronizator.Kontroler.Presentation
       {
         // Null means no shop is selected, and callers must check for it.
         if (c_grid.SelectedRows.Count == 0) return null;
-        SklepZUstawieniami sklep = (SklepZUstawieniami)c_grid.SelectedRows[0].DataBoundItem;
-        return sklep;
+        return (SklepZUstawieniami)c_grid.SelectedRows[0].DataBoundItem;
       }
     }
 
