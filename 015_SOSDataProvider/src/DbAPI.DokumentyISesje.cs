@@ -308,7 +308,7 @@ namespace SOSDataProvider
                 p.Value = uzytkownik == null ? (int?)null : uzytkownik.Id;
                 SqlParameter p2 = s.Parameters.Add("@stan", SqlDbType.Int);
                 // A state of 0 is sent as NULL, not as 0.
-                p2.Value = stan == 0 ? (int?)null : (int)stan;
+                p2.Value = stan == Sesja.StatusSesjiSOS.Dowolny ? (int?)null : (int)stan;
                 s.Parameters.Add("@dataOd", SqlDbType.DateTime).Value = dataOd;
                 s.Parameters.Add("@dataDo", SqlDbType.DateTime).Value = dataDo;
                 SqlDataReader reader = s.ExecuteReader();
