@@ -179,7 +179,7 @@ END $$;
 -- sp_UstawHasloUzytkownikom(@haslo): every user gets that password (a new database).
 CREATE OR REPLACE FUNCTION sp_ustawhaslouzytkownikom(haslo text DEFAULT NULL) RETURNS void LANGUAGE sql AS $$ UPDATE pdm_uzytkownicy SET uzt_haslo = haslo $$;
 
--- Users, roles and permissions (015 DbAPI.Uzytkownicy, DbAPI_Wydruki). A user's own changes to his role's
+-- Users, roles and permissions (015 DbAPI.Uzytkownicy, DbAPI.RoleIFormyPlatnosci). A user's own changes to his role's
 -- permissions (wlaczone: added or taken away), the external trade system's permissions of a user.
 ALTER TABLE role ADD COLUMN IF NOT EXISTS opis text NOT NULL DEFAULT '';
 ALTER TABLE pdm_uzytkownicy ADD COLUMN IF NOT EXISTS uzt_status boolean NOT NULL DEFAULT true;

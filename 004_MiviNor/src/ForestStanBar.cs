@@ -189,8 +189,8 @@ namespace MiviNor
             // the colour is (200, 80, 1) and at 1 it is (55, 175, 1).
             Color k = Color.FromArgb(Math.Abs(200-(int)(255*prog)), Math.Abs((int)(255*prog)-80), 1);
             
-            // The second gradient colour swaps red and green and lightens them by 40, capped at
-            // 255.
+            // The second gradient colour lightens red and green by 40, capped at 255, with blue
+            // at 80.
             int zielonyGradientu2 = k.G + 40;
             if (zielonyGradientu2 > 255)
             {
