@@ -208,7 +208,7 @@ namespace Forest.Tests
                 Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9906");
             }
             // The job skips it, and its report line says so instead of staying "in progress".
-            Assert.Equal("4 Dokument jest właśnie synchronizowany.", Sql("SELECT status || ' ' || info FROM raporty_wpisy WHERE rodzaj = 'pa' AND raport_id = " + z.raport.Id));
+            Assert.Equal("4 Dokument jest właśnie synchronizowany.", Sql("SELECT status || ' ' || info FROM raporty_wpisy WHERE rodzaj = 'pa' AND dane->>'DokumentId' = '9906' AND raport_id = " + z.raport.Id));
         }
 
         [Fact]
