@@ -635,29 +635,13 @@ namespace Forest.BazaDanych
         {
             if (obiekt.GetType() == typeof(Byte[]))
             {
-                MemoryStream ms=null;
                 try
                 {
-                    byte[] b = (byte[])obiekt;
-                    ms = new MemoryStream(b, true);
-                    ms.Write(b, 0, b.Length);
-                    // Copied into an independent bitmap, as above, before the stream is closed.
-                    Bitmap bmp;
-                    using (Bitmap zrodlo = new Bitmap(ms))
-                    {
-                        bmp = new Bitmap(zrodlo);
-                    }
-                    ms.Close();
-
-                    return bmp;
+                    return F_konwertujNaObraz(obiekt, true);
                 }
                 catch (Exception)
                 {
                     return null;
-                }
-                finally
-                {
-                    ms.Dispose();
                 }
 
             }
