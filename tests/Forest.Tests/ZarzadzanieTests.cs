@@ -548,6 +548,13 @@ namespace Forest.Tests
             var zapisana = slowniki.ZwrocListeKategorii(false, Kategoria.TypKategoriiEnum.Kategoria).Single(k => k.Id == kategoria.Id);
             Assert.Equal(Kategoria.UstawieniaZbioruEnum.WYBRANE, zapisana.Typ);
             Assert.Equal(new[] { towar }, zapisana.Towary.Select(t => t.Id.Value));
+
+            // An edit that is cancelled restores the department too.
+            var kopia = zapisana.UtworzKopie();
+            var dzial = zapisana.Dzial;
+            zapisana.Dzial = new Dzial { Id = -1 };
+            zapisana.WczytajKopie(kopia);
+            Assert.Same(dzial, zapisana.Dzial);
         }
 
         [Fact]

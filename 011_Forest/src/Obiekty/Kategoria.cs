@@ -353,6 +353,7 @@ namespace Forest.Obiekty
 
             }
             m_zdjecie = k.m_zdjecie;
+            m_dzial = k.m_dzial;
             m_zapytanieSQL = k.m_zapytanieSQL;            
             m_widocznaNaPasku = k.m_widocznaNaPasku;            
             m_nazwa = k.m_nazwa;
