@@ -359,7 +359,6 @@ namespace Forest.Obiekty
         {
             return new Pozycja()
             {
-                CzyMozeBycUsunieta = this.CzyMozeBycUsunieta,
                 Id = this.Id,
                 Ilosc = this.Ilosc,
                 KorygujeLp = this.KorygujeLp,
@@ -367,6 +366,8 @@ namespace Forest.Obiekty
                 Lp = this.Lp,
                 Stan = this.Stan,
                 Towar = this.Towar,
+                // After Ilosc, whose setter sets the flag from the quantity.
+                CzyMozeBycUsunieta = this.CzyMozeBycUsunieta,
                 RodzajDokumentu = this.RodzajDokumentu,
                 CenaBrutto = this.CenaBrutto,
                 CenaNetto = this.CenaNetto,
