@@ -388,9 +388,10 @@ namespace Forest
             if (poziomKwantyfikacji == 0)
                 return decimal.Truncate(ilosc);
 
-            // For a whole number the separator is not found, pos is -1, and this removes
-            // poziomKwantyfikacji digits from the integer part.
+            // A whole number has no separator and nothing to cut.
             int pos = ilStr.IndexOf(m_separator);
+            if (pos < 0)
+                return ilosc;
 
             int pom = ilStr.Length - pos - 1 - poziomKwantyfikacji;
             for (int i = 0; i < pom; i++)
