@@ -315,8 +315,8 @@ namespace SOSDataProvider
                 c.Parameters.Add("@widoczny", SqlDbType.Bit).Value = fp.Widoczny;
                 c.ExecuteNonQuery();
 
-                // A null or empty list skips the link step entirely. The set's stored links then
-                // stay unchanged.
+                // zmiendanezestawu has removed the set's links; the list's methods are linked
+                // again, so a null or empty list leaves the set with none.
                 if (fp.FormyPlatnosci != null && fp.FormyPlatnosci.Count > 0)
                 {
                     nazwaZapytania = "dodajplatnoscdozestawu";
