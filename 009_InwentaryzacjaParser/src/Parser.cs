@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -83,7 +84,7 @@ namespace Inwentaryzacja.Parser
                 foreach(string linia in content)
                 {
                     // Splitting on every comma allows no quoting, and a line needs at least four
-                    // fields: a short or empty line throws, and the silent catch then ends the run
+                    // fields: a short or empty line throws, and the run ends with exit code 1
                     // without writing any output.
                     string[] csv = linia.Split(',');
                     string dokument = csv[0];
@@ -93,14 +94,13 @@ namespace Inwentaryzacja.Parser
                     {
                         dokumenty.Add(dokument, new List<DaneTowaru>());
                     }
-                    // The quantity parse depends on the current culture. Dots are turned into
-                    // commas first, so "2.5" and "2,5" read as 2.5 only where the comma is the
-                    // decimal separator.
+                    // Dots are turned into commas first and the quantity is read in the Polish
+                    // culture, whose decimal separator is the comma, so "2.5" and "2,5" read as 2.5.
                     DaneTowaru towar = new DaneTowaru();
                     towar.KodKreskowy = csv[1];
                     towar.Symbol = csv[3];
                     //czasem excel zamienia '.' na ','
-                    towar.Ilosc = Decimal.Parse(csv[2].Trim().Replace('.',','));
+                    towar.Ilosc = Decimal.Parse(csv[2].Trim().Replace('.',','), new CultureInfo("pl-PL"));
                     dokumenty[dokument].Add(towar);
                 }
 
@@ -128,9 +128,10 @@ namespace Inwentaryzacja.Parser
                 wyjscie.Flush();
                 wyjscie.Close();
             }
-            catch
+            catch (Exception exc)
             {
-                
+                Console.Error.WriteLine(exc.Message);
+                Environment.ExitCode = 1;
             }
         }
     }

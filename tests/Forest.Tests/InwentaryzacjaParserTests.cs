@@ -22,7 +22,8 @@ namespace Forest.Tests
         public void CsvZUrzadzeniaStajeSieListaDokumentowWXml()
         {
             var kultura = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+            // Quantities read the same whatever the culture the parser runs in.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             try
@@ -61,8 +62,9 @@ namespace Forest.Tests
                 File.WriteAllLines(wej, new[] { "D1,5901234" });
                 Uruchom(wej, wyj);
                 Assert.False(File.Exists(wyj));
+                Assert.Equal(1, System.Environment.ExitCode);
             }
-            finally { Directory.Delete(dir, true); }
+            finally { System.Environment.ExitCode = 0; Directory.Delete(dir, true); }
         }
     }
 }

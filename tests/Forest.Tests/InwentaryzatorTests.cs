@@ -27,7 +27,6 @@ namespace Forest.Tests
             string program = Path.Combine(urzadzenie, "urzadzenie.sh");
             File.WriteAllText(program, "d=$(dirname \"$0\"); f=\"$2\"; [ -n \"$MONO_IOMAP\" ] && f=$(printf '%s' \"$2\" | tr '\\\\' /)\n" +
                 "if [ \"$1\" = wyslij ]; then cp \"$f\" \"$d/towary.txt\"; else cp \"$d/odczyt.csv\" \"$f\"; fi\n");
-            string lang = Environment.GetEnvironmentVariable("LANG");
             try
             {
                 Inwentaryzator.EksportujDane(new[] {
@@ -38,8 +37,6 @@ namespace Forest.Tests
                 Assert.False(File.Exists(katalog + "DoUrzadzenia.txt"));
 
                 File.WriteAllLines(Path.Combine(urzadzenie, "odczyt.csv"), new[] { "D1,5901234,3,TOW-1", "D2,5905678,1,TOW-2", "D1,5909999,2.5,TOW-3" });
-                // The parser reads quantities in the Polish culture, which it takes from the environment it inherits.
-                Environment.SetEnvironmentVariable("LANG", "pl_PL.UTF-8");
                 var dokumenty = Inwentaryzator.ImportujDane("/bin/sh", "\"" + program + "\" odbierz \"%plik%\"");
                 Assert.Equal(new[] { "D1", "D2" }, Array.ConvertAll(dokumenty, d => d.Nazwa));
                 Assert.Equal(new[] { "TOW-1", "TOW-3" }, Array.ConvertAll(dokumenty[0].Pozycje, p => p.Symbol));
@@ -54,7 +51,6 @@ namespace Forest.Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("LANG", lang);
                 Directory.Delete(urzadzenie, true);
                 File.Delete(katalog + "Inwentaryzacja.Parser.exe");
                 File.Delete(katalog + "inwentaryzator.xslt");
