@@ -99,6 +99,10 @@ namespace Synchronizator.Tools {
           }
         }
       }
+      // An empty password is read from the temp file, where the controller puts it to keep it
+      // off the command line.
+      if (zaawansowane && haslo.Length == 0)
+        haslo = File.ReadAllText(tempPath);
     }
 
     static int KontrolujUsluge() {

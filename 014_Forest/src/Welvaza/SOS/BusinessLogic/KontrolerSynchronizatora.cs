@@ -508,10 +508,11 @@ namespace Forest.SOS.BusinessLogic
 
         private void ProcesUruchamiajacy()
         {
-            // The temporary file path goes to the helper, which writes its output there. It is
-            // deleted in finally whether or not reading it succeeded.
+            // The temporary file path goes to the helper, which reads the password from it and
+            // writes its output there. It is deleted in finally whether or not reading it succeeded.
             string plikOut = Path.GetTempFileName();
             string plikBlad = string.Empty;
+            File.WriteAllText(plikOut, m_syncUst.Haslo);
 
             // region parametry procesu uruchamiającego
             string msgUruchomieniaProcesu = string.Format("start \"{0}\" \"{1}\" \"{2}\" \"{3}\" \"{4}\" \"{5}\" \"{6}\"",
@@ -520,7 +521,7 @@ namespace Forest.SOS.BusinessLogic
                                                           m_syncUst.Zaawansowane,
                                                           plikOut,
                                                           m_syncUst.Uzytkownik,
-                                                          m_syncUst.Haslo,
+                                                          string.Empty,
                                                           m_syncUst.Domena);
 
 
@@ -583,6 +584,7 @@ namespace Forest.SOS.BusinessLogic
         {
             string plikOut = Path.GetTempFileName();
             string plikBlad = string.Empty;
+            File.WriteAllText(plikOut, m_syncUst.Haslo);
 
             // region parametry procesu zatrzymującego
 
@@ -591,7 +593,7 @@ namespace Forest.SOS.BusinessLogic
                                                          m_syncUst.Zaawansowane,
                                                          plikOut,
                                                          m_syncUst.Uzytkownik,
-                                                         m_syncUst.Haslo,
+                                                         string.Empty,
                                                          m_syncUst.Domena);
 
             // endregion parametry procesu zatrzymującego
