@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Forest.Obiekty;
 using Forest.Synchronizacja.Wspolne;
 using Xunit;
 
@@ -31,6 +33,18 @@ namespace Forest.Tests
 
             z.Cykliczny = false;
             Assert.Null(z.NastepneWystapData);
+        }
+
+        [Fact]
+        public void AnulowanaEdycjaNieZmieniaWybranychMagazynow()
+        {
+            var z = new SyncHarmonogram { KontenerMagazynow = new List<Magazyn> { new Magazyn { Id = 1, Synchro = true }, new Magazyn { Id = 2 } } };
+            z.InneStanyMagazynowe = true;
+            // As the manager's edit panel does: a copy when it opens, the copy back on Anuluj.
+            var kopia = z.UtworzKopie();
+            z.InneMagazyny.Magazyn[1].Synchro = true;
+            z.WczytajKopie(kopia);
+            Assert.Equal(new[] { true, false }, z.InneMagazyny.Magazyn.Select(m => m.Synchro));
         }
     }
 }

@@ -781,14 +781,13 @@ namespace Forest.Synchronizacja.Wspolne
             kopia.PrzyjeciaTowaru = PrzyjeciaTowaru;
             kopia.Slowniki = Slowniki;
             kopia.StanyMagazynowe = StanyMagazynowe;
-            kopia.KontenerMagazynow = KontenerMagazynow;
+            // The copy gets its own warehouses, whose Synchro flags are the selection, so a
+            // selection changed in the editor and then cancelled does not stay in this task.
+            kopia.KontenerMagazynow = KontenerMagazynow?.Select(m => new Magazyn { Id = m.Id, Symbol = m.Symbol, Nazwa = m.Nazwa, Opis = m.Opis, Glowny = m.Glowny,
+                CzyPosowy = m.CzyPosowy, SynchroData = m.SynchroData, Synchro = m.Synchro, Adres = m.Adres, AdresId = m.AdresId }).ToList();
             // Goes through the setter, which attaches kopia's warehouse container. That is why
             // KontenerMagazynow is copied on the line before.
-            kopia.InneMagazyny = InneMagazyny;
-            if (m_pobierzStanyMagazynoweWInnychOdzialach != null)
-            {
-                kopia.m_pobierzStanyMagazynoweWInnychOdzialach = m_pobierzStanyMagazynoweWInnychOdzialach;
-            }
+            kopia.InneMagazyny = InneMagazyny != null ? new Magazyny(null) : null;
             kopia.Towary = Towary;
             kopia.Uzytkownicy = Uzytkownicy;
             kopia.Zwroty = Zwroty;
