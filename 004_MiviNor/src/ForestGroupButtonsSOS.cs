@@ -37,6 +37,13 @@ namespace MiviNor
             /// </summary>
             public int ItemNr { get { return m_itemNr; } }
 
+            public MenuClickedEventArgs(string item, int itemNr, ForestGroupButtonsSOS menu)
+            {
+                m_item = item;
+                m_itemNr = itemNr;
+                m_menu = menu;
+            }
+
             /// <summary>
             /// Switches to the panel sent as parameter.
             /// </summary>
