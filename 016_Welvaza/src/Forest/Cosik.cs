@@ -12,7 +12,7 @@ namespace Forest
         public int Krap { get; set; }
 
         [XmlAttribute]
-        public Boolean? Boolowa { get; set; }
+        public Boolean Boolowa { get; set; }
 
         public Boolean? Fajna { get; set; }
     }
