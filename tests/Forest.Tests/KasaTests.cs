@@ -610,6 +610,44 @@ namespace Forest.Tests
             }
         }
 
+        /// <summary>The last saved receipt fiscalised from the till's menu (Ctrl+P, "Zatwierdź"), in an application domain of its own as above.</summary>
+        public class FiskalizacjaOstatniego : MarshalByRefObject
+        {
+            public string Uruchom()
+            {
+                string kod;
+                var l = Zmiana(out kod);
+                var ustawienia = new Forest.Urzadzenia.ObiektyUstawien.DrukarkaFiskalnaUstawienia { NazwaUrzadzenia = "DFO", AdresSerwisu = Forest.Urzadzenia.ObiektyUstawien.AdresSerwisuFiskalizacji.Parsuj("tcp://127.0.0.1:35432") };
+                var serwis = Forest.Stubs.SerwerFiskalizacji.SerwerFiskalizacjiStandIn.Opublikuj(ustawienia.AdresSerwisu, ustawienia);
+                Forest.Urzadzenia.Urzadzenia.DrukarkaFiskalna = new Forest.Urzadzenia.DrukarkaFiskalna(ustawienia);
+                l.F_inicjujFiskalizacje();
+                var parametry = Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu;
+                parametry.FiskalizujParagony = true;
+                parametry.FiskalizacjaOnLineSprzedazy = false;
+                l.F_stworzNowyDokument();
+                l.F_dodajPozycjeNaDokument(l.F_stworzPozycje(l.F_zwrocTowarOKodzie(kod), 1, -1, -1, null, null, ""));
+                var paragon = Kontekst.KontekstInstance.BiezacyDokument;
+                Zapisz(l, paragon);
+                Kontekst.KontekstInstance.OstatnioZapisanyDokument = paragon;
+                var presenter = new Forest.Presenter.Base.Presenter();
+                typeof(Forest.Presenter.Base.Presenter).GetField("m_logikaBiznesowa", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(presenter, l);
+                typeof(Forest.Presenter.Base.Presenter).GetMethod("F_fiskalizujOstatnioZapisanyDokument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(presenter, null);
+                return serwis.Wydrukowane("DFO").Count + " " + paragon.StanFiskalizacji;
+            }
+        }
+
+        [Fact]
+        public void FiskalizacjaOstatniegoParagonuZaznaczaGoJakoZafiskalizowany()
+        {
+            var domena = AppDomain.CreateDomain("FiskalizacjaOstatniego", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var f = (FiskalizacjaOstatniego)domena.CreateInstanceAndUnwrap(typeof(FiskalizacjaOstatniego).Assembly.FullName, typeof(FiskalizacjaOstatniego).FullName);
+                Assert.Equal("1 Zafiskalizowany", f.Uruchom());
+            }
+            finally { AppDomain.Unload(domena); }
+        }
+
         [Fact]
         public void SerwisFiskalizacjiSzufladaParagonPonownyWydrukSprzedazOnLineIRaportDobowy()
         {

@@ -426,17 +426,15 @@ namespace Forest.Presenter.Base
                              ParametrySystemu.FiskalizacjaFaktur.TylkoIndywidualne &&
                              dokument.Kontrahent != null && !dokument.Kontrahent.Detaliczny);
 
-                        // For document types that take part in fiscalization, the shared state is
-                        // reset to NieUstawionoStanu before it is read. Unless the preceding call
-                        // set it to something else, the result maps to NieZapisuj and the loop
-                        // ends. For other types the state left by earlier operations is read as
-                        // is.
-                        if (dokument.Typ == Dokument.TypDokumentuEnum.Paragon ||
+                        // For document types that take part in fiscalization, the state that the
+                        // call above set is read as is. For other types it is set to
+                        // NieUstawionoStanu, which maps to NieZapisuj, so the loop ends.
+                        if (!(dokument.Typ == Dokument.TypDokumentuEnum.Paragon ||
                               dokument.Typ == Dokument.TypDokumentuEnum.ParagonWRDA ||
                               (dokument.Typ == Dokument.TypDokumentuEnum.Pragonzn &&
                                !Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.FiskalizujParagony)
                             || (dokument.Typ == Dokument.TypDokumentuEnum.Faktura && czyFiskalizowacFaktury)
-                            )
+                            ))
                         {
                             Kontekst.KontekstInstance.StanFiskalizacji =
                                 new StanFiskalizacjiKlasa { StanFiskalizacji = StanFiskalizacjiKlasa.StanFiskalizacjiEnum.NieUstawionoStanu };
