@@ -481,10 +481,10 @@ namespace Forest.Presenter.Base
                 && Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.TypLogowania
                 == Forest.Obiekty.ParametrySystemu.LogowanieTypEnum.Windows)
             {
-                // With system login, resources are released before the computer is shut down,
-                // because the process exits inside F_zwolnijZasobyAplikacji.
-                F_zwolnijZasobyAplikacji();
+                // With system login, the computer's shutdown is asked for before resources are
+                // released, because the process exits inside F_zwolnijZasobyAplikacji.
                 Shell.F_wylaczKomputer();
+                F_zwolnijZasobyAplikacji();
             }
             else
             {
