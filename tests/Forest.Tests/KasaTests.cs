@@ -610,6 +610,46 @@ namespace Forest.Tests
             }
         }
 
+        /// <summary>Two receipts open at once (Multidokumenty), each with its own document discount, in the recovery file.</summary>
+        public class OdzyskiwanieRabatow : MarshalByRefObject
+        {
+            public string Uruchom()
+            {
+                string kod;
+                var l = Zmiana(out kod);
+                Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.MultiDokumenty = true;
+                var presenter = new Forest.Presenter.Base.Presenter();
+                typeof(Forest.Presenter.Base.Presenter).GetField("m_logikaBiznesowa", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(presenter, l);
+                Kontekst.IPresenter = presenter;
+                // The start's paths and connection (Presenter.Uruchamianie), then the recovery.
+                Forest.Common.Global.Inicjalizuj();
+                Forest.Ustawienia.Ustawienia.UstawieniaInstance.DanePolaczenia = new DanePolaczenia { NazwaBazy = "forest_kasa" };
+                presenter.F_inicjujOdzyskiwanieInformacji();
+                // The first at 10%, then a new one (as the recovery starts it) at 5%; then the file as each change writes it.
+                presenter.F_rozpocznijNowyDokumentZPrzywracania();
+                presenter.F_wprowadzRabatNaDokument(0.1m, false);
+                presenter.F_rozpocznijNowyDokumentZPrzywracania();
+                presenter.F_wprowadzRabatNaDokument(0.05m, false);
+                typeof(Forest.Presenter.Base.Presenter).GetMethod("F_serializujDane", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(presenter, null);
+                var plik = System.IO.Path.Combine(Forest.Common.Global.CommonApplicationDataDirectory, "restore", "forest_kasa_" + Kontekst.KontekstInstance.BiezacyPracownik.Login + ".fst");
+                var xml = System.Xml.Linq.XDocument.Load(plik);
+                System.IO.File.Delete(plik);
+                return string.Join(" ", System.Linq.Enumerable.Select(xml.Root.Elements("Dokument"), d => (string)d.Element("Rabat")));
+            }
+        }
+
+        [Fact]
+        public void PlikOdzyskiwaniaZapisujeRabatKazdegoDokumentu()
+        {
+            var domena = AppDomain.CreateDomain("OdzyskiwanieRabatow", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var f = (OdzyskiwanieRabatow)domena.CreateInstanceAndUnwrap(typeof(OdzyskiwanieRabatow).Assembly.FullName, typeof(OdzyskiwanieRabatow).FullName);
+                Assert.Equal(0.1m + " " + 0.05m, f.Uruchom());
+            }
+            finally { AppDomain.Unload(domena); }
+        }
+
         /// <summary>The last saved receipt fiscalised from the till's menu (Ctrl+P, "Zatwierdź"), in an application domain of its own as above.</summary>
         public class FiskalizacjaOstatniego : MarshalByRefObject
         {

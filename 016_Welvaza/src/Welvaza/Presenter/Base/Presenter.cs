@@ -153,8 +153,8 @@ namespace Forest.Presenter.Base
 
                         //Typ dokumentu
                         xmlTextWriter.WriteElementString("Typ", ((int)dokument.Typ).ToString());
-                        //Rabat dokumentu
-                        xmlTextWriter.WriteElementString("Rabat", Kontekst.KontekstInstance.BiezacyDokumentRabat.ToString());
+                        //Rabat dokumentu: the current document's is in the context, another's in its entry (saved when it was left)
+                        xmlTextWriter.WriteElementString("Rabat", (dokument == Kontekst.KontekstInstance.BiezacyDokument ? Kontekst.KontekstInstance.BiezacyDokumentRabat : stanSprzedazyDokumentu.BiezacyDokumentRabat).ToString());
                         //Uwagi dokumentu
                         xmlTextWriter.WriteElementString("Uwagi", dokument.Uwagi);
                         //Id Kontrahenta dokumentu
