@@ -37,6 +37,27 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void KorektaPrzyjeciaIRozchodWewnetrznyZNexoSaKluczowaneSwoimId()
+        {
+            var baza = MagazynSfery.Baza("127.0.0.1", "Korekty");
+            baza.Zapisz(new Uzytkownik { Login = "Szef" });
+            var magazyn = baza.Zapisz(new Magazyn { Symbol = "MAG", Nazwa = "Główny" });
+            var status = new StatusDokumentu { SkutekMagazynowyPrzyjecia = 3 };
+            var kpz = baza.Zapisz(new DokumentKPZ { Magazyn = magazyn, StatusDokumentu = status, PowstalZHandlowego = true,
+                DokumentPowiazany = new DokumentKDZ { DokumentKorygowany = new DokumentDZ() }, Konfiguracja = new Konfiguracja { Symbol = "KPZ" } });
+            var rw = baza.Zapisz(new DokumentRW { Magazyn = magazyn, StatusDokumentu = status, Konfiguracja = new Konfiguracja { Symbol = "RW" } });
+            var definicja = new Forest.Synchronizacja.Wspolne.SyncDefinicja();
+            definicja.Przyjecia.PZa = true;
+            definicja.Przyjecia.RW = true;
+
+            Wynik wynik;
+            var dokumenty = Handler("Korekty").F_pobierzDokMagazynowe(definicja, magazyn.Id, out wynik);
+            Assert.True(dokumenty != null, wynik.Komunikat);
+            Assert.Equal(Forest.Obiekty.DokumentMagazynowyEnum.ZwiekszenieKPZ, dokumenty[kpz.Id].Typ);
+            Assert.Equal(Forest.Obiekty.DokumentMagazynowyEnum.RW, dokumenty[rw.Id].Typ);
+        }
+
+        [Fact]
         public void BezOperatoraWBazieNexoSesjaSieNieOtwiera()
         {
             MagazynSfery.Baza("127.0.0.1", "Pusta");

@@ -58,10 +58,11 @@ namespace Forest.Synchronizator
                                                                         || (d.StatusDokumentu.SkutekMagazynowyWydania.HasValue && d.StatusDokumentu.SkutekMagazynowyWydania.Value == skutekMag))))
                     {
                         DokumentMagazynowy d = KonwertujDokumentMagazynowy(dok);
-                        // The key is taken from the outgoing external id for RW results and from
-                        // the incoming one otherwise. Dictionary.Add throws on a duplicate key,
-                        // and the catch then discards everything gathered so far.
-                        if (d.Typ == DokumentMagazynowyEnum.RW)
+                        // The key is taken from the outgoing external id for KPZ results (the only
+                        // type the converter gives it to) and from the incoming one otherwise.
+                        // Dictionary.Add throws on a duplicate key, and the catch then discards
+                        // everything gathered so far.
+                        if (d.Typ == DokumentMagazynowyEnum.ZwiekszenieKPZ)
                             nowe.Add((int)d.IdZewnetrzneRozchod, d);
                         else
                             nowe.Add((int)d.IdZewnetrznePrzychod, d);
