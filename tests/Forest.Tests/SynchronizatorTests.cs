@@ -58,6 +58,23 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void PromocjaNexoBezKryteriumPoziomuCenObejmujeWszystkieCenniki()
+        {
+            var baza = MagazynSfery.Baza("127.0.0.1", "Promocje");
+            var szef = baza.Zapisz(new Uzytkownik { Login = "Szef" });
+            var promocja = new Promocja { Nazwa = "Wszystkie cenniki", PromocjaDoSzybkiejSprzedazy = true, AktywowanaPrzez = szef };
+            promocja.KryteriaWyboru.Add(new KryteriumWyboru { PluginKryteriumWyboru = InsERT.Moria.Promocje.FunkcjeKryteriumWyboru.FunkcjaKryteriumWyboruOkresObowiazywania, ParametrOkresuObowiazywania = new ParametrOkresuObowiazywania() });
+            promocja.KryteriaWyboru.Add(new KryteriumWyboru { PluginKryteriumWyboru = InsERT.Moria.Promocje.FunkcjeKryteriumWyboru.FunkcjaKryteriumWyboruPodmiotu, ParametrWyboruPodmiotu = new ParametrWyboruPodmiotu() });
+            promocja.KryteriaWyboru.Add(new KryteriumWyboru { PluginKryteriumWyboru = InsERT.Moria.Promocje.FunkcjeKryteriumWyboru.FunkcjaKryteriumWyboruAsortymentu, ParametrWyboruAsortymentu = new ParametrWyboruAsortymentu() });
+            baza.Zapisz(promocja);
+
+            Wynik wynik;
+            var promocje = Handler("Promocje").F_pobierzDaneNowychPromocji(out wynik);
+            Assert.Equal("Wszystkie cenniki", Assert.Single(promocje).Nazwa);
+            Assert.Empty(promocje[0].ListaIdCennikow);
+        }
+
+        [Fact]
         public void BezOperatoraWBazieNexoSesjaSieNieOtwiera()
         {
             MagazynSfery.Baza("127.0.0.1", "Pusta");

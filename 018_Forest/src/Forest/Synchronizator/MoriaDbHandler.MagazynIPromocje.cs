@@ -295,9 +295,9 @@ namespace Forest.Synchronizator
                 promocjaMox.ListaTw.AddRange(towaryUwzgledniajacDzialy);
 
                 var kryteriumPoziomCen = promocjaMoria.KryteriaWyboru.FirstOrDefault(kr => kr.PluginKryteriumWyboru != null && kr.PluginKryteriumWyboru == FunkcjeKryteriumWyboru.FunkcjaKryteriumWyboruPoziomCen);
-                // No null-conditional here: when a price-level criterion exists its levels are
-                // read directly, and a missing criterion throws instead of being silently skipped.
-                ICollection<InsERT.Moria.ModelDanych.PoziomCen> poziomyCenDlaTowaru = kryteriumPoziomCen.ParametrPoziomuCen.PoziomyCen; // celowo nie zastosowano operatora ?.; jeżeli tego typu kryterium jest zastosowane. Nie wyciągajmy tej wartości.
+                // A promotion without a price-level criterion holds for every price list: its
+                // levels stay unset, and so do the price-list ids and name (no price-list limit).
+                ICollection<InsERT.Moria.ModelDanych.PoziomCen> poziomyCenDlaTowaru = kryteriumPoziomCen?.ParametrPoziomuCen.PoziomyCen;
                 if (poziomyCenDlaTowaru != null)
                 {
                     promocjaMox.ListaIdCennikow = poziomyCenDlaTowaru.Select(pc => pc.Id).ToList();
