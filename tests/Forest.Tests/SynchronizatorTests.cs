@@ -236,6 +236,19 @@ namespace Forest.Tests
             // The receipt is in the nexo store, saved to its file, with its totals from its line (12.30 gross at 23%).
             string dokument = System.IO.File.ReadAllText(PlikSfery.Plik("nexo_testy")).Split(new[] { "<DokumentDS " }, StringSplitOptions.None)[1];
             Assert.Contains("NettoPoRabacie=\"10.00\" BruttoPoRabacie=\"12.30\"", dokument.Substring(0, dokument.IndexOf("<Pozycje>")));
+
+            // A simplified invoice kept under its own kind (6, without the simplified flag) for the customer goes to nexo with
+            // the simplified-invoice configuration.
+            Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
+                + "SELECT 9983, 6, 1, 2, 'FU 2', min(uzt_id), (SELECT pdm_id FROM pdm__podmioty WHERE pdm_idzewn = 9721), 10, 12.30, 12.30 FROM pdm_uzytkownicy");
+            Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat) "
+                + "SELECT 9983, 9983, 1, twr_id, 10, 12.30, 10, 12.30, 1, 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, 'N23' FROM twr__towary WHERE twr_symbol = 'NX-KAWA'");
+            Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (9983, 9981, 12.30)");
+            var faktura = ((ForestDB)pole("m_welvaza")).ZwrocListeDokumentowDoSynchronizacji(Forest.Obiekty.Dokument.TypDokumentuEnum.FakturaUproszczona).Single();
+            string info;
+            sync.F_LogujDoSfery(raport.Zlecajacy.IdZewn, 9701);
+            sync.F_zapiszDoGT(definicja, faktura, 9701, out info);
+            Assert.Equal("FSU", MagazynSfery.Baza(Baza.DataSource, "nexo_testy").Wszystkie<DokumentDS>().Single(d => d.Id == faktura.IdZewn).Konfiguracja.Symbol);
         }
     }
 }

@@ -1716,7 +1716,9 @@ namespace Forest.Synchronizator.Sfera
             switch (dokument.Typ)
             {
                 case Dokument.TypDokumentuEnum.FakturaVAT:
-                    konfiguracjaDokumentu = dokument.CzyUproszczona
+                case Dokument.TypDokumentuEnum.FakturaUproszczona:
+                    // A simplified invoice is an invoice with the simplified flag, or one kept under its own kind.
+                    konfiguracjaDokumentu = dokument.CzyUproszczona || dokument.Typ == Dokument.TypDokumentuEnum.FakturaUproszczona
                         ? konfiguracjeManager.DaneDomyslne.FakturaUproszczona
                         : konfiguracjeManager.DaneDomyslne.FakturaVAT;
                     break;
