@@ -60,9 +60,9 @@ namespace Forest.Synchronizator
                     sqlCommand.Parameters.AddWithValue("@Nazwa", nazwa);
                     //Rabat
                     decimal? rabat = promocja.Rabat;
-                    // AddWithValue with a null nullable int sends no value, and SqlClient then
-                    // fails the command. Only the fields wrapped in DBNull.Value are safe when
-                    // empty. The same applies to the other int? parameters here and in the update.
+                    // Promocja.Rabat and the cycle fields below (DniTygodnia ... IlePowtorzen) are
+                    // not nullable, so these locals always hold a value; only CennikId and the
+                    // dates can be empty and go as DBNull.Value, here and in the update.
                     sqlCommand.Parameters.AddWithValue("@Rabat", rabat);
                     //Od
                     DateTime? od = promocja.DataOd;
