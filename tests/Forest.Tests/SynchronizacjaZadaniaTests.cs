@@ -196,15 +196,19 @@ namespace Forest.Tests
             z.definicja.EksportSprzedazy.GrupujParagony = false;
             DokumentSprzedazy(9906, 1, null, 9207, 1);
             // A manual export of the same receipt holds it (the single-document claim) while the job runs.
-            var reczny = typeof(Forest.Synchronizator.Synchronizacja).GetField("m_synchronizowanyDokument", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            reczny.SetValue(null, (int?)9906);
+            var reczne = (System.Collections.Generic.List<int>)typeof(Forest.Synchronizator.Synchronizacja).GetField("m_dokumentyEksportowaneRecznie", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            reczne.Add(9906);
             try
             {
+                // Another receipt's manual export ends meanwhile (it is already synchronised) and releases only its own claim.
+                Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nrpelny, dok_zsynchronizowany) VALUES (9908, 1, 1, 'PA 9908', 1) ON CONFLICT DO NOTHING");
+                Assert.Equal("Dokument jest już zsynchronizowany.", z.sync.SynchronizujPojedynczy(z.definicja, new Forest.Obiekty.Uzytkownik(),
+                    new Forest.Obiekty.Dokument { Id = 9908, NumerPelny = "PA 9908", Typ = Forest.Obiekty.Dokument.TypDokumentuEnum.Paragon }));
                 z.sync.SynchronizujParagony(z.definicja, z.raport);
             }
             finally
             {
-                reczny.SetValue(null, null);
+                reczne.Remove(9906);
                 Sql("DELETE FROM dok__dokumenty WHERE dok_id = 9906");
             }
             // The job skips it, and its report line says so instead of staying "in progress".

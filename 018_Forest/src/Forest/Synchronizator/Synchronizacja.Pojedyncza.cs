@@ -32,16 +32,15 @@ namespace Forest.Synchronizator
         /// </summary>
         private bool ZablokujDokument(Dokument d)
         {
-            // The single-document slot and the batch list are two separate claims guarded by the
-            // same lock object. A single document is refused if the current batch list or the
-            // single-document slot holds its id.
+            // The manual exports' ids and the batch list are two separate claims guarded by the
+            // same lock object. A single document is refused if the current batch list or a
+            // running manual export holds its id.
             lock (m_dokumentyLock)
             {
-                if (m_synchronizowanyDokument != d.Id && (m_synchronizowaneDokumenty == null || !m_synchronizowaneDokumenty.Contains(d.Id)))
+                if (!m_dokumentyEksportowaneRecznie.Contains(d.Id) && (m_synchronizowaneDokumenty == null || !m_synchronizowaneDokumenty.Contains(d.Id)))
                 {
-                    // Only one single-document slot exists. A second manual export of another
-                    // document overwrites it, and ZwolnijDokument then clears it for both.
-                    m_synchronizowanyDokument = d.Id;
+                    // Each manual export adds its own id, and ZwolnijDokument removes only that id.
+                    m_dokumentyEksportowaneRecznie.Add(d.Id);
                     return true;
                 }
                 return false;
@@ -62,10 +61,10 @@ namespace Forest.Synchronizator
                 else
                     m_synchronizowaneDokumenty.Clear();
 
-                // A batch is refused when it contains the document held by a manual export. The
+                // A batch is refused when it contains a document held by a manual export. The
                 // list has already been cleared at this point, so a refusal leaves no batch ids
                 // claimed.
-                if (m_synchronizowanyDokument != null && dokumenty.Contains(m_synchronizowanyDokument.Value))
+                if (dokumenty.Any(m_dokumentyEksportowaneRecznie.Contains))
                 {
                     return false;
                 }
@@ -86,11 +85,11 @@ namespace Forest.Synchronizator
                     m_synchronizowaneDokumenty.Clear();
             }
         }
-        private void ZwolnijDokument()
+        private void ZwolnijDokument(Dokument d)
         {
             lock (m_dokumentyLock)
             {
-                m_synchronizowanyDokument = null;
+                m_dokumentyEksportowaneRecznie.Remove(d.Id);
             }
         }
 
@@ -125,7 +124,7 @@ namespace Forest.Synchronizator
                 catch (System.Exception e)
                 {
                     if (zablokowany)
-                        ZwolnijDokument();
+                        ZwolnijDokument(dokument);
                     odpowiedzSerwera = e.Message;
                     sync.Set();
                     return;
@@ -362,7 +361,7 @@ namespace Forest.Synchronizator
                     {
                         // Release happens first, so a failure in ZamknijPW, logout or the report
                         // update cannot leave the document locked.
-                        ZwolnijDokument();
+                        ZwolnijDokument(dokument);
 
                         m_sfera.ZamknijPW(definicja);
                         F_WylogujZeSfery();

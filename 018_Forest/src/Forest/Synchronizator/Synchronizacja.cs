@@ -29,7 +29,7 @@ namespace Forest.Synchronizator
         /// These static fields are shared by every Synchronizacja instance in the process.
         /// </summary>
         private static List<int> m_synchronizowaneDokumenty;
-        private static int? m_synchronizowanyDokument;
+        private static List<int> m_dokumentyEksportowaneRecznie = new List<int>();
         private static StatusLicencjiEnum stanLicencji;
         private object m_lockObject = new object();
         private object eksportDokumentuLock = new object();
