@@ -522,6 +522,17 @@ namespace Forest.Tests
         }
 
         [Fact]
+        public void CennikiBezRaportuWprowadzajaPromocje()
+        {
+            // The price-list job run without a report: a promotion on the main level becomes a child price list of the main one.
+            m_baza.Sql("INSERT INTO syszewn.promocje (pc_id, pc_nazwa, pc_rabat, pc_cenypoziom) VALUES (9611, 'Promocja bez raportu', 5, 1)");
+            var z = SynchronizacjaZadaniaTests.Przygotuj("Cenniki", m_baza.Baza);
+            z.definicja.Cenniki.PoziomGlowny = new Forest.Obiekty.PoziomCen { NazwaGT = "Cennik1", NazwaCennika = "Cennik 1" };
+            z.sync.F_synchronizujCenniki(z.definicja, null);
+            Assert.Equal("Promocja bez raportu", m_baza.Sql("SELECT nazwa FROM cenniki WHERE nadrzedny IS NOT NULL"));
+        }
+
+        [Fact]
         public void ZadanieJednegoObszaruKonczySiePoprawnie()
         {
             var obsluga = SyncObsluga.ZwrocInstancje(Guid.NewGuid().ToString());

@@ -100,7 +100,7 @@ namespace Forest.Synchronizator
                     }
                     return;
                 }
-                if (dictPoziomyCen[nazwaPoziomuCeny.ToLower()].NazwaCennika.Length <= 0)
+                if (raport != null && dictPoziomyCen[nazwaPoziomuCeny.ToLower()].NazwaCennika.Length <= 0)
                 {
                     raport.CennikiInfo = $"UWAGA ! poziom ceny został usunięty z Subiekta GT. W {Global.ApplicationName} nadal będą istniały ceny tego cennika.";
                 }
@@ -160,7 +160,7 @@ namespace Forest.Synchronizator
                     cennikGlowny.GrupaPd = -1;
                     cennikGlowny.RabatPromocji = -1.0m;
                     cennikGlowny.Waluta = definicjaTmp.Cenniki.PoziomGlowny.Waluta;
-                    cennikGlowny.Id = m_ForestDB.F_wstawCennikNadrzedny(cennikGlowny, raport.Zlecajacy.Id, out wynik);
+                    cennikGlowny.Id = m_ForestDB.F_wstawCennikNadrzedny(cennikGlowny, raport?.Zlecajacy.Id ?? 0, out wynik);
 
                     if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
                     {
@@ -341,7 +341,7 @@ namespace Forest.Synchronizator
                         //Ostrzeżenie w raporcie w przypadku wykrycia promocji ze zbyt dużą ilością danych
                         foreach (Cennik cennik in promocje)
                         {
-                            if (cennik.CzyZbytDuzoDanych)
+                            if (raport != null && cennik.CzyZbytDuzoDanych)
                             {
                                 raport.CennikiInfo += "Ostrzeżenie: Wykryto, że Twoje promocje używają ograniczeń czasowych lub ograniczeń towaru, a parametr \"Obsługa promocji\" ma wartość \"Uproszczona\". Przy uproszczonej obsłudze promocji brana pod uwagę będzie tylko grupa kontrahentów.";
                                 break;
@@ -368,7 +368,7 @@ namespace Forest.Synchronizator
 
                         if (cennikiPodrzedneDoWstawienia.Count > 0)
                         {
-                            m_ForestDB.F_wstawCennikiPodrzedne(cennikiPodrzedneDoWstawienia, cennikGlowny.Waluta, raport.Zlecajacy.Id, out wynik);
+                            m_ForestDB.F_wstawCennikiPodrzedne(cennikiPodrzedneDoWstawienia, cennikGlowny.Waluta, raport?.Zlecajacy.Id ?? 0, out wynik);
                             if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
                             {
                                 log.Error($"wstawianie cennnikow podrzednych + wstawianie ich cen: {wynik.Komunikat} {wynik.ZapytanieSQL}");
@@ -379,7 +379,7 @@ namespace Forest.Synchronizator
 
                         if (cennikiPodrzedneDoUsuniecia.Count > 0)
                         {
-                            m_ForestDB.F_aktualizujCennikiPodrzedne(cennikiPodrzedneDoUsuniecia, cennikGlowny.Waluta, raport.Zlecajacy.Id, out wynik);
+                            m_ForestDB.F_aktualizujCennikiPodrzedne(cennikiPodrzedneDoUsuniecia, cennikGlowny.Waluta, raport?.Zlecajacy.Id ?? 0, out wynik);
                             if (wynik.RodzajBledu != Wynik.TypBledu.Brak)
                             {
                                 log.Error($"akualizacja cennnikow podrzednych + aktualizacja ich cen: {wynik.Komunikat} {wynik.ZapytanieSQL}");
