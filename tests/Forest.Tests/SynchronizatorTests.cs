@@ -249,6 +249,16 @@ namespace Forest.Tests
             sync.F_LogujDoSfery(raport.Zlecajacy.IdZewn, 9701);
             sync.F_zapiszDoGT(definicja, faktura, 9701, out info);
             Assert.Equal("FSU", MagazynSfery.Baza(Baza.DataSource, "nexo_testy").Wszystkie<DokumentDS>().Single(d => d.Id == faktura.IdZewn).Konfiguracja.Symbol);
+
+            // A retail invoice (5) goes to nexo as a retail sale, with the retail-invoice configuration.
+            Sql("INSERT INTO dok__dokumenty (dok_id, dok_typ, dok_stan, dok_nr, dok_nrpelny, dok_pracownikid, dok_podmiotid, dok_wartoscnetto, dok_wartoscbrutto, dok_wartosccalk) "
+                + "SELECT 9984, 5, 1, 3, 'FD 3', min(uzt_id), (SELECT pdm_id FROM pdm__podmioty WHERE pdm_idzewn = 9721), 10, 12.30, 12.30 FROM pdm_uzytkownicy");
+            Sql("INSERT INTO dok_pozycje (poz_id, poz_dokumentid, poz_lp, poz_towarid, poz_cenanettopr, poz_cenabruttopr, poz_cenanetto, poz_cenabrutto, poz_ilosc, poz_wartoscrabat, poz_wartoscnetto, poz_wartoscbrutto, poz_wartoscnettopr, poz_wartoscbruttopr, poz_wartoscvat, poz_wartosc, poz_stawkavat, poz_symbolvat) "
+                + "SELECT 9984, 9984, 1, twr_id, 10, 12.30, 10, 12.30, 1, 0, 10, 12.30, 10, 12.30, 2.30, 12.30, 23, 'N23' FROM twr__towary WHERE twr_symbol = 'NX-KAWA'");
+            Sql("INSERT INTO platnosci (dokument_id, forma_id, kwota) VALUES (9984, 9981, 12.30)");
+            var detaliczna = ((ForestDB)pole("m_welvaza")).ZwrocListeDokumentowDoSynchronizacji(Forest.Obiekty.Dokument.TypDokumentuEnum.FakturaSprzedazyDetaliczna).Single();
+            sync.F_zapiszDoGT(definicja, detaliczna, 9701, out info);
+            Assert.Equal("FSD", MagazynSfery.Baza(Baza.DataSource, "nexo_testy").Wszystkie<DokumentDS>().Single(d => d.Id == detaliczna.IdZewn).Konfiguracja.Symbol);
         }
     }
 }

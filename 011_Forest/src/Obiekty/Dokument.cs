@@ -950,7 +950,7 @@ namespace Forest.Obiekty
             RachunkoParagon = 24,
             Rezerwacja = 25,
             Sprzedaz = 26,
-            SprzedazDetaliczna = 27,
+            SprzedazDetaliczna = FakturaDetaliczna, // the retail invoice, as the nexo sync names it
             SprzedazPowtarzalny = 28,
             ZamowienieSprzedazy = 29,
             ZwrotDostawca = 30,
