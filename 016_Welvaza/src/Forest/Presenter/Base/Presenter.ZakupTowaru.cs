@@ -636,9 +636,9 @@ public partial class Presenter : ForestDialog, IPresenterInterface, IMessageFilt
 
                         if (rezultatZapytaniaTakNie == Forest.Kontrolki.Final.Inne.PotwierdzenieDialog.RezultatEnum.Tak)
                         {
-                            // The cancellation is stored in the database before the fiscal device
-                            // is told. If the device is unreachable, the socket error is shown,
-                            // but the database entry stays cancelled.
+                            // The logic cancels the document's fiscal task first (a failure there is
+                            // not reported) and then the document in the database; F_anulujDokument
+                            // then takes it off the open documents and starts or shows another.
                             F_DBanulujBiezacyDokument();
                             try
                             {
