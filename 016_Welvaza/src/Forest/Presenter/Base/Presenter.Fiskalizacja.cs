@@ -620,6 +620,16 @@ namespace Forest.Presenter.Base
         }
 
         /// <summary>
+        /// The document being left for a new one keeps its settings (its discount among them) in its
+        /// entry, as on a switch.
+        /// </summary>
+        private void F_zapiszUstawieniaOpuszczanegoDokumentu()
+        {
+            if (Kontekst.KontekstInstance.BiezacyDokument != null && Kontekst.KontekstInstance.Dokumenty.ContainsKey(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu))
+                F_zapiszUstawieniaBiezacegoDokumentu(Kontekst.KontekstInstance.Dokumenty.GetValue(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu));
+        }
+
+        /// <summary>
         /// Metoda anuluje dokument.
         /// </summary>
         /// <param name="dokument">Anulowany dokument.</param>

@@ -73,9 +73,7 @@ namespace Forest.Presenter.Base
 				if (PresenterPrzedPrzelaczeniemDokumentu != null)
 					PresenterPrzedPrzelaczeniemDokumentu();
 
-				// The document left keeps its settings (its discount among them) in its entry, as on a switch.
-				if (Kontekst.KontekstInstance.BiezacyDokument != null && Kontekst.KontekstInstance.Dokumenty.ContainsKey(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu))
-					F_zapiszUstawieniaBiezacegoDokumentu(Kontekst.KontekstInstance.Dokumenty.GetValue(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu));
+				F_zapiszUstawieniaOpuszczanegoDokumentu();
 				m_logikaBiznesowa.F_stworzNowyDokument();
                 F_wyswietlNaWyswietlaczu(WzorzecWyswietlaczaEnum.TrwaPrzyjmowanieTowarow);
 				F_kolejkujDokument(Kontekst.KontekstInstance.BiezacyDokument);
@@ -133,9 +131,7 @@ namespace Forest.Presenter.Base
                 if (!pobranoFormyPlatnosci)
                     F_DBpobierzFormyPlatnosci();
 
-                // The document left keeps its settings (its discount among them) in its entry, as on a switch.
-                if (Kontekst.KontekstInstance.BiezacyDokument != null && Kontekst.KontekstInstance.Dokumenty.ContainsKey(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu))
-                    F_zapiszUstawieniaBiezacegoDokumentu(Kontekst.KontekstInstance.Dokumenty.GetValue(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu));
+                F_zapiszUstawieniaOpuszczanegoDokumentu();
                 if (Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.DomyslnyDokumentKontekstowy == Dokument.TypDokumentuEnum.FakturaDetaliczna && Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.DomyslnyDokumentUproszczony == true)
                 {
                     // When a simplified retail invoice is the default but not legally allowed, the
@@ -184,10 +180,8 @@ namespace Forest.Presenter.Base
         public void F_rozpocznijNowyDokumentZPrzywracania()
         {            
             // Used when a document is restored. It creates and queues the document without the
-            // limit check, the price refresh or a switch of screens. The document left keeps its
-            // settings (its discount among them) in its entry, as on a switch.
-            if (Kontekst.KontekstInstance.BiezacyDokument != null && Kontekst.KontekstInstance.Dokumenty.ContainsKey(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu))
-                F_zapiszUstawieniaBiezacegoDokumentu(Kontekst.KontekstInstance.Dokumenty.GetValue(Kontekst.KontekstInstance.BiezacyDokument.GuidDokumentu));
+            // limit check, the price refresh or a switch of screens.
+            F_zapiszUstawieniaOpuszczanegoDokumentu();
             m_logikaBiznesowa.F_stworzNowyDokument();
             F_kolejkujDokument(Kontekst.KontekstInstance.BiezacyDokument);
             if (PresenterNowyDokument != null)
