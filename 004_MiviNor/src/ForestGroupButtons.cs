@@ -183,10 +183,9 @@ namespace MiviNor
             for (int ii = 0; ii < m_ilePrzyciskow;ii++ )
             {
                 String nazwa=String.Empty;
-                // When there are fewer labels than IloscPrzyciskow, the extra slots get an empty
-                // name and become disabled separators. m_nazwy must not be null here, or Length
-                // throws.
-                if (ii < m_nazwy.Length)
+                // When there are fewer labels than IloscPrzyciskow, or none yet, the extra slots
+                // get an empty name and become disabled separators.
+                if (m_nazwy != null && ii < m_nazwy.Length)
                 {
                     nazwa = m_nazwy[ii];
                 }

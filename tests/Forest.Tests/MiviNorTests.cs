@@ -110,6 +110,8 @@ namespace Forest.Tests
                 forma.Controls.Add(grupa);
                 var wybrane = new List<int>();
                 grupa.WybranoPrzycisk += i => wybrane.Add(i);
+                // A count set before any labels gives separators only.
+                Assert.All(new ForestGroupButtons { IloscPrzyciskow = 2 }.Przyciski, p => Assert.False(p.Enabled));
                 grupa.EtykietyPrzyciskow = new[] { "Gotówka", "", "Karta" };
                 grupa.IloscPrzyciskow = 3;
                 // The empty label is a disabled separator, one pixel high from the next layout on.
