@@ -650,6 +650,36 @@ namespace Forest.Tests
             finally { AppDomain.Unload(domena); }
         }
 
+        /// <summary>A plain item code scanned in the "Zmienny - stały" mode (Presenter.F_zakupTowar), in an application domain of its own as above.</summary>
+        public class SkanowanieNajpierwZmienny : MarshalByRefObject
+        {
+            public int Uruchom()
+            {
+                string kod;
+                var l = Zmiana(out kod);
+                Forest.Ustawienia.Ustawienia.UstawieniaInstance.ParametrySystemu.IdentyfikacjaKoduKreskowego = ParametrySystemu.SposobIdentyfikacjiKoduKreskowegoEnum.NajpierwZmienny;
+                var presenter = new Forest.Presenter.Base.Presenter();
+                typeof(Forest.Presenter.Base.Presenter).GetField("m_logikaBiznesowa", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(presenter, l);
+                typeof(Forest.Presenter.Base.Presenter).GetField("c_sprzedazDialog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(presenter, new Forest.Kontrolki.Final.Sprzedaz.SprzedazDialog());
+                Kontekst.IPresenter = presenter;
+                l.F_stworzNowyDokument();
+                presenter.F_zakupTowar(kod);
+                return Kontekst.KontekstInstance.BiezacyDokument.Pozycje.Count;
+            }
+        }
+
+        [Fact]
+        public void KodTowaruZwyklegoWTrybieNajpierwZmiennySprzedajeTowar()
+        {
+            var domena = AppDomain.CreateDomain("SkanowanieNajpierwZmienny", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var f = (SkanowanieNajpierwZmienny)domena.CreateInstanceAndUnwrap(typeof(SkanowanieNajpierwZmienny).Assembly.FullName, typeof(SkanowanieNajpierwZmienny).FullName);
+                Assert.Equal(1, f.Uruchom());
+            }
+            finally { AppDomain.Unload(domena); }
+        }
+
         /// <summary>The last saved receipt fiscalised from the till's menu (Ctrl+P, "Zatwierdź"), in an application domain of its own as above.</summary>
         public class FiskalizacjaOstatniego : MarshalByRefObject
         {

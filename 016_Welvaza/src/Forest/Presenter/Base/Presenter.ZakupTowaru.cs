@@ -491,8 +491,8 @@ public partial class Presenter : ForestDialog, IPresenterInterface, IMessageFilt
             {
                 switch (Ustawienia.UstawieniaInstance.ParametrySystemu.IdentyfikacjaKoduKreskowego)
                 {
-                    // This mode accepts only variable codes; any other code is reported as not
-                    // found, even if an item has that code.
+                    // A variable code is read as one; any other code is looked up as a plain item
+                    // code, and reported as not found when no item has it.
                     case ParametrySystemu.SposobIdentyfikacjiKoduKreskowegoEnum.NajpierwZmienny:
                         // Wstepna analiza kodu i ew. założenie typu kodu kreskowego.
                         if (KodKreskowy.F_czyKodJestZmienny(kod))
@@ -501,6 +501,15 @@ public partial class Presenter : ForestDialog, IPresenterInterface, IMessageFilt
 
                             // Normalny zakup towaru
                             this.F_zakupTowarOKodzie(kodZmienny);
+                        }
+                        else if (this.F_zwrocTowarOKodzie(kod) != null)
+                        {
+                            KodKreskowy kodTowarowyPozostalosc = new KodKreskowy(kod);
+
+                            kodTowarowyPozostalosc.Ilosc = Kontekst.KontekstInstance.BiezacaIlosc;
+
+                            // Normalny zakup towaru
+                            this.F_zakupTowarOKodzie(kodTowarowyPozostalosc);
                         }
                         else
                             F_wyswietlDialogBledu(TypBleduEnum.Informacja, Komunikaty.k13 + kod);
