@@ -576,7 +576,9 @@ namespace Forest.LogikaBiznesowa
 
             bool wszystkiePozycjeWyczyszczone = true;
             // Blocks the calling thread, checking every 200 ms, until the writer has set every
-            // line to Zapisana. If the writer never finishes its deletions, this never returns.
+            // line to Zapisana. The writer deletes only while the document is at its lines, so in
+            // another stage the wait ends; from the header stage the writer goes on to the lines
+            // and deletes them there.
             do
             {
                 wszystkiePozycjeWyczyszczone = true;
@@ -584,7 +586,7 @@ namespace Forest.LogikaBiznesowa
                 foreach (Pozycja pozycja in m_pozycje)
                     if (pozycja.StanZapisu != Pozycja.StanZapisuPozycjiEnum.Zapisana)
                         wszystkiePozycjeWyczyszczone = false;
-            } while (!wszystkiePozycjeWyczyszczone);
+            } while (!wszystkiePozycjeWyczyszczone && m_dokument.StanZapisu == Dokument.StanZapisuDokumentuEnum.PozycjeNieZapisane);
         }
 
         /// <summary>
